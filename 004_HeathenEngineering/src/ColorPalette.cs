@@ -1,0 +1,83 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Named colour sets, one per widget role, each holding per-state colours. They are looked up by
+/// Type.
+/// </summary>
+[Serializable]
+public class ColorPalette {
+    public ColorPaletteItem Main;
+    public ColorPaletteItem ClassicButton;
+    public ColorPaletteItem NavigationBar;
+    public ColorPaletteItem Panels;
+    public ColorPaletteItem Background;
+    [InspectorName("Windows & Menus")]
+    public ColorPaletteItem WindowsAndMenus;
+    [InspectorName("Leave\\Delete\\New")]
+    public ColorPaletteItem LeaveDeleteNew;
+    [InspectorName("Online\\Success")]
+    public ColorPaletteItem OnlineSuccess;
+    [InspectorName("Disabled\\Unselected")]
+    public ColorPaletteItem DisabledUnselected;
+    public ColorPaletteItem CheckBox;
+    public ColorPaletteItem Link;
+    public ColorPaletteItem InputField;
+    public ColorPaletteItem HighlightPart;
+
+    /// <summary>
+    /// A fully transparent colour used to build the shared Transparent set.
+    /// </summary>
+    static readonly Color transparentColor = new Color(0, 0, 0, 0);
+    static readonly ItemColor transparentItemColor = new ItemColor() { Color = transparentColor, BorderColor = transparentColor, contentColor = ContentColor.Disabled, EnableBorder = false };
+    /// <summary>
+    /// A single static instance shared by every palette and not serialized. Writing to what
+    /// Get(Type.Transparent) returns changes it for all themes.
+    /// </summary>
+    static readonly ColorPaletteItem Transparent = new ColorPaletteItem() { Normal = transparentItemColor, Hovered = transparentItemColor, Selected = transparentItemColor, Pressed = transparentItemColor, Disabled = transparentItemColor };
+
+    public enum Type {
+        Main,
+        ClassicButton,
+        NavigationBar,
+        Panels,
+        Background,
+        WindowsAndMenus,
+        LeaveDeleteNew,
+        OnlineSuccess,
+        DisabledUnselected,
+        CheckBox,
+        Link,
+        InputField,
+        HighlightPart,
+        /// <summary>
+        /// Set to -1 so it sits outside the 0-based run of serialized roles. This lets later roles
+        /// be appended without shifting stored values.
+        /// </summary>
+        Transparent = -1,
+    }
+
+    /// <summary>
+    /// This returns null for any value without a case, and also for a role field left unassigned.
+    /// </summary>
+    public ColorPaletteItem Get(ColorPalette.Type color) {
+        switch (color) {
+            case ColorPalette.Type.Main: return Main;
+            case ColorPalette.Type.ClassicButton: return ClassicButton;
+            case ColorPalette.Type.NavigationBar: return NavigationBar;
+            case ColorPalette.Type.Panels: return Panels;
+            case ColorPalette.Type.Background: return Background;
+            case ColorPalette.Type.WindowsAndMenus: return WindowsAndMenus;
+            case ColorPalette.Type.LeaveDeleteNew: return LeaveDeleteNew;
+            case ColorPalette.Type.OnlineSuccess: return OnlineSuccess;
+            case ColorPalette.Type.DisabledUnselected: return DisabledUnselected;
+            case ColorPalette.Type.Transparent: return Transparent;
+            case ColorPalette.Type.CheckBox: return CheckBox;
+            case ColorPalette.Type.Link: return Link;
+            case ColorPalette.Type.InputField: return InputField;
+            case ColorPalette.Type.HighlightPart: return HighlightPart;
+
+            default: return null;
+        }
+    }
+}

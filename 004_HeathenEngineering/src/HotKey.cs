@@ -1,0 +1,74 @@
+/// <summary>
+/// Values are grouped in blocks of one hundred per category; an entry without an explicit value
+/// takes the previous one plus one, so each block has room for 99 entries.
+/// </summary>
+public enum HotKey
+{
+    // common and necessary
+    Alt = 100,
+    Control = 101,
+    Shift = 102,
+    /// <summary>
+    /// Escape closes the open context menu.
+    /// </summary>
+    Escape = 103,
+    Delete,
+    Enter,
+    Copy,
+    Cut,
+    Paste,
+
+
+    // Zoo
+    TogglePartsCatalog = 200,
+    ToggleSettings3D,
+    ToggleHelp3D,
+    ToggleSubsystems,
+    LocateSelection,
+    ToggleVisibility,
+    MoveForward,
+    MoveBackward,
+    MoveLeft,
+    MoveRight,
+    MoveForwardArrow,
+    MoveBackwardArrow,
+    MoveUp,
+    MoveDown,
+    CloseDigitalTwin,
+
+    // Editor
+    ToggleTooltips3D = 300,
+    ToggleRecorder3D,
+    ResetScene,
+    ToggleHotspots,
+
+
+    // Tools
+    NoTool = 400,
+    MoveTool,
+    RotateTool,
+    Undo,
+    Redo,
+    ExtractTool,
+
+
+    // selection shortcuts
+    SelectPartAdditive = 500,
+    SelectPartSingle,
+    SelectNextSibling,
+    SelectPartChild,
+    SelectPartParent,
+    SelectPartMulti,
+
+    // editor
+    SelectPartChildEditor = 600,
+    DuplicatePart,
+
+    // animation
+    PlayPauseAnimationPreview = 700,
+    AddWaypoint,
+    SaveAnimation,
+
+    // audio
+    Record = 800
+}

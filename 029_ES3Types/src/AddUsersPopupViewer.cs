@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AddUsersPopupViewer : MonoBehaviour
+{
+    /// <summary>
+    /// This component has no behaviour; Start and Update are empty.
+    /// </summary>
+    private void Start()
+    {
+    }
+
+    void Update()
+    { 
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using Teldazo.ScriptableData.Variables;
+using UnityEngine;
+
+/// <summary>
+/// Selected caption language index.
+/// </summary>
+[Serializable]
+public class CaptionsSettingsData : CategorySettingsData
+{
+    [SerializeField] private ScriptableVariable<int> selectedLanguage;
+}

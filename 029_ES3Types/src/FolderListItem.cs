@@ -1,0 +1,128 @@
+using SELVEVIK;
+using SELVEVIK.Data;
+using SELVEVIK.Patterns;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// A row for a project folder: opens on a double click, is a drop target while dragging, and can be
+/// deleted or moved.
+/// </summary>
+public class FolderListItem : ListItemBase
+{
+    public int ID;
+    public Folder ThisFolder;
+    public UnityEvent OnPressedEvent;
+
+    [SerializeField] private Outline outline;
+
+    public void Rename()
+    {
+
+    }
+
+    public override void OnDelete()
+    {
+        ProjectNetworkManager.DeleteFolder(ThisFolder.FolderIdentifier)
+            .Then(() =>
+            {
+                // The local lists change only after the server confirms the delete.
+                ProjectFileManagerRef.AllFolders.Remove(ThisFolder);
+                ProjectFileManagerRef.FolderList.Remove(this);
+                Destroy(gameObject);
+            });
+    }
+
+    public override void OnRightClick()
+    {
+        base.OnRightClick();
+    }
+
+    public override void OnChangeFolder(string newFolder)
+    {
+        ProjectNetworkManager.changeFolderParent(ThisFolder, newFolder)
+            .Then((folder) =>
+            {
+                ThisFolder.ParentFolder = newFolder;
+                // The row is kept only if the moved folder is still the active one; otherwise it
+                // now sits elsewhere and is removed from this view.
+                if (ApplicationConfig.ActiveFolder != folder.FolderIdentifier)
+                {
+                    Destroy(gameObject);
+                }
+            });
+    }
+
+    public void OnMouseD()
+    {
+        OnPressedEvent.Invoke();
+    }
+
+    public override void OnPointerEnter(PointerEventData eventData)
+    {
+        // While items are dragged, hovering an interactible folder makes it the drop target.
+        if (ProjectFileManagerRef.IsDraggingListItem)
+        {
+            if (Interactible)
+            {
+                ApplicationConfig.NewFolderTarget = ThisFolder.FolderIdentifier;
+            }
+        }
+        IsMouseOver = true;
+
+        if (outline)
+        {
+            outline.enabled = true;
+        }
+    }
+
+
+    public override void OnPointerExit(PointerEventData eventData)
+    {
+        if (ProjectFileManagerRef.IsDraggingListItem)
+        {
+            if (Interactible)
+            {
+                Debug.Log("Drop target Is Null");
+                // Leaving clears the target, so a drop outside any folder goes nowhere.
+                ApplicationConfig.NewFolderTarget = "";
+            }
+        }
+        IsMouseOver = false;
+
+        if (outline)
+        {
+            outline.enabled = false;
+        }
+    }
+
+    public override void OnPointerClick(PointerEventData data)
+    {
+        // Pointer ids below -1 are treated as a right click.
+        if (data.pointerId < -1)
+        {
+            OnRightClick();
+            return;
+        }
+
+        // RequiredClicks (2 by default) opens the folder; other counts fall through to selection.
+        if (data.clickCount == RequiredClicks)
+        {
+            OnOpenFolder();
+            return;
+        }
+
+        base.OnPointerClick(data);
+    }
+
+    public void OnOpenFolder()
+    {
+        ProjectFileManagerRef.OpenFolder(ThisFolder);
+        OnPressedEvent.Invoke();
+        GlobalAudioPlayer.Instance.PlaySound("click", this.gameObject);
+    }
+}

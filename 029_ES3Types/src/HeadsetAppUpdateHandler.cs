@@ -1,0 +1,17 @@
+using SimpleFileBrowser;
+using Frontline.Flarephant;
+using SELVEVIK.UI.ButtonsAndFields;
+using MeadowGames.MyMessenger;
+using Microsoft.MixedReality.Toolkit;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Singleton with an optional-existence lifecycle that declares no members of its own.
+/// </summary>
+public class HeadsetAppUpdateHandler : SingletonMonoBehavior<HeadsetAppUpdateHandler>, IOptionalExistenceLifeCycle, ISingletonLifeCycle
+{
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class HighResRequestDataMsg
+{
+    public SupportARMessageType MessageId = SupportARMessageType.HighResFeedSnap;
+}

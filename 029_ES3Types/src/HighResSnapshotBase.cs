@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class HighResSnapshotBase : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

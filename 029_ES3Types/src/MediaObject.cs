@@ -1,0 +1,20 @@
+using Frontline;
+using Frontline.Data;
+using SELVEVIK.RuntimeManagment.VR;
+using RootMotion.FinalIK;
+using UnityEngine;
+using UnityEngine.SocialPlatforms.Impl;
+
+/// <summary>
+/// Carries no behaviour of its own.
+/// </summary>
+public class MediaObject : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Teldazo.ScriptableData.Variables;
+using UnityEngine;
+
+/// <summary>
+/// Asset type for sharing a Resolution value.
+/// </summary>
+[CreateAssetMenu(menuName = "Scriptable Data/Settings/Resolution Variable")]
+public class ScriptableResolutionVariable : ScriptableVariable<Resolution>
+{
+    
+}

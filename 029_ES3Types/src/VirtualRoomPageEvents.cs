@@ -1,0 +1,8 @@
+using System;
+
+public class VirtualRoomPageEvents
+{
+	public Action<string> OnDigitalTwinChosen;
+	public Action OnJoinRoomClicked;
+	public Action OnCreateNewMeeting;
+}

@@ -1,0 +1,16 @@
+namespace SELVEVIK.Data
+{
+    public enum PageGroup
+    {
+        /// <summary>
+        /// −1 marks pages that belong to no group.
+        /// </summary>
+        NoGroup = -1,
+        MainMenu = 0,
+        DigitalTwin = 1,
+    }
+
+    public enum fileTypeEnum { image, video, pdf, three_d, other }
+
+    public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+}

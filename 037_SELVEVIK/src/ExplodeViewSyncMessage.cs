@@ -1,0 +1,25 @@
+using System;
+using SELVEVIK.Data;
+using UnityEngine;
+
+public class ExplodeViewSyncMessage : IPersistentSyncData
+{
+    public Vector3 ExplodeMultiplier { get; set; }
+
+    public static event Action<ExplodeViewSyncMessage> OnExplodeChangedReceived;
+
+    public string EditingSessionId;
+
+    public void OnDataReceived()
+    {
+        OnExplodeChangedReceived?.Invoke(this);
+    }
+
+    public string ImmersiveRoomId { get; set; }
+    public string SceneObjectIdentifier { get; set; }
+    public DateTime LastUpdate { get; set; }
+    public bool IsLocked { get; set; }
+    public bool IsExtracting { get; set; }
+
+    public bool IsDeleted { get; set; }
+}

@@ -1,0 +1,15 @@
+[System.Serializable]
+public enum ProcedureTypeEnum
+{
+    /// <summary>
+    /// Numbers are explicit, with gaps at 4 and 8; keep existing numbers unchanged.
+    /// </summary>
+    REGULAR = 0,
+    MEDIA = 1,
+    THREE_D = 2,
+    Fusion = 3,
+    SITE_PREP = 5,
+    ALVINOR_PATIENT = 6,
+    LINK = 7,
+    VirtualClassRoom = 9
+}

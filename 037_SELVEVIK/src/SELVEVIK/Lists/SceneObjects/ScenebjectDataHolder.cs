@@ -1,0 +1,24 @@
+using System;
+using Com.TheFallenGames.OSA.Core;
+using Com.TheFallenGames.OSA.DataHelpers;
+using Com.TheFallenGames.OSA.ExampleAssets.UIPrettyList.Scripts.Views;
+using Frontline.PagesSystem.ListData;
+using SELVEVIK.Extensions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SELVEVIK.Lists.SceneObjects
+{
+	
+	[Serializable]
+	public class ScenebjectDataHolder : BaseItemViewsHolder
+	{
+        
+		public override void CollectViews()
+		{
+			base.CollectViews();
+			
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace SELVEVIK.Lists
+{
+    /// <summary>
+    /// Name comes first, so an unset sort option reads as Name.
+    /// </summary>
+    public enum SortFilesBy
+    {
+        Name,
+        DateModified,
+        DateCreated
+    }
+}

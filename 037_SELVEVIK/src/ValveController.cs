@@ -1,0 +1,7 @@
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.Animations;
+
+public class ValveController : MonoBehaviour
+{
+}
