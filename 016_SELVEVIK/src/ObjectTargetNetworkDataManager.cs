@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;

@@ -6,7 +6,7 @@ using SELVEVIK.NetworkManagement;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Static;
 using MaterialUI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Asks a signed-in user once per email, for this app session, whether performance data may be

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Teldazo.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Teldazo.ScriptableData.Variables;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Runtime.SearchSettings;

@@ -666,7 +666,7 @@ public class VirtualCamera : MonoBehaviour
     {
         var toCalcBytes = new List<byte>(0);
         toCalcBytes.Add(4);
-        var frameJson = System.Text.Encoding.UTF8.GetBytes(Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(frameInfo));
+        var frameJson = System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(frameInfo));
         toCalcBytes.AddRange(System.BitConverter.GetBytes(frameJson.Length));
 
         toCalcBytes.AddRange(frameJson);

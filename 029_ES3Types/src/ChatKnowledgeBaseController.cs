@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Collections;

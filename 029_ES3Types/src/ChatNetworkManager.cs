@@ -1,5 +1,5 @@
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.NetworkManager;
 using System.Collections.Generic;
 using System;

@@ -12,21 +12,21 @@ using static SELVEVIK.Tools.Functions;
 [System.Serializable]
 public class ChatProjectItemData : ICollapsable
 {
-    [Frontline.Newtonsoft.Json.JsonProperty("ProcedureIdentifier")] public string Identifier { get; set; }
-    [Frontline.Newtonsoft.Json.JsonProperty("ProcedureName")] public string Name;
+    [Newtonsoft.Json.JsonProperty("ProcedureIdentifier")] public string Identifier { get; set; }
+    [Newtonsoft.Json.JsonProperty("ProcedureName")] public string Name;
     public string ProjectRef;
     public string ProjectName;
     public string Workspace;
     public ProcedureTypeEnum? ItemType;
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool CanCollapsed { get; set; }
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool IsCollapsed { get; set; }
-    [Frontline.Newtonsoft.Json.JsonIgnore] public int Indent { get; set; }
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool UseIndentation { get; set; }
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool IsFolder;
+    [Newtonsoft.Json.JsonIgnore] public bool CanCollapsed { get; set; }
+    [Newtonsoft.Json.JsonIgnore] public bool IsCollapsed { get; set; }
+    [Newtonsoft.Json.JsonIgnore] public int Indent { get; set; }
+    [Newtonsoft.Json.JsonIgnore] public bool UseIndentation { get; set; }
+    [Newtonsoft.Json.JsonIgnore] public bool IsFolder;
     /// <summary>
     /// Selection is one static item shared across all lists, compared by reference.
     /// </summary>
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool IsSelected => SelectedItem == this;
+    [Newtonsoft.Json.JsonIgnore] public bool IsSelected => SelectedItem == this;
     public static ChatProjectItemData SelectedItem;
 }
 

@@ -4,7 +4,7 @@ using BestHTTP.SocketIO.Events;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Opens a chat over the shared socket, waits for the server to answer the conversation request,

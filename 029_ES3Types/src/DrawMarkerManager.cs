@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK;
 using UnityEngine;
 

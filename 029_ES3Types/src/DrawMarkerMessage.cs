@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
@@ -11,24 +11,24 @@ public class DrawMarkerMessage
     public int MessageId = 3;
     public SupportARFrameInformation CamFrameInformation;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector2 RayOutPos;
     public int MarkerType;
     public string MarkerId;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector3 MarkerPos;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector3 MarkerEuler;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.ColorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.ColorConverter))]
     public  Color MarkerColor;
 
     /// <summary>
     /// The additive points are the stroke's extra positions, and they start empty rather than null.
     /// </summary>
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public System.Collections.Generic.List<Vector3> MarkerAdditivePoints = new System.Collections.Generic.List<Vector3>();
 
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CI.TaskParallel;
 using FM.LiveSwitch;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
 using UnityEngine;

@@ -8,7 +8,7 @@ using SELVEVIK.Static;
 using SELVEVIK.Tools.Patterns;
 using SELVEVIK.UI.LoadingAnimation;
 using MaterialUI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SFB;
 using Siccity.GLTFUtility;
 using System;

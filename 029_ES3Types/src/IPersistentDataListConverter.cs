@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using BestHTTP.SocketIO;
 using Frontline.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;

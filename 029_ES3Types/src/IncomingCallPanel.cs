@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using D = SELVEVIK.Singleton<RemoteConnectionManager>;
 using MaterialUI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;
@@ -96,7 +96,7 @@ public class IncomingCallPanel : Panel
         {
             // A call for the room this device is already in is dropped. Non-empty data must parse
             // as SupportRoomData.
-            var roomInfo = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<SupportRoomData>(message.data);
+            var roomInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<SupportRoomData>(message.data);
 
             if (D.HasInstance && D.Instance.ActiveCallRoom.RoomIdentifier == roomInfo.RoomIdentifier)
             {

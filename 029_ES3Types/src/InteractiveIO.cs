@@ -1,6 +1,6 @@
 using System;
 using EasyEditor;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 

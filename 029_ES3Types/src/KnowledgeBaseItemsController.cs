@@ -12,7 +12,7 @@ using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using MaterialUI;
 using MultiLanguage;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -70,7 +70,7 @@ public class KnowledgeBaseProjectsController : FrontlineUIController
     {
         try
         {
-            File.WriteText(localProjectsPath, Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(projects));
+            File.WriteText(localProjectsPath, Newtonsoft.Json.JsonConvert.SerializeObject(projects));
         }
         catch (Exception e)
         {
@@ -110,7 +110,7 @@ public class KnowledgeBaseProjectsController : FrontlineUIController
             // null or exception falls through to the empty-list default below.
             try
             {
-                localProjects = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<List<Project>>(json);
+                localProjects = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Project>>(json);
             }
             catch (Exception e)
             {

@@ -1,5 +1,5 @@
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using UnityEngine;
 using Frontline.ScriptableData.Variables;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// A marker message, MessageId 2. Only the fields without JsonIgnore go over the network.
@@ -12,21 +12,21 @@ public class MarkerInfo
     public int MessageId = 2;
     public SupportARFrameInformation CamFrameInformation;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector2 RayOutPos;
     public int MarkerType;
     public string MarkerId;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector3 MarkerPos;
 
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector3 MarkerEuler;
 
     /// <summary>
     /// The colour travels as a Vector3 with no alpha, while MarkerColorRef holds the local Color.
     /// </summary>
-    [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.VectorConverter))]
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.VectorConverter))]
     public Vector3 MarkerColor;
 
 

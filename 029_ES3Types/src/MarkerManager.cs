@@ -4,7 +4,7 @@ using UnityEngine.XR.ARFoundation;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Microsoft.MixedReality.Toolkit;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Microsoft.MixedReality.Toolkit.Debug;
 using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using Microsoft.MixedReality.Toolkit.UI;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using Microsoft.MixedReality.Toolkit.Utilities;

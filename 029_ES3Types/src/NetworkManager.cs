@@ -9,7 +9,7 @@ using BestHTTP;
 using uPromise;
 using SELVEVIK.Runtime.Data;
 using UnityEngine.Networking;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Static;
 using SELVEVIK.Data;
 

@@ -13,7 +13,7 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManagement;
 using SELVEVIK.NetworkManagement.Core;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using TMPro;
 using UnityEngine.UI;

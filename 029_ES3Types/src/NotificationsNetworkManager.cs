@@ -6,7 +6,7 @@ using BestHTTP;
 using UnityEngine;
 using Frontline.NetworkingUnity;
 using SELVEVIK.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using uPromise;
 
 public class NotificationsNetworkManager : MonoBehaviour

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Frontline.ScriptableData;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.XR;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using  Frontline.Data;
 using  UnityEngine;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;

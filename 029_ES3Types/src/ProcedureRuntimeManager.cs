@@ -20,7 +20,7 @@ using Frontline.PagesSystem;
 using SELVEVIK.Popups;
 using UnityEngine.Networking;
 using MaterialUI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using AsyncAwaitUtil;
 using System.Linq;
 using SELVEVIK.Tools;

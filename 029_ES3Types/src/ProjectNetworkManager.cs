@@ -1,7 +1,7 @@
 using BestHTTP;
 using Frontline;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;

@@ -1,5 +1,5 @@
 using SELVEVIK_Battlehub.Dispatcher;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using SELVEVIK.Data;

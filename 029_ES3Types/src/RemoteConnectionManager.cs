@@ -5,7 +5,7 @@ using BestHTTP.SocketIO;
 using FrostweepGames.Plugins.GoogleCloud.SpeechRecognition;
 using FrostweepGames.VoicePro;
 using Frontline.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.Analytics;

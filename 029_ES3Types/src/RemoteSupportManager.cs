@@ -98,7 +98,7 @@ public class RemoteSupportManager : MonoBehaviour
         // active room.
         sm.roomId = UserId;
 
-        EmitMessage("RequestKeyframe", Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(sm));
+        EmitMessage("RequestKeyframe", Newtonsoft.Json.JsonConvert.SerializeObject(sm));
     }
 
     /// <summary>
@@ -159,7 +159,7 @@ public class RemoteSupportManager : MonoBehaviour
             return;
         }
 
-        EmitMessage("OnRoomMessage", Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(sm));
+        EmitMessage("OnRoomMessage", Newtonsoft.Json.JsonConvert.SerializeObject(sm));
     }
 
     public void SendMsg(string msg, string roomId)
@@ -168,7 +168,7 @@ public class RemoteSupportManager : MonoBehaviour
 
         sm.roomId = roomId;
 
-        EmitMessage("OnRoomMessage", Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(sm));
+        EmitMessage("OnRoomMessage", Newtonsoft.Json.JsonConvert.SerializeObject(sm));
     }
 
     public void SendUserLeft()
@@ -183,7 +183,7 @@ public class RemoteSupportManager : MonoBehaviour
 
         // Emitted straight on the socket rather than queued, so it does not wait behind queued
         // messages. It throws if JoinRoom has not yet created m_socketManager.
-        m_socketManager.Socket.Emit("OnUserLeft", Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(sm));
+        m_socketManager.Socket.Emit("OnUserLeft", Newtonsoft.Json.JsonConvert.SerializeObject(sm));
     }
 
     public void SendHearBeat()
@@ -192,7 +192,7 @@ public class RemoteSupportManager : MonoBehaviour
 
         sm.roomId = ActiveRoom;
 
-        var smString = Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(sm);
+        var smString = Newtonsoft.Json.JsonConvert.SerializeObject(sm);
 
         EmitMessage("OnHeartbeat", smString);
     }
@@ -211,7 +211,7 @@ public class RemoteSupportManager : MonoBehaviour
 
         dm.TimeStamp = Time.realtimeSinceStartup;
 
-        byte[] m = System.Text.Encoding.UTF8.GetBytes(Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(dm));
+        byte[] m = System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(dm));
 
         data.AddRange(BitConverter.GetBytes(m.Length));
 
@@ -234,7 +234,7 @@ public class RemoteSupportManager : MonoBehaviour
 
         dm.TimeStamp = Time.realtimeSinceStartup;
 
-        byte[] m = System.Text.Encoding.UTF8.GetBytes(Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(dm));
+        byte[] m = System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(dm));
 
         data.AddRange(BitConverter.GetBytes(m.Length));
 
@@ -284,7 +284,7 @@ public class RemoteSupportManager : MonoBehaviour
 
             byte[] texturebytes = ((byte[])args).Skip(4 + jsonLengthbytes).ToArray();
 
-            FrameInfo msgg = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<FrameInfo>(System.Text.Encoding.UTF8.GetString(jsonString));
+            FrameInfo msgg = Newtonsoft.Json.JsonConvert.DeserializeObject<FrameInfo>(System.Text.Encoding.UTF8.GetString(jsonString));
 
             sk.SenderSocketId = msgg.sid;
 
@@ -329,7 +329,7 @@ public class RemoteSupportManager : MonoBehaviour
 
             byte[] data = ((byte[])args).Skip(4 + jsonLengthbytes).ToArray();
 
-            var dmsg = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<DataMessage>(System.Text.Encoding.UTF8.GetString(jsonString));
+            var dmsg = Newtonsoft.Json.JsonConvert.DeserializeObject<DataMessage>(System.Text.Encoding.UTF8.GetString(jsonString));
 
             // check if sender is me
             if (dmsg.sid == ApplicationConfig.SessionId) { return; }
@@ -597,7 +597,7 @@ public class RemoteSupportManager : MonoBehaviour
 
     public SocketMessage GetSocketMessage(string s)
     {
-        SocketMessage msg2 = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<SocketMessage>(s);
+        SocketMessage msg2 = Newtonsoft.Json.JsonConvert.DeserializeObject<SocketMessage>(s);
 
         return msg2;
     }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using BestHTTP;
 using BestHTTP.SocketIO;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;

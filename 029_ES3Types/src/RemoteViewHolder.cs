@@ -20,7 +20,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Application = UnityEngine.Application;
 using Debug = UnityEngine.Debug;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
 using Frontline.ScriptableData.Utils;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using Frontline.Data.ImmersiveRoom;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData;
 using Lean.Touch;
 using Frontline.ScriptableData.Variables;

@@ -1,6 +1,6 @@
 using Frontline;
 using Frontline.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Modules.Annotation;
 using SELVEVIK.Modules.ImmersiveRoom;
 using SELVEVIK.Modules.ImmersiveRoom.CommandsSenders;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK;
 using SELVEVIK.Static;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using uPromise;
 using UnityEngine;
 using BestHTTP;

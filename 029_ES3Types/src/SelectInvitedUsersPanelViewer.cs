@@ -1,7 +1,7 @@
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.CustomParams;
 using Com.TheFallenGames.OSA.DataHelpers;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using Frontline.Utilities.Collections;
 using SELVEVIK.Data.Users;

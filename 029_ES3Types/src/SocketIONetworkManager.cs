@@ -7,7 +7,7 @@ using UnityEngine;
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using PlatformSupport.Collections.ObjectModel;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline;
 
 

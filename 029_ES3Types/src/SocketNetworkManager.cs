@@ -1,6 +1,6 @@
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;

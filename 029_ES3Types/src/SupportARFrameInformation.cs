@@ -1,6 +1,6 @@
 using System;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using SELVEVIK.Commands;
 using UnityEngine;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BestHTTP;
 using Frontline.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;

@@ -7,7 +7,7 @@ using FM.LiveSwitch;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using FrostweepGames.VoicePro;
 using SELVEVIK;
 using SELVEVIK.Tools;

@@ -6,7 +6,7 @@ using SELVEVIK.UI;
 using SELVEVIK.UIData;
 using SELVEVIK.WebData;
 using MaterialUI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

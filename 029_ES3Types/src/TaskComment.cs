@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 

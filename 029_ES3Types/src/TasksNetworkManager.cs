@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManager;
@@ -144,7 +144,7 @@ public class TasksNetworkManager : MonoBehaviour
                         // the date string becomes " 0001-12-31".
                         var tasks = JsonConvert.DeserializeObject<List<TaskData>>(res.DataAsText.Replace("0000-12-31", " 0001-12-31"), new JsonSerializerSettings()
                         {
-                            Error = delegate (object sender, Frontline.Newtonsoft.Json.Serialization.ErrorEventArgs args)
+                            Error = delegate (object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
                             {
                                 // Swallowing each error lets one bad entry drop out while the
                                 // remaining tasks still load.
@@ -491,7 +491,7 @@ public class TasksNetworkManager : MonoBehaviour
                         var proceduresToReturn = JsonConvert.DeserializeObject<List<Procedure>>(res.DataAsText,
                             new JsonSerializerSettings
                             {
-                                Error = delegate(object sender, Frontline.Newtonsoft.Json.Serialization.ErrorEventArgs args)
+                                Error = delegate(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
                                 {
                                     // Procedures that fail to deserialize are skipped, so the
                                     // result can be shorter than the list of requested
@@ -735,7 +735,7 @@ public class TasksNetworkManager : MonoBehaviour
                             TaskData taskData = JsonConvert.DeserializeObject<TaskData>(res.DataAsText,
                                 new JsonSerializerSettings
                                 {
-                                    Error = delegate(object sender, Frontline.Newtonsoft.Json.Serialization.ErrorEventArgs args)
+                                    Error = delegate(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
                                     {
                                         Debug.LogError("Lock task json err: " + args.ErrorContext.Error.Message);
                                         args.ErrorContext.Handled = true;

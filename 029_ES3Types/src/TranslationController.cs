@@ -7,7 +7,7 @@ using Frontline.Data;
 using TMPro;
 using SELVEVIK.FunctionalPatterns;
 using Microsoft.CognitiveServices.Speech.Transcription;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;

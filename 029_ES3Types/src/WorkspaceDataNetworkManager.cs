@@ -4,7 +4,7 @@ using BestHTTP;
 using SELVEVIK.NetworkManagement;
 using uPromise;
 
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 public static class WorkspaceDataNetworkManager

@@ -1,5 +1,5 @@
 using System.IO;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 public class AudioClipSerialized

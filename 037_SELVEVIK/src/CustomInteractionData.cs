@@ -10,8 +10,8 @@ public class CustomInteractionData
     public string InteractiveStepID;
     public string ActionName;
     public string InteractionPreviewLink;
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool isActivator;
-    [Frontline.Newtonsoft.Json.JsonIgnore] public bool isReverse;
+    [Newtonsoft.Json.JsonIgnore] public bool isActivator;
+    [Newtonsoft.Json.JsonIgnore] public bool isReverse;
 
     public InteractionBaseData GetData()
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Static;
 using UnityEngine;
-using Extensions = Frontline.Newtonsoft.Json.Extensions;
+using Extensions = Newtonsoft.Json.Extensions;
 
 /// <summary>
 /// Handles requests to custom interactions from the backend.

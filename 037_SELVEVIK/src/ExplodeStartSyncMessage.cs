@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SELVEVIK;
 using SELVEVIK.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 public class ExplodeStartSyncMessage : IPersistentSyncData
 {

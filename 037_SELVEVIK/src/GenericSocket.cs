@@ -1,7 +1,7 @@
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using BestHTTP.SocketIO.Transports;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,7 @@ using FrostweepGames.Plugins.GoogleCloud.TextToSpeech;
 using FrostweepGames.Plugins.GoogleCloud.TextToSpeech.Enumerators;
 using UnityEngine;
 using UnityEngine.Networking;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using uPromise;
 
 /// <summary>

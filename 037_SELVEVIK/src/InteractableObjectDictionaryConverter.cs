@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
-using Frontline.Newtonsoft.Json.Shims;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine.Scripting;
 using UnityEngine.SocialPlatforms;
 using SELVEVIK;
 using SELVEVIK.Tools;

@@ -1,6 +1,6 @@
 using System;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using SELVEVIK;

@@ -58,13 +58,13 @@ public sealed class InteractionCameraDataSegment
     /// <summary>
     /// Целевая позиция камеры
     /// </summary>
-    [Frontline.Newtonsoft.Json.JsonConverter(typeof(SELVEVIK.Runtime.JsonUtils.Vector3Converter))]
+    [Newtonsoft.Json.JsonConverter(typeof(SELVEVIK.Runtime.JsonUtils.Vector3Converter))]
     public Vector3 TargetPosition;
 
     /// <summary>
     /// Целевой поворот камеры
     /// </summary>
-    [Frontline.Newtonsoft.Json.JsonConverter(typeof(SELVEVIK.Runtime.JsonUtils.QuaternionConverter))]
+    [Newtonsoft.Json.JsonConverter(typeof(SELVEVIK.Runtime.JsonUtils.QuaternionConverter))]
     public Quaternion TargetRotation;
 
     /// <summary>

@@ -5,7 +5,7 @@ using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Tools;
 using UnityEngine;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Cysharp.Threading.Tasks;
 using Debug = UnityEngine.Debug;
 using Frontline.ScriptableData.Variables;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;

@@ -1,5 +1,5 @@
 using SELVEVIK.NetworkManagement.Core;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -8,7 +8,7 @@ using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.Profiling;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Common fields sent with every performance report, read from current config when serialized.

@@ -1,6 +1,6 @@
 using Cysharp.Threading.Tasks;
 using Frontline.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.PagesSystem;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;

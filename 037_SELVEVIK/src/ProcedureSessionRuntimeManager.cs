@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using BestHTTP;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;

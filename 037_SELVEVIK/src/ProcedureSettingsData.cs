@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Per-procedure settings; any bool left out of the JSON stays false.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using UnityEngine;
 
 /// <summary>

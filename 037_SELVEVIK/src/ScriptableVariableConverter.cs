@@ -1,8 +1,8 @@
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;
-using Frontline.Newtonsoft.Json.Shims;
+using UnityEngine.Scripting;
 using System;
 using System.Collections.Generic;
 using SELVEVIK;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 [Serializable]

@@ -1,5 +1,5 @@
 using System;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [Serializable]
 public class ThreeDProceduresMod

@@ -4,7 +4,7 @@ using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Runtime.JsonUtils;
-using Teldazo.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Teldazo.ScriptableData;
 using Teldazo.ScriptableData.Events;
 using Teldazo.ScriptableData.Variables;

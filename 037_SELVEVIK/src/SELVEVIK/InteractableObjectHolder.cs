@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Ar.Recordings;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Lists.SceneObjects;

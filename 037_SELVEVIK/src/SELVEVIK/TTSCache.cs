@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using static UnityEngine.Networking.UnityWebRequest;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace SELVEVIK
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Frontline.InventoryV1.Runtime.Drag;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.PagesSystem;
 using Frontline.PagesSystem.Data;
 using Frontline.ScriptableData.Variables;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Runtime.JsonUtils;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace SELVEVIK.Data

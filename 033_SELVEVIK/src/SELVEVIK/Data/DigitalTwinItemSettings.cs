@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace SELVEVIK.Data
 {

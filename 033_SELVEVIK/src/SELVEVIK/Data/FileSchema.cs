@@ -1,7 +1,7 @@
 using System;
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Converters;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace SELVEVIK.Data

@@ -1,5 +1,5 @@
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SELVEVIK.FunctionalPatterns;
 using System;
 using System.Linq;

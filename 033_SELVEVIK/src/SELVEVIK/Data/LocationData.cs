@@ -1,5 +1,5 @@
 using SELVEVIK.Runtime.JsonUtils;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace SELVEVIK.Data

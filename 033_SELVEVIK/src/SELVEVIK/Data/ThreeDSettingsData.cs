@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Siccity.GLTFUtility.Converters;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ using System;
 using static MultiLanguage;
 using UnityEngine;
 using System.Linq;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;
@@ -113,7 +113,7 @@ namespace SELVEVIK.Data
         /// <summary>
         /// Written as the enum name ("two_d", "three_d", "both") rather than its number.
         /// </summary>
-        [JsonConverter(typeof(Frontline.Newtonsoft.Json.Converters.StringEnumConverter))]
+        [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
         public RunProcedureInEnum AllowRun = RunProcedureInEnum.two_d;
 
 

@@ -6,7 +6,7 @@ using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Tools;
 using Managers;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 

@@ -14,7 +14,7 @@ namespace SELVEVIK.Lists
         /// <summary>
         /// Kept out of JSON so the viewer reference is not written with the entry.
         /// </summary>
-        [Frontline.Newtonsoft.Json.JsonIgnore] public PDFViewer MainPdfViewer;
+        [Newtonsoft.Json.JsonIgnore] public PDFViewer MainPdfViewer;
 
         public string Path;
 

@@ -5,7 +5,7 @@ using SELVEVIK.Data;
 using SELVEVIK.FilesManagment;
 using SELVEVIK.NetworkManager;
 using System.IO;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;

@@ -110,7 +110,7 @@ namespace SELVEVIK.Managers
                 // Expiry is a Unix time stamp 30 days ahead in UTC, compared against UtcNow in
                 // Start.
                 PlayerPrefs.SetInt("TokenExpireDate", Functions.DatetimetoUnix(System.DateTime.UtcNow.AddDays(30)));
-                PlayerPrefs.SetString("UserData", Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(ApplicationConfig.ActiveUser));
+                PlayerPrefs.SetString("UserData", Newtonsoft.Json.JsonConvert.SerializeObject(ApplicationConfig.ActiveUser));
             }
         }
 
@@ -173,7 +173,7 @@ namespace SELVEVIK.Managers
                         ApplicationConfig.RuntimeApplicationToken = PlayerPrefs.GetString("Token");
                         // The user data key is only written together with the token, so it is
                         // present whenever a token is.
-                        ApplicationConfig.ActiveUser = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<AppUser>(PlayerPrefs.GetString("UserData"));
+                        ApplicationConfig.ActiveUser = Newtonsoft.Json.JsonConvert.DeserializeObject<AppUser>(PlayerPrefs.GetString("UserData"));
                         OnUserLogin.Invoke();
                     }
                     else

@@ -7,7 +7,7 @@ using SELVEVIK.Managers.Panels;
 using SELVEVIK.Static;
 using SELVEVIK.Lists;
 using SELVEVIK.Tools;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Linq;
 using System;
 using Vectrosity;

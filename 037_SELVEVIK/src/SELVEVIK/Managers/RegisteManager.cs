@@ -2,7 +2,7 @@ using SELVEVIK.Data.Users;
 using UnityEngine;
 using UnityEngine.UI;
 using SELVEVIK.NetworkManager;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using SELVEVIK.Data;
 using SELVEVIK.Managers.Popups;

@@ -2,7 +2,7 @@ using EasyEditor;
 using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;
 using System;

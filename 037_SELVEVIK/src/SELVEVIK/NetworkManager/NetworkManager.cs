@@ -1,5 +1,5 @@
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.NetworkManagement.Core;

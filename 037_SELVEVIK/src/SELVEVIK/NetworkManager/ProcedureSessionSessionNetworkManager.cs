@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Static;
 using uPromise;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Lists;

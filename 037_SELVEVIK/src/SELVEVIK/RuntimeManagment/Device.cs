@@ -370,7 +370,7 @@ namespace SELVEVIK.RuntimeManagment
             /// <summary>
             /// Runtime-only offset, kept out of both Unity and JSON serialization.
             /// </summary>
-            [Teldazo.Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnoreAttribute]
             [System.NonSerialized] public Vector3 offsetFromMainModel;
         }
     }

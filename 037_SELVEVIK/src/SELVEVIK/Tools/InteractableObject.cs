@@ -18,7 +18,7 @@ using System.Linq;
 using System.Text;
 using Cysharp.Threading.Tasks;
 using Frontline.ScriptableData;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

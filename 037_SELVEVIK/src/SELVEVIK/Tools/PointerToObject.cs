@@ -1,5 +1,5 @@
 using Frontline;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using Frontline.ScriptableData;

@@ -1,5 +1,5 @@
-using Frontline.Newtonsoft.Json;
-using Frontline.Newtonsoft.Json.Serialization;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 using BestHTTP;
 using BestHTTP.SocketIO;

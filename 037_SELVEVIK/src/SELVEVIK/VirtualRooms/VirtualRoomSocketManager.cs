@@ -137,7 +137,7 @@ namespace SELVEVIK.VirtualRooms
             {
                 return;
             }
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualSocketData>(args[0].ToString()); //parse deserialize incoming data
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualSocketData>(args[0].ToString()); //parse deserialize incoming data
             if (sockId == data.senderId) //ignore self messages
             {
                 return;
@@ -251,7 +251,7 @@ namespace SELVEVIK.VirtualRooms
                 {OPERATION_ACTION , OnOperationAction },
                 {CUSTOM_BTN_ACTION ,OnCustomBtnAction },
                 {STATIC_ACTION , OnStaticAction },
-                {Talking , (arg)=> {var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualSocketData>(arg.ToString()); vroomMan.OnUserTalking(data.senderId); } },
+                {Talking , (arg)=> {var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualSocketData>(arg.ToString()); vroomMan.OnUserTalking(data.senderId); } },
                 {PROCEDURE_SELECTED , OnProcedureSelected },
                 { END_PROCEDURE , OnProcedureEnd },
                 { VIRTUAL_ROOM_STATE , OnVirtualRoomState },
@@ -357,13 +357,13 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnExtractedObjectMoved(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
             vroomMan.OnObjectChangedServer(data.objectId, data.newTransform); //handle changes in vroom 
         }
 
         private void OnExtractedObjectResetPosition(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
             vroomMan.OnObjectResetServer(data.objectId); //handle changes in vroom 
         }
 
@@ -409,7 +409,7 @@ namespace SELVEVIK.VirtualRooms
         /// <param name="arg"></param>
         public void OnUserChanged(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualUserChangeData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualUserChangeData>(arg.ToString());
             vroomMan.OnUserChangeServer(data.senderId, data.cameraTransform, data.pointToTransform, data.leftHandTransform, data.rightHandTransform, data.isRightHandPointing, data.isLeftHandPointing);
         }
 
@@ -420,7 +420,7 @@ namespace SELVEVIK.VirtualRooms
         public void OnNewUser(object arg)
         {
 
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirutaluserNewData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirutaluserNewData>(arg.ToString());
             if (vroomMan.OnNewUser(data.senderId,
                                 data.userId,
                                 data.userName,
@@ -462,7 +462,7 @@ namespace SELVEVIK.VirtualRooms
         }
         public void OnGeneralMessageReceived(object arg)
         {
-            var jObject = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<Frontline.Newtonsoft.Json.Linq.JObject>(arg.ToString());
+            var jObject = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JObject>(arg.ToString());
             var type = Type.GetType(jObject["CommandType"].ToString());
             if (type == null || !typeof(GeneralVirtualRoomMessage).IsAssignableFrom(type))
             {
@@ -506,7 +506,7 @@ namespace SELVEVIK.VirtualRooms
 
         public void OnFollowRequest(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<FollowRequestData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<FollowRequestData>(arg.ToString());
             vroomMan.OnFollowRequest(data.senderId, data.follow, false);
         }
 
@@ -528,7 +528,7 @@ namespace SELVEVIK.VirtualRooms
 
         public void OnCrossSectionChanged(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<CrossSectionChangeData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<CrossSectionChangeData>(arg.ToString());
             vroomMan.OnCrossSectionChangedServer(data.boundBoxTransform, data.activated, data.dragging);
         }
 
@@ -541,7 +541,7 @@ namespace SELVEVIK.VirtualRooms
 
         public void OnPermissionUpdate(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualUserPermissionChangeData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualUserPermissionChangeData>(arg.ToString());
             vroomMan.SetPermissions(data.permissions);
         }
 
@@ -557,7 +557,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedHighlight(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<HightlightChangeData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<HightlightChangeData>(arg.ToString());
             vroomMan.OnHighlightChangedServer(data.objectId, data.color.getColor(), data.options, data.isHightlight);
             SendSocket(RECEIVED_HIGHLIGHT, null);
         }
@@ -591,7 +591,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedMetaDataPanelState(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<MetaDataPanelData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<MetaDataPanelData>(args.ToString());
             vroomMan.OnReceivedMetaDataPanelServer(data.objectsWitMetaData, data.isPanelOpen);
         }
         public void SendXrayPartsLocal(List<string> guids, bool xrayOn)
@@ -604,7 +604,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedXrayParts(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<XrayObjectItemData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<XrayObjectItemData>(args.ToString());
             vroomMan.OnXRayPartServer(data.objects, data.xray);
             SendSocket(RECEIVED_XRAY, null);
 
@@ -640,31 +640,31 @@ namespace SELVEVIK.VirtualRooms
         }
         private void OnRemoteSocketDisconnected(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ExtractedToolTransformData>(arg.ToString());
             vroomMan.onRemoteSocketDisconnected(data.senderId);
         }
 
         private void OnMeasure(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<MeasureData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<MeasureData>(arg.ToString());
             vroomMan.OnMeasureServer(data.startPoint, data.endPoint, data.isStartSet, data.isEndSet);
         }
 
         private void OnOperationAction(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<OperationActionData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<OperationActionData>(arg.ToString());
             vroomMan.OnOperationActionServer(data.operationID, data.operationState, data.interactionModuleName);
         }
 
         private void OnCustomBtnAction(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<CustomBtnData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomBtnData>(arg.ToString());
             vroomMan.OnCustomBtnServer(data.deviceId, data.customBtnId, data.state);
         }
 
         private void OnStaticAction(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<StaticActionData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<StaticActionData>(arg.ToString());
             vroomMan.OnstaticActionServer(data.deviceId, data.actionType, data.state);
         }
 
@@ -680,7 +680,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnMainObjChanged(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<MainObjChangeData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<MainObjChangeData>(arg.ToString());
             vroomMan.OnMainObjChangedServer(data.transform);
         }
 
@@ -693,7 +693,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnSetHost(object arg)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<HostData>(arg.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<HostData>(arg.ToString());
             vroomMan.ProcedureSynchronizer.OnSetHost(data.userId);
             vroomMan.OnHostChange(data.userId, data.isTemp, data.originalHost);
         }
@@ -731,7 +731,7 @@ namespace SELVEVIK.VirtualRooms
                 data.roomId = this.roomId;
                 data.senderId = sockId;
                 data.EventType = messageType;
-                string eventString = Frontline.Newtonsoft.Json.JsonConvert.SerializeObject(data);
+                string eventString = Newtonsoft.Json.JsonConvert.SerializeObject(data);
                 socketManager.Socket.Emit(this.eventName, new object[] { eventString });
             }
             else
@@ -832,7 +832,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnProcedureSelected(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<SelectedProcedureData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<SelectedProcedureData>(args.ToString());
             vroomMan.ProcedureSynchronizer.ReloadProcedure(data.ProcedureIdentifier, data.mode);
         }
 
@@ -853,7 +853,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnVirtualRoomState(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomStateData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomStateData>(args.ToString());
             vroomMan.ProcedureSynchronizer.OnVirtualRoomData(data);
         }
 
@@ -865,7 +865,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnProcedureCameraAttachedStateChanged(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ProcedureCamraAttachStateData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ProcedureCamraAttachStateData>(args.ToString());
             vroomMan.ProcedureSynchronizer.OnHostToggleProcedureCamera(data.IsAttached);
         }
 
@@ -876,7 +876,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnPauseStateChanged(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ProcedurePauseStateData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ProcedurePauseStateData>(args.ToString());
             vroomMan.ProcedureSynchronizer.OnPauseState(data.IsPaused);
         }
 
@@ -887,7 +887,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnVideoData(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomStateData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomStateData>(args.ToString());
             vroomMan.ProcedureSynchronizer.OnVideoData(data.MediaState.IsVideoPlaying, data.MediaState.IsVideoMute, data.MediaState.VideoSliderDelta);
         }
 
@@ -897,7 +897,7 @@ namespace SELVEVIK.VirtualRooms
         }
         private void OnProjectData(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<ProjectData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<ProjectData>(args.ToString());
             vroomMan.ProcedureSynchronizer.LoadProjectData(data);
         }
 
@@ -908,7 +908,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnPartsCatalogListChanged(object args)
         {
-            var partsCatalogData = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<PartsCatalogChangedData>(args.ToString());
+            var partsCatalogData = Newtonsoft.Json.JsonConvert.DeserializeObject<PartsCatalogChangedData>(args.ToString());
             PartsCatalogLists.SetActiveList(!partsCatalogData.IsCAD, UIData.Instance.SceneData.MainModel, SELVEVIK.Lists.SceneObjects.SceneObjectsListManager.Instance.SceneObjectsLoader, null);
         }
 
@@ -920,7 +920,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnInputImage(object args)
         {
-            var imageData = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<InputImageData>(args.ToString());
+            var imageData = Newtonsoft.Json.JsonConvert.DeserializeObject<InputImageData>(args.ToString());
             var texture = new Texture2D(2, 2);
             texture.LoadImage(imageData.Sprite);
             var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
@@ -929,7 +929,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedIsolate(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<IsolateData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<IsolateData>(args.ToString());
             if (data.isIsolated)
             {
                 vroomMan.OnReceivedIsolateServer(data.guids);
@@ -949,7 +949,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnInitData(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomInitData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<VirtualRoomInitData>(args.ToString());
             vroomMan.ProcedureSynchronizer.OnInitData(data);
         }
 
@@ -967,7 +967,7 @@ namespace SELVEVIK.VirtualRooms
                 return;
             }
 
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<CustomInteractionsData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomInteractionsData>(args.ToString());
             if (data == null)
             {
                 return;
@@ -978,7 +978,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnSparePartsOnly(object args)
         {
-            var data = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<SparePartsOnlyData>(args.ToString());
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<SparePartsOnlyData>(args.ToString());
             vroomMan.OnSparePartsOnly(data);
         }
 
@@ -993,7 +993,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedDoURCommand(object args)
         {
-            var urDigitalTwinSocketData = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<URCommandSocketData>(args.ToString());
+            var urDigitalTwinSocketData = Newtonsoft.Json.JsonConvert.DeserializeObject<URCommandSocketData>(args.ToString());
             if (urDigitalTwinSocketData.IsDo)
                 DigitalTwinUndoRedoController.OnReceivedDo(urDigitalTwinSocketData.URCommandType, urDigitalTwinSocketData.URCommandObjectData);
             else
@@ -1007,7 +1007,7 @@ namespace SELVEVIK.VirtualRooms
 
         private void OnReceivedURCommandBuffer(object args)
         {
-            var urBuffer = Frontline.Newtonsoft.Json.JsonConvert.DeserializeObject<URCommandBufferSocketData>(args.ToString());
+            var urBuffer = Newtonsoft.Json.JsonConvert.DeserializeObject<URCommandBufferSocketData>(args.ToString());
             DigitalTwinUndoRedoController.OnURCommandBuffer(urBuffer);
         }
     }

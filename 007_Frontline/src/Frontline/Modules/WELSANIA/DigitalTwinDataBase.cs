@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;

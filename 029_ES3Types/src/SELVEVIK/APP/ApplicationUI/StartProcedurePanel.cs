@@ -18,7 +18,7 @@ namespace SELVEVIK.APP.ApplicationUI
     using UnityEngine;
     using UnityEngine.UI;
 
-    using Frontline.Newtonsoft.Json;
+    using Newtonsoft.Json;
     
     /// <summary>
     /// Start screen for a CLASSIC procedure: shows 2D/3D buttons per the procedure's AllowRun,

@@ -1,4 +1,4 @@
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Runtime.JsonUtils;
 using System;
 using UnityEngine;

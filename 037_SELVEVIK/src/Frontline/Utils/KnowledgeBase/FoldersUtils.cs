@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Lists;
 using SELVEVIK.Static;

@@ -10,7 +10,7 @@ using Frontline.ScriptableData;
 using SFB;
 using UnityEngine;
 using URCommand;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.IO;
 using SELVEVIK.RuntimeManagment.Client;
 using SELVEVIK_Battlehub.RTHandles;

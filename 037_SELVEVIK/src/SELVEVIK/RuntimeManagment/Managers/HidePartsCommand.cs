@@ -5,7 +5,7 @@ using UnityEngine;
 using Microsoft.MixedReality.Toolkit.UI;
 using System.Collections.Generic;
 using SELVEVIK.Tools;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 
 namespace SELVEVIK.RuntimeManagment.Managers

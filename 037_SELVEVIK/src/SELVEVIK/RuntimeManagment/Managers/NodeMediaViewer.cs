@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BestHTTP;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using SELVEVIK.ExtensionFuncs;
 using Frontline.PagesSystem;
 using Frontline.ScriptableData.Events;

@@ -66,9 +66,9 @@ namespace SELVEVIK.RuntimeManagment.Managers
     /// </summary>
     public class RecordTransformsData
     {
-        [Frontline.Newtonsoft.Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public Action onRedo;
-        [Frontline.Newtonsoft.Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public Action onUndo;
         public List<RecordTransformStateDataFrame> previousTransforms;
         public List<RecordTransformStateDataFrame> currentTransforms;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Lists.Buttons;

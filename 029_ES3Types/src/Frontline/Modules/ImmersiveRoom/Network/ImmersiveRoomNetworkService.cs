@@ -7,7 +7,7 @@ using SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomServerModels;
 using Frontline.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using uPromise;
 using UnityEngine;
 using SELVEVIK.Data.Users;

@@ -1,6 +1,6 @@
 using System;
 using SELVEVIK.Data;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using uPromise;
 using UnityEngine;
 

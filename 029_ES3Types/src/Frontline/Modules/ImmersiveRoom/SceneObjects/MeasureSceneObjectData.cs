@@ -5,7 +5,7 @@ using Frontline.ScriptableData.Variables;
 using Frontline.XR.Video;
 using SELVEVIK.Data;
 using SELVEVIK.Runtime.JsonUtils;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Frontline.Modules.ImmersiveRoom.SceneObjects

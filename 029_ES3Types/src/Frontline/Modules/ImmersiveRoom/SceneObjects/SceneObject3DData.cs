@@ -1,5 +1,5 @@
 using Frontline.Data.ImmersiveRoom;
-using Frontline.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 using Sirenix.OdinInspector;
 

@@ -1,0 +1,146 @@
+#!/usr/bin/env python3
+"""Settles LeftOut.props: the first-commit files that do not compile yet, left out of Frontline.csproj.
+
+    python3 leftout.py                 build, leave out the files with errors, build again, until green
+    python3 leftout.py --try F [F...]  take these files (or folders) off the list first, then settle
+    python3 leftout.py --fresh         start from an empty list (every file in), then settle
+
+Each file is grouped under the first thing its first error misses. The README's section between
+the LEFT-OUT markers is rewritten from the list. Errors in files that are not of the first commit
+(stand-ins, added classes, the start) stop the script: those must compile.
+"""
+import collections, os, re, subprocess, sys
+
+ROOT = os.path.dirname(os.path.abspath(__file__))
+PROPS = os.path.join(ROOT, 'LeftOut.props')
+README = os.path.join(ROOT, 'README.md')
+ERROR = re.compile(r'^(?P<file>[^(\n]+?)\((?P<line>\d+),(?P<col>\d+)\): error (?P<code>CS\d+): (?P<msg>.*?)(?: \[[^\]]*\])?$')
+ENTRY = re.compile(r'<Compile Remove="([^"]+)" />')
+GROUP = re.compile(r'<!-- (.*) -->')
+
+
+def first_commit_files():
+    git = lambda *a: subprocess.run(('git',) + a, cwd=ROOT, capture_output=True, text=True, check=True).stdout
+    first = git('rev-list', '--max-parents=0', 'HEAD').split()[-1]
+    return {p for p in git('ls-tree', '-r', '--name-only', first).splitlines() if p.endswith('.cs')}
+
+
+def load():
+    """Returns {file: reason} from LeftOut.props."""
+    left = {}
+    reason = ''
+    if os.path.exists(PROPS):
+        for line in open(PROPS, encoding='utf-8'):
+            g = GROUP.search(line)
+            if g and 'Compile Remove' not in line:
+                reason = g.group(1)
+            m = ENTRY.search(line)
+            if m:
+                left[m.group(1)] = reason
+    return left
+
+
+def esc(text):
+    return text.replace('--', '- -').replace('&', '&amp;').replace('<', '&lt;').replace('>', '&gt;').replace('"', '&quot;')
+
+
+def unesc(text):
+    return text.replace('&quot;', '"').replace('&gt;', '>').replace('&lt;', '<').replace('&amp;', '&')
+
+
+def save(left):
+    groups = collections.defaultdict(list)
+    for f, r in left.items():
+        groups[r].append(f)
+    out = ['<Project>',
+           '  <!-- First-commit files that do not compile yet, left out of the build by name and grouped by',
+           '       the first thing each one misses. Settled by leftout.py; the list only shrinks. -->',
+           '  <ItemGroup>']
+    for r in sorted(groups, key=lambda r: (-len(groups[r]), r)):
+        out.append(f'    <!-- {esc(r)} -->')
+        out += [f'    <Compile Remove="{f}" />' for f in sorted(groups[r])]
+    out += ['  </ItemGroup>', '</Project>', '']
+    open(PROPS, 'w', encoding='utf-8').write('\n'.join(out))
+    write_readme(groups)
+
+
+def write_readme(groups):
+    if not os.path.exists(README):
+        return
+    text = open(README, encoding='utf-8').read()
+    start, end = '<!-- LEFT-OUT START -->', '<!-- LEFT-OUT END -->'
+    if start not in text or end not in text:
+        return
+    total = sum(len(v) for v in groups.values())
+    lines = [start, '', f'{total} files are left out, in {len(groups)} groups (why: the first thing each misses).', '']
+    for r in sorted(groups, key=lambda r: (-len(groups[r]), r)):
+        names = ', '.join(f.split('/src/', 1)[0][:3] + ':' + f.rsplit('/', 1)[-1][:-3] for f in sorted(groups[r]))
+        lines.append(f'- {unesc(r)} ({len(groups[r])}): {names}')
+    lines += ['', end]
+    head, rest = text.split(start, 1)
+    tail = rest.split(end, 1)[1]
+    open(README, 'w', encoding='utf-8').write(head + '\n'.join(lines) + tail)
+
+
+def reason(code, msg):
+    q = re.findall(r"'([^']+)'", msg)
+    if code in ('CS0246', 'CS0103') and q:
+        return f'needs {q[0]}'
+    if code == 'CS0234' and len(q) >= 2:
+        return f'needs {q[1]}.{q[0]}'
+    if code in ('CS1061', 'CS0117') and len(q) >= 2:
+        return f'needs {q[0]}.{q[1]}'
+    return f'{code}: {msg[:110]}'
+
+
+def build():
+    proc = subprocess.run(['dotnet', 'build', os.path.join(ROOT, 'Frontline.csproj'), '-nologo', '-v:q',
+                           '-clp:NoSummary;ErrorsOnly', '-p:WarningLevel=0'],
+                          cwd=ROOT, capture_output=True, text=True)
+    errors = collections.OrderedDict()
+    loose = []
+    for line in proc.stdout.splitlines() + proc.stderr.splitlines():
+        m = ERROR.match(line.strip())
+        if m:
+            path = os.path.relpath(os.path.join(ROOT, m.group('file')), ROOT).replace(os.sep, '/')
+            errors.setdefault(path, (m.group('code'), m.group('msg'), m.group('line')))
+        elif ': error ' in line:
+            loose.append(line.strip())
+    return proc.returncode, errors, loose
+
+
+def main(args):
+    first = first_commit_files()
+    left = {} if '--fresh' in args else load()
+    if '--try' in args:
+        for t in args[args.index('--try') + 1:]:
+            t = t.rstrip('/')
+            for f in list(left):
+                if f == t or f.startswith(t + '/'):
+                    del left[f]
+    save(left)
+    rounds = 0
+    while True:
+        rounds += 1
+        rc, errors, loose = build()
+        if rc == 0:
+            break
+        ours = {f: e for f, e in errors.items() if f not in first}
+        if ours or (not errors and loose):
+            for f, (code, msg, line) in ours.items():
+                print(f'{f}({line}): {code}: {msg}')
+            for l in loose[:20]:
+                print(l)
+            print('errors outside the first-commit files: fix these, then run again')
+            return 1
+        for f, (code, msg, _) in errors.items():
+            left[f] = reason(code, msg)
+        save(left)
+        print(f'round {rounds}: {len(errors)} files left out, {len(left)} in all', flush=True)
+    save(left)
+    print(f'green: {len(left)} first-commit files left out, {len(first) - len(left)} built')
+    return 0
+
+
+if __name__ == '__main__':
+    sys.exit(main(sys.argv[1:]))
