@@ -85,13 +85,16 @@ namespace UnityEngine
         /// <summary>Rotation by z degrees around z, then x around x, then y around y.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {
-            float hx = x * Mathf.Deg2Rad * 0.5f;
-            float hy = y * Mathf.Deg2Rad * 0.5f;
-            float hz = z * Mathf.Deg2Rad * 0.5f;
-            Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
-            Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
-            Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
-            return qy * qx * qz;
+            const double halfToRadians = Math.PI / 360.0;
+            double sx = Math.Sin(x * halfToRadians), cx = Math.Cos(x * halfToRadians);
+            double sy = Math.Sin(y * halfToRadians), cy = Math.Cos(y * halfToRadians);
+            double sz = Math.Sin(z * halfToRadians), cz = Math.Cos(z * halfToRadians);
+            // qy * qx * qz written out.
+            return new Quaternion(
+                (float)(cy * sx * cz + sy * cx * sz),
+                (float)(sy * cx * cz - cy * sx * sz),
+                (float)(cy * cx * sz - sy * sx * cz),
+                (float)(cy * cx * cz + sy * sx * sz));
         }
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
@@ -299,51 +302,54 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        private static Vector3 ToEulerAngles(Quaternion q)
+        private static Vector3 ToEulerAngles(Quaternion rotation)
         {
-            q = Normalize(q);
-            // Rotation matrix entries that the z-x-y order reads its angles from.
-            float m01 = 2f * (q.x * q.y - q.w * q.z);
-            float m02 = 2f * (q.x * q.z + q.w * q.y);
-            float m10 = 2f * (q.x * q.y + q.w * q.z);
-            float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-            float m12 = 2f * (q.y * q.z - q.w * q.x);
-            float m20 = 2f * (q.x * q.z - q.w * q.y);
-            float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-            float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-
-            float sx = Mathf.Clamp(-m12, -1f, 1f);
-            float ex = (float)Math.Asin(sx);
-            float ey;
-            float ez;
-            if (Math.Abs(sx) < 0.9999f)
+            double n = Math.Sqrt((double)rotation.x * rotation.x + (double)rotation.y * rotation.y
+                + (double)rotation.z * rotation.z + (double)rotation.w * rotation.w);
+            if (n < 1e-30)
             {
-                ey = (float)Math.Atan2(m02, m22);
-                ez = (float)Math.Atan2(m10, m11);
+                return Vector3.zero;
+            }
+            double x = rotation.x / n, y = rotation.y / n, z = rotation.z / n, w = rotation.w / n;
+            // Rotation matrix entries that the z-x-y order reads its angles from.
+            double m00 = 1.0 - 2.0 * (y * y + z * z);
+            double m02 = 2.0 * (x * z + w * y);
+            double m10 = 2.0 * (x * y + w * z);
+            double m11 = 1.0 - 2.0 * (x * x + z * z);
+            double m12 = 2.0 * (y * z - w * x);
+            double m20 = 2.0 * (x * z - w * y);
+            double m22 = 1.0 - 2.0 * (x * x + y * y);
+
+            // cos(x) from the entries that hold it, so that x stays exact near +-90 degrees.
+            double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+            double ex = Math.Atan2(-m12, cx);
+            double ey;
+            double ez;
+            if (cx > 1e-9)
+            {
+                ey = Math.Atan2(m02, m22);
+                ez = Math.Atan2(m10, m11);
             }
             else
             {
                 // Looking straight up or down: y and z turn about the same axis, so z is taken as 0.
-                ey = (float)Math.Atan2(-m20, m00);
-                ez = 0f;
+                ey = Math.Atan2(-m20, m00);
+                ez = 0.0;
             }
-            return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
+            const double toDegrees = 180.0 / Math.PI;
+            return new Vector3(WrapDegrees(ex * toDegrees), WrapDegrees(ey * toDegrees), WrapDegrees(ez * toDegrees));
         }
 
-        private static float WrapDegrees(float angle)
+        private static float WrapDegrees(double angle)
         {
-            angle %= 360f;
-            if (angle < 0f)
+            angle %= 360.0;
+            if (angle < 0.0)
             {
-                angle += 360f;
+                angle += 360.0;
             }
-            if (angle >= 360f)
-            {
-                angle -= 360f;
-            }
-            return angle;
+            float result = (float)angle;
+            return result >= 360f ? 0f : result;
         }
-
         public override bool Equals(object other) => other is Quaternion q && Equals(q);
         public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
