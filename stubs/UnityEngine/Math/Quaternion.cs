@@ -99,7 +99,7 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        /// <summary>Rotation by angle degrees around axis (clockwise looking along the axis).</summary>
+        /// <summary>Rotation by angle degrees around axis: AngleAxis(90, up) turns forward to right.</summary>
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
@@ -267,7 +267,7 @@ namespace UnityEngine
                 point.z + rotation.w * tz + (rotation.x * ty - rotation.y * tx));
         }
 
-        /// <summary>Equal when the rotations are (nearly) the same.</summary>
+        /// <summary>Equal when their dot product is within 1e-6 of 1 (so q and -q, the same rotation, are not equal).</summary>
         public static bool operator ==(Quaternion lhs, Quaternion rhs) => Dot(lhs, rhs) > 1f - kEpsilon;
         public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
 
