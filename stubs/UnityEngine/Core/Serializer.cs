@@ -166,11 +166,13 @@ namespace UnityEngine
 
         private static void CopyFields(object source, object target, Dictionary<object, object> map, int depth)
         {
+            (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (FieldInfo field in SerializedFields(source.GetType()))
             {
                 object value = field.GetValue(source);
                 field.SetValue(target, IsReference(field) ? CopyReference(value, map, depth) : CopyValue(value, field.FieldType, map, depth));
             }
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         private static object CopyValue(object value, Type type, Dictionary<object, object> map, int depth)
@@ -318,5 +320,16 @@ namespace UnityEngine
         }
 
         #endregion
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>A script that wants a word before the engine writes it and after it reads it (Instantiate does both).</summary>
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+
+        void OnAfterDeserialize();
     }
 }
