@@ -19,6 +19,9 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal Scene m_Scene;
         internal bool m_ActiveSelf = true;
+
+        /// <summary>A prefab asset (Player.AsPrefab): in no scene, never active, its scripts never run.</summary>
+        internal bool m_IsPrefab;
         private string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -70,14 +73,15 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                Transform t = m_Transform;
+                for (; t.m_Parent != null; t = t.m_Parent)
                 {
                     if (!t.gameObject.m_ActiveSelf)
                     {
                         return false;
                     }
                 }
-                return !m_Destroyed;
+                return t.gameObject.m_ActiveSelf && !t.gameObject.m_IsPrefab && !m_Destroyed;
             }
         }
 

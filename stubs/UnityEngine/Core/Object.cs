@@ -177,7 +177,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in GameObject.s_All.ToArray())
                 {
-                    if (!go.m_Destroyed && (includeInactive || go.activeInHierarchy))
+                    if (!go.m_Destroyed && !go.transform.root.gameObject.m_IsPrefab && (includeInactive || go.activeInHierarchy))
                     {
                         yield return go;
                     }
@@ -196,7 +196,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in GameObject.s_All.ToArray())
             {
-                if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy))
+                if (go.m_Destroyed || go.transform.root.gameObject.m_IsPrefab || (!includeInactive && !go.activeInHierarchy))
                 {
                     continue;
                 }

@@ -140,6 +140,21 @@ namespace UnityEngine.StandIn
         /// <summary>Names what a scene holds: SceneManager.LoadScene(name) destroys the old scene's objects and runs this.</summary>
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);
 
+        /// <summary>Makes the root object and its hierarchy a prefab asset, as a scene's serialized fields name
+        /// one: in no scene, never active (its scripts get no messages), left alone by scene loads; Instantiate
+        /// copies it into the active scene. Make it a prefab before adding its scripts.</summary>
+        public static GameObject AsPrefab(GameObject root)
+        {
+            foreach (Component component in root.activeInHierarchy ? root.ActiveHierarchyComponents() : new List<Component>())
+            {
+                Deactivate(component);
+            }
+            root.transform.SetParent(null, false);
+            root.m_IsPrefab = true;
+            root.m_Scene = default;
+            return root;
+        }
+
         /// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause.</summary>
         public static void SendApplicationPause(bool paused) => SendToScripts(m => m.OnApplicationPause, paused);
 
