@@ -18,7 +18,8 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
 
-        private static void Write(object message, LogType type)
+        /// <summary>Also for the player's own messages (a script's exception...).</summary>
+        internal static void Write(object message, LogType type)
         {
             string text = message == null ? "Null" : message.ToString();
             if (type == LogType.Log)
@@ -27,7 +28,7 @@ namespace UnityEngine
             }
             else
             {
-                Console.Error.WriteLine((type == LogType.Warning ? "Warning: " : "Error: ") + text);
+                Console.Error.WriteLine(type + ": " + text);
             }
 
             if (Application.HasLogHandlers && Player.IsMainThread)

@@ -39,6 +39,11 @@ namespace UnityEngine
     {
         private static Resolution display;
 
+        static Screen()
+        {
+            Set(1920, 1080, 96f);
+        }
+
         public static int width { get; private set; }
         public static int height { get; private set; }
         public static float dpi { get; private set; }
