@@ -1,4 +1,5 @@
 using System.Net.NetworkInformation;
+using Ping = System.Net.NetworkInformation.Ping;
 using System.Threading.Tasks;
 using UnityEngine;
 
