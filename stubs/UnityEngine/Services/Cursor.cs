@@ -8,7 +8,7 @@ namespace UnityEngine
         ForceSoftware
     }
 
-    public static class Cursor
+    public static partial class Cursor
     {
         public static bool visible { get; set; } = true;
     }

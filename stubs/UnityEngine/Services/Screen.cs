@@ -35,7 +35,7 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
-    public static class Screen
+    public sealed partial class Screen
     {
         private static Resolution display;
 
