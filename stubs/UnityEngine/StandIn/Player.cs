@@ -459,13 +459,14 @@ namespace UnityEngine.StandIn
 
         #region Log
 
-        internal static void Log(object message) => Console.WriteLine(message);
+        internal static void Log(object message) => Debug.Log(message);
 
-        internal static void LogWarning(string message) => Console.WriteLine(message);
+        internal static void LogWarning(string message) => Debug.LogWarning(message);
 
-        internal static void LogError(string message) => Console.Error.WriteLine(message);
+        internal static void LogError(string message) => Debug.LogError(message);
 
-        internal static void LogException(Exception exception, Object context) => Console.Error.WriteLine(exception);
+        /// <summary>A script's exception, with its type, message and stack, as the engine's console shows it.</summary>
+        internal static void LogException(Exception exception, Object context) => Debug.LogError(exception, context);
 
         #endregion
 
