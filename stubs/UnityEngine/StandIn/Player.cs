@@ -466,7 +466,7 @@ namespace UnityEngine.StandIn
         internal static void LogError(string message) => Debug.LogError(message);
 
         /// <summary>A script's exception, with its type, message and stack, as the engine's console shows it.</summary>
-        internal static void LogException(Exception exception, Object context) => Debug.LogError(exception, context);
+        internal static void LogException(Exception exception, Object context) => Debug.Write(exception, LogType.Exception);
 
         #endregion
 
