@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -22,6 +23,11 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+
+        static Shader()
+        {
+            Player.Resetting += () => s_Shaders.Clear();
+        }
 
         private Shader(string shaderName)
         {

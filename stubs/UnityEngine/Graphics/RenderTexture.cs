@@ -3,6 +3,7 @@
 // the camera's background colour and Graphics.Blit copies into.
 using System.Collections.Generic;
 using UnityEngine.Rendering;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -21,6 +22,15 @@ namespace UnityEngine
     {
         private static readonly List<RenderTexture> s_TemporaryPool = new List<RenderTexture>();
         private bool m_Created;
+
+        static RenderTexture()
+        {
+            Player.Resetting += () =>
+            {
+                active = null;
+                s_TemporaryPool.Clear();
+            };
+        }
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {

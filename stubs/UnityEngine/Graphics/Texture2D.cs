@@ -2,6 +2,7 @@
 // Apply uploads nothing (there is no GPU); the pixels are always readable.
 using System;
 using System.Runtime.InteropServices;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -9,6 +10,11 @@ namespace UnityEngine
     {
         private static Texture2D s_White;
         private static Texture2D s_Black;
+
+        static Texture2D()
+        {
+            Player.Resetting += () => s_White = s_Black = null;
+        }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
@@ -155,8 +161,6 @@ namespace UnityEngine
             format = newFormat;
             return true;
         }
-
-        public bool Resize(int newWidth, int newHeight, TextureFormat newFormat, bool hasMipMap) => Reinitialize(newWidth, newHeight, newFormat, hasMipMap);
 
         /// <summary>Reads the block from the active RenderTexture (the screen, black, when none) into this texture at (destX, destY).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
