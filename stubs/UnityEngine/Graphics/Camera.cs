@@ -24,6 +24,14 @@ namespace UnityEngine
         DeferredShading = 3,
     }
 
+    public enum StereoTargetEyeMask
+    {
+        None = 0,
+        Left = 1,
+        Right = 2,
+        Both = 3,
+    }
+
     public class Camera : Behaviour
     {
         private Matrix4x4? m_Projection;
@@ -41,6 +49,7 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
         public RenderTexture targetTexture { get; set; }
+        public StereoTargetEyeMask stereoTargetEye { get; set; } = StereoTargetEyeMask.Both;
 
         /// <summary>The viewport, normalized (0..1) on the target.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -226,6 +235,7 @@ namespace UnityEngine
             clearFlags = other.clearFlags;
             backgroundColor = other.backgroundColor;
             renderingPath = other.renderingPath;
+            stereoTargetEye = other.stereoTargetEye;
             targetTexture = other.targetTexture;
             rect = other.rect;
             m_Projection = other.m_Projection;
