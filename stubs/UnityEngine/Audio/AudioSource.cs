@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): AudioSource, AudioListener and AudioSettings. Nothing
-// is heard. A source holds its settings and plays on the engine clock: it counts as playing from
-// Play until its clip's length (over its pitch) has passed in Time.time, or for ever while it loops.
+// is heard. A source holds its settings and plays on the engine's unscaled clock (Time.unscaledTime):
+// it counts as playing from Play until its clip's length (over its pitch) has passed, or while it loops.
 using System;
 using UnityEngine.StandIn;
 
@@ -22,7 +22,7 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
 
-        private float Elapsed => (m_Paused ? m_PausedAt : Time.time) - m_StartTime;
+        private float Elapsed => (m_Paused ? m_PausedAt : Time.unscaledTime) - m_StartTime;
 
         private float Duration => clip == null || pitch == 0f ? 0f : clip.length / Math.Abs(pitch);
 
@@ -30,7 +30,7 @@ namespace UnityEngine
         {
             get
             {
-                if (Time.time < m_OneShotEnd)
+                if (Time.unscaledTime < m_OneShotEnd)
                 {
                     return true;
                 }
@@ -53,7 +53,7 @@ namespace UnityEngine
             }
             set
             {
-                float now = m_Paused ? m_PausedAt : Time.time;
+                float now = m_Paused ? m_PausedAt : Time.unscaledTime;
                 m_StartTime = now - value / (pitch == 0f ? 1f : Math.Abs(pitch));
             }
         }
@@ -62,7 +62,7 @@ namespace UnityEngine
         {
             m_Playing = clip != null;
             m_Paused = false;
-            m_StartTime = Time.time;
+            m_StartTime = Time.unscaledTime;
         }
 
         public void Stop()
@@ -77,7 +77,7 @@ namespace UnityEngine
             if (m_Playing && !m_Paused)
             {
                 m_Paused = true;
-                m_PausedAt = Time.time;
+                m_PausedAt = Time.unscaledTime;
             }
         }
 
@@ -86,7 +86,7 @@ namespace UnityEngine
             if (m_Paused)
             {
                 m_Paused = false;
-                m_StartTime += Time.time - m_PausedAt;
+                m_StartTime += Time.unscaledTime - m_PausedAt;
             }
         }
 
@@ -97,7 +97,7 @@ namespace UnityEngine
             {
                 return;
             }
-            m_OneShotEnd = Math.Max(m_OneShotEnd, Time.time + clip.length / (pitch == 0f ? 1f : Math.Abs(pitch)));
+            m_OneShotEnd = Math.Max(m_OneShotEnd, Time.unscaledTime + clip.length / (pitch == 0f ? 1f : Math.Abs(pitch)));
         }
     }
 
