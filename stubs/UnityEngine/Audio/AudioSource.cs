@@ -8,10 +8,16 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
+        // The play state is not copied by Instantiate: a clone starts silent.
+        [NonSerialized]
         private bool m_Playing;
+        [NonSerialized]
         private bool m_Paused;
+        [NonSerialized]
         private float m_StartTime;
+        [NonSerialized]
         private float m_PausedAt;
+        [NonSerialized]
         private float m_OneShotEnd = float.NegativeInfinity;
 
         public AudioClip clip { get; set; }

@@ -165,7 +165,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private readonly List<Vector3> m_Positions = new List<Vector3>();
+        private List<Vector3> m_Positions = new List<Vector3>();
 
         public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
@@ -227,6 +227,9 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         private Mesh m_Mesh;
+
+        /// <summary>Whether m_Mesh is this filter's own copy; a clone makes its own again.</summary>
+        [NonSerialized]
         private bool m_Owned;
 
         public Mesh sharedMesh
