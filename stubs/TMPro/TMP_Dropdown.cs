@@ -50,7 +50,7 @@ namespace TMPro
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        protected GameObject m_Dropdown;
+        [NonSerialized] protected GameObject m_Dropdown;
 
         public RectTransform template { get { return m_Template; } set { m_Template = value; } }
 

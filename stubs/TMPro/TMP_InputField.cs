@@ -82,11 +82,11 @@ namespace TMPro
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private bool m_ReadOnly;
 
-        private bool m_AllowInput;
-        private bool m_WasCanceled;
-        private string m_OriginalText = string.Empty;
-        protected int m_StringPosition;
-        protected int m_StringSelectPosition;
+        [NonSerialized] private bool m_AllowInput;
+        [NonSerialized] private bool m_WasCanceled;
+        [NonSerialized] private string m_OriginalText = string.Empty;
+        [NonSerialized] protected int m_StringPosition;
+        [NonSerialized] protected int m_StringSelectPosition;
 
         public string text
         {

@@ -20,8 +20,8 @@ namespace TMPro
         [SerializeField] protected bool m_isRichText = true;
         [SerializeField] protected bool m_enableWordWrapping = true;
 
-        private TMP_TextInfo m_textInfo;
-        private string m_layoutKey;
+        [NonSerialized] private TMP_TextInfo m_textInfo;
+        [NonSerialized] private string m_layoutKey;
 
         public virtual string text
         {

@@ -17,8 +17,8 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] private int m_DragThreshold = 10;
 
-        private GameObject m_CurrentSelected;
-        private bool m_SelectionGuard;
+        [System.NonSerialized] private GameObject m_CurrentSelected;
+        [System.NonSerialized] private bool m_SelectionGuard;
 
         /// <summary>The first enabled event system.</summary>
         public static EventSystem current => m_EventSystems.Count > 0 ? m_EventSystems[0] : null;

@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems
                 }
                 catch (System.Exception e)
                 {
-                    Debug.LogException(e);
+                    Debug.LogError(e);
                 }
             }
             return handlers.Count > 0;

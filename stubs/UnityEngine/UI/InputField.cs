@@ -49,9 +49,9 @@ namespace UnityEngine.UI
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
 
-        private bool m_AllowInput;
-        protected int m_CaretPosition;
-        protected int m_CaretSelectPosition;
+        [NonSerialized] private bool m_AllowInput;
+        [NonSerialized] protected int m_CaretPosition;
+        [NonSerialized] protected int m_CaretSelectPosition;
 
         public string text
         {

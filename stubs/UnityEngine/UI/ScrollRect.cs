@@ -29,9 +29,9 @@ namespace UnityEngine.UI
         [SerializeField] private Scrollbar m_VerticalScrollbar;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
-        private Vector2 m_PointerStartLocalCursor;
-        private Vector2 m_ContentStartPosition;
-        private bool m_Dragging;
+        [NonSerialized] private Vector2 m_PointerStartLocalCursor;
+        [NonSerialized] private Vector2 m_ContentStartPosition;
+        [NonSerialized] private bool m_Dragging;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 

@@ -73,9 +73,9 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
-        private bool isPointerInside;
-        private bool isPointerDown;
-        private bool hasSelection;
+        [NonSerialized] private bool isPointerInside;
+        [NonSerialized] private bool isPointerDown;
+        [NonSerialized] private bool hasSelection;
 
         public Navigation navigation
         {
