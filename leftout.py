@@ -33,7 +33,7 @@ def load():
         for line in open(PROPS, encoding='utf-8'):
             g = GROUP.search(line)
             if g and 'Compile Remove' not in line:
-                reason = g.group(1)
+                reason = unesc(g.group(1))
             m = ENTRY.search(line)
             if m:
                 left[m.group(1)] = reason
