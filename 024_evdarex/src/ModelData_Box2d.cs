@@ -49,7 +49,7 @@ public class ModelData_Box2d : IDisposable {
   public ModelData_Box2d() : this(EvdaRexCorePINVOKE.new_evdarex_ModelData_Box2d__SWIG_0(), true) {
   }
 
-  public ModelData_Box2d(ModelData_Point2dd theCorner1, ModelData_Point2dd theCorner2) : this(EvdaRexCorePINVOKE.new_evdarex_ModelData_Box2d__SWIG_1(ModelData_Point2dd.getCPtr(theCorner1), ModelData_Point2dd.getCPtr(theCorner2)), true) {
+  public ModelData_Box2d(ModelData_Point2d theCorner1, ModelData_Point2d theCorner2) : this(EvdaRexCorePINVOKE.new_evdarex_ModelData_Box2d__SWIG_1(ModelData_Point2d.getCPtr(theCorner1), ModelData_Point2d.getCPtr(theCorner2)), true) {
     // Native errors are stored as a pending exception instead of unwinding through P/Invoke, and
     // are rethrown here. The wrapper already owns the returned pointer by then, so the finalizer
     // still frees it.
