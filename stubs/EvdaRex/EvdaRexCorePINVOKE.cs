@@ -1,6 +1,7 @@
-// Stand-in for the CAD kernel's native entry points of the kernel core (base, model data, algorithms, model checks): the P/Invoke class of the
-// evdarex wrappers, with no native library behind it. Each entry point is one line over the kernel
-// stand-in's table of native objects (EvdaRexKernel). Its surface follows from the wrappers' call sites.
+// Stand-in for the CAD kernel's native entry points of the kernel core: base, model data, algorithms, model checks.
+// The P/Invoke class of the evdarex wrappers, with no native library behind it. Each entry point is one line over
+// the kernel stand-in's table of native objects (EvdaRexKernel); the surface follows from the
+// wrappers' call sites.
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -10,7 +11,7 @@ using static evdarex.EvdaRexKernel;
 namespace evdarex
 {
     /// <summary>
-    /// The native entry points of the kernel core (base, model data, algorithms, model checks), answered by the kernel stand-in.
+    /// The native entry points of the kernel core: base, model data, algorithms, model checks, answered by the kernel stand-in.
     /// </summary>
     internal static class EvdaRexCorePINVOKE
     {

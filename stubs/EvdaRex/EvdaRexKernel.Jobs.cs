@@ -86,6 +86,13 @@ namespace evdarex
                         theObject["Material"] = Make("ModelData_MaterialObject", "Value", theObject["Material"]);
                     }
                     break;
+                case "ModelData_BRepRepresentation":
+                    if (theObject["Shape"] != null)
+                    {
+                        theObject.List("Shape").Add(theObject["Shape"]);
+                        theObject.Values.Remove("Shape");
+                    }
+                    break;
                 case "ModelData_PolyRepresentation":
                     if (theObject["Node"] != null)
                     {
@@ -163,12 +170,16 @@ namespace evdarex
             return false;
         }
 
+        /// <summary>
+        /// Representation selectors are equal when they are of one kind and select by the same name,
+        /// mask or type.
+        /// </summary>
         internal static bool SelectorEqual(HandleRef theFirst, HandleRef theSecond)
         {
             EvdaRexNativeObject aFirst = Obj(theFirst);
             EvdaRexNativeObject aSecond = Obj(theSecond);
             return aFirst != null && aSecond != null && aFirst.Type == aSecond.Type
-                && new[] { "Name", "Mask", "Type" }.All(k => Text(aFirst[k]) == Text(aSecond[k]) && Equals(To<int>(aFirst[k] is string || aFirst[k] is EvdaRexNativeObject ? null : aFirst[k]), To<int>(aSecond[k] is string || aSecond[k] is EvdaRexNativeObject ? null : aSecond[k])));
+                && Text(aFirst["Name"]) == Text(aSecond["Name"]) && Equals(aFirst["Mask"], aSecond["Mask"]) && Equals(aFirst["Type"], aSecond["Type"]);
         }
 
         #endregion
@@ -291,7 +302,8 @@ namespace evdarex
                 return true;
             }
             EvdaRexDirectorSlot aSlot = FindSlot(aStatus["Checker"] as EvdaRexNativeObject, new[] { "Apply" }, null);
-            return aSlot != null && Invoke(aSlot) is bool && (bool)Invoke(aSlot);
+            object anAnswer = aSlot != null ? Invoke(aSlot) : null;
+            return anAnswer is bool && (bool)anAnswer;
         }
 
         /// <summary>
@@ -1234,9 +1246,9 @@ namespace evdarex
         }
 
         /// <summary>
-        /// A mesh writer: the OpenFOAM writer first asks its boundary condition provider for each
-        /// boundary condition, as the native writer does; then the write fails, the stand-in having
-        /// no mesh writers.
+        /// A mesh writer: the OpenFOAM writer first asks its boundary condition provider to describe
+        /// each boundary condition (1 to the mesh's number of them), as the native writer does; then
+        /// the write fails, the stand-in having no mesh writers.
         /// </summary>
         internal static bool WriteMesh(HandleRef theWriter, HandleRef theMesh, HandleRef theFileName)
         {
@@ -1249,9 +1261,10 @@ namespace evdarex
                 for (int i = 1; i <= aCount; i++)
                 {
                     EvdaRexDirectorSlot aSlot = FindSlot(aProvider, new[] { "BCDescription" }, null);
-                    if (aSlot != null)
+                    EvdaRexNativeObject aDescription = Make("ModelData_StringPairList");
+                    if (aSlot != null && Invoke(aSlot, i, aDescription) is bool && aDescription.List("Item").Count > 0)
                     {
-                        Invoke(aSlot, i, aMesh["BCName" + i] as string ?? string.Empty);
+                        aMesh["BCDescription" + i] = aDescription;
                     }
                 }
             }

@@ -167,6 +167,15 @@ namespace evdarex
             return theTypes.GetOrAdd(theName, n => typeof(EvdaRexKernel).Assembly.GetType("evdarex." + n.Replace('.', '+')));
         }
 
+        /// <summary>
+        /// Whether the wrapper class is a director, one whose overrides the kernel calls back.
+        /// </summary>
+        internal static bool IsDirector(string theType)
+        {
+            Type aType = ClrType(theType);
+            return aType != null && aType.GetMethod("SwigDirectorConnect", BindingFlags.Instance | BindingFlags.NonPublic) != null;
+        }
+
         internal static bool IsA(EvdaRexNativeObject theObject, string theType)
         {
             if (theObject == null)
@@ -225,8 +234,9 @@ namespace evdarex
         }
 
         /// <summary>
-        /// The copy constructor: a value is copied, a shared object (a model element, a status) is
-        /// the same object under a new handle.
+        /// The copy constructor: a value or a director (an observer, a visitor, an appender, whose
+        /// callbacks are its own) is copied, a shared object (a model element, a status) is the same
+        /// object under a new handle.
         /// </summary>
         internal static IntPtr Copy(HandleRef theOther, string theType)
         {
@@ -235,8 +245,8 @@ namespace evdarex
             {
                 return New(theType);
             }
-            IntPtr aHandle = Ref(IsValue(anOther.Type) ? anOther.Clone() : anOther);
-            return aHandle;
+            bool aCopied = IsValue(anOther.Type) || anOther.Slots != null || IsDirector(anOther.Type);
+            return Ref(aCopied ? anOther.Clone() : anOther);
         }
 
         internal static void Delete(HandleRef theHandle)

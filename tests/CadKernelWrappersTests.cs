@@ -1,0 +1,378 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using evdarex;
+using Xunit;
+
+/// <summary>
+/// The evdarex wrappers of the parts 012, 024, 026, 027, 034 and 036, each job run through the
+/// wrappers on the CAD kernel's stand-in, the test doing what the host program does.
+/// </summary>
+public class CadKernelWrappersTests
+{
+    #region Helpers the host writes
+
+    private sealed class RecordingAppender : Base_LoggerAppender
+    {
+        public readonly List<string> Messages = new List<string>();
+
+        public override void Append(string theMessage)
+        {
+            Messages.Add(theMessage);
+        }
+    }
+
+    private sealed class RecordingObserver : Base_ProgressStatus.Observer
+    {
+        public readonly List<float> Values = new List<float>();
+        public int CancelCount;
+
+        public override void ChangedValue(Base_ProgressStatus theStatus)
+        {
+            Values.Add(theStatus.Value());
+        }
+
+        public override void Completed(Base_ProgressStatus theStatus)
+        {
+        }
+
+        public override void Canceled(Base_ProgressStatus theStatus)
+        {
+            CancelCount++;
+        }
+    }
+
+    private sealed class AlwaysCanceled : Base_ProgressStatus.CancellationChecker
+    {
+        public override bool Apply()
+        {
+            return true;
+        }
+    }
+
+    private sealed class RecordingElementVisitor : ModelData_Model.ElementVisitor
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        public override void Apply(ModelData_Part thePart)
+        {
+            Calls.Add("part " + thePart.Name());
+        }
+
+        public override bool VisitEnter(ModelData_Assembly theAssembly)
+        {
+            Calls.Add("enter " + theAssembly.Name());
+            return true;
+        }
+
+        public override void VisitLeave(ModelData_Assembly theAssembly)
+        {
+            Calls.Add("leave " + theAssembly.Name());
+        }
+
+        public override bool VisitEnter(ModelData_Instance theInstance)
+        {
+            Calls.Add("enter instance " + theInstance.Name());
+            return theInstance.Name().ToString() != "hidden";
+        }
+
+        public override void VisitLeave(ModelData_Instance theInstance)
+        {
+            Calls.Add("leave instance " + theInstance.Name());
+        }
+    }
+
+    private sealed class RecordingRepresentationVisitor : ModelData_Part.RepresentationVisitor
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        public override void Apply(ModelData_BRepRepresentation theRep)
+        {
+            Calls.Add("brep");
+        }
+
+        public override void Apply(ModelData_PolyRepresentation theRep)
+        {
+            Calls.Add("poly");
+        }
+    }
+
+    private sealed class SizeProblemCounter : ModelCheck_ProblemVisitor
+    {
+        public int Count;
+
+        public override void Visit(ModelCheck_SizeProblem theProblem)
+        {
+            Count++;
+            base.Visit(theProblem);
+        }
+    }
+
+    private sealed class BoundaryConditions : Mesh_NetgenOpenFOAMBCProvider
+    {
+        public readonly List<int> Asked = new List<int>();
+
+        public override bool BCDescription(int theBCIndex, ModelData_StringPairList theDescriptionList)
+        {
+            Asked.Add(theBCIndex);
+            theDescriptionList.AddLast(new ModelData_StringPair("type", theBCIndex == 1 ? "patch" : "wall"));
+            return true;
+        }
+    }
+
+    private sealed class RenamingTool : ModelSimplifier_SimplifierTool
+    {
+        public int Calls;
+
+        public override ModelData_Model Perform(ModelData_Model theSource)
+        {
+            Calls++;
+            ModelData_Model aResult = new ModelData_Model(new Base_UTF16String("simplified"));
+            aResult.Merge(theSource);
+            return aResult;
+        }
+    }
+
+    private static string TempFile(string theExtension)
+    {
+        return Path.Combine(Path.GetTempPath(), "cad-" + Guid.NewGuid().ToString("N") + theExtension);
+    }
+
+    private static ModelData_PolyRepresentation Triangle(double theX)
+    {
+        ModelData_IndexedTriangleSet aSet = new ModelData_IndexedTriangleSet();
+        aSet.AddCoordinates(new[] { new ModelData_Point(theX, 0, 0), new ModelData_Point(theX + 1, 0, 0), new ModelData_Point(theX, 2, 3) }, new[] { 0, 1, 2 });
+        return new ModelData_PolyRepresentation(aSet);
+    }
+
+    #endregion
+
+    [Fact]
+    public void OpeningAFileReadsNothingAndSavingWritesNothing()
+    {
+        string aFile = TempFile(".stp");
+        string aTarget = TempFile(".stp");
+        File.WriteAllText(aFile, "ISO-10303-21;");
+        RecordingAppender anAppender = new RecordingAppender();
+        ModelData_Model aModel = new ModelData_Model();
+        aModel.AddRoot(new ModelData_Part(new Base_UTF16String("bracket")));
+        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), anAppender))
+        {
+            Assert.False(new ModelData_Model().Open(new Base_UTF16String(aFile)));
+            Assert.False(aModel.Save(new Base_UTF16String(aTarget)));
+        }
+        Assert.False(File.Exists(aTarget));
+        Assert.Equal(2, anAppender.Messages.Count);
+        Assert.Contains(aFile, anAppender.Messages[0]);
+        Assert.Contains(aTarget, anAppender.Messages[1]);
+        File.Delete(aFile);
+    }
+
+    [Fact]
+    public void AModelBuiltThroughTheApiIsWalkedByAVisitor()
+    {
+        ModelData_Part aBolt = new ModelData_Part(new ModelData_BRepRepresentation(), Triangle(0), new Base_UTF16String("bolt"));
+        ModelData_Assembly anAssembly = new ModelData_Assembly(new Base_UTF16String("frame"));
+        anAssembly.AddInstance(aBolt, new Base_UTF16String("left"));
+        anAssembly.AddInstance(aBolt, new Base_UTF16String("hidden"));
+        ModelData_Model aModel = new ModelData_Model();
+        aModel.AddRoot(anAssembly);
+        aModel.AddRoot(new ModelData_Part(new Base_UTF16String("plate")));
+        RecordingElementVisitor aVisitor = new RecordingElementVisitor();
+        RecordingRepresentationVisitor aRepresentations = new RecordingRepresentationVisitor();
+
+        aModel.Accept(aVisitor);
+        aBolt.Accept(aRepresentations);
+
+        Assert.Equal(2u, aModel.NumberOfRoots());
+        Assert.Equal(new[] { "enter frame", "enter instance left", "part bolt", "leave instance left", "enter instance hidden", "leave instance hidden", "leave frame", "part plate" }, aVisitor.Calls);
+        Assert.Equal(new[] { "brep", "poly" }, aRepresentations.Calls);
+    }
+
+    [Fact]
+    public void AProgressObserverHearsScopesCompleteAndACancel()
+    {
+        Base_ProgressStatus aStatus = new Base_ProgressStatus();
+        RecordingObserver anObserver = new RecordingObserver();
+        aStatus.Register(anObserver);
+
+        using (new Base_ProgressScope(aStatus, 40f))
+        {
+        }
+        using (Base_ProgressScope aRest = new Base_ProgressScope(aStatus))
+        {
+            using (new Base_ProgressScope(aRest, 50f))
+            {
+            }
+        }
+        aStatus.Cancel();
+
+        Assert.Equal(new[] { 40f, 70f, 100f }, anObserver.Values);
+        Assert.Equal(1, anObserver.CancelCount);
+        Assert.True(aStatus.WasCanceled());
+        Base_ProgressStatus aChecked = new Base_ProgressStatus();
+        Assert.False(aChecked.WasCanceled());
+        aChecked.SetCancellationChecker(new AlwaysCanceled());
+        Assert.True(aChecked.WasCanceled());
+    }
+
+    [Fact]
+    public void AppendersHearTheKernelsMessagesWhileTheirSentryLives()
+    {
+        string aLog = TempFile(".log");
+        RecordingAppender anAppender = new RecordingAppender();
+        Base_LoggerFileAppender aFileAppender = new Base_LoggerFileAppender(aLog);
+        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), anAppender))
+        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), aFileAppender))
+        {
+            LicenseManager.Acquire("ELLANIX");
+        }
+        LicenseManager.Acquire("ELLANIX");
+
+        Assert.True(aFileAppender.IsValid());
+        Assert.Single(anAppender.Messages);
+        Assert.Contains("ELLANIX", anAppender.Messages[0]);
+        Assert.Equal(anAppender.Messages[0] + Environment.NewLine, File.ReadAllText(aLog));
+        File.Delete(aLog);
+    }
+
+    [Fact]
+    public void SettingsReadBackWhatWasSetAndTheDefaultOtherwise()
+    {
+        Base_Settings aSettings = Base_Settings.Default();
+        bool aConcurrent = aSettings.BoolValue(Base_Settings.Id.ConcurrentMode, true);
+        try
+        {
+            aSettings.SetValue(Base_Settings.Id.ConcurrentMode, false);
+
+            Assert.False(Base_Settings.Default().BoolValue(Base_Settings.Id.ConcurrentMode, true));
+            Assert.Equal(7, Base_Settings.Default().IntValue(Base_Settings.Id.UserDefined, 7));
+        }
+        finally
+        {
+            aSettings.SetValue(Base_Settings.Id.ConcurrentMode, aConcurrent);
+        }
+    }
+
+    [Fact]
+    public void TheMesherGivesEachBRepPartALevelOfDetailAndReportsProgress()
+    {
+        ModelData_Part aPart = new ModelData_Part(new ModelData_BRepRepresentation(), new Base_UTF16String("housing"));
+        ModelData_Model aModel = new ModelData_Model();
+        aModel.AddRoot(aPart);
+        Base_ProgressStatus aStatus = new Base_ProgressStatus();
+        RecordingObserver anObserver = new RecordingObserver();
+        aStatus.Register(anObserver);
+        ModelAlgo_BRepMesher aMesher = new ModelAlgo_BRepMesher(new ModelAlgo_BRepMesherParameters(ModelAlgo_BRepMesherParameters.Granularity.Coarse));
+        aMesher.SetProgressStatus(aStatus);
+
+        aMesher.Compute(aModel);
+
+        Assert.NotNull(aPart.PolyRepresentation(ModelData_RepresentationMask.ModelData_RM_CoarseLOD));
+        Assert.Null(aPart.PolyRepresentation(ModelData_RepresentationMask.ModelData_RM_FineLOD));
+        Assert.Equal(new[] { 100f }, anObserver.Values);
+    }
+
+    [Fact]
+    public void TheBoundingBoxMeasuresEachPartWhereItsInstancesPlaceIt()
+    {
+        ModelData_Part aPart = new ModelData_Part(Triangle(0), new Base_UTF16String("tab"));
+        ModelData_Transformation aShift = new ModelData_Transformation();
+        aShift.SetTranslationPart(10, 0, 0);
+        ModelData_Assembly anAssembly = new ModelData_Assembly(new Base_UTF16String("pair"));
+        anAssembly.AddInstance(aPart);
+        anAssembly.AddInstance(aPart, aShift);
+        ModelData_Model aModel = new ModelData_Model();
+        aModel.AddRoot(anAssembly);
+        ModelData_Box aBox = new ModelData_Box();
+
+        ModelAlgo_BoundingBox.Compute(aModel, aBox);
+
+        Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { aBox.MinCorner().X(), aBox.MinCorner().Y(), aBox.MinCorner().Z() });
+        Assert.Equal(new[] { 11.0, 2.0, 3.0 }, new[] { aBox.MaxCorner().X(), aBox.MaxCorner().Y(), aBox.MaxCorner().Z() });
+    }
+
+    [Fact]
+    public void AProblemVisitorOverrideThatCallsItsBaseIsCalledOnce()
+    {
+        SizeProblemCounter aVisitor = new SizeProblemCounter();
+
+        aVisitor.Visit((ModelCheck_SizeProblem)null);
+        aVisitor.Visit((ModelCheck_TopologyProblem)null);
+
+        Assert.Equal(1, aVisitor.Count);
+    }
+
+    [Fact]
+    public void NetgenParametersReadBackAndTheOpenFoamWriterAsksForEachBoundaryCondition()
+    {
+        MeshAlgo_NetgenFactory.Parameters aParameters = new MeshAlgo_NetgenFactory.Parameters();
+        aParameters.SetGrading(0.3);
+        aParameters.SetIsVolumeMesh(true);
+        new MeshAlgo_NetgenFactory().SetParameters(aParameters);
+        Mesh_NetgenMeshDS aMesh = new Mesh_NetgenMeshDS();
+        aMesh.SetNumberOfBCs(2);
+        BoundaryConditions aProvider = new BoundaryConditions();
+        Mesh_NetgenOpenFOAMWriter aWriter = new Mesh_NetgenOpenFOAMWriter();
+        aWriter.SetBCProvider(aProvider);
+        string aTarget = TempFile(".foam");
+
+        bool aWritten = aWriter.WriteFile(aMesh, new Base_String(aTarget));
+
+        Assert.Equal(0.3, aParameters.Grading());
+        Assert.True(aParameters.IsVolumeMesh());
+        Assert.Equal(new[] { 1, 2 }, aProvider.Asked);
+        Assert.False(aWritten);
+        Assert.False(File.Exists(aTarget));
+    }
+
+    [Fact]
+    public void TheSimplifierRunsEachToolOverTheModelInTurn()
+    {
+        ModelData_Model aModel = new ModelData_Model(new Base_UTF16String("source"));
+        aModel.AddRoot(new ModelData_Part(new Base_UTF16String("casting")));
+        RenamingTool aTool = new RenamingTool();
+        ModelSimplifier_HoleRemoverTool aHoles = new ModelSimplifier_HoleRemoverTool();
+        aHoles.SetVolumeThreshold(5.0);
+
+        ModelData_Model aResult = new ModelSimplifier_Simplifier().AddTool(aTool).AddTool(aHoles).Perform(aModel);
+
+        Assert.Equal(1, aTool.Calls);
+        Assert.Equal("simplified", aResult.Name().ToString());
+        Assert.Equal(1u, aResult.NumberOfRoots());
+        Assert.Equal(5.0, aHoles.VolumeThreshold());
+    }
+
+    [Fact]
+    public void WriterParametersReadBackAndGoToSave()
+    {
+        STEP_WriterParameters aStep = new STEP_WriterParameters();
+        aStep.SetVersion(STEP_WriterParameters.VersionType.V2);
+        aStep.SetWritePCurves(true);
+        Rhino_WriterParameters aRhino = new Rhino_WriterParameters();
+        aRhino.SetVersion(6);
+        JT_WriterParameters aJt = new JT_WriterParameters();
+        aJt.SetFileSplitMode(JT_WriterParameters.FileSplitModeType.PerPart);
+        aJt.SetMesherParameters(new ModelAlgo_BRepMesherParameters(ModelAlgo_BRepMesherParameters.Granularity.Fine));
+        ModelData_Model aModel = new ModelData_Model();
+
+        Assert.False(aModel.Save(new Base_UTF16String(TempFile(".stp")), aStep));
+        Assert.Equal(STEP_WriterParameters.VersionType.V2, aStep.Version());
+        Assert.True(aStep.WritePCurves());
+        Assert.Equal(6, aRhino.Version());
+        Assert.Equal(JT_WriterParameters.FileSplitModeType.PerPart, aJt.FileSplitMode());
+        Assert.Equal(ModelAlgo_BRepMesherParameters.Granularity.Fine, aJt.MesherParameters().GetGranularity());
+    }
+
+    [Fact]
+    public void TheLicenceRefusesAndItsErrorCarriesTheKernelsText()
+    {
+        Assert.False(LicenseManager.Activate("ABCD-1234"));
+        string aRefusal = new LicenseManager_LicenseError().Message;
+        Assert.False(LicenseManager.Acquire("ELLANIX"));
+
+        Assert.Equal("The licence key was refused.", aRefusal);
+        Assert.Contains("ELLANIX", new LicenseManager_LicenseError().Message);
+        Assert.Equal("expired", new LicenseManager_LicenseError("expired").Message);
+    }
+}
