@@ -362,13 +362,13 @@ namespace evdarex
         public static void evdarex_ModelAlgo_AnalyticalRecognizerParameters_SetProcessCurves2d(HandleRef a1, bool a2) => Set(a1, "ProcessCurves2d", a2);
         public static void evdarex_ModelAlgo_AnalyticalRecognizerParameters_SetProcessSurfaces(HandleRef a1, bool a2) => Set(a1, "ProcessSurfaces", a2);
         public static IntPtr evdarex_ModelAlgo_AnalyticalRecognizer_Parameters(HandleRef a1) => GetObj(a1, "Parameters", "ModelAlgo_AnalyticalRecognizerParameters", false, false);
-        public static void evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_0(HandleRef a1, HandleRef a2) => Record(a1, "Perform", a2);
-        public static void evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_1(HandleRef a1, HandleRef a2) => Record(a1, "Perform", a2);
-        public static IntPtr evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_2(HandleRef a1, HandleRef a2) => GetObjFor(a1, "Perform", a2, "ModelData_Shape", true);
+        public static void evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_0(HandleRef a1, HandleRef a2) => NotComputed("AnalyticalRecognizer of a model", 0);
+        public static void evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_1(HandleRef a1, HandleRef a2) => NotComputed("AnalyticalRecognizer of an element", 0);
+        public static IntPtr evdarex_ModelAlgo_AnalyticalRecognizer_Perform__SWIG_2(HandleRef a1, HandleRef a2) => Ref(Obj(a2));
         public static void evdarex_ModelAlgo_AnalyticalRecognizer_SetParameters(HandleRef a1, HandleRef a2) => Set(a1, "Parameters", a2);
-        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateExtrusion(HandleRef a1, HandleRef a2) => GetObjFor(a1, "CreateExtrusion", a2, "ModelData_Shape", true);
-        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateRevolution__SWIG_0(HandleRef a1, HandleRef a2, double a3) => GetObj(a1, "CreateRevolution", "ModelData_Shape", true, true);
-        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateRevolution__SWIG_1(HandleRef a1, HandleRef a2) => GetObjFor(a1, "CreateRevolution", a2, "ModelData_Shape", true);
+        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateExtrusion(HandleRef a1, HandleRef a2) => NotComputed("extrusion", IntPtr.Zero);
+        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateRevolution__SWIG_0(HandleRef a1, HandleRef a2, double a3) => NotComputed("revolution", IntPtr.Zero);
+        public static IntPtr evdarex_ModelAlgo_BRepFeatures_CreateRevolution__SWIG_1(HandleRef a1, HandleRef a2) => NotComputed("revolution", IntPtr.Zero);
         public static double evdarex_ModelAlgo_BRepMesherParameters_AngularDeflection(HandleRef a1) => Get<double>(a1, "AngularDeflection");
         public static double evdarex_ModelAlgo_BRepMesherParameters_ChordalDeflection(HandleRef a1) => Get<double>(a1, "ChordalDeflection");
         public static IntPtr evdarex_ModelAlgo_BRepMesherParameters_ComputationalMeshAlgo(HandleRef a1) => GetObj(a1, "ComputationalMeshAlgo", "Base_MeshAlgoFactory", true, true);
@@ -424,9 +424,9 @@ namespace evdarex
         public static void evdarex_ModelAlgo_BSplineConverterParameters_SetProcessCurves2d(HandleRef a1, bool a2) => Set(a1, "ProcessCurves2d", a2);
         public static void evdarex_ModelAlgo_BSplineConverterParameters_SetProcessSurfaces(HandleRef a1, bool a2) => Set(a1, "ProcessSurfaces", a2);
         public static IntPtr evdarex_ModelAlgo_BSplineConverter_Parameters(HandleRef a1) => GetObj(a1, "Parameters", "ModelAlgo_BSplineConverterParameters", true, false);
-        public static void evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_0(HandleRef a1, HandleRef a2) => Record(a1, "Perform", a2);
-        public static void evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_1(HandleRef a1, HandleRef a2) => Record(a1, "Perform", a2);
-        public static IntPtr evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_2(HandleRef a1, HandleRef a2) => GetObjFor(a1, "Perform", a2, "ModelData_Shape", true);
+        public static void evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_0(HandleRef a1, HandleRef a2) => NotComputed("BSplineConverter of a model", 0);
+        public static void evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_1(HandleRef a1, HandleRef a2) => NotComputed("BSplineConverter of an element", 0);
+        public static IntPtr evdarex_ModelAlgo_BSplineConverter_Perform__SWIG_2(HandleRef a1, HandleRef a2) => Ref(Obj(a2));
         public static void evdarex_ModelAlgo_BSplineConverter_SetParameters(HandleRef a1, HandleRef a2) => Set(a1, "Parameters", a2);
         public static void evdarex_ModelAlgo_BoundingBox_ComputeMin__SWIG_0(HandleRef a1, HandleRef a2, HandleRef a3, bool a4) => BoundsMin(a1, default(HandleRef), a2, a3);
         public static void evdarex_ModelAlgo_BoundingBox_ComputeMin__SWIG_1(HandleRef a1, HandleRef a2, HandleRef a3) => BoundsMin(a1, default(HandleRef), a2, a3);
@@ -441,10 +441,10 @@ namespace evdarex
         public static void evdarex_ModelAlgo_BoundingBox_Compute__SWIG_5(HandleRef a1, HandleRef a2, HandleRef a3) => Bounds(a1, a2, a3);
         public static void evdarex_ModelAlgo_BoundingBox_Compute__SWIG_6(HandleRef a1, HandleRef a2, HandleRef a3) => Bounds(a1, a2, a3);
         public static void evdarex_ModelAlgo_BoundingBox_Compute__SWIG_7(HandleRef a1, HandleRef a2) => Clear(a2);
-        public static double evdarex_ModelAlgo_CurveLength_Compute__SWIG_0(HandleRef a1, HandleRef a2) => Get<double>(a1, "Compute");
-        public static double evdarex_ModelAlgo_CurveLength_Compute__SWIG_1(HandleRef a1, HandleRef a2, double a3, double a4) => Get<double>(a1, "Compute");
-        public static int evdarex_ModelAlgo_FaceAnalyzer_ComputeLocation__SWIG_0(HandleRef a1, HandleRef a2, bool a3) => Get<int>(a1, "ComputeLocation");
-        public static int evdarex_ModelAlgo_FaceAnalyzer_ComputeLocation__SWIG_1(HandleRef a1, HandleRef a2) => Get<int>(a1, "ComputeLocation");
+        public static double evdarex_ModelAlgo_CurveLength_Compute__SWIG_0(HandleRef a1, HandleRef a2) => NotComputed("curve length", 0.0);
+        public static double evdarex_ModelAlgo_CurveLength_Compute__SWIG_1(HandleRef a1, HandleRef a2, double a3, double a4) => NotComputed("curve length", 0.0);
+        public static int evdarex_ModelAlgo_FaceAnalyzer_ComputeLocation__SWIG_0(HandleRef a1, HandleRef a2, bool a3) => NotComputed("point location on a face", 0);
+        public static int evdarex_ModelAlgo_FaceAnalyzer_ComputeLocation__SWIG_1(HandleRef a1, HandleRef a2) => NotComputed("point location on a face", 0);
         public static void evdarex_ModelCheck_ProblemVisitor_VisitSwigExplicitModelCheck_ProblemVisitor__SWIG_0(HandleRef a1, HandleRef a2) { }
         public static void evdarex_ModelCheck_ProblemVisitor_VisitSwigExplicitModelCheck_ProblemVisitor__SWIG_1(HandleRef a1, HandleRef a2) { }
         public static void evdarex_ModelCheck_ProblemVisitor_VisitSwigExplicitModelCheck_ProblemVisitor__SWIG_2(HandleRef a1, HandleRef a2) { }
@@ -614,7 +614,7 @@ namespace evdarex
         public static void evdarex_ModelData_BIMVoidVisitor_Visit__SWIG_9(HandleRef a1, HandleRef a2) => Call(a1, "Visit", "ModelData_BIMWall", a2);
         public static void evdarex_ModelData_BIMVoidVisitor_director_connect(HandleRef a1, Delegate a2, IntPtr a3, Delegate a4, IntPtr a5, Delegate a6, IntPtr a7, Delegate a8, IntPtr a9, Delegate a10, IntPtr a11, Delegate a12, IntPtr a13, Delegate a14, IntPtr a15, Delegate a16, IntPtr a17, Delegate a18, IntPtr a19, Delegate a20, IntPtr a21, Delegate a22, IntPtr a23, Delegate a24, IntPtr a25, Delegate a26, IntPtr a27, Delegate a28, IntPtr a29, Delegate a30, IntPtr a31, Delegate a32, IntPtr a33, Delegate a34, IntPtr a35, Delegate a36, IntPtr a37, Delegate a38, IntPtr a39, Delegate a40, IntPtr a41) => Connect(a1, a2, a3, a4, a5, a6, a7, a8, a9, a10, a11, a12, a13, a14, a15, a16, a17, a18, a19, a20, a21, a22, a23, a24, a25, a26, a27, a28, a29, a30, a31, a32, a33, a34, a35, a36, a37, a38, a39, a40, a41);
         public static void evdarex_ModelData_BRepRepresentation_Accept__SWIG_0(HandleRef a1, HandleRef a2) => Accept(a1, a2, "Shape");
-        public static void evdarex_ModelData_BRepRepresentation_Accept__SWIG_1_0(HandleRef a1, HandleRef a2) => Record(a1, "Accept__SWIG_1_0", a2);
+        public static void evdarex_ModelData_BRepRepresentation_Accept__SWIG_1_0(HandleRef a1, HandleRef a2) => Accept(a1, a2, null);
         public static IntPtr evdarex_ModelData_BRepRepresentation_Add(HandleRef a1, HandleRef a2) => Add(a1, "Shape", a2);
         public static void evdarex_ModelData_BRepRepresentation_AddPMIData(HandleRef a1, HandleRef a2, HandleRef a3) => AddFor(a1, "PMIData", a2, a3);
         public static void evdarex_ModelData_BRepRepresentation_AddToLayer(HandleRef a1, HandleRef a2, HandleRef a3) => AddFor(a1, "Layer", a2, a3);
@@ -644,29 +644,29 @@ namespace evdarex
         public static bool evdarex_ModelData_BRepRepresentation_SubshapeIterator_HasNext(HandleRef a1) => HasNext(a1);
         public static IntPtr evdarex_ModelData_BRepRepresentation_SubshapeIterator_Next(HandleRef a1) => Next(a1, true);
         public static void evdarex_ModelData_BRepRepresentation_SubshapeVisitor_director_connect(HandleRef a1, Delegate a2, IntPtr a3) => Connect(a1, a2, a3);
-        public static void evdarex_ModelData_Box2d_Add__SWIG_0(HandleRef a1, HandleRef a2) => Add(a1, "Point", a2);
-        public static void evdarex_ModelData_Box2d_Add__SWIG_1(HandleRef a1, HandleRef a2) => Add(a1, "Box", a2);
-        public static IntPtr evdarex_ModelData_Box2d_Center(HandleRef a1) => GetObj(a1, "Center", "ModelData_Point2d", true, false);
-        public static void evdarex_ModelData_Box2d_Clear(HandleRef a1) => Clear(a1);
-        public static void evdarex_ModelData_Box2d_Enlarge__SWIG_0(HandleRef a1, double a2, double a3) => Record(a1, "Enlarge", a2, a3);
-        public static void evdarex_ModelData_Box2d_Enlarge__SWIG_1(HandleRef a1, double a2) => Record(a1, "Enlarge", a2);
-        public static IntPtr evdarex_ModelData_Box2d_Enlarged__SWIG_0(HandleRef a1, double a2, double a3) => GetObj(a1, "Enlarged", "ModelData_Box2d", true, false);
-        public static IntPtr evdarex_ModelData_Box2d_Enlarged__SWIG_1(HandleRef a1, double a2) => GetObj(a1, "Enlarged", "ModelData_Box2d", true, false);
-        public static bool evdarex_ModelData_Box2d_Intersects(HandleRef a1, HandleRef a2) => Get<bool>(a1, "Intersects");
-        public static bool evdarex_ModelData_Box2d_IsIn(HandleRef a1, HandleRef a2) => Get<bool>(a1, "IsIn");
-        public static bool evdarex_ModelData_Box2d_IsInfinite(HandleRef a1) => Get<bool>(a1, "IsInfinite");
-        public static IntPtr evdarex_ModelData_Box2d_MaxCorner__SWIG_0(HandleRef a1) => GetObj(a1, "MaxCorner", "ModelData_Point2d", true, false);
-        public static IntPtr evdarex_ModelData_Box2d_MinCorner__SWIG_0(HandleRef a1) => GetObj(a1, "MinCorner", "ModelData_Point2d", true, false);
-        public static IntPtr evdarex_ModelData_Box2d_Multiplied(HandleRef a1, double a2) => GetObj(a1, "Multiplied", "ModelData_Box2d", true, false);
-        public static void evdarex_ModelData_Box2d_Multiply(HandleRef a1, double a2) => Record(a1, "Multiply", a2);
-        public static double evdarex_ModelData_Box2d_Range(HandleRef a1, uint a2) => Item<double>(a1, "Range", a2);
-        public static void evdarex_ModelData_Box2d_SetRange(HandleRef a1, uint a2, double a3, double a4) { Set(a1, "Range.Idx", a2); Set(a1, "Range.Min", a3); Set(a1, "Range.Max", a4); }
-        public static void evdarex_ModelData_Box2d_SetXRange(HandleRef a1, double a2, double a3) { Set(a1, "XRange.Min", a2); Set(a1, "XRange.Max", a3); }
-        public static void evdarex_ModelData_Box2d_SetYRange(HandleRef a1, double a2, double a3) { Set(a1, "YRange.Min", a2); Set(a1, "YRange.Max", a3); }
-        public static void evdarex_ModelData_Box2d_Transform(HandleRef a1, HandleRef a2) => Record(a1, "Transform", a2);
-        public static IntPtr evdarex_ModelData_Box2d_Transformed(HandleRef a1, HandleRef a2) => GetObjFor(a1, "Transformed", a2, "ModelData_Box2d", true);
-        public static double evdarex_ModelData_Box2d_XRange(HandleRef a1) => Get<double>(a1, "XRange");
-        public static double evdarex_ModelData_Box2d_YRange(HandleRef a1) => Get<double>(a1, "YRange");
+        public static void evdarex_ModelData_Box2d_Add__SWIG_0(HandleRef a1, HandleRef a2) => Box2dAdd(a1, a2);
+        public static void evdarex_ModelData_Box2d_Add__SWIG_1(HandleRef a1, HandleRef a2) { Box2dAdd(a1, Box2dCornerRef(a2, "Min")); Box2dAdd(a1, Box2dCornerRef(a2, "Max")); }
+        public static IntPtr evdarex_ModelData_Box2d_Center(HandleRef a1) => Box2dCorner(a1, "Center");
+        public static void evdarex_ModelData_Box2d_Clear(HandleRef a1) => Obj(a1)?.Values.Clear();
+        public static void evdarex_ModelData_Box2d_Enlarge__SWIG_0(HandleRef a1, double a2, double a3) => Box2dEnlarge(a1, a2, a3);
+        public static void evdarex_ModelData_Box2d_Enlarge__SWIG_1(HandleRef a1, double a2) => Box2dEnlarge(a1, a2, a2);
+        public static IntPtr evdarex_ModelData_Box2d_Enlarged__SWIG_0(HandleRef a1, double a2, double a3) => Box2dEnlarge(new HandleRef(null, Copy(a1, "ModelData_Box2d")), a2, a3);
+        public static IntPtr evdarex_ModelData_Box2d_Enlarged__SWIG_1(HandleRef a1, double a2) => Box2dEnlarge(new HandleRef(null, Copy(a1, "ModelData_Box2d")), a2, a2);
+        public static bool evdarex_ModelData_Box2d_Intersects(HandleRef a1, HandleRef a2) => Box2dIntersects(a1, a2);
+        public static bool evdarex_ModelData_Box2d_IsIn(HandleRef a1, HandleRef a2) => Box2dIsIn(a1, a2);
+        public static bool evdarex_ModelData_Box2d_IsInfinite(HandleRef a1) => false;
+        public static IntPtr evdarex_ModelData_Box2d_MaxCorner__SWIG_0(HandleRef a1) => Box2dCorner(a1, "Max");
+        public static IntPtr evdarex_ModelData_Box2d_MinCorner__SWIG_0(HandleRef a1) => Box2dCorner(a1, "Min");
+        public static IntPtr evdarex_ModelData_Box2d_Multiplied(HandleRef a1, double a2) => Box2dMultiply(new HandleRef(null, Copy(a1, "ModelData_Box2d")), a2);
+        public static void evdarex_ModelData_Box2d_Multiply(HandleRef a1, double a2) => Box2dMultiply(a1, a2);
+        public static double evdarex_ModelData_Box2d_Range(HandleRef a1, uint a2) => Box2dSize(a1, (int)a2);
+        public static void evdarex_ModelData_Box2d_SetRange(HandleRef a1, uint a2, double a3, double a4) => Box2dRange(a1, (int)a2, a3, a4);
+        public static void evdarex_ModelData_Box2d_SetXRange(HandleRef a1, double a2, double a3) => Box2dRange(a1, 0, a2, a3);
+        public static void evdarex_ModelData_Box2d_SetYRange(HandleRef a1, double a2, double a3) => Box2dRange(a1, 1, a2, a3);
+        public static void evdarex_ModelData_Box2d_Transform(HandleRef a1, HandleRef a2) => Box2dTransform(a1, a2);
+        public static IntPtr evdarex_ModelData_Box2d_Transformed(HandleRef a1, HandleRef a2) => Box2dTransform(new HandleRef(null, Copy(a1, "ModelData_Box2d")), a2);
+        public static double evdarex_ModelData_Box2d_XRange(HandleRef a1) => Box2dSize(a1, 0);
+        public static double evdarex_ModelData_Box2d_YRange(HandleRef a1) => Box2dSize(a1, 1);
         public static int evdarex_ModelData_DrawingDimensionToleranceAttribute_GetTypeId() => TypeId("ModelData_DrawingDimensionToleranceAttribute");
         public static double evdarex_ModelData_DrawingDimensionToleranceAttribute_LowerDeviation(HandleRef a1) => Get<double>(a1, "LowerDeviation");
         public static IntPtr evdarex_ModelData_DrawingDimensionToleranceAttribute_SWIGUpcast(IntPtr a1) => a1;
@@ -814,13 +814,13 @@ namespace evdarex
         public static void evdarex_ModelData_DrawingView_SetPosition(HandleRef a1, HandleRef a2) => Set(a1, "Position", a2);
         public static void evdarex_ModelData_DrawingView_SetScale(HandleRef a1, HandleRef a2) => Set(a1, "Scale", a2);
         public static IntPtr evdarex_ModelData_Edge_Cast__SWIG_0(HandleRef a1) => Cast(a1, "ModelData_Edge");
-        public static IntPtr evdarex_ModelData_Edge_Curve(HandleRef a1, ref double a2, ref double a3) => GetObj(a1, "Curve", "ModelData_Curve", true, true);
+        public static IntPtr evdarex_ModelData_Edge_Curve(HandleRef a1, ref double a2, ref double a3) => EdgeCurve(a1, ref a2, ref a3);
         public static IntPtr evdarex_ModelData_Edge_EndVertex(HandleRef a1) => GetObj(a1, "EndVertex", "ModelData_Vertex", true, true);
         public static bool evdarex_ModelData_Edge_IsDegenerated(HandleRef a1) => Get<bool>(a1, "IsDegenerated");
         public static bool evdarex_ModelData_Edge_IsSeam(HandleRef a1, HandleRef a2) => Get<bool>(a1, "IsSeam");
         public static IntPtr evdarex_ModelData_Edge_PCurve(HandleRef a1, HandleRef a2, ref double a3, ref double a4) => GetObj(a1, "PCurve", "ModelData_Curve2d", true, true);
         public static IntPtr evdarex_ModelData_Edge_SWIGUpcast(IntPtr a1) => a1;
-        public static void evdarex_ModelData_Edge_SetCurve__SWIG_0(HandleRef a1, HandleRef a2, double a3, double a4) { Set(a1, "Curve.Curve", a2); Set(a1, "Curve.FirstParameter", a3); Set(a1, "Curve.LastParameter", a4); }
+        public static void evdarex_ModelData_Edge_SetCurve__SWIG_0(HandleRef a1, HandleRef a2, double a3, double a4) { Set(a1, "Curve", a2); Set(a1, "FirstParameter", a3); Set(a1, "LastParameter", a4); }
         public static bool evdarex_ModelData_Edge_SetCurve__SWIG_1(HandleRef a1, HandleRef a2) { Set(a1, "Curve", a2); return true; }
         public static void evdarex_ModelData_Edge_SetPCurve__SWIG_0(HandleRef a1, HandleRef a2, HandleRef a3, double a4, double a5) { Set(a1, "PCurve.PCurve", a2); Set(a1, "PCurve.Face", a3); Set(a1, "PCurve.FirstParameter", a4); Set(a1, "PCurve.LastParameter", a5); }
         public static bool evdarex_ModelData_Edge_SetPCurve__SWIG_1(HandleRef a1, HandleRef a2, HandleRef a3) { Set(a1, "PCurve.PCurve", a2); Set(a1, "PCurve.Face", a3); return true; }
@@ -842,7 +842,7 @@ namespace evdarex
         public static IntPtr evdarex_ModelData_Face_OuterWire(HandleRef a1) => GetObj(a1, "OuterWire", "ModelData_Wire", true, true);
         public static IntPtr evdarex_ModelData_Face_SWIGUpcast(IntPtr a1) => a1;
         public static IntPtr evdarex_ModelData_Face_Surface(HandleRef a1) => GetObj(a1, "Surface", "ModelData_Surface", true, true);
-        public static uint evdarex_ModelData_FileTextureHash_Apply(HandleRef a1, HandleRef a2) => Get<uint>(a1, "Apply");
+        public static uint evdarex_ModelData_FileTextureHash_Apply(HandleRef a1, HandleRef a2) => (uint)ContentHash(a2, null);
         public static IntPtr evdarex_ModelData_FileTexture_Cast(HandleRef a1) => Cast(a1, "ModelData_FileTexture");
         public static IntPtr evdarex_ModelData_FileTexture_FilePath(HandleRef a1) => GetObj(a1, "FilePath", "Base_UTF16String", true, false);
         public static int evdarex_ModelData_FileTexture_GetTypeId() => TypeId("ModelData_FileTexture");
@@ -1407,7 +1407,7 @@ namespace evdarex
         public static IntPtr evdarex_ModelData_SphericalSurface_Cast(HandleRef a1) => Cast(a1, "ModelData_SphericalSurface");
         public static double evdarex_ModelData_SphericalSurface_Radius(HandleRef a1) => Get<double>(a1, "Radius");
         public static IntPtr evdarex_ModelData_SphericalSurface_SWIGUpcast(IntPtr a1) => a1;
-        public static uint evdarex_ModelData_SurfaceHash_Apply(HandleRef a1, HandleRef a2) => Get<uint>(a1, "Apply");
+        public static uint evdarex_ModelData_SurfaceHash_Apply(HandleRef a1, HandleRef a2) => (uint)ContentHash(a2, null);
         public static IntPtr evdarex_ModelData_SurfaceOfLinearExtrusion_Cast(HandleRef a1) => Cast(a1, "ModelData_SurfaceOfLinearExtrusion");
         public static IntPtr evdarex_ModelData_SurfaceOfLinearExtrusion_SWIGUpcast(IntPtr a1) => a1;
         public static IntPtr evdarex_ModelData_SurfaceOfRevolution_Cast(HandleRef a1) => Cast(a1, "ModelData_SurfaceOfRevolution");
@@ -1448,7 +1448,7 @@ namespace evdarex
         public static double evdarex_ModelData_TextureParameters_TranslationV(HandleRef a1) => Get<double>(a1, "TranslationV");
         public static int evdarex_ModelData_TextureParameters_WrapModeU(HandleRef a1) => Get<int>(a1, "WrapModeU");
         public static int evdarex_ModelData_TextureParameters_WrapModeV(HandleRef a1) => Get<int>(a1, "WrapModeV");
-        public static uint evdarex_ModelData_TextureSetHash_Apply(HandleRef a1, HandleRef a2) => Get<uint>(a1, "Apply");
+        public static uint evdarex_ModelData_TextureSetHash_Apply(HandleRef a1, HandleRef a2) => (uint)ContentHash(a2, null);
         public static void evdarex_ModelData_TextureSet_Accept(HandleRef a1, HandleRef a2) => Accept(a1, a2, "Texture");
         public static bool evdarex_ModelData_TextureSet_Add(HandleRef a1, HandleRef a2) => Add(a1, "Texture", a2) != IntPtr.Zero || true;
         public static bool evdarex_ModelData_TextureSet_Contains(HandleRef a1, HandleRef a2) => Contains(a1, "Texture", a2);
@@ -1570,7 +1570,7 @@ namespace evdarex
         public static IntPtr new_evdarex_ModelData_BRepRepresentation__SWIG_0(HandleRef a1) => New("ModelData_BRepRepresentation");
         public static IntPtr new_evdarex_ModelData_BRepRepresentation__SWIG_1(HandleRef a1) => New("ModelData_BRepRepresentation", "Shape", a1);
         public static IntPtr new_evdarex_ModelData_Box2d__SWIG_0() => New("ModelData_Box2d");
-        public static IntPtr new_evdarex_ModelData_Box2d__SWIG_1(HandleRef a1, HandleRef a2) => New("ModelData_Box2d", "Corner1", a1, "Corner2", a2);
+        public static IntPtr new_evdarex_ModelData_Box2d__SWIG_1(HandleRef a1, HandleRef a2) => Box2d(New("ModelData_Box2d"), a1, a2);
         public static IntPtr new_evdarex_ModelData_DrawingDimensionToleranceAttribute(double a1, double a2) => New("ModelData_DrawingDimensionToleranceAttribute", "LowerLimit", a1, "UpperLimit", a2);
         public static IntPtr new_evdarex_ModelData_DrawingDisplayOrderAttribute(uint a1) => New("ModelData_DrawingDisplayOrderAttribute", "Order", a1);
         public static IntPtr new_evdarex_ModelData_DrawingElementAttributeVisitor_csharp() => New("ModelData_DrawingElementAttributeVisitor");

@@ -86,6 +86,9 @@ namespace evdarex
                         theObject["Material"] = Make("ModelData_MaterialObject", "Value", theObject["Material"]);
                     }
                     break;
+                case "ModelData_DrawingLayer":
+                    theObject["IsVisible"] = true;
+                    break;
                 case "ModelData_BRepRepresentation":
                     if (theObject["Shape"] != null)
                     {
@@ -1472,6 +1475,149 @@ namespace evdarex
         {
             EvdaRexNativeObject aLines = Obj(theOutline)?["LineSet"] as EvdaRexNativeObject;
             return Ref(aLines != null && IsA(aLines, "ModelData_PolyLineSet") ? aLines : Make("ModelData_PolyLineSet"));
+        }
+
+        #endregion
+
+        #region Geometry the native kernel evaluates
+
+        /// <summary>
+        /// A geometric computation the native kernel does on curves and surfaces (lengths, features,
+        /// recognition, conversion): the stand-in evaluates no curve or surface, says so through the
+        /// logger and gives the empty result.
+        /// </summary>
+        internal static T NotComputed<T>(string theWhat, T theResult)
+        {
+            Log("The kernel stand-in does not compute the " + theWhat + ".");
+            return theResult;
+        }
+
+        internal static IntPtr EdgeCurve(HandleRef theEdge, ref double theFirst, ref double theLast)
+        {
+            EvdaRexNativeObject anEdge = Obj(theEdge);
+            if (anEdge == null || anEdge["Curve"] == null)
+            {
+                return IntPtr.Zero;
+            }
+            theFirst = To<double>(anEdge["FirstParameter"]);
+            theLast = To<double>(anEdge["LastParameter"]);
+            return Ref((EvdaRexNativeObject)anEdge["Curve"]);
+        }
+
+        #endregion
+
+        #region Two-dimensional boxes
+
+        private static readonly string[] theAxes = { "X", "Y" };
+
+        internal static IntPtr Box2d(IntPtr theBox, HandleRef theCorner1, HandleRef theCorner2)
+        {
+            HandleRef aBox = new HandleRef(null, theBox);
+            Box2dAdd(aBox, theCorner1);
+            Box2dAdd(aBox, theCorner2);
+            return theBox;
+        }
+
+        internal static void Box2dAdd(HandleRef theBox, HandleRef thePoint)
+        {
+            EvdaRexNativeObject aBox = Obj(theBox);
+            EvdaRexNativeObject aPoint = Obj(thePoint);
+            if (aBox == null || aPoint == null)
+            {
+                return;
+            }
+            foreach (string anAxis in theAxes)
+            {
+                double aValue = To<double>(aPoint[anAxis]);
+                aBox[anAxis + "Min"] = aBox[anAxis + "Min"] == null ? aValue : Math.Min(To<double>(aBox[anAxis + "Min"]), aValue);
+                aBox[anAxis + "Max"] = aBox[anAxis + "Max"] == null ? aValue : Math.Max(To<double>(aBox[anAxis + "Max"]), aValue);
+            }
+        }
+
+        private static double[] Box2dValues(EvdaRexNativeObject theBox, string theCorner)
+        {
+            return theAxes.Select(a => theCorner == "Center"
+                ? (To<double>(theBox?[a + "Min"]) + To<double>(theBox?[a + "Max"])) / 2
+                : To<double>(theBox?[a + theCorner])).ToArray();
+        }
+
+        internal static IntPtr Box2dCorner(HandleRef theBox, string theCorner)
+        {
+            double[] aValues = Box2dValues(Obj(theBox), theCorner);
+            return New("ModelData_Point2d", "X", aValues[0], "Y", aValues[1]);
+        }
+
+        internal static HandleRef Box2dCornerRef(HandleRef theBox, string theCorner)
+        {
+            return Obj(theBox)?["XMin"] == null ? default(HandleRef) : new HandleRef(null, Box2dCorner(theBox, theCorner));
+        }
+
+        internal static void Box2dRange(HandleRef theBox, int theAxis, double theMin, double theMax)
+        {
+            Set(theBox, theAxes[theAxis] + "Min", theMin);
+            Set(theBox, theAxes[theAxis] + "Max", theMax);
+        }
+
+        internal static double Box2dSize(HandleRef theBox, int theAxis)
+        {
+            return Get<double>(theBox, theAxes[theAxis] + "Max") - Get<double>(theBox, theAxes[theAxis] + "Min");
+        }
+
+        internal static IntPtr Box2dEnlarge(HandleRef theBox, double theX, double theY)
+        {
+            EvdaRexNativeObject aBox = Obj(theBox);
+            if (aBox != null && aBox["XMin"] != null)
+            {
+                double[] aMargins = { theX, theY };
+                for (int i = 0; i < 2; i++)
+                {
+                    aBox[theAxes[i] + "Min"] = To<double>(aBox[theAxes[i] + "Min"]) - aMargins[i];
+                    aBox[theAxes[i] + "Max"] = To<double>(aBox[theAxes[i] + "Max"]) + aMargins[i];
+                }
+            }
+            return theBox.Handle;
+        }
+
+        internal static IntPtr Box2dMultiply(HandleRef theBox, double theFactor)
+        {
+            EvdaRexNativeObject aBox = Obj(theBox);
+            foreach (string aKey in aBox?.Values.Keys.ToList() ?? new List<string>())
+            {
+                aBox[aKey] = To<double>(aBox[aKey]) * theFactor;
+            }
+            if (theFactor < 0 && aBox != null)
+            {
+                foreach (string anAxis in theAxes.Where(a => aBox[a + "Min"] != null))
+                {
+                    object aMin = aBox[anAxis + "Min"];
+                    aBox[anAxis + "Min"] = aBox[anAxis + "Max"];
+                    aBox[anAxis + "Max"] = aMin;
+                }
+            }
+            return theBox.Handle;
+        }
+
+        /// <summary>
+        /// A 2D transformation holds nothing the callers can set, so it is the identity.
+        /// </summary>
+        internal static IntPtr Box2dTransform(HandleRef theBox, HandleRef theTransformation)
+        {
+            return theBox.Handle;
+        }
+
+        internal static bool Box2dIsIn(HandleRef theBox, HandleRef thePoint)
+        {
+            EvdaRexNativeObject aBox = Obj(theBox);
+            EvdaRexNativeObject aPoint = Obj(thePoint);
+            return aBox?["XMin"] != null && aPoint != null && theAxes.All(a => To<double>(aPoint[a]) >= To<double>(aBox[a + "Min"]) && To<double>(aPoint[a]) <= To<double>(aBox[a + "Max"]));
+        }
+
+        internal static bool Box2dIntersects(HandleRef theBox, HandleRef theOther)
+        {
+            EvdaRexNativeObject aBox = Obj(theBox);
+            EvdaRexNativeObject anOther = Obj(theOther);
+            return aBox?["XMin"] != null && anOther?["XMin"] != null
+                && theAxes.All(a => To<double>(aBox[a + "Min"]) <= To<double>(anOther[a + "Max"]) && To<double>(anOther[a + "Min"]) <= To<double>(aBox[a + "Max"]));
         }
 
         #endregion
