@@ -615,7 +615,7 @@ namespace evdarex
         public static void evdarex_ModelData_BIMVoidVisitor_director_connect(HandleRef a1, Delegate a2, IntPtr a3, Delegate a4, IntPtr a5, Delegate a6, IntPtr a7, Delegate a8, IntPtr a9, Delegate a10, IntPtr a11, Delegate a12, IntPtr a13, Delegate a14, IntPtr a15, Delegate a16, IntPtr a17, Delegate a18, IntPtr a19, Delegate a20, IntPtr a21, Delegate a22, IntPtr a23, Delegate a24, IntPtr a25, Delegate a26, IntPtr a27, Delegate a28, IntPtr a29, Delegate a30, IntPtr a31, Delegate a32, IntPtr a33, Delegate a34, IntPtr a35, Delegate a36, IntPtr a37, Delegate a38, IntPtr a39, Delegate a40, IntPtr a41) => Connect(a1, a2, a3, a4, a5, a6, a7, a8, a9, a10, a11, a12, a13, a14, a15, a16, a17, a18, a19, a20, a21, a22, a23, a24, a25, a26, a27, a28, a29, a30, a31, a32, a33, a34, a35, a36, a37, a38, a39, a40, a41);
         public static void evdarex_ModelData_BRepRepresentation_Accept__SWIG_0(HandleRef a1, HandleRef a2) => Accept(a1, a2, "Shape");
         public static void evdarex_ModelData_BRepRepresentation_Accept__SWIG_1_0(HandleRef a1, HandleRef a2) => Accept(a1, a2, null);
-        public static IntPtr evdarex_ModelData_BRepRepresentation_Add(HandleRef a1, HandleRef a2) => Add(a1, "Shape", a2);
+        public static IntPtr evdarex_ModelData_BRepRepresentation_Add(HandleRef a1, HandleRef a2) => AddRef(a1, "Shape", a2);
         public static void evdarex_ModelData_BRepRepresentation_AddPMIData(HandleRef a1, HandleRef a2, HandleRef a3) => AddFor(a1, "PMIData", a2, a3);
         public static void evdarex_ModelData_BRepRepresentation_AddToLayer(HandleRef a1, HandleRef a2, HandleRef a3) => AddFor(a1, "Layer", a2, a3);
         public static IntPtr evdarex_ModelData_BRepRepresentation_Appearance(HandleRef a1, HandleRef a2) => GetObjFor(a1, "Appearance", a2, "ModelData_Appearance", true);
@@ -718,8 +718,8 @@ namespace evdarex
         public static void evdarex_ModelData_DrawingHatchDefinitionLine_SetAngle(HandleRef a1, double a2) => Set(a1, "Angle", a2);
         public static void evdarex_ModelData_DrawingHatchDefinitionLine_SetBasePoint(HandleRef a1, HandleRef a2) => Set(a1, "BasePoint", a2);
         public static void evdarex_ModelData_DrawingHatchDefinitionLine_SetOffset(HandleRef a1, HandleRef a2) => Set(a1, "Offset", a2);
-        public static bool evdarex_ModelData_DrawingHatch_AddContour__SWIG_0(HandleRef a1, HandleRef a2, int a3) => Add(a1, "Contour", a2, a3) != IntPtr.Zero || true;
-        public static bool evdarex_ModelData_DrawingHatch_AddContour__SWIG_1(HandleRef a1, HandleRef a2) => Add(a1, "Contour", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_DrawingHatch_AddContour__SWIG_0(HandleRef a1, HandleRef a2, int a3) { Add(a1, "Contour", a2, a3); return true; }
+        public static bool evdarex_ModelData_DrawingHatch_AddContour__SWIG_1(HandleRef a1, HandleRef a2) { Add(a1, "Contour", a2); return true; }
         public static void evdarex_ModelData_DrawingHatch_AddDefinitionLine(HandleRef a1, HandleRef a2) => Add(a1, "DefinitionLine", a2);
         public static double evdarex_ModelData_DrawingHatch_Angle(HandleRef a1) => Get<double>(a1, "Angle");
         public static IntPtr evdarex_ModelData_DrawingHatch_Contour(HandleRef a1, uint a2) => ItemObj(a1, "Contour", a2, false);
@@ -756,8 +756,8 @@ namespace evdarex
         public static void evdarex_ModelData_DrawingLinearDimension_SetFirstReferencePoint(HandleRef a1, HandleRef a2) => Set(a1, "FirstReferencePoint", a2);
         public static void evdarex_ModelData_DrawingLinearDimension_SetRotation(HandleRef a1, int a2) => Set(a1, "Rotation", a2);
         public static void evdarex_ModelData_DrawingLinearDimension_SetSecondReferencePoint(HandleRef a1, HandleRef a2) => Set(a1, "SecondReferencePoint", a2);
-        public static bool evdarex_ModelData_DrawingPiecewiseContour_AddCurve__SWIG_0(HandleRef a1, HandleRef a2) => Add(a1, "Curve", a2) != IntPtr.Zero || true;
-        public static bool evdarex_ModelData_DrawingPiecewiseContour_AddCurve__SWIG_1(HandleRef a1, HandleRef a2) => Add(a1, "Curve", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_DrawingPiecewiseContour_AddCurve__SWIG_0(HandleRef a1, HandleRef a2) { Add(a1, "Curve", a2); return true; }
+        public static bool evdarex_ModelData_DrawingPiecewiseContour_AddCurve__SWIG_1(HandleRef a1, HandleRef a2) { Add(a1, "Curve", a2); return true; }
         public static IntPtr evdarex_ModelData_DrawingPiecewiseContour_Curve(HandleRef a1, uint a2) => ItemObj(a1, "Curve", a2, true);
         public static int evdarex_ModelData_DrawingPiecewiseContour_GetTypeId() => TypeId("ModelData_DrawingPiecewiseContour");
         public static bool evdarex_ModelData_DrawingPiecewiseContour_IsClosed(HandleRef a1) => Get<bool>(a1, "IsClosed");
@@ -837,7 +837,7 @@ namespace evdarex
         public static double evdarex_ModelData_Ellipse_MajorRadius(HandleRef a1) => Get<double>(a1, "MajorRadius");
         public static double evdarex_ModelData_Ellipse_MinorRadius(HandleRef a1) => Get<double>(a1, "MinorRadius");
         public static IntPtr evdarex_ModelData_Ellipse_SWIGUpcast(IntPtr a1) => a1;
-        public static bool evdarex_ModelData_Face_Append(HandleRef a1, HandleRef a2) => Add(a1, "Wire", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_Face_Append(HandleRef a1, HandleRef a2) { Add(a1, "Wire", a2); return true; }
         public static IntPtr evdarex_ModelData_Face_Cast__SWIG_0(HandleRef a1) => Cast(a1, "ModelData_Face");
         public static IntPtr evdarex_ModelData_Face_OuterWire(HandleRef a1) => GetObj(a1, "OuterWire", "ModelData_Wire", true, true);
         public static IntPtr evdarex_ModelData_Face_SWIGUpcast(IntPtr a1) => a1;
@@ -902,7 +902,7 @@ namespace evdarex
         public static void evdarex_ModelData_Model_Accept(HandleRef a1, HandleRef a2) => Accept(a1, a2, "Layer");
         public static void evdarex_ModelData_Model_AddLayer(HandleRef a1, HandleRef a2) => Add(a1, "Layer", a2);
         public static void evdarex_ModelData_Model_AddProperties(HandleRef a1, HandleRef a2) => AddProperties(a1, a2);
-        public static IntPtr evdarex_ModelData_Model_AddRoot(HandleRef a1, HandleRef a2) => Add(a1, "Root", a2);
+        public static IntPtr evdarex_ModelData_Model_AddRoot(HandleRef a1, HandleRef a2) => AddRef(a1, "Root", a2);
         public static void evdarex_ModelData_Model_AssignUuids(HandleRef a1) => AssignUuids(a1);
         public static void evdarex_ModelData_Model_Clear(HandleRef a1) => Clear(a1);
         public static void evdarex_ModelData_Model_CombinedElementVisitor_Apply(HandleRef a1, HandleRef a2) => Call(a1, "Apply", "ModelData_Part", a2);
@@ -1398,10 +1398,10 @@ namespace evdarex
         public static bool evdarex_ModelData_ShapeList_IsEmpty(HandleRef a1) => IsEmpty(a1);
         public static void evdarex_ModelData_ShapeList_SetElement(HandleRef a1, uint a2, HandleRef a3) { Set(a1, "Element.Index", a2); Set(a1, "Element.Shape", a3); }
         public static uint evdarex_ModelData_ShapeList_Size(HandleRef a1) => Count(a1, "*");
-        public static bool evdarex_ModelData_Shell_Append(HandleRef a1, HandleRef a2) => Add(a1, "Face", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_Shell_Append(HandleRef a1, HandleRef a2) { Add(a1, "Face", a2); return true; }
         public static IntPtr evdarex_ModelData_Shell_Cast__SWIG_0(HandleRef a1) => Cast(a1, "ModelData_Shell");
         public static IntPtr evdarex_ModelData_Shell_SWIGUpcast(IntPtr a1) => a1;
-        public static bool evdarex_ModelData_Solid_Append(HandleRef a1, HandleRef a2) => Add(a1, "Shell", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_Solid_Append(HandleRef a1, HandleRef a2) { Add(a1, "Shell", a2); return true; }
         public static IntPtr evdarex_ModelData_Solid_Cast__SWIG_0(HandleRef a1) => Cast(a1, "ModelData_Solid");
         public static IntPtr evdarex_ModelData_Solid_SWIGUpcast(IntPtr a1) => a1;
         public static IntPtr evdarex_ModelData_SphericalSurface_Cast(HandleRef a1) => Cast(a1, "ModelData_SphericalSurface");
@@ -1450,7 +1450,7 @@ namespace evdarex
         public static int evdarex_ModelData_TextureParameters_WrapModeV(HandleRef a1) => Get<int>(a1, "WrapModeV");
         public static uint evdarex_ModelData_TextureSetHash_Apply(HandleRef a1, HandleRef a2) => (uint)ContentHash(a2, null);
         public static void evdarex_ModelData_TextureSet_Accept(HandleRef a1, HandleRef a2) => Accept(a1, a2, "Texture");
-        public static bool evdarex_ModelData_TextureSet_Add(HandleRef a1, HandleRef a2) => Add(a1, "Texture", a2) != IntPtr.Zero || true;
+        public static bool evdarex_ModelData_TextureSet_Add(HandleRef a1, HandleRef a2) { Add(a1, "Texture", a2); return true; }
         public static bool evdarex_ModelData_TextureSet_Contains(HandleRef a1, HandleRef a2) => Contains(a1, "Texture", a2);
         public static int evdarex_ModelData_TextureSet_GetTypeId() => TypeId("ModelData_TextureSet");
         public static bool evdarex_ModelData_TextureSet_IsEmpty(HandleRef a1) => IsEmpty(a1);

@@ -295,7 +295,11 @@ namespace evdarex
         /// </summary>
         internal static bool WasCanceled(HandleRef theStatus)
         {
-            EvdaRexNativeObject aStatus = Obj(theStatus);
+            return WasCanceled(Obj(theStatus));
+        }
+
+        private static bool WasCanceled(EvdaRexNativeObject aStatus)
+        {
             if (aStatus == null)
             {
                 return false;
@@ -1181,7 +1185,7 @@ namespace evdarex
             float aStart = To<float>(aStatus?["Value"]);
             for (int i = 0; i < aParts.Count; i++)
             {
-                if (aStatus != null && WasCanceled(new HandleRef(null, Ref(aStatus))))
+                if (aStatus != null && WasCanceled(aStatus))
                 {
                     return;
                 }

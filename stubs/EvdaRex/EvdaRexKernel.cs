@@ -431,13 +431,26 @@ namespace evdarex
             yield return theKey.Replace("Defenition", "Definition").TrimEnd('s');
         }
 
-        internal static IntPtr Add(HandleRef theHandle, string theKey, params object[] theItems)
+        internal static void Add(HandleRef theHandle, string theKey, params object[] theItems)
+        {
+            AddItems(theHandle, theKey, theItems);
+        }
+
+        /// <summary>
+        /// Adds and hands back the item added, as the Add methods that return it do.
+        /// </summary>
+        internal static IntPtr AddRef(HandleRef theHandle, string theKey, params object[] theItems)
+        {
+            return Out(AddItems(theHandle, theKey, theItems), false);
+        }
+
+        private static object AddItems(HandleRef theHandle, string theKey, object[] theItems)
         {
             EvdaRexNativeObject anObject = Obj(theHandle);
             object aLast = null;
             if (anObject == null)
             {
-                return IntPtr.Zero;
+                return null;
             }
             lock (anObject)
             {
@@ -451,7 +464,7 @@ namespace evdarex
                     }
                 }
             }
-            return Out(aLast, false);
+            return aLast;
         }
 
         internal static bool Remove(HandleRef theHandle, string theKey, HandleRef theItem)
