@@ -1,6 +1,6 @@
-// Stand-in for the CAD kernel's native entry points of the advanced geometry module (simplifier and projector).
-// The P/Invoke class of the evdarex wrappers, with no native library behind it. Each entry point is one line over
-// the kernel stand-in's table of native objects (EvdaRexKernel); the surface follows from the
+// Stand-in for the CAD kernel's native entry points (advanced geometry): the P/Invoke class of
+// the evdarex wrappers, with no native library behind it. Each entry point is one line over the
+// kernel stand-in's table of native objects (EvdaRexKernel); the surface follows from the
 // wrappers' call sites.
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
-// Stand-in for the CAD kernel's native entry points of the mesher module (Netgen and Mefisto).
-// The P/Invoke class of the evdarex wrappers, with no native library behind it. Each entry point is one line over
-// the kernel stand-in's table of native objects (EvdaRexKernel); the surface follows from the
+// Stand-in for the CAD kernel's native entry points (mesher): the P/Invoke class of
+// the evdarex wrappers, with no native library behind it. Each entry point is one line over the
+// kernel stand-in's table of native objects (EvdaRexKernel); the surface follows from the
 // wrappers' call sites.
 using System;
 using System.Linq;
