@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Gradient), for the highlighter's tween gradient: colour
-// and alpha keys, evaluated by straight blending between the keys around the time.
+// Stand-in for the Unity engine (UnityEngine.Gradient), the type of the highlighter's tween gradient:
+// it holds its colour and alpha keys.
 using System.Linq;
 
 namespace UnityEngine
@@ -37,30 +37,6 @@ namespace UnityEngine
         {
             this.colorKeys = colorKeys.OrderBy(k => k.time).ToArray();
             this.alphaKeys = alphaKeys.OrderBy(k => k.time).ToArray();
-        }
-
-        public Color Evaluate(float time)
-        {
-            Color color = Blend(colorKeys.Select(k => (k.time, k.color)).ToArray(), time, Color.LerpUnclamped);
-            color.a = Blend(alphaKeys.Select(k => (k.time, k.alpha)).ToArray(), time, Mathf.LerpUnclamped);
-            return color;
-        }
-
-        private static T Blend<T>((float time, T value)[] keys, float time, System.Func<T, T, float, T> lerp)
-        {
-            if (time <= keys[0].time)
-            {
-                return keys[0].value;
-            }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    float span = keys[i].time - keys[i - 1].time;
-                    return lerp(keys[i - 1].value, keys[i].value, span > 0f ? (time - keys[i - 1].time) / span : 1f);
-                }
-            }
-            return keys[keys.Length - 1].value;
         }
     }
 }
