@@ -1,13 +1,42 @@
 using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 
 /// <summary>
 /// The program's start: sets the engine stand-in going, creates the first scene's objects from the
-/// project's own classes and runs the player loop until the program quits or the frame bound is reached.
+/// project's own classes and runs the player loop until the program quits, or until the frame bound
+/// given with <c>--frames N</c> is reached.
 /// </summary>
 public static class Program
 {
+    public const string LoginSceneName = "Login";
+
     public static int Main(string[] args)
     {
+        int frames = -1;
+        for (int i = 0; i < args.Length - 1; i++)
+        {
+            if (args[i] == "--frames")
+            {
+                frames = int.Parse(args[i + 1]);
+            }
+        }
+
+        Player.Reset();
+        Player.RegisterScene(LoginSceneName, BuildLoginScene);
+        SceneManager.LoadScene(LoginSceneName);
+        int ran = Player.Run(frames);
+        Debug.Log($"The player ran {ran} frames.");
         return 0;
+    }
+
+    /// <summary>What the login scene holds: its camera, event system and managers.</summary>
+    public static void BuildLoginScene()
+    {
+        GameObject camera = new GameObject("Main Camera", typeof(Camera));
+        camera.tag = "MainCamera";
+        new GameObject("EventSystem", typeof(EventSystem));
     }
 }
