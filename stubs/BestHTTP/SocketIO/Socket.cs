@@ -79,7 +79,7 @@ namespace BestHTTP.SocketIO
                 }
                 catch (Exception exception)
                 {
-                    Debug.LogException(exception);
+                    Debug.LogError(exception);
                     if (eventName != "error")
                     {
                         Raise(SocketIOEventTypes.Error, "error", new object[] { new Error(SocketIOErrors.User, exception.Message) });

@@ -91,7 +91,7 @@ namespace BestHTTP.SocketIO3
                 }
                 catch (Exception exception)
                 {
-                    Debug.LogException(exception);
+                    Debug.LogError(exception);
                 }
             }
         }

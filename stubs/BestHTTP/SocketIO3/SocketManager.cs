@@ -86,7 +86,7 @@ namespace BestHTTP.SocketIO3
                 }
                 catch (Exception exception)
                 {
-                    UnityEngine.Debug.LogException(exception);
+                    UnityEngine.Debug.LogError(exception);
                 }
             }
             return query;
