@@ -265,7 +265,12 @@ namespace BestHTTP
 
         private HttpRequestMessage BuildMessage(Uri uri, HTTPMethods method, HttpContent body, byte[] bodyBytes)
         {
-            var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), uri);
+            var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), uri)
+            {
+                // HTTP/2 where a TLS server offers it, HTTP/1.1 otherwise.
+                Version = HttpVersion.Version20,
+                VersionPolicy = HttpVersionPolicy.RequestVersionOrLower
+            };
             if (bodyBytes != null)
             {
                 message.Content = new ProgressContent(this, bodyBytes);
