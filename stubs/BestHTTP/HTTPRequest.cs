@@ -202,8 +202,8 @@ namespace BestHTTP
                     }
 
                     HTTPResponse response = answer.Version.Major == 2
-                        ? new HTTP2Response(this, code, answer.ReasonPhrase, answer.Version)
-                        : new HTTPResponse(this, code, answer.ReasonPhrase, answer.Version);
+                        ? new HTTP2Response(code, answer.ReasonPhrase)
+                        : new HTTPResponse(code, answer.ReasonPhrase);
                     foreach (KeyValuePair<string, IEnumerable<string>> header in answer.Headers.Concat(answer.Content.Headers))
                     {
                         foreach (string value in header.Value)

@@ -10,21 +10,12 @@ namespace BestHTTP
     {
         private string m_DataAsText;
 
-        internal HTTPResponse(HTTPRequest request, int statusCode, string message, Version version)
+        internal HTTPResponse(int statusCode, string message)
         {
-            BaseRequest = request;
             StatusCode = statusCode;
             Message = message;
-            VersionMajor = version.Major;
-            VersionMinor = version.Minor;
             Headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         }
-
-        public HTTPRequest BaseRequest { get; private set; }
-
-        public int VersionMajor { get; private set; }
-
-        public int VersionMinor { get; private set; }
 
         public int StatusCode { get; private set; }
 

@@ -1,8 +1,6 @@
 // Stand-in for LiveSwitch's Future<T>: the result of a media pipe's work. The stand-in's pipes work at
 // once, so a future is resolved when it is returned and Then runs its callback straight away. It also
 // reads as its value (an implicit conversion), as a caller may take the result directly.
-using System;
-
 namespace FM.LiveSwitch
 {
     public sealed class Future<T>
@@ -12,32 +10,11 @@ namespace FM.LiveSwitch
             Result = result;
         }
 
-        internal Future(Exception exception)
-        {
-            Exception = exception;
-        }
-
         public T Result { get; private set; }
-
-        public Exception Exception { get; private set; }
-
-        public bool IsResolved => Exception == null;
 
         public Future<T> Then(Action1<T> resolveAction)
         {
-            if (IsResolved)
-            {
-                resolveAction(Result);
-            }
-            return this;
-        }
-
-        public Future<T> Fail(Action1<Exception> rejectAction)
-        {
-            if (!IsResolved)
-            {
-                rejectAction(Exception);
-            }
+            resolveAction(Result);
             return this;
         }
 

@@ -52,16 +52,6 @@ namespace FM.LiveSwitch
             }
         }
 
-        public static void Info(string message)
-        {
-            Write(LogLevel.Info, message);
-        }
-
-        public static void Error(string message)
-        {
-            Write(LogLevel.Error, message);
-        }
-
         internal static void Write(LogLevel level, string message)
         {
             LogProvider[] providers;

@@ -23,9 +23,6 @@ namespace BestHTTP.Caching
         /// <summary>The file that holds the body.</summary>
         public string ConstructedPath { get; private set; }
 
-        /// <summary>Size of the stored body in bytes.</summary>
-        public long BodyLength { get; private set; }
-
         internal static bool IsCacheable(HTTPMethods method, HTTPResponse response)
         {
             if (method != HTTPMethods.Get || response.StatusCode != 200)
@@ -49,7 +46,6 @@ namespace BestHTTP.Caching
         {
             Directory.CreateDirectory(Path.GetDirectoryName(ConstructedPath));
             File.WriteAllBytes(ConstructedPath, body ?? new byte[0]);
-            BodyLength = body?.Length ?? 0;
         }
 
         private static string HashOf(Uri uri)

@@ -21,6 +21,7 @@ namespace BestHTTP.SocketIO.Transports
         private readonly Uri m_ServerUri;
         private readonly Func<IEnumerable<KeyValuePair<string, string>>> m_Query;
         private readonly Queue<string> m_Pending = new Queue<string>();
+        private readonly object m_Lock = new object();
         private BestHTTP.WebSocket.WebSocket m_WebSocket;
         private bool m_Closed = true;
         private int m_Attempts;
@@ -72,15 +73,19 @@ namespace BestHTTP.SocketIO.Transports
 
         public void Close()
         {
-            m_Closed = true;
-            IsOpen = false;
-            m_Pending.Clear();
-            BestHTTP.WebSocket.WebSocket webSocket = m_WebSocket;
-            m_WebSocket = null;
+            BestHTTP.WebSocket.WebSocket webSocket;
+            lock (m_Lock)
+            {
+                m_Closed = true;
+                IsOpen = false;
+                m_Pending.Clear();
+                webSocket = m_WebSocket;
+                m_WebSocket = null;
+            }
             webSocket?.Close();
         }
 
-        /// <summary>Sends the event now, or once connected.</summary>
+        /// <summary>Sends the event now, or once connected (from any thread).</summary>
         public void Emit(string eventName, object[] args)
         {
             var frame = new JObject
@@ -89,13 +94,16 @@ namespace BestHTTP.SocketIO.Transports
                 ["args"] = new JArray((args ?? new object[0]).Select(Encode))
             };
             string text = frame.ToString(Newtonsoft.Json.Formatting.None);
-            if (IsOpen)
+            lock (m_Lock)
             {
-                m_WebSocket.Send(text);
-            }
-            else if (!m_Closed)
-            {
-                m_Pending.Enqueue(text);
+                if (IsOpen)
+                {
+                    m_WebSocket.Send(text);
+                }
+                else if (!m_Closed)
+                {
+                    m_Pending.Enqueue(text);
+                }
             }
         }
 
@@ -142,12 +150,15 @@ namespace BestHTTP.SocketIO.Transports
             object[] args = (frame["args"] as JArray ?? new JArray()).Select(Decode).ToArray();
             if (eventName == "connect" && !IsOpen)
             {
-                IsOpen = true;
-                m_Attempts = 0;
-                while (m_Pending.Count > 0)
+                lock (m_Lock)
                 {
-                    socket.Send(m_Pending.Dequeue());
+                    IsOpen = true;
+                    while (m_Pending.Count > 0)
+                    {
+                        socket.Send(m_Pending.Dequeue());
+                    }
                 }
+                m_Attempts = 0;
                 string sid = (args.FirstOrDefault() as JObject)?["sid"]?.ToString();
                 Connected?.Invoke(sid);
                 return;
@@ -161,9 +172,13 @@ namespace BestHTTP.SocketIO.Transports
             {
                 return;
             }
-            bool wasOpen = IsOpen;
-            IsOpen = false;
-            m_WebSocket = null;
+            bool wasOpen;
+            lock (m_Lock)
+            {
+                wasOpen = IsOpen;
+                IsOpen = false;
+                m_WebSocket = null;
+            }
             if (reason != null)
             {
                 Failed?.Invoke(reason);
