@@ -32,7 +32,6 @@ namespace BestHTTP
 
         private readonly Dictionary<string, List<string>> m_Headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         private readonly List<HTTPFieldData> m_Fields = new List<HTTPFieldData>();
-        private readonly CancellationTokenSource m_Abort = new CancellationTokenSource();
         private volatile HTTPRequestStates m_State = HTTPRequestStates.Initial;
 
         public HTTPRequest(Uri uri)
@@ -131,29 +130,22 @@ namespace BestHTTP
             return this;
         }
 
-        /// <summary>Stops the request; the callback still comes, with a null response and the state Aborted.</summary>
-        public void Abort()
-        {
-            m_Abort.Cancel();
-        }
-
         private async Task ProcessAsync()
         {
             HTTPResponse response = null;
             HTTPRequestStates state;
             using (var timeout = new CancellationTokenSource(Timeout))
-            using (var linked = CancellationTokenSource.CreateLinkedTokenSource(timeout.Token, m_Abort.Token))
             {
                 try
                 {
                     m_State = HTTPRequestStates.Processing;
-                    response = await ExchangeAsync(linked.Token).ConfigureAwait(false);
+                    response = await ExchangeAsync(timeout.Token).ConfigureAwait(false);
                     state = HTTPRequestStates.Finished;
                 }
-                catch (OperationCanceledException exception) when (m_Abort.IsCancellationRequested || timeout.IsCancellationRequested)
+                catch (OperationCanceledException exception) when (timeout.IsCancellationRequested)
                 {
-                    state = m_Abort.IsCancellationRequested ? HTTPRequestStates.Aborted : HTTPRequestStates.TimedOut;
-                    Exception = state == HTTPRequestStates.TimedOut ? new TimeoutException("The request timed out", exception) : null;
+                    state = HTTPRequestStates.TimedOut;
+                    Exception = new TimeoutException("The request timed out", exception);
                 }
                 catch (Exception exception)
                 {

@@ -18,9 +18,6 @@ namespace BestHTTP
         /// <summary>No response: the exception on the request says why.</summary>
         Error,
 
-        /// <summary>Abort was called.</summary>
-        Aborted,
-
         /// <summary>The connection could not be made within HTTPManager.ConnectTimeout.</summary>
         ConnectionTimedOut,
 
