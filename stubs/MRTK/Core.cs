@@ -2,6 +2,7 @@
 // and its services. The active toolkit holds its profile; while one is active the input system exists
 // (with its UI raycast camera). There is no spatial mapping device and no hand-joint data provider.
 using Microsoft.MixedReality.Toolkit.Input;
+using Microsoft.MixedReality.Toolkit.SpatialAwareness;
 using UnityEngine;
 
 namespace Microsoft.MixedReality.Toolkit
@@ -102,14 +103,6 @@ namespace Microsoft.MixedReality.Toolkit
         }
     }
 
-    /// <summary>The spatial awareness (spatial mapping) system; none runs here.</summary>
-    public interface IMixedRealitySpatialAwarenessSystem
-    {
-        void SuspendObservers();
-        void ResumeObservers();
-        void ClearObservations();
-    }
-
     public static class CoreServices
     {
         public static MixedRealityInputSystem InputSystem => MixedRealityToolkit.InputSystem;
@@ -118,5 +111,16 @@ namespace Microsoft.MixedReality.Toolkit
 
         /// <summary>No input data provider runs here.</summary>
         public static T GetInputSystemDataProvider<T>() where T : class => null;
+    }
+}
+
+namespace Microsoft.MixedReality.Toolkit.SpatialAwareness
+{
+    /// <summary>The spatial awareness (spatial mapping) system; none runs here.</summary>
+    public interface IMixedRealitySpatialAwarenessSystem
+    {
+        void SuspendObservers();
+        void ResumeObservers();
+        void ClearObservations();
     }
 }
