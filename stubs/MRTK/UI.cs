@@ -179,6 +179,14 @@ namespace Microsoft.MixedReality.Toolkit.UI
         [SerializeField]
         private Transform hostTransform;
 
+        /// <summary>Raised for every manipulator: true when one starts, false when it ends.</summary>
+        public static readonly UnityEvent<bool> onManipulationStartedStatic = new UnityEvent<bool>();
+
+        static ObjectManipulator()
+        {
+            UnityEngine.StandIn.Player.Resetting += () => onManipulationStartedStatic.RemoveAllListeners();
+        }
+
         public ManipulationEvent OnManipulationStarted = new ManipulationEvent();
         public ManipulationEvent OnManipulationEnded = new ManipulationEvent();
 
@@ -194,12 +202,14 @@ namespace Microsoft.MixedReality.Toolkit.UI
         {
             IsManipulated = true;
             OnManipulationStarted.Invoke(new ManipulationEventData { ManipulationSource = gameObject, Pointer = pointer });
+            onManipulationStartedStatic.Invoke(true);
         }
 
         public void EndManipulation(IMixedRealityPointer pointer = null)
         {
             IsManipulated = false;
             OnManipulationEnded.Invoke(new ManipulationEventData { ManipulationSource = gameObject, Pointer = pointer });
+            onManipulationStartedStatic.Invoke(false);
         }
     }
 

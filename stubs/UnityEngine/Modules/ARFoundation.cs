@@ -35,13 +35,6 @@ namespace UnityEngine.XR.ARSubsystems
         Tracking = 2,
     }
 
-    public enum TrackingMode
-    {
-        DontCare = 0,
-        RotationOnly = 1,
-        PositionAndRotation = 2,
-    }
-
     public enum PlaneAlignment
     {
         None = 0,
@@ -78,6 +71,13 @@ namespace UnityEngine.XR.ARFoundation
         Ready = 5,
         SessionInitializing = 6,
         SessionTracking = 7,
+    }
+
+    public enum TrackingMode
+    {
+        DontCare = 0,
+        RotationOnly = 1,
+        PositionAndRotation = 2,
     }
 
     public enum CameraFacingDirection
