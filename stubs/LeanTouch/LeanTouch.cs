@@ -1,8 +1,9 @@
 // Stand-in for Lean Touch (Lean.Touch): fingers on the screen and the gestures computed from them. The
-// fingers are the ones a test puts down (LeanTouch.SetFinger / LiftFinger); a LeanTouch component in
-// the scene moves them on each frame before other scripts run (last state, age, up, tap) and drops
-// them the frame after they lift. Gestures are computed from the fingers' positions now and last frame.
-// Selectables are selected by a test (Select) and raise OnSelectUpdate while their finger is down.
+// fingers are the engine stand-in's touches (Input.touches, by fingerId) and those a test puts down
+// itself (LeanTouch.SetFinger / LiftFinger); a LeanTouch component in the scene moves them on each
+// frame before other scripts run (last state, age, up, tap) and drops them the frame after they lift.
+// Gestures are computed from the fingers' positions now and last frame. Selectables are selected by a
+// test (Select) and raise OnSelectUpdate while their finger is down.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace Lean.Touch
         internal bool m_InputSet;
         internal Vector2 m_InputPosition;
         internal bool m_Seen;
+        internal bool m_FromInput;
 
         /// <summary>Still in LeanTouch's list of fingers.</summary>
         public bool IsActive => LeanTouch.Fingers.Contains(this);
@@ -91,6 +93,31 @@ namespace Lean.Touch
             }
         }
 
+        /// <summary>The engine's touches put their fingers down, move them, and lift them when they end or go.</summary>
+        private static void ReadTouches()
+        {
+            List<LeanFinger> touched = new List<LeanFinger>();
+            foreach (UnityEngine.Touch touch in Input.touches)
+            {
+                bool ended = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
+                if (ended && !Fingers.Exists(f => f.Index == touch.fingerId))
+                {
+                    continue;
+                }
+                LeanFinger finger = SetFinger(touch.fingerId, touch.position);
+                finger.m_FromInput = true;
+                finger.m_InputSet = !ended;
+                touched.Add(finger);
+            }
+            foreach (LeanFinger finger in Fingers)
+            {
+                if (finger.m_FromInput && !touched.Contains(finger))
+                {
+                    finger.m_InputSet = false;
+                }
+            }
+        }
+
         public static List<LeanFinger> GetFingers(bool ignoreIfStartedOverGui)
         {
             return Fingers.FindAll(f => !(ignoreIfStartedOverGui && f.StartedOverGui));
@@ -108,6 +135,7 @@ namespace Lean.Touch
             }
             // A finger that was up (or never down) last frame is gone.
             Fingers.RemoveAll(f => f.m_Seen && !f.Set);
+            ReadTouches();
             foreach (LeanFinger finger in Fingers)
             {
                 finger.LastSet = finger.Set;
