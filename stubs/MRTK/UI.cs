@@ -52,7 +52,10 @@ namespace Microsoft.MixedReality.Toolkit.UI
         [NonSerialized]
         private int dimensionIndex;
 
-        private readonly List<ReceiverBase> m_Receivers = new List<ReceiverBase>();
+        // Receivers stay with the original: the engine stand-in's copy cannot yet rebuild a list of
+        // [SerializeReference] items of derived classes.
+        [NonSerialized]
+        private List<ReceiverBase> m_Receivers = new List<ReceiverBase>();
 
         public UnityEvent OnClick = new UnityEvent();
 
