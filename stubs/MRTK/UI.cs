@@ -243,6 +243,32 @@ namespace Microsoft.MixedReality.Toolkit.UI
         public UnityEvent ScaleStopped = new UnityEvent();
     }
 
+    /// <summary>A 3D tooltip: its text (nothing is drawn).</summary>
+    public class ToolTip : MonoBehaviour
+    {
+        [SerializeField]
+        private string toolTipText = "";
+
+        public string ToolTipText
+        {
+            get => toolTipText;
+            set => toolTipText = value;
+        }
+    }
+
+    /// <summary>Connects a tooltip to the object it describes.</summary>
+    public class ToolTipConnector : MonoBehaviour
+    {
+        [SerializeField]
+        private GameObject target;
+
+        public GameObject Target
+        {
+            get => target;
+            set => target = value;
+        }
+    }
+
     /// <summary>Turns its object to face the camera; nothing moves here.</summary>
     public class Billboard : MonoBehaviour
     {

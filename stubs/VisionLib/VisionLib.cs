@@ -56,6 +56,15 @@ namespace Visometry.VisionLib.SDK.Core
 
         public static FilePathReference licenseFileReferenceStatic;
         public static string PathToLicenseFile;
+
+        static TrackingConfiguration()
+        {
+            UnityEngine.StandIn.Player.Resetting += () =>
+            {
+                licenseFileReferenceStatic = null;
+                PathToLicenseFile = null;
+            };
+        }
     }
 
     public static class CameraHelper
