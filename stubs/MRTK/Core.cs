@@ -35,7 +35,6 @@ namespace Microsoft.MixedReality.Toolkit
             {
                 if (s_Active == null)
                 {
-                    s_Active = null;
                     MixedRealityToolkit found = FindObjectOfType<MixedRealityToolkit>();
                     if (found != null)
                     {
