@@ -228,6 +228,25 @@ namespace UnityEngine
             {
                 return copy;
             }
+            if (value is IList items && (value is Array || IsList(value.GetType())))
+            {
+                IList listCopy = value is Array array
+                    ? Array.CreateInstance(array.GetType().GetElementType(), array.Length)
+                    : (IList)Activator.CreateInstance(value.GetType());
+                for (int i = 0; i < items.Count; i++)
+                {
+                    object item = CopyReference(items[i], map, depth + 1);
+                    if (listCopy is Array)
+                    {
+                        listCopy[i] = item;
+                    }
+                    else
+                    {
+                        listCopy.Add(item);
+                    }
+                }
+                return listCopy;
+            }
             copy = CopyValue(value, value.GetType(), map, depth);
             if (copy != null)
             {
@@ -255,6 +274,10 @@ namespace UnityEngine
                 copy.name = asset.name + "(Clone)";
                 copy.Awaken();
                 return copy;
+            }
+            if (original is Material material)
+            {
+                return new Material(material) { name = material.name + "(Clone)" };
             }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             GameObject root = CloneTree(source, null, map);
