@@ -47,18 +47,23 @@ namespace SELVEVIK.FunctionalPatterns
             return Option.None;
         }
 
-        /// <summary>
-        /// Same search with a predicate written for a base type of the elements; the result keeps
-        /// the element type.
-        /// </summary>
-        public static Option<T> LookUp<T, TBase>(this IEnumerable<T> source, Func<TBase, bool> predicate) where T : TBase
-            => source.LookUp<T>(element => predicate(element));
-
         public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
         {
             foreach (T element in source)
             {
                 action(element);
+            }
+        }
+
+        /// <summary>
+        /// Also hands each element's position: the first element gets 0.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T, int> action)
+        {
+            int index = 0;
+            foreach (T element in source)
+            {
+                action(element, index++);
             }
         }
     }

@@ -6,8 +6,8 @@ namespace SELVEVIK.FunctionalPatterns
     using UnityEngine;
 
     /// <summary>
-    /// Typed promise: success callbacks receive the result value and are kept apart from the
-    /// untyped successEvent in the base class.
+    /// Typed promise: success callbacks added with Then(Action&lt;T&gt;) receive the result value;
+    /// those added with the base Then(Action) run after them.
     /// </summary>
     public class Promise<T> : Promise
     {
@@ -17,17 +17,19 @@ namespace SELVEVIK.FunctionalPatterns
         {}
 
         /// <summary>
-        /// Unlike the base OnSuccess, this does not call Cancel first, and the base successEvent is
-        /// not invoked.
+        /// Like the base OnSuccess, this cancels the token first to mark the promise done, and the
+        /// base successEvent runs after the typed callbacks.
         /// </summary>
         internal void OnSuccess(T result)
         {
+            Cancel();
             try
             {
                 // Progress is forced to 1 before the success callbacks, reusing the last reported
                 // message.
                 progressEvent?.Invoke(lastMessage, 1f);
                 successEventT?.Invoke(result);
+                successEvent?.Invoke();
                 finallyEvent?.Invoke();
             }
             catch (Exception e)
@@ -59,7 +61,7 @@ namespace SELVEVIK.FunctionalPatterns
         public CancellationToken CancellationToken => cancellationTokenSource.Token;
         public bool WasCancelled => CancellationToken.IsCancellationRequested;
 
-        private Action successEvent;
+        protected Action successEvent;
         public delegate void ProgressReporter(string message, float percentage);
 
         /// <summary>

@@ -24,6 +24,8 @@ namespace uPromise
 
         public void Reject(object error) => Promise.Settle(false, error);
 
+        public void Reject<TError>(TError error) => Promise.Settle(false, error);
+
         /// <summary>Passes a progress value to the promise's Progress callbacks.</summary>
         public void Notify(float progress) => Promise.Notify(progress);
     }
