@@ -7,15 +7,20 @@ namespace Cysharp.Threading.Tasks
 {
     public static class UnityAsyncExtensions
     {
-        /// <summary>Lets `await operation` wait until the operation is done, checked once a frame.</summary>
+        /// <summary>Lets `await operation` wait until the operation is done.</summary>
         public static UniTask.Awaiter GetAwaiter(this AsyncOperation asyncOperation) => asyncOperation.ToUniTask().GetAwaiter();
 
-        public static async UniTask ToUniTask(this AsyncOperation asyncOperation)
+        /// <summary>A task that completes when the operation raises completed.</summary>
+        public static UniTask ToUniTask(this AsyncOperation asyncOperation)
         {
-            while (!asyncOperation.isDone)
+            if (asyncOperation.isDone)
             {
-                await UniTask.Yield();
+                return default;
             }
+
+            var source = new UniTaskCompletionSource();
+            asyncOperation.completed += _ => source.TrySetResult();
+            return source.Task;
         }
 
         /// <summary>A token cancelled when the GameObject is destroyed.</summary>
