@@ -3,7 +3,6 @@ using System;
 using ES3Internal;
 using static SELVEVIK.InteractableObjectHolder;
 using SELVEVIK;
-using SELVEVIK.Tools.InteractableObject;
 using SELVEVIK.Lists.SceneObjects;
 
 namespace ES3Types

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using ES3Internal;
-using SELVEVIK.RuntimeManagment.Device;
 
 namespace ES3Types
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using ES3Internal;
 using UnityEngine.Scripting;
-using SELVEVIK.UIData;
 
 namespace ES3Types
 {
