@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Teldazo.ScriptableData.Variables;
-using Teldazo.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Frontline.ScriptableData;
 using System;
 
 public static class UIStringUtils

@@ -5,9 +5,9 @@ using Teldazo.Data;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
-using Teldazo.ScriptableData;
-using Teldazo.ScriptableData.Utils;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Utils;
+using Frontline.ScriptableData.Variables;
 
 /// <summary>
 /// Process-wide static settings: user session, server endpoints, layout and build flags.

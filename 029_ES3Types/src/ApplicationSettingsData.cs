@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Runtime.SearchSettings;
 using UnityEngine;

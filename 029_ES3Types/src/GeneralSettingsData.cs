@@ -1,5 +1,5 @@
 using System;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Variables;
 using UnityEngine;
 
 /// <summary>

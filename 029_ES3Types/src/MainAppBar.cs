@@ -1,8 +1,8 @@
 using String = System.String;
 
 using SELVEVIK.Data.Users;
-using Teldazo.ScriptableData;
-using Teldazo.ScriptableData.Events;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Events;
 using MaterialUI;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using SELVEVIK.Tools;
-using Teldazo.ScriptableData.Events;
+using Frontline.ScriptableData.Events;
 using Teldazo.ScriptableData.Procedures;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using Teldazo.ScriptableData.Events;
+using Frontline.ScriptableData.Events;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,5 @@
 using System;
-using Teldazo.ScriptableData.Events;
+using Frontline.ScriptableData.Events;
 using Teldazo.ScriptableData.OpNotes;
 using MaterialUI;
 using UnityEngine;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Teldazo.ScriptableData.Utils;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Utils;
+using Frontline.ScriptableData.Variables;
 using Teldazo.ScriptableData;
 using MaterialUI;
 using UnityEngine;

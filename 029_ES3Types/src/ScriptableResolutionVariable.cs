@@ -1,4 +1,4 @@
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Variables;
 using UnityEngine;
 
 /// <summary>

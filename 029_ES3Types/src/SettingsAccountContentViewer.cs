@@ -3,7 +3,7 @@ using SELVEVIK.Static;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Teldazo.ScriptableData.Events;
+using Frontline.ScriptableData.Events;
 
 /// <summary>
 /// Shows the signed-in user and routes the manage and logout buttons to scriptable events.

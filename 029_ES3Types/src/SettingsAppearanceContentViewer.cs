@@ -1,5 +1,5 @@
-using Teldazo.ScriptableData.Events;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 using SELVEVIK.Static;
 using TMPro;
 using UnityEngine;

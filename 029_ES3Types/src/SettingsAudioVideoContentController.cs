@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
-using Teldazo.ScriptableData.Variables;
-using Teldazo.ScriptableData.Utils;
+using Frontline.ScriptableData.Variables;
+using Frontline.ScriptableData.Utils;
 using System.Collections.Generic;
 using System;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Teldazo.ScriptableData.Events;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Teldazo.ScriptableData.Events;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 
 namespace Teldazo.NetworkSignal
 {

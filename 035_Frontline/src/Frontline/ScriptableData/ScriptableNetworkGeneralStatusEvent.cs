@@ -1,6 +1,6 @@
 using UnityEngine;
 using Frontline.ScriptableData.Events;
-using Frontline.NetworkSignal;
+using Teldazo.NetworkSignal;
 
 namespace Frontline.ScriptableData
 {

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using TELVOZO.MeshTools;
 using Cysharp.Threading.Tasks;
-using Teldazo.ScriptableData.Services;
+using Frontline.ScriptableData.Services;
 using UnityEngine;
 using UnityEngine.Rendering;
 

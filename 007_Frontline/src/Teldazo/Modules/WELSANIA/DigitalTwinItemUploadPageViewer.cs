@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Teldazo.ScriptableData;
-using Teldazo.ScriptableData.Events;
-using Teldazo.ScriptableData.Utils;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Utils;
+using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Modules.Popups;
 using SFB;

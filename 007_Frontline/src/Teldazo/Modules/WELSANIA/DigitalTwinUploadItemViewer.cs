@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using Teldazo.ScriptableData.Variables;
+using Frontline.ScriptableData.Variables;
 using TMPro;
 using UnityEngine;
 

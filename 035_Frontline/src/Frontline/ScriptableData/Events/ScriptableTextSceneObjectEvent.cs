@@ -1,6 +1,6 @@
 using UnityEngine;
 using Frontline.ScriptableData.Events;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 
 namespace Frontline.ScriptableData.Events
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Frontline.ScriptableData.Variables;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 
 namespace Frontline.ScriptableData.Variables
 {
