@@ -2,7 +2,7 @@
 // public fields and [SerializeField] non-public ones (not static, readonly or [NonSerialized]) of
 // primitive, enum, string, [Serializable] or engine value types and lists or arrays of them; no
 // properties, no dictionaries; the top level must be an object. A field that holds an engine object
-// is not written; read, a string names the Resources asset to put there.
+// (or a list or array of them) is not written; read, a string names the Resources asset to put there.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -102,6 +102,11 @@ namespace UnityEngine
                     property.ShouldSerialize = _ => false;
                     property.Converter = AssetReference.Instance;
                 }
+                else if (ElementType(property.PropertyType) is Type element && typeof(Object).IsAssignableFrom(element))
+                {
+                    property.ShouldSerialize = _ => false;
+                    property.ItemConverter = AssetReference.Instance;
+                }
                 return property;
             }
 
@@ -114,6 +119,12 @@ namespace UnityEngine
             }
 
             /// <summary>The engine's own object classes (Object, Component, MonoBehaviour...): their state is not the user's fields.</summary>
+            /// <summary>The element type of an array or List field, else null.</summary>
+            private static Type ElementType(Type type) =>
+                type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0]
+                : null;
+
             private static bool IsEngineObjectBase(Type type) =>
                 type.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(type);
 
