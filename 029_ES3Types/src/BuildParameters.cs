@@ -1,4 +1,3 @@
-using Teldazo.ScriptableData.Storages;
 using UnityEngine;
 
 /// <summary>

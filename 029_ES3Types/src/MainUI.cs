@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using SELVEVIK.Tools;
 using Frontline.ScriptableData.Events;
-using Teldazo.ScriptableData.Procedures;
 
 /// <summary>
 /// Entry point for the procedure library: picking a procedure raises the open-procedure event.

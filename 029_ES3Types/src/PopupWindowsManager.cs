@@ -1,12 +1,10 @@
 using System;
 using Frontline.ScriptableData.Events;
-using Teldazo.ScriptableData.OpNotes;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Task = SELVEVIK.Data.Task;
 using Teldazo.Data;
-using Teldazo.ScriptableData.Users;
 using TMPro;
 using SELVEVIK.Tools;
 
