@@ -118,13 +118,13 @@ namespace UnityEngine
                 return contract;
             }
 
-            /// <summary>The engine's own object classes (Object, Component, MonoBehaviour...): their state is not the user's fields.</summary>
             /// <summary>The element type of an array or List field, else null.</summary>
             private static Type ElementType(Type type) =>
                 type.IsArray ? type.GetElementType()
                 : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0]
                 : null;
 
+            /// <summary>The engine's own object classes (Object, Component, MonoBehaviour...): their state is not the user's fields.</summary>
             private static bool IsEngineObjectBase(Type type) =>
                 type.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(type);
 
