@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Debug.LogException): an exception goes to the console's
 // error stream like the player's own. Added for the plug-in stand-ins (UniTask, uPromise) that log
-// through it; the lead merges it with any other copy.
+// through it.
 using System;
 
 namespace UnityEngine
