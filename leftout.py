@@ -4,6 +4,9 @@
     python3 leftout.py                 build, leave out the files with errors, build again, until green
     python3 leftout.py --try F [F...]  take these files (or folders) off the list first, then settle
     python3 leftout.py --fresh         start from an empty list (every file in), then settle
+    python3 leftout.py --twice F WHY   leave F out for good: its class stands twice and the other copy is built
+
+Entries whose reason starts with "stands twice" are decisions, not build errors: --fresh keeps them.
 
 Each file is grouped under the first thing its first error misses. The README's section between
 the LEFT-OUT markers is rewritten from the list. Errors in files that are not of the first commit
@@ -111,7 +114,13 @@ def build():
 
 def main(args):
     first = first_commit_files()
-    left = {} if '--fresh' in args else load()
+    left = load()
+    if '--twice' in args:
+        i = args.index('--twice')
+        left[args[i + 1]] = 'stands twice: ' + args[i + 2]
+        args = args[:i] + args[i + 3:]
+    if '--fresh' in args:
+        left = {f: r for f, r in left.items() if r.startswith('stands twice')}
     if '--try' in args:
         for t in args[args.index('--try') + 1:]:
             t = t.rstrip('/')
