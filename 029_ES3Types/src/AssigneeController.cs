@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Row for one user in an assignee list. It reports select and delete actions back to its owner.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Runs in edit mode too, so the box follows its target in the Scene view without entering Play

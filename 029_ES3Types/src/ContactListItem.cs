@@ -2,6 +2,7 @@ using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// One row in the contact list; it keeps its user so that search and the chat and call buttons can

@@ -2,6 +2,7 @@ using System;
 using MaterialUI;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Holds the picked due date in local time. DateTime.MinValue means no date is set.

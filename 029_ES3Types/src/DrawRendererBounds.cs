@@ -1,4 +1,5 @@
 using UnityEngine;
+using SELVEVIK.Tools;
 
 public class DrawRendererBounds : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using FrontlineSDK;
 using System;
 using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using UnityEngine.Events;
-using Functions = SELVEVIK.Static.Functions;
+using Functions = SELVEVIK.Tools.Functions;
 using SELVEVIK.Tools;
 using SELVEVIK.Static;
 using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
