@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using SELVEVIK.ExtensionFuncs;
-using SELVEVIK.ExtensionFuncs.MonoBehaviorExtensionFuncs;
-using SELVEVIK.ExtensionFuncs.Vector3ExtensionFuncs;
 
 /// <summary>
 /// Rescales constant-pixel-size canvases to the screen width relative to a 1920-pixel base, on

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELVEVIK.ExtensionFuncs.MonoBehaviorExtensionFuncs;
 using SELVEVIK.Tools;
 
 public class VRMenu : MonoBehaviour

@@ -7,6 +7,8 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using SELVEVIK.Data.Users;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
@@ -160,6 +162,29 @@ namespace SELVEVIK.Tools
         {
             yield return new WaitForSeconds(seconds);
             action?.Invoke();
+        }
+        #endregion
+
+        #region Activation
+        /// <summary>
+        /// Shows a heavy hierarchy over several frames: the object comes on with its children off,
+        /// then the children that were on come back one a frame.
+        /// </summary>
+        public Coroutine SetGameObjectActiveIncremental(GameObject target)
+        {
+            return StartCoroutine(SetGameObjectActiveIncrementalCo(target));
+        }
+
+        private IEnumerator SetGameObjectActiveIncrementalCo(GameObject target)
+        {
+            var children = target.transform.Cast<Transform>().Where(child => child.gameObject.activeSelf).ToList();
+            children.ForEach(child => child.gameObject.SetActive(false));
+            target.SetActive(true);
+            foreach (Transform child in children)
+            {
+                yield return null;
+                child.gameObject.SetActive(true);
+            }
         }
         #endregion
 
@@ -419,6 +444,35 @@ namespace SELVEVIK.Tools
         }
 
         /// <summary>
+        /// Shows the user's picture in the avatar image, or, while it loads and when there is none,
+        /// the user's colour with the initials over it.
+        /// </summary>
+        public static void SetAvatar(AppUser user, Image avatar, TMP_Text initials)
+        {
+            avatar.sprite = null;
+            avatar.color = GetColor(user.AvatarBackground);
+            initials.text = user.GetInitials();
+            if (!IsValidIconUrl(user.UserIcon))
+            {
+                return;
+            }
+            LoadImageFromUrl(user.UserIcon, result =>
+            {
+                avatar.sprite = result.sprite;
+                avatar.color = Color.white;
+                initials.text = string.Empty;
+            }, null, 256, true);
+        }
+
+        /// <summary>
+        /// An empty icon or "default" means the user has no picture.
+        /// </summary>
+        public static bool IsValidIconUrl(string url)
+        {
+            return !string.IsNullOrEmpty(url) && url != "default";
+        }
+
+        /// <summary>
         /// The colour of an HTML colour string such as "#3A7BD5"; white when it does not parse.
         /// </summary>
         public static Color GetColor(string htmlColor)
@@ -490,6 +544,21 @@ namespace SELVEVIK.Tools
         public static DateTime UnixToDateTime(double unixTimeStamp)
         {
             return UnixEpoch.AddSeconds(unixTimeStamp);
+        }
+
+        /// <summary>
+        /// The day relative to today ("Today", "Yesterday", "Tomorrow", "3 days ago", "In 3 days"),
+        /// followed by the time of day when withTime is set.
+        /// </summary>
+        public static string GetDaysAgo(DateTime date, bool withTime = true)
+        {
+            int days = (date.Date - DateTime.Now.Date).Days;
+            string day = days == 0 ? "Today"
+                : days == -1 ? "Yesterday"
+                : days == 1 ? "Tomorrow"
+                : days < 0 ? $"{-days} days ago"
+                : $"In {days} days";
+            return withTime ? $"{day} {date:HH:mm}" : day;
         }
 
         /// <summary>
