@@ -1,6 +1,5 @@
 using System;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using UnityEngine;
 
 public class ScreenSizeManager : SingletonMonoBehavior<ScreenSizeManager>, IApplicationExistenceLifeCycle

@@ -1,8 +1,3 @@
-using SimpleFileBrowser;
-using Frontline.Flarephant;
-using SELVEVIK.UI.ButtonsAndFields;
-using MeadowGames.MyMessenger;
-using Microsoft.MixedReality.Toolkit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
