@@ -1,5 +1,4 @@
 using Frontline.Data;
-using Frontline.DataManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.XR.ARFoundation;
