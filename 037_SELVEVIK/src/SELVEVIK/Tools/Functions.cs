@@ -7,6 +7,7 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using Frontline.ScriptableData.Events;
 using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;
@@ -45,6 +46,12 @@ namespace SELVEVIK.Tools
         public static Action<string, Action<bool>> ES3FileExsits;
         public static Action<string, Action<Texture2D>> ES3GetTexture;
         public static Action<string, Texture2D> ES3SetTexture;
+
+        /// <summary>
+        /// The XR dialog prefabs for far and near interaction, set by the AR standalone app.
+        /// </summary>
+        public static GameObject XRDialogPrefabFar;
+        public static GameObject XRDialogPrefabNear;
 
         private const string CachedImagesFolder = "CachedImages";
         #endregion
@@ -133,6 +140,26 @@ namespace SELVEVIK.Tools
         public Coroutine CallAfterConditionIsMet(Func<bool> condition, Action action, float timeout = -1f)
         {
             return StartCoroutine(WaitForCondition(condition, action, timeout));
+        }
+
+        /// <summary>
+        /// The same wait as ExecuteByCondition, without limit, given up when the event is raised
+        /// first.
+        /// </summary>
+        public Coroutine ExecuteByConditionWithCancelationEvent(Func<bool> condition, Action action, ScriptableEventInvoker cancelationEvent)
+        {
+            var listener = new ScriptableEventListener(cancelationEvent);
+            bool canceled = false;
+            Action cancel = () => canceled = true;
+            listener += cancel;
+            return StartCoroutine(WaitForCondition(() => canceled || condition(), () =>
+            {
+                listener -= cancel;
+                if (!canceled)
+                {
+                    action?.Invoke();
+                }
+            }, -1f));
         }
 
         private IEnumerator WaitForCondition(Func<bool> condition, Action action, float timeout)
@@ -254,6 +281,23 @@ namespace SELVEVIK.Tools
         public static FileInfo[] GetFilesInFolder(string folder)
         {
             return new DirectoryInfo(folder).GetFiles();
+        }
+
+        /// <summary>
+        /// The clip's samples and format, ready to be saved to a file.
+        /// </summary>
+        public static AudioClipSerialized Create(AudioClip clip)
+        {
+            var sampleData = new float[clip.samples * clip.channels];
+            clip.GetData(sampleData, 0);
+            return new AudioClipSerialized
+            {
+                name = clip.name,
+                samples = clip.samples,
+                channels = clip.channels,
+                frequency = clip.frequency,
+                sampleData = sampleData
+            };
         }
 
         /// <summary>
@@ -417,6 +461,18 @@ namespace SELVEVIK.Tools
         }
 
         /// <summary>
+        /// Destroys the objects and empties the list.
+        /// </summary>
+        public static void DestroyList(System.Collections.Generic.List<GameObject> gameObjects)
+        {
+            foreach (GameObject gameObject in gameObjects)
+            {
+                Destroy(gameObject);
+            }
+            gameObjects.Clear();
+        }
+
+        /// <summary>
         /// Scenes opened from asset bundles (the digital twins) are not in the build list.
         /// </summary>
         public static bool IsSceneAssetBundle(Scene scene)
@@ -470,6 +526,36 @@ namespace SELVEVIK.Tools
         public static bool IsValidIconUrl(string url)
         {
             return !string.IsNullOrEmpty(url) && url != "default";
+        }
+
+        /// <summary>
+        /// A gradient from one colour (and its alpha) to the other.
+        /// </summary>
+        public static Gradient GenGradient(Color from, Color to)
+        {
+            var gradient = new Gradient();
+            gradient.SetKeys(
+                new[] { new GradientColorKey(from, 0f), new GradientColorKey(to, 1f) },
+                new[] { new GradientAlphaKey(from.a, 0f), new GradientAlphaKey(to.a, 1f) });
+            return gradient;
+        }
+
+        /// <summary>
+        /// The screen's diagonal in inches, from its size in pixels and its dots per inch.
+        /// </summary>
+        public static float DeviceDiagonalSizeInInches()
+        {
+            float width = Screen.width / Screen.dpi;
+            float height = Screen.height / Screen.dpi;
+            return Mathf.Sqrt(width * width + height * height);
+        }
+
+        /// <summary>
+        /// Tablets and larger screens (a diagonal over 8 inches) get the big layout; iPhones never do.
+        /// </summary>
+        public static bool IsBigLayout()
+        {
+            return !SystemInfo.deviceModel.ToLower().Contains("iphone") && DeviceDiagonalSizeInInches() > 8f;
         }
 
         /// <summary>
