@@ -41,7 +41,7 @@ namespace SELVEVIK.Tools
         public static Action OnStartClose3DScene;
 
         /// <summary>
-        /// Set by the module storing files with Easy Save; each is null until that module sets it.
+        /// Hooks for keeping thumbnails with Easy Save; callers skip them while they are null.
         /// </summary>
         public static Action<string, Action<bool>> ES3FileExsits;
         public static Action<string, Action<Texture2D>> ES3GetTexture;
