@@ -10,7 +10,7 @@ public abstract class CategorySettingsData
 
     public void InitListeners(Func<Type, MethodInfo> getInvokeSaveData, object caller)
     {
-        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 
         // enumerate data fields that are events
         foreach (FieldInfo field in fields)
@@ -49,7 +49,7 @@ public abstract class CategorySettingsData
 
     public string Serialize()
     {
-        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         Dictionary<string, string> jsonByField = new Dictionary<string, string>();
         foreach (FieldInfo field in fields)
         {
@@ -69,7 +69,7 @@ public abstract class CategorySettingsData
     public void Deserialize(string json)
     {
         Dictionary<string, string> jsonByField = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
-        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+        FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         foreach (FieldInfo field in fields)
         {
 
@@ -81,9 +81,8 @@ public abstract class CategorySettingsData
 
                 ScriptableObject dataSO = field.GetValue(this) as ScriptableObject;
                 JsonUtility.FromJsonOverwrite(json: fieldJson, objectToOverwrite: dataSO);
-                // Notify is invoked after overwriting so listeners see the loaded values; it must
-                // exist as a non-public instance method.
-                dataSO.GetType().GetMethod("Notify", BindingFlags.NonPublic|BindingFlags.Instance).Invoke(dataSO, null) ;               
+                // Notify is invoked after overwriting so listeners see the loaded values.
+                dataSO.GetType().GetMethod("Notify", BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.Instance).Invoke(dataSO, null) ;               
             }
         }
     }
