@@ -3,8 +3,7 @@ using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using SELVEVIK.Tools;
-using Teldazo.ScriptableData.Events;
-using Teldazo.ScriptableData.Procedures;
+using Frontline.ScriptableData.Events;
 
 /// <summary>
 /// Entry point for the procedure library: picking a procedure raises the open-procedure event.
