@@ -260,6 +260,13 @@ public class Part033DataModelsTests
         Assert.True(ObjectTargetItem.IsValidUrl(targetBack.TargetPreviewImageLink));
         Assert.True(new List<ObjectTargetItem> { new ObjectTargetItem { ObjectTargetName = " " } }.IsNull());
 
+        // The 3D settings keep an unset camera or root pose as null.
+        var settings = new ThreeDSettingsData { CameraLocationPosition = new Vector3(1f, 2f, 3f), ZDistance = 4f };
+        var settingsBack = JsonConvert.DeserializeObject<ThreeDSettingsData>(JsonConvert.SerializeObject(settings));
+        Assert.Equal(new Vector3(1f, 2f, 3f), settingsBack.CameraLocationPosition);
+        Assert.Null(settingsBack.RootStartPosition);
+        Assert.Equal(4f, settingsBack.ZDistance);
+
         var location = new GameObject("Part").transform;
         location.localPosition = new Vector3(4f, 5f, 6f);
         LocationData pose = location;
