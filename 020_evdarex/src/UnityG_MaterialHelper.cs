@@ -97,9 +97,9 @@ internal class UnityG_MaterialHelper
 
         // Each list holds property names for one texture type; the first name that is present and
         // holds a Texture2D wins, so order sets priority.
-        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.Diffuse, new[] { "_MainTex", "_BaseMap", "_BaseColorMap" })); //Standard, Universal RP, HDRP
-        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.Normal, new[] { "_BumpMap", "_NormalMap" }));               //Standard, HDRP
-        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.Emission, new[] { "_EmissionMap", "_EmissiveMap" }));       //Standard, HDRP
+        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.ModelData_TT_DiffuseMap, new[] { "_MainTex", "_BaseMap", "_BaseColorMap" })); //Standard, Universal RP, HDRP
+        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.ModelData_TT_NormalMap, new[] { "_BumpMap", "_NormalMap" }));               //Standard, HDRP
+        aMaterialsData.Add(GetPropertyTexture(theSource, ModelData_TextureType.ModelData_TT_EmissiveMap, new[] { "_EmissionMap", "_EmissiveMap" }));       //Standard, HDRP
 
         var aTextureSet = ConvertTextures(aMaterialsData, theContext);
 
@@ -147,10 +147,10 @@ static private TextureData GetPropertyTexture (Material theSource, ModelData_Tex
   {
     switch(theMode)
     {
-      case TextureWrapMode.Mirror: return ModelData_TextureWrapMode.Mirror;
-      case TextureWrapMode.Clamp:  return ModelData_TextureWrapMode.Clamp;
+      case TextureWrapMode.Mirror: return ModelData_TextureWrapMode.ModelData_TWM_MirroredRepeat;
+      case TextureWrapMode.Clamp:  return ModelData_TextureWrapMode.ModelData_TWM_ClampToEdge;
       // Repeat and MirrorOnce both fall back to Repeat.
-      default:                     return ModelData_TextureWrapMode.Repeat;
+      default:                     return ModelData_TextureWrapMode.ModelData_TWM_Repeat;
     }
   }
 

@@ -19,9 +19,8 @@ namespace evdarex
     {
       switch (theMode)
       {
-        case ModelData_TextureWrapMode.ModelData_TWM_ClampToBorder:
-          // Unity does not have a ClampToBorder mode. Instead, it has a more advanced
-          // Clamp mode. Here, the closest match is a simple Clamp mode.
+        case ModelData_TextureWrapMode.ModelData_TWM_ClampToEdge:
+          // The kernel's clamp-to-edge mode is Unity's Clamp mode.
           return UnityEngine.TextureWrapMode.Clamp;
         case ModelData_TextureWrapMode.ModelData_TWM_MirroredRepeat:
           return UnityEngine.TextureWrapMode.Mirror;
@@ -194,7 +193,7 @@ namespace evdarex
           var aType = aTexture.Type;
           switch (aType)
           {
-            case ModelData_TextureType.ModelData_TT_DIFFUSE:
+            case ModelData_TextureType.ModelData_TT_DiffuseMap:
               {
                 // Variations of this shader have been around for years, but Unity constantly tinkers
                 // with it. The property can be "_MainTex", "_BaseMap" or "_BaseColorMap" depending on the shader version.
@@ -210,7 +209,7 @@ namespace evdarex
                 }
                 break;
               }
-            case ModelData_TextureType.ModelData_TT_NORMALMAP:
+            case ModelData_TextureType.ModelData_TT_NormalMap:
               {
                 aMaterial.EnableKeyword("_NORMALMAP");
                 SetMaterialProperties(aMaterial, aTexture, new[] { "_BumpMap", "_NormalMap" });
@@ -218,7 +217,7 @@ namespace evdarex
                 SetMaterialProperties(aMaterial, 0.25f, new[] { "_BumpScale", "_NormalScale" });
                 break;
               }
-            case ModelData_TextureType.ModelData_TT_EMISSION:
+            case ModelData_TextureType.ModelData_TT_EmissiveMap:
               SetMaterialProperties(aMaterial, aTexture, new[] { "_EmissionMap", "_EmissiveMap" });
               // In case of emissive textures, the current RGI (Realtime Global Illumination) is not updated after changing texture or color properties.
               // By adding the Flags.EmissiveIsBlack flag, we set black emission and delegate the action of updating lightmap to Unity.

@@ -191,6 +191,26 @@ namespace evdarex
         public ModelData_PixMap(ModelData_ByteList theData, int theWidth, int theHeight, ModelData_PixelFormat theFormat) : this(EvdaRexKernel.New("ModelData_PixMap", "Data", getCPtr(theData), "Width", theWidth, "Height", theHeight, "Format", (int)theFormat), true)
         {
         }
+
+        public ModelData_ByteList Data()
+        {
+            return new ModelData_ByteList(EvdaRexKernel.GetObj(H, "Data", "ModelData_ByteList", true, false), true);
+        }
+
+        public int Width()
+        {
+            return EvdaRexKernel.Get<int>(H, "Width");
+        }
+
+        public int Height()
+        {
+            return EvdaRexKernel.Get<int>(H, "Height");
+        }
+
+        public ModelData_PixelFormat Format()
+        {
+            return (ModelData_PixelFormat)EvdaRexKernel.Get<int>(H, "Format");
+        }
     }
 
     /// <summary>
@@ -204,6 +224,11 @@ namespace evdarex
 
         public ModelData_PixMapTexture(ModelData_PixMap thePixMap, ModelData_TextureType theType, ModelData_TextureParameters theParameters) : this(EvdaRexKernel.New("ModelData_PixMapTexture", "PixMap", EvdaRexProxy.getCPtr(thePixMap), "Type", (int)theType, "Parameters", getCPtr(theParameters)), true)
         {
+        }
+
+        public ModelData_PixMap PixMap()
+        {
+            return new ModelData_PixMap(EvdaRexKernel.GetObj(getCPtr(this), "PixMap", "ModelData_PixMap", true, false), true);
         }
     }
 

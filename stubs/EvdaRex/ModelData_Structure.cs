@@ -68,6 +68,15 @@ namespace evdarex
             IntPtr cPtr = EvdaRexKernel.GetObj(H, "Appearance", "ModelData_Appearance", true, true);
             return (cPtr == IntPtr.Zero) ? null : new ModelData_Appearance(cPtr, true);
         }
+
+        /// <summary>
+        /// The element's PMI, where a reader put some; null otherwise.
+        /// </summary>
+        public ModelData_PMITable PMI()
+        {
+            IntPtr cPtr = EvdaRexKernel.GetObj(H, "PMI", "ModelData_PMITable", true, true);
+            return (cPtr == IntPtr.Zero) ? null : new ModelData_PMITable(cPtr, true);
+        }
     }
 
     /// <summary>
