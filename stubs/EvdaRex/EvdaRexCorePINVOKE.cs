@@ -1608,8 +1608,8 @@ namespace evdarex
         public static IntPtr new_evdarex_ModelData_FileTextureHash() => New("ModelData_FileTextureHash");
         public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_0(HandleRef a1) => New("ModelData_FileTexture");
         public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_1(HandleRef a1) => New("ModelData_FileTexture", "FilePath", a1);
-        public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_2(HandleRef a1, int a2) => New("ModelData_FileTexture", "FilePath", a1, "TextureType", a2);
-        public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_3(HandleRef a1, int a2, HandleRef a3) => New("ModelData_FileTexture", "FilePath", a1, "TextureType", a2, "Parameters", a3);
+        public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_2(HandleRef a1, int a2) => New("ModelData_FileTexture", "FilePath", a1, "Type", a2);
+        public static IntPtr new_evdarex_ModelData_FileTexture__SWIG_3(HandleRef a1, int a2, HandleRef a3) => New("ModelData_FileTexture", "FilePath", a1, "Type", a2, "Parameters", a3);
         public static IntPtr new_evdarex_ModelData_Hyperbola(HandleRef a1, double a2, double a3) => New("ModelData_Hyperbola", "Position", a1, "MajorRadius", a2, "MinorRadius", a3);
         public static IntPtr new_evdarex_ModelData_Hyperbola2d(HandleRef a1, double a2, double a3) => New("ModelData_Hyperbola2d", "Position", a1, "MajorRadius", a2, "MinorRadius", a3);
         public static IntPtr new_evdarex_ModelData_IndexArray() => New("ModelData_IndexArray");

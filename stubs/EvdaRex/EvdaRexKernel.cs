@@ -966,37 +966,37 @@ namespace evdarex
 
         /// <summary>
         /// Hands one item to a visitor: VisitEnter, its children, VisitLeave for a composite; Apply or
-        /// Visit for a leaf. A decorating visitor passes the item on to the visitor it wraps, a unique
-        /// visitor passes each item once.
+        /// Visit for a leaf. A decorating visitor stays in the walk and passes each item on to the
+        /// visitor it wraps; a unique visitor passes each part and assembly once, however many
+        /// instances refer to it.
         /// </summary>
         internal static void Visit(EvdaRexNativeObject theVisitor, EvdaRexNativeObject theItem)
         {
-            EvdaRexNativeObject aWrapped = theVisitor["Ref"] as EvdaRexNativeObject;
-            if (aWrapped != null && theVisitor.Slots == null)
+            EvdaRexNativeObject aCallee = theVisitor;
+            while (Decorates(aCallee))
             {
-                if (IsA(theVisitor, "ModelData_SceneGraphElementUniqueVisitor"))
+                if (IsA(aCallee, "ModelData_SceneGraphElementUniqueVisitor"))
                 {
-                    HashSet<EvdaRexNativeObject> aSeen = (HashSet<EvdaRexNativeObject>)(theVisitor["#seen"] ?? (theVisitor["#seen"] = new HashSet<EvdaRexNativeObject>()));
+                    HashSet<EvdaRexNativeObject> aSeen = (HashSet<EvdaRexNativeObject>)(aCallee["#seen"] ?? (aCallee["#seen"] = new HashSet<EvdaRexNativeObject>()));
                     if (!IsA(theItem, "ModelData_Instance") && !aSeen.Add(theItem))
                     {
                         return;
                     }
                 }
-                Visit(aWrapped, theItem);
-                return;
+                aCallee = (EvdaRexNativeObject)aCallee["Ref"];
             }
             Type anItemType = ClrType(theItem.Type);
             IEnumerable<object> aChildren = ChildrenOf(theItem);
             if (aChildren == null)
             {
-                EvdaRexDirectorSlot aLeaf = FindSlot(theVisitor, theLeafMethods, anItemType);
+                EvdaRexDirectorSlot aLeaf = FindSlot(aCallee, theLeafMethods, anItemType);
                 if (aLeaf != null)
                 {
                     Invoke(aLeaf, theItem);
                 }
                 return;
             }
-            EvdaRexDirectorSlot anEnter = FindSlot(theVisitor, theEnterMethods, anItemType);
+            EvdaRexDirectorSlot anEnter = FindSlot(aCallee, theEnterMethods, anItemType);
             object aResult = anEnter != null ? Invoke(anEnter, theItem) : null;
             if (!(aResult is bool) || (bool)aResult)
             {
@@ -1005,11 +1005,20 @@ namespace evdarex
                     Visit(theVisitor, aChild);
                 }
             }
-            EvdaRexDirectorSlot aLeave = FindSlot(theVisitor, theLeaveMethods, anItemType);
+            EvdaRexDirectorSlot aLeave = FindSlot(aCallee, theLeaveMethods, anItemType);
             if (aLeave != null)
             {
                 Invoke(aLeave, theItem);
             }
+        }
+
+        /// <summary>
+        /// A decorator made from C# is connected with no callbacks of its own: it decorates the
+        /// visitor it was made with.
+        /// </summary>
+        private static bool Decorates(EvdaRexNativeObject theVisitor)
+        {
+            return theVisitor["Ref"] is EvdaRexNativeObject && (theVisitor.Slots == null || theVisitor.Slots.Count == 0);
         }
 
         /// <summary>
