@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.Debug.LogException): the exception goes to the console's
-// error stream like the other messages. Added where the UniTask and uPromise stand-ins report an
-// unobserved exception.
+// Stand-in for the Unity engine (UnityEngine.Debug.LogException): an exception goes to the console's
+// error stream like the player's own. Added for the plug-in stand-ins (UniTask, uPromise) that log
+// through it; the lead merges it with any other copy.
 using System;
 
 namespace UnityEngine
@@ -8,6 +8,7 @@ namespace UnityEngine
     public partial class Debug
     {
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);
+
         public static void LogException(Exception exception, Object context) => Write(exception, LogType.Exception);
     }
 }
