@@ -164,7 +164,7 @@ public class Part020ModelFactoryTests
         Assert.Equal(new Color(1f, 0f, 0f, 1f), aMaterials[0].color);
         Assert.Equal("Standard", aMaterials[1].shader.name);
         Assert.Equal(3, anAssociations.Count);
-        Assert.Same(aFrame.GetType(), anAssociations[aFrameObj.gameObject].GetType());
+        Assert.IsType<ModelData_Assembly>(anAssociations[aFrameObj.gameObject]);
     }
 
     [Fact]
