@@ -42,7 +42,7 @@ namespace Cysharp.Threading.Tasks
                 return;
             }
 
-            UnityEngine.Debug.LogException(exception);
+            UnityEngine.StandIn.Player.LogException(exception, null);
         }
     }
 }

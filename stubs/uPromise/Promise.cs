@@ -198,7 +198,7 @@ namespace uPromise
             }
             catch (Exception exception)
             {
-                UnityEngine.Debug.LogException(exception);
+                UnityEngine.StandIn.Player.LogException(exception, null);
             }
         }
     }
