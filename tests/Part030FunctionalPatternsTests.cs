@@ -12,11 +12,6 @@ using Xunit;
 /// </summary>
 public class Part030FunctionalPatternsTests
 {
-    public Part030FunctionalPatternsTests()
-    {
-        Player.Reset();
-    }
-
     #region Jobs
 
     [Fact]
@@ -86,6 +81,9 @@ public class Part030FunctionalPatternsTests
     [Fact]
     public void PromiseUniTask_SettlesThroughTheDeferredInALaterFrame()
     {
+        // Reset in the test, not in a constructor: there the player's context would become the one
+        // xunit wraps, and xunit's own continuations would wait for frames that never run.
+        Player.Reset();
         // As DigitalTwinExporter: the async function resolves, or catches and rejects.
         Promise saved = Promise.UniTask(async (Deferred deferred, string path) =>
         {
@@ -117,6 +115,7 @@ public class Part030FunctionalPatternsTests
     [Fact]
     public void PromiseUniTask_TypedResolvesWithTheValue_AndCancelStopsTheTask()
     {
+        Player.Reset();
         Promise<string> loaded = Promise.UniTask(async (Deferred<string> deferred, int frames) =>
         {
             await UniTask.DelayFrame(frames);
