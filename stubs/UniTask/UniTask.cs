@@ -6,7 +6,11 @@ using System.Threading.Tasks;
 
 namespace Cysharp.Threading.Tasks
 {
-    /// <summary>An awaitable with no result; default(UniTask) is already completed.</summary>
+    /// <summary>
+    /// An awaitable with no result; default(UniTask) is already completed. The awaiting method goes
+    /// on where the task completes (on the main thread for the frame waits), with no context
+    /// captured.
+    /// </summary>
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder))]
     public readonly partial struct UniTask
     {
@@ -43,7 +47,7 @@ namespace Cysharp.Threading.Tasks
                 }
                 else
                 {
-                    task.GetAwaiter().OnCompleted(continuation);
+                    task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
                 }
             }
 
@@ -85,7 +89,7 @@ namespace Cysharp.Threading.Tasks
                 }
                 else
                 {
-                    task.GetAwaiter().OnCompleted(continuation);
+                    task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
                 }
             }
 
