@@ -47,6 +47,9 @@ namespace SELVEVIK.FunctionalPatterns
             return Option.None;
         }
 
+        /// <summary>
+        /// Runs the action on each element in order, for sequences that have no ForEach of their own.
+        /// </summary>
         public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
         {
             foreach (T element in source)
