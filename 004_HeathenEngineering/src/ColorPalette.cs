@@ -51,6 +51,12 @@ public class ColorPalette {
         InputField,
         HighlightPart,
         /// <summary>
+        /// The input-field roles under the names FrontlineDropdown gives them when enabled and
+        /// disabled.
+        /// </summary>
+        InputFieldEnableBackground = InputField,
+        InputFieldDisableBackground = DisabledUnselected,
+        /// <summary>
         /// Set to -1 so it sits outside the 0-based run of serialized roles. This lets later roles
         /// be appended without shifting stored values.
         /// </summary>

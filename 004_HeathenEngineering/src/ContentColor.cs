@@ -27,7 +27,21 @@ public enum ContentColor
     /// This content should be displayed in yellow color.
     /// </summary>
     LeaveDeleteNew,
-  
+
+    /// <summary>
+    /// Content that warns of a destructive action, such as delete.
+    /// </summary>
+    Danger,
+
+    /// <summary>
+    /// This content should be displayed in red color.
+    /// </summary>
+    Red,
+
+    /// <summary>
+    /// Content of lesser weight, shown muted.
+    /// </summary>
+    Secondary,
     
     /// <summary>
     /// Set explicitly to -1 so it stays out of the ordinal range used by the other values.

@@ -12,6 +12,9 @@ public class ContentColorsSettings {
     public Color DisabledColor = Color.gray;
     public Color LinkColor = Color.blue;
     public Color LeaveDeleteNew = Color.white;
+    public Color DangerColor = Color.red;
+    public Color RedColor = Color.red;
+    public Color SecondaryColor = Color.gray;
 
     public Color Get(ContentColor color) {
         switch (color) {
@@ -20,6 +23,9 @@ public class ContentColorsSettings {
             case ContentColor.Disabled: return DisabledColor;
             case ContentColor.Link: return LinkColor;
             case ContentColor.LeaveDeleteNew: return LeaveDeleteNew;
+            case ContentColor.Danger: return DangerColor;
+            case ContentColor.Red: return RedColor;
+            case ContentColor.Secondary: return SecondaryColor;
             // White leaves a sprite's own colours unchanged when used as a tint, because Unity
             // multiplies the tint by white as identity.
             case ContentColor.OriginalColor: return Color.white;

@@ -1,15 +1,10 @@
 using SELVEVIK.Tools;
-using Frontline.ScriptableData.Events.Custom;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData;
 using SELVEVIK.FunctionalPatterns;
 using DG.Tweening;
-using SELVEVIK.ScriptableData;
-using SELVEVIK.ClientMessagesProtocol;
 using UnityEngine;
 using TMPro;
-using SELVEVIK.Utils;
-using SELVEVIK.Dispatchers;
 
 /// <summary>
 /// Runs in edit mode too, so OnValidate and Start refresh the key label while editing in the scene.

@@ -6,8 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UI = UnityEngine.UI;
 using TMPro;
-using SELVEVIK.Utils;
-using SELVEVIK.Dispatchers;
 using SELVEVIK.FunctionalPatterns;
 
 /// <summary>

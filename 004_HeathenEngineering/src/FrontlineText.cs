@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Collections = SELVEVIK.FunctionalPatterns.CollectionsOperations;
-using Option = SELVEVIK.FunctionalPatterns.Option;
+using static SELVEVIK.FunctionalPatterns.CollectionsOperations;
+using static SELVEVIK.FunctionalPatterns.Option;
 using TMPro;
-using static SELVEVIK.ClientMessagesProtocol.ClientMessagesProtocol.Types;
 
 public class FrontlineText : TextMeshProUGUI, IUIPrefab
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
-using Frontline.ScriptableData.Events.Custom;
 using Frontline.ScriptableData.Utils;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.ScriptableData;
 using UnityEngine;
 
 /// <summary>

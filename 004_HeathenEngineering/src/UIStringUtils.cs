@@ -114,6 +114,6 @@ public static class UIStringUtils
             return true;
         }
 
-        return GlobalScriptableData.TryToGetScriptableVariable<bool>("Support External Links", ref supportExternalLinks);
+        return GlobalScriptableData.TryToGetScriptableVariable<bool>("Support External Links", out supportExternalLinks);
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataBindings;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using UnityEngine;
 
 /// <summary>

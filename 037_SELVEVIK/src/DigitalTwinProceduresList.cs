@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Data.Utility;
 using Frontline.Utils.Logging;
-using HotkeyManagment;
 using SELVEVIK.Data;
 using SELVEVIK.Extensions;
 using SELVEVIK.FunctionalPatterns;

@@ -31,10 +31,9 @@ using UnityEngine;
 using UnityEngine.Pool;
 using Application = UnityEngine.Device.Application;
 using Object = UnityEngine.Object;
-using HotkeyManager = SELVEVIK.HotkeyManager;
 
 using Frontline.Data.ImmersiveRoom;
-using static ModernUI.UIThemeManager;
+using static UIThemeManager;
 
 /// <summary>
 /// This manager is responsible for registering clicks on objects and 

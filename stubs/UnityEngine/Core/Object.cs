@@ -37,7 +37,8 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object otherObject = other as Object;
-            if (otherObject == null && other != null)
+            // A destroyed object is == null, so the type is checked with "is".
+            if (otherObject == null && other != null && !(other is Object))
             {
                 return false;
             }
