@@ -1,5 +1,4 @@
 using SELVEVIK.Logger;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.UI.Data;
 using SELVEVIK.UI.PopUps;
 using System;

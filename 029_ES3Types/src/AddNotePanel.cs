@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SELVEVIK.Utils;
 using TMPro;
 using UI.Chat;
 using UI.Chat.Ticker;

@@ -5,7 +5,6 @@ using Frontline.Data;
 using Frontline.PagesSystem;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.UI;
 using System;
 using System.Collections.Generic;

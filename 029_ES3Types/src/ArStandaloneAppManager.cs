@@ -9,7 +9,6 @@ using SELVEVIK.Model.ApplicationSettings;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
@@ -19,7 +18,6 @@ using RTLTMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using MaterialUI;
-using PopupDialogManager = SELVEVIK.Tools.Patterns.PopupDialogManager;
 using UnityEngine.UI;
 
 /// <summary>

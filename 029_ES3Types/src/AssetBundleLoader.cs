@@ -10,7 +10,6 @@ using SELVEVIK.Runtime.Data;
 using SELVEVIK.Runtime.Data.ProjectFiles;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.Tools.SaveLoad.DataHandlers;
 using SELVEVIK.Tools.Utils;
 using Frontline.ScriptableData;

@@ -1,6 +1,5 @@
 using System;
 using MaterialUI;
-using SELVEVIK.Tools.Patterns;
 using UnityEngine.Events;
 using PageSystem;
 using Microsoft.MixedReality.Toolkit.Utilities;

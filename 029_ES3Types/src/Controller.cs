@@ -1,4 +1,3 @@
-using SELVEVIK.Tools.Patterns;
 using UnityEngine;
 using UnityEngine.Events;
 /// <summary>

@@ -5,7 +5,6 @@ using SELVEVIK.Modules.Evidence;
 using SELVEVIK.Modules.Evidence.Settings;
 using SELVEVIK.Modules.Popups;
 using SELVEVIK.Static;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.UI.LoadingAnimation;
 using MaterialUI;
 using Newtonsoft.Json;

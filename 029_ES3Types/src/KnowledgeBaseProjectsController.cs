@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 using SELVEVIK.Data;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.LocalFileSystem;

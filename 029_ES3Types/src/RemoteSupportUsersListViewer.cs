@@ -9,7 +9,6 @@ using SELVEVIK.Network;
 using BestHTTP.Forms;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.UI.Base;
 using RTLTMPro;
 using TMPro;

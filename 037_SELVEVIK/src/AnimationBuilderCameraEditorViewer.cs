@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using SELVEVIK.Tools.Patterns;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using SELVEVIK.Extensions;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using TMPro;
 using UnityEngine;
 using static UnityUtilities.AnimationUtilities;

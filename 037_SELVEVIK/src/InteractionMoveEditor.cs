@@ -15,7 +15,6 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Interactions;
 using SELVEVIK.Tools;
 using HeaderAttribute = UnityEngine.HeaderAttribute;
-using SELVEVIK.Tools.Patterns;
 
 public class InteractionMoveEditor : InteractionEditor<InteractionCompoundData>
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using Microsoft.MixedReality.Toolkit;
 using TMPro;
 using UnityEngine;

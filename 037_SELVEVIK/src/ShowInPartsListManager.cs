@@ -20,7 +20,6 @@ using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using SELVEVIK.Tools.MixedReality;
-using SELVEVIK.Utils;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.UI;
 using SELVEVIK.FunctionalPatterns;

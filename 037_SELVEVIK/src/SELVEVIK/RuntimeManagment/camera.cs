@@ -9,7 +9,6 @@ using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using Microsoft.MixedReality.Toolkit;
 using UnityEngine;
 using UnityEngine.EventSystems;

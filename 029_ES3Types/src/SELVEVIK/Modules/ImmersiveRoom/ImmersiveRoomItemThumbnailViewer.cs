@@ -15,7 +15,6 @@ using SELVEVIK.Data.UI.Controls;
 using SELVEVIK.Data.Users;
 using SELVEVIK.UI.Symbols;
 using SELVEVIK.UI.Symbols.Enumerations;
-using SELVEVIK.Utils;
 using DS.Utils;
 using DG.Tweening;
 

@@ -20,7 +20,6 @@ using SELVEVIK.UI.Core.Popup;
 using SELVEVIK.UI.Dialogs;
 using SELVEVIK.UI.Popup;
 using SELVEVIK.UI.Popups;
-using SELVEVIK.Utils;
 using ModernUI.Themes.Buttons;
 using Paroxe.PdfRenderer;
 using Recording;

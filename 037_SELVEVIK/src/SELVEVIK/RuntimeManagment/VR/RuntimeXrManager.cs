@@ -18,7 +18,6 @@ using SELVEVIK.RuntimeManagment.Criterion.Data;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Patterns;
 using SELVEVIK.XR;
 using Microsoft.MixedReality.Toolkit.UI;
 using TMPro;
