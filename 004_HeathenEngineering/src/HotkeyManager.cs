@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -91,7 +92,7 @@ public static class HotkeyManager
         return binding.Control ? "Ctrl+" + keyName : keyName;
     }
 
-    private static bool Check(HotKey hotKey, System.Func<KeyCode, bool> keyState)
+    private static bool Check(HotKey hotKey, Func<KeyCode, bool> keyState)
     {
         if (!hotkeysEnabled || !bindings.TryGetValue(hotKey, out KeyBinding binding))
         {

@@ -13,10 +13,10 @@ public class UIThemeManager : SingletonMonoBehavior<UIThemeManager>, IApplicatio
     public const string LightThemeName = "Light";
     public const string DarkThemeName = "Dark";
 
-    [Header("Themes")]
     /// <summary>
     /// The built-in themes, found by their asset name.
     /// </summary>
+    [Header("Themes")]
     [SerializeField] private List<Theme> themes = new List<Theme>();
     [SerializeField] private string defaultThemeName = LightThemeName;
 
