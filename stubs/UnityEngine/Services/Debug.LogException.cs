@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.Debug.LogException): the exception goes to the console's
-// error stream like the player's own, for the UniTask and uPromise stand-ins that report a
-// handler's exception this way.
+// Stand-in for the Unity engine (UnityEngine.Debug.LogException): an exception goes to the console's
+// error stream like the player's own. Added for the plug-in stand-ins (UniTask, uPromise) that log
+// through it.
 using System;
 
 namespace UnityEngine
@@ -8,5 +8,7 @@ namespace UnityEngine
     public partial class Debug
     {
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);
+
+        public static void LogException(Exception exception, Object context) => Write(exception, LogType.Exception);
     }
 }
