@@ -5,6 +5,11 @@
     python3 leftout.py --try F [F...]  take these files (or folders) off the list first, then settle
     python3 leftout.py --fresh         start from an empty list (every file in), then settle
     python3 leftout.py --twice F WHY   leave F out for good: its class stands twice and the other copy is built
+    python3 leftout.py --also P        with --fresh after a merge: P is the other side's LeftOut.props; the
+                                       files it built are kept as this side's are, its decisions join
+
+Files that built before the run are kept where they can be: when one of them breaks because a file
+taken back in declares a type of the same name, the file taken back goes out instead.
 
 Entries whose reason starts with "stands twice" are decisions, not build errors: --fresh keeps them.
 
@@ -28,12 +33,12 @@ def first_commit_files():
     return {p for p in git('ls-tree', '-r', '--name-only', first).splitlines() if p.endswith('.cs')}
 
 
-def load():
+def load(path=PROPS):
     """Returns {file: reason} from LeftOut.props."""
     left = {}
     reason = ''
-    if os.path.exists(PROPS):
-        for line in open(PROPS, encoding='utf-8'):
+    if os.path.exists(path):
+        for line in open(path, encoding='utf-8'):
             g = GROUP.search(line)
             if g and 'Compile Remove' not in line:
                 reason = unesc(g.group(1))
@@ -100,24 +105,53 @@ def build():
     proc = subprocess.run(['dotnet', 'build', os.path.join(ROOT, 'Frontline.csproj'), '-nologo', '-v:q',
                            '-clp:NoSummary;ErrorsOnly', '-p:WarningLevel=0'],
                           cwd=ROOT, capture_output=True, text=True)
-    errors = collections.OrderedDict()
+    errors = collections.OrderedDict()  # file: [(code, msg, line)]
     loose = []
     for line in proc.stdout.splitlines() + proc.stderr.splitlines():
         m = ERROR.match(line.strip())
         if m:
             path = os.path.relpath(os.path.join(ROOT, m.group('file')), ROOT).replace(os.sep, '/')
-            errors.setdefault(path, (m.group('code'), m.group('msg'), m.group('line')))
+            errors.setdefault(path, []).append((m.group('code'), m.group('msg'), m.group('line')))
         elif ': error ' in line:
             loose.append(line.strip())
     return proc.returncode, errors, loose
 
 
+DECLARES = re.compile(r'\b(?:class|struct|interface|enum|delegate\s+[\w<>\[\],.\s]+?)\s+(\w+)')
+
+
+def declarers(names, files, cache={}):
+    """The files among these that declare a type of one of the simple names."""
+    simple = {n.split('<')[0].split('.')[-1] for n in names}
+    found = []
+    for f in files:
+        if f not in cache:
+            try:
+                cache[f] = set(DECLARES.findall(open(os.path.join(ROOT, f), encoding='utf-8', errors='replace').read()))
+            except OSError:
+                cache[f] = set()
+        if cache[f] & simple:
+            found.append(f)
+    return found
+
+
 def main(args):
     first = first_commit_files()
     left = load()
+    kept = first - set(left)
+    if '--also' in args:
+        i = args.index('--also')
+        other = load(args[i + 1])
+        args = args[:i] + args[i + 2:]
+        kept |= first - set(other)
+        for f, r in other.items():
+            if r.startswith('stands twice'):
+                left[f] = r
+        kept -= {f for f, r in left.items() if r.startswith('stands twice')}
     if '--twice' in args:
         i = args.index('--twice')
         left[args[i + 1]] = 'stands twice: ' + args[i + 2]
+        kept.discard(args[i + 1])
         args = args[:i] + args[i + 3:]
     if '--fresh' in args:
         left = {f: r for f, r in left.items() if r.startswith('stands twice')}
@@ -136,20 +170,31 @@ def main(args):
             break
         ours = {f: e for f, e in errors.items() if f not in first}
         if ours or (not errors and loose):
-            for f, (code, msg, line) in ours.items():
-                print(f'{f}({line}): {code}: {msg}')
+            for f, errs in ours.items():
+                for code, msg, line in errs[:3]:
+                    print(f'{f}({line}): {code}: {msg}')
             for l in loose[:20]:
                 print(l)
             print('errors outside the first-commit files: fix these, then run again')
             return 1
-        for f, (code, msg, _) in errors.items():
-            left[f] = reason(code, msg)
+        building = sorted(first - set(left))
+        out = {}
+        for f, errs in errors.items():
+            code, msg, _ = errs[0]
+            if f in kept:
+                names = [n for c, m, _ in errs for n in re.findall(r"'([^']+)'", m)]
+                culprits = [g for g in declarers(names, building) if g not in kept and g != f]
+                if culprits:
+                    for g in culprits:
+                        out.setdefault(g, f'clashes with {f.rsplit("/", 1)[-1]}: {reason(code, msg)}')
+                    continue
+            out[f] = reason(code, msg)
+        left.update(out)
         save(left)
-        print(f'round {rounds}: {len(errors)} files left out, {len(left)} in all', flush=True)
+        print(f'round {rounds}: {len(out)} files left out, {len(left)} in all', flush=True)
     save(left)
     print(f'green: {len(left)} first-commit files left out, {len(first) - len(left)} built')
     return 0
-
 
 if __name__ == '__main__':
     sys.exit(main(sys.argv[1:]))
