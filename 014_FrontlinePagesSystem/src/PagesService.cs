@@ -75,7 +75,10 @@ namespace Frontline.PagesSystem
                 switchPageEvent.Invoke(switchPageData);
         }
 
-        public static void GoBack(PageGroup group)
+        /// <summary>
+        /// Called without a group, as the loading and media pages do, it goes back in the main menu.
+        /// </summary>
+        public static void GoBack(PageGroup group = PageGroup.MainMenu)
         {
             ScriptableSettings<PagesService>.LoadSettings().GoBackInternal(group);
         }

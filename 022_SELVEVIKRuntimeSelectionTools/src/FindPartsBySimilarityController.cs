@@ -29,7 +29,7 @@ namespace SELVEVIK.Runtime.SelectionTools
 
         private void FindPartsBySimilarity()
         {
-            Do(interactableObjectsIntegrationService.GetSelectedParts(), selectedParts =>
+            interactableObjectsIntegrationService.GetSelectedParts().Do(selectedParts =>
             {
                 // Parts with no MeshFilter are skipped, so a selection made up only of such parts
                 // yields an empty set.

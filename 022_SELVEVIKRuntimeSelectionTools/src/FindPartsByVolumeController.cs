@@ -38,7 +38,7 @@ namespace SELVEVIK.Runtime.SelectionTools
 
         private void OnSelectByVolume(Vector2 volumeRange)
         {
-            Match(interactableObjectsIntegrationService.GetAllGameObjects(false),
+            interactableObjectsIntegrationService.GetAllGameObjects(false).Match(
                 gameObjects => 
                 {
                     // Precalculate cubic values

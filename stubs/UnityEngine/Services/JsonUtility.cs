@@ -110,6 +110,13 @@ namespace UnityEngine
                 var contract = base.CreateObjectContract(objectType);
                 contract.ExtensionDataSetter = null;
                 contract.ExtensionDataGetter = null;
+                // As the engine does, a [Serializable] class with no parameterless constructor is
+                // made without running one.
+                if (contract.DefaultCreator == null && objectType.IsClass && !objectType.IsAbstract)
+                {
+                    contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    contract.DefaultCreatorNonPublic = false;
+                }
                 return contract;
             }
 
