@@ -104,7 +104,7 @@ public class Part018UndoRedoTests
     }
 
     [Fact]
-    public void NewCommandsDropRedoAndClearOrSceneLoadEmptiesTheHistory()
+    public void NewCommandsDropRedoCancelUnblocksAndClearOrSceneLoadEmptiesTheHistory()
     {
         UndoRedoManager manager = NewManager();
         ScriptableBoolVariable filter = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
@@ -125,9 +125,16 @@ public class Part018UndoRedoTests
         manager.Redo();
         Assert.False(filter.Value);
 
-        // A command that refuses undo blocks undo of everything beneath it.
-        new GenericActionCommand().CanUndo(() => false).Execute();
-        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 2, 200));
+        // A command that refuses undo blocks undo of everything beneath it until it is cancelled;
+        // the rest keep their order.
+        new GenericActionCommand().OnDo(() => value += 10).OnUndo(() => value -= 10).Execute();
+        Assert.True(Player.RunUntil(() => value == 11, 200));
+        GenericActionCommand blocker = new GenericActionCommand().CanUndo(() => false);
+        blocker.Execute();
+        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 3, 200));
+        manager.Undo();
+        Assert.Equal(11, value);
+        manager.Cancel(blocker);
         manager.Undo();
         Assert.Equal(1, value);
 

@@ -75,9 +75,8 @@ public class UndoRedoManager : SingletonMonoBehavior<UndoRedoManager>, IApplicat
         }
 
         command.Cancel();
-        // Rebuilding from an enumeration of a stack reverses its order, so the remaining entries
-        // end up top-to-bottom inverted.
-        UndoStack = new Stack<URBaseCommand>(UndoStack.Where(c => c != command));
+        // A stack enumerates top first, so the rest is reversed before it is pushed back in.
+        UndoStack = new Stack<URBaseCommand>(UndoStack.Where(c => c != command).Reverse());
     }
 
     public void Undo()
