@@ -1,35 +1,20 @@
-// Stand-in for the Native Camera plug-in (NativeCamera): there is no device camera. TakePicture hands
-// its callback a null path (no photo), unless a test sets NativePicturePath to an image file, which
-// it hands back as the photo taken.
+// Stand-in for the native camera plug-in (NativeCamera): taking a picture with the device's camera.
+// There is no camera here: the picture taken is the file a test sets in NativeCamera.PicturePath
+// (or the setting NATIVE_CAMERA_PICTURE), else the capture is cancelled (a null path). The callback
+// runs at the next frame, as the camera app returns. Not the real library.
+using System;
+using UnityEngine.StandIn;
+
 public static class NativeCamera
 {
-    public enum Permission
-    {
-        Denied = 0,
-        Granted = 1,
-        ShouldAsk = 2,
-    }
-
-    public enum PreferredCamera
-    {
-        Default = -1,
-        Rear = 0,
-        Front = 1,
-    }
-
     public delegate void CameraCallback(string path);
 
-    static NativeCamera()
-    {
-        UnityEngine.StandIn.Player.Resetting += () => NativePicturePath = null;
-    }
+    /// <summary>The picture the next capture gives (null: the NATIVE_CAMERA_PICTURE setting, else a cancel).</summary>
+    public static string PicturePath;
 
-    /// <summary>The photo the "camera" takes: null, no camera.</summary>
-    public static string NativePicturePath { get; set; }
-
-    public static Permission TakePicture(CameraCallback callback, int maxSize = -1, bool saveAsJPEG = true, PreferredCamera preferredCamera = PreferredCamera.Default)
+    public static void TakePicture(CameraCallback callback, int maxSize = -1, bool saveAsJPEG = true)
     {
-        callback?.Invoke(NativePicturePath);
-        return NativePicturePath != null ? Permission.Granted : Permission.Denied;
+        string path = PicturePath ?? Environment.GetEnvironmentVariable("NATIVE_CAMERA_PICTURE");
+        Player.Post(() => callback?.Invoke(string.IsNullOrEmpty(path) ? null : path));
     }
 }
