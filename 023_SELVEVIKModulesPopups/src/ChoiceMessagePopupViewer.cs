@@ -47,7 +47,8 @@ namespace SELVEVIK.Modules.Popups
 			// Open with the input field shown; the confirm buttons are only the options, so the
 			// cancel button added below is never disabled by validation.
 			InitializePopup(data, true);
-			inputField.contentType = data.ContentType;
+			// The popup's ContentType lists the input field's content types in the same order.
+			inputField.contentType = (TMP_InputField.ContentType)data.ContentType;
 			inputField.characterLimit = data.CharacterLimit;
 			var buttons = DrawOptions(data, option => () => { ((InputPopupOption)option).OnClick(inputField.text); });
 			InstantiateButton(data.CancelText).clicked += CloseWithAction(null);

@@ -20,7 +20,6 @@ using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using SELVEVIK.Tools.MixedReality;
-using SELVEVIK.Utils;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.UI;
 using SELVEVIK.FunctionalPatterns;
@@ -31,10 +30,9 @@ using UnityEngine;
 using UnityEngine.Pool;
 using Application = UnityEngine.Device.Application;
 using Object = UnityEngine.Object;
-using HotkeyManager = SELVEVIK.HotkeyManager;
 
 using Frontline.Data.ImmersiveRoom;
-using static ModernUI.UIThemeManager;
+using static UIThemeManager;
 
 /// <summary>
 /// This manager is responsible for registering clicks on objects and 
