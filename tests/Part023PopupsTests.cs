@@ -1,17 +1,21 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
 using SELVEVIK.Modules.Popups;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Part 023: PopupsService checks a popup's options and hands it to the popup viewer through the
-/// show-popup events, setting whether a click on the background may close it. The test wires the
-/// service's event and variable assets as the scene does.
+/// Part 023: PopupsService checks a popup's options and hands it through the show-popup events to
+/// ChoiceMessagePopupViewer, which draws the title, the description and a button per option;
+/// PopupsHolder shows the background behind an open popup, which may close it. The test builds the
+/// popup scene and wires its assets as the scene does, then clicks as the user.
 /// </summary>
 public class Part023PopupsTests
 {
@@ -31,6 +35,73 @@ public class Part023PopupsTests
     {
         FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
         info.SetValue(target, value);
+    }
+
+    private static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        GameObject gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent, false);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static FrontlineButton Button(string name, Transform parent)
+    {
+        FrontlineButton button = Widget<FrontlineButton>(name, parent);
+        button.textRef = Widget<FrontlineText>("Label", button.transform);
+        return button;
+    }
+
+    private static void Click(Component target)
+    {
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>The popup canvas: the held background, and the viewer with its texts, input and button prefab.</summary>
+    private static (ChoiceMessagePopupViewer viewer, FrontlineButton background) NewPopupScene(Wiring wiring)
+    {
+        new GameObject("EventSystem", typeof(EventSystem));
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        Set(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        themeObject.SetActive(true);
+
+        ScriptableBoolVariable isPopupOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
+        Transform canvas = new GameObject("Popups Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+
+        // Another run's holder is gone with its domain.
+        typeof(PopupsHolder).GetField("hasInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        GameObject holderObject = new GameObject("Popups Holder");
+        holderObject.transform.SetParent(canvas);
+        holderObject.SetActive(false);
+        PopupsHolder holder = holderObject.AddComponent<PopupsHolder>();
+        FrontlineButton background = Button("Background", holderObject.transform);
+        Set(holder, "isPopupOpen", isPopupOpen);
+        Set(holder, "canClickOnPopupBackground", wiring.CanClickOnPopupBackground);
+        Set(holder, "popupBackground", background);
+        holderObject.SetActive(true);
+
+        GameObject buttonPrefab = Button("Option Button", null).gameObject;
+        Player.AsPrefab(buttonPrefab);
+
+        GameObject viewerObject = new GameObject("Choice Message Popup", typeof(RectTransform));
+        viewerObject.transform.SetParent(canvas, false);
+        viewerObject.SetActive(false);
+        ChoiceMessagePopupViewer viewer = viewerObject.AddComponent<ChoiceMessagePopupViewer>();
+        Set(viewer, "showChoiceMessagePopupEvent", new ScriptableEventListener<PopupData>(wiring.ShowPopupEvent));
+        Set(viewer, "showInputPopupEvent", new ScriptableEventListener<InputPopupData>(wiring.ShowInputPopupEvent));
+        Set(viewer, "isPopupOpen", isPopupOpen);
+        Set(viewer, "title", Widget<FrontlineText>("Title", viewerObject.transform));
+        Set(viewer, "description", Widget<FrontlineText>("Description", viewerObject.transform));
+        Set(viewer, "buttonPrefab", buttonPrefab.GetComponent<FrontlineButton>());
+        Set(viewer, "buttonsHolder", Widget<CanvasGroup>("Buttons", viewerObject.transform).transform);
+        FrontlineInputField inputField = Widget<FrontlineInputField>("Input", viewerObject.transform);
+        inputField.textComponent = Widget<FrontlineText>("Text", inputField.transform);
+        Set(viewer, "inputField", inputField);
+        Set(viewer, "invalidInputText", Widget<FrontlineText>("Invalid Input", viewerObject.transform));
+        Set(viewer, "closeButton", Button("Close", viewerObject.transform));
+        viewerObject.SetActive(true);
+        Player.Step();
+        return (viewer, background);
     }
 
     private static Wiring NewService()
@@ -60,28 +131,60 @@ public class Part023PopupsTests
 
     #endregion
 
+    private static string Text(ChoiceMessagePopupViewer viewer, string name) =>
+        viewer.transform.Find(name).GetComponent<FrontlineText>().text;
+
+    private static FrontlineButton[] Options(ChoiceMessagePopupViewer viewer) =>
+        viewer.transform.Find("Buttons").GetComponentsInChildren<FrontlineButton>();
+
     [Fact]
-    public void AMessageIsShownWithAnOkButtonThatRunsTheAction()
+    public void AChoiceIsDrawnAndItsButtonRunsTheChoiceAndClosesThePopup()
     {
         Wiring wiring = NewService();
-        bool clicked = false;
+        (ChoiceMessagePopupViewer viewer, FrontlineButton background) = NewPopupScene(wiring);
+        Assert.False(viewer.gameObject.activeSelf);
+        bool deleted = false;
+        bool exited = false;
 
-        wiring.Service.ShowMessage("Saved", "The digital twin was saved.", false, null, () => clicked = true);
+        wiring.Service.ShowMultiChoiceMessage("Delete part", "Delete the selected part?", () => exited = true,
+            new PopupOption("Cancel", () => { }), new PopupOption("Delete", () => deleted = true));
 
-        PopupData shown = Assert.IsType<PopupData>(Assert.Single(wiring.Shown));
-        Assert.Equal("Saved", shown.Title);
-        Assert.Equal("The digital twin was saved.", shown.Description);
-        Assert.False(wiring.CanClickOnPopupBackground.Value);
-        PopupOption ok = Assert.IsType<PopupOption>(Assert.Single(shown.Options));
-        Assert.Equal("Ok", ok.Option);
-        ok.OnClick();
-        Assert.True(clicked);
+        Assert.True(viewer.gameObject.activeSelf);
+        Assert.Equal("Delete part", Text(viewer, "Title"));
+        Assert.Equal("Delete the selected part?", Text(viewer, "Description"));
+        Assert.Equal(new[] { "Cancel", "Delete" }, Options(viewer).Select(b => b.textRef.text));
+        Assert.True(background.gameObject.activeSelf);
+        Assert.True(background.interactable);
+
+        Click(Options(viewer)[1]);
+        Assert.True(deleted);
+        Assert.False(exited);
+        Assert.False(viewer.gameObject.activeSelf);
+        Assert.False(background.gameObject.activeSelf);
+        Player.Step();
+        Assert.Empty(Options(viewer));
+
+        // A message that the background may close: clicking it closes the popup, not its action.
+        bool acknowledged = false;
+        wiring.Service.ShowMessage("Saved", "The digital twin was saved.", true, null, () => acknowledged = true);
+        Assert.Equal("Ok", Assert.Single(Options(viewer)).textRef.text);
+        Click(background);
+        Assert.False(acknowledged);
+        Assert.False(viewer.gameObject.activeSelf);
+
+        // The holder left its canvas and outlives a scene load; the canvas does not.
+        Player.RegisterScene("Next", () => { });
+        SceneManager.LoadScene("Next");
+        Player.Step();
+        Assert.True(viewer == null);
+        Assert.False(background == null);
     }
 
     [Fact]
-    public void APopupWithoutOptionsIsRefusedAndLeavesTheBackgroundSetting()
+    public void APopupWithoutOptionsIsRefusedAndInputIsCheckedAsItIsTyped()
     {
         Wiring wiring = NewService();
+        (ChoiceMessagePopupViewer viewer, FrontlineButton background) = NewPopupScene(wiring);
         wiring.CanClickOnPopupBackground.Value = true;
 
         wiring.Service.ShowPopup(new PopupData { Title = "Empty", CanClickOnBackground = false });
@@ -91,15 +194,32 @@ public class Part023PopupsTests
         Assert.Empty(wiring.Shown);
         Assert.Equal(3, wiring.Errors.Count);
         Assert.True(wiring.CanClickOnPopupBackground.Value);
+        Assert.False(viewer.gameObject.activeSelf);
 
-        string typed = null;
+        string renamed = null;
         wiring.Service.ShowInputPopup(new InputPopupData
         {
             Title = "Rename",
-            Options = new List<PopupOptionBase> { new InputPopupOption("Rename", text => typed = text) }
+            CancelText = "Cancel",
+            Options = new List<PopupOptionBase> { new InputPopupOption("Rename", text => renamed = text) },
+            ValidateInput = text => text.Any(char.IsDigit) ? (false, "Letters only") : (true, string.Empty)
         });
-        InputPopupData input = Assert.IsType<InputPopupData>(Assert.Single(wiring.Shown));
-        ((InputPopupOption)input.Options[0]).OnClick("Pump");
-        Assert.Equal("Pump", typed);
+        FrontlineInputField input = viewer.transform.Find("Input").GetComponent<FrontlineInputField>();
+        FrontlineButton rename = Options(viewer)[0];
+        Assert.Equal(new[] { "Rename", "Cancel" }, Options(viewer).Select(b => b.textRef.text));
+        Assert.True(input.gameObject.activeSelf);
+
+        Click(input);
+        input.TypeKeys("Pump7");
+        Assert.Equal("Pump", input.text);
+        Assert.Equal("Letters only", Text(viewer, "Invalid Input"));
+        Assert.False(rename.interactable);
+        input.TypeKeys("s");
+        Assert.True(rename.interactable);
+
+        Click(rename);
+        Assert.Equal("Pumps", renamed);
+        Assert.Equal(string.Empty, input.text);
+        Assert.False(viewer.gameObject.activeSelf);
     }
 }
