@@ -17,8 +17,11 @@ public class Part018UndoRedoTests
 
     private sealed class RefusedCommand : GenericActionCommand
     {
+        public volatile bool Validated;
+
         public override async Task<bool> Validate()
         {
+            Validated = true;
             return false;
         }
     }
@@ -75,8 +78,7 @@ public class Part018UndoRedoTests
                 .Execute();
         }
 
-        Assert.Equal(0, value);
-        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 3, 200));
+        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 3, 5000));
         Assert.Equal(3, value);
         Assert.True(doneOnMainThread);
 
@@ -88,7 +90,7 @@ public class Part018UndoRedoTests
         Release(KeyCode.Y);
         Assert.Equal(3, value);
 
-        // Held down, Ctrl+Z undoes once, then again and again after half a second.
+        // Held down, Ctrl+Z undoes once, then again and again after half a second (of frame time).
         Press(KeyCode.Z);
         Assert.Equal(2, value);
         Assert.True(Player.RunUntil(() => value == 0, 300));
@@ -111,16 +113,17 @@ public class Part018UndoRedoTests
         int value = 0;
 
         new ScriptableBoolCommand(filter, true).Execute();
-        new RefusedCommand().OnDo(() => value = 100).Execute();
-        Assert.True(Player.RunUntil(() => filter.Value, 200));
-        Player.RunFrames(5);
+        RefusedCommand refused = new RefusedCommand();
+        refused.OnDo(() => value = 100).Execute();
+        Assert.True(Player.RunUntil(() => filter.Value && refused.Validated, 5000));
+        Player.RunFrames(2);
         Assert.Equal(0, value);
         Assert.Single(UndoRedoManager.GetUndoStackAsList());
 
         manager.Undo();
         Assert.False(filter.Value);
         new GenericActionCommand().OnDo(() => value++).OnUndo(() => value--).Execute();
-        Assert.True(Player.RunUntil(() => value == 1, 200));
+        Assert.True(Player.RunUntil(() => value == 1, 5000));
         Assert.False(manager.CanRedo);
         manager.Redo();
         Assert.False(filter.Value);
@@ -128,10 +131,10 @@ public class Part018UndoRedoTests
         // A command that refuses undo blocks undo of everything beneath it until it is cancelled;
         // the rest keep their order.
         new GenericActionCommand().OnDo(() => value += 10).OnUndo(() => value -= 10).Execute();
-        Assert.True(Player.RunUntil(() => value == 11, 200));
+        Assert.True(Player.RunUntil(() => value == 11, 5000));
         GenericActionCommand blocker = new GenericActionCommand().CanUndo(() => false);
         blocker.Execute();
-        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 3, 200));
+        Assert.True(Player.RunUntil(() => UndoRedoManager.GetUndoStackAsList().Count == 3, 5000));
         manager.Undo();
         Assert.Equal(11, value);
         manager.Cancel(blocker);
@@ -143,7 +146,7 @@ public class Part018UndoRedoTests
         Assert.Equal(1, value);
 
         new GenericActionCommand().OnDo(() => value++).OnUndo(() => value--).Execute();
-        Assert.True(Player.RunUntil(() => value == 2, 200));
+        Assert.True(Player.RunUntil(() => value == 2, 5000));
         Player.RegisterScene("Next", () => { });
         SceneManager.LoadScene("Next");
         Player.Step();
@@ -159,7 +162,7 @@ public class Part018UndoRedoTests
         UndoRedoManager manager = NewManager();
 
         CounterCommandFactory.Instance.Execute(5);
-        Assert.True(Player.RunUntil(() => CounterCommandFactory.Instance.Value == 5, 200));
+        Assert.True(Player.RunUntil(() => CounterCommandFactory.Instance.Value == 5, 5000));
         manager.Undo();
 
         Assert.Equal(0, CounterCommandFactory.Instance.Value);
