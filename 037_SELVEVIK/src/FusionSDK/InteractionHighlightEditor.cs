@@ -4,7 +4,6 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Interactions;
 using SELVEVIK.Modules.Popups;
 using SELVEVIK.Tools;
-using SELVEVIK.Wrappers;
 using Microsoft.MixedReality.Toolkit.Utilities.Solvers;
 using UnityEngine;
 using System.Collections.Generic;

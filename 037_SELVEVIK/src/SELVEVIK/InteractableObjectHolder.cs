@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
-using SELVEVIK.Ar.Recordings;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.RuntimeManagment.Managers;
-using SELVEVIK.Serialization;
-using SELVEVIK.Serialization.IO;
 using SELVEVIK.Tools;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ namespace SELVEVIK {
     using SELVEVIK.RuntimeManagment;
     using SELVEVIK.RuntimeManagment.Extract;
     using SELVEVIK.RuntimeManagment.Managers;
-    using SELVEVIK.Tools.Dependency;
     using SELVEVIK.VirtualRooms;
     using UnityEngine;
 

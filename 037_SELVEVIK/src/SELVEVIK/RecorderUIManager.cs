@@ -2,7 +2,6 @@ namespace SELVEVIK {
     using System.Diagnostics;
     using Frontline.ScriptableData.Events;
     using MaterialUI;
-    using Tools.Extensions;
     using UnityEngine;
 
     public class RecorderUIManager : MonoBehaviour {

@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Text;
-using Frontline.ScriptableData.Availability;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using SELVEVIK.Lists.SceneObjects;
-using Frontline.ScriptableData.Availability;
-using Frontline.ScriptableData.Requirements;
 using SELVEVIK.Lists.SceneObjects;
 
 namespace SELVEVIK

@@ -1,7 +1,6 @@
 using SELVEVIK.Managers;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
-using SELVEVIK.Serialization;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using MaterialUI;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Data;
 using SELVEVIK.Managers;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Tools;
-using Managers;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;

@@ -15,24 +15,18 @@ using BestHTTP;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Controllers.API.Procedure;
-using SELVEVIK.Controllers.Cheilvirtual;
 using SELVEVIK.Data;
 using SELVEVIK.Managers;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.NetworkManager;
-using SELVEVIK.Procedure.TrackPlayers;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.RuntimeManagment.Procedure;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
-using Managers;
 using MyBox;
 using UnityEngine.Serialization;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using SELVEVIK.Animations;
 
 namespace SELVEVIK.Procedure
 {

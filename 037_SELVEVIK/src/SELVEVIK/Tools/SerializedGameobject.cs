@@ -3,7 +3,6 @@ using System.Text;
 using UnityEngine;
 using SELVEVIK.Tools;
 using UnityEngine.SceneManagement;
-using SELVEVIK.UI.Data;
 
 namespace SELVEVIK.Tools
 {

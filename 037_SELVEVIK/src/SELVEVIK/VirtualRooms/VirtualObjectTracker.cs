@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using SELVEVIK.Tools;
-using SELVEVIK.Utils.UnityComponentExtensions;
 
 namespace SELVEVIK.VirtualRooms
 {

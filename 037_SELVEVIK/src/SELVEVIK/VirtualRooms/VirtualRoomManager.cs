@@ -1,4 +1,3 @@
-using Base.FrontlineScripts;
 using Frontline.ScriptableData.Variables;
 using HighlightPlus;
 using SELVEVIK.Managers;

@@ -12,13 +12,9 @@ using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using JsonUtil = SELVEVIK.JsonUtils.Json;
 
-using FrameSync;
-using SELVEVIK.Utils.Serialization;
 using Debug = UnityEngine.Debug;
-using SELVEVIK.Utils.UnityComponentExtensions;
 using System.Security.Cryptography.X509Certificates;
 using HttpMethods = BestHTTP.HTTPMethods;
-using SELVEVIK.Entities;
 
 
 #if UNITY_WEBGL && !UNITY_EDITOR

@@ -4,7 +4,6 @@ using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.Managers.DeviceUI;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Drawing;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SELVEVIK.Data.Config.Virtualroom;
 using System.Collections.Generic;
 using UnityEngine;
 

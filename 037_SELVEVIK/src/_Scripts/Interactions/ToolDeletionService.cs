@@ -1,5 +1,4 @@
 using System;
-using SELVEVIK.MR.Tools;
 using SELVEVIK.Tools;
 using UnityEngine;
 

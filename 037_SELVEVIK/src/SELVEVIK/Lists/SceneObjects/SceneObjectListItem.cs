@@ -11,7 +11,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using SELVEVIK.Plugins;
 using UnityEngine.UI;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;

@@ -3,12 +3,10 @@ namespace SELVEVIK.Lists.SceneObjects
     using ContextMenu;
     using FunctionalPatterns;
     using SELVEVIK.Data;
-    using SELVEVIK.Data.Social;
     using SELVEVIK.Lists.SceneObjects;
     using SELVEVIK.Managers;
     using SELVEVIK.RuntimeManagment.Extract;
     using SELVEVIK.RuntimeManagment.Managers;
-    using SELVEVIK.Scripts.Tools;
     using SELVEVIK.Static;
     using SELVEVIK.Tools;
     using SELVEVIK_Battlehub.Dispatcher;

@@ -2,8 +2,6 @@ using System;
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.DataHelpers;
 using Com.TheFallenGames.OSA.ExampleAssets.UIPrettyList.Scripts.Views;
-using Frontline.PagesSystem.ListData;
-using SELVEVIK.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

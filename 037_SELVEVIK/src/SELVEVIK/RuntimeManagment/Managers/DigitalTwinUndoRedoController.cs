@@ -9,10 +9,8 @@ using SELVEVIK.Lists.SceneObjects;
 using Frontline.ScriptableData;
 using SFB;
 using UnityEngine;
-using URCommand;
 using Newtonsoft.Json;
 using System.IO;
-using SELVEVIK.RuntimeManagment.Client;
 using SELVEVIK_Battlehub.RTHandles;
 using static SELVEVIK.RuntimeManagment.Managers.DigitalTwinUndoRedoController;
 

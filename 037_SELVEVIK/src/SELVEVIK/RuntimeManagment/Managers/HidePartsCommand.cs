@@ -1,5 +1,4 @@
 using SELVEVIK.Data;
-using SELVEVIK.Lists.Buttons;
 using SELVEVIK.Lists.SceneObjects;
 using UnityEngine;
 using Microsoft.MixedReality.Toolkit.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Animations;
 using SELVEVIK.Data;
 using SELVEVIK.Managers;
 using SELVEVIK.Tools;

@@ -4,7 +4,6 @@ using Microsoft.MixedReality.Toolkit.UI;
 using SELVEVIK.Managers;
 using SELVEVIK.Tools;
 using SELVEVIK.Data;
-using SELVEVIK.Lists.Buttons;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK;

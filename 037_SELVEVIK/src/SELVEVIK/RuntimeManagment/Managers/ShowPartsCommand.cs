@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELVEVIK.Tools;
 using SELVEVIK.Data;
-using SELVEVIK.Lists.Buttons;
 using SELVEVIK.Lists.SceneObjects;
 using System;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.Lists.Buttons;
 using SELVEVIK.Tools;
 namespace SELVEVIK.RuntimeManagment.Managers
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.Lists.Buttons;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Tools;
 using UnityEngine;

@@ -12,9 +12,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Managers;
 using SELVEVIK.Modules.Popups;
-using SELVEVIK.Runtime.Data;
-using SELVEVIK.RuntimeManagment.Criterion;
-using SELVEVIK.RuntimeManagment.Criterion.Data;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
@@ -23,7 +20,6 @@ using Microsoft.MixedReality.Toolkit.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ImageTracking;
 
 namespace SELVEVIK.RuntimeManagment.VR {
     /// <summary>
