@@ -1,7 +1,6 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.RuntimeManagment.Procedure_Mods;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using UnityEngine;

@@ -3,7 +3,6 @@ using DG.Tweening;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Runtime.OperationManager.Payloads.Utils;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using Microsoft.MixedReality.Toolkit;

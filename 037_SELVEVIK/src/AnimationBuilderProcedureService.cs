@@ -7,13 +7,11 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.Procedure;
 using SELVEVIK.Static;
-using SELVEVIK.Tasks;
 using SELVEVIK.Tools;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;
-using Utils;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.DigitalTwins.Viewer;
 using SELVEVIK.RuntimeManagment.VR;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using InLightVR;
 using SELVEVIK.RuntimeManagment;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 using UnityEngine.Events;
 
 /// <summary>

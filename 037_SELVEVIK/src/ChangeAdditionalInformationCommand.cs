@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SELVEVIK;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Tools;
-using SELVEVIK.UndoRedo;
 using static SELVEVIK.Tools.InteractableObject;
 
 public partial class PartsCatalogEditor

@@ -1,7 +1,6 @@
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Static;
-using SELVEVIK.Virtualroom.Private.VirtualRoom.Scripts.UI;
 using SELVEVIK.VirtualRooms;
 using UnityEngine;
 

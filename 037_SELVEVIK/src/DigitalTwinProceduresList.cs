@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Data.Utility;
-using Frontline.Utils.Logging;
 using SELVEVIK.Data;
-using SELVEVIK.Extensions;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontline.Utils.KnowledgeBase;
 using SELVEVIK.Data;
-using SELVEVIK.Extensions;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using Frontline.ScriptableData.Events;

@@ -5,8 +5,6 @@ using Frontline.ScriptableData.Variables;
 using JetBrains.Annotations;
 using SELVEVIK;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core.UIGroup;
-using SELVEVIK.UI.UIView;
 using UnityEngine;
 
 /// <summary>

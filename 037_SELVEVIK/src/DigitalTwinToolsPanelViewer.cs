@@ -1,7 +1,6 @@
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Modules.CustomInteraction;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using UnityEngine;

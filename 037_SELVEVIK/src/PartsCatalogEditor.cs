@@ -14,7 +14,6 @@ using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UndoRedo;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;

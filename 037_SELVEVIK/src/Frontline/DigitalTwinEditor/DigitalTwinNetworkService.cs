@@ -4,7 +4,6 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Data;
 using BestHTTP;
-using Frontline.Scripting;
 using Frontline.Data;
 using SELVEVIK.NetworkManager;
 using Frontline.ScriptableData.Variables;

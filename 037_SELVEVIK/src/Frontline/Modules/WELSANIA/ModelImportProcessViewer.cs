@@ -2,7 +2,6 @@ using DG.Tweening;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Tools.Collision;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

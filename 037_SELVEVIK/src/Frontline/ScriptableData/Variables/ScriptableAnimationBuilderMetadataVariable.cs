@@ -1,5 +1,4 @@
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Tools.Pattern;
 using UnityEngine;
 
 namespace Frontline.ScriptableData.Variables

@@ -4,31 +4,17 @@ using System.Collections.Generic;
 using uPromise;
 using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;
-using SELVEVIK.Network;
 using UnityEngine;
 using SELVEVIK.Tools;
 using BestHTTP;
 using SELVEVIK.NetworkManagement.Core;
-using Frontline.FileManagement;
-using Frontline.Core.Data;
-using Frontline.CameraControls;
 using SELVEVIK.Procedure;
-using Frontline.Utils.Logger;
-using SELVEVIK.Data.Network;
-using SELVEVIK.DeltaSerializtion;
-using SELVEVIK.NetworkManager.Download;
-using SELVEVIK.Data.Enums;
-using SELVEVIK.NetworkManagement.Versioning;
-using Frontline.KnowledgeBase;
 using SELVEVIK.Lists;
 using Object = System.Object;
 using File = UnifiedIO.File;
 using Path = UnifiedIO.Path;
 using Directory = UnifiedIO.Directory;
-using Frontline.Utils.ScriptableData;
-using SELVEVIK.Data.Ticket.Digital_Twin;
 using static CustomInteractionsNetworkManager;
-using SELVEVIK.Data.Ticket;
 
 namespace Frontline.Utils.KnowledgeBase
 {

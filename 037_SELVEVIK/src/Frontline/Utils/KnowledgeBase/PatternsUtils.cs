@@ -4,7 +4,6 @@ using uPromise;
 using File = UnifiedIO.File;
 using Path = UnifiedIO.Path;
 using Directory = UnifiedIO.Directory;
-using Frontline.Utils.Logger;
 namespace Frontline.Utils.KnowledgeBase
 {
     internal static class PatternsUtils
