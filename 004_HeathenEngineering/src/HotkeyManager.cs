@@ -27,7 +27,7 @@ public static class HotkeyManager
     private static readonly KeyCode[] controlKeys = { KeyCode.LeftControl, KeyCode.RightControl, KeyCode.LeftCommand, KeyCode.RightCommand };
 
     /// <summary>
-    /// The hotkeys whose names say their keys. The others have none here: they are never held and
+    /// The hotkeys whose names or callers say their keys. The others have none here: they are never held and
     /// their name is empty.
     /// </summary>
     private static readonly Dictionary<HotKey, KeyBinding> bindings = new Dictionary<HotKey, KeyBinding>
@@ -49,6 +49,13 @@ public static class HotkeyManager
         { HotKey.MoveBackwardArrow, new KeyBinding(false, KeyCode.DownArrow) },
         { HotKey.Undo, new KeyBinding(true, KeyCode.Z) },
         { HotKey.Redo, new KeyBinding(true, KeyCode.Y) },
+        // The keys their callers name: the tools on T, R and X (037's movement controls and
+        // extract controller), the animation builder's Ctrl+S and Space.
+        { HotKey.MoveTool, new KeyBinding(false, KeyCode.T) },
+        { HotKey.RotateTool, new KeyBinding(false, KeyCode.R) },
+        { HotKey.ExtractTool, new KeyBinding(false, KeyCode.X) },
+        { HotKey.SaveAnimation, new KeyBinding(true, KeyCode.S) },
+        { HotKey.PlayPauseAnimationPreview, new KeyBinding(false, KeyCode.Space) },
     };
 
     private static bool hotkeysEnabled = true;

@@ -9,7 +9,6 @@ using Microsoft.MixedReality.Toolkit;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using HotKey = Frontline.HotKey;
 
 /// <summary>
 /// Panel width collapses through scale on X, and the LayoutElement's ignoreLayout flag is flipped
@@ -144,7 +143,7 @@ public class AnimationBuilderMainPanelViewer : Viewer<AnimationBuilderMainPanelD
 
         // Keys are polled each frame, so holding Ctrl+S invokes OnSaveInteraction on every frame
         // while saving is allowed.
-        if (HotkeyManager.IsKey(HotKey.Ctrl) && HotkeyManager.IsKey(HotKey.S) && canSave)
+        if (HotkeyManager.IsKey(HotKey.SaveAnimation) && canSave)
         {
             events.OnSaveInteraction?.Invoke();
         }

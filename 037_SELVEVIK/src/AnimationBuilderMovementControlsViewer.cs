@@ -5,7 +5,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK_Battlehub.RTCommon;
 using UnityEngine;
 using UnityEngine.UI;
-using ToolTipData = Frontline.ToolTipData;
 
 /// <summary>
 /// Snapshot the controls are redrawn from; the pivot toggle is shown by default.
@@ -82,13 +81,13 @@ public class AnimationBuilderMovementControlsViewer : MonoBehaviour
     {
         // R wins over T when both are held, and the early return stops the move toggle from
         // overriding it in the same frame.
-        if (HotkeyManager.IsKey(Frontline.HotKey.Key_R))
+        if (HotkeyManager.IsKey(HotKey.RotateTool))
         {
             rotateToggle.isOn = true;
             return;
         }
 
-        if (HotkeyManager.IsKey(Frontline.HotKey.Key_T))
+        if (HotkeyManager.IsKey(HotKey.MoveTool))
         {
             moveToggle.isOn = true;
         }
@@ -116,9 +115,9 @@ public class AnimationBuilderMovementControlsViewer : MonoBehaviour
         optionsButton.clicked += () => events.OpenOptionsContextMenu?.Invoke();
         hidePartToggle.onValueChanged += (val) => { partIsHiddenChangedEvent.Invoke(val); };
 
-        moveToggle.SetTooltipOnAndOff("Hotkey: " + HotkeyManager.GetHotKeyName(Frontline.HotKey.Key_T), delay:0.2f, direction:ToolTipData.Direction.Down);
-        rotateToggle.SetTooltipOnAndOff("Hotkey: " + HotkeyManager.GetHotKeyName(Frontline.HotKey.Key_R), delay: 0.2f, direction: ToolTipData.Direction.Down);
-        hidePartToggle.SetTooltipOnAndOff("Hide/show part in this waypoint", delay: 0.2f, direction: ToolTipData.Direction.Down);
+        moveToggle.SetTooltipOnAndOff("Hotkey: " + HotkeyManager.GetHotKeyName(HotKey.MoveTool), delay:0.2f, direction:ToolTipData.Direction.Bottom);
+        rotateToggle.SetTooltipOnAndOff("Hotkey: " + HotkeyManager.GetHotKeyName(HotKey.RotateTool), delay: 0.2f, direction: ToolTipData.Direction.Bottom);
+        hidePartToggle.SetTooltipOnAndOff("Hide/show part in this waypoint", delay: 0.2f, direction: ToolTipData.Direction.Bottom);
         
         pivotModeToggle.onValueChanged += val =>
         {

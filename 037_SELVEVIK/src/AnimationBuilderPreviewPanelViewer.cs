@@ -6,7 +6,6 @@ using Frontline.ScriptableData.Variables;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
-using HotKey = Frontline.HotKey;
 
 /// <summary>
 /// waypointsTimes holds relative widths that become flexibleWidth on indicators laid out side by
@@ -80,7 +79,7 @@ public class AnimationBuilderPreviewPanelViewer : Viewer<AnimationBuilderPreview
 
     private void Update()
     {
-        if (HotkeyManager.IsKeyDown(HotKey.Space))
+        if (HotkeyManager.IsKeyDown(HotKey.PlayPauseAnimationPreview))
             playPauseToggle.isOn = playPauseToggle.isOn == false;
     }
 

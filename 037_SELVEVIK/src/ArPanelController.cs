@@ -29,18 +29,18 @@ public class ArPanelController : MonoBehaviour {
             new ContextMenuItemData() {
                 // This item has no IsVisible, so it stays available whether or not AR is open.
                 Text = () => isArOpen.Value ? "Close AR" : "Open AR",
-                Icon = AppIcons.Type.VisibleOff,
+                Icon = AppIcons.Type.EyeOff,
                 Callback = () => isArOpen.Value = !isArOpen.Value
             },
             new ContextMenuItemData() {
                 Text = () => isHidingMesh.Value ? "Show Model" : "Hide Model",
-                Icon = AppIcons.Type.Hide,
+                Icon = AppIcons.Type.ModelVisibility,
                 Callback = () => ToggleMixedRealityState(!isHidingMesh.Value),
                 IsVisible = () => isArOpen.Value && !isPlacingAr.Value
             },
             new ContextMenuItemData() {
                 Text = () => isPlacingAr.Value ? "Cancel placement" : "Place AR",
-                Icon = AppIcons.Type.Ar_stage_place,
+                Icon = AppIcons.Type.Xr,
                 Callback = () => OnPlaceArToggle(!isPlacingAr.Value),
                 IsVisible = () => isArOpen.Value && !isPlacingAr.Value
             }

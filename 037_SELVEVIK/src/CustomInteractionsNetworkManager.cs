@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Static;
 using UnityEngine;
-using Extensions = Newtonsoft.Json.Extensions;
+using Extensions = System.String;
 
 /// <summary>
 /// Handles requests to custom interactions from the backend.

@@ -78,7 +78,7 @@ public class DigitalTwinExtractController : MonoBehaviour
         HandlePartDraggingMobile();
         
         // X only turns extract mode on; nothing in this class turns it off by key.
-        if (HotkeyManager.IsKey(HotKey.X) &&
+        if (HotkeyManager.IsKey(HotKey.ExtractTool) &&
             supportExtractMode.Value && 
             !isExtractModeActive.Value)
         {

@@ -97,7 +97,7 @@ public class DigitalTwinHelpPanelViewer : MonoBehaviour
 
     private void Update()
     {
-        if (HotkeyManager.IsKeyDown(HotKey.CloseCurrentPanel))
+        if (HotkeyManager.IsKeyDown(HotKey.Escape))
         {
             OnCloseButtonClicked();   
         }
@@ -106,7 +106,7 @@ public class DigitalTwinHelpPanelViewer : MonoBehaviour
         if (!ApplicationConfig.IsMobile())
             return;
 
-        if (HotkeyManager.IsKey(HotKey.CloseCurrentPanel))
+        if (HotkeyManager.IsKey(HotKey.Escape))
         {
             OnCloseButtonClicked();
         }

@@ -206,12 +206,12 @@ public class DigitalTwinMainMenuViewer : MonoBehaviour
         SetAllButtonsOff();
       }
 
-      if (displayPartsList.Value && HotkeyManager.IsKeyDown(HotKey.TogglePartsList))
+      if (displayPartsList.Value && HotkeyManager.IsKeyDown(HotKey.TogglePartsCatalog))
       {
         partsCatalogToggle.isOn = !partsCatalogToggle.isOn;
       }
 
-      if (displaySubSystems.Value && HotkeyManager.IsKeyDown(HotKey.ToggleSubSystems))
+      if (displaySubSystems.Value && HotkeyManager.IsKeyDown(HotKey.ToggleSubsystems))
       {
         subsystemsToggle.isOn = !subsystemsToggle.isOn;
       }

@@ -25,7 +25,7 @@ public class DigitalTwinProcedureItemViewer : Viewer<DigitalTwinProcedureItemDat
         // The GameObject takes the item's name as well as the label text.
         gameObject.name = data.Name;
         name.text = data.Name;
-        icon.Icon = data.IsFolder ? AppIcons.Type.folder_line_mrk : AppIcons.Type.file_mrk;
+        icon.Icon = data.IsFolder ? AppIcons.Type.Folder : AppIcons.Type.Procedure;
         icon.ApplyStyle();
     }
     #endregion
@@ -37,7 +37,7 @@ public class DigitalTwinProcedureItemViewer : Viewer<DigitalTwinProcedureItemDat
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        FrontlineToolTipManager.Show(name.text, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.LEFT);
+        FrontlineToolTipManager.Show(name.text, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.Left);
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ public class DigitalTwinProcedureItemViewer : Viewer<DigitalTwinProcedureItemDat
     /// </summary>
     public void OnFocusEnter(FocusEventData eventData)
     {
-        FrontlineToolTipManager.Show(name.text, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.LEFT, true);
+        FrontlineToolTipManager.Show(name.text, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.Left, true);
 
     }
 

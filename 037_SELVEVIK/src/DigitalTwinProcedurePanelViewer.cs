@@ -10,7 +10,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static SELVEVIK.Tools.Run;
 
 public class DigitalTwinProcedurePanelViewer : MonoBehaviour, IPointerClickHandler
 {

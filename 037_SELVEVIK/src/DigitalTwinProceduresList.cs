@@ -140,7 +140,7 @@ public class DigitalTwinProceduresList : RecycleHierarchyList<DigitalTwinProcedu
         else
         {
             // Whether Ctrl is held is passed as the second argument to Open.
-            Open(folder, HotkeyManager.IsKey(HotKey.Ctrl), updateUi);
+            Open(folder, HotkeyManager.IsKey(HotKey.Control), updateUi);
         }
     }
 

@@ -49,7 +49,7 @@ public class DigitalTwinSurveyQuestionViewer : MonoBehaviour
         {
             // Star i is full when the rounded value exceeds i. For example, 2.6 rounds to 3, which
             // fills stars 0 to 2.
-            stars[i].Icon = Mathf.Round(value) > i? (AppIcons.Type.starFull) : (AppIcons.Type.star);
+            stars[i].Icon = Mathf.Round(value) > i? (AppIcons.Type.RatingSelected) : (AppIcons.Type.RatingUnselected);
             stars[i].ApplyStyle();
         }
     }

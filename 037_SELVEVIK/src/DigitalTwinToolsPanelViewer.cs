@@ -234,10 +234,10 @@ public class DigitalTwinToolsPanelViewer : MonoBehaviour
 		bool isDesktop = !ApplicationConfig.IsMobile();
 		// Desktop shows the selection hotkey, mobile a long-tap hint; the last branch is reached
 		// only when neither applies.
-		string noToolTooltip = $"Selection Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.selectionTool)})" : ApplicationConfig.IsMobile() ? "\nLong tap to select" : $"\nPress {HotkeyManager.GetHotKeyName(HotKey.selectPart)} to select")}";
-		string moveToolTooltip = $"Move Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.moveTool)})" : "")}";
-		string rotateToolTooltip = $"Rotate Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.rotateTool)})" : "")}";
-		string extractModeTooltip = $"Extract Mode{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.extractMode)})" : "")}";
+		string noToolTooltip = $"Selection Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.NoTool)})" : ApplicationConfig.IsMobile() ? "\nLong tap to select" : $"\nPress {HotkeyManager.GetHotKeyName(HotKey.SelectPartSingle)} to select")}";
+		string moveToolTooltip = $"Move Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.MoveTool)})" : "")}";
+		string rotateToolTooltip = $"Rotate Tool{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.RotateTool)})" : "")}";
+		string extractModeTooltip = $"Extract Mode{(isDesktop ? $" ({HotkeyManager.GetHotKeyName(HotKey.ExtractTool)})" : "")}";
 
 		noToolToggle.offStyle.Tooltip = noToolTooltip;
 		moveToolToggle.offStyle.Tooltip = moveToolTooltip;
