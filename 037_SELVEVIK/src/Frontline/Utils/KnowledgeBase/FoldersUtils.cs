@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Lists;
 using SELVEVIK.Static;
-using static PatternsUtils;
+using static Frontline.Utils.KnowledgeBase.PatternsUtils;
 
 namespace Frontline.Utils.KnowledgeBase
 {

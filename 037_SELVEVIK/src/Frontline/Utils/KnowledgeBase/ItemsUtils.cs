@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.Static;
-using static PatternsUtils;
+using static Frontline.Utils.KnowledgeBase.PatternsUtils;
 
 namespace Frontline.Utils.KnowledgeBase
 {
