@@ -7,7 +7,6 @@ using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
-using static UnityUtilities.AnimationUtilities;
 
 /// <summary>
 /// Hierarchical, virtualised list of procedures inside folders. Raises OnProcedureSelected with the
