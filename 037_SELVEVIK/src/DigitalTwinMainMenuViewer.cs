@@ -3,11 +3,9 @@ using Frontline;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
-using SELVEVIK.ARMode;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Static;
-using SELVEVIK.Virtualroom.Private.VirtualRoom.Scripts.UI;
 using SELVEVIK.VirtualRooms;
 using TMPro;
 using UnityEngine;
@@ -208,12 +206,12 @@ public class DigitalTwinMainMenuViewer : MonoBehaviour
         SetAllButtonsOff();
       }
 
-      if (displayPartsList.Value && HotkeyManager.IsKeyDown(HotKey.TogglePartsList))
+      if (displayPartsList.Value && HotkeyManager.IsKeyDown(HotKey.TogglePartsCatalog))
       {
         partsCatalogToggle.isOn = !partsCatalogToggle.isOn;
       }
 
-      if (displaySubSystems.Value && HotkeyManager.IsKeyDown(HotKey.ToggleSubSystems))
+      if (displaySubSystems.Value && HotkeyManager.IsKeyDown(HotKey.ToggleSubsystems))
       {
         subsystemsToggle.isOn = !subsystemsToggle.isOn;
       }
