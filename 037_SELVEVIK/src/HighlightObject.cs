@@ -1,5 +1,4 @@
 using System;
-using Frontline.ScriptableData.Variables.Binders;
 using SELVEVIK.Data;
 using SELVEVIK.Generic;
 using SELVEVIK.RuntimeManagment.Managers;

@@ -10,7 +10,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.RuntimeManagment.Managers;
-using SELVEVIK.Scripts.Tools;
 using SELVEVIK.Tools;
 using SELVEVIK_Battlehub.Dispatcher;
 using MaterialUI;

@@ -3,7 +3,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Scripting;
-using UnityEngine.SocialPlatforms;
 using SELVEVIK;
 using SELVEVIK.Tools;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Frontline.ScriptableData.Services;
 using SELVEVIK;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Runtime.Data.ClassResources.Mappings;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;
 using UnityEngine;

@@ -8,7 +8,6 @@ using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.ExtensionFuncs;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Services;
 using SELVEVIK.Tools;
 using Siccity.GLTFUtility.Converters;
 using UnityEngine;

@@ -14,7 +14,6 @@ using SELVEVIK.Interactions.Data.V2;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment;
 using MaterialUI;
-using SELVEVIK.FunctionalPatterns.ResultStateSystem;
 
 /// <summary>
 /// Panel for adjusting the camera view; closing it runs the callback passed to Open before the

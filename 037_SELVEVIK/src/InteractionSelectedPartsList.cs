@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using _Scripts.Interactions;
-using _Scripts.Interactions.Services;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
@@ -14,7 +13,6 @@ using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Core.Buttons;
 using static _Scripts.Interactions.AnimationEditor.AnimationConstants;
 using static SELVEVIK.Tools.Functions;
 

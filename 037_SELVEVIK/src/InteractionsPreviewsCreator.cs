@@ -17,7 +17,6 @@ using UnityEngine.Timeline;
 using static SELVEVIK.FunctionalPatterns.ClipboardExtension;
 using Object = UnityEngine.Object;
 using Frontline.ScriptableData;
-using SELVEVIK.Data.ScriptableData.Variables.Classes;
 using Frontline.ScriptableData.Variables;
 
 /// <summary>

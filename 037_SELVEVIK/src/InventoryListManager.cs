@@ -7,9 +7,6 @@ using SELVEVIK.Tools;
 using SELVEVIK.UI;
 using UnityEngine;
 using TMPro;
-using SELVEVIK.Images;
-using SELVEVIK.Runtime.Data;
-using SELVEVIK.RuntimeManagment.ARModeProcedure;
 using MaterialUI;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Adapters.MaterialEditor;
 using SELVEVIK.Data;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.FunctionalPatterns;

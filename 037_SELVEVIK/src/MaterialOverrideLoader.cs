@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Frontline.ScriptableData.EditorUI;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
@@ -8,7 +7,6 @@ using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.Static;
 using UnityEngine;
 using uPromise;
-using WindowManager;
 
 public class MaterialOverrideLoader : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SELVEVIK.Data;
-using SELVEVIK.RuntimeManagment.Managers.DeviceUI;
 using SELVEVIK.VirtualRooms;
 using Newtonsoft.Json;
 using UnityEngine;

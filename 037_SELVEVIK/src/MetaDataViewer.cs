@@ -3,7 +3,7 @@ using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.InteractableObject;
+using static SELVEVIK.Tools.InteractableObject;
 using TMPro;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.NetworkManagement.Core;
-using SELVEVIK.Reports;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;

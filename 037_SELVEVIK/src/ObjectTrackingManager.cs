@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELVEVIK.AbstractClassesBase;
 using SELVEVIK.Tools;
 
 #if !OpenXRActive
@@ -8,14 +7,12 @@ using Microsoft.MixedReality.Toolkit.Utilities;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
 using Microsoft.MixedReality.Toolkit.UI.BoundsControl;
-using SELVEVIK.Patterns.Commands;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using MaterialUI;
 using SELVEVIK.Static;
-using SELVEVIK.Networking.Core;
 using SELVEVIK.RuntimeManagment;
 using System.Linq;
 using static SELVEVIK.NetworkManagement.Core.NetManager;

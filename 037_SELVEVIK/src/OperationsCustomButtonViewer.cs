@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SELVEVIK.RuntimeManagment.InteractionModule;
+using static SELVEVIK.RuntimeManagment.InteractionModule;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.RuntimeManagment.InteractionModule;
+using static SELVEVIK.RuntimeManagment.InteractionModule;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.PoolManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

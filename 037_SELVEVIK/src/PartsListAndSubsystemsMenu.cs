@@ -12,7 +12,6 @@ using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Assertions;
 using SELVEVIK.Static;
 using SELVEVIK.RuntimeManagment.Managers;
 using Tools = SELVEVIK.Tools;

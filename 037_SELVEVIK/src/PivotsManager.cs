@@ -1,12 +1,8 @@
-using SELVEVIK.Drawers.Replay.Animation;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.PartSelection;
 using SELVEVIK.RuntimeManagment.Managers;
-using SELVEVIK.RuntimeManagment.Scene;
 using SELVEVIK.Tools;
 using SELVEVIK.UI.Core.Input;
 
-using RTG;
 
 using SELVEVIK_Battlehub.RTCommon;
 

@@ -1,4 +1,3 @@
-using DigitalTwinsEditor;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;

@@ -8,7 +8,6 @@ using SELVEVIK.Tools;
 using RuntimeInspectorNamespace;
 using UnityEngine;
 using UnityEngine.UI;
-using Screen = MaterialUI.Screen;
 
 /// <summary>
 /// OSA list over an OrderedHierarchicalList. The item count is the visible item count, or the match
