@@ -1,7 +1,7 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Data;
-using MultiLanguage;
+using static MultiLanguage;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
-using SELVEVIK.Extensions;
 using SELVEVIK_Battlehub.RTCommon;
 using SELVEVIK_Battlehub.RTHandles;
 using UnityEngine;

@@ -4,22 +4,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Frontline.Data;
-using Frontline.Data.ObjectData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.ContextMenu;
-using SELVEVIK.InteractableObjectsData;
-using SELVEVIK.Lists.Popups;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Managers;
-using SELVEVIK.NetworkManagement.Core.Api;
-using SELVEVIK.RuntimeManagment.Data;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.MixedReality;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.UI;
 using SELVEVIK.FunctionalPatterns;
@@ -27,11 +21,10 @@ using SELVEVIK_Battlehub.RTCommon;
 using SELVEVIK_Battlehub.RTHandles;
 using MaterialUI;
 using UnityEngine;
-using UnityEngine.Pool;
 using Application = UnityEngine.Device.Application;
 using Object = UnityEngine.Object;
 
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using static UIThemeManager;
 
 /// <summary>

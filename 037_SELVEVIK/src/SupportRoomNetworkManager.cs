@@ -5,7 +5,6 @@ using SELVEVIK.Data;
 using SELVEVIK.Static;
 using uPromise;
 using SELVEVIK.Data.Users;
-using Frontline.NetworkManagement.Core;
 
 public partial class SupportRoomNetworkManager : MonoBehaviour
 {

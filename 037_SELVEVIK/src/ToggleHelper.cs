@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Logger = SELVEVIK.Debugging.Logger;
 
 /// <summary>
 /// Keeps a Toggle's background, icon and label in step with its state: on, off, hovered or not

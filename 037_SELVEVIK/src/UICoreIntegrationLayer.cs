@@ -1,14 +1,11 @@
 using BestHTTP;
-using ContextMenu;
 using SELVEVIK.ContextMenu;
-using SELVEVIK.Modules.ScreenSelection;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using UI.Elements;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System;
-using SELVEVIK.Debugging;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>

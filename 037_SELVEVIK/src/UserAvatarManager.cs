@@ -2,16 +2,12 @@ using System;
 using System.Collections;
 using System.Linq;
 using Frontline.ScriptableData.Variables;
-using Frontline.Tools;
-using SELVEVIK.Data.Languages;
 using SELVEVIK.Tools;
 using SELVEVIK.XR;
 using RootMotion.FinalIK;
 using TMPro;
 using Unity.Collections;
-using Unity.Jobs;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.XR;
@@ -19,8 +15,6 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using System.Collections.Generic;
 using SELVEVIK.Data.Avatars;
-using SELVEVIK.Data.Surfaces;
-using SELVEVIK.Networking;
 using static CPUtils;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using SELVEVIK.EngineEvents;
 using SELVEVIK.RuntimeManagment.VR;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using SELVEVIK.Static;
-using OSA.CommonTools.Scripting;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
-using SELVEVIK.Tools.Annotations;
 
 /// <summary>
 /// Keeps PDF page, zoom and scroll position in step across every listed viewer.

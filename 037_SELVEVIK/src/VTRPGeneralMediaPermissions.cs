@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
-using SELVEVIK.Tools.Annotations;
 
 /// <summary>
 /// Media panel, step text, attachment navigation and left-panel elements shared between host and

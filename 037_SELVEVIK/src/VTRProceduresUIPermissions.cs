@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using System.Linq;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
-using SELVEVIK.Tools.Annotations;
 
 /// <summary>
 /// Procedure navigation, multi-node option buttons and warning OK buttons.

@@ -7,7 +7,6 @@ using Microsoft.MixedReality.Toolkit.UI;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.UI;
-using SELVEVIK.Tools.Annotations;
 
 /// <summary>
 /// A no-op placeholder so the VR UI takes part in the same Init and host/guest cycle.

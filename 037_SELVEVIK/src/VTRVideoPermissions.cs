@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
 using JetBrains.Annotations;
-using SELVEVIK.Tools.Annotations;
 
 /// <summary>
 /// Video controls: the host's changes go to the synchronizer, and guests' controls follow

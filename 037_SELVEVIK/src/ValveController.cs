@@ -1,6 +1,5 @@
 using SELVEVIK.Static;
 using UnityEngine;
-using UnityEngine.Animations;
 
 public class ValveController : MonoBehaviour
 {

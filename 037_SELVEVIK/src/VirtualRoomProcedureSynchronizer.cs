@@ -9,8 +9,6 @@ using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Extensions;
-using SELVEVIK.Tools.ScriptableObjectTools;
 using SELVEVIK.VirtualRooms;
 using System;
 using System.Collections;

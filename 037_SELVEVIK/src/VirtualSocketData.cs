@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SELVEVIK.Interactions;
 using SELVEVIK.Interactions.Highlight;
-using SELVEVIK.RuntimeManagment.Managers.DeviceUI;
 using SELVEVIK.Tools;
 using SELVEVIK.VirtualRooms;
 

@@ -1,4 +1,3 @@
-using DigitalTwin.Rendering;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

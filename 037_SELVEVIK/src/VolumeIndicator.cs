@@ -1,4 +1,3 @@
-using SensorToolkit;
 using UnityEngine;
 using UnityEngine.UI;
 

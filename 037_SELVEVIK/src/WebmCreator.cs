@@ -2,7 +2,6 @@ using SELVEVIK.Data;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using SELVEVIK.Networking.Base;
 using SELVEVIK.NetworkManagement.Core;
 using UnityEngine;
 using System;
@@ -13,7 +12,6 @@ using SELVEVIK.Procedure;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Tools;
 using Frontline.ScriptableData;
-using SELVEVIK.Data.Definitions;
 
     public static class WebmCreator
     {

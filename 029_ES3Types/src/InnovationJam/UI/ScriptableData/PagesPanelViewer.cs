@@ -1,6 +1,5 @@
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
-using InnovationJam.Services.APP.Data.Procedure;
 using UnityEngine;
 
 namespace InnovationJam.UI.ScriptableData

@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using Frontline.ScriptableData.Events;
-using InnovationJam.Services.APP.Data.Procedure;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,4 @@
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Data.UI.Controls;
-using SELVEVIK.UI.Symbols;
 using UnityEngine;
 using UnityEngine.UI;
 namespace SELVEVIK.Modules.ImmersiveRoom

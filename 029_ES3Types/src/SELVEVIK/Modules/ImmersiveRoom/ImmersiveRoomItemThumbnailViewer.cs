@@ -3,19 +3,12 @@ using System.IO;
 using Frontline.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Runtime.Data.Scriptables;
 using SELVEVIK.UI.Core.Generics;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using SELVEVIK.Data;
-using SELVEVIK.Data.Authentication;
-using SELVEVIK.Data.ImmersiveRoom;
-using SELVEVIK.Data.UI.Controls;
 using SELVEVIK.Data.Users;
-using SELVEVIK.UI.Symbols;
-using SELVEVIK.UI.Symbols.Enumerations;
-using DS.Utils;
 using DG.Tweening;
 
 namespace SELVEVIK.Modules.ImmersiveRoom

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DS.Utils.Extensions;
 using Frontline.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;

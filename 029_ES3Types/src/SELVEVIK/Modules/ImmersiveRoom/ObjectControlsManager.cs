@@ -1,4 +1,4 @@
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.Modules.ImmersiveRoom.SceneObjects;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data.KnowledgeBase;
 using SELVEVIK.Data.Procedures;
-using SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomServerModels;
 using Frontline.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;

@@ -1,4 +1,4 @@
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.Networking;

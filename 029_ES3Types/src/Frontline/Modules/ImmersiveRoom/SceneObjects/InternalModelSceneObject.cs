@@ -1,5 +1,5 @@
 using System;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

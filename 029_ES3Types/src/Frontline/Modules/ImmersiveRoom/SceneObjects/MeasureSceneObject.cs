@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Static.Extensions;
 using TMPro;
 using UnityEngine;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData.Variables;
-using Frontline.XR.Video;
 using SELVEVIK.Data;
 using SELVEVIK.Runtime.JsonUtils;
 using Newtonsoft.Json;

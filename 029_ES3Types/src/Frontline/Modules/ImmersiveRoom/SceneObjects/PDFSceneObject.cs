@@ -1,4 +1,4 @@
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using UnityEngine;
 
 namespace Frontline.Modules.ImmersiveRoom.SceneObjects

@@ -1,4 +1,4 @@
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Newtonsoft.Json;
 using UnityEngine;
 using Sirenix.OdinInspector;

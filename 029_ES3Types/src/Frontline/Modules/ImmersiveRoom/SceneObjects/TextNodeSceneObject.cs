@@ -1,5 +1,4 @@
-using Frontline.Data.ImmersiveRoom;
-using SELVEVIK.UI.Components;
+using Teldazo.Data.ImmersiveRoom;
 using RTLTMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,12 +1,11 @@
 using System;
 using DG.Tweening;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.ImmersiveRoom;
-using SELVEVIK.UI.Components;
 using RTLTMPro;
 using UnityEngine;
 using UnityEngine.UI;
