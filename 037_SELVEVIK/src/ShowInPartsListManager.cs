@@ -21,7 +21,6 @@ using SELVEVIK_Battlehub.RTCommon;
 using SELVEVIK_Battlehub.RTHandles;
 using MaterialUI;
 using UnityEngine;
-using Application = UnityEngine.Device.Application;
 using Object = UnityEngine.Object;
 
 using Teldazo.Data.ImmersiveRoom;

@@ -99,4 +99,18 @@ namespace SELVEVIK_Battlehub.RTCommon
     public class RuntimeSelectionInput : MonoBehaviour
     {
     }
+
+    /// <summary>
+    /// The layer that draws the handles over the scene (nothing is drawn here). OnInit is raised
+    /// when a layer starts.
+    /// </summary>
+    public class RuntimeGraphicsLayer : MonoBehaviour
+    {
+        public static event Action OnInit;
+
+        protected virtual void Awake()
+        {
+            OnInit?.Invoke();
+        }
+    }
 }

@@ -64,6 +64,11 @@ namespace UnityEngine
             m_Created = false;
         }
 
+        /// <summary>Tells the engine the contents are no longer needed; the pixels kept here stay as they are.</summary>
+        public void DiscardContents()
+        {
+        }
+
         /// <summary>Hands out a free pooled texture of that size and format, or a new one.</summary>
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
         {
