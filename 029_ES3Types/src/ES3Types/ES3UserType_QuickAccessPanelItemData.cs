@@ -1,5 +1,6 @@
 using System;
 using ES3Internal;
+using InnovationJam.UI.ScriptableData;
 using UnityEngine;
 
 namespace ES3Types
