@@ -448,7 +448,7 @@ namespace SELVEVIK.APP.ApplicationUI
             StartCoroutine(RebuildLayout());
         }
 
-        [ContextMenu("rebuild layout")]
+        [UnityEngine.ContextMenu("rebuild layout")]
         public void RebuildLayoutTest()
         {
             StartCoroutine(RebuildLayout());

@@ -11,7 +11,7 @@ namespace SELVEVIK.Scripts.XR
         /// <summary>
         /// Also callable from the inspector context menu for testing.
         /// </summary>
-        [ContextMenu(nameof(LoginAsGuest))]
+        [UnityEngine.ContextMenu(nameof(LoginAsGuest))]
         public void LoginAsGuest()
         {
             // The domain is set before login so the guest login runs against the guest workspace.
