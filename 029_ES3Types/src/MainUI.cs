@@ -1,4 +1,3 @@
-using SELVEVIK.Core;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -12,7 +12,6 @@ using Microsoft.MixedReality.Toolkit.UI.BoundsControl;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using System.Linq;
 using SELVEVIK;
-using SELVEVIK.Commands;
 using SELVEVIK.Static;
 
 /// <summary>

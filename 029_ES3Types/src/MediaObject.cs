@@ -3,7 +3,6 @@ using Frontline.Data;
 using SELVEVIK.RuntimeManagment.VR;
 using RootMotion.FinalIK;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 /// <summary>
 /// Carries no behaviour of its own.

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using SELVEVIK.Data;
 using SELVEVIK.Tools;
-using SELVEVIK.APP.Services;
 using Frontline.ScriptableData.Variables;
 using DG.Tweening;
 using TMPro;

@@ -1,7 +1,6 @@
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.CustomParams;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Data.Notifications;
 using System;
 using System.Collections;
 using System.Collections.Generic;

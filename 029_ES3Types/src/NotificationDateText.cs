@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
-using SELVEVIK.Patterns;
 
 /// <summary>
 /// Day heading placed above a group of notifications in the list.

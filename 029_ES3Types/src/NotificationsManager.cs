@@ -7,18 +7,14 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using OneSignalSDK.Notifications;
-using TinyHttp;
 using TMPro;
 using Object = System.Object;
-using SELVEVIK.UI.Holder;
-using SELVEVIK.UI.Popups;
 using SELVEVIK.Modules.Popups;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 
-using SELVEVIK.Patterns;
 
 /// <summary>
 /// Holds notifications by id, builds the day-grouped list, and keeps the unread count, badge and

@@ -1,10 +1,7 @@
 using System;
-using Frontline.Utils;
-using Zensalor.Language.Utils;
 using System.Collections.Generic;
 using BestHTTP;
 using UnityEngine;
-using Frontline.NetworkingUnity;
 using SELVEVIK.Data;
 using Newtonsoft.Json;
 using uPromise;

@@ -9,18 +9,12 @@ using UnityEngine.Events;
 using Microsoft.MixedReality.Toolkit.UI;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using Frontline.ScriptableData.Events;
-using Frontline.ScriptableData.Runtime.Variables;
 using  Frontline.ScriptableData.Variables;
 using  SELVEVIK.Data;
-using  SELVEVIK.Data.Assets;
 using  SELVEVIK.Static;
 using  SELVEVIK.RuntimeManagment.VR;
-using SELVEVIK.Scenes;
 using Microsoft.MixedReality.Toolkit.Input;
 using SELVEVIK.Tools;
-using SELVEVIK.MRTK.Assets;
-using SELVEVIK.RuntimeManagment.VR.Services;
-using SELVEVIK.Services;
 
 /// <summary>
 /// Execution order -200 runs this before default-order scripts, so its Awake lookups, static resets

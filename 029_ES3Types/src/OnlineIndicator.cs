@@ -1,4 +1,3 @@
-using SELVEVIK.Networking;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,7 @@
 using System.Collections;
 using SELVEVIK.Tools;
 using UnityEngine;
+using InnovationJam.UI.ScriptableData;
 
 public class PagesController : TeldazoUIController
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.NetworkManagement.Core;
-using SELVEVIK.Runtime.Data;
 using SELVEVIK.Static;
 using MaterialUI;
 using UnityEngine;

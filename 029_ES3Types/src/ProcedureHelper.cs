@@ -10,10 +10,7 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 
 using  MaterialUI;
-using MeadowGames.MyMessenger;
-using Microsoft.Azure.AppService.Mobile.Xamarin.Messengers;
 using Microsoft.MixedReality.Toolkit.Input;
-using MixedRealityStator;
 using TMPro;
 using UnityEngine.Events;
 

@@ -1,7 +1,7 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
-using MultiLanguage;
+using static MultiLanguage;
 using System;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -55,7 +55,7 @@ public class ProcedureTTSController : MonoBehaviour {
     private Language GetNodeLanguage(Node data) {
         // Falls back to English when the node offers no option for the selected language.
         if(!data.GetNodeLanguageOptions().Contains(procedureSelectedLanguage.Value)) {
-            return Language.English;
+            return Language.ENGLISH_US;
         }
 
         return procedureSelectedLanguage.Value;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ContextMenu;
 using Frontline;
 using Frontline.Data;
 using Frontline.ScriptableData;
@@ -16,7 +15,6 @@ using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using MaterialUI;
-using ScriptableEvent;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

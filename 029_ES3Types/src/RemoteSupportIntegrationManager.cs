@@ -3,7 +3,6 @@ using SELVEVIK;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using MaterialUI;
-using Microsoft.MixedReality.Toolkit.Physics;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,13 +1,8 @@
 using Frontline;
-using FrontlineWebClient.Models;
 using SELVEVIK;
-using SELVEVIK.Data.Files;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.RestApiContracts.RestQuery.Uploads.RestFileUpload;
-using SELVEVIK.RestApiContracts.RestResponse;
 using Microsoft.MixedReality.Toolkit;
-using Microsoft.MixedReality.Toolkit.Audio;
 using Microsoft.MixedReality.Toolkit.UI;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using SELVEVIK.Data.Users;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;
+using InnovationJam.UI.ScriptableData;
 
 /// <summary>
 /// Page controller for remote support: creates, joins and schedules meetings, places device and

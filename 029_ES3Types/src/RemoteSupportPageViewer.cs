@@ -5,12 +5,12 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Modules.Popups;
-using SELVEVIK.Network;
 using SELVEVIK.Tools;
 using Microsoft.MixedReality.Toolkit.Input;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 
 public class RemoteSupportPageEvents
 {

@@ -1,15 +1,10 @@
 using System;
 using Frontline.ScriptableData.Variables;
-using FrontlineSDKThirdParty;
-using FrontlineSDKThirdParty.Models.POCO;
 using SELVEVIK;
 using SELVEVIK.Data;
-using SELVEVIK.Domains.GeneralPermissions;
-using SELVEVIK.Network;
 using BestHTTP.Forms;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Base;
 using RTLTMPro;
 using TMPro;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Linq;
 using Frontline.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Modules.Popups;
-using SELVEVIK.Singleton;
 using SELVEVIK.Static;
 using SELVEVIK_Battlehub.Dispatcher;
 using MaterialUI;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading.Tasks;
 using NatSuite.Recorders;
 using NatSuite.Recorders.Clocks;
-using NatSuite.Recorders.Inputs;
 using UnityEngine;
 
 public class RuntimeInteractionsWebmCreator : SingletonMonoBehavior<RuntimeInteractionsWebmCreator>, IApplicationExistenceLifeCycle

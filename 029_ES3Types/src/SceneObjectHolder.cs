@@ -1,13 +1,8 @@
 using Frontline;
 using Frontline.Data;
 using Newtonsoft.Json;
-using SELVEVIK.Modules.Annotation;
 using SELVEVIK.Modules.ImmersiveRoom;
-using SELVEVIK.Modules.ImmersiveRoom.CommandsSenders;
-using SELVEVIK.Modules.MediaAdjustment;
-using SELVEVIK.RuntimeManagment.Config;
 using SELVEVIK.RuntimeManagment.VR;
-using Microsoft.MixedReality.Toolkit.Physics;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

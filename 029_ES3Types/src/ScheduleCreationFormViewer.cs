@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Frontline.ScriptableData.Variables;
-using FrontlineSDKThirdParty;
-using FrontlineSDKThirdParty.Models.POCO;
 using SELVEVIK;
 using SELVEVIK.Data;
-using SELVEVIK.Network;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using RemoteSupportMessages;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;

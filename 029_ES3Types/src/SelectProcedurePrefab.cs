@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SELVEVIK.Data;
-using SELVEVIK.SearchSettings;
 using UnityEngine;
 using UnityEngine.Events;
 

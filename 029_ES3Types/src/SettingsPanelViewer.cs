@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
-using Frontline.ScriptableData.Parameters;
-using Frontline.ScriptableData.Parameters.Variables;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Static;

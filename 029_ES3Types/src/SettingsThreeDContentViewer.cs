@@ -7,8 +7,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Asset_Inspector;
-using SELVEVIK.UI.Shared_Elements;
 using MaterialUI;
 using RuntimeInspectorNamespace;
 using TMPro;

@@ -125,7 +125,7 @@ public class SocketMessage
     public string SenderSocketId = "";
 
     public string MessageGuid = "";
-    public MessageId MessageIdRef = null;
+    public MessageId? MessageIdRef = null;
 
     public SELVEVIK.Data.Users.AppUserShort Sender = null;
 

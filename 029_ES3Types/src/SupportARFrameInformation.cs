@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using SELVEVIK.Commands;
 using UnityEngine;
 
 /// <summary>

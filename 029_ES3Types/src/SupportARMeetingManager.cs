@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Frontline.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using Frontline.UI;
 using SELVEVIK;
 using SELVEVIK.Data.Users;
 using UnityEngine;

@@ -3,8 +3,6 @@ using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.UI;
-using SELVEVIK.UIData;
-using SELVEVIK.WebData;
 using MaterialUI;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,5 @@
 using SELVEVIK;
 using SELVEVIK.Data;
-using SELVEVIK.Networking;
-using SELVEVIK.Singleton;
 using Debug = UnityEngine.Debug;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;

@@ -1,0 +1,6 @@
+/// <summary>
+/// FrontlineCustomImage under its former name, kept for the views that still reference it.
+/// </summary>
+public class TeldazoCustomImage : FrontlineCustomImage
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// FrontlineScrollbar under its former name, kept for the views that still reference it.
+/// </summary>
+public class TeldazoScrollbar : FrontlineScrollbar
+{
+}
