@@ -515,7 +515,7 @@ public class MediaLibraryController : MonoBehaviour
         ToastManager.Show("Upload Failed", null);
     }
 
-    private Promise<FileData> UploadFile(FileInfo fileInfo)
+    private uPromise.Promise<FileData> UploadFile(FileInfo fileInfo)
     {
         isUploading.Value = true;
         // Reads the whole file into memory on the calling thread before sending.

@@ -3,7 +3,6 @@ using Frontline.ScriptableData.Events;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
-using Task = SELVEVIK.Data.Task;
 using Teldazo.Data;
 using TMPro;
 using SELVEVIK.Tools;

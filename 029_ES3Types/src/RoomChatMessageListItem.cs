@@ -3,6 +3,7 @@ using Microsoft.MixedReality.Toolkit.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 
     /// <summary>
     /// One room-chat entry. The string MessageDataType takes precedence, and the messageType enum

@@ -18,7 +18,6 @@ using Newtonsoft.Json;
 using Action = System.Action;
 using Color = UnityEngine.Color;
 using UnityEngine.Rendering;
-using SocketMessage = RemoteSupportMessages.SocketMessage;
 using UnityEngine.Events;
 using Random = UnityEngine.Random;
 
