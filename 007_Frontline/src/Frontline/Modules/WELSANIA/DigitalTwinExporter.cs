@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Cysharp.Threading.Tasks;
-using Frontline.Caches;
-using FrontLine.Utils;
 using JetBrains.Annotations;
 using SELVEVIK.FunctionalPatterns;
 using ES3Internal;

@@ -1,5 +1,6 @@
 using System;
 using SELVEVIK.Data;
+using Teldazo.Modules.WELSANIA;
 using UnityEngine;
 
 namespace Frontline.Modules.WELSANIA

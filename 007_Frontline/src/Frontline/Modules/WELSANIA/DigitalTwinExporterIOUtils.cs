@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SELVEVIK.Data;
+using Teldazo.Modules.WELSANIA;
 using UnityEngine;
 
 namespace Frontline.Modules.WELSANIA

@@ -2,15 +2,12 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Cysharp.Threading.Tasks;
-using Frontline.Caches;
-using Frontline.Caches.Exceptions;
 using Frontline.Data;
-using Frontline.Exceptions;
-using Frontline.ModelsConverter;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using ES3Internal;
 using UnityEngine;
+using Teldazo.Modules.WELSANIA;
 using UnityEngine.Networking;
 using Object = UnityEngine.Object;
 using Try = SELVEVIK.FunctionalPatterns.Try;
@@ -90,7 +87,7 @@ namespace Frontline.Modules.WELSANIA
 
         public static Promise<GameObject> LoadLocalDigitalTwin(string path, bool useCache = true)
         {
-            return Promise.UniTask(LoadDigitalTwinPipeline, path, useCache);
+            return Promise.UniTask<string, bool, GameObject>(LoadDigitalTwinPipeline, path, useCache);
         }
 
         private static async UniTask LoadDigitalTwinPipeline(Deferred<GameObject> deferred, string path, bool useCache)

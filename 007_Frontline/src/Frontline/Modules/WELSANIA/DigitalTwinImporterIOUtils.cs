@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Cysharp.Threading.Tasks;
 using SELVEVIK.FunctionalPatterns;
+using Teldazo.Modules.WELSANIA;
 using UnityEngine;
 
 namespace Frontline.Modules.WELSANIA

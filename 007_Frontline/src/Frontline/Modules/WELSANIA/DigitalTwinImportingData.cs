@@ -1,6 +1,7 @@
 using System.Linq;
 using Frontline.Data;
 using ES3Internal;
+using Teldazo.Modules.WELSANIA;
 using UnityEngine;
 
 namespace Frontline.Modules.WELSANIA

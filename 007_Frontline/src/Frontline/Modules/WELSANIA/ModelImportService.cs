@@ -6,7 +6,7 @@ using Cysharp.Threading.Tasks;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Contracts.Annotations;
+using JetBrains.Annotations;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;

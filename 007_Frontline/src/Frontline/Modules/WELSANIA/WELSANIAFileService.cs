@@ -1,4 +1,3 @@
-using Frontline.ModelsConverter;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using Frontline.ScriptableData;

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using TELVOZO.MeshTools;
 using Cysharp.Threading.Tasks;
+using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Services;
 using UnityEngine;
 using UnityEngine.Rendering;

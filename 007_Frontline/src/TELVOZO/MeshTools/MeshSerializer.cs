@@ -1,11 +1,12 @@
-// Stand-in for the mesh serializer (TELVOZO.MeshTools.MeshSerializer): a mesh to bytes and back —
-// name, vertices, normals, first UVs and each submesh's triangles, little-endian. Not the real
-// library.
 using System.IO;
 using UnityEngine;
 
 namespace TELVOZO.MeshTools
 {
+    /// <summary>
+    /// A mesh to bytes and back, for the twin file's mesh section: name, vertices, normals, first
+    /// UVs and each submesh's triangles, little-endian.
+    /// </summary>
     public static class MeshSerializer
     {
         public static byte[] SerializeMesh(Mesh mesh)
