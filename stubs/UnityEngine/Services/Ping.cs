@@ -15,6 +15,11 @@ namespace UnityEngine
         public bool isDone => done;
         public int time => roundTrip;
 
+        /// <summary>Releases the ping; the answer, when it comes, is no longer read.</summary>
+        public void DestroyPing()
+        {
+        }
+
         private async void Send(string address)
         {
             try

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Frontline.NetworkSignal;
 using UnityEngine;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;

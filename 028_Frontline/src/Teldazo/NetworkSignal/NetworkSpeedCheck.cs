@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Crosstales.Common.Util;
 using Crosstales.OnlineCheck.Tool.SpeedTest.Model.Enum;
 using Crosstales.OnlineCheck.Util;
+using Frontline.NetworkSignal;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
