@@ -3,7 +3,6 @@ using System.Collections;
 using System.Globalization;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
-using SELVEVIK.Modules.Viewpoints;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.UI;
@@ -95,7 +94,7 @@ namespace SELVEVIK.Modules.Bookmarks
             }
 
             panelHolder.GetComponent<ContentSizeFitter>().enabled = false;   
-            ((FrontlineCustomImage)panelHolder.GetComponent<FrontlineImage>()).Radius = UIRadiuses.Type.NONE;
+            ((FrontlineCustomImage)panelHolder.GetComponent<FrontlineImage>()).Radius = UIRadiuses.Type.None;
             Tools.Functions.ExpandRectTransform(panelHolder.GetComponent<RectTransform>(), false);   
         }
         #endregion

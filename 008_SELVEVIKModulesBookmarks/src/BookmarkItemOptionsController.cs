@@ -95,9 +95,9 @@ namespace SELVEVIK.Modules.Bookmarks
             var deleteOption = new ContextMenuItemData()
             {
                 Text = new System.Func<string>(() => { return data.IsPublic ? "Remove from public" : "Delete"; }),
-                ContentColor = ContentColor.Error,
-                Icon = AppIcons.Type.TRASH,
-                IconColor = ContentColor.Error,
+                ContentColor = ContentColor.Danger,
+                Icon = AppIcons.Type.Trash,
+                IconColor = ContentColor.Danger,
                 Callback = new System.Action(() => { OnRemoveBookmark(data); }),
                 IsVisible = new System.Func<bool>(() => { return CanDeleteBookmark(data); }),
             };

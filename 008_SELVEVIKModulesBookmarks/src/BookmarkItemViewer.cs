@@ -45,11 +45,11 @@ namespace SELVEVIK.Modules.Bookmarks
             bookmarkNameText.text = bookmarkData.BookmarkName;
             
             bookmarkFavoriteButton.onStyle.IconColor =
-                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Blue : ContentColor.White;
+                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Link : ContentColor.Bright;
             bookmarkFavoriteButton.offStyle.IconColor =
-                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Blue : ContentColor.White;
+                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Link : ContentColor.Bright;
             bookmarkNameText.FontColor =
-                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Blue : ContentColor.White;
+                bookmarkData.IsPublic & madeByCurrentUser ? ContentColor.Link : ContentColor.Bright;
 
             bookmarkNameText.ApplyStyle();
 

@@ -11,7 +11,6 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 
-using static SELVEVIK.FrontlineUIExtensions;
 
 namespace SELVEVIK.Modules.Bookmarks
 {
@@ -260,7 +259,7 @@ namespace SELVEVIK.Modules.Bookmarks
         {
             // Clearing happens two frames later, so any sync data recorded in those frames is also
             // discarded, and the counter starts again from 0.
-            In(this, 2f).Frames().Call(()
+            this.In(2f).Frames().Call(()
                 =>
             {
                 actionsCounter = 0;
@@ -550,7 +549,7 @@ namespace SELVEVIK.Modules.Bookmarks
             // Waits two frames after the reset request before moving the camera and reapplying
             // sync data, so the restored state is applied after the reset rather than overwritten
             // by it.
-            In(this, 2f).Frames().Call(() =>
+            this.In(2f).Frames().Call(() =>
             {
                 if (moveCamera)
                 {
@@ -568,7 +567,7 @@ namespace SELVEVIK.Modules.Bookmarks
             RequestResetScene();
             // canSyncLocalData stays false until the delayed restore has run, so the objects
             // reapplied here are not broadcast again as new changes.
-            In(this, 2f).Frames().Call(() =>
+            this.In(2f).Frames().Call(() =>
             {
                 if (moveCamera)
                 {

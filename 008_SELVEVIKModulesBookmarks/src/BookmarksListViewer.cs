@@ -1,4 +1,3 @@
-using SELVEVIK.Modules.Viewpoints;
 namespace SELVEVIK.Modules.Bookmarks
 {
     using Frontline.ScriptableData.Events;
@@ -6,7 +5,6 @@ namespace SELVEVIK.Modules.Bookmarks
     using System.Collections.Generic;
     using SELVEVIK.Data;
     using SELVEVIK.Data.Users;
-    using SELVEVIK.Services;
     using UnityEngine;
     using Com.TheFallenGames.OSA.CustomParams;
     using Com.TheFallenGames.OSA.Core;

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
-using FrontlineSDK.Logger;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Modules.Viewpoints;
-using SELVEVIK.UIModule.Core.Removable;
 using UnityEngine;
 
 namespace SELVEVIK.Modules.Bookmarks

@@ -390,7 +390,7 @@ namespace SELVEVIK.Modules.Bookmarks
 				return;
 
 			bookmarksPanel.GetComponent<ContentSizeFitter>().enabled = false;
-			bookmarksPanel.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.Default;
+			bookmarksPanel.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
 
 			Functions.ExpandRectTransform(bookmarksPanel.GetComponent<RectTransform>());
 			

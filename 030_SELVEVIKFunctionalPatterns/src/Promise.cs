@@ -178,6 +178,16 @@ namespace SELVEVIK.FunctionalPatterns
         }
 
         /// <summary>
+        ///     Set action to be executed when this Promise fails, without the exception.
+        /// </summary>
+        /// <param name="callback"> Callback to be executed. </param>
+        public Promise Fail(Action callback)
+        {
+            failEvent += _ => callback();
+            return this;
+        }
+
+        /// <summary>
         ///     Set action to be executed every time Promise is progress reported.
         /// </summary>
         /// <param name="callback"> Callback to be executed. </param>
