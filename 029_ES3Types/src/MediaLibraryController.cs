@@ -3,28 +3,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ARFoundationMockXRTest;
 using BestHTTP;
 using Frontline;
-using Frontline.AR;
-using Frontline.Cases;
-using Frontline.Data.ImmersiveRoom;
-using Frontline.Data.Users;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.Modules.ImmersiveRoom.SceneObjects;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using Frontline.UI.View;
-using LeanTouchModified;
 using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK_Battlehub.Dispatcher;
 using MaterialUI;
-using Modules.Frontline.ScriptTemplates.Extensions;
 using Newtonsoft.Json.Linq;
-using OSA.Modules;
-using OSA.Scripts.InputSystem;
 using SFB;
 using TMPro;
 using UnityEngine;
@@ -524,7 +515,7 @@ public class MediaLibraryController : MonoBehaviour
         ToastManager.Show("Upload Failed", null);
     }
 
-    private Promise<FileData> UploadFile(FileInfo fileInfo)
+    private uPromise.Promise<FileData> UploadFile(FileInfo fileInfo)
     {
         isUploading.Value = true;
         // Reads the whole file into memory on the calling thread before sending.
