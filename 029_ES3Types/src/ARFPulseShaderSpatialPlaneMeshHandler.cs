@@ -1,9 +1,7 @@
-using Microsoft.MixedReality.Toolkit.Rendering.Utilities;
 using Microsoft.MixedReality.Toolkit.UI.PulseShader;
 using Microsoft.MixedReality.Toolkit.Utilities;
 
 using UnityEngine;
-using UnityEngine.Experimental.Rendering;
 
 public class ARFPulseShaderSpatialPlaneMeshHandler : PulseShaderHandler
 {

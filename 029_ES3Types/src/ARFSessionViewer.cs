@@ -3,7 +3,6 @@ using DG.Tweening;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 
-using SELVEVIK.Runtime.Data;
 
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;

@@ -1,6 +1,3 @@
-using SELVEVIK.Logger;
-using SELVEVIK.UI.Data;
-using SELVEVIK.UI.PopUps;
 using System;
 using System.Collections.Generic;
 using System.IO;

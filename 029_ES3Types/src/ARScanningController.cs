@@ -1,7 +1,5 @@
-using Frontline.Events;
 using Frontline.ScriptableData.Variables;
 
-using Unity.Collections.LowLevel.Unsafe;
 
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using UI.Chat;
-using UI.Chat.Ticker;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,17 +1,10 @@
 using System;
 using System.Collections;
 using System.Linq;
-using SELVEVIK.APP.Local;
-using SELVEVIK.APP.Services;
-using SELVEVIK.APP.SystemData;
 using SELVEVIK.Data;
 using SELVEVIK.Modules.Popups;
-using SELVEVIK.Runtime.Data;
-using SELVEVIK.Runtime.Data.ProjectFiles;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.SaveLoad.DataHandlers;
-using SELVEVIK.Tools.Utils;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
@@ -29,7 +22,6 @@ using UnifiedIO;
 using System.Text;
 using File = System.IO.File;
 using Path = System.IO.Path;
-using Frontline.DataPlatform.Reporting.Performance.DataProviders;
 
 
 public class AssetBundleLoader : MonoBehaviour

@@ -16,12 +16,9 @@ using UnityEngine.UI;
 using System.Linq;
 using System;
 using AmazingAssets.TextureAdjustments;
-using SELVEVIK.APP.Services;
 using UnityEngine.Rendering;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
-using Microsoft.Windows.MixedReality.DotNetWinRT;
-using Microsoft.MixedReality.QR;
 using Unity.Collections;
 using EasyEditor;
 

@@ -5,7 +5,6 @@ using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Data;
-using SELVEVIK.IO;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using SELVEVIK.UI.Core;

@@ -1,7 +1,6 @@
 using System;
 using Frontline.ScriptableData.Variables;
 using FrontlineSDK.Dependencies.FrontlineWebRTCRuntime;
-using SupportArSystem.Setup;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
 

@@ -5,7 +5,6 @@ using FM.LiveSwitch;
 using FM.LiveSwitch.Vp8;
 using FM.LiveSwitch.Yuv;
 using UnityEngine;
-using UnityEngine.Android;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Invoker = FM.LiveSwitch.Invoker;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SELVEVIK.Static;
-using MultiLanguage;
+using static MultiLanguage;
 using UnityEngine;
 using UnityEngine.UI;
 

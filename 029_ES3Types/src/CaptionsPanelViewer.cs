@@ -3,7 +3,6 @@ using Frontline.ScriptableData.Variables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELVEVIK.Tools.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using SELVEVIK.Data;
-using UnityEngine.Assertions;
 using Frontline.Utils.KnowledgeBase;
 using SELVEVIK.NetworkManager;
 using Frontline.ScriptableData.Events;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Frontline.Utils.KnowledgeBase;
 using UnityEngine;
+using InnovationJam.UI.ScriptableData;
 
 /// <summary>
 /// Shared draw state; the controller sets the Draw and scroll flags just before a draw and clears

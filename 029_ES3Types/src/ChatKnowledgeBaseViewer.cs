@@ -4,6 +4,7 @@ using SELVEVIK.Data;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 using static SELVEVIK.Tools.Functions;
 
 /// <summary>

@@ -7,6 +7,7 @@ using SELVEVIK.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 
 /// <summary>
 ///  A class that holds the view of a knowledgebase item in the chat knowledgebase panel.

@@ -1,6 +1,5 @@
 using System.Collections;
 using SELVEVIK.Data;
-using SELVEVIK.DataHelpers;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Static;

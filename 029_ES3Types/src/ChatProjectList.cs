@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
-using SpreadsheetGoogle;
 using Frontline.ScriptableData.Events;
-using SELVEVIK.DataHelpers;
 using TMPro;
-using Unity.VectorGraphics;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 using static SELVEVIK.Tools.Functions;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELVEVIK.APP.Services;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using Microsoft.CognitiveServices.Speech;

@@ -1,9 +1,7 @@
-using Data.Builder;
 using SBoxUpdate.Data;
 using SELVEVIK.Data;
 using System;
 using TMPro;
-using UI;
 using UnityEngine;
 
 public class CreateTaskProjectItem : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SELVEVIK;
-using SELVEVIK.ExtensionMethods;
 using SELVEVIK.Generic;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;

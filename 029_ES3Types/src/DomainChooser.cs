@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FlowCanvas.Nodes;
-using Frontline.CameraTools;
 using SELVEVIK.FunctionalPatterns;
-using NodeCanvas.Tasks.Actions;
-using Runtime.ScriptableData;
-using Settings;
-using TestContent.Debug;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

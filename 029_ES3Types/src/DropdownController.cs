@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FlowCanvas.Nodes;
 using Frontline.ScriptableData.Events;
 using MaterialUI;
 using TMPro;

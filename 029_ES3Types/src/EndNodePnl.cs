@@ -1,8 +1,4 @@
-using Frontline.Analytics.StepViewing;
 using Frontline.ScriptableData.Events;
-using SELVEVIK.ScriptableData.Variables;
-using Frontline.StepViewing.UI;
-using Frontline.StepViewing.Utils;
 using TMPro;
 using UnityEngine;
 

@@ -1,19 +1,17 @@
 using System;
 using System.Collections.Generic;
 using BestHTTP;
-using FMSlider;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
-using FrontlineData;
 using JetBrains.Annotations;
 using SELVEVIK.ContextMenu;
 using SELVEVIK.Data;
 using SELVEVIK.NetworkManagement.Core;
-using SELVEVIK.Tools.Patterns.Observers;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using InnovationJam.UI.ScriptableData;
 
 /// <summary>
 /// Controller for a signed-in user's favorites and recently viewed lists. Each list is kept in a

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELVOZO.MeshTools;
-using Data.Account;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Static;
 using UnityEngine;
@@ -11,7 +10,6 @@ using EasyEditor;
 using SELVEVIK.Managers;
 using UnityEngine.Serialization;
 using SELVEVIK.FunctionalPatterns;
-using UnityEngine.UIElements;
 
 public class FrontlineExporter : MonoBehaviour
 {

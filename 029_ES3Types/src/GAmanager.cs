@@ -1,9 +1,6 @@
 using SELVEVIK.ConferenceApp;
 using SELVEVIK.Data;
-using SELVEVIK.Data.RealTimeDB;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.NetworkServices;
-using SELVEVIK.NetworkServices.ip_service;
 using SELVEVIK.Static;
 using Siccity.GLTFUtility;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using SELVEVIK.UI;
 using SELVEVIK.UI.Core;
-using SELVEVIK.UI.Utils;
 using System;
 using TMPro;
 using UnityEngine;

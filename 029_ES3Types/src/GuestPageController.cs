@@ -1,5 +1,4 @@
 using BestHTTP;
-using FrontlineData;
 using SELVEVIK.NetworkManagement.Core;
 using UnityEngine;
 

@@ -1,13 +1,9 @@
-using Frontline.Configuration;
 using Frontline.Data;
-using Frontline.DomainModel.Core;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.Modules.ImmersiveRoom.SceneObjects;
 using FrontlineSDK;
-using SELVEVIK.Runtime.Data;
 using SELVEVIK.Static;
-using Microsoft.MixedReality.Toolkit.Physics;
 using UnityEngine;
 
 public class ImmersiveMediaPanelViewer : MonoBehaviour

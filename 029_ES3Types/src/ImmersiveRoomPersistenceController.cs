@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using FrontlineLog;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
-using Frontline.Data.ImmersiveRoom;
 using Frontline.Data;
 using Frontline.Modules.ImmersiveRoom.Network;
-using SELVEVIK.UI.Extensions;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;

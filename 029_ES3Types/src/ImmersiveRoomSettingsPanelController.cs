@@ -8,7 +8,6 @@ using UnityEngine.AddressableAssets;
 using Frontline;
 using Frontline.Data;
 using Frontline.Modules.ImmersiveRoom.Network;
-using Frontline.Modules.ImmersiveRoom.Network.ServerResponseData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
@@ -17,7 +16,6 @@ using SELVEVIK.Data.Procedures;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.ImmersiveRoom;
-using SELVEVIK.Runtime.Extensions;
 using UnityEngine.UI;
 
 public class ImmersiveRoomSettingsPanelController : MonoBehaviour

@@ -6,10 +6,7 @@ using UnityEngine.Events;
 /// show their listeners.
 /// </summary>
 [System.Serializable] public class UnityEventVector3 : UnityEvent<Vector3> { }
-[System.Serializable] public class UnityEventFloat : UnityEvent<float> { }
-[System.Serializable] public class UnityEventBool : UnityEvent<bool> { }
 [System.Serializable] public class UnityEventGameObject : UnityEvent<GameObject> { }
-[System.Serializable] public class UnityEventInt : UnityEvent<int> { }
 [System.Serializable] public class UnityEventProcedure : UnityEvent<SELVEVIK.Data.Procedure> { }
 [System.Serializable] public class UnityEventText : UnityEvent<string> { }
 [System.Serializable] public class UnityEventNode : UnityEvent<SELVEVIK.Data.Node> { }

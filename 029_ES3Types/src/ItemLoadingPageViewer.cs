@@ -3,7 +3,7 @@ using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using MultiLanguage;
+using static MultiLanguage;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -15,7 +15,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;
-using BreadcrumbsData = SELVEVIK.Data.BreadcrumbsData;
 using Option = SELVEVIK.FunctionalPatterns.Option;
 
 /// <summary>

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
-using SELVEVIK.Runtime.Utilities;
 using SELVEVIK.Static;
 using UnityEngine;
 

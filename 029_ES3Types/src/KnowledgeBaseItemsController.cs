@@ -11,7 +11,7 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using MaterialUI;
-using MultiLanguage;
+using static MultiLanguage;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;

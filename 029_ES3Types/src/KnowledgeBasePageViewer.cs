@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FrontlineUI;
-using Logic;
 using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using UnityEngine;
@@ -9,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DG.Tweening;
 using Frontline.ScriptableData.Events;
-using Logic.Functional;
 using LogLevel = Logic.LogLevel;
 
 [System.Serializable]

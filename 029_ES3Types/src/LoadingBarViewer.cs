@@ -1,6 +1,5 @@
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
-using FrontlineUI;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.UI;

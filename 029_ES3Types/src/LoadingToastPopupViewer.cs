@@ -1,4 +1,3 @@
-using FrontlineUI;
 using UnityEngine;
 
 [System.Serializable]

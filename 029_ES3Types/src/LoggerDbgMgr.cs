@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.iOS;
 using UnityEngine.UI;
 
 public class LoggerDbgMgr : MonoBehaviour

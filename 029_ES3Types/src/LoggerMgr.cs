@@ -15,7 +15,6 @@ using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Data;
-using SELVEVIK.Data.FrontlineLogger;
 using SELVEVIK.FunctionalPatterns;
 using MaterialUI;
 using TMPro;

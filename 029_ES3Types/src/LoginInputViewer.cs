@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using FrontlineUI;
-using ScriptableData;
 using TMPro;
 using UnityEngine;
 

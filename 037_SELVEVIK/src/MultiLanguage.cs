@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using SELVEVIK.Data;
-using SELVEVIK.Modules.PopupsPattern;
-using SELVEVIK.Runtime.Plugins;
-using SELVEVIK.Runtime.UndoRedo;
 using SELVEVIK.Static;
 using Object = UnityEngine.Object;
 

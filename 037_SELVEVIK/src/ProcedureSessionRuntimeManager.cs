@@ -15,7 +15,7 @@ using SELVEVIK.Tools;
 using UnifiedIO;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.VirtualRooms;
-using MultiLanguage;
+using static MultiLanguage;
 using uPromise;
 
 /// <summary>

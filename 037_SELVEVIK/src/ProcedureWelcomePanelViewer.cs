@@ -9,7 +9,7 @@ using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Runtime3DProcedures.Execution.Preconditions;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using MultiLanguage;
+using static MultiLanguage;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

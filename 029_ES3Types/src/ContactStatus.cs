@@ -1,0 +1,9 @@
+/// <summary>
+/// The state of a chat contact link, as the chat server sends it with each Contact.
+/// </summary>
+public enum ContactStatus
+{
+    Pending,
+    Accepted,
+    Blocked
+}
