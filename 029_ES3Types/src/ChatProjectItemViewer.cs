@@ -64,7 +64,7 @@ public class ChatProjectItemViewer : Viewer<ChatProjectItemData, ChatProjectItem
 
         if (backgroundButton)
         {
-            backgroundButton.SetTooltip(data.Name, false, 1f, ToolTipData.Direction.Down);
+            backgroundButton.SetTooltip(data.Name, false, 1f, ToolTipData.Direction.Bottom);
         }
         
         if (data.ItemType != null)

@@ -15,7 +15,7 @@ public class GuestPageController : FrontlineUIController
 		viewer = GetViewer<GuestPageViewer>();
 		viewer.Draw(new GuestPageData()
 		{
-			DeviceId = SystemInfo.deviceUniqueIdentifier.StringToInt()
+			DeviceId = SELVEVIK.Tools.Functions.StringToInt(SystemInfo.deviceUniqueIdentifier, true)
 		});
 
 		var events = viewer.GetEvents();

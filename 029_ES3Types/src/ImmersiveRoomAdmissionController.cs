@@ -253,7 +253,7 @@ public class ImmersiveRoomAdmissionController : MonoBehaviour
 
     private void ShowDeniedPopup()
     {
-        popupsService.ShowMessage(title: "Access Denied", message: "Your room access has been denied.");
+        popupsService.ShowMessage(title: "Access Denied", description: "Your room access has been denied.");
     }
 
     /// <summary>

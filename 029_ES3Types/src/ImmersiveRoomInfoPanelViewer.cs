@@ -105,7 +105,7 @@ public class ImmersiveRoomInfoPanelViewer : MonoBehaviour
 
         roomNameText.text = data.RoomName;
         roomDescriptionText.text = data.RoomDescription;
-        roomOwnerText.text = "The room owner is " + data.Owner.GetFullName(textTransform:true);
+        roomOwnerText.text = "The room owner is " + data.Owner.GetFullName(firstNameFull:true);
         UpdateRoomParticipantsCount(participantsList.Value);
         SetOpenRoomNowButtonVisibility(
             currentImmersiveRoomProperties.Value.ValidateOwnership(activeUser) &&

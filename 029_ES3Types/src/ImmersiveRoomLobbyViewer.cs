@@ -373,7 +373,7 @@ public class ImmersiveRoomLobbyViewer : MonoBehaviour
 
         roomNameText.text = data.RoomName;
         roomDescriptionText.text = data.RoomDescription;
-        roomOwnerText.text = "The room owner is " + data.Owner.GetFullName(textTransform:true);
+        roomOwnerText.text = "The room owner is " + data.Owner.GetFullName(firstNameFull:true);
         UpdateRoomParticipantsCount();
         SetOpenRoomNowButtonVisibility(
             currentImmersiveRoomProperties.Value.ValidateOwnership(activeUser) &&

@@ -128,7 +128,7 @@ public class ImmersiveRoomsPageViewer : MonoBehaviour
                 Description    = GetCreateNewRoomPopupDescription(),
                 Links =
                     new List<(string ID, string LinkUrl)>() { ("Contactus", "https://company.example/contact/") },
-                OnLinkClicked = data => { Application.OpenURL(data.LinkUrl); }
+                OnLinkClicked = data => { Application.OpenURL(data.Item2); }
             };
             popupsService.ShowPopup(popupData);
             return;

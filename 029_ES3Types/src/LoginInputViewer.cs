@@ -59,7 +59,7 @@ public class LoginInputViewer : Viewer<LoginInputData, LoginInputEvents>
         showPasswordToggle.SetIsOnWithoutNotify(false);
         inputField.ForceLabelUpdate();
         
-        inputFieldIcon.Icon = isTypingPassword ? AppIcons.Type.Lock : AppIcons.Type.AccountIcon;
+        inputFieldIcon.Icon = isTypingPassword ? AppIcons.Type.LockClosed : AppIcons.Type.User;
         inputFieldIcon.ApplyStyle();
     }
 

@@ -12,7 +12,7 @@ public class LogoViewer : MonoBehaviour
     void Start()
     {
         // The logo always shows the same icon; only the name comes from the theme.
-        icon.Icon = AppIcons.Type._3DViewer;
+        icon.Icon = AppIcons.Type.Logo;
         icon.ApplyStyle();
         applicationName.text = UIThemeManager.GetApplicationName();
     }

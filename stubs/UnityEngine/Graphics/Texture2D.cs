@@ -95,6 +95,9 @@ namespace UnityEngine
 
         public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
 
+        /// <summary>The texture has only mip level 0, which every level reads.</summary>
+        public Color32[] GetPixels32(int miplevel) => GetPixels32();
+
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height)
