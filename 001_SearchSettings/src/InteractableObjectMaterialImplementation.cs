@@ -1,7 +1,5 @@
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Runtime.Procedures;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.ExtensionMethods;
 using UnityEngine;
 using System.Linq;
 using SELVEVIK.Data.MaterialEditor;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data.Users;
 using MaterialUI;
-using SBoxUpdate.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

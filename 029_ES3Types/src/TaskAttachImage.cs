@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using SELVEVIK.Data;
 using MaterialUI;
-using SBoxUpdate.Data;
 using UnityEngine;
 
 public class TaskAttachImage : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
-using SBoxUpdate.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

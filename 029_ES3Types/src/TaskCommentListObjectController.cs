@@ -1,7 +1,5 @@
 using SELVEVIK.Data;
-using SBoxUpdate.Data;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

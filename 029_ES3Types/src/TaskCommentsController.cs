@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DataScripts.Tasks.Task;
 using UnityEngine;
 
 /// <summary>

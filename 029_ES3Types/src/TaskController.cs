@@ -1,15 +1,8 @@
-using DataScripts;
-using DataScripts.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataScripts.Tasks.SubTask;
-using DataScripts.Tasks.Task;
-using DataScripts.Users;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
-using Lean.Gui;
-using SELVEVIK.APP.Services;
 using uPromise;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,4 @@
 using System;
-using DataScripts;
-using DataScripts.AppServices;
-using DataScripts.Tasks.SubTask;
 using UnityEngine;
 
 public class TaskDelete : MonoBehaviour

@@ -1,7 +1,4 @@
 using System;
-using DataScripts;
-using DataScripts.FolderBrowser;
-using DataScripts.Tasks.Task;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,7 +1,6 @@
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.CustomParams;
 using Com.TheFallenGames.OSA.DataHelpers;
-using Com.TheFallenGames.OSA.DataSource;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

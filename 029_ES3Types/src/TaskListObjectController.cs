@@ -1,4 +1,3 @@
-using FrontlineSDK.Networking.Models.Tasks;
 using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;

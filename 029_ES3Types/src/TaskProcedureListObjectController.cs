@@ -1,6 +1,4 @@
 using System;
-using FrontlineSDK.Networking;
-using FrontlineSDK.Networking.Models.Tasks;
 using SELVEVIK.Data;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using FrontlineSDK.Networking;
 using UnityEngine;
 
 [Serializable]

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FrontlineSDK.Networking;
-using FrontlineSDK.Networking.Models.Tasks;
 using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;

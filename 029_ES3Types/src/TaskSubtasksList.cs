@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FrontlineSDK.Networking;
-using FrontlineSDK.Networking.Models.Tasks;
-using SELVEVIK.APP.Services;
 using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.CustomParams;
 using Com.TheFallenGames.OSA.DataHelpers;
-using Com.TheFallenGames.OSA.DataSource;
 
 /// <summary>
 /// Row model holding one time zone option.

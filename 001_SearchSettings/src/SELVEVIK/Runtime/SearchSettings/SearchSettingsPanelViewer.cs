@@ -10,6 +10,8 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Runtime.SearchSettings
 {
+	using Procedure = SELVEVIK.Data.Procedure;
+
 	public class SearchSettingsPanelViewer : MonoBehaviour
 	{
 		[SerializeField] private FrontlineButton closeButtonSmall;

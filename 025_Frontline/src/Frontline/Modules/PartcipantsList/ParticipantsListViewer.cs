@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Com.TheFallenGames.OSA.CustomParams;
 using Com.TheFallenGames.OSA.DataHelpers;
-using Com.TheFallenGames.OSA.Util;
 using Frontline.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
