@@ -34,7 +34,7 @@ namespace RuntimeInspectorNamespace
     public static class RuntimeInspectorUtils
     {
         /// <summary>True for null and for an engine object that was destroyed.</summary>
-        public static bool IsNull(object obj) => obj == null || obj is UnityEngine.Object unityObject && unityObject == null;
+        public static bool IsNull(this object obj) => obj == null || obj is UnityEngine.Object unityObject && unityObject == null;
     }
 
     public class ColorPicker : MonoBehaviour

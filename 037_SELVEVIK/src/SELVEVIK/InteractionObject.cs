@@ -33,13 +33,13 @@ namespace SELVEVIK {
 
         private void Awake() {
             GetStaticScriptableItems();
-            GlobalScriptableData.TryToGetScriptableEventInvoker("Play Active Node Step Event", ref this.playActiveNodeStepEvent);
+            GlobalScriptableData.TryToGetScriptableEventInvoker("Play Active Node Step Event", out this.playActiveNodeStepEvent);
         }
 
         private static void GetStaticScriptableItems() {
             GlobalScriptableData.TryToGetScriptableVariable("Active Procedure Activators", out activeProcedureActivators);
             GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Node Popup Open", out isProcedureNodePopupOpen);
-            GlobalScriptableData.TryToGetScriptableEventInvoker( "Procedure Interaction Activator Event", ref procedureInteractionActivatorEvent);
+            GlobalScriptableData.TryToGetScriptableEventInvoker( "Procedure Interaction Activator Event", out procedureInteractionActivatorEvent);
         }
 
         public void OnEnable() {

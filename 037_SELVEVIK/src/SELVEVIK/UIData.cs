@@ -27,6 +27,8 @@ using Formatting = Newtonsoft.Json.Formatting;
 
 namespace SELVEVIK
 {
+	using Procedure = SELVEVIK.Data.Procedure;
+
 	/// <summary>
 	/// Scene-wide settings for the digital twin. Inspector fields are read at startup by the viewer
 	/// and by UIDataUIManager, which fills in the logo and name shown in the menu.

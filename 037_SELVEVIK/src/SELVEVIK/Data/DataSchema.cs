@@ -596,7 +596,7 @@ namespace SELVEVIK.Data
 
                                 var procedureToOpen = ApplicationConfig.ProjectProcedures.Find(procedure => procedure.ProcedureIdentifier == GoToProcedureInteractionParams.GoToProcedureId);
 
-                                GlobalScriptableData.TryToGetScriptableEventInvoker("Open Procedure Event", ref openProcedureEvent);
+                                GlobalScriptableData.TryToGetScriptableEventInvoker("Open Procedure Event", out openProcedureEvent);
                                 openProcedureEvent.Invoke(procedureToOpen);
                             }
                             break;

@@ -484,7 +484,7 @@ namespace SELVEVIK.Data
         #region Save Data
 
         FusionInfo savedData;
-        [ContextMenu("Delete FusionInfo")]
+        [UnityEngine.ContextMenu("Delete FusionInfo")]
         public System.Collections.IEnumerator Reset(Action<bool> successResult)
         {
             yield break;

@@ -155,7 +155,7 @@ namespace SELVEVIK.Generic
             return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
 
-        [ContextMenu("Load Pic Test")]
+        [UnityEngine.ContextMenu("Load Pic Test")]
         public void LoadPicTest()
         {
             LoadPic(sprite =>
@@ -165,7 +165,7 @@ namespace SELVEVIK.Generic
             });
         }
 
-        [ContextMenu("Load Text Test")]
+        [UnityEngine.ContextMenu("Load Text Test")]
         public void LoadTextTest()
         {
             LoadTextFile(text => Debug.Log("Loaded text: " + text));

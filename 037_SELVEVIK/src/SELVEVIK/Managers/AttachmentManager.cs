@@ -8,6 +8,8 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Managers
 {
+    using Node = SELVEVIK.Data.Node;
+
     /// <summary>
     /// Shows one uploaded attachment's name, type and icon, and raises OnUpdateAttachment whenever
     /// the shown attachment changes.

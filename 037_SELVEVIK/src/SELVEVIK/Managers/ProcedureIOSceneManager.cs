@@ -20,6 +20,8 @@ using MaterialUI;
 
 namespace SELVEVIK.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// Owns the node editor canvas: the list of live nodes, the current selection, side panel
     /// switching, save, load and reset of the active procedure. Other scripts reach it through the

@@ -164,7 +164,7 @@ namespace SELVEVIK.Tools
         }
 
 
-        [ContextMenu("Refresh Data")]
+        [UnityEngine.ContextMenu("Refresh Data")]
         [Inspector]
         public void RefreshData()
         {

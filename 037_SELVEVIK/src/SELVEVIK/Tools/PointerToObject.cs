@@ -297,7 +297,7 @@ namespace SELVEVIK.Tools
             }
         }
 
-        [ContextMenu("clear set")]
+        [UnityEngine.ContextMenu("clear set")]
         public void SetColorDbg()
         {
             SetColor(Color.red);

@@ -7,7 +7,7 @@ using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Functions;
+using static SELVEVIK.Tools.Functions;
 using SELVEVIK.UI;
 using SELVEVIK.XR;
 using MaterialUI;
@@ -1632,7 +1632,7 @@ namespace SELVEVIK.VirtualRooms
             sockMan.SendUserChanged(t, pointerTransform, leftHandST, rightHandST, isRightHandPointing, isLeftHandPointing);
         }
 
-        [ContextMenu("TESTUSER")]
+        [UnityEngine.ContextMenu("TESTUSER")]
         public void TestUser()
         {
             OnNewUser("", "", "", "", "", "", 0, true, true, DateTime.Now);

@@ -4,6 +4,8 @@ using SELVEVIK.Data;
 
 namespace SELVEVIK.VirtualRooms
 {
+	using Procedure = SELVEVIK.Data.Procedure;
+
 	/// <summary>
 	/// Pairs a room with the procedure it runs.
 	/// </summary>

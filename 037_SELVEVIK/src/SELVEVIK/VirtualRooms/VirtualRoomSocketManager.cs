@@ -2,7 +2,7 @@ using BestHTTP.SocketIO;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.RuntimeManagment.Managers;
-using SELVEVIK.RuntimeManagment.Managers.DeviceUI;
+using static SELVEVIK.RuntimeManagment.Managers.DeviceUI;
 using SELVEVIK.Tools;
 using System;
 using System.Collections;

@@ -22,6 +22,8 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// One menu per viewed device. Non-main menus destroy themselves when disabled, while the main
     /// menu persists and is the one registered with SubSystemsManager.

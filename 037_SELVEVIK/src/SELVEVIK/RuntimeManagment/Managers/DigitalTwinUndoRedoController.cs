@@ -183,7 +183,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             isolatedParts = new List<InteractableObjectHolder>(ShowInPartsListManager.Instance.currentlyIsolatedParts);
             hiddenParts = new List<InteractableObjectHolder>(ShowInPartsListManager.Instance.currentlyHiddenHolders);
         }
-        [ContextMenu("export URCommandBuffer as Json")]
+        [UnityEngine.ContextMenu("export URCommandBuffer as Json")]
         public void ExportURStackAsJson()
         {
             var extensions = new[]
@@ -212,7 +212,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             var result = JsonConvert.SerializeObject(dataUrCommandList);
             File.WriteAllText(path, result);
         }
-        [ContextMenu("import URCommandBuffer as Json")]
+        [UnityEngine.ContextMenu("import URCommandBuffer as Json")]
         public void ImportURStackAsJson()
         {
             var extensions = new[]

@@ -24,6 +24,8 @@ using File = System.IO.File;
 
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// Panel that shows one node's attachments at a time, switching between image, GIF, video and
     /// PDF holders and moving itself into the fullscreen holder and back.
