@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Frontline.InventoryV1.Runtime.Drag;
 using Newtonsoft.Json;
 using Frontline.PagesSystem;
-using Frontline.PagesSystem.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
@@ -14,26 +12,13 @@ using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Tools;
-using SELVEVIK_SDK.Assemblies;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using Frontline.ScriptableData;
-using Logic.LayerShell.Model;
 using SELVEVIK.Runtime.JsonUtils;
 using SELVEVIK.Static;
-using Logic.Headers.Model;
-using Logic.ModuleGlobals.Model.Variables.ScriptableVariable.Tools.FrontlineDeviceEditor;
-using Logic.ModuleGlobals.View.Animations.Base;
-using Logic.ModuleGlobals.View.Animations.Base.Abstract;
-using Logic.ModuleGlobals.View.Animations.Docs;
-using Logic.ModuleGlobals.View.SerializedElements;
-using ModuleGlobals;
-using ModuleGlobals.Controller;
-using ModuleGlobals.View.SerializedElements;
-using Networking.Model.Headers;
 using Newtonsoft.Json;
-using SitePrepUtils;
 using TMPro;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
@@ -42,6 +27,8 @@ using Formatting = Newtonsoft.Json.Formatting;
 
 namespace SELVEVIK
 {
+	using Procedure = SELVEVIK.Data.Procedure;
+
 	/// <summary>
 	/// Scene-wide settings for the digital twin. Inspector fields are read at startup by the viewer
 	/// and by UIDataUIManager, which fills in the logo and name shown in the menu.

@@ -9,20 +9,11 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.Data.Events;
 using SELVEVIK.NetworkManager;
-using SELVEVIK.Patterns.StateMachine;
-using SELVEVIK.RuntimeManagment.UI;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core.Button;
-using SELVEVIK.UI.Core.Popup;
-using SELVEVIK.UI.Dialogs;
-using SELVEVIK.UI.Popup;
-using SELVEVIK.UI.Popups;
 using ModernUI.Themes.Buttons;
 using Paroxe.PdfRenderer;
-using Recording;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -33,6 +24,8 @@ using File = System.IO.File;
 
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// Panel that shows one node's attachments at a time, switching between image, GIF, video and
     /// PDF holders and moving itself into the fullscreen holder and back.
