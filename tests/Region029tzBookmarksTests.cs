@@ -1,0 +1,266 @@
+using System.Collections.Generic;
+using System.Linq;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.Modules.Bookmarks;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static Region029tzHost;
+
+/// <summary>
+/// Part 008: the saved viewpoints of a digital twin. The bookmarks controller, as the twin scene
+/// holds it, with its network and local services, against a bookmark store on this machine.
+/// </summary>
+public class Region029tzBookmarksTests
+{
+    /// <summary>The asset type the scene's "Active User" variable has.</summary>
+    public class AppUserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    /// <summary>
+    /// The company server's bookmark routes: bookmarks kept as sent, the list answered from them.
+    /// Down answers every request with 500.
+    /// </summary>
+    private sealed class BookmarkStore
+    {
+        private readonly Dictionary<string, JObject> bookmarks = new Dictionary<string, JObject>();
+        public bool Down;
+
+        public (int, string) Answer(string method, string path, string body)
+        {
+            lock (bookmarks)
+            {
+                if (Down)
+                {
+                    return (500, "server error");
+                }
+                string[] parts = path.Trim('/').Split('/');
+                if (parts.Length < 3 || parts[0] != "BookmarksManagment")
+                {
+                    return (404, "");
+                }
+                var response = new JObject();
+                if (parts.Length == 3 && method == "PUT")
+                {
+                    var bookmark = JObject.Parse(body);
+                    bookmarks[(string)bookmark["Identifier"]] = bookmark;
+                    response["BookmarkData"] = bookmark;
+                }
+                else if (parts.Length == 4 && method == "GET")
+                {
+                    if (!bookmarks.TryGetValue(parts[3], out var bookmark))
+                    {
+                        return (404, "");
+                    }
+                    response["BookmarkData"] = bookmark;
+                }
+                else if (parts.Length == 4 && method == "DELETE")
+                {
+                    bookmarks.Remove(parts[3]);
+                }
+                response["ShortBookmarkData"] = new JArray(bookmarks.Values.Select(b => new JObject
+                {
+                    ["Identifier"] = b["Identifier"],
+                    ["BookmarkName"] = b["BookmarkName"],
+                    ["LastUpdate"] = b["LastUpdate"],
+                    ["Owner"] = b["Owner"],
+                    ["IsPublic"] = b["IsPublic"],
+                    ["IsFavorite"] = b["IsFavorite"],
+                }));
+                return (200, response.ToString());
+            }
+        }
+    }
+
+    private sealed class TwinScene
+    {
+        public BookmarksController Controller;
+        public BookmarksLocalDataService LocalService;
+        public Dictionary<string, ScriptableObject> Events;
+        public ScriptableBookmarksListVariable MyBookmarks;
+        public ScriptableBookmarksListVariable PublicBookmarks;
+        public ScriptableStringVariable ActiveDigitalTwinId;
+        public ScriptableBoolVariable IsLoading;
+        public Transform CameraPivot;
+        public Transform Camera;
+    }
+
+    /// <summary>
+    /// The twin scene's bookmarks objects: the controller's variables, events and services, the
+    /// camera under its pivot, a signed-in user in workspace "acme". The twin opens afterwards.
+    /// </summary>
+    private static TwinScene BuildScene()
+    {
+        var activeUser = ScriptableObject.CreateInstance<AppUserVariable>();
+        activeUser.Value = new AppUser { id = "user-1", Name = "Dana", LastName = "Levi", Email = "dana@acme.test" };
+        var activeWorkspace = ScriptableObject.CreateInstance<ScriptableWorkspaceDataVariable>();
+        activeWorkspace.Value = new Workspace("acme");
+        var scene = new TwinScene
+        {
+            ActiveDigitalTwinId = ScriptableObject.CreateInstance<ScriptableStringVariable>(),
+            MyBookmarks = ScriptableObject.CreateInstance<ScriptableBookmarksListVariable>(),
+            PublicBookmarks = ScriptableObject.CreateInstance<ScriptableBookmarksListVariable>(),
+            IsLoading = ScriptableObject.CreateInstance<ScriptableBoolVariable>(),
+        };
+
+        var networkService = ScriptableObject.CreateInstance<BookmarksNetworkService>();
+        scene.LocalService = ScriptableObject.CreateInstance<BookmarksLocalDataService>();
+        foreach (ScriptableObject service in new ScriptableObject[] { networkService, scene.LocalService })
+        {
+            Set(service, "activeUser", activeUser);
+            Set(service, "activeWorkspace", activeWorkspace);
+            Set(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+        }
+
+        scene.CameraPivot = new GameObject("Camera Pivot").transform;
+        scene.CameraPivot.localPosition = new Vector3(1, 2, 3);
+        scene.CameraPivot.localEulerAngles = new Vector3(0, 90, 0);
+        scene.Camera = new GameObject("Main Camera").transform;
+        scene.Camera.SetParent(scene.CameraPivot, false);
+        scene.Camera.localPosition = new Vector3(0, 0, -4);
+        var cachedCamera = ScriptableObject.CreateInstance<ScriptableTransformVariable>();
+        cachedCamera.Value = scene.Camera;
+        var modelTransform = ScriptableObject.CreateInstance<ScriptableTransformVariable>();
+        modelTransform.Value = new GameObject("Main Model").transform;
+
+        var host = new GameObject("Bookmarks");
+        host.SetActive(false);
+        scene.Controller = host.AddComponent<BookmarksController>();
+        Set(scene.Controller, "activeUser", activeUser);
+        Set(scene.Controller, "activeWorkspace", activeWorkspace);
+        Set(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+        Set(scene.Controller, "myBookmarksList", scene.MyBookmarks);
+        Set(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
+        Set(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
+        Set(scene.Controller, "cachedCameraTransform", cachedCamera);
+        Set(scene.Controller, "mainModelTransform", modelTransform);
+        Set(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
+        foreach (string flag in new[] { "isPublicBookmarksViewSelected", "isImmersiveRoomOpenVariable", "canSyncLocalData", "isHostInImmersiveRoom", "isBookmarksPanelOpen" })
+        {
+            Set(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+        }
+        Set(scene.Controller, "bookmarksNetworkService", networkService);
+        Set(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
+        Set(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
+        scene.Events = WireEvents(scene.Controller);
+        host.SetActive(true);
+        return scene;
+    }
+
+    /// <summary>The twin opens: its id is set and the bookmarks are asked for.</summary>
+    private static void OpenTwin(TwinScene scene)
+    {
+        scene.ActiveDigitalTwinId.Value = "twin-1";
+        Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
+    }
+
+    [Fact]
+    public void ANewBookmarkIsStoredOnTheServerWithTheCameraView_AndListedAsTheUsersOwn()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        var store = new BookmarkStore();
+        using var server = new Region029tzServer(store.Answer);
+        WireGenericNetwork(server.EndPoint);
+        try
+        {
+            var scene = BuildScene();
+            OpenTwin(scene);
+            Assert.True(Player.RunUntil(() => server.Received().Length == 1 && !scene.IsLoading.Value, 2000));
+            Assert.Empty(scene.MyBookmarks.Value);
+
+            Raise(scene.Events["createNewBookmarkEvent"], "Front view");
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+
+            var listed = scene.MyBookmarks.Value.Single();
+            Assert.Equal("Front view", listed.BookmarkName);
+            Assert.Equal("user-1", listed.Owner.id);
+            Assert.Empty(scene.PublicBookmarks.Value);
+            Assert.False(scene.IsLoading.Value);
+
+            var put = server.Received().Last();
+            Assert.Equal(("PUT", "/BookmarksManagment/acme/twin-1", "session-token"), (put.Method, put.Path, put.Token));
+            var sent = JObject.Parse(put.Body);
+            Assert.StartsWith("SELVEVIK.Data.BookmarkData", (string)sent["$type"]);
+            Assert.Equal("twin-1", (string)sent["DigitalTwinId"]);
+            Assert.Equal(-4f, (float)sent["CameraDistance"]);
+
+            // The bookmark is also kept on the device, for when the server is out of reach.
+            var local = scene.LocalService.TryLoadLocalBookmark(listed.Identifier, false);
+            var kept = local.AsEnumerable().Single();
+            Assert.Equal(new Vector3(1, 2, 3), kept.CameraPosition);
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+        }
+    }
+
+    [Fact]
+    public void WhenTheServerFails_TheListsComeFromTheBookmarksKeptOnTheDevice()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        var store = new BookmarkStore();
+        using var server = new Region029tzServer(store.Answer);
+        WireGenericNetwork(server.EndPoint);
+        try
+        {
+            var scene = BuildScene();
+            OpenTwin(scene);
+            Raise(scene.Events["createNewBookmarkEvent"], "Pump side");
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+
+            store.Down = true;
+            int notified = 0;
+            scene.MyBookmarks.OnValueChanged += _ => notified++;
+            Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
+            Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 2000));
+
+            Assert.Equal("Pump side", scene.MyBookmarks.Value.Single().BookmarkName);
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+        }
+    }
+
+    [Fact]
+    public void OpeningABookmark_ResetsTheScene_ThenMovesTheCameraToItsView()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        var store = new BookmarkStore();
+        using var server = new Region029tzServer(store.Answer);
+        WireGenericNetwork(server.EndPoint);
+        try
+        {
+            var scene = BuildScene();
+            OpenTwin(scene);
+            Raise(scene.Events["createNewBookmarkEvent"], "Front view");
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+            string id = scene.MyBookmarks.Value.Single().Identifier;
+
+            scene.CameraPivot.localPosition = new Vector3(9, 9, 9);
+            scene.Camera.localPosition = new Vector3(0, 0, -10);
+            var resets = new List<ResetSceneConfig>();
+            ((Frontline.ScriptableData.Events.ScriptableEvent<ResetSceneConfig>)scene.Events["requestResetSceneEvent"]).Event += resets.Add;
+
+            Raise(scene.Events["getBookmarkByIdEvent"], id);
+            Assert.True(Player.RunUntil(() => resets.Count == 1, 2000));
+            Assert.False(resets[0].ResetCamera);
+
+            Assert.True(Player.RunUntil(() => scene.CameraPivot.localPosition == new Vector3(1, 2, 3), 200));
+            Assert.True(Player.RunUntil(() => scene.Camera.localPosition == new Vector3(0, 0, -4), 200));
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+        }
+    }
+}

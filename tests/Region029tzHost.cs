@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using Frontline.ScriptableData.Events;
+using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Tools;
+using UnityEngine;
+
+/// <summary>
+/// What a scene does for the region 029tz tests: serialized fields set by name, event assets made
+/// for every event field a component leaves empty, and the company server on this machine.
+/// </summary>
+internal static class Region029tzHost
+{
+    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+    public static void Set(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    public static T Get<T>(object target, string name)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return (T)field.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>
+    /// Gives each empty event listener or invoker field of the target a new event asset, as the
+    /// scene's references would; returns the assets by field name.
+    /// </summary>
+    public static Dictionary<string, ScriptableObject> WireEvents(object target)
+    {
+        var assets = new Dictionary<string, ScriptableObject>();
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                Type fieldType = field.FieldType;
+                if (fieldType.Namespace != "Frontline.ScriptableData.Events" || HasAsset(field.GetValue(target)))
+                {
+                    continue;
+                }
+                string name = fieldType.Name.Split('`')[0];
+                if (name != "ScriptableEventListener" && name != "ScriptableEventInvoker")
+                {
+                    continue;
+                }
+                Type eventType = fieldType.GetField("_event", Fields).FieldType;
+                var asset = ScriptableObject.CreateInstance(eventType) ?? throw new InvalidOperationException($"no asset of {eventType} for {field.Name}");
+                field.SetValue(target, Activator.CreateInstance(fieldType, new object[] { asset }));
+                assets[field.Name] = asset;
+            }
+        }
+        return assets;
+    }
+
+    private static bool HasAsset(object wrapper)
+    {
+        return wrapper != null && wrapper.GetType().GetField("_event", Fields)?.GetValue(wrapper) != null;
+    }
+
+    public static void Raise<T>(ScriptableObject asset, T value) => ((ScriptableEvent<T>)asset).Event?.Invoke(value);
+
+    public static void Raise(ScriptableObject asset) => ((ScriptableEvent)asset).Event?.Invoke();
+
+    /// <summary>
+    /// What the application hands GenericNetwork at start, with this machine's server.
+    /// </summary>
+    public static void WireGenericNetwork(string endPoint)
+    {
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => endPoint;
+        GenericNetwork.GetApplicationToken = () => "session-token";
+        GenericNetwork.GetDeviceID = () => "device-7";
+        GenericNetwork.GetActiveWorkspace = () => "acme";
+        GenericNetwork.GetActiveProjectIdentifier = () => null;
+    }
+
+    public static void UnwireGenericNetwork()
+    {
+        GenericNetwork.RunCoroutine = null;
+        GenericNetwork.GetServerEndPoint = null;
+        GenericNetwork.GetApplicationToken = null;
+        GenericNetwork.GetDeviceID = null;
+        GenericNetwork.GetActiveWorkspace = null;
+        GenericNetwork.GetActiveProjectIdentifier = null;
+    }
+
+    /// <summary>
+    /// A fresh persistent data folder for one test.
+    /// </summary>
+    public static string FreshDataFolder()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "Region029tz", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        UnityEngine.StandIn.Player.PersistentDataPath = path;
+        return path;
+    }
+}
+
+/// <summary>
+/// The company server for one test: a listener on 127.0.0.1 that records each request and answers
+/// through the test's handler (method, path, body) with a status and a body.
+/// </summary>
+internal sealed class Region029tzServer : IDisposable
+{
+    private readonly HttpListener listener = new HttpListener();
+    private readonly Func<string, string, string, (int status, string body)> answer;
+
+    public readonly List<(string Method, string Path, string Token, string Body)> Requests = new List<(string, string, string, string)>();
+
+    public Region029tzServer(Func<string, string, string, (int status, string body)> answer)
+    {
+        this.answer = answer;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        EndPoint = $"http://127.0.0.1:{port}";
+        listener.Prefixes.Add(EndPoint + "/");
+        listener.Start();
+        Task.Run(Serve);
+    }
+
+    public string EndPoint { get; }
+
+    public (string Method, string Path, string Token, string Body)[] Received()
+    {
+        lock (Requests)
+        {
+            return Requests.ToArray();
+        }
+    }
+
+    private async Task Serve()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await listener.GetContextAsync();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+            string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+            lock (Requests)
+            {
+                Requests.Add((context.Request.HttpMethod, path, context.Request.Headers["token"], body));
+            }
+            (int status, string text) = answer(context.Request.HttpMethod, path, body);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+
+    public void Dispose()
+    {
+        listener.Close();
+    }
+}
