@@ -18,7 +18,6 @@ using Siccity.GLTFUtility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 
 

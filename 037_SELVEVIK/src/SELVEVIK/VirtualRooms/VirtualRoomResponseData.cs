@@ -1,5 +1,3 @@
-using ModernUI;
-using ModernUI.Commands;
 using SELVEVIK.Data;
 
 namespace SELVEVIK.VirtualRooms

@@ -10,7 +10,6 @@ using Microsoft.MixedReality.Toolkit.UI.BoundsControl;
 using Microsoft.MixedReality.Toolkit.UI.BoundsControlTypes;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using RootMotion.FinalIK;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 using UnityEngine.Events;
 using Object = UnityEngine.Object;

@@ -1,7 +1,6 @@
 using System;
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.DataHelpers;
-using Com.TheFallenGames.OSA.ExampleAssets.UIPrettyList.Scripts.Views;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

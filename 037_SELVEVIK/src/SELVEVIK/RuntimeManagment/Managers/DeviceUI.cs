@@ -16,7 +16,6 @@ using SELVEVIK.Static;
 using SELVEVIK.UI;
 using SELVEVIK.VirtualRooms;
 using Newtonsoft.Json;
-using OSA;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

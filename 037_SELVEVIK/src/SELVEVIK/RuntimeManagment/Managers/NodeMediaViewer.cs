@@ -12,7 +12,6 @@ using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using ModernUI.Themes.Buttons;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.Events;
