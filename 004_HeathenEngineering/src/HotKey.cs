@@ -35,6 +35,10 @@ public enum HotKey
     MoveUp,
     MoveDown,
     CloseDigitalTwin,
+    ResetCamera,
+    Pan,
+    Zoom,
+    FullScreen,
 
     // Editor
     ToggleTooltips3D = 300,

@@ -38,7 +38,7 @@ namespace SELVEVIK {
 
         void Update() {
             // Check if free flight is enabled or if any input field is focused
-            if (!this.isFreeFlightEnabled || this.FocusOnInputs() || HotkeyManager.IsKey(HotKey.ResetCamera) || HotkeyManager.IsKey(HotKey.FocusObject))
+            if (!this.isFreeFlightEnabled || this.FocusOnInputs() || HotkeyManager.IsKey(HotKey.ResetCamera) || HotkeyManager.IsKey(HotKey.LocateSelection))
                 return;
 
             // Get input values
@@ -57,15 +57,15 @@ namespace SELVEVIK {
 
         private float ProcessUpDownAmount() {
             float upDownAmount = 0;
-            if (HotkeyManager.IsKey(HotKey.FreeFlightUp))
+            if (HotkeyManager.IsKey(HotKey.MoveUp))
                 upDownAmount += 1;
-            if (HotkeyManager.IsKey(HotKey.FreeFlightDown))
+            if (HotkeyManager.IsKey(HotKey.MoveDown))
                 upDownAmount -= 1;
             return upDownAmount;
         }
 
         private bool IsKeyPressed() {
-            return HotkeyManager.IsKey(HotKey.FreeFlightUp) || HotkeyManager.IsKey(HotKey.FreeFlightDown) || Input.GetAxisRaw("Vertical") != 0 || Input.GetAxisRaw("Horizontal") != 0;
+            return HotkeyManager.IsKey(HotKey.MoveUp) || HotkeyManager.IsKey(HotKey.MoveDown) || Input.GetAxisRaw("Vertical") != 0 || Input.GetAxisRaw("Horizontal") != 0;
         }
 
         private void UpdateCurrentSpeed(bool keyWasPressed) {

@@ -161,7 +161,7 @@ namespace SELVEVIK
                 if (childInteractableObject.ShowOnPartsList)
                 {
                     // Hide Objects in the scene according to the Holder Visibility 
-                    if ( isPartExistInPartsCatalog && PartsCatalogLists.DataCollection[childholderGuid].ViewData.Visibility != PartsCatalogViewData.VisibilityType.ShownInModel)
+                    if ( isPartExistInPartsCatalog && PartsCatalogLists.DataCollection[childholderGuid].ViewData.Visibility != PartsCatalogViewData.VisibilityType.Displayed)
                     {
                         foreach (MeshCollider childMeshCollider in childTransform.GetComponentsInChildren<MeshCollider>())
                         {

@@ -27,8 +27,6 @@ using Formatting = Newtonsoft.Json.Formatting;
 
 namespace SELVEVIK
 {
-	using Procedure = SELVEVIK.Data.Procedure;
-
 	/// <summary>
 	/// Scene-wide settings for the digital twin. Inspector fields are read at startup by the viewer
 	/// and by UIDataUIManager, which fills in the logo and name shown in the menu.
@@ -421,7 +419,7 @@ namespace SELVEVIK
         [UnityEngine.SerializeField]
         private ScriptableVariable<Transform> procedureCameraAttachTransform;
         [UnityEngine.SerializeField] 
-        private ScriptableVariable<Procedure> activeDigitalTwin;
+        private ScriptableVariable<Data.Procedure> activeDigitalTwin;
         
         public List<TextMeshProUGUI> NameText;
         

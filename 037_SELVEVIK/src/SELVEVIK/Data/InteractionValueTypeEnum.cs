@@ -27,6 +27,7 @@ namespace SELVEVIK.Data
     MoveObjectTo = 18,
     RotateTo = 19,
     ScaleTo = 20,
-    PlaceMediaOnObject = 21
+    PlaceMediaOnObject = 21,
+    Video = 22
   }
 }

@@ -8,8 +8,6 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Managers
 {
-    using Node = SELVEVIK.Data.Node;
-
     /// <summary>
     /// Shows one uploaded attachment's name, type and icon, and raises OnUpdateAttachment whenever
     /// the shown attachment changes.
@@ -122,7 +120,7 @@ namespace SELVEVIK.Managers
             SetFileTypeTexture("none");
         }
 
-        public void FillInfo(Node releventNode)
+        public void FillInfo(Data.Node releventNode)
         {
         }
     }

@@ -60,7 +60,7 @@ namespace SELVEVIK.Managers
                 {
                     ThisPos = transform.position;
                     Connectedpos = ConnectedTo.transform.position;
-                    if (ProcedureIoSceneM.LineDisplayType == LineDisplayTypeValue.Linear)
+                    if (ProcedureIoSceneM.LineDisplayType == LineDisplayMode.Linear)
                     {
                         DrawLineLinear();
                     }

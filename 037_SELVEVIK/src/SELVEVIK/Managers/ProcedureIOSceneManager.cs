@@ -372,7 +372,7 @@ namespace SELVEVIK.Managers
 
             for (int i = 0; i < ActiveProcedure.NestedNodes.Count; i++)
             {
-                Node activeNode = ActiveProcedure.NestedNodes[i];
+                Data.Node activeNode = ActiveProcedure.NestedNodes[i];
                 int nodeType = activeNode.NodeType;
 
                 NodeUI node = Instantiate(NodePrefabs[nodeType]);

@@ -60,7 +60,7 @@ namespace SELVEVIK.RuntimeManagment
                 // used as toggle
                 turnOnSystemButton.isToggle = true;
                 turnOnSystemButton.onStyle.HasBackgroundColor = true;
-                turnOnSystemButton.onStyle.BackgroundColor = ColorPalette.Type.PrimaryLight;
+                turnOnSystemButton.onStyle.BackgroundColor = ColorPalette.Type.Main;
                 // Without notify, drawing a row does not fire the subsystem toggle event again.
                 turnOnSystemButton.SetIsOnWithoutNotify(data.DeviceRef.IsActive);
                 
@@ -82,7 +82,7 @@ namespace SELVEVIK.RuntimeManagment
                 // used as a button
                 turnOnSystemButton.isToggle = false;
                 turnOnSystemButton.onStyle.HasBackgroundColor = false;
-                turnOnSystemButton.onStyle.BackgroundColor = ColorPalette.Type.White;
+                turnOnSystemButton.onStyle.BackgroundColor = ColorPalette.Type.ClassicButton;
                 
                 // component buttons depends on available data
                 if (highlightToggle)
@@ -178,14 +178,14 @@ namespace SELVEVIK.RuntimeManagment
     /// </summary>
     public class SubsystemsList : RecycleHierarchyList<SubSystemItemData, SubsystemItemEvents>
     {
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent, bool> onHighlightSubsystemComponent;
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent> onLocateSubsystemComponent;
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent> onSubsystemComponentClicked;
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onSubsystemToggleChanged;
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onIsolateSubsystem;
-        [SerializeField] private Teldazo.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onHighlightSubsystemClicked;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent, bool> onHighlightSubsystemComponent;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent> onLocateSubsystemComponent;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<Device.DeviceCompenent> onSubsystemComponentClicked;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onSubsystemToggleChanged;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onIsolateSubsystem;
+        [SerializeField] private Frontline.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool> onHighlightSubsystemClicked;
 
-        [SerializeField] private Teldazo.ScriptableData.Variables.ScriptableVariable<SELVEVIK.RuntimeManagment.Device> activeDevice;
+        [SerializeField] private Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.RuntimeManagment.Device> activeDevice;
 
 
         private SELVEVIK.RuntimeManagment.Device mainDevice;

@@ -6,9 +6,9 @@ namespace SELVEVIK.RuntimeManagment
     public class ToolTipManager : MonoBehaviour
     {
         [SerializeField]
-        private Teldazo.ScriptableData.Variables.ScriptableVariable<bool> isTooltipActiveVariable;
+        private Frontline.ScriptableData.Variables.ScriptableVariable<bool> isTooltipActiveVariable;
 
-        [SerializeField] private Teldazo.ScriptableData.Variables.ScriptableVariable<bool> isPlacingAr;
+        [SerializeField] private Frontline.ScriptableData.Variables.ScriptableVariable<bool> isPlacingAr;
         public TeldazoText TooltipHolder;
         public Color BackgroundColor;
         public Image BackgroundImage;

@@ -24,7 +24,7 @@ namespace SELVEVIK.Tools
     /// for the whole application, and is made on first use when no scene holds one. The static
     /// members are plain helpers and the hooks other modules fill in.
     /// </summary>
-    public class Functions : SingletonMonoBehavior<Functions>, IApplicationExistenceLifeCycle, ISingletonLifeCycle
+    public partial class Functions : SingletonMonoBehavior<Functions>, IApplicationExistenceLifeCycle, ISingletonLifeCycle
     {
         #region Fields
         [Header("Avatars")]

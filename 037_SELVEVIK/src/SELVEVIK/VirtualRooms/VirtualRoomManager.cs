@@ -1470,7 +1470,7 @@ namespace SELVEVIK.VirtualRooms
             {
                 if (!targetObject.TryGetComponent(out ExtractTool extractTool))
                 {
-                    extractTool = targetObject.GetAddComponent<ExtractTool>();
+                    extractTool = targetObject.gameObject.AddOrGetComponent<ExtractTool>();
                 }
 
                 // Reset raises the global reset event. The flag keeps that event from being sent
@@ -1937,7 +1937,7 @@ namespace SELVEVIK.VirtualRooms
 
             updateMoveCamPermissions();
 
-            ProcedureSyncState newState = follow ? ProcedureSyncState.SYNC_TO_USER : ProcedureSyncState.FREE;
+            ProcedureSyncState newState = follow ? ProcedureSyncState.AttachToHost : ProcedureSyncState.FreeRoam;
             procedureSynchronizer.OnStateChanged(newState, oldIsCameraLockedState);
         }
 

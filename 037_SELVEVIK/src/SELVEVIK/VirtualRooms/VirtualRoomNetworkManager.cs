@@ -10,7 +10,8 @@ using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Data;
 
 using SELVEVIK.Tools;
-using JsonUtil = SELVEVIK.JsonUtils.Json;
+using SELVEVIK.Static;
+using uPromise;
 
 using Debug = UnityEngine.Debug;
 using System.Security.Cryptography.X509Certificates;
@@ -25,6 +26,13 @@ namespace SELVEVIK.VirtualRooms
 {
     public class VirtualRoomNetworkManager : MonoBehaviour 
     {
-               
+        /// <summary>
+        /// Registers the room this host runs (ApplicationConfig.virtualRoomId) on the server as a
+        /// virtual room. The promise holds the room as the server stored it.
+        /// </summary>
+        public static Promise<SupportRoomData> sendRoomData()
+        {
+            return SupportRoomNetworkManager.CreateVirtualRoom(new SupportRoomData(ApplicationConfig.virtualRoomId, ApplicationConfig.virtualRoomId));
+        }
     }
 }

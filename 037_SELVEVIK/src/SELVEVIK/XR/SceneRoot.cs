@@ -109,7 +109,7 @@ public class SceneRoot : MonoBehaviour
                 
                 // The box collider is sized to match the override bounds; its center is the
                 // override's position in this object's local space.
-                var c = BoundsControl.GetAddComponent<BoxCollider>();
+                var c = BoundsControl.gameObject.AddOrGetComponent<BoxCollider>();
                 c.center = c.transform.InverseTransformPoint(SceneRootBoundsOverride.transform.position);
                 c.size =  SceneRootBoundsOverride.bounds.size;
                 

@@ -97,10 +97,10 @@ namespace SELVEVIK.Lists.SceneObjects {
         void Awake(){
             // Stops the image's own theme colouring so the colours set here are kept.
             itemBackgroundImage.dontUpdateColors = true;
-            originalBackgroundColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Fourth).Normal.Color;
-            disabledColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.First).Disabled.Color;
-            selectedColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.First).Normal.Color; 
-            hoveredColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.First).Hovered.Color;
+            originalBackgroundColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Panels).Normal.Color;
+            disabledColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Disabled.Color;
+            selectedColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color; 
+            hoveredColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Hovered.Color;
             
             // Requires ShowInPartsListManager.instance to exist before this row wakes.
             borderColor = ShowInPartsListManager.instance.highlightedColor;
@@ -277,7 +277,7 @@ namespace SELVEVIK.Lists.SceneObjects {
 
 
             // Holding Shift opens or closes the whole subtree to the same state as this item.
-            if (HotkeyManager.IsKey(HotKey.ShiftKey)) {
+            if (HotkeyManager.IsKey(HotKey.Shift)) {
                 // Do it recursive
                 foreach (InteractableObjectHolder item in InteractableObjectHolderRef.InteractableObjectChildren) {
                     OpenIconPressedRecursive(item, state);
@@ -334,7 +334,7 @@ namespace SELVEVIK.Lists.SceneObjects {
        
             // Shift isolates this object, or shows everything if already isolated; otherwise the
             // toggle value hides or shows.
-            if (HotkeyManager.IsKey(HotKey.ShiftKey)) {
+            if (HotkeyManager.IsKey(HotKey.Shift)) {
                 IsolateThisHolderOrShowAllHolders();
             }
             else {
@@ -348,13 +348,13 @@ namespace SELVEVIK.Lists.SceneObjects {
         }
 
         private void SetColorByVisibility() {
-            Color nonSelectedColor = UIThemeManager.GetContentColor(ContentColor.Primary);
-            Color disableColor = UIThemeManager.GetContentColor(ContentColor.Disable);
+            Color nonSelectedColor = UIThemeManager.GetContentColor(ContentColor.Bright);
+            Color disableColor = UIThemeManager.GetContentColor(ContentColor.Disabled);
             disableColor.a = 0.5f;
             ItemName.color = InteractableObjectHolderRef.IsVisible ? nonSelectedColor : disableColor;
             
-            locateButton.onStyle.IconColor = InteractableObjectHolderRef.IsVisible ? ContentColor.Primary : ContentColor.Disable;
-            locateButton.offStyle.IconColor = InteractableObjectHolderRef.IsVisible ? ContentColor.Primary : ContentColor.Disable;
+            locateButton.onStyle.IconColor = InteractableObjectHolderRef.IsVisible ? ContentColor.Bright : ContentColor.Disabled;
+            locateButton.offStyle.IconColor = InteractableObjectHolderRef.IsVisible ? ContentColor.Bright : ContentColor.Disabled;
             locateButton.ApplyStyle();
         }
         /// <summary>

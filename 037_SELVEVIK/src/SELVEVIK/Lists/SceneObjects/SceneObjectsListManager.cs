@@ -9,6 +9,7 @@ namespace SELVEVIK.Lists.SceneObjects
     using SELVEVIK.RuntimeManagment.Managers;
     using SELVEVIK.Static;
     using SELVEVIK.Tools;
+    using Frontline.ScriptableData.Utils;
     using SELVEVIK_Battlehub.Dispatcher;
     using SELVEVIK_Battlehub.RTCommon;
     using MaterialUI;
@@ -265,7 +266,7 @@ namespace SELVEVIK.Lists.SceneObjects
                     .AddListener(value =>
                         {
                             bool isEmpty = string.IsNullOrEmpty(value);
-                            clearSearchButton.iconRef.Icon = isEmpty ? AppIcons.Type.Search : AppIcons.Type.CloseX;
+                            clearSearchButton.iconRef.Icon = isEmpty ? AppIcons.Type.Search : AppIcons.Type.Escape;
                             clearSearchButton.iconRef.ApplyStyle();
                             clearSearchButton.interactable = !isEmpty;
                         }

@@ -630,7 +630,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 if (activatedDevice.CustomButtons[i].IsToggle)
                 {
                     frontlineBtn.isToggle = true;
-                    frontlineBtn.onStyle.BackgroundColor = ColorPalette.Type.Blue;
+                    frontlineBtn.onStyle.BackgroundColor = ColorPalette.Type.Link;
                     activatedDevice.customButtonToggles[activatedDevice.CustomButtons[i]] = frontlineBtn;
                     // A copy of i per iteration, so each lambda keeps its own index instead of the
                     // final loop value.
@@ -642,7 +642,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 else
                 {
                     frontlineBtn.isToggle = false;
-                    frontlineBtn.onStyle.BackgroundColor = ColorPalette.Type.White;
+                    frontlineBtn.onStyle.BackgroundColor = ColorPalette.Type.ClassicButton;
                     // The listener is attached once per creation, and the button object is
                     // destroyed when the panel closes.
                     frontlineBtn.clicked += ActiveDevice.CustomButtons[i].ButtonEvent.OnPressed.Invoke;
@@ -1031,7 +1031,8 @@ namespace SELVEVIK.RuntimeManagment.Managers
         {
             DEVICE_XRAY,
             COVERS_XRAY,
-            ISOLATE
+            ISOLATE,
+            FROZEN_ENVIRONMENT
         }
         
         /// <summary>

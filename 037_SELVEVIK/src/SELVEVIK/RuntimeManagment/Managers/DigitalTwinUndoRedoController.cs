@@ -144,7 +144,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             switch (layerName)
             {
                 case "hidden":
-                    Functions.ChangeChildLayers(29, partGameObject);
+                    StaticFunctions.ChangeChildLayers(29, partGameObject.gameObject);
 
                     // With updateLists false, only the layers change and callers maintain the
                     // lists themselves.
@@ -154,7 +154,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                     ShowInPartsListManager.Instance.currentlyIsolatedParts.Remove(partHolder);
                     break;
                 case "isolate":
-                    Functions.ChangeChildLayers(29, partGameObject);
+                    StaticFunctions.ChangeChildLayers(29, partGameObject.gameObject);
 
                     if (!updateLists)
                         return;
@@ -162,8 +162,8 @@ namespace SELVEVIK.RuntimeManagment.Managers
                     ShowInPartsListManager.Instance.currentlyHiddenHolders.Remove(partHolder);
                     break;
                 case "default":
-                    // Passing null restores the parts' own layers.
-                    Functions.ChangeChildLayers(null, partGameObject);
+                    // A reset restores the parts' own layers; other objects go to the default layer.
+                    StaticFunctions.ChangeChildLayers(0, partGameObject.gameObject, true);
 
                     if (!updateLists)
                         return;

@@ -668,7 +668,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
 
             // The fullscreen hotkey always leaves fullscreen and never enters it.
-            if (!HotkeyManager.IsKeyDown(HotKey.HOTKEY_FULL_SCREEN))
+            if (!HotkeyManager.IsKeyDown(HotKey.FullScreen))
             {
                 return;
             }

@@ -96,7 +96,7 @@ namespace SELVEVIK.RuntimeManagment.VR {
         private readonly Color goodColor = new Color(0.447f, 0.812f, 0.286f);
         private readonly Color badColor  = new Color(0.839f, 0.216f, 0.161f);
         
-        public SELVEVIK.Tools.UnityEventVector3 OnArPlacementChanged;
+        public UnityEventVector3 OnArPlacementChanged;
 
         public GameObject[] AllImageTargetBtns;
 
