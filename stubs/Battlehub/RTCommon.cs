@@ -93,6 +93,8 @@ namespace SELVEVIK_Battlehub.RTCommon
     /// <summary>Marks an object the runtime editor may select and move.</summary>
     public class ExposeToEditor : MonoBehaviour
     {
+        /// <summary>Whether the editor adds colliders to the object so it can be picked.</summary>
+        public bool AddColliders = true;
     }
 
     /// <summary>The pointer input that selects objects in the runtime editor (none here).</summary>

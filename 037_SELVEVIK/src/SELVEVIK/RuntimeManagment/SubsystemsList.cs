@@ -238,13 +238,12 @@ namespace SELVEVIK.RuntimeManagment
 
                 holderEvents.OnOpen = (val) =>
                 {
-                    // forceOpen opens the row even if it is already marked open.
-                    Open(data, ignoreEvent: false, forceOpen: true);
+                    Open(data);
                 };
                 
                 holderEvents.OnCollapse = (val) =>
                 {
-                    Collapse(data, ignoreEvent: false);
+                    Collapse(data);
                 };
 
                 InitSubsystemEvents(data, viewerEvents);

@@ -24,6 +24,11 @@ namespace SELVEVIK.Tools
         public static Bounds GetObjectsFullSize(this List<GameObject> gameObjects) => Functions.GetObjectsFullSize(gameObjects);
 
         /// <summary>
+        /// The space the bounds take: the product of their size's components.
+        /// </summary>
+        public static float Volume(this Bounds bounds) => bounds.size.x * bounds.size.y * bounds.size.z;
+
+        /// <summary>
         /// False when the bounds' center or size holds a value that is not a number or infinite.
         /// </summary>
         public static bool IsValid(this Bounds bounds) => bounds.center.IsValidVector() && bounds.size.IsValidVector();

@@ -447,7 +447,7 @@ namespace SELVEVIK.Tools
                 HighlightManager.Instance.UnHighlightObject(gameObject);
             }
         }
-        public void ResetLocation(float time)
+        public void ResetLocation(float time = 0)
         {
             Vector3 originalPos = InitialLocalPosition;
             Vector3 originalRot = InitialLocalRotations;

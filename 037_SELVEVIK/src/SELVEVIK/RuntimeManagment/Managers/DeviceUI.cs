@@ -620,7 +620,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 var btn = Instantiate(CustomButtonPrefab, GetOperationsPanel().transform, true);
                 btn.name = activatedDevice.CustomButtons[i].Name;
                 btn.gameObject.SetActive(true);
-                var frontlineBtn = btn.GetComponent<FrontlineButton>();
+                var frontlineBtn = btn.GetComponent<TeldazoButton>();
                 frontlineBtn.isToggle = activatedDevice.CustomButtons[i].IsToggle;
                 frontlineBtn.textRef.text = activatedDevice.CustomButtons[i].Name;
                 // The id equals the index into CustomButtons. ActivateCustomButton and remote

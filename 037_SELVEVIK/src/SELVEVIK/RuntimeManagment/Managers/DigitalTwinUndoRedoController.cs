@@ -135,7 +135,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
         public static void SetPartLayer(
             InteractableObject partGameObject,
             InteractableObjectHolder partHolder,
-            string layerName,
+            string layerName = "default",
             bool updateLists = true)
         {
             // The "hidden" and "isolate" cases use the same layer and differ only in which list

@@ -451,12 +451,12 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
             if (ShowInPartsListManager.instance != null && config.CloseAllPanels)
             {
-                ShowInPartsListManager.instance.CloseUI(skipAnimation: false, playAnimation: false);
+                ShowInPartsListManager.instance.CloseUI();
             }
 
-            if (config.CloseAllPanels && Panelmanager.PanelManager.Instance)
+            if (config.CloseAllPanels && SELVEVIK.Managers.Panelmanager.PanelManager.Instance)
             {
-                Panelmanager.PanelManager.Instance.ResetAllPanels();
+                SELVEVIK.Managers.Panelmanager.PanelManager.Instance.ResetAllPanels();
             }
 
             if (SceneObjectsListManager.Instance != null)
@@ -550,7 +550,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             SetPartIso(false, null, true);
             if (ShowInPartsListManager.instance != null)
             {
-                ShowInPartsListManager.instance.CloseUI(skipAnimation: true, playAnimation: false);
+                ShowInPartsListManager.instance.CloseUI();
             }
 
             if (SubSystemsManager.HasInstance) SubSystemsManager.Instance.StopAllOperations();
