@@ -120,7 +120,7 @@ namespace SELVEVIK.Managers
             SetFileTypeTexture("none");
         }
 
-        public void FillInfo(Node releventNode)
+        public void FillInfo(Data.Node releventNode)
         {
         }
     }

@@ -10,7 +10,6 @@ using Microsoft.MixedReality.Toolkit.UI.BoundsControl;
 using Microsoft.MixedReality.Toolkit.UI.BoundsControlTypes;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using RootMotion.FinalIK;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 using UnityEngine.Events;
 using Object = UnityEngine.Object;
@@ -110,7 +109,7 @@ public class SceneRoot : MonoBehaviour
                 
                 // The box collider is sized to match the override bounds; its center is the
                 // override's position in this object's local space.
-                var c = BoundsControl.GetAddComponent<BoxCollider>();
+                var c = BoundsControl.gameObject.AddOrGetComponent<BoxCollider>();
                 c.center = c.transform.InverseTransformPoint(SceneRootBoundsOverride.transform.position);
                 c.size =  SceneRootBoundsOverride.bounds.size;
                 

@@ -12,7 +12,6 @@ using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using ModernUI.Themes.Buttons;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,6 +23,8 @@ using File = System.IO.File;
 
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// Panel that shows one node's attachments at a time, switching between image, GIF, video and
     /// PDF holders and moving itself into the fullscreen holder and back.
@@ -667,7 +668,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
 
             // The fullscreen hotkey always leaves fullscreen and never enters it.
-            if (!HotkeyManager.IsKeyDown(HotKey.HOTKEY_FULL_SCREEN))
+            if (!HotkeyManager.IsKeyDown(HotKey.FullScreen))
             {
                 return;
             }
