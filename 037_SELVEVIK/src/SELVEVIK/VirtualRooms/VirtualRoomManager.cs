@@ -1,4 +1,3 @@
-using Base.FrontlineScripts;
 using Frontline.ScriptableData.Variables;
 using HighlightPlus;
 using SELVEVIK.Managers;
@@ -8,7 +7,7 @@ using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Functions;
+using static SELVEVIK.Tools.Functions;
 using SELVEVIK.UI;
 using SELVEVIK.XR;
 using MaterialUI;
@@ -19,7 +18,6 @@ using Siccity.GLTFUtility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 
 
@@ -1633,7 +1631,7 @@ namespace SELVEVIK.VirtualRooms
             sockMan.SendUserChanged(t, pointerTransform, leftHandST, rightHandST, isRightHandPointing, isLeftHandPointing);
         }
 
-        [ContextMenu("TESTUSER")]
+        [UnityEngine.ContextMenu("TESTUSER")]
         public void TestUser()
         {
             OnNewUser("", "", "", "", "", "", 0, true, true, DateTime.Now);

@@ -7,30 +7,22 @@ using Frontline.PagesSystem;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Procedures;
-using SELVEVIK.Data.User;
 using SELVEVIK.Managers.Panelmanager;
 using SELVEVIK.Modules.Popups;
-using SELVEVIK.NetworkManagement.Core.Protocol;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.RuntimeManagment.Events;
 using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.UI;
-using SELVEVIK.UI.Data;
-using SELVEVIK.UI.HotSpots;
-using SELVEVIK.UI.Locations;
-using SELVEVIK.UI.Surfaces;
-using SELVEVIK.UI.Util;
-using SELVEVIK.Update;
 using SELVEVIK.VirtualRooms;
 using Newtonsoft.Json;
-using OSA;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// One menu per viewed device. Non-main menus destroy themselves when disabled, while the main
     /// menu persists and is the one registered with SubSystemsManager.
