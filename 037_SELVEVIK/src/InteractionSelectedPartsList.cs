@@ -13,7 +13,6 @@ using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static _Scripts.Interactions.AnimationEditor.AnimationConstants;
 using static SELVEVIK.Tools.Functions;
 
 #endregion

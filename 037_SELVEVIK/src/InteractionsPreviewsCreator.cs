@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.Timeline;
-using static SELVEVIK.FunctionalPatterns.ClipboardExtension;
+using static ClipboardExtension;
 using Object = UnityEngine.Object;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Variables;

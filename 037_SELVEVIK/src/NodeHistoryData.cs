@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SELVEVIK.Data;
 using Node = SELVEVIK.Data.Node;
-using static PagesSystemNodeHistory;
 using System;
 
 

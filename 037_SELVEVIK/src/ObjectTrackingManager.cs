@@ -15,7 +15,6 @@ using MaterialUI;
 using SELVEVIK.Static;
 using SELVEVIK.RuntimeManagment;
 using System.Linq;
-using static SELVEVIK.NetworkManagement.Core.NetManager;
 using System.Xml.Linq;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Data;
