@@ -24,6 +24,12 @@ public static class Program
             }
         }
 
+        // The internet check pings a public address; here it pings this machine.
+        if (Environment.GetEnvironmentVariable("FRONTLINE_PING_HOST") == null)
+        {
+            Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
+        }
+
         Player.Reset();
         Player.RegisterScene(LoginSceneName, BuildLoginScene);
         SceneManager.LoadScene(LoginSceneName);

@@ -7,14 +7,15 @@ public static class NetworkConnection
 {
     /// <summary>
     /// Returns true only when a single ping answers within 1000 ms; any exception, such as ping
-    /// being unsupported, yields false.
+    /// being unsupported, yields false. The setting FRONTLINE_PING_HOST points the ping at another
+    /// host (this machine, for the runs and tests here).
     /// </summary>
     public static async Task<bool> HaveInternetConnection()
     {
         try
         {
             Ping myPing = new Ping();
-            string host = "8.8.8.8";
+            string host = System.Environment.GetEnvironmentVariable("FRONTLINE_PING_HOST") ?? "8.8.8.8";
             int timeout = 1000;
 
             PingReply reply = await myPing.SendPingAsync(host, timeout);
