@@ -419,7 +419,7 @@ namespace SELVEVIK
         [UnityEngine.SerializeField]
         private ScriptableVariable<Transform> procedureCameraAttachTransform;
         [UnityEngine.SerializeField] 
-        private ScriptableVariable<Procedure> activeDigitalTwin;
+        private ScriptableVariable<Data.Procedure> activeDigitalTwin;
         
         public List<TextMeshProUGUI> NameText;
         

@@ -20,6 +20,8 @@ using MaterialUI;
 
 namespace SELVEVIK.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// Owns the node editor canvas: the list of live nodes, the current selection, side panel
     /// switching, save, load and reset of the active procedure. Other scripts reach it through the
@@ -370,7 +372,7 @@ namespace SELVEVIK.Managers
 
             for (int i = 0; i < ActiveProcedure.NestedNodes.Count; i++)
             {
-                Node activeNode = ActiveProcedure.NestedNodes[i];
+                Data.Node activeNode = ActiveProcedure.NestedNodes[i];
                 int nodeType = activeNode.NodeType;
 
                 NodeUI node = Instantiate(NodePrefabs[nodeType]);

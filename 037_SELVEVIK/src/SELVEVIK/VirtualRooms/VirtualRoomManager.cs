@@ -7,7 +7,7 @@ using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.RuntimeManagment.VR;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.Tools.Functions;
+using static SELVEVIK.Tools.Functions;
 using SELVEVIK.UI;
 using SELVEVIK.XR;
 using MaterialUI;
@@ -18,7 +18,6 @@ using Siccity.GLTFUtility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 
 
@@ -1471,7 +1470,7 @@ namespace SELVEVIK.VirtualRooms
             {
                 if (!targetObject.TryGetComponent(out ExtractTool extractTool))
                 {
-                    extractTool = targetObject.GetAddComponent<ExtractTool>();
+                    extractTool = targetObject.gameObject.AddOrGetComponent<ExtractTool>();
                 }
 
                 // Reset raises the global reset event. The flag keeps that event from being sent
@@ -1632,7 +1631,7 @@ namespace SELVEVIK.VirtualRooms
             sockMan.SendUserChanged(t, pointerTransform, leftHandST, rightHandST, isRightHandPointing, isLeftHandPointing);
         }
 
-        [ContextMenu("TESTUSER")]
+        [UnityEngine.ContextMenu("TESTUSER")]
         public void TestUser()
         {
             OnNewUser("", "", "", "", "", "", 0, true, true, DateTime.Now);
@@ -1938,7 +1937,7 @@ namespace SELVEVIK.VirtualRooms
 
             updateMoveCamPermissions();
 
-            ProcedureSyncState newState = follow ? ProcedureSyncState.SYNC_TO_USER : ProcedureSyncState.FREE;
+            ProcedureSyncState newState = follow ? ProcedureSyncState.AttachToHost : ProcedureSyncState.FreeRoam;
             procedureSynchronizer.OnStateChanged(newState, oldIsCameraLockedState);
         }
 

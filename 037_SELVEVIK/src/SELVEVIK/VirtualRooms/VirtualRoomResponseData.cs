@@ -1,9 +1,9 @@
-using ModernUI;
-using ModernUI.Commands;
 using SELVEVIK.Data;
 
 namespace SELVEVIK.VirtualRooms
 {
+	using Procedure = SELVEVIK.Data.Procedure;
+
 	/// <summary>
 	/// Pairs a room with the procedure it runs.
 	/// </summary>
