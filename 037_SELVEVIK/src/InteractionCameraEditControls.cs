@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FrontlineSDK.Viewers;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Tools;
 using Frontline.ScriptableData.Variables;

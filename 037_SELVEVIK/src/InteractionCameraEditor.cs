@@ -1,5 +1,4 @@
 using Frontline.ScriptableData.Events;
-using FrontlineSDK.Viewers;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Interactions;
 using SELVEVIK.Interactions.Data;

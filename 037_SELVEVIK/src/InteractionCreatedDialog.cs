@@ -1,4 +1,3 @@
-using FrontlineSDK.Viewers;
 using SELVEVIK.Interactions;
 using UnityEngine;
 using UnityEngine.UI;
