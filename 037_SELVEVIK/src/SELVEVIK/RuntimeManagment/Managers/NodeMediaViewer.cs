@@ -12,7 +12,6 @@ using SELVEVIK.Data;
 using SELVEVIK.NetworkManager;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using ModernUI.Themes.Buttons;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.Events;
@@ -669,7 +668,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
 
             // The fullscreen hotkey always leaves fullscreen and never enters it.
-            if (!HotkeyManager.IsKeyDown(HotKey.HOTKEY_FULL_SCREEN))
+            if (!HotkeyManager.IsKeyDown(HotKey.FullScreen))
             {
                 return;
             }
