@@ -16,12 +16,13 @@ using SELVEVIK.Static;
 using SELVEVIK.UI;
 using SELVEVIK.VirtualRooms;
 using Newtonsoft.Json;
-using OSA;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 namespace SELVEVIK.RuntimeManagment.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// One menu per viewed device. Non-main menus destroy themselves when disabled, while the main
     /// menu persists and is the one registered with SubSystemsManager.
