@@ -3,14 +3,12 @@ using DG.Tweening;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Runtime.OperationManager.Payloads.Utils;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using Microsoft.MixedReality.Toolkit;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using HotKey = Frontline.HotKey;
 
 /// <summary>
 /// Panel width collapses through scale on X, and the LayoutElement's ignoreLayout flag is flipped
@@ -145,7 +143,7 @@ public class AnimationBuilderMainPanelViewer : Viewer<AnimationBuilderMainPanelD
 
         // Keys are polled each frame, so holding Ctrl+S invokes OnSaveInteraction on every frame
         // while saving is allowed.
-        if (HotkeyManager.IsKey(HotKey.Ctrl) && HotkeyManager.IsKey(HotKey.S) && canSave)
+        if (HotkeyManager.IsKey(HotKey.SaveAnimation) && canSave)
         {
             events.OnSaveInteraction?.Invoke();
         }
