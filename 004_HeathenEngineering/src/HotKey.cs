@@ -70,5 +70,9 @@ public enum HotKey
     SaveAnimation,
 
     // audio
-    Record = 800
+    Record = 800,
+
+    // recording panel: held together; no key is bound to either
+    RadialMenu = 900,
+    ToggleRecordingPanel
 }

@@ -38,7 +38,7 @@ public class MainAppBar : MonoBehaviour
 
     private void Start()
     {
-        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Send Logs Event", ref requestSendLogsEvent);
+        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Send Logs Event", out requestSendLogsEvent);
 
         // Keys follow the order of the dropdown options as laid out in the inspector; the action
         // list built below is indexed the same way as the options.

@@ -74,7 +74,7 @@ public class MeasurePointController : MonoBehaviour
 			DeletePoint();
 		}
 
-		if (isHovered && HotkeyManager.IsKey(HotKey.D))
+		if (isHovered && HotkeyManager.IsKey(HotKey.MoveRight))
 		{
 			HighlightObject(pointSphere, deleteHighlightColor);
 		}
@@ -115,7 +115,7 @@ public class MeasurePointController : MonoBehaviour
 
 	private void OnMouseDown()
 	{
-		if (HotkeyManager.IsKey(HotKey.D))
+		if (HotkeyManager.IsKey(HotKey.MoveRight))
 		{
 			DeletePoint();
 			return;

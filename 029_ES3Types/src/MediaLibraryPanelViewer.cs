@@ -127,7 +127,7 @@ public class MediaLibraryPanelViewer : MonoBehaviour
     {
         // The X hotkey closes the panel, but only while it is open, so a closed panel does not
         // re-notify listeners.
-        if (HotkeyManager.IsKeyDown(HotKey.X) && isMediaLibraryPanelOpen.Value)
+        if (HotkeyManager.IsKeyDown(HotKey.ExtractTool) && isMediaLibraryPanelOpen.Value)
         {
             ClosePanel();
         }

@@ -102,7 +102,7 @@ public class RemoteSupportPageViewer : Viewer<RemoteSupportPageData, RemoteSuppo
     /// </summary>
     private void SetButtonDisabledStyle(FrontlineButton button)
     {
-        button.onStyle.BackgroundColor = ColorPalette.Type.InactiveBackground;
+        button.onStyle.BackgroundColor = ColorPalette.Type.DisabledUnselected;
         button.ApplyStyle();
     }
 

@@ -40,7 +40,7 @@ using InnovationJam.UI.ScriptableData;
 
             if (isFromMe)
             {
-                Bcg.color = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Primary).Normal.Color;
+                Bcg.color = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
             }
             else
             {

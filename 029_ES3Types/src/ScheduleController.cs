@@ -125,13 +125,13 @@ public class ScheduleController : FrontlineUIController
 
     private void StartEditMeetingDay(DateTime date)
     {
-        UnityEngine.Color dayColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.PrimaryBG).Normal.Color;
+        UnityEngine.Color dayColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
         PopupWindowsManager.OpenChooseDatePopup(date.Year, date.Month, date.Day, dayColor, OnMeetingDayEdited);
     }
 
     private void StartEditMeetingHour(DateTime date)
     {
-        UnityEngine.Color dayColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.PrimaryBG).Normal.Color;
+        UnityEngine.Color dayColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
         PopupWindowsManager.OpenChooseTimePopup(date, dayColor, OnMeetingHourEdited);
     }
 

@@ -10,7 +10,7 @@ public class SendLogsButton : MonoBehaviour
     {
         // Looks up the shared invoker by name; ref lets a found one replace the serialized
         // reference.
-        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Send Logs Event", ref requestSendLogsEvent);
+        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Send Logs Event", out requestSendLogsEvent);
     }
 
     public void SendLogs()

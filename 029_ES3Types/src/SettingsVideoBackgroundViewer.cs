@@ -66,7 +66,7 @@ public class SettingsVideoBackgroundViewer : MonoBehaviour, IPointerEnterHandler
 	private void SetThumbnailState(bool state)
 	{
 		virtualBackgroundButton.SetIsOnWithoutNotify(state);
-		virtualBackgroundBorder.borderColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Primary).Normal.Color;
+		virtualBackgroundBorder.borderColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
 		virtualBackgroundBorder.enableBorder = state;
 		virtualBackgroundBorder.ApplyStyle();
 	}

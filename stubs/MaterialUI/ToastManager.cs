@@ -105,11 +105,12 @@ namespace MaterialUI
                 links = links ?? new (string, string)[0]
             });
 
-        /// <summary>Drops the queue and the toast on screen, and shows this one at once.</summary>
-        public static void ShowInstantly(string content, float duration = DefaultDuration, Transform parent = null)
+        /// <summary>Drops the queue and the toast on screen, and shows this one at once; returns it.</summary>
+        public static Toast ShowInstantly(string content, float duration = DefaultDuration, Transform parent = null)
         {
             ClearQueueInstantly();
             Show(content, duration, parent);
+            return LastToast;
         }
 
         /// <summary>Drops the toasts waiting; the one on screen stays.</summary>
