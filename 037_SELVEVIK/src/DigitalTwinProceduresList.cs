@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Data.Utility;
-using Frontline.Utils.Logging;
 using SELVEVIK.Data;
-using SELVEVIK.Extensions;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
-using static UnityUtilities.AnimationUtilities;
 
 /// <summary>
 /// Hierarchical, virtualised list of procedures inside folders. Raises OnProcedureSelected with the
@@ -143,7 +139,7 @@ public class DigitalTwinProceduresList : RecycleHierarchyList<DigitalTwinProcedu
         else
         {
             // Whether Ctrl is held is passed as the second argument to Open.
-            Open(folder, HotkeyManager.IsKey(HotKey.Ctrl), updateUi);
+            Open(folder, HotkeyManager.IsKey(HotKey.Control), updateUi);
         }
     }
 
