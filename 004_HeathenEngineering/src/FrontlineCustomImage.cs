@@ -37,6 +37,10 @@ public class FrontlineCustomImage : Image
     public float borderThickness;
     public bool enableBorder;
     public Color borderColor = Color.white;
+    /// <summary>
+    /// Whether the image casts its drop shadow; list items raise it while hovered.
+    /// </summary>
+    public bool enableShadow;
 
     [Header("Camera")]
     [SerializeField] private bool blockCameraRaycasting = true;

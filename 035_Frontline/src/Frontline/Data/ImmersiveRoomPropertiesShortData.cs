@@ -22,5 +22,11 @@ namespace Frontline.Data
         public DateTime MeetingStartDate;
         public DateTime MeetingEndDate;
         public bool HasEndDate;
+
+        /// <summary>
+        /// Marks an entry that stands in the list while the room is still loading; its item shows
+        /// the loading panel and takes no clicks.
+        /// </summary>
+        public bool isLoading;
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using Frontline.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.UI.Core.Generics;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -3,7 +3,6 @@ using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.UI.Core.Generics;
 using MaterialUI;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using TMPro;
@@ -193,7 +192,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         {
             // Runs every frame, even while the panel is hidden, so Ctrl+Enter saves and syncs
             // whatever data is currently loaded.
-            if (HotkeyManager.IsKeyDown(HotKey.ControlLeft) && HotkeyManager.IsKeyDown(HotKey.Enter))
+            if (HotkeyManager.IsKeyDown(HotKey.Control) && HotkeyManager.IsKeyDown(HotKey.Enter))
             {
                 OnDoneEditing();
             }
@@ -243,7 +242,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             float luminance = 0.299f * color.r + 0.587f * color.g + 0.114f * color.b;
             icon.color = UIThemeManager.GetContentColor(luminance > 0.5f
                 ? ContentColor.Dark
-                : ContentColor.Light);
+                : ContentColor.Bright);
         }
 
         private void OpenEdit(TextSceneObjectData textData)
