@@ -1,21 +1,10 @@
 using System.Globalization;
-using DS;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using FrontlineData.Documents;
-using FrontlineDataDocuments;
-using HyperExtendedButtons.Tabs;
 using SELVEVIK.Data;
-using SELVEVIK.Data.Authentication;
-using SELVEVIK.Data.Models;
-using SELVEVIK.UI.Core.Generics;
-using SELVEVIK.UI.Symbols;
-using SELVEVIK.UI.Symbols.Enumerations;
-using LUIS.Tools;
 using MaterialUI;
 using Microsoft.MixedReality.Toolkit.Utilities;
-using SimpleFileBrowser;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -203,7 +192,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         {
             // Runs every frame, even while the panel is hidden, so Ctrl+Enter saves and syncs
             // whatever data is currently loaded.
-            if (HotkeyManager.IsKeyDown(HotKey.ControlLeft) && HotkeyManager.IsKeyDown(HotKey.Enter))
+            if (HotkeyManager.IsKeyDown(HotKey.Control) && HotkeyManager.IsKeyDown(HotKey.Enter))
             {
                 OnDoneEditing();
             }
@@ -253,7 +242,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             float luminance = 0.299f * color.r + 0.587f * color.g + 0.114f * color.b;
             icon.color = UIThemeManager.GetContentColor(luminance > 0.5f
                 ? ContentColor.Dark
-                : ContentColor.Light);
+                : ContentColor.Bright);
         }
 
         private void OpenEdit(TextSceneObjectData textData)
