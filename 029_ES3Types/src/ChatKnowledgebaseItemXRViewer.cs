@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using InnovationJam.UI.ScriptableData;
+using SELVEVIK.Tools;
 
 /// <summary>
 ///  A class that holds the view of a knowledgebase item in the chat knowledgebase panel.

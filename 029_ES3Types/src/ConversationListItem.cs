@@ -2,6 +2,7 @@ using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// One row in the conversation list; it keeps its conversation so that it can be opened again.

@@ -132,7 +132,7 @@ public class ImmersiveRoomPageController : MonoBehaviour
         var message = (e as HTTP2Response)?.StatusCode == 532 ?
             "Immersive room is Private" :
             "Failed to open immersive room";
-        bool WorkspaceCompareCondition() => !Functions.IsFetchingWorkspaceData;
+        bool WorkspaceCompareCondition() => !WorkspaceDataNetworkManager.IsFetchingWorkspaceData;
         ToastManager.Show(message);
         // The workspace is restored only once no workspace fetch is in progress, so it does not
         // race a fetch that is still running.

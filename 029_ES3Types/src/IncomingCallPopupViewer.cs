@@ -2,6 +2,7 @@ using System.Collections;
 using SELVEVIK.Data.Users;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 public class IncomingCallPopupData
 {
