@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.Runtime3DProcedures.Execution.Preconditions;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using static MultiLanguage;
