@@ -20,6 +20,8 @@ public class ES3Settings
     public ES3.ReferenceMode referenceMode = ES3.ReferenceMode.ByRefAndValue;
     public ES3.ReferenceMode memberReferenceMode = ES3.ReferenceMode.ByRef;
     public bool prettyPrint = true;
+    /// <summary>Whether a GameObject is saved with its children.</summary>
+    public bool saveChildren = true;
 
     /// <summary>How many GameObjects the scene being loaded holds, and how many a LoadAsync loads before it hands a frame back.</summary>
     public int gameObjectsCount;

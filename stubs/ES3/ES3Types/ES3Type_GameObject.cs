@@ -35,12 +35,15 @@ namespace ES3Types
                 components.Add(writer.SerializeOwned(component));
             }
             writer.WriteMemberToken("components", components);
-            JArray children = new JArray();
-            foreach (Transform child in gameObject.transform)
+            if (writer.settings.saveChildren)
             {
-                children.Add(writer.SerializeOwned(child.gameObject));
+                JArray children = new JArray();
+                foreach (Transform child in gameObject.transform)
+                {
+                    children.Add(writer.SerializeOwned(child.gameObject));
+                }
+                writer.WriteMemberToken("children", children);
             }
-            writer.WriteMemberToken("children", children);
         }
 
         protected override void ReadUnityObject<T>(ES3Reader reader, object obj)
