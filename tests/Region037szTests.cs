@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using Frontline.Data;
 using Frontline.ScriptableData;
@@ -11,10 +14,13 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.ImmersiveRoom;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using UnityEngine.Video;
+using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -160,6 +166,191 @@ public class Region037szTests
         Assert.True(room.HasAnySupportedPlatform());
         Assert.True(room.HasSupportedPlatform(ImmersiveRoomProperties.SupportedPlatformsTypes.HoloLens));
         Assert.False(room.HasSupportedPlatform(ImmersiveRoomProperties.SupportedPlatformsTypes.Windows));
+    }
+
+    #endregion
+
+    #region The immersive rooms grid
+
+    /// <summary>The file server: it answers each path with the bytes the test gave it, else 404.</summary>
+    private sealed class FileServerStandIn : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly Dictionary<string, byte[]> files;
+
+        public FileServerStandIn(Dictionary<string, byte[]> files)
+        {
+            this.files = files;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            EndPoint = $"http://127.0.0.1:{port}";
+            listener.Prefixes.Add(EndPoint + "/");
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        public string EndPoint { get; }
+
+        private async Task Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (files.TryGetValue(context.Request.Url.AbsolutePath, out byte[] bytes))
+                {
+                    context.Response.StatusCode = 200;
+                    context.Response.ContentType = "image/png";
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                else
+                {
+                    context.Response.StatusCode = 404;
+                }
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+
+    /// <summary>The scene's theme manager with one light theme: every palette role, style and radius set.</summary>
+    private static void NewThemeManager()
+    {
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        theme.name = UIThemeManager.LightThemeName;
+        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>() };
+        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            ItemColor state = new ItemColor { Color = Color.white, contentColor = ContentColor.Dark };
+            field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
+        }
+        theme.TextStyles = new TextStyles();
+        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
+        }
+        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
+        theme.AppIcons = new AppIcons();
+
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<UIThemeManager>();
+        SetField(manager, "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
+    private static T UiChild<T>(string name, Transform parent) where T : Component
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>The room cell prefab: the thumbnail item on its root, its views under it.</summary>
+    private static RectTransform RoomCellPrefab(ScriptableBoolVariable wasGuest, ScriptableEvent<string, Texture2D> imageLoaded)
+    {
+        var cell = new GameObject("Room Cell", typeof(RectTransform));
+        cell.SetActive(false);
+        Transform views = UiChild<RectTransform>("Views", cell.transform);
+        var viewer = cell.AddComponent<ImmersiveRoomItemThumbnailViewer>();
+        SetField(viewer, "wasLoggedInAsGuest", wasGuest);
+        SetField(viewer, "immersiveRoomThumbnailImageLoadedEvent", new ScriptableEventListener<string, Texture2D>(imageLoaded));
+        SetField(viewer, "backgroundButton", UiChild<FrontlineButton>("Background", views));
+        SetField(viewer, "activeStateButton", UiChild<FrontlineButton>("In Progress", views));
+        SetField(viewer, "contextMenuButton", UiChild<FrontlineButton>("More", views));
+        SetField(viewer, "buttonImage", UiChild<FrontlineImage>("Frame", views));
+        SetField(viewer, "itemName", UiChild<FrontlineText>("Name", views));
+        SetField(viewer, "thumbnailImage", UiChild<RawImage>("Thumbnail", views));
+        SetField(viewer, "loadingPanel", UiChild<RectTransform>("Loading", views).gameObject);
+        Player.AsPrefab(cell);
+        return (RectTransform)cell.transform;
+    }
+
+    [Fact]
+    public void TheRoomsGrid_DrawsEachRoom_LoadsItsThumbnail_AndReportsTheClickedRoom()
+    {
+        Player.Reset();
+        new GameObject("EventSystem", typeof(EventSystem));
+        NewThemeManager();
+        var png = new Texture2D(8, 4);
+        using var server = new FileServerStandIn(new Dictionary<string, byte[]> { ["/rooms/pump-hall.png"] = png.EncodeToPNG() });
+        List<string> errors = CollectErrors();
+
+        var wasGuest = Asset<ScriptableBoolVariable>("Was Logged In As Guest");
+        var imageLoaded = Asset<ScriptableEvent<string, Texture2D>>("Immersive Room Thumbnail Image Loaded");
+        var roomsChanged = Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("Change Immersive Room Page Grid Data");
+        var roomClicked = Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("Immersive Room Thumbnail Clicked");
+        var contextMenu = Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("Open Immersive Room Item Context Menu");
+        var clicked = new List<string>();
+        var menus = new List<string>();
+        var loaded = new List<(string file, Texture2D texture)>();
+        roomClicked.Event += room => clicked.Add(room.RoomId);
+        contextMenu.Event += room => menus.Add(room.RoomId);
+        imageLoaded.Event += (file, texture) => loaded.Add((file, texture));
+
+        var gridObject = new GameObject("Immersive Rooms Grid", typeof(RectTransform));
+        gridObject.SetActive(false);
+        var grid = gridObject.AddComponent<ImmersiveRoomPageGrid>();
+        grid.Parameters.Content = UiChild<RectTransform>("Content", gridObject.transform);
+        grid.Parameters.Grid.CellPrefab = RoomCellPrefab(wasGuest, imageLoaded);
+        SetField(grid, "changeImmersiveRoomPageGridDataEvent", new ScriptableEventListener<List<ImmersiveRoomPropertiesShortData>>(roomsChanged));
+        SetField(grid, "onImmersiveRoomThumbnailClickedEvent", new ScriptableEventInvoker<ImmersiveRoomPropertiesShortData>(roomClicked));
+        SetField(grid, "openImmersiveRoomItemContextMenuEvent", new ScriptableEventInvoker<ImmersiveRoomPropertiesShortData>(contextMenu));
+        SetField(grid, "immersiveRoomThumbnailImageLoadedEvent", new ScriptableEventInvoker<string, Texture2D>(imageLoaded));
+        gridObject.SetActive(true);
+        Player.Step();
+
+        DateTime now = DateTime.UtcNow;
+        roomsChanged.Event(new List<ImmersiveRoomPropertiesShortData>
+        {
+            new ImmersiveRoomPropertiesShortData { RoomId = "hall", RoomName = "Pump hall", MeetingStartDate = now.AddHours(-1),
+                ThumbnailUrl = server.EndPoint + "/rooms/pump-hall.png" },
+            new ImmersiveRoomPropertiesShortData { RoomId = "yard", RoomName = "Yard", MeetingStartDate = now.AddDays(1) }
+        });
+        Assert.True(Player.RunUntil(() => loaded.Count > 0, 300));
+        Player.RunFrames(2);
+
+        ImmersiveRoomItemThumbnailViewer[] items = grid.Parameters.Content.GetComponentsInChildren<ImmersiveRoomItemThumbnailViewer>();
+        Assert.Equal(2, items.Length);
+        var hall = items[0].transform.Find("Views");
+        var yard = items[1].transform.Find("Views");
+        Assert.Equal("Pump hall", hall.Find("Name").GetComponent<FrontlineText>().text);
+        Assert.Equal("Yard", yard.Find("Name").GetComponent<FrontlineText>().text);
+        Assert.True(hall.Find("In Progress").gameObject.activeSelf);
+        Assert.False(yard.Find("In Progress").gameObject.activeSelf);
+
+        // The thumbnail is kept and shown under its file name; the room without one shows none.
+        Assert.All(loaded, image => Assert.Equal("pump-hall.png", image.file));
+        Texture2D texture = loaded[loaded.Count - 1].texture;
+        Assert.True(texture != null);
+        Assert.Equal(8, texture.width);
+        RawImage hallThumbnail = hall.Find("Thumbnail").GetComponent<RawImage>();
+        Assert.True(hallThumbnail.gameObject.activeSelf);
+        Assert.Same(texture, hallThumbnail.texture);
+        Assert.False(yard.Find("Thumbnail").gameObject.activeSelf);
+
+        items[1].OnPointerDown(new PointerEventData(EventSystem.current));
+        items[1].OnPointerUp(new PointerEventData(EventSystem.current));
+        hall.Find("More").GetComponent<FrontlineButton>().Click();
+        Assert.Equal(new[] { "yard" }, clicked);
+        Assert.Equal(new[] { "hall" }, menus);
+        Assert.Empty(errors);
     }
 
     #endregion

@@ -106,9 +106,9 @@ namespace Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids
 
                 Texture2D originalTexture = DownloadHandlerTexture.GetContent(request);
                 // Only the texture returned by LimitTextureSize with limit 512 is cached and
-                // reported. The downloaded original is destroyed.
+                // reported. The downloaded original is destroyed when a smaller copy replaced it.
                 Texture2D downloadedTexture = TextureExtensions.LimitTextureSize(originalTexture, 512);
-                UnityEngine.Object.Destroy(originalTexture);
+                if (downloadedTexture != originalTexture) UnityEngine.Object.Destroy(originalTexture);
                 
                 // The texture is not drawn on thumbnailViewer here. It appears through listeners
                 // of the loaded event, or when a later binding hits the cache.
