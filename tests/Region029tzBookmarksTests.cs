@@ -152,11 +152,14 @@ public class Region029tzBookmarksTests
         return scene;
     }
 
-    /// <summary>The twin opens: its id is set and the bookmarks are asked for.</summary>
+    /// <summary>The twin opens: its id is set and the bookmarks are asked for, and come.</summary>
     private static void OpenTwin(TwinScene scene)
     {
+        int notified = 0;
+        scene.MyBookmarks.OnValueChanged += _ => notified++;
         scene.ActiveDigitalTwinId.Value = "twin-1";
         Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
+        Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 2000));
     }
 
     [Fact]
@@ -171,7 +174,7 @@ public class Region029tzBookmarksTests
         {
             var scene = BuildScene();
             OpenTwin(scene);
-            Assert.True(Player.RunUntil(() => server.Received().Length == 1 && !scene.IsLoading.Value, 2000));
+            Assert.Single(server.Received());
             Assert.Empty(scene.MyBookmarks.Value);
 
             Raise(scene.Events["createNewBookmarkEvent"], "Front view");

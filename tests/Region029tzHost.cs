@@ -167,18 +167,26 @@ internal sealed class Region029tzServer : IDisposable
             {
                 return;
             }
-            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-            string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
-            lock (Requests)
+            try
             {
-                Requests.Add((context.Request.HttpMethod, path, context.Request.Headers["token"], body));
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+                lock (Requests)
+                {
+                    Requests.Add((context.Request.HttpMethod, path, context.Request.Headers["token"], body));
+                }
+                (int status, string text) = answer(context.Request.HttpMethod, path, body);
+                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/json";
+                context.Response.KeepAlive = false;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
             }
-            (int status, string text) = answer(context.Request.HttpMethod, path, body);
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
+            catch (Exception e)
+            {
+                Console.WriteLine("The test server failed to answer: " + e);
+            }
         }
     }
 

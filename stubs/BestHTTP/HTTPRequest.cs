@@ -1,8 +1,8 @@
 // Stand-in for BestHTTP's HTTPRequest, over System.Net.Http: Send() runs the request on a worker
 // thread (headers, cookies from the CookieJar, a raw or form-encoded body, redirects up to
 // MaxRedirects, the Timeout), and the callback and progress reports reach the main thread at the next
-// frame. A request that gets no response calls back with a null response, its State and Exception
-// saying why.
+// frame, where its State and Response change too. A request that gets no response calls back with a
+// null response, its State and Exception saying why.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -154,9 +154,14 @@ namespace BestHTTP
                     Exception = exception;
                 }
             }
-            Response = response;
-            m_State = state;
-            MainThread.Post(() => Callback?.Invoke(this, Response));
+            // The request finishes on the main thread, at the next frame, as the engine's update
+            // applies it: code that polls State never sees it finish in the frame it was sent.
+            MainThread.Post(() =>
+            {
+                Response = response;
+                m_State = state;
+                Callback?.Invoke(this, Response);
+            });
         }
 
         private async Task<HTTPResponse> ExchangeAsync(CancellationToken token)

@@ -272,10 +272,14 @@ public static class ES3
         {
             return;
         }
-        for (int i = settings.poolIndex; i < settings.pool.Count; i++)
+        foreach (GameObject gameObject in settings.pool)
         {
-            UnityEngine.Object.Destroy(settings.pool[i]);
-            settings.pooled.Remove(settings.pool[i]);
+            if (settings.activeStates.ContainsKey(gameObject))
+            {
+                continue;
+            }
+            UnityEngine.Object.Destroy(gameObject);
+            settings.pooled.Remove(gameObject);
         }
         settings.pool = null;
     }
