@@ -4,6 +4,9 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Microsoft.MixedReality.Toolkit;
 using UnityEngine.Rendering;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.RuntimeManagment;
+using SELVEVIK.RuntimeManagment.Managers;
 
 
 

@@ -1,6 +1,5 @@
 using SELVEVIK;
 using SELVEVIK.Data;
-using SELVEVIK.Patterns;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

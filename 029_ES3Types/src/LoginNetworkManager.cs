@@ -44,6 +44,8 @@ public class LoginNetworkManager : MonoBehaviour {
 	public class DomainGetData {
 		public string email;
 		public string password;
+		// Moved from SELVEVIK.NetworkManager.UserNetworkManager.DomainGetData (037), which is left out: the SDK login sends it.
+		public bool isSdk;
 	}
 
 	public class QrLoginData {

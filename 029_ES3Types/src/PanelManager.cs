@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using SELVEVIK.Static;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.RuntimeManagment;
+using SELVEVIK.RuntimeManagment.Managers;
 
 [System.Serializable]
 public class UnityEventPanel : UnityEvent<Panel>
@@ -16,6 +19,8 @@ public class PanelManager : MonoBehaviour
 
     public UnityEvent OnLastClosed;
     public List<Panel> PanelsHistory = new List<Panel>();
+    // Moved with ResetAllPanels from SELVEVIK.Managers.Panelmanager.PanelManager (037), which is left out.
+    public List<Panel> Panels = new List<Panel>();
     public bool RequireBackConformation;
     public bool DoProcessBackBtn = true;
     public string BackConformationText = "";
@@ -140,5 +145,31 @@ public class PanelManager : MonoBehaviour
         // Showing needs a loaded procedure; hiding is always allowed.
         if(ApplicationConfig.LoadedProcedure != null || !state)
             lowerToggleGroup.SetActive(state);
+    }
+
+    // Moved from SELVEVIK.Managers.Panelmanager.PanelManager (037), which is left out.
+    public void ResetAllPanels()
+    {
+        if (!SubSystemsManager.HasInstance || SubSystemsManager.Instance.Devices.Value == null)
+            return;
+
+        foreach(Device device in SubSystemsManager.Instance.Devices.Value)
+        {
+            // turn off all buttons that are on
+            foreach (var button in device.CustomButtons)
+            {
+                // Only buttons that are on but not on by default are turned off, leaving
+                // default-on buttons as they are.
+                if (button.DefaultOn == false && button.IsOn)
+                {
+                    device.TurnOffCustomButton(button);
+                }
+            }
+        }
+        
+        foreach (Panel panel in Panels)
+        {
+            panel.ClosePanel();
+        }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using Newtonsoft.Json;
 using SELVEVIK.Data;
 using System;
-using uPromise = Frontline.Patterns.uPromise;
+using SELVEVIK.Lists;
 using TMPro;
 using UnityEngine.UI;
 using SELVEVIK.Static;

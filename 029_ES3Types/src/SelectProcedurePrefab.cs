@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SELVEVIK.Data;
+using SELVEVIK.Managers.Panelmanager;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,5 +1,6 @@
 using System;
 using SELVEVIK.Data;
+using SELVEVIK.Managers.Panelmanager;
 using TMPro;
 using UnityEngine;
 

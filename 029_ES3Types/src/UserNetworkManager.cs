@@ -4,13 +4,13 @@ using BestHTTP;
 using Newtonsoft.Json;
 using SELVEVIK;
 using SELVEVIK.Data;
-using LeiaManager;
 using SELVEVIK.Data.Users;
-using SELVEVIKTools;
-using LoginPageElements;
+using SELVEVIK.Static;
+using SELVEVIK.Lists;
+using SELVEVIK.NetworkManager;
+using SELVEVIK.NetworkManagement.Core;
 using UnityEngine.Networking;
 using uPromise;
-using uPromiseExtension;
 
 public class UserNetworkManager
 {
@@ -731,4 +731,122 @@ public class UserNetworkManager
 
         return deferred.Promise;
     }
+
+    #region Moved from the namespaced copy
+    // Members callers use that only SELVEVIK.NetworkManager.UserNetworkManager (037) held; that
+    // copy is left out, since this one is built.
+    public class LoginRequest {
+        public string domain;
+        public string email;
+        public string password;
+        public bool isChangeEmail;
+        public string deviceType;
+    }
+
+    public class LoginResponse {
+        public AppUser user;
+    }
+
+    /// <summary>
+    /// The workspace must be chosen before login because it is sent as the domain.
+    /// </summary>
+    public static Promise Login(string username, string password) {
+        var deferred = new Deferred();
+        var loginRequest = new LoginRequest() {
+            email = username,
+            password = password,
+            domain = ApplicationConfig.ActiveWorkspace,
+            deviceType = "SDK",
+        };
+        GenericNetwork<LoginResponse>.Login(response => {
+                ApplicationConfig.ActiveUser = response.user;
+                // FusionInfo is optional; its user is mirrored only when an instance exists.
+                if (FusionInfo.Instance) {FusionInfo.Instance.ActiveUser = response.user;}
+                deferred.Resolve();
+            },
+            res => {
+                // Status 428 means the server wants email confirmation; it is logged and still
+                // rejected like any other failure.
+                if (res.StatusCode == 428) {
+                    Debug.LogError("Power user, please confirm login in email");
+                }
+
+                deferred.Reject(res);
+            },
+            "users/Login",
+            loginRequest,
+            (res) => {
+                // Reads the first token header value; a response without that header makes
+                // this index fail.
+                ApplicationConfig.RuntimeApplicationToken = res.GetHeaderValues("token")[0];
+            });
+        return deferred.Promise;      
+    }
+
+    public static Promise<ModelProceduresAndFolders> GetModelRelatedProceduresAndFolders(string projectIdentifier, string modelIdentifier, bool unpublished = false) {
+        var deferred = new Deferred<ModelProceduresAndFolders>();
+        // unpublished selects the route that also returns drafts; the default returns
+        // published items only.
+        string urlPostfix = unpublished ? "get-all-procedures-and-folders-for-model" : "get-all-published-procedures-and-folders-for-model";
+        var uwrRequest = NetworkManager.GenerateUnityWebRequest($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveWorkspace}/{projectIdentifier}/{modelIdentifier}/{urlPostfix}");
+        NetworkManager.Instance.ProcessUnityWebRequestAction(uwrRequest, (webRequest) => {
+                // Only network errors are rejected here; HTTP error statuses fall through to
+                // the body checks.
+                if ( webRequest.isNetworkError) {
+                    deferred.Reject(webRequest.error);
+                    return;
+                }
+                // An empty body rejects with "empty" so callers never receive null from
+                // deserialization.
+                if ( webRequest.downloadHandler.text == "") {
+                    deferred.Reject("empty");
+                    return ;
+                }
+                var options = JsonConvert.DeserializeObject<ModelProceduresAndFolders>(webRequest.downloadHandler.text);
+                deferred.Resolve(options);
+            });
+        return deferred.Promise;
+    }
+
+    public static Promise<List<Procedure>> GetAllProcedures_UWR(string projectIdentifier, bool unPublished = false) {
+        var deferred = new Deferred<List<Procedure>>();
+        string urlPostfix = unPublished ? "GetAllProcedures" : "GetAllPublishProcedures";
+        var uwrRequest = NetworkManager.GenerateUnityWebRequest(string.Format($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveWorkspace}/{projectIdentifier}/{urlPostfix}"));
+        NetworkManager.Instance.ProcessUnityWebRequestAction(uwrRequest, (webRequest) => {
+                if ( webRequest.isNetworkError) {
+                    deferred.Reject(webRequest.error);
+                    return;
+                }
+                if ( webRequest.downloadHandler.text == "") {
+                    deferred.Reject("empty");
+                    return ;
+                }
+                var options = JsonConvert.DeserializeObject<List<Procedure>>(webRequest.downloadHandler.text);
+                deferred.Resolve(options);
+            });
+        return deferred.Promise;
+    }
+
+    /// <summary>
+    /// Same listing as GetAllProcedures_UWR but through GenericNetwork with a 20000 timeout
+    /// value; failures reject with no reason.
+    /// </summary>
+    public static Promise<List<Procedure>> GetAllProcedures(string projectIdentifier, string workspace = null, bool unPublished = false) {
+        var deferred = new Deferred<List<Procedure>>();
+        string urlPostfix = unPublished ? "GetAllProcedures" : "GetAllPublishProcedures";
+        GenericNetwork<List<Procedure>>.Get(
+            serverProcedures => {
+                deferred.Resolve(serverProcedures);
+            },
+            response => {
+                deferred.Reject();
+            },
+            $"ProcedureManagment/{workspace ?? ApplicationConfig.ActiveWorkspace}/{projectIdentifier}/{urlPostfix}"
+            , true
+            , -1 
+            , null 
+            , 20000);
+        return deferred.Promise;
+    }
+    #endregion
 }

@@ -15,7 +15,6 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using System.Collections.Generic;
 using SELVEVIK.Data.Avatars;
-using static CPUtils;
 
 /// <summary>
 /// Drives one remote participant's avatar from the latest UserAvatarInfo: smooths position and

@@ -3,7 +3,6 @@ using SELVEVIK.Tools;
 using SELVEVIK.VirtualRooms;
 using System;
 using UnityEngine;
-using SELVEVIK.Interactions.Migration;
 using Object = System.Object;
 
 /// <summary>

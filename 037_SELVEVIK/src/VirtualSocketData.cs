@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SELVEVIK.Interactions;
-using SELVEVIK.Interactions.Highlight;
 using SELVEVIK.Tools;
 using SELVEVIK.VirtualRooms;
 

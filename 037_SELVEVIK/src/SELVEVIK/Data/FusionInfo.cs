@@ -37,7 +37,7 @@ namespace SELVEVIK.Data
         public bool isLogginPressed { get; private set; }
         public bool isLoggingOut;
         public bool fetchingProjects = false;
-        [HideInInspector] public List<SELVEVIK.NetworkManager.UserNetworkManager.DomainGetResponse> domains = new List<SELVEVIK.NetworkManager.UserNetworkManager.DomainGetResponse>();
+        [HideInInspector] public List<LoginNetworkManager.DomainGetResponse> domains = new List<LoginNetworkManager.DomainGetResponse>();
         [ReadOnly][EasyEditor.Visibility(nameof(IsCustom))] public string CustomServer = "";
 
         private Dictionary<string, List<ProjectOption>> projectsPerDomainCache = new Dictionary<string, List<ProjectOption>>();
@@ -49,7 +49,7 @@ namespace SELVEVIK.Data
         /// Placeholder entry kept at index 0 of domains, so a list with one real workspace has two
         /// entries.
         /// </summary>
-        private SELVEVIK.NetworkManager.UserNetworkManager.DomainGetResponse DUMMY_DOMAIN = new SELVEVIK.NetworkManager.UserNetworkManager.DomainGetResponse()
+        private LoginNetworkManager.DomainGetResponse DUMMY_DOMAIN = new LoginNetworkManager.DomainGetResponse()
         {
             Workspace = "Select Workspace",
             WorkspaceDisplayedName = "Select Workspace",
@@ -149,7 +149,7 @@ namespace SELVEVIK.Data
         private void GetDomains(Action success = null, Action failed = null)
         {
             bool reqSuccessful = true;
-            UserNetworkManager.GetDomains(new UserNetworkManager.DomainGetData() { email = UserName, password = Password, isSdk = Static.ApplicationConfig.IsSDK })
+            LoginNetworkManager.GetDomains(new LoginNetworkManager.DomainGetData() { email = UserName, password = Password, isSdk = Static.ApplicationConfig.IsSDK })
                 .Then(res =>
                 {
                     // reqSuccessful is set in Fail, so this branch only sees it if Fail runs

@@ -7,7 +7,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Procedure;
 using SELVEVIK.Static;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Runtime.Data;
 using UnityEngine;
 using STATIC = SELVEVIK.Static;
 using Option = SELVEVIK.FunctionalPatterns.Option;

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     [Serializable]
     public class ModelProceduresAndFolders
     {

@@ -10,9 +10,11 @@ using System.Text;
 using UnityEngine;
 using static BestHTTP.HTTPResponse;
 using UnityEngine.Networking;
+using uPromise;
 
 namespace SELVEVIK.NetworkManager
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class NetworkManager : MonoBehaviour
     {
         private static NetworkManager _instance;
@@ -889,5 +891,169 @@ namespace SELVEVIK.NetworkManager
                                                         });
                                                     return deferred.Promise;
                                                 }
+
+        #region Moved from the global copy
+        // Members callers use that only the global NetworkManager (029_ES3Types/src) held; that copy
+        // is left out, since this one is built.
+        public static string LocalProceduresPathPrefix = "Procedures";
+
+        public static Promise<List<SELVEVIK.Data.Procedure>> GetAllProcedures(string projectIdentifier)
+        {
+            var LocalPath = ApplicationConfig.ActiveDomain + "_" + NetworkManager.LocalProceduresPathPrefix + "_" + projectIdentifier;
+            var def = new Deferred<List<SELVEVIK.Data.Procedure>>();
+
+
+            UnityWebRequest www = SELVEVIK.NetworkManager.NetworkManager.GenerateUnityWebRequest($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveDomain}/{projectIdentifier}/GetAllProcedures");
+
+            Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
+            {
+                // Only network errors are checked, so an HTTP error body that is not empty is parsed
+                // as if it were a procedure list.
+                if (webRequest.isNetworkError)
+                {
+                    def.Reject(webRequest.error);
+                }
+                else
+                {
+                    // An empty body counts as failure and rejects with "empty" rather than resolving
+                    // with a null list.
+                    if (webRequest.downloadHandler.text == "")
+                    {
+                        def.Reject("empty");
+                    }
+                    else
+                    {
+                        var res = JsonConvert.DeserializeObject<List<SELVEVIK.Data.Procedure>>(webRequest.downloadHandler.text);
+                        def.Resolve(res);
+                    }
+
+                }
+            });
+
+            return def.Promise;
+        }
+
+        public static Promise<List<SELVEVIK.Data.Procedure>> GetAllPublishProcedures(string projectIdentifier)
+        {
+            var LocalPath = ApplicationConfig.ActiveDomain + "_" + NetworkManager.LocalProceduresPathPrefix + "_" + projectIdentifier;
+            var def = new Deferred<List<SELVEVIK.Data.Procedure>>();
+
+
+            UnityWebRequest www = SELVEVIK.NetworkManager.NetworkManager.GenerateUnityWebRequest($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{SELVEVIK.Static.ApplicationConfig.ActiveDomain}/{projectIdentifier}/GetAllPublishProcedures");
+
+            Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
+            {
+                // Same handling as GetAllProcedures: network errors and empty bodies reject, and any
+                // other body is parsed as JSON.
+                if (webRequest.isNetworkError)
+                {
+                    def.Reject(webRequest.error);
+                }
+                else
+                {
+                    if (webRequest.downloadHandler.text == "")
+                    {
+                        def.Reject("empty");
+                    }
+                    else
+                    {
+                        var res = JsonConvert.DeserializeObject<List<SELVEVIK.Data.Procedure>>(webRequest.downloadHandler.text);
+
+                        def.Resolve(res);
+                    }
+
+                }
+            });
+
+
+            return def.Promise;
+        }
+
+        public static Promise<byte[]> GetFileFromServer(string fileID)
+        {
+            Deferred<byte[]> deferred = new Deferred<byte[]>();
+            // Drops the cache path and passes on only the bytes; failures reach the caller unchanged.
+            GetFileFromServerWithCache(fileID).Then(pair =>
+            {
+                deferred.Resolve(pair.Item1);
+            }).Fail(err =>
+            {
+                deferred.Reject(err);
+            });
+            return deferred.Promise;
+        }
+
+        public static Promise<(byte[] bytes, string path)> GetFileFromServerWithCache(string fileID)
+        {
+            Deferred<(byte[] bytes, string path)> deferred = new Deferred<(byte[] bytes, string path)>();
+            try
+            {
+                var request = new HTTPRequest(new Uri(fileID), HTTPMethods.Get, (req, res) =>
+                {
+                    if (res.IsSuccess)
+                    {
+                        // CacheFileInfo comes from the BestHTTP cache; the path is where that library
+                        // stores the response.
+                        deferred.Resolve((res.Data, res.CacheFileInfo.ConstructedPath));
+                    }
+                    else
+                    {
+                        deferred.Reject(res.DataAsText);
+                    }
+                });
+
+                request.AddHeader("token", ApplicationConfig.ApplicationToken);
+                request.AddHeader("platform", SELVEVIK.NetworkManager.NetworkManager.GetOperationSystem());
+
+
+                request.Send();
+            }
+            catch (UriFormatException)
+            {
+                Debug.LogError("Bad Uri given in GetFileFromServer: " + fileID);
+                // Rejection is delayed one frame so the promise returned below already has its
+                // handlers when it fails.
+                Extensions.CallInXFrames(Functions.Instance, () =>
+                {
+                    deferred.Reject("Bad Uri given in GetFileFromServer: " + fileID);
+                }, 1);
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("General Exception in GetFileFromServer. Exception : " + e.Message);
+
+                Extensions.CallInXFrames(Functions.Instance, () =>
+                {
+                    deferred.Reject("General Exception in GetFileFromServer. Exception : " + e.Message);
+                }, 1);
+            }
+            return deferred.Promise;
+        }
+
+        /// <summary>
+        /// Header names are compared case sensitively, and only the first value is returned; null when
+        /// absent.
+        /// </summary>
+        public static string getHeader(HTTPResponse res, string headerName)
+        {
+            foreach (var kv in res.Headers)
+            {
+                if (kv.Key == headerName)
+                {
+                    var data = kv.Value;
+                    if (data.Count > 0)
+                    {
+                        return data[0];
+                    }
+                }
+            }
+            return null;
+        }
+
+        public static string getHeader(UnityWebRequest res, string headerName)
+        {
+            return res.GetResponseHeader(headerName);
+        }
+        #endregion
                                             }
                                         }

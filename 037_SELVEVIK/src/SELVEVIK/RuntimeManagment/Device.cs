@@ -63,8 +63,8 @@ namespace SELVEVIK.RuntimeManagment
         [Tooltip("This is for the Xray feature. To make this work, add the script 'MaterialManager' to this gameObject, then drag the script in this field.")]
         public MaterialManager DeviceMaterialManager;
 
-        private Teldazo.ScriptableData.Variables.ScriptableVariable<bool> isProcedureOpen;
-        private Teldazo.ScriptableData.Events.ScriptableEventInvoker<ProcedureCameraService.MoveCameraParams> moveCameraToInteractionParamsEvent;
+        private Frontline.ScriptableData.Variables.ScriptableVariable<bool> isProcedureOpen;
+        private Frontline.ScriptableData.Events.ScriptableEventInvoker<ProcedureCameraService.MoveCameraParams> moveCameraToInteractionParamsEvent;
 
         /// <summary>
         /// Runs in Awake so the material manager and the scriptable lookups are ready before any

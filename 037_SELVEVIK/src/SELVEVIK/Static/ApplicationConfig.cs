@@ -6,12 +6,14 @@ using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData;
 using UnityEngine;
 using SELVEVIK.XR;
 
 namespace SELVEVIK.Static {
+    using Procedure = SELVEVIK.Data.Procedure;
 
     /// <summary>
     /// Static holder for the runtime state of the SDK. Most values are plain statics; the ones
@@ -587,6 +589,7 @@ namespace SELVEVIK.Static {
                 }
                 return RuntimeApplicationToken;
             }
+            set => RuntimeApplicationToken = value;
         }
 
         public static string RuntimeApplicationToken = "";
@@ -766,5 +769,162 @@ namespace SELVEVIK.Static {
         {
             OnGetMeshes?.Invoke(g);
         }
+
+        #region Moved from the global copy
+        // Members callers use that only the global ApplicationConfig (029_ES3Types/src) held; that
+        // copy is left out, since this one is built.
+        public static bool IsLoggedIn = false;
+        public static bool IsStreamMode = false;
+        public static bool IsStreamFlipped = false;
+        public static string _deviceGUID = "";
+        /// <summary>
+        /// Gets and sets the id of the current session.
+        /// </summary>
+        /// <remarks>Everyone in the same session will have the same <see cref="SessionId"/>. </remarks>
+        public static string SessionId = "";
+        /// <summary>
+        /// Set only by CreateSessionId, so a session id assigned directly leaves this false.
+        /// </summary>
+        public static bool WasSessionSet = false;
+        /// <summary>
+        /// Creates an unique id for the current session.
+        /// </summary>
+        public static void CreateSessionId()
+        {
+            WasSessionSet = true;
+            // Format "N" gives 32 hex digits with no hyphens.
+            SessionId = System.Guid.NewGuid().ToString("N");
+        }
+        /// <summary>
+        /// The generated id of the current device. 
+        /// </summary>
+        /// <remarks>
+        /// <paramref name="DeviceGUID"/> is an int conversion of the <paramref name="DeviceId"/>.
+        /// </remarks>
+        public static string DeviceGUID
+        {
+            get
+            {
+                // Derived lazily from DeviceId and then cached; an empty value assigned later is
+                // derived again on next read.
+                if (string.IsNullOrEmpty(_deviceGUID))
+                {
+                    _deviceGUID = Functions.StringToInt(DeviceId, true);
+                }
+                return _deviceGUID;
+
+            }
+            set
+            {
+                _deviceGUID = value;
+            }
+        }
+        public static bool ShowRecordingTool = true;
+        public static bool ShowExitBtns = true;
+        public static string DevServerEndPoint = "https://api.dev.service.example";
+        public static string ProdServerEndPoint = "https://api.service.example";
+        public static string HPProdServerEndPoint = "https://partner-api.service.example";
+        public static SystemMode SystemMode = SystemMode.Interact;
+        public static string VersionFilename = "ver";
+        public static string AutoVersionFileName = "autover";
+        public static int MajorVer = 25;
+        public static int MinorVer = 0;
+
+        public static bool ErrorPopups = false;
+        public static string _deviceId = "";
+
+        /// <summary>
+        /// Provides a unique id of the device in play. 
+        /// </summary>
+        public static string DeviceId
+        {
+            get
+            {
+                // Falls back to Unity's device identifier only while no id has been set.
+                if (string.IsNullOrEmpty(_deviceId))
+                {
+                    //If you dont have an _deviceId generate one
+                    _deviceId = SystemInfo.deviceUniqueIdentifier;
+                }
+                return _deviceId;
+            }
+        }
+        public static bool SkipValidationForSignup = false;
+        public static string SignUpValidationId = null;
+        public static bool isBetaBuild
+        {
+            get {
+                return BuildParameters.Instance.IsBeta;
+            }
+        }
+
+        public static bool usingSSO
+        {
+            get
+            {
+                return BuildParameters.Instance.IsUsingSSO;
+            }
+            set
+            {
+                BuildParameters.Instance.IsUsingSSO = value;
+            }
+        }
+        public static string ConversationID { get; set; }
+        public static void Init()
+        {
+        }
+        /// <summary>
+        /// Maps EXIF orientation to degrees of rotation; mirror flags are not kept, and unknown values
+        /// give 0.
+        /// </summary>
+        public static int GetExifOrinantation(ExifLib.ExifOrientation ExifID)
+        {
+            int ExifInt = 0;
+            switch (ExifID)
+            {
+                case ExifLib.ExifOrientation.Undefined:
+                case ExifLib.ExifOrientation.Horizontal:
+                case ExifLib.ExifOrientation.MirrorHorizontal:
+                default:
+                    {
+                        ExifInt = 0;
+                        break;
+                    }
+                case ExifLib.ExifOrientation.Rotate180:
+                case ExifLib.ExifOrientation.MirrorVertical:
+                    {
+                        ExifInt = 180;
+                        break;
+                    }
+                case ExifLib.ExifOrientation.MirrorHorizontalAndRotateLeft:
+                case ExifLib.ExifOrientation.RotateRight:
+                    {
+                        ExifInt = -90;
+                        break;
+                    }
+                case ExifLib.ExifOrientation.MirrorHorizontalAndRotateRight:
+                case ExifLib.ExifOrientation.RotateLeft:
+                    {
+                        ExifInt = 90;
+                        break;
+                    }
+            }
+
+            return ExifInt;
+        }
+        /// <summary>
+        /// Compares by string equality, so a trailing slash or case change in ServerEndPoint makes both
+        /// checks false.
+        /// </summary>
+        public static bool IsDev()
+        {
+            return ServerEndPoint == DevServerEndPoint;
+        }
+
+        public static bool IsProd()
+        {
+            return ServerEndPoint == ProdServerEndPoint;
+        }
+        #endregion
     }
 }

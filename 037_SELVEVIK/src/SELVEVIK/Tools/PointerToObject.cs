@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Animations;
 using UnityEngine.UI;
 using SELVEVIK.Static;
 using DG.Tweening;

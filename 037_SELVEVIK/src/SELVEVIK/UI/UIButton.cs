@@ -38,6 +38,36 @@ namespace SELVEVIK.UI
 
         public ScrollRectExtender DragPanelRef;
 
+        // Moved from the global UIButton (029_ES3Types/src), which is left out: the workspace
+        // screens call setBtnInteractible.
+        UnityEngine.UI.Button _btn;
+        private UnityEngine.UI.Button btn
+        {
+            get
+            {
+                if (_btn == null)
+                {
+                    // Looked up once and then cached; stays null when there is no Button component.
+                    TryGetComponent<UnityEngine.UI.Button>(out _btn);
+                }
+                return _btn;
+            }
+            set
+            {
+                _btn = value;
+            }
+        }
+        public void setBtnInteractible(bool state)
+        {
+
+            if (btn)
+            {
+                btn.interactable = state;
+            }
+
+
+        }
+
         public void SetHeader(string t)
         {
             if (ButtonHeader) { ButtonHeader.text = t; }

@@ -137,7 +137,7 @@ namespace SELVEVIK.VirtualRooms
 
         IMixedRealityHandJointService handJointService;
 
-        public Lists.ProjectFileManager procedurePanel;
+        public ProjectFileManager procedurePanel;
 
         /// <summary>
         /// Holds the socket id of the user being followed. It holds our own socket id while we are

@@ -16,6 +16,8 @@ namespace SELVEVIK.Managers.Panelmanager {
 		public UnityEvent OnOpen;
 		public UnityEvent OnClose;
 		public UnityEvent OnCancelEvent;
+		// Moved from the global Panel (029_ES3Types/src), which is left out: PanelManager raises it.
+		public UnityEvent OnFocusEvent;
 
 		public int PosToKeep;
 		public bool ChangePos = false;
@@ -198,6 +200,10 @@ namespace SELVEVIK.Managers.Panelmanager {
 		
 		public void OnCancel() {
 			OnCancelEvent.Invoke();
+		}
+
+		public void OnFocus() {
+			OnFocusEvent.Invoke();
 		}
 	}
 }
