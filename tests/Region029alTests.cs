@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using MaterialUI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -143,4 +144,127 @@ public class Region029alTests
         Assert.Equal(new byte[] { 120, 0, 160, 40, 200, 80 }, Array.ConvertAll(left.GetPixels32(), p => p.r));
         Assert.Equal(new byte[] { 80, 200, 40, 160, 0, 120 }, Array.ConvertAll(right.GetPixels32(), p => p.r));
     }
+    #region The login input
+
+    private static ItemColor State(Color color, ContentColor content) =>
+        new ItemColor { Color = color, contentColor = content, EnableBorder = true, BorderColor = color * 0.5f };
+
+    private static ColorPaletteItem PaletteItem(Color color, ContentColor content) => new ColorPaletteItem
+    {
+        Normal = State(color, content),
+        Hovered = State(color, content),
+        Pressed = State(color, content),
+        Selected = State(color, content),
+        Disabled = State(Color.gray, ContentColor.Disabled)
+    };
+
+    private static IconPrefab Icon(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        sprite.name = name;
+        return new IconPrefab { Name = name, Image = sprite };
+    }
+
+    /// <summary>The theme manager with one theme, every palette role and text style filled.</summary>
+    private static void NewThemedScene()
+    {
+        Player.Reset();
+        new GameObject("EventSystem", typeof(EventSystem));
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        theme.name = "Light";
+        theme.ApplicationName = "Frontline";
+        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
+        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black, LinkColor = Color.blue };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.ColorPalette, PaletteItem(Color.white, ContentColor.Dark));
+        }
+        theme.TextStyles = new TextStyles();
+        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
+        }
+        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
+        theme.AppIcons = new AppIcons { user = Icon("user"), lockClosed = Icon("lock"), InputFieldCursor = Icon("beam"), HandCursor = Icon("hand") };
+
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<UIThemeManager>();
+        SetField(manager, "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
+    [Fact]
+    public void LoginInputTakesTheEmailThenThePasswordAndKeepsReportingAPasswordItShows()
+    {
+        NewThemedScene();
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        GameObject viewerObject = Child("Login Input", canvas.transform, false);
+        var viewer = viewerObject.AddComponent<LoginInputViewer>();
+
+        GameObject fieldObject = Child("Input Field", viewerObject.transform, false);
+        fieldObject.AddComponent<FrontlineImage>();
+        var field = fieldObject.AddComponent<FrontlineInputField>();
+        field.textComponent = Child("Text", fieldObject.transform).AddComponent<FrontlineText>();
+        field.placeholder = Child("Placeholder", fieldObject.transform).AddComponent<FrontlineText>();
+        fieldObject.SetActive(true);
+        var icon = Child("Icon", viewerObject.transform).AddComponent<FrontlineIcon>();
+        var title = Child("Title", viewerObject.transform).AddComponent<FrontlineText>();
+        FrontlineButton Button(string name, bool isToggle)
+        {
+            GameObject buttonObject = Child(name, viewerObject.transform, false);
+            var button = buttonObject.AddComponent<FrontlineButton>();
+            button.isToggle = isToggle;
+            buttonObject.SetActive(true);
+            return button;
+        }
+        FrontlineButton showPassword = Button("Show Password", true);
+        FrontlineButton forgotPassword = Button("Forgot Password", false);
+        FrontlineButton returnToEmail = Button("Return To Email", false);
+        SetField(viewer, "title", title);
+        SetField(viewer, "inputField", field);
+        SetField(viewer, "inputFieldIcon", icon);
+        SetField(viewer, "showPasswordToggle", showPassword);
+        SetField(viewer, "forgotPasswordButton", forgotPassword);
+        SetField(viewer, "returnToEmailButton", returnToEmail);
+        viewerObject.SetActive(true);
+        Player.Step();
+
+        var emails = new List<string>();
+        var passwords = new List<string>();
+        var submittedPasswords = new List<string>();
+        LoginInputEvents events = viewer.GetEvents();
+        events.OnEmailChanged += emails.Add;
+        events.OnPasswordChanged += passwords.Add;
+        events.OnPasswordSubmitted += submittedPasswords.Add;
+
+        viewer.Draw(new LoginInputData { InputFieldTitle = "Email", InputFieldPlaceholder = "name@company", ContentType = TMP_InputField.ContentType.EmailAddress });
+        Assert.Equal("Email", title.text);
+        Assert.Equal(AppIcons.Type.User, icon.Icon);
+        Assert.False(showPassword.gameObject.activeSelf);
+        EventSystem.current.SetSelectedGameObject(field.gameObject);
+        field.TypeKeys("ann@example.com");
+        Player.Step();
+        Assert.Equal(new[] { "ann@example.com" }, emails);
+
+        viewer.Draw(new LoginInputData { InputFieldTitle = "Password", ContentType = TMP_InputField.ContentType.Password });
+        Assert.Equal(AppIcons.Type.LockClosed, icon.Icon);
+        Assert.True(showPassword.gameObject.activeSelf);
+        Assert.True(forgotPassword.gameObject.activeSelf);
+        Assert.Equal("", field.text);
+
+        showPassword.isOn = true;
+        Assert.Equal(TMP_InputField.ContentType.Standard, field.contentType);
+        EventSystem.current.SetSelectedGameObject(field.gameObject);
+        field.TypeKeys("s3cret");
+        Player.Step();
+        field.TypeKeys("\n");
+        Assert.Equal(new[] { "s3cret" }, passwords);
+        Assert.Equal(new[] { "s3cret" }, submittedPasswords);
+        Assert.Single(emails);
+    }
+
+    #endregion
 }
