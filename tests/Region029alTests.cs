@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using MaterialUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// Region 029 A-L (029's src root files A to L): the jobs of its files in the build, run through
+/// the project's own classes on the engine stand-in, the test building the scene as the login
+/// scene holds it.
+/// </summary>
+public class Region029alTests
+{
+    private static void SetField(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>
+    /// The login scene's loading indicator: its controller, the viewer of the login states, the
+    /// shared loading toast and the login UI's canvas group, as the scene wires them.
+    /// </summary>
+    private static (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene()
+    {
+        Player.Reset();
+        new GameObject("EventSystem", typeof(EventSystem));
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+
+        GameObject toastObject = Child("Loading Toast", canvas.transform, false);
+        var toast = toastObject.AddComponent<LoadingToastPopupViewer>();
+        var toastText = Child("Message", toastObject.transform).AddComponent<FrontlineText>();
+        SetField(toast, "message", toastText);
+        SetField(toast, "cancelButton", Child("Cancel", toastObject.transform).AddComponent<FrontlineButton>());
+        SetField(toast, "clickBlocker", Child("Click Blocker", toastObject.transform));
+
+        var stateViewer = Child("Login Loading", canvas.transform).AddComponent<LoginSceneLoadingViewer>();
+
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        var viewers = viewersObject.AddComponent<ViewersManager>();
+        SetField(viewers, "prefabs", new List<Viewer>());
+        SetField(viewers, "sceneViewers", new List<Viewer> { stateViewer, toast });
+        viewersObject.SetActive(true);
+
+        var loginUI = Child("Login UI", canvas.transform).AddComponent<CanvasGroup>();
+        GameObject controllerObject = new GameObject("Login Loading Controller");
+        controllerObject.SetActive(false);
+        var controller = controllerObject.AddComponent<LoginSceneLoadingController>();
+        SetField(controller, "mainUICanvasGroup", loginUI);
+        controllerObject.SetActive(true);
+        Player.Step();
+        return (controller, toast, toastText, loginUI);
+    }
+
+    [Fact]
+    public void LoginSceneShowsEachLoadingStepInTheToastAndFreesTheLoginUIOnlyWhenWaitingForTheUser()
+    {
+        var (controller, toast, toastText, loginUI) = NewLoginScene();
+
+        controller.ShowCheckingForUpdatesIndicator();
+        Assert.True(toast.gameObject.activeSelf);
+        Assert.Equal("Checking for Updates", toastText.text);
+        Assert.False(loginUI.interactable);
+        Assert.False(loginUI.blocksRaycasts);
+
+        controller.HideLoginIndicator();
+        Assert.False(toast.gameObject.activeSelf);
+        Assert.Equal("", toastText.text);
+        Assert.True(loginUI.interactable);
+        Assert.True(loginUI.blocksRaycasts);
+
+        controller.ShowLoginIndicator();
+        Assert.True(toast.gameObject.activeSelf);
+        Assert.Equal("Signing in, please wait", toastText.text);
+        Assert.False(loginUI.interactable);
+    }
+
+    [Fact]
+    public void LoginSceneStepWaitsForAToastOnScreenAndThenDrawsOnlyTheNewestStep()
+    {
+        var (controller, toast, toastText, loginUI) = NewLoginScene();
+        ToastManager.Show("Wrong password", 1f);
+        Assert.True(ToastManager.Instance.m_IsActive);
+
+        controller.ShowCheckingForUpdatesIndicator();
+        controller.ShowGetDomainsIndicator();
+        Assert.False(toast.gameObject.activeSelf);
+        Assert.True(loginUI.interactable);
+
+        Assert.True(Player.RunUntil(() => toast.gameObject.activeSelf, 200));
+        Assert.False(ToastManager.Instance.m_IsActive);
+        Assert.Equal("Loading Available Workspaces", toastText.text);
+        Assert.False(loginUI.interactable);
+
+        // Hiding while a draw waits cancels it: the waiting state stays.
+        ToastManager.Show("Network is back", 1f);
+        controller.ShowCheckingForUpdatesIndicator();
+        controller.HideLoginIndicator();
+        Player.RunFrames(120);
+        Assert.False(toast.gameObject.activeSelf);
+        Assert.True(loginUI.interactable);
+    }
+    [Fact]
+    public void ImageRotatorTurnsAPictureAQuarterTurnEitherWay()
+    {
+        Player.Reset();
+        var picture = new Texture2D(3, 2, TextureFormat.RGBA32, false);
+        var pixels = new Color32[6];
+        for (int i = 0; i < pixels.Length; i++)
+        {
+            pixels[i] = new Color32((byte)(i * 40), 0, 0, 255);
+        }
+        picture.SetPixels32(pixels);
+        picture.Apply();
+
+        Texture2D left = ImageRotator.rotateTexture(picture, true);
+        Texture2D right = ImageRotator.rotateTexture(picture, false);
+
+        Assert.Equal((2, 3), (left.width, left.height));
+        Assert.Equal((2, 3), (right.width, right.height));
+        // Row-major, bottom row first: the pixel at (x, y) goes to (h-1-y, x) turning left and to
+        // (y, w-1-x) turning right.
+        Assert.Equal(new byte[] { 120, 0, 160, 40, 200, 80 }, Array.ConvertAll(left.GetPixels32(), p => p.r));
+        Assert.Equal(new byte[] { 80, 200, 40, 160, 0, 120 }, Array.ConvertAll(right.GetPixels32(), p => p.r));
+    }
+    #region The login input
+
+    private static ItemColor State(Color color, ContentColor content) =>
+        new ItemColor { Color = color, contentColor = content, EnableBorder = true, BorderColor = color * 0.5f };
+
+    private static ColorPaletteItem PaletteItem(Color color, ContentColor content) => new ColorPaletteItem
+    {
+        Normal = State(color, content),
+        Hovered = State(color, content),
+        Pressed = State(color, content),
+        Selected = State(color, content),
+        Disabled = State(Color.gray, ContentColor.Disabled)
+    };
+
+    private static IconPrefab Icon(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        sprite.name = name;
+        return new IconPrefab { Name = name, Image = sprite };
+    }
+
+    /// <summary>The theme manager with one theme, every palette role and text style filled.</summary>
+    private static void NewThemedScene()
+    {
+        Player.Reset();
+        new GameObject("EventSystem", typeof(EventSystem));
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        theme.name = "Light";
+        theme.ApplicationName = "Frontline";
+        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
+        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black, LinkColor = Color.blue };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.ColorPalette, PaletteItem(Color.white, ContentColor.Dark));
+        }
+        theme.TextStyles = new TextStyles();
+        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
+        }
+        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
+        theme.AppIcons = new AppIcons { user = Icon("user"), lockClosed = Icon("lock"), InputFieldCursor = Icon("beam"), HandCursor = Icon("hand") };
+
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<UIThemeManager>();
+        SetField(manager, "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
+    [Fact]
+    public void LoginInputTakesTheEmailThenThePasswordAndKeepsReportingAPasswordItShows()
+    {
+        NewThemedScene();
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        GameObject viewerObject = Child("Login Input", canvas.transform, false);
+        var viewer = viewerObject.AddComponent<LoginInputViewer>();
+
+        GameObject fieldObject = Child("Input Field", viewerObject.transform, false);
+        fieldObject.AddComponent<FrontlineImage>();
+        var field = fieldObject.AddComponent<FrontlineInputField>();
+        field.textComponent = Child("Text", fieldObject.transform).AddComponent<FrontlineText>();
+        field.placeholder = Child("Placeholder", fieldObject.transform).AddComponent<FrontlineText>();
+        fieldObject.SetActive(true);
+        var icon = Child("Icon", viewerObject.transform).AddComponent<FrontlineIcon>();
+        var title = Child("Title", viewerObject.transform).AddComponent<FrontlineText>();
+        FrontlineButton Button(string name, bool isToggle)
+        {
+            GameObject buttonObject = Child(name, viewerObject.transform, false);
+            var button = buttonObject.AddComponent<FrontlineButton>();
+            button.isToggle = isToggle;
+            buttonObject.SetActive(true);
+            return button;
+        }
+        FrontlineButton showPassword = Button("Show Password", true);
+        FrontlineButton forgotPassword = Button("Forgot Password", false);
+        FrontlineButton returnToEmail = Button("Return To Email", false);
+        SetField(viewer, "title", title);
+        SetField(viewer, "inputField", field);
+        SetField(viewer, "inputFieldIcon", icon);
+        SetField(viewer, "showPasswordToggle", showPassword);
+        SetField(viewer, "forgotPasswordButton", forgotPassword);
+        SetField(viewer, "returnToEmailButton", returnToEmail);
+        viewerObject.SetActive(true);
+        Player.Step();
+
+        var emails = new List<string>();
+        var passwords = new List<string>();
+        var submittedPasswords = new List<string>();
+        LoginInputEvents events = viewer.GetEvents();
+        events.OnEmailChanged += emails.Add;
+        events.OnPasswordChanged += passwords.Add;
+        events.OnPasswordSubmitted += submittedPasswords.Add;
+
+        viewer.Draw(new LoginInputData { InputFieldTitle = "Email", InputFieldPlaceholder = "name@company", ContentType = TMP_InputField.ContentType.EmailAddress });
+        Assert.Equal("Email", title.text);
+        Assert.Equal(AppIcons.Type.User, icon.Icon);
+        Assert.False(showPassword.gameObject.activeSelf);
+        EventSystem.current.SetSelectedGameObject(field.gameObject);
+        field.TypeKeys("ann@example.com");
+        Player.Step();
+        Assert.Equal(new[] { "ann@example.com" }, emails);
+
+        viewer.Draw(new LoginInputData { InputFieldTitle = "Password", ContentType = TMP_InputField.ContentType.Password });
+        Assert.Equal(AppIcons.Type.LockClosed, icon.Icon);
+        Assert.True(showPassword.gameObject.activeSelf);
+        Assert.True(forgotPassword.gameObject.activeSelf);
+        Assert.Equal("", field.text);
+
+        showPassword.isOn = true;
+        Assert.Equal(TMP_InputField.ContentType.Standard, field.contentType);
+        EventSystem.current.SetSelectedGameObject(field.gameObject);
+        field.TypeKeys("s3cret");
+        Player.Step();
+        field.TypeKeys("\n");
+        Assert.Equal(new[] { "s3cret" }, passwords);
+        Assert.Equal(new[] { "s3cret" }, submittedPasswords);
+        Assert.Single(emails);
+    }
+
+    #endregion
+}
