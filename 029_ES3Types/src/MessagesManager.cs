@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Rebuilds the whole message list every time messages are added, sorted newest first, with a date

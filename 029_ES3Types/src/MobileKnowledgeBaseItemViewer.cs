@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, KnowledgeBaseItemEvents>
 {

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// One row of the project list, bound to a Project through ProjectRef. It renders that project's

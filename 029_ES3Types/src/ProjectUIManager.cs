@@ -10,6 +10,7 @@ using UnityEngine.Events;
 using System.Linq;
 using Frontline.ScriptableData.Variables;
 using Dispatcher = SELVEVIK_Battlehub.Dispatcher.Dispatcher;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Builds and filters the list of project rows, keeps an offline JSON copy of the list, and makes

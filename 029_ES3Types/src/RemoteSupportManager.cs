@@ -10,6 +10,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Socket.IO client for a call room. Outgoing messages are only queued in MessageQueue and

@@ -12,6 +12,7 @@ using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;
 using InnovationJam.UI.ScriptableData;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Page controller for remote support: creates, joins and schedules meetings, places device and

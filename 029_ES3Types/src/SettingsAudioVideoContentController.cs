@@ -4,6 +4,7 @@ using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
 using System.Collections.Generic;
 using System;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// Keeps the shared feed list in step with the attached webcams and screens. The list order is

@@ -6,6 +6,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Data.Users;
 using UnityEngine;
+using SELVEVIK.Tools;
 
 [Serializable]
 public class MarkerColor
