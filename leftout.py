@@ -6,6 +6,7 @@
     python3 leftout.py --fresh         start from an empty list (every file in), then settle
     python3 leftout.py --twice F WHY   leave F out for good: its class stands twice and the other copy is built
     python3 leftout.py --union --also P  after a merge: what either side built is tried, the rest stays out
+                                       (--also may be given once for each branch merged)
     python3 leftout.py --also P        with --fresh after a merge: P is the other side's LeftOut.props; the
                                        files it built are kept as this side's are, its decisions join
 
@@ -140,7 +141,7 @@ def main(args):
     first = first_commit_files()
     left = load()
     kept = first - set(left)
-    if '--also' in args:
+    while '--also' in args:
         i = args.index('--also')
         other = load(args[i + 1])
         args = args[:i] + args[i + 2:]
