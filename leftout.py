@@ -5,6 +5,7 @@
     python3 leftout.py --try F [F...]  take these files (or folders) off the list first, then settle
     python3 leftout.py --fresh         start from an empty list (every file in), then settle
     python3 leftout.py --twice F WHY   leave F out for good: its class stands twice and the other copy is built
+    python3 leftout.py --union --also P  after a merge: what either side built is tried, the rest stays out
     python3 leftout.py --also P        with --fresh after a merge: P is the other side's LeftOut.props; the
                                        files it built are kept as this side's are, its decisions join
 
@@ -155,6 +156,9 @@ def main(args):
         args = args[:i] + args[i + 3:]
     if '--fresh' in args:
         left = {f: r for f, r in left.items() if r.startswith('stands twice')}
+    elif '--union' in args:
+        # After a merge: take back what either side built; what neither built stays out.
+        left = {f: r for f, r in left.items() if f not in kept or r.startswith('stands twice')}
     if '--try' in args:
         for t in args[args.index('--try') + 1:]:
             t = t.rstrip('/')
