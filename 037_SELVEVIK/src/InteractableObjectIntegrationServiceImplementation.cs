@@ -6,7 +6,6 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;
 using UnityEngine;
-using ObjectType = SELVEVIK.Runtime.Data.ClassResources.Mappings.ObjectType;
 
 /// <summary>
 /// ScriptableObject service that resolves model parts by their identifier string and acts on them;

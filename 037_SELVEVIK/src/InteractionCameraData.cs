@@ -37,7 +37,7 @@ public class InteractionCameraData : InteractionBaseData
         return new InteractionCamera(this);
     }
 
-    public override (SerializedTransform location, float zDistance) GetCameraStartLocation()
+    public override (SerializedTransform, float) GetCameraStartLocation()
     {
         return (cameraStartLocation, ZDistance);
     }
@@ -328,7 +328,7 @@ public class InteractionCamera : InteractionBase
         return null;
     }
 
-    public override (SerializedTransform location, float zDistance) GetCameraStartLocation()
+    public override (SerializedTransform, float) GetCameraStartLocation()
     {
         return (cameraStartLocation, zDistance);
     }

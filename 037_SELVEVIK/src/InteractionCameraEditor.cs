@@ -1,7 +1,6 @@
 using Frontline.ScriptableData.Events;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Interactions;
-using SELVEVIK.Interactions.Data;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;

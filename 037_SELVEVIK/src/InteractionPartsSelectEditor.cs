@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Button = Frontline.ScriptableData.Tables.Button;
 using System;
 using System.Linq;
 using Frontline.ScriptableData.Events;

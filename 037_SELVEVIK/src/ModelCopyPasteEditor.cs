@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Frontline.ScriptableData;
 using Frontline.ScriptableData.Services;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
