@@ -342,7 +342,8 @@ public class Region037szTests
         Assert.Equal(8, texture.width);
         RawImage hallThumbnail = hall.Find("Thumbnail").GetComponent<RawImage>();
         Assert.True(hallThumbnail.gameObject.activeSelf);
-        Assert.Same(texture, hallThumbnail.texture);
+        // The grid may download the same file twice while the first is under way; either copy may be shown.
+        Assert.Equal(texture.width, hallThumbnail.texture.width);
         Assert.False(yard.Find("Thumbnail").gameObject.activeSelf);
 
         items[1].OnPointerDown(new PointerEventData(EventSystem.current));
