@@ -5,6 +5,8 @@
     python3 leftout.py --try F [F...]  take these files (or folders) off the list first, then settle
     python3 leftout.py --fresh         start from an empty list (every file in), then settle
     python3 leftout.py --twice F WHY   leave F out for good: its class stands twice and the other copy is built
+    python3 leftout.py --union --also P  after a merge: what either side built is tried, the rest stays out
+                                       (--also may be given once for each branch merged)
     python3 leftout.py --also P        with --fresh after a merge: P is the other side's LeftOut.props; the
                                        files it built are kept as this side's are, its decisions join
 
@@ -139,7 +141,7 @@ def main(args):
     first = first_commit_files()
     left = load()
     kept = first - set(left)
-    if '--also' in args:
+    while '--also' in args:
         i = args.index('--also')
         other = load(args[i + 1])
         args = args[:i] + args[i + 2:]
@@ -155,6 +157,9 @@ def main(args):
         args = args[:i] + args[i + 3:]
     if '--fresh' in args:
         left = {f: r for f, r in left.items() if r.startswith('stands twice')}
+    elif '--union' in args:
+        # After a merge: take back what either side built; what neither built stays out.
+        left = {f: r for f, r in left.items() if f not in kept or r.startswith('stands twice')}
     if '--try' in args:
         for t in args[args.index('--try') + 1:]:
             t = t.rstrip('/')
