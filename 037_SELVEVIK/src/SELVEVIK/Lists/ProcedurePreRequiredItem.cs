@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProcedurePreRequiredItem : MonoBehaviour
     {
         public Text PreRequiredName;

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProcedurePreRequiredList : MonoBehaviour
     {
         public GameObject PreabObject;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
-using SELVEVIK.FilesManagment;
 using SELVEVIK.NetworkManager;
 using System.IO;
 using Newtonsoft.Json;
@@ -18,6 +17,7 @@ using Object = UnityEngine.Object;
 
 namespace SELVEVIK.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProjectFileManager : MonoBehaviour
     {
         private static string ShowUnpublishedPref = "SHOW_UNPUBLISHED_PROCEDURES";
@@ -577,7 +577,7 @@ namespace SELVEVIK.Lists
             if (refreshData) RefreshData();
         }
 
-        [ContextMenu("InitUnpublishedCheckbox")]
+        [UnityEngine.ContextMenu("InitUnpublishedCheckbox")]
         private void InitUnpublishedCheckbox()
         {
             // Hidden by default and shown only to a signed-in user who may see unpublished items,

@@ -5,7 +5,6 @@ using System.Linq;
 using Frontline.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.Runtime.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using TMPro;

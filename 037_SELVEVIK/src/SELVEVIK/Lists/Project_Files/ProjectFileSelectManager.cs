@@ -15,6 +15,7 @@ using Vector3 = UnityEngine.Vector3;
 
 namespace SELVEVIK.Lists.Project_Files
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProjectFileListItem : MonoBehaviour
     {
         public Procedure ProcedureRef;

@@ -5,6 +5,7 @@ using UnityEngine.Events;
 
 namespace SELVEVIK.RuntimeManagment.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     /// <summary>
     /// One list entry; ThisProcedure is what the list's search reads.
     /// </summary>
