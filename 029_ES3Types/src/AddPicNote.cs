@@ -1,5 +1,6 @@
 using UnityEngine;
 using SELVEVIK.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Forwards images loaded by the picture taker to the note manager.

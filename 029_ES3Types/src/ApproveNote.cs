@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using SELVEVIK.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Lets the user add a comment to a captured image before it becomes a note.

@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Create-task form. It saves new tasks on the server, or saves them locally as dirty when the

@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
+using SELVEVIK.Managers.Panelmanager;
 
 [System.Serializable]
 public class CameraHolder

@@ -1,6 +1,7 @@
 using Frontline.ScriptableData.Events;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// End-of-procedure summary panel. It shows run statistics and a start-over button that fires the

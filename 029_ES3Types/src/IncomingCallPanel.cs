@@ -9,6 +9,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Incoming call popup. The panel stays open only while call messages keep arriving; Update closes

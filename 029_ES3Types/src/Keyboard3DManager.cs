@@ -1,5 +1,6 @@
 using SELVEVIK;
 using UnityEngine;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Shows the 3D keyboard attached to a target object and hides it again.

@@ -14,6 +14,7 @@ using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
+using SELVEVIK.Managers.Panelmanager;
 
 
 /// <summary>

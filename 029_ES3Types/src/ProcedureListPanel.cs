@@ -4,6 +4,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 public class ProcedureListPanel : Panel
 {

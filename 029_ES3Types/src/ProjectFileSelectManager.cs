@@ -3,6 +3,7 @@ using SELVEVIK.Static;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Searchable panel listing procedures grouped under folder headers; the chosen procedure is passed

@@ -23,6 +23,7 @@ using Microsoft.MixedReality.Toolkit.UI;
 using TMPro;
 using Unity.Collections;
 using SELVEVIK.Modules.Popups;
+using SELVEVIK.Managers.Panelmanager;
 /// <summary>
 /// Holds the reference to the conference app.
 /// Handle incoming calls and generate meeting information for the current instance.

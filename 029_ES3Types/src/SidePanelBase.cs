@@ -1,4 +1,5 @@
 using UnityEngine;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Panel with virtual hooks; the base versions ignore the node and just open or close.

@@ -7,6 +7,7 @@ using TMPro;
 using uPromise;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Panel listing scheduled support meetings; the meeting list is saved per user under the active

@@ -3,6 +3,7 @@ using SELVEVIK.Data;
 using Debug = UnityEngine.Debug;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Logs one support session per call, from call start to call end, and sends it to the server on

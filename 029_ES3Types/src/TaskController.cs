@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 public class TaskController : MonoBehaviour
 {

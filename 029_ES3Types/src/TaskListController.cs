@@ -10,6 +10,7 @@ using TMPro;
 using UnifiedIO;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 public enum TaskListMode
 {

@@ -2,6 +2,7 @@ using SELVEVIK.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Shows one note full-size and can delete it.

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Gallery of note thumbnails with multi-select, select-all and delete.

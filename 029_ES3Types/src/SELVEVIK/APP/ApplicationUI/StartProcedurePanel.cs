@@ -19,6 +19,7 @@ namespace SELVEVIK.APP.ApplicationUI
     using UnityEngine.UI;
 
     using Newtonsoft.Json;
+    using SELVEVIK.Managers.Panelmanager;
     
     /// <summary>
     /// Start screen for a CLASSIC procedure: shows 2D/3D buttons per the procedure's AllowRun,
