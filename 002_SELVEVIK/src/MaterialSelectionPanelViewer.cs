@@ -1,5 +1,6 @@
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using SELVEVIK;
 using SELVEVIK.Data.MaterialEditor;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Frontline.ScriptableData.Events;
+using SELVEVIK;
 using SELVEVIK.Data.MaterialEditor;
 using System.Collections.Generic;
 using System.Linq;

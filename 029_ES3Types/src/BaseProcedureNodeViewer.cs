@@ -2,7 +2,6 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.UI.Core;
 using UnityEngine;
 
 public abstract class BaseProcedureNodeViewer : MonoBehaviour

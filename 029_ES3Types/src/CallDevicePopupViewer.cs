@@ -7,7 +7,6 @@ using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core;
 using MaterialUI;
 using TMPro;
 using UnityEngine;

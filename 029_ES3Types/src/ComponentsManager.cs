@@ -1,8 +1,5 @@
 using Microsoft.MixedReality.Toolkit.UI;
 using System.Collections.Generic;
-using UI;
-using UI.Dialogs.Steps;
-using UI.Main;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using MaterialUI;
 using UnityEngine.Events;
-using PageSystem;
 using Microsoft.MixedReality.Toolkit.Utilities;
 
 /// <summary>

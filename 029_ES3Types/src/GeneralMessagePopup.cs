@@ -1,5 +1,4 @@
 using SELVEVIK.UI;
-using SELVEVIK.UI.Core;
 using System;
 using TMPro;
 using UnityEngine;

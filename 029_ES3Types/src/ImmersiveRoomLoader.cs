@@ -12,7 +12,6 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.Modules.ImmersiveRoom;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Events;

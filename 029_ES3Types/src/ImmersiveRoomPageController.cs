@@ -9,7 +9,6 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.ImmersiveRoom;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core.Contexts;
 using MaterialUI;
 using UnityEngine;
 

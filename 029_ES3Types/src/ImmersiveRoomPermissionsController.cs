@@ -4,7 +4,6 @@ using Frontline.Modules.ImmersiveRoom.Network;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
-using SELVEVIK.UI.Core;
 using MaterialUI;
 using UnityEngine;
 

@@ -1,6 +1,7 @@
 using System;
 using EasyEditor;
 using Newtonsoft.Json;
+using SELVEVIK.Data;
 using UnityEngine;
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using PageView = PageName;
 
 /// <summary>
 /// Keeps exactly one page open: opening one closes all others.

@@ -1,7 +1,6 @@
 using System;
 using SELVEVIK;
 using SELVEVIK.Static;
-using SELVEVIK.Popups;
 public class ScheduleController : FrontlineUIController
 {
     Viewer<ScheduleCreationFormData, ScheduleCreationFormEvents> creationForm;

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManagement.Core;
-using SELVEVIK.UI.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.IO;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.UI.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -3,7 +3,6 @@ using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
-using SELVEVIK.UI.Core;
 using UnityEngine;
 
 public class XRProcedureSettingsViewer : MonoBehaviour

@@ -5,7 +5,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Static;
-using SELVEVIK.UI.Core;
 using TMPro;
 using UnityEngine;
 

@@ -8,6 +8,7 @@ using Frontline;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
+using FusionSDK;
 using SELVEVIK;
 using SELVEVIK_Battlehub.RTHandles;
 using SELVEVIK.FunctionalPatterns;

@@ -14,7 +14,6 @@ using SELVEVIK.Managers.Panelmanager;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core.Canvases;
 using MaterialUI;
 using Microsoft.MixedReality.Toolkit;
 

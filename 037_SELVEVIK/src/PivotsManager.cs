@@ -1,7 +1,6 @@
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core.Input;
 
 
 using SELVEVIK_Battlehub.RTCommon;

@@ -21,7 +21,6 @@ using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core;
 using SELVEVIK.VirtualRooms;
 using MaterialUI;
 using System;

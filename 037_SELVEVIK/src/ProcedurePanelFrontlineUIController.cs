@@ -3,7 +3,6 @@ using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.ExtensionFuncs;
 using SELVEVIK.Static;
-using SELVEVIK.UI.Core;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

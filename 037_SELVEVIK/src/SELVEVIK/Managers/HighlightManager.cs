@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using HighlightingSystem;
 using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.RuntimeManagment.Managers;
-using SELVEVIK.RuntimeManagment.UI;
 using SELVEVIK.RuntimeManagment.VR;
 using UnityEngine;
 using DG.Tweening;
@@ -13,7 +12,6 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using HighlightPlus;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core;
 using System.Linq;
 
 

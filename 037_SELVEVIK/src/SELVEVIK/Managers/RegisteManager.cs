@@ -5,7 +5,6 @@ using SELVEVIK.NetworkManager;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using SELVEVIK.Data;
-using SELVEVIK.Managers.Popups;
 using SELVEVIK.Static;
 using SELVEVIK.Data.Enums;
 using UnityEngine.Events;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using SELVEVIK.Data.MaterialEditor;
-using SELVEVIK.UI.Core;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.FunctionalPatterns;

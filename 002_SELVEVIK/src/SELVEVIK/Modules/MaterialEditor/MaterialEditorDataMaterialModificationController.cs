@@ -3,7 +3,6 @@ using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Data.MaterialEditor;
-using SELVEVIK.UI.Core;
 using System.Collections.Generic;
 
 namespace SELVEVIK.Modules.MaterialEditor
