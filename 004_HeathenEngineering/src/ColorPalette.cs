@@ -24,6 +24,8 @@ public class ColorPalette {
     public ColorPaletteItem Link;
     public ColorPaletteItem InputField;
     public ColorPaletteItem HighlightPart;
+    public ColorPaletteItem WhiteAttention;
+    public ColorPaletteItem RedAttention;
 
     /// <summary>
     /// A fully transparent colour used to build the shared Transparent set.
@@ -50,6 +52,8 @@ public class ColorPalette {
         Link,
         InputField,
         HighlightPart,
+        WhiteAttention,
+        RedAttention,
         /// <summary>
         /// The input-field roles under the names FrontlineDropdown gives them when enabled and
         /// disabled.
@@ -61,6 +65,10 @@ public class ColorPalette {
         /// be appended without shifting stored values.
         /// </summary>
         Transparent = -1,
+        /// <summary>
+        /// No background of its own: the same set as Transparent.
+        /// </summary>
+        Null = Transparent,
     }
 
     /// <summary>
@@ -82,6 +90,8 @@ public class ColorPalette {
             case ColorPalette.Type.Link: return Link;
             case ColorPalette.Type.InputField: return InputField;
             case ColorPalette.Type.HighlightPart: return HighlightPart;
+            case ColorPalette.Type.WhiteAttention: return WhiteAttention;
+            case ColorPalette.Type.RedAttention: return RedAttention;
 
             default: return null;
         }

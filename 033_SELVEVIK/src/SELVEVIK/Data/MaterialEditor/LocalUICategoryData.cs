@@ -64,7 +64,18 @@ namespace SELVEVIK.Data.MaterialEditor
         {
             LOCAL,
             WORKSPACE,
-            LIBRARY
+            LIBRARY,
+            /// <summary>
+            /// The names the material editor's viewers and controllers give the same three sets:
+            /// the user's own editable materials, the workspace's and the read-only library's.
+            /// </summary>
+            Local = LOCAL,
+            Base = LOCAL,
+            Custom = LOCAL,
+            SHARED_TO_PARENT = LOCAL,
+            TearOff = WORKSPACE,
+            DEFAULT = WORKSPACE,
+            SHARED = LIBRARY
         }
     }
 }
