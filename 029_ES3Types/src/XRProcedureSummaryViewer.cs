@@ -83,7 +83,7 @@ public class XRProcedureSummaryViewer : MonoBehaviour
         }
         else
         {
-            PagesService.GoBack(PageGroup.DT);
+            PagesService.GoBack(PageGroup.DigitalTwin);
         }
     }
 

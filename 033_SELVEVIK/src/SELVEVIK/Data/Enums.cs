@@ -8,6 +8,7 @@ namespace SELVEVIK.Data
         NoGroup = -1,
         MainMenu = 0,
         DigitalTwin = 1,
+        Internal = 2,
     }
 
     public enum fileTypeEnum { image, video, pdf, three_d, other }
