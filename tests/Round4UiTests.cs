@@ -7,6 +7,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.FunctionalPatterns;
+using SELVEVIK;
 using SELVEVIK.Modules.MaterialEditor;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -15,7 +16,8 @@ using static Region029tzHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them, and the procedure summary's way out of a procedure.
+/// them, a category's thumbnails and the search over them, and the procedure summary's way out of a
+/// procedure.
 /// </summary>
 public class Round4UiTests
 {
@@ -163,5 +165,108 @@ public class Round4UiTests
         Assert.Equal(2, closed);
         Assert.True(PagesService.GetActivePage(PageGroup.DigitalTwin).Select(page => page == twin).Reduce(() => false));
         Assert.True(PagesService.GetActivePage(PageGroup.Internal).Select(page => page.name == "Twin Summary").Reduce(() => false));
+    }
+
+    private static FrontlineButton NewButton(string name, Transform parent)
+    {
+        var button = new GameObject(name, typeof(RectTransform)).AddComponent<FrontlineButton>();
+        button.transform.SetParent(parent, false);
+        button.textRef = new GameObject("Label").AddComponent<FrontlineText>();
+        button.textRef.transform.SetParent(button.transform, false);
+        button.onStyle = new FrontlineButton.Style();
+        button.offStyle = new FrontlineButton.Style();
+        button.onHoverOn = new UnityEngine.Events.UnityEvent();
+        button.onHoverOff = new UnityEngine.Events.UnityEvent();
+        return button;
+    }
+
+    /// <summary>
+    /// The material thumbnail prefab: its buttons, name field and icons, and the shared search and
+    /// filter variables.
+    /// </summary>
+    private static MaterialItemThumbnailViewer NewThumbnailPrefab(ScriptableStringVariable searchPrompt)
+    {
+        var root = new GameObject("Material Thumbnail", typeof(RectTransform));
+        root.SetActive(false);
+        var thumbnail = root.AddComponent<MaterialItemThumbnailViewer>();
+        Set(thumbnail, "optionsButton", NewButton("Options", root.transform));
+        Set(thumbnail, "thumbnailButton", NewButton("Thumbnail", root.transform));
+        Set(thumbnail, "useMaterialButton", NewButton("Use", root.transform));
+        Set(thumbnail, "resetToDefaultButton", NewButton("Reset", root.transform));
+        var nameField = new GameObject("Name", typeof(RectTransform)).AddComponent<FrontlineInputField>();
+        nameField.transform.SetParent(root.transform, false);
+        Set(thumbnail, "nameInputField", nameField);
+        var workspaceIcon = new GameObject("Workspace Icon");
+        workspaceIcon.transform.SetParent(root.transform, false);
+        Set(thumbnail, "workspaceMaterialIcon", workspaceIcon);
+        var no3DPart = new GameObject("No 3D Part");
+        no3DPart.transform.SetParent(root.transform, false);
+        Set(thumbnail, "no3DPartHolder", no3DPart);
+        Set(thumbnail, "currentSearchPromptVariable", searchPrompt);
+        Set(thumbnail, "isFilterUsedMaterials", Asset<ScriptableBoolVariable>());
+        WireEvents(thumbnail);
+        Player.AsPrefab(root);
+        root.SetActive(true);
+        return thumbnail;
+    }
+
+    /// <summary>
+    /// The scene's theme manager, with a theme whose palette fills every role.
+    /// </summary>
+    private static void NewThemeManager()
+    {
+        var theme = Asset<Theme>();
+        theme.name = UIThemeManager.LightThemeName;
+        theme.ColorPalette = new ColorPalette();
+        foreach (var field in typeof(ColorPalette).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+        {
+            var state = new ItemColor { Color = Color.white, contentColor = ContentColor.Dark };
+            field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
+        }
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        Set(managerObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+    }
+
+    private static Material NewMaterial(string name) => new Material(Shader.Find("Standard")) { name = name };
+
+    [Fact]
+    public void MaterialCategory_ShowsAThumbnailPerMaterial_RequestsTheirPictures_AndSearchHidesTheOthers()
+    {
+        Player.Reset();
+        NewThemeManager();
+        var searchPrompt = Asset<ScriptableStringVariable>();
+        searchPrompt.Value = "";
+        var parent = new GameObject("Categories");
+        var holderPrefab = new GameObject("Category Content", typeof(RectTransform));
+        Player.AsPrefab(holderPrefab);
+
+        var categoryObject = new GameObject("Category");
+        categoryObject.SetActive(false);
+        var category = categoryObject.AddComponent<MaterialsCategoryViewer>();
+        Set(category, "categoryTitleText", new GameObject("Title").AddComponent<FrontlineText>());
+        Set(category, "categoryContentParent", parent);
+        Set(category, "categoryContentPrefab", holderPrefab);
+        Set(category, "materialItemThumbnailViewer", NewThumbnailPrefab(searchPrompt));
+        var requested = new List<List<Material>>();
+        ((ScriptableEvent<List<Material>>)WireEvents(category)["requestMaterialThumbnailsEvent"]).Event += requested.Add;
+        categoryObject.SetActive(true);
+
+        var metals = new LocalUICategoryData("Metals", LocalUICategoryData.CATEGORY_TYPE.SHARED);
+        Material[] materials = { NewMaterial("Steel"), NewMaterial("Brushed Steel"), NewMaterial("Copper") };
+        metals.materials.AddRange(materials.Select(material => new LocalUIMaterialData(material, material.name, material.name)));
+        category.SetCategoryInterface(metals);
+
+        Transform content = parent.transform.GetChild(0);
+        Assert.Equal("Metals Content", content.name);
+        MaterialItemThumbnailViewer[] thumbnails = content.GetComponentsInChildren<MaterialItemThumbnailViewer>(true);
+        Assert.Equal(new[] { "Steel", "Brushed Steel", "Copper" }, thumbnails.Select(thumbnail => thumbnail.UIMaterialData.Name));
+        Assert.Equal(materials, Assert.Single(requested));
+
+        searchPrompt.Value = "steel";
+        Assert.Equal(new[] { true, true, false }, thumbnails.Select(thumbnail => thumbnail.gameObject.activeSelf));
+        searchPrompt.Value = "";
+        Assert.All(thumbnails, thumbnail => Assert.True(thumbnail.gameObject.activeSelf));
     }
 }
