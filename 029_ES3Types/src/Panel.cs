@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using FluffyDuck;
 using SELVEVIK.Static;
 using Microsoft.MixedReality.Toolkit.Input;
 

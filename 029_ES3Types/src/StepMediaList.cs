@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleFileBrowser;
 using SELVEVIK.Data;
 using System;
 using FrontlineSDK.Datasources;

@@ -3,7 +3,6 @@ using SELVEVIK.UI;
 using MaterialUI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 
 /// <summary>

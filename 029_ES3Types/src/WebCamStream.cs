@@ -5,7 +5,6 @@ using FM.LiveSwitch.Vp8;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using RTLTMPro;
 using UnityEngine;
-using UnityEngine.Android;
 using UnityEngine.UI;
 
 public class WebCamStream : MonoBehaviour

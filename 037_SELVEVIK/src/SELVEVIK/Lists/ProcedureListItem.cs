@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using Ionic.Zlib;
 using SELVEVIK.Data;
 using SELVEVIK.Lists.DIgitalTwins;
 using SELVEVIK.Lists.SceneObjects;

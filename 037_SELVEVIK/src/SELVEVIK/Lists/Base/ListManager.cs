@@ -1,10 +1,7 @@
 using Com.TheFallenGames.OSA.Core;
-using Com.TheFallenGames.OSA.Data;
-using Doozy.Runtime.Layouts;
 using SELVEVIK.Data;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Tools;
-using MixedReality.Toolkit.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

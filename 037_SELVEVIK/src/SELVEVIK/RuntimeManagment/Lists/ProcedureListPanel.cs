@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SELVEVIK.Managers.Panelmanager;
 using SELVEVIK.Static;
-using ModernUiPack;
 using UnityEngine;
 using UnityEngine.UI;
 
