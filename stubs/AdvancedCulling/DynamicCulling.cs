@@ -24,6 +24,9 @@ namespace ELVIVEX.AdvancedCullingSystem.Dynamic
         public float SmallObjectsLifetime;
         public float CellSize;
 
+        /// <summary>The parts the controller's rays hit, by collider (none here: no rays are cast).</summary>
+        public readonly Dictionary<Collider, DC_Hitable> _hitablesDic = new Dictionary<Collider, DC_Hitable>();
+
         private readonly Dictionary<Renderer, CullingMethod> objects = new Dictionary<Renderer, CullingMethod>();
         private readonly Dictionary<Camera, int> cameras = new Dictionary<Camera, int>();
 
@@ -41,6 +44,22 @@ namespace ELVIVEX.AdvancedCullingSystem.Dynamic
         private void Awake() => s_Controllers.Add(this);
 
         private void OnDestroy() => s_Controllers.Remove(this);
+    }
+
+    /// <summary>A part the controller culls: it holds the highlight and x-ray state its owner sets.</summary>
+    public class DC_Hitable
+    {
+        public bool IsHighlighted;
+        public bool IsXRay;
+        public bool IsSmallObject;
+
+        public void SetHighlightState(bool state) => IsHighlighted = state;
+
+        public void SetXRayState(bool state, bool isSmallObject)
+        {
+            IsXRay = state;
+            IsSmallObject = isSmallObject;
+        }
     }
 
     public class DC_Camera : MonoBehaviour

@@ -100,6 +100,8 @@ namespace SELVEVIK_Battlehub.RTCommon
     /// <summary>The pointer input that selects objects in the runtime editor (none here).</summary>
     public class RuntimeSelectionInput : MonoBehaviour
     {
+        /// <summary>Whether a click on nothing clears the selection (no clicks reach this stand-in).</summary>
+        public bool AllowUnselect = true;
     }
 
     /// <summary>

@@ -277,6 +277,18 @@ namespace Com.TheFallenGames.OSA.Core
         {
         }
 
+        private double m_NormalizedScrollPosition = 1d;
+
+        /// <summary>The scroll position, 1 at the content's start and 0 at its end: only kept, as nothing moves.</summary>
+        public double GetVirtualAbstractNormalizedScrollPosition() => m_NormalizedScrollPosition;
+
+        public void SetVirtualAbstractNormalizedScrollPosition(double pos, bool jumpToValue, out bool contentPosChanged, bool keepVelocity = false)
+        {
+            double clamped = Math.Max(0d, Math.Min(1d, pos));
+            contentPosChanged = clamped != m_NormalizedScrollPosition;
+            m_NormalizedScrollPosition = clamped;
+        }
+
         /// <summary>Sizes would be measured again on the next frame; nothing is laid out here.</summary>
         public void ScheduleComputeVisibilityTwinPass(bool preferContentEndEdgeStationaryIfSizeChanged = false)
         {

@@ -88,7 +88,7 @@ namespace UnityEngine.SceneManagement
             return QueueLoad(sceneBuildIndex, "#" + sceneBuildIndex, mode, new AsyncOperation());
         }
 
-        private static int IndexOf(string sceneName) => s_Registered.FindIndex(r => Matches(r.Name, sceneName));
+        internal static int IndexOf(string sceneName) => s_Registered.FindIndex(r => Matches(r.Name, sceneName));
 
         private static AsyncOperation QueueLoad(int index, string what, LoadSceneMode mode, AsyncOperation operation)
         {

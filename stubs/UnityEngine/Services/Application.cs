@@ -53,6 +53,9 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
 
+        /// <summary>Whether a scene of that name or path is registered (Player.RegisterScene).</summary>
+        public static bool CanStreamedLevelBeLoaded(string levelName) => UnityEngine.SceneManagement.SceneManager.IndexOf(levelName) >= 0;
+
         public static string version => "1.0.0";
         public static string unityVersion => "2021.3.0f1";
         public static string productName => "Frontline";
