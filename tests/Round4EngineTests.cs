@@ -1,3 +1,10 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Google.Protobuf;
+using MQTTnet;
+using MQTTnet.Server;
+using Org.Eclipse.Tahu.Protobuf;
 using SELVEVIK.UI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -35,4 +42,104 @@ public class Round4EngineTests
         Click(listener.gameObject, PointerInputModule.kMouseLeftId);
         Assert.Equal((1, 1), (rightClicks, clicks));
     }
+
+    #region MQTT
+
+    private const string Topic = "spBv1.0/plant/DDATA/edge/pump";
+
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// Runs a broker on this machine, and a scene with the code engine and an MQTT component on the
+    /// topic whose compute script hands the payload to OnStringEvent; returns once it is subscribed.
+    /// </summary>
+    private static async Task<(MqttServer Broker, MQTT Mqtt)> StartBrokerAndSubscriber(bool sparkplugB)
+    {
+        Player.Reset();
+        MQTTManager.Clients.Clear();
+        int port = FreePort();
+        BestMQTT.MQTTClient.BrokerPort = port;
+        var broker = new MqttServerFactory().CreateMqttServer(
+            new MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(port).Build());
+        bool subscribed = false;
+        broker.ClientSubscribedTopicAsync += e =>
+        {
+            subscribed = true;
+            return Task.CompletedTask;
+        };
+        await broker.StartAsync();
+
+        new GameObject("FLCode").AddComponent<FLCodeEngineManager>();
+        var mqtt = new GameObject("Sensor").AddComponent<MQTT>();
+        mqtt.ServerId = "127.0.0.1";
+        mqtt.Port = port;
+        mqtt.TopicName = Topic;
+        mqtt.IsSparkplugB = sparkplugB;
+        mqtt.OnMessageCompute = "_this.SetText(_this.payload);";
+        Assert.True(Player.RunUntil(() => subscribed, 600));
+        return (broker, mqtt);
+    }
+
+    private static async Task Publish(int port, byte[] payload)
+    {
+        using var publisher = new MqttClientFactory().CreateMqttClient();
+        await publisher.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build());
+        await publisher.PublishAsync(new MqttApplicationMessageBuilder().WithTopic(Topic).WithPayload(payload).Build());
+        await publisher.DisconnectAsync();
+    }
+
+    [Fact]
+    public async Task Mqtt_SparkplugBMessage_ReachesTheComputeScriptAsItsMetricsJson()
+    {
+        var (broker, mqtt) = await StartBrokerAndSubscriber(sparkplugB: true);
+        try
+        {
+            string received = null;
+            mqtt.OnStringEvent.AddListener(text => received = text);
+            var message = new Payload { Seq = 3 };
+            message.Metrics.Add(new Payload.Types.Metric { Name = "pressure", Datatype = 10, DoubleValue = 2.5 });
+
+            await Publish(mqtt.Port, message.ToByteArray());
+
+            Assert.True(Player.RunUntil(() => received != null, 600));
+            Assert.Equal("[ { \"name\": \"pressure\", \"datatype\": 10, \"doubleValue\": 2.5 } ]", received);
+        }
+        finally
+        {
+            BestMQTT.MQTTClient.BrokerPort = null;
+            await broker.StopAsync();
+            broker.Dispose();
+        }
+    }
+
+    [Fact]
+    public async Task Mqtt_PlainMessage_LosesWhatIsNotPrintableAscii()
+    {
+        var (broker, mqtt) = await StartBrokerAndSubscriber(sparkplugB: false);
+        try
+        {
+            string received = null;
+            mqtt.OnStringEvent.AddListener(text => received = text);
+
+            await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("{\"valve\": \"Grüße\"}\n"));
+
+            Assert.True(Player.RunUntil(() => received != null, 600));
+            Assert.Equal("{\"valve\": \"Gre\"}", received);
+        }
+        finally
+        {
+            BestMQTT.MQTTClient.BrokerPort = null;
+            await broker.StopAsync();
+            broker.Dispose();
+        }
+    }
+
+    #endregion
 }
