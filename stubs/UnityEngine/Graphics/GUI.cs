@@ -1,8 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.GUI, the immediate-mode interface drawn in OnGUI).
-// Nothing is drawn, and the player loop sends no OnGUI: a plain stand-in.
+// Stand-in for the Unity engine (UnityEngine.GUI, the immediate-mode GUI drawn in OnGUI): the
+// called controls, which draw nothing here.
 namespace UnityEngine
 {
-    public static class GUI
+    public class GUI
     {
         public static void Box(Rect position, string text)
         {

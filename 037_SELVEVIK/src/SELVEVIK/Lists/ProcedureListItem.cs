@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using Ionic.Zlib;
 using SELVEVIK.Data;
 using SELVEVIK.Lists.DIgitalTwins;
 using SELVEVIK.Lists.SceneObjects;
