@@ -1,7 +1,9 @@
-// Stand-in for MaterialUI's dialogs (MaterialUI.DialogManager and its dialogs): nothing is drawn. Each
-// dialog asked for is kept in Dialogs with its texts and callbacks; a test answers it as the user
-// would by calling its buttons (AffirmativeButtonClicked, DismissiveButtonClicked...), which call the
-// callbacks and hide the dialog (callbackHideAnimationOver).
+// Stand-in for MaterialUI's dialogs (MaterialUI.DialogManager and its dialogs): nothing is drawn. A
+// dialog is a component: DialogManager puts each one asked for on a new GameObject and keeps it in
+// Dialogs with its texts and callbacks (a picker of the project's own prefabs is shown with Show); a
+// test answers it as the user would by calling its buttons (AffirmativeButtonClicked,
+// DismissiveButtonClicked...), which call the callbacks and hide the dialog (callbackHideAnimationOver,
+// then OnHide).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,15 +13,30 @@ using UnityEngine.StandIn;
 namespace MaterialUI
 {
     /// <summary>What every dialog holds: its texts, its icon, and whether it is showing.</summary>
-    public class MaterialDialog
+    public class MaterialDialog : MonoBehaviour
     {
         public string titleText;
         public string bodyText;
         public ImageData icon;
-        public bool isShowing = true;
+        public bool isShowing;
 
         /// <summary>Called once the dialog has been hidden.</summary>
         public Action callbackHideAnimationOver;
+
+        /// <summary>Raised once the dialog has been hidden, after callbackHideAnimationOver.</summary>
+        public event Action OnHide;
+
+        public void Show() => Show(false, null);
+
+        /// <summary>Shows the dialog; expanded, it is laid out over its parent by expandLayout.</summary>
+        public void Show(bool expand, Action<RectTransform> expandLayout)
+        {
+            isShowing = true;
+            if (expand && transform is RectTransform rectTransform)
+            {
+                expandLayout?.Invoke(rectTransform);
+            }
+        }
 
         public void Hide()
         {
@@ -29,6 +46,7 @@ namespace MaterialUI
             }
             isShowing = false;
             callbackHideAnimationOver?.Invoke();
+            OnHide?.Invoke();
         }
     }
 
@@ -83,6 +101,18 @@ namespace MaterialUI
         public bool clearButtonShown;
         public Action<DateTime> onAffirmativeClicked;
 
+        /// <summary>Whether the hours dial is up (else the minutes one).</summary>
+        public bool hoursDialShown;
+
+        public void Initialize(DateTime time, Action<DateTime> onAffirmativeClicked, Color accentColor)
+        {
+            currentTime = time;
+            this.onAffirmativeClicked = onAffirmativeClicked;
+            this.accentColor = accentColor;
+        }
+
+        public void OnHoursClicked() => hoursDialShown = true;
+
         public void ShowClearBtn(bool show) => clearButtonShown = show;
 
         public void AffirmativeButtonClicked()
@@ -108,6 +138,19 @@ namespace MaterialUI
         public Color accentColor;
         public Action<DateTime> onAffirmativeClicked;
         public Action onDismissiveClicked;
+
+        /// <summary>Whether the month's days are up (else the list of years).</summary>
+        public bool calendarShown;
+
+        public void Initialize(int year, int month, int day, Action<DateTime> onAffirmativeClicked, Action onDismissiveClicked, Color accentColor)
+        {
+            currentDate = new DateTime(year, month, day);
+            this.onAffirmativeClicked = onAffirmativeClicked;
+            this.onDismissiveClicked = onDismissiveClicked;
+            this.accentColor = accentColor;
+        }
+
+        public void OnDateClicked() => calendarShown = true;
 
         public void AffirmativeButtonClicked()
         {
@@ -152,51 +195,55 @@ namespace MaterialUI
 
         public static DialogAlert ShowAlert(string bodyText, Action buttonPositiveAction, string affirmativeButtonText, string titleText, ImageData icon,
             Action onDismissiveButtonClicked, string dismissiveButtonText) =>
-            Add(new DialogAlert
+            Add<DialogAlert>(dialog =>
             {
-                bodyText = bodyText,
-                titleText = titleText,
-                icon = icon,
-                affirmativeButtonText = affirmativeButtonText,
-                onAffirmativeButtonClicked = buttonPositiveAction,
-                dismissiveButtonText = dismissiveButtonText,
-                onDismissiveButtonClicked = onDismissiveButtonClicked
+                dialog.bodyText = bodyText;
+                dialog.titleText = titleText;
+                dialog.icon = icon;
+                dialog.affirmativeButtonText = affirmativeButtonText;
+                dialog.onAffirmativeButtonClicked = buttonPositiveAction;
+                dialog.dismissiveButtonText = dismissiveButtonText;
+                dialog.onDismissiveButtonClicked = onDismissiveButtonClicked;
             });
 
         public static DialogPrompt ShowPrompt(string firstFieldName, Action<string> onAffirmativeButtonClicked, string affirmativeButtonText, string titleText,
             ImageData icon, Action onDismissiveButtonClicked, string dismissiveButtonText, string firstFieldDefaultText) =>
-            Add(new DialogPrompt
+            Add<DialogPrompt>(dialog =>
             {
-                firstFieldName = firstFieldName,
-                firstFieldText = firstFieldDefaultText,
-                titleText = titleText,
-                icon = icon,
-                affirmativeButtonText = affirmativeButtonText,
-                onAffirmativeButtonClicked = onAffirmativeButtonClicked,
-                dismissiveButtonText = dismissiveButtonText,
-                onDismissiveButtonClicked = onDismissiveButtonClicked
+                dialog.firstFieldName = firstFieldName;
+                dialog.firstFieldText = firstFieldDefaultText;
+                dialog.titleText = titleText;
+                dialog.icon = icon;
+                dialog.affirmativeButtonText = affirmativeButtonText;
+                dialog.onAffirmativeButtonClicked = onAffirmativeButtonClicked;
+                dialog.dismissiveButtonText = dismissiveButtonText;
+                dialog.onDismissiveButtonClicked = onDismissiveButtonClicked;
             });
 
         public static DialogTimePicker ShowTimePicker(DateTime time, Action<DateTime> onAffirmativeClicked, Color accentColor) =>
-            Add(new DialogTimePicker { currentTime = time, onAffirmativeClicked = onAffirmativeClicked, accentColor = accentColor });
+            Add<DialogTimePicker>(dialog => dialog.Initialize(time, onAffirmativeClicked, accentColor));
 
         public static DialogDatePicker ShowDatePicker(int year, int month, int day, Action<DateTime> onAffirmativeClicked, Color accentColor) =>
             ShowDatePicker(year, month, day, onAffirmativeClicked, null, accentColor);
 
         public static DialogDatePicker ShowDatePicker(int year, int month, int day, Action<DateTime> onAffirmativeClicked, Action onDismissiveClicked, Color accentColor) =>
-            Add(new DialogDatePicker
-            {
-                currentDate = new DateTime(year, month, day),
-                onAffirmativeClicked = onAffirmativeClicked,
-                onDismissiveClicked = onDismissiveClicked,
-                accentColor = accentColor
-            });
+            Add<DialogDatePicker>(dialog => dialog.Initialize(year, month, day, onAffirmativeClicked, onDismissiveClicked, accentColor));
 
         public static DialogProgress ShowProgressLinear(string bodyText, string titleText, ImageData icon, bool startStationaryAtZero = true) =>
-            Add(new DialogProgress { bodyText = bodyText, titleText = titleText, icon = icon, startStationaryAtZero = startStationaryAtZero });
+            Add<DialogProgress>(dialog =>
+            {
+                dialog.bodyText = bodyText;
+                dialog.titleText = titleText;
+                dialog.icon = icon;
+                dialog.startStationaryAtZero = startStationaryAtZero;
+            });
 
-        private static T Add<T>(T dialog) where T : MaterialDialog
+        /// <summary>Puts a new dialog on its own GameObject, sets it up, shows it and keeps it.</summary>
+        private static T Add<T>(Action<T> setUp) where T : MaterialDialog
         {
+            T dialog = new GameObject(typeof(T).Name).AddComponent<T>();
+            setUp(dialog);
+            dialog.Show();
             s_Dialogs.Add(dialog);
             return dialog;
         }
