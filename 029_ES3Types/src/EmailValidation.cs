@@ -1,6 +1,5 @@
 using System.Net.Mail;
 using UnityEngine;
-using toinfiniityandbeyond.UGUI.Validators;
 using UnityEngine.UI;
 using MaterialUI;
 

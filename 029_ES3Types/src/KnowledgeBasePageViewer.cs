@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DG.Tweening;
 using Frontline.ScriptableData.Events;
-using LogLevel = Logic.LogLevel;
 
 [System.Serializable]
 public class KnowledgeBasePageData

@@ -74,7 +74,7 @@ public class ObjectTrackingHelper : MonoBehaviour
     [SerializeField] private ScriptableEventInvoker<bool> requestToggleVideoCallEvent;
     [SerializeField] private ScriptableVariable<bool> isPlacementTutorialActive;
     [SerializeField] private ScriptableVariable<bool> requiresPlacementTutorial;
-    [SerializeField] private ScriptableVariable<List<ObjectTarget.ObjectTargetItem>> objectTargetItemList;
+    [SerializeField] private ScriptableVariable<List<SELVEVIK.Data.ObjectTarget.ObjectTargetItem>> objectTargetItemList;
     private ScriptableVariable<string> digitalTwinId;
     private ScriptableVariable<Transform> mainModelTransform;
     private ScriptableVariable<Node> activeProcedureNode;

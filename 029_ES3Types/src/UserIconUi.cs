@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
 using SELVEVIK.Data;
-using SELVEVIK.Tools.Extensions;
+using SELVEVIK.Tools;
 using TMPro;
 
 /// <summary>

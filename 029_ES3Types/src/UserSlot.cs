@@ -1,7 +1,6 @@
 using System;
 using SELVEVIK.Data.Users;
-using SELVEVIK.Static.FieldService;
-using SELVEVIK.Static.Texts;
+using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,7 +4,7 @@ using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using Brand;
+using SELVEVIK.Tools;
 
 public class VersoinUi : FrontlineUIController
 {

@@ -6,7 +6,6 @@ using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
-using SELVEVIK.IO;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.UI.Core;
 using TMPro;

@@ -2,7 +2,6 @@ using System.Linq;
 using SELVEVIK.FunctionalPatterns;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Events;
-using Frontline.ScriptableData.Originals;
 using Frontline.ScriptableData.Services;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;

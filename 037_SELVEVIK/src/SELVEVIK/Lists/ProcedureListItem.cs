@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using Ionic.Zlib;
 using SELVEVIK.Data;
-using SELVEVIK.Lists.DIgitalTwins;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Managers;
 using SELVEVIK_Battlehub.Dispatcher;
 using SELVEVIK.NetworkManager;
-using SELVEVIK.Scriptables.Hideables;
 using SELVEVIK.Static;
 using MaterialUI;
 using uPromise;
@@ -16,7 +13,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using SELVEVIK.Scriptables.Custom.Variables;
 
 namespace SELVEVIK.Lists
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
-using SELVEVIK.FilesManagment;
 using SELVEVIK.NetworkManager;
 using System.IO;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using SELVEVIK.Data;
 using SELVEVIK.Managers.Popups;
 using SELVEVIK.Static;
-using SELVEVIK.Data.Enums;
 using UnityEngine.Events;
 using MaterialUI;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.EventSystems;
 using SELVEVIK.Tools;
-using SELVEVIK.RuntimeManagment.DigitalDevices;
 using DG.Tweening;
 using Frontline.ScriptableData.Variables;
 
