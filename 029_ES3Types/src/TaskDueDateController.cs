@@ -1,4 +1,5 @@
 using System;
+using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 

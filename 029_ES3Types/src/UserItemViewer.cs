@@ -1,5 +1,6 @@
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Data.Users;
+using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 
