@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Frontline.ScriptableData.Events;
+using SELVEVIK.Data.Users;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// Files that came into the build once the namespaces their using lines named were joined to
+/// where their types stand (round 4): their jobs, run through the project's own classes on the
+/// engine stand-in, the test doing what the scene does.
+/// </summary>
+public class Round4NamespacesTests
+{
+    private static void SetField(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static GameObject Child(string name, Transform parent)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        return child;
+    }
+
+    /// <summary>What the input module does for a click: press, release, click.</summary>
+    private static void Click(GameObject target)
+    {
+        var pointer = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>A task's due-date field as the task panel holds it: the short and the full date texts.</summary>
+    private static (TaskDueDateController controller, TextMeshProUGUI dueDate, TextMeshProUGUI fullDate, List<DateTime> saved) NewDueDateField()
+    {
+        Player.Reset();
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        GameObject field = Child("Due Date", canvas.transform);
+        field.AddComponent<UnityEngine.UI.Button>();
+        var controller = field.AddComponent<TaskDueDateController>();
+        controller.DueDate = Child("Due Date Text", field.transform).AddComponent<TextMeshProUGUI>();
+        controller.DueDateFullDate = Child("Full Date Text", field.transform).AddComponent<TextMeshProUGUI>();
+        controller.OnDateChanged = new UnityEventDateTime();
+        var saved = new List<DateTime>();
+        controller.OnDateChanged.AddListener(saved.Add);
+        Player.Step();
+        return (controller, controller.DueDate, controller.DueDateFullDate, saved);
+    }
+
+    [Fact]
+    public void TaskDueDate_PickedDateShowsTheDaysLeftAndIsSaved()
+    {
+        var (controller, dueDate, fullDate, saved) = NewDueDateField();
+        DateTime inThreeDays = DateTime.Now.Date.AddDays(3).AddHours(14).AddMinutes(30);
+
+        controller.OnDateChosen(inThreeDays);
+
+        Assert.Equal("In 3 days 14:30", dueDate.text);
+        Assert.Equal(inThreeDays.ToLocalTime().ToString("HH:mm dd/MM/yy"), fullDate.text);
+        Assert.Equal(new[] { inThreeDays }, saved);
+    }
+
+    [Fact]
+    public void TaskDueDate_PastDateShowsOverDueUnsaved_UnsetDateShowsNotSetAndIsSaved()
+    {
+        var (controller, dueDate, fullDate, saved) = NewDueDateField();
+
+        controller.OnDateChosen(DateTime.Now.AddDays(-2));
+        Assert.Equal("Over Due", dueDate.text);
+        Assert.Empty(saved);
+
+        // A date shown on load (no callback) never saves, whatever it is.
+        controller.SetDate(DateTime.Now.AddDays(5));
+        Assert.Empty(saved);
+
+        controller.OnDateChosen(DateTime.MinValue);
+        Assert.Equal("Not Set", dueDate.text);
+        Assert.Equal("", fullDate.text);
+        Assert.Equal(new[] { DateTime.MinValue }, saved);
+    }
+
+    [Fact]
+    public void UserListEntry_ShowsTheUserAndTheirIcon_AndAClickSendsTheUser()
+    {
+        Player.Reset();
+        new GameObject("EventSystem", typeof(EventSystem));
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        GameObject entry = Child("User Item", canvas.transform);
+        var viewer = entry.AddComponent<UserItemViewer>();
+        var button = Child("Button", entry.transform).AddComponent<FrontlineButton>();
+        var title = Child("Title", entry.transform).AddComponent<FrontlineText>();
+        var image = Child("Image", entry.transform).AddComponent<FrontlineCustomImage>();
+        var clickedEvent = ScriptableObject.CreateInstance<ScriptableEvent<AppUserShort>>();
+        SetField(viewer, "userButton", button);
+        SetField(viewer, "titleText", title);
+        SetField(viewer, "userImage", image);
+        SetField(viewer, "onItemClickedEvent", new ScriptableEventInvoker<AppUserShort>(clickedEvent));
+        var clicked = new List<AppUserShort>();
+        clickedEvent.Event += clicked.Add;
+        Player.Step();
+
+        string iconPath = Path.Combine(Path.GetTempPath(), $"round4-user-icon-{Guid.NewGuid():N}.png");
+        File.WriteAllBytes(iconPath, new Texture2D(4, 2).EncodeToPNG());
+        try
+        {
+            var user = new AppUserShort { Name = "Dana Levi", UserIcon = iconPath };
+            viewer.Initialize(user);
+            Assert.Equal("Dana Levi", title.text);
+
+            Assert.True(Player.RunUntil(() => image.sprite != null, 100));
+            Assert.Equal(4, image.sprite.texture.width);
+
+            Click(button.gameObject);
+            Assert.Equal(new[] { user }, clicked);
+        }
+        finally
+        {
+            File.Delete(iconPath);
+        }
+    }
+}
