@@ -43,7 +43,7 @@ public class PlayerObjectTargetViewer : MonoBehaviour
     {
         if (isProcedureOpen == null)
         {
-            GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Open Variable", ref isProcedureOpen);
+            GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Open Variable", out isProcedureOpen);
         }
     }
 
