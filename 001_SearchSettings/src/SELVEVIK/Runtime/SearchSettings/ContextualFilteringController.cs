@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.Runtime.SearchSettings;
