@@ -1,5 +1,6 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.APP;
+using SELVEVIK.APP.Services;
 using SELVEVIK.UI.Core;
 using UnityEngine;
 using UnityEngine.Events;
