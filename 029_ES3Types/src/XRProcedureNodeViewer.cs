@@ -7,7 +7,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.RuntimeManagment;
-using SELVEVIK.UI.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
