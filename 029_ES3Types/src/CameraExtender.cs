@@ -1,6 +1,5 @@
 using System;
 using Frontline.ScriptableData.Variables;
-using FrontlineSDK.Dependencies.FrontlineWebRTCRuntime;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
 

@@ -1,4 +1,3 @@
-using SBoxUpdate.Data;
 using SELVEVIK.Data;
 using System;
 using TMPro;

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using FrontlineSDK;
 using System;
 using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using UnityEngine.Events;

@@ -2,7 +2,7 @@ using Frontline.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.Modules.ImmersiveRoom.SceneObjects;
-using FrontlineSDK;
+using ImmersiveRoom = Teldazo.Data.ImmersiveRoom;
 using SELVEVIK.Static;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using BestHTTP;
-using FrontlineSDK;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;

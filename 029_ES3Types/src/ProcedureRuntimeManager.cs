@@ -32,7 +32,6 @@ using SELVEVIK.Data;
 using SELVEVIK;
 using FM.LiveSwitch;
 using UnityEngine.Serialization;
-using FrontlineSDK;
 using RootMotion.FinalIK;
 using UniTask = Cysharp.Threading.Tasks.UniTask;
 

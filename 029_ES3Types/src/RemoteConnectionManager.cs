@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BestHTTP.SocketIO;
-using FrostweepGames.Plugins.GoogleCloud.SpeechRecognition;
 using FrostweepGames.VoicePro;
 using Frontline.Data;
 using Newtonsoft.Json;

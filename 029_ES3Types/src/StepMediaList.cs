@@ -3,7 +3,6 @@ using UnityEngine;
 using SimpleFileBrowser;
 using SELVEVIK.Data;
 using System;
-using FrontlineSDK.Datasources;
 using System.IO;
 using System.Linq;
 using UnityEngine.Events;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Frontline.Data;
-using Frontline.Data.ImmersiveRoom;
+using Teldazo.Data.ImmersiveRoom;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;

@@ -35,17 +35,17 @@ public class CloudTTSManager : MonoBehaviour
     }
 
     [Header("Scriptable Variables")]
-    [SerializeField] private BoolVariable isTTSActive = null;
+    [SerializeField] private ScriptableVariable<bool> isTTSActive = null;
 
-    [SerializeField] private TTSStateVariable procedureButtonsState = null;
+    [SerializeField] private ScriptableVariable<TTSState> procedureButtonsState = null;
 
-    [SerializeField] private BoolVariable isTTSPlaying = null;
-    [SerializeField] private BoolVariable isProcedureOpen = null;
+    [SerializeField] private ScriptableVariable<bool> isTTSPlaying = null;
+    [SerializeField] private ScriptableVariable<bool> isProcedureOpen = null;
 
     [Header("Scriptable Events")]
     [SerializeField] private ScriptableEventInvoker onClipEnd = null;
 
-    [SerializeField] private BoolEventListener onPlayTTSClicked = null;
+    [SerializeField] private ScriptableEventListener<bool> onPlayTTSClicked = null;
 
     private Coroutine loadAsyncCoroutine = null;
 

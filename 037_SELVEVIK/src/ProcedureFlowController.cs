@@ -6,7 +6,6 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using Frontline.Utils.KnowledgeBase;
-using FrontlineSDKThirdParty;
 using JetBrains.Annotations;
 using SELVEVIK;
 using SELVEVIK.Data;

@@ -14,7 +14,7 @@ public class TTSIcon : MonoBehaviour
     public UIToggle UitToggle;
 
     [Header("Scriptable Variables")]
-    [SerializeField] private BoolVariable isTTSActive = null;
+    [SerializeField] private ScriptableVariable<bool> isTTSActive = null;
 
     void Start()
     {

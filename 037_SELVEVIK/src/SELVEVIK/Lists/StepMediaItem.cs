@@ -1,6 +1,5 @@
 using System.IO;
 using BestHTTP;
-using DigitalTwin.Modules.Procedures.Core;
 using SELVEVIK.Data;
 using SELVEVIK.Managers;
 using SELVEVIK.NetworkManager;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DigitalTwin.Modules.Procedures.Core;
 using SELVEVIK.Data;
 using SELVEVIK.Managers;
 using SELVEVIK.NetworkManager;

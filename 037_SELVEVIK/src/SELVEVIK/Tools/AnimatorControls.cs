@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SELVEVIK.DigitalTwin.Patterns;
 using UnityEngine;
 using UnityEngine.UI;
 
