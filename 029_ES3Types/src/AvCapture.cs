@@ -6,7 +6,7 @@ using FM.LiveSwitch.Yuv;
 using FM.LiveSwitch.Vpx;
 using SELVEVIK_Battlehub.Dispatcher;
 using System.Collections.Generic;
-using ConferenceApp;
+using static ConferenceApp;
 using UnityEngine;
 using UnityEngine.Events;
 using Frontline.ScriptableData.Events;
@@ -599,7 +599,7 @@ public class VirtualCamera : MonoBehaviour
         OnNewFrameEvent();
         bool sendMirrored = false;
         // Always sends 0 because sendMirrored is false.
-        ConferenceApp.ConferenceApp.Instance.OnLocalFrameUpdate(mRtBuffer, sendMirrored ? 1 : 0);
+        ConferenceApp.Instance.OnLocalFrameUpdate(mRtBuffer, sendMirrored ? 1 : 0);
 
     }
     public virtual void OnHighResRequest(ConnectionId sid)
@@ -669,7 +669,7 @@ public class VirtualCamera : MonoBehaviour
         toCalcBytes.AddRange(frameJson);
         toCalcBytes.AddRange(r);
         Debug.LogError(string.Format(" SendHighResFrame {0} {1}", sid,toCalcBytes.Count));
-        ConferenceApp.ConferenceApp.Instance.Send(toCalcBytes.ToArray(), true, sid);
+        ConferenceApp.Instance.Send(toCalcBytes.ToArray(), true, sid);
     }
 
     public void SetBitRate(int bit)
@@ -698,7 +698,7 @@ public class VirtualCamera : MonoBehaviour
         QuarterSubscribers = 0;
         HalfSubscribers = 0;
         FullSubscribers = 0;
-        foreach (var vd in ConferenceApp.ConferenceApp.Instance.AllVideosData)
+        foreach (var vd in ConferenceApp.Instance.AllVideosData)
         {
             if (vd.RemoteViewHolderRef != null && vd.RemoteViewHolderRef.IsLocal)
                 continue;

@@ -1,4 +1,3 @@
-using SELVEVIK.ConferenceApp;
 using SELVEVIK.Modules.Popups;
 using SELVEVIK.Static;
 using MaterialUI;
@@ -12,7 +11,7 @@ using System.Drawing;
 using System.IO;
 using Unity.Collections;
 using UnityEngine;
-using ConferenceAppClass = SELVEVIK.ConferenceApp.ConferenceApp;
+using ConferenceAppClass = ConferenceApp;
 using File = UnityEngine.Windows.File;
 using IOFile = UnityEngine.Windows.File;
 

@@ -1,4 +1,3 @@
-using SELVEVIK.ConferenceApp;
 using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;

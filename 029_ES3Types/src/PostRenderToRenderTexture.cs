@@ -101,12 +101,12 @@ public class PostRenderToRenderTexture : MonoBehaviour
 
                 Graphics.CopyTexture(src, 0 ,SingleRenderTexture,0);
                 VirtualCamera.Instance.SetLocalFeedTexture(SingleRenderTexture);
-                ConferenceApp.ConferenceApp.Instance.OnLocalFrameUpdate(SingleRenderTexture);
+                ConferenceApp.Instance.OnLocalFrameUpdate(SingleRenderTexture);
             }
             else
             {
                 VirtualCamera.Instance.SetLocalFeedTexture(src);
-                ConferenceApp.ConferenceApp.Instance.OnLocalFrameUpdate(src);
+                ConferenceApp.Instance.OnLocalFrameUpdate(src);
             }
         }
 
