@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELVEVIK.Data;
 using System;
-using FrontlineSDK.Datasources;
 using System.IO;
 using System.Linq;
 using UnityEngine.Events;
