@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
-using SELVEVIK.Data.Enums;
 using UnityEngine.Events;
 using MaterialUI;
 
