@@ -576,7 +576,7 @@ namespace SELVEVIK.Lists
             if (refreshData) RefreshData();
         }
 
-        [ContextMenu("InitUnpublishedCheckbox")]
+        [UnityEngine.ContextMenu("InitUnpublishedCheckbox")]
         private void InitUnpublishedCheckbox()
         {
             // Hidden by default and shown only to a signed-in user who may see unpublished items,

@@ -300,7 +300,7 @@ namespace SELVEVIK.Tools
             OnMenuMoveStateChanged(!IsInPlace);
         }
 
-        [ContextMenu("CalulateBounds")]
+        [UnityEngine.ContextMenu("CalulateBounds")]
         public void CalulateBounds()
         {
             // MenuBounds holds screen fractions: x and y are left and bottom margins, width and
