@@ -16,8 +16,8 @@ using static Region029tzHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them, a category's thumbnails and the search over them, and the procedure summary's way out of a
-/// procedure.
+/// them or renamed, a category's thumbnails and the search over them, and the procedure summary's
+/// way out of a procedure.
 /// </summary>
 public class Round4UiTests
 {
@@ -102,6 +102,41 @@ public class Round4UiTests
         scene.UndoRedo.Undo();
         Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
         Assert.Equal(guid, scene.MyMaterials.Value.materials[0].Guid);
+    }
+
+    [Fact]
+    public void MaterialEditor_RenamingTrimsTheName_ABlankNameIsDefault_AndUndoRestoresNameAndDirtyFlag()
+    {
+        Player.Reset();
+        MaterialEditorScene scene = NewMaterialEditor();
+        var renamer = new GameObject("Material Modification").AddComponent<MaterialEditorDataMaterialModificationController>();
+        Set(renamer, "materialDataDictionary", scene.LocalMaterials);
+        Set(renamer, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        var renamerEvents = WireEvents(renamer);
+        var renamed = new List<string>();
+        ((ScriptableEvent<string>)renamerEvents["onMaterialNameChangedEvent"]).Event += renamed.Add;
+        var rename = (ScriptableEvent<string, string>)renamerEvents["renameMaterialEvent"];
+        Player.Step();
+        Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
+        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 100));
+        LocalMaterialData material = scene.LocalMaterials.Value.Values.Single();
+        string firstName = material.Name;
+        material.IsDirty = false;
+
+        rename.Event.Invoke(material.Guid, "  Steel ");
+        Assert.True(Player.RunUntil(() => material.Name == "Steel", 100));
+        Assert.True(material.IsDirty);
+        Assert.Equal("Steel", material.GetMaterial().name);
+        Assert.Equal(new[] { material.Guid }, renamed);
+
+        rename.Event.Invoke(material.Guid, "   ");
+        Assert.True(Player.RunUntil(() => material.Name == "Default", 100));
+
+        scene.UndoRedo.Undo();
+        Assert.True(Player.RunUntil(() => material.Name == "Steel", 100));
+        scene.UndoRedo.Undo();
+        Assert.True(Player.RunUntil(() => material.Name == firstName, 100));
+        Assert.False(material.IsDirty);
     }
 
     /// <summary>
