@@ -16,8 +16,8 @@ using static Region029tzHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them or renamed, a category's thumbnails and the search over them, and the procedure summary's
-/// way out of a procedure.
+/// them or renamed, a category's thumbnails and the search over them, the selected parts' materials,
+/// and the procedure summary's way out of a procedure.
 /// </summary>
 public class Round4UiTests
 {
@@ -303,5 +303,47 @@ public class Round4UiTests
         Assert.Equal(new[] { true, true, false }, thumbnails.Select(thumbnail => thumbnail.gameObject.activeSelf));
         searchPrompt.Value = "";
         Assert.All(thumbnails, thumbnail => Assert.True(thumbnail.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void SelectionPanel_ShowsTheSelectedPartsMaterialsWithTheFirstSelected_OrOneNo3DPartItem()
+    {
+        Player.Reset();
+        NewThemeManager();
+        var searchPrompt = Asset<ScriptableStringVariable>();
+        searchPrompt.Value = "";
+        var selection = Asset<ScriptableLocalUIMaterialDataVariable>();
+        var panelObject = new GameObject("Selection Panel");
+        panelObject.SetActive(false);
+        var content = new GameObject("Content", typeof(RectTransform));
+        content.transform.SetParent(panelObject.transform);
+        var toggleGroup = content.AddComponent<UnityEngine.UI.ToggleGroup>();
+        var panel = panelObject.AddComponent<MaterialSelectionPanelViewer>();
+        Set(panel, "materialItemPrefab", NewThumbnailPrefab(searchPrompt));
+        Set(panel, "selectionPanelContentHolder", content);
+        Set(panel, "selectionToggleGroup", toggleGroup);
+        Set(panel, "uiSelectionMaterialItems", selection);
+        var requested = new List<List<Material>>();
+        ((ScriptableEvent<List<Material>>)WireEvents(panel)["requestMaterialThumbnailsEvent"]).Event += requested.Add;
+        panelObject.SetActive(true);
+        Player.Step();
+
+        Material[] materials = { NewMaterial("Paint"), NewMaterial("Rubber") };
+        selection.Value = materials.Select(material => new LocalUIMaterialData(material, material.name, material.name)).ToList();
+        Player.Step();
+
+        MaterialItemThumbnailViewer[] items = content.GetComponentsInChildren<MaterialItemThumbnailViewer>(true);
+        Assert.Equal(new[] { 0, 1 }, items.Select(item => item.UIMaterialData.selectionIndex));
+        FrontlineButton[] buttons = items.Select(item => item.transform.Find("Thumbnail").GetComponent<FrontlineButton>()).ToArray();
+        Assert.Equal(new[] { true, false }, buttons.Select(button => button.isOn));
+        Assert.All(buttons, button => Assert.Same(toggleGroup, button.group));
+        Assert.Equal(materials, requested.Last());
+
+        selection.Value = new List<LocalUIMaterialData>();
+        Player.Step();
+
+        MaterialItemThumbnailViewer placeholder = Assert.Single(content.GetComponentsInChildren<MaterialItemThumbnailViewer>(true));
+        Assert.True(placeholder.transform.Find("No 3D Part").gameObject.activeSelf);
+        Assert.Empty(requested.Last());
     }
 }
