@@ -26,6 +26,7 @@ public class ColorPalette {
     public ColorPaletteItem HighlightPart;
     public ColorPaletteItem WhiteAttention;
     public ColorPaletteItem RedAttention;
+    public ColorPaletteItem BlueSchema;
 
     /// <summary>
     /// A fully transparent colour used to build the shared Transparent set.
@@ -54,6 +55,7 @@ public class ColorPalette {
         HighlightPart,
         WhiteAttention,
         RedAttention,
+        BlueSchema,
         /// <summary>
         /// The input-field roles under the names FrontlineDropdown gives them when enabled and
         /// disabled.
@@ -92,6 +94,7 @@ public class ColorPalette {
             case ColorPalette.Type.HighlightPart: return HighlightPart;
             case ColorPalette.Type.WhiteAttention: return WhiteAttention;
             case ColorPalette.Type.RedAttention: return RedAttention;
+            case ColorPalette.Type.BlueSchema: return BlueSchema;
 
             default: return null;
         }

@@ -2,6 +2,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using UnityEngine;
 
 public abstract class BaseProcedureNodeViewer : MonoBehaviour
@@ -183,7 +184,7 @@ public abstract class BaseProcedureNodeViewer : MonoBehaviour
 
     private void SetTtsButtonState(CloudTTSManager.TTSState state)
     {
-        textToSpeechPlayButton.SetIsOnWithoutNotify(state == CloudTTSManager.TTSState.SPEAKING);
+        textToSpeechPlayButton.SetIsOnWithoutNotify(state == CloudTTSManager.TTSState.Play);
     }
 
     /// <summary>

@@ -142,6 +142,6 @@ public class CallDevicePopupViewer : MonoBehaviour
         if (!ApplicationConfig.IsSmallMobile()) return;
         
         Functions.ExpandRectTransform(GetComponent<RectTransform>(), false);
-        panelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.Square;
+        panelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
     }
 }

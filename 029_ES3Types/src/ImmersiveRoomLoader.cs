@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Frontline;
 using Frontline.Data;
+using Teldazo.Data;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;

@@ -1,6 +1,7 @@
 using System;
 using SELVEVIK;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 public class ScheduleController : FrontlineUIController
 {
     Viewer<ScheduleCreationFormData, ScheduleCreationFormEvents> creationForm;
@@ -58,10 +59,10 @@ public class ScheduleController : FrontlineUIController
         switch (meetingType)
         {
             case Type.RemoteSupport:
-                icon = AppIcons.Type.RemoteSupport;
+                icon = AppIcons.Type.CamcorderSelected;
                 break;
             case Type.VirtualRoom:
-                icon = AppIcons.Type.VirtualRoom;
+                icon = AppIcons.Type.VirtualRoomSelected;
                 break;
             default:
                 icon = AppIcons.Type.Logo;

@@ -193,7 +193,7 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
         
         switch (data.InputParams.Type)
         {
-            case inputTypeEnum.barcode:
+            case inputTypeEnum.BARCODE:
                 userInputField.gameObject.SetActive(true);
                 userInputField.contentType = TMP_InputField.ContentType.IntegerNumber;
                 userInputField.placeholder.GetComponent<FrontlineText>().text = "Enter barcode number...";
@@ -201,13 +201,13 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
                 // "Enter barcode number... (default: 42)"; without one the field is empty.
                 userInputField.text = hasDefaultValue ? "Enter barcode number... (default: " + data.InputParams.DefaultValue + ")" : "";
                 break;
-            case inputTypeEnum.number:
+            case inputTypeEnum.NUMBER:
                 userInputField.gameObject.SetActive(true);
                 userInputField.contentType = TMP_InputField.ContentType.IntegerNumber;
                 userInputField.placeholder.GetComponent<FrontlineText>().text = "Enter number...";
                 userInputField.text = hasDefaultValue ? $"Enter number... (default: " + data.InputParams.DefaultValue + ")" : "";
                 break;
-            case inputTypeEnum.picture:
+            case inputTypeEnum.IMAGE:
                 // Without a picture taker the method returns with the picture input still hidden.
                 if (!pictureTaker) return;
 
@@ -230,7 +230,7 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
                     .Do(pictureTaker.SetPreviewImage);
                 
                 break;
-            case inputTypeEnum.text:
+            case inputTypeEnum.TEXT:
                 userInputField.gameObject.SetActive(true);
                 userInputField.contentType = TMP_InputField.ContentType.Standard;
                 userInputField.placeholder.gameObject.SetActive(true);
