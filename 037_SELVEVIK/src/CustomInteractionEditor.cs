@@ -853,7 +853,7 @@ public class CustomInteractionEditor : MonoBehaviour
       public void SetPivotEditingState(bool isEditingPivot) =>
                SetPivotEditingState( isEditingPivot
                                          ? InteractionLocationEditControls.LocationEditMode.EditingPivot
-                                         : InteractionLocationEditControls.LocationEditMode.EditingInteraction );
+                                         : InteractionLocationEditControls.LocationEditMode.EditingTool );
       public void SetPivotEditingState(InteractionLocationEditControls.LocationEditMode editMode)
       {
           if ( PivotsManager.SelectedPivot && editMode == InteractionLocationEditControls.LocationEditMode.EditingPivot )
@@ -865,12 +865,12 @@ public class CustomInteractionEditor : MonoBehaviour
 
       void DoSetPivotEditingState(bool isEditingPivot) => DoSetPivotEditingState( isEditingPivot
                                                            ? InteractionLocationEditControls.LocationEditMode.EditingPivot
-                                                           : InteractionLocationEditControls.LocationEditMode.EditingInteraction );
+                                                           : InteractionLocationEditControls.LocationEditMode.EditingTool );
 
       void DoSetPivotEditingState(InteractionLocationEditControls.LocationEditMode editMode)
       {
           var isEditingPivot = editMode == InteractionLocationEditControls.LocationEditMode.EditingPivot;
-          locationEditControls.SetEditPivotsToggle( editMode != InteractionLocationEditControls.LocationEditMode.EditingInteraction );
+          locationEditControls.SetEditPivotsToggle( editMode != InteractionLocationEditControls.LocationEditMode.EditingTool );
           foreach ( var movedByPivot in PivotsManager.SelectedObjects )
           {
               movedByPivot.Pivot.SetPivotEditMode( isEditingPivot );
@@ -878,7 +878,7 @@ public class CustomInteractionEditor : MonoBehaviour
 
           IRuntimeSelectionInternal selector = SceneRefs.instance.RteBase.Selection;
           selector.Select( null, PivotsManager.SelectedObjects.Select( x => x.Pivot.gameObject ).ToArray() );
-          PivotsManager.onPivotEditModeChanged?.Invoke( editMode != InteractionLocationEditControls.LocationEditMode.EditingInteraction );
+          PivotsManager.onPivotEditModeChanged?.Invoke( editMode != InteractionLocationEditControls.LocationEditMode.EditingTool );
           UndoRedoManager.TryToClear();
       }
 

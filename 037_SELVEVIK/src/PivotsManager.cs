@@ -100,7 +100,7 @@ public class PivotsManager : MonoBehaviour
                 CheckHits();
         }
 
-        if (HotkeyManager.IsKeyDown(HotKey.hotkeyToShowInPartsListManager))
+        if (HotkeyManager.IsKeyDown(HotKey.LocateSelection))
         {
             if (selectedObjects?.Count > 0)
                 ShowInPartsListManager.Instance.LocateSelection(SelectedObjects.Select(movable => movable.transform).ToList());

@@ -61,8 +61,8 @@ namespace SELVEVIK_Battlehub.RTCommon
             }
         }
 
-        /// <summary>The engine's overload with the objects' hierarchy to expand (nothing to expand here).</summary>
-        public void Select(UnityEngine.Object activeObject, UnityEngine.Object[] selection, object expand) => Select(activeObject, selection);
+        /// <summary>The fork's overload that also names the objects to mark as selected before (no selection history here).</summary>
+        public void Select(UnityEngine.Object selectedObject, UnityEngine.Object[] objects, GameObject[] markAsPreviouslySelected) => Select(selectedObject, objects);
 
         public IEnumerator<UnityEngine.Object> GetEnumerator() => objects.Where(o => o != null).ToList().GetEnumerator();
 
