@@ -212,7 +212,7 @@ public class MaterialPropertyEditorViewer : MonoBehaviour
         // red gives 0.299 and a light icon.
         float v = (0.299f * color.r + 0.587f * color.g + 0.114f * color.b);
         editColorIcon.color =
-            UIThemeManager.GetContentColor(v > 0.5f ? ContentColor.Dark : ContentColor.Light);
+            UIThemeManager.GetContentColor(v > 0.5f ? ContentColor.Dark : ContentColor.Bright);
     }
 
     /// <summary>

@@ -88,7 +88,7 @@ namespace SELVEVIK
                     {
                         deleteMaterialEvent.Invoke(uiMaterialData.Guid);
                     }
-                    ,ContentColor = ContentColor.RedAttention
+                    ,ContentColor = ContentColor.Danger
                 }
             };
         }
