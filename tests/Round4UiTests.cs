@@ -8,6 +8,7 @@ using SELVEVIK.Data;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK;
+using SELVEVIK.ContextMenu;
 using SELVEVIK.Modules.MaterialEditor;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -16,8 +17,8 @@ using static Region029tzHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them or renamed, a category's thumbnails and the search over them, the selected parts' materials,
-/// and the procedure summary's way out of a procedure.
+/// them or renamed, a material's menu, a category's thumbnails and the search over them, the selected
+/// parts' materials, and the procedure summary's way out of a procedure.
 /// </summary>
 public class Round4UiTests
 {
@@ -345,5 +346,45 @@ public class Round4UiTests
         MaterialItemThumbnailViewer placeholder = Assert.Single(content.GetComponentsInChildren<MaterialItemThumbnailViewer>(true));
         Assert.True(placeholder.transform.Find("No 3D Part").gameObject.activeSelf);
         Assert.Empty(requested.Last());
+    }
+
+    /// <summary>
+    /// Part 004's scene helpers (theme, event system, context menu manager, a pointer click), so this
+    /// scene is built the same way.
+    /// </summary>
+    private static object Part004(string helper, params object[] arguments) =>
+        typeof(Part004UIBaseTests).GetMethod(helper, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, arguments);
+
+    [Fact]
+    public void MaterialMenu_OffersALocalMaterialsActions_AndDeleteRemovesItFromMyMaterials()
+    {
+        var (_, canvas) = ((UIThemeManager, Canvas))Part004("NewScene");
+        var menuCanvas = (Canvas)Part004("NewContextMenuManager");
+        MaterialEditorScene scene = NewMaterialEditor();
+        var menuObject = new GameObject("Material Option Menu");
+        menuObject.SetActive(false);
+        var menu = menuObject.AddComponent<MaterialOptionMenuController>();
+        foreach (string shared in new[] { "deleteMaterialEvent", "duplicateMaterialEvent", "shareInWorkSpaceEvent" })
+        {
+            Set(menu, shared, new ScriptableEventInvoker<string>((ScriptableEvent<string>)scene.EditorEvents[shared]));
+        }
+        var openMenu = (ScriptableEvent<LocalUIMaterialData, RectTransform>)WireEvents(menu)["openMaterialContextMenuEvent"];
+        menuObject.SetActive(true);
+        Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
+        LocalUIMaterialData material = scene.MyMaterials.Value.materials[0];
+        material.isEditable = true;
+
+        var optionsButton = new GameObject("Options", typeof(RectTransform)).GetComponent<RectTransform>();
+        optionsButton.SetParent(canvas.transform, false);
+        openMenu.Event.Invoke(material, optionsButton);
+        Player.RunFrames(2);
+
+        Transform menuContent = menuCanvas.transform.GetChild(0);
+        Assert.Equal(new[] { "Duplicate Option", "Share in workspace Option", "Delete Option" },
+            menuContent.GetComponentsInChildren<ContextMenuItemViewer>().Select(item => item.name));
+        Part004("Click", Part004("MenuItem", menuCanvas, "Delete Option"), UnityEngine.EventSystems.PointerEventData.InputButton.Left);
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 100));
+        Assert.Empty(scene.LocalMaterials.Value);
     }
 }
