@@ -17,7 +17,7 @@ using static Region029tzHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them or renamed, a material's menu, a category's thumbnails and the search over them, the selected
+/// them, renamed or given new values, a material's menu, a category's thumbnails and the search over them, the selected
 /// parts' materials, and the procedure summary's way out of a procedure.
 /// </summary>
 public class Round4UiTests
@@ -373,7 +373,7 @@ public class Round4UiTests
         Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
         Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
         LocalUIMaterialData material = scene.MyMaterials.Value.materials[0];
-        material.isEditable = true;
+        material.isEditable = true; // as the category viewer marks My Materials' items
 
         var optionsButton = new GameObject("Options", typeof(RectTransform)).GetComponent<RectTransform>();
         optionsButton.SetParent(canvas.transform, false);
@@ -386,5 +386,71 @@ public class Round4UiTests
         Part004("Click", Part004("MenuItem", menuCanvas, "Delete Option"), UnityEngine.EventSystems.PointerEventData.InputButton.Left);
         Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 100));
         Assert.Empty(scene.LocalMaterials.Value);
+    }
+
+    private static PropertySliderViewer NewPropertySlider(string name, Transform parent)
+    {
+        var sliderObject = new GameObject(name, typeof(RectTransform));
+        sliderObject.transform.SetParent(parent, false);
+        var viewer = sliderObject.AddComponent<PropertySliderViewer>();
+        Set(viewer, "propertyNameText", new GameObject("Name").AddComponent<FrontlineText>());
+        Set(viewer, "propertySlider", new GameObject("Slider").AddComponent<UnityEngine.UI.Slider>());
+        Set(viewer, "propertyValueInputField", new GameObject("Value").AddComponent<FrontlineInputField>());
+        return viewer;
+    }
+
+    [Fact]
+    public void PropertyEditor_DraggingMetallicPreviews_AndReleasingMakesOneChangeThatUndoesToTheValueBeforeTheDrag()
+    {
+        var (_, canvas) = ((UIThemeManager, Canvas))Part004("NewScene");
+        MaterialEditorScene scene = NewMaterialEditor();
+        var modification = new GameObject("Material Modification").AddComponent<MaterialEditorDataMaterialModificationController>();
+        Set(modification, "materialDataDictionary", scene.LocalMaterials);
+        Set(modification, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        var modificationEvents = WireEvents(modification);
+
+        var editorObject = new GameObject("Material Property Editor", typeof(RectTransform));
+        editorObject.transform.SetParent(canvas.transform, false);
+        editorObject.SetActive(false);
+        var editor = editorObject.AddComponent<MaterialPropertyEditorViewer>();
+        Set(editor, "colorPreviewImage", new GameObject("Color Preview").AddComponent<FrontlineCustomImage>());
+        Set(editor, "editColorIcon", new GameObject("Edit Color").AddComponent<FrontlineIcon>());
+        Set(editor, "colorPickerButton", NewButton("Color Picker", editorObject.transform));
+        Set(editor, "previewImage", new GameObject("Preview").AddComponent<FrontlineCustomImage>());
+        Set(editor, "closeButton", NewButton("Close", editorObject.transform));
+        PropertySliderViewer metallic = NewPropertySlider("Metallic", editorObject.transform);
+        Set(editor, "metallicSliderViewer", metallic);
+        Set(editor, "smoothnessSliderViewer", NewPropertySlider("Smoothness", editorObject.transform));
+        Set(editor, "emissionSliderViewer", NewPropertySlider("Emission", editorObject.transform));
+        Set(editor, "setStandardMaterialMetallicEvent", new ScriptableEventInvoker<StandardMaterialPropertyChangeData>(
+            (ScriptableEvent<StandardMaterialPropertyChangeData>)modificationEvents["setStandardMaterialMetallicEvent"]));
+        var editMaterial = (ScriptableEvent<LocalStandardMaterialData>)WireEvents(editor)["onMaterialEditEvent"];
+        editorObject.SetActive(true);
+        Player.Step();
+        Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
+        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 100));
+        var material = (LocalStandardMaterialData)scene.LocalMaterials.Value.Values.Single();
+        material.IsDirty = false;
+        float before = material.Metallic;
+
+        editMaterial.Event.Invoke(material);
+        Player.Step();
+        Assert.True(editorObject.activeSelf);
+        var slider = Get<UnityEngine.UI.Slider>(metallic, "propertySlider");
+        slider.value = 0.3f;
+        slider.value = 0.6f;
+        Assert.Equal(0.6f, material.Metallic);
+        Assert.False(material.IsDirty);
+
+        Player.PressMouseButton(0);
+        Player.Step();
+        Player.ReleaseMouseButton(0);
+        Player.Step();
+        Assert.True(Player.RunUntil(() => material.IsDirty, 100));
+        Assert.Equal(0.6f, material.Metallic);
+
+        scene.UndoRedo.Undo();
+        Assert.True(Player.RunUntil(() => material.Metallic == before, 100));
+        Assert.False(material.IsDirty);
     }
 }
