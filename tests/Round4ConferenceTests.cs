@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using Frontline.Data;
+using Frontline.ScriptableData;
+using Teldazo.Data.ImmersiveRoom;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using static Region029tzHost;
+
+/// <summary>
+/// Jobs of the files the round-4 conference group brought in: the immersive room's media panel and
+/// the animator controls that follow a toggle.
+/// </summary>
+public class Round4ConferenceTests
+{
+    private sealed class MediaPanelScene
+    {
+        public ImmersiveMediaPanelViewer Viewer;
+        public CanvasGroup Group;
+        public FrontlineButton AddText;
+        public FrontlineButton AddMedia;
+        public ScriptableBoolVariable IsPanelOpen;
+        public ScriptableBoolVariable IsLibraryOpen;
+        public Dictionary<string, ScriptableObject> Events;
+    }
+
+    /// <summary>
+    /// The media panel of an open immersive room (id "room-9"), with its buttons and variables as
+    /// the scene sets them.
+    /// </summary>
+    private static MediaPanelScene BuildMediaPanel()
+    {
+        var host = new GameObject("Immersive Media Panel");
+        host.SetActive(false);
+        var scene = new MediaPanelScene { Group = host.AddComponent<CanvasGroup>() };
+        scene.Viewer = host.AddComponent<ImmersiveMediaPanelViewer>();
+
+        FrontlineButton Button(string name)
+        {
+            var button = new GameObject(name).AddComponent<FrontlineButton>();
+            button.transform.SetParent(host.transform, false);
+            return button;
+        }
+
+        scene.AddText = Button("Add Text");
+        scene.AddMedia = Button("Add Media");
+        Set(scene.Viewer, "addTextButton", scene.AddText);
+        Set(scene.Viewer, "addMediaButton", scene.AddMedia);
+        Set(scene.Viewer, "measureButton", Button("Measure"));
+
+        scene.IsPanelOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
+        scene.IsLibraryOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
+        Set(scene.Viewer, "isMediaPanelOpen", scene.IsPanelOpen);
+        Set(scene.Viewer, "isMediaLibraryPanelOpen", scene.IsLibraryOpen);
+        foreach (string flag in new[] { "isAddMediaAllowed", "isHostInImmersiveRoom" })
+        {
+            Set(scene.Viewer, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+        }
+
+        var room = ScriptableObject.CreateInstance<ScriptableImmersiveRoomPropertiesVariable>();
+        room.Value = new ImmersiveRoomProperties { RoomId = "room-9" };
+        Set(scene.Viewer, "currentImmersiveRoomProperties", room);
+        scene.Events = WireEvents(scene.Viewer);
+
+        host.SetActive(true);
+        return scene;
+    }
+
+    [Fact]
+    public void AddTextInTheMediaPanelOpensAnEditorOnANewLocalTextOfTheRoom()
+    {
+        Player.Reset();
+        MediaPanelScene scene = BuildMediaPanel();
+        var edited = new List<TextSceneObjectData>();
+        ((Frontline.ScriptableData.Events.ScriptableEvent<TextSceneObjectData>)scene.Events["editTextSceneObjectEvent"]).Event += edited.Add;
+
+        scene.AddText.Click();
+
+        TextSceneObjectData text = Assert.Single(edited);
+        Assert.Equal("room-9", text.ImmersiveRoomId);
+        Assert.Equal(40f, text.FontSize);
+        Assert.True(text.WasLocallyCreated);
+    }
+
+    [Fact]
+    public void MediaPanelStartsHiddenShowsWithItsVariableAndAddMediaOpensTheLibrary()
+    {
+        Player.Reset();
+        MediaPanelScene scene = BuildMediaPanel();
+        Assert.Equal(0f, scene.Group.alpha);
+        Assert.False(scene.Group.blocksRaycasts);
+
+        scene.IsPanelOpen.Value = true;
+        Assert.Equal(1f, scene.Group.alpha);
+        Assert.True(scene.Group.interactable);
+
+        scene.AddMedia.Click();
+        Assert.True(scene.IsLibraryOpen.Value);
+    }
+
+    [Fact]
+    public void AnimatorControlsSetTheBoolFromTheToggleAndReplayItWhenShownAgain()
+    {
+        Player.Reset();
+        var host = new GameObject("Side Menu Toggle");
+        var toggle = host.AddComponent<Toggle>();
+        var animator = host.AddComponent<Animator>();
+        var controls = host.AddComponent<SELVEVIK.Tools.AnimatorControls>();
+        Player.Step();
+
+        toggle.isOn = true;
+        controls.SetBoolStateToggle("Open");
+        Assert.True(animator.GetBool("Open"));
+
+        host.SetActive(false);
+        controls.SetBoolStateToggle("Expanded");
+        animator.SetBool("Expanded", false);
+        host.SetActive(true);
+        Assert.True(animator.GetBool("Expanded"));
+    }
+}
