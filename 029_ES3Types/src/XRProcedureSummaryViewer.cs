@@ -5,7 +5,6 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Static;
-using SELVEVIK.UI.Core;
 using TMPro;
 using UnityEngine;
 
@@ -84,7 +83,7 @@ public class XRProcedureSummaryViewer : MonoBehaviour
         }
         else
         {
-            PagesService.GoBack(PageGroup.DT);
+            PagesService.GoBack(PageGroup.DigitalTwin);
         }
     }
 
