@@ -39,6 +39,11 @@ public enum HotKey
     Pan,
     Zoom,
     FullScreen,
+    /// <summary>
+    /// Held with the left button, drags a remote-support video instead of drawing on it; no key is
+    /// bound to it.
+    /// </summary>
+    DrawPanAlone,
 
     // Editor
     ToggleTooltips3D = 300,

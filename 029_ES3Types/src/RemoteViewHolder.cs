@@ -7,6 +7,7 @@ using Frontline.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Modules.Popups;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using SELVEVIK_Battlehub.Dispatcher;
 using MaterialUI;
 using Microsoft.MixedReality.Toolkit.UI;

@@ -1596,7 +1596,7 @@ public class SupportARManager : MonoBehaviour, IMixedRealityPointerHandler
             true, RemoteConnectionManager.Instance.ActiveView.RemoteId);
     }
 
-    public void SendCommandToUser(string command, ConnectionId id, string[] args = null)
+    public void SendCommandToUser(string command, ConnectionId id, params string[] args)
     {
         CommandMessage message = new CommandMessage();
         message.Command = command;
