@@ -2,6 +2,7 @@ using Frontline;
 using SELVEVIK;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
+using SELVEVIK.Static;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.UI;
 using System;

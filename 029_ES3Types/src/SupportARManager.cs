@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using FrostweepGames.VoicePro;
 using SELVEVIK;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 using SELVEVIK.UI;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;

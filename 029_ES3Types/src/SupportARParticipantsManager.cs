@@ -6,6 +6,7 @@ using BestHTTP;
 using Frontline.Data;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Static;
 using UnityEngine;
 
 [Serializable]
