@@ -1,6 +1,5 @@
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.APP;
-using SELVEVIK.APP.Services;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
