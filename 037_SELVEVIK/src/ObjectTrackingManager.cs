@@ -325,7 +325,7 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
             BoundsControl.RotationHandlesConfig.ShowHandleForY = false;
         }
 
-        BoxCollider BoundsColliderRef = BoundsControl.GetAddComponent<BoxCollider>();
+        BoxCollider BoundsColliderRef = BoundsControl.gameObject.GetOrAddComponent<BoxCollider>();
         BoundsColliderRef.center = BoundsColliderRef.transform.InverseTransformPoint(BoundsOverride.transform.position) + BoundsOverride.center;
         BoundsColliderRef.size = BoundsOverride.size;
     }

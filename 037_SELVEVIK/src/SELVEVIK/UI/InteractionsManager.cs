@@ -53,14 +53,14 @@ namespace SELVEVIK.UI
 
         if (!isToggle)
         {
-          t = go.GetAddComponent<UIButton>();
+          t = go.GetOrAddComponent<UIButton>();
           t.Id = i;
 
           frontlineButton.textRef.text = interactionModule.OperationButtons[i].Name;
         }
         else
         {
-          tog = go.GetAddComponent<UIToggle>();
+          tog = go.GetOrAddComponent<UIToggle>();
           // Adds the listener only when the prefab has no persistent listener, so one press does
           // not fire twice.
           if (tog.OnPressed.GetPersistentEventCount() == 0)

@@ -1,0 +1,51 @@
+using System;
+using SELVEVIK.Tools;
+using UnityEngine;
+
+/// <summary>
+/// The helpers of SELVEVIK.Tools.Functions that callers use as extension methods on the value
+/// they work on.
+/// </summary>
+public static class FunctionsExtensionFuncs
+{
+    /// <summary>
+    /// Stretches the rect over its whole parent, as Functions.ExpandRectTransform.
+    /// </summary>
+    public static void ExpandRectTransform(this RectTransform rectTransform, bool ignoreLayout = true) => Functions.ExpandRectTransform(rectTransform, ignoreLayout);
+
+    /// <summary>
+    /// Loads the image at the url into a sprite, as Functions.LoadImageFromUrl.
+    /// </summary>
+    public static void LoadImageFromUrl(this string url, Action<(Sprite sprite, string path)> onLoaded, Action onFail = null, int resolution = 2048, bool isCached = false) => Functions.LoadImageFromUrl(url, onLoaded, onFail, resolution, isCached);
+
+    /// <summary>
+    /// False for an empty icon url or "default", as Functions.IsValidIconUrl.
+    /// </summary>
+    public static bool IsValidIconUrl(this string url) => Functions.IsValidIconUrl(url);
+
+    /// <summary>
+    /// A sprite of the encoded image, as Functions.ToSprite.
+    /// </summary>
+    public static Sprite ToSprite(this byte[] bytes, int maxsize = 2048) => Functions.ToSprite(bytes, maxsize);
+
+    /// <summary>
+    /// The colour of an HTML colour string, as Functions.GetColor.
+    /// </summary>
+    public static Color GetColor(this string htmlColor) => Functions.GetColor(htmlColor);
+
+    /// <summary>
+    /// The UTC time of a Unix time stamp in seconds, as Functions.UnixToDateTime.
+    /// </summary>
+    public static DateTime UnixToDateTime(this int unixTimeStamp) => Functions.UnixToDateTime(unixTimeStamp);
+
+    /// <summary>
+    /// The time of day as a message shows it: hours and minutes, "14:05".
+    /// </summary>
+    public static string GetTimeOfDay(this DateTime date) => date.ToString("HH:mm");
+
+    /// <summary>
+    /// Points the materials under the object at the application's shaders, as
+    /// Functions.CheckForShaderChanges.
+    /// </summary>
+    public static void CheckForShaderChanges(this GameObject gameObject) => Functions.CheckForShaderChanges(gameObject);
+}
