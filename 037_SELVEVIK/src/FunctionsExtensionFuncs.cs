@@ -48,4 +48,26 @@ public static class FunctionsExtensionFuncs
     /// Functions.CheckForShaderChanges.
     /// </summary>
     public static void CheckForShaderChanges(this GameObject gameObject) => Functions.CheckForShaderChanges(gameObject);
+
+    /// <summary>
+    /// The text with its #TOD mark spoken as the part of the day, as Functions.ParseText.
+    /// </summary>
+    public static string ParseText(this string text) => Functions.ParseText(text);
+
+    /// <summary>
+    /// The text without its HTML tags, as Functions.ParseHtmlText.
+    /// </summary>
+    public static string ParseHtmlText(this string text) => Functions.ParseHtmlText(text);
+
+    /// <summary>
+    /// The name with the characters a file name may not hold replaced, as
+    /// Functions.MakeValidFileName.
+    /// </summary>
+    public static string ReplaceIlegalCharacters(this string name) => Functions.MakeValidFileName(name);
+
+    /// <summary>
+    /// The form names are searched in: lower case, so a search ignores case. A query is put in
+    /// the same form before it is matched.
+    /// </summary>
+    public static string GetSearchString(this string text) => (text ?? string.Empty).ToLowerInvariant();
 }

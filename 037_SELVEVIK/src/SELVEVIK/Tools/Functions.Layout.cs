@@ -11,7 +11,9 @@ namespace SELVEVIK.Tools
         public enum ScreenSection
         {
             UpperScreen,
-            LeftScreen
+            LeftScreen,
+            Right,
+            Bottom
         }
 
         /// <summary>
@@ -31,13 +33,30 @@ namespace SELVEVIK.Tools
         }
 
         /// <summary>
-        /// Stretches the rect over a share of its parent: the upper share of its height, or the
-        /// left share of its width (0.4 gives the left 40%).
+        /// Stretches the rect over a share of its parent: the upper or bottom share of its height,
+        /// or the left or right share of its width (0.4 gives the left 40%).
         /// </summary>
         public static void ExpandRectTransform(RectTransform rectTransform, ScreenSection section, float share)
         {
-            rectTransform.anchorMin = section == ScreenSection.UpperScreen ? new Vector2(0, 1 - share) : Vector2.zero;
-            rectTransform.anchorMax = section == ScreenSection.UpperScreen ? Vector2.one : new Vector2(share, 1);
+            switch (section)
+            {
+                case ScreenSection.UpperScreen:
+                    rectTransform.anchorMin = new Vector2(0, 1 - share);
+                    rectTransform.anchorMax = Vector2.one;
+                    break;
+                case ScreenSection.LeftScreen:
+                    rectTransform.anchorMin = Vector2.zero;
+                    rectTransform.anchorMax = new Vector2(share, 1);
+                    break;
+                case ScreenSection.Right:
+                    rectTransform.anchorMin = new Vector2(1 - share, 0);
+                    rectTransform.anchorMax = Vector2.one;
+                    break;
+                case ScreenSection.Bottom:
+                    rectTransform.anchorMin = Vector2.zero;
+                    rectTransform.anchorMax = new Vector2(1, share);
+                    break;
+            }
             rectTransform.offsetMin = rectTransform.offsetMax = Vector2.zero;
         }
     }
