@@ -2,6 +2,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using UnityEngine;
 
 public abstract class BaseProcedureNodeViewer : MonoBehaviour

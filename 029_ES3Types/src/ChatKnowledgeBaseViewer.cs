@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using InnovationJam.UI.ScriptableData;

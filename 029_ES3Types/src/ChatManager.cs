@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

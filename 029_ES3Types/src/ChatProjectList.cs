@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using Frontline.ScriptableData.Events;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SELVEVIK.Data.Users;
+using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;

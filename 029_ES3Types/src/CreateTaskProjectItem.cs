@@ -1,4 +1,5 @@
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using System;
 using TMPro;
 using UnityEngine;

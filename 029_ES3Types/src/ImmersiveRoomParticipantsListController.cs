@@ -82,7 +82,7 @@ public partial class ImmersiveRoomParticipantsListController : MonoBehaviour
 
         // A user already listed is marked as waiting again with a refreshed ping; an unknown one
         // is added as waiting and shown a toast.
-        LookUp(participantsDictionary, key).Match(
+        participantsDictionary.LookUp(key).Match(
             MarkParticipantAsWaitingForApproval,
             AddWaitingForApprovalParticipant(user, key));
     }

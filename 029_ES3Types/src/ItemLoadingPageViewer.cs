@@ -3,6 +3,7 @@ using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using static MultiLanguage;
 using TMPro;
 using UnityEngine;

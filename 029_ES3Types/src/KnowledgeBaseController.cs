@@ -10,6 +10,7 @@ using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.Popups;
 using SELVEVIK.NetworkManager;
+using SELVEVIK.Tools;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;

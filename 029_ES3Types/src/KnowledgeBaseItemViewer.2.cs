@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using DG.Tweening;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -5,6 +5,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.FunctionalPatterns;
+using SELVEVIK.ExtensionFuncs;
 using SELVEVIK.Static;
 using OneSignalSDK.Notifications;
 using TMPro;

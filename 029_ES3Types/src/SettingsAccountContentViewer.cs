@@ -1,5 +1,6 @@
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,6 +3,7 @@ using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.UI;
+using SELVEVIK.Tools;
 using MaterialUI;
 using Newtonsoft.Json;
 using System;

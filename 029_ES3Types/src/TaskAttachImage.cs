@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using MaterialUI;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
+using SELVEVIK.Tools;
 using uPromise;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,5 @@
 using SELVEVIK.Data.Users;
+using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

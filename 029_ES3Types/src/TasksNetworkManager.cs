@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManager;
+using SELVEVIK.Tools;
 using uPromise;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,6 +3,7 @@ using Frontline.PagesSystem;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using UnityEngine;
 
 public class XRProjectsPageViewer : MonoBehaviour

@@ -1,6 +1,9 @@
 using System;
+using SELVEVIK.Data.Users;
 using SELVEVIK.Tools;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The helpers of SELVEVIK.Tools.Functions that callers use as extension methods on the value
@@ -70,4 +73,37 @@ public static class FunctionsExtensionFuncs
     /// the same form before it is matched.
     /// </summary>
     public static string GetSearchString(this string text) => (text ?? string.Empty).ToLowerInvariant();
+
+    /// <summary>
+    /// The text without its HTML tags, as Functions.ParseHtmlText.
+    /// </summary>
+    public static string StripHtml(this string text) => Functions.ParseHtmlText(text);
+
+    /// <summary>
+    /// True when the file of that id is already cached, as Functions.IsFileExsitsLocal.
+    /// </summary>
+    public static bool DoesFileExistLocal(this string fileId) => Functions.IsFileExsitsLocal(fileId);
+
+    /// <summary>
+    /// Shows the user's picture, or their initials, as Functions.SetAvatar.
+    /// </summary>
+    public static void SetAvatar(this AppUser user, Image avatar, TMP_Text initials) => Functions.SetAvatar(user, avatar, initials);
+
+    /// <summary>
+    /// The sum of the text's character codes: the same text always gives the same number.
+    /// </summary>
+    public static int GetStringSum(this string text)
+    {
+        int sum = 0;
+        foreach (char c in text)
+        {
+            sum += c;
+        }
+        return sum;
+    }
+
+    /// <summary>
+    /// The number the text holds, as Convert.ToInt32.
+    /// </summary>
+    public static int ToInt32(this string text) => Convert.ToInt32(text);
 }

@@ -152,6 +152,11 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>GPU block compression: there is no GPU format, so the pixels stay as they are.</summary>
+        public void Compress(bool highQuality)
+        {
+        }
+
         public bool Reinitialize(int newWidth, int newHeight)
         {
             Resize(newWidth, newHeight);

@@ -236,7 +236,7 @@ namespace SELVEVIK.Modules.ParticipantsList
                         {
                             // Caches the URL returned by the loader, so later draws of this user
                             // pass that URL instead.
-                            participantsIconLocalUrls[participantId] = pair.url;
+                            participantsIconLocalUrls[participantId] = pair.path;
                             // The row may have been recycled to another participant before the
                             // load finished. The sprite is applied only if it still shows this
                             // user.

@@ -4,6 +4,7 @@ using Frontline.ScriptableData.Events;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Tools;
 
 namespace InnovationJam.UI.ScriptableData
 {

@@ -5,6 +5,7 @@ using SELVEVIK.Data.KnowledgeBase;
 using SELVEVIK.Data.Procedures;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using MaterialUI;
 using Microsoft.MixedReality.Toolkit;
 using System;
