@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using MaterialUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -38,11 +41,60 @@ public static class Program
         return 0;
     }
 
-    /// <summary>What the login scene holds: its camera, event system and managers.</summary>
+    /// <summary>
+    /// What the login scene holds: its camera, event system and managers; the login UI's canvas
+    /// with the loading indicator (its controller, the viewer of the login states and the shared
+    /// loading toast), wired as the scene wires them.
+    /// </summary>
     public static void BuildLoginScene()
     {
         GameObject camera = new GameObject("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
         new GameObject("EventSystem", typeof(EventSystem));
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+
+        GameObject toastObject = Child("Loading Toast", canvas.transform, false);
+        var toast = toastObject.AddComponent<LoadingToastPopupViewer>();
+        Wire(toast, "message", Child("Message", toastObject.transform).AddComponent<FrontlineText>());
+        Wire(toast, "cancelButton", Child("Cancel", toastObject.transform).AddComponent<FrontlineButton>());
+        Wire(toast, "clickBlocker", Child("Click Blocker", toastObject.transform));
+
+        var stateViewer = Child("Login Loading", canvas.transform).AddComponent<LoginSceneLoadingViewer>();
+
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        var viewers = viewersObject.AddComponent<ViewersManager>();
+        Wire(viewers, "prefabs", new List<Viewer>());
+        Wire(viewers, "sceneViewers", new List<Viewer> { stateViewer, toast });
+        viewersObject.SetActive(true);
+
+        var loginUI = Child("Login UI", canvas.transform).AddComponent<CanvasGroup>();
+        GameObject controllerObject = new GameObject("Login Loading Controller");
+        controllerObject.SetActive(false);
+        Wire(controllerObject.AddComponent<LoginSceneLoadingController>(), "mainUICanvasGroup", loginUI);
+        controllerObject.SetActive(true);
+    }
+
+    private static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>Sets a serialized field as the scene file would.</summary>
+    private static void Wire(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
     }
 }

@@ -38,39 +38,18 @@ public class Region029alTests
     }
 
     /// <summary>
-    /// The login scene's loading indicator: its controller, the viewer of the login states, the
-    /// shared loading toast and the login UI's canvas group, as the scene wires them.
+    /// The login scene as the program's start builds it: its loading controller, the shared
+    /// loading toast and its text, and the login UI's canvas group.
     /// </summary>
     private static (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene()
     {
         Player.Reset();
-        new GameObject("EventSystem", typeof(EventSystem));
-        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
-
-        GameObject toastObject = Child("Loading Toast", canvas.transform, false);
-        var toast = toastObject.AddComponent<LoadingToastPopupViewer>();
-        var toastText = Child("Message", toastObject.transform).AddComponent<FrontlineText>();
-        SetField(toast, "message", toastText);
-        SetField(toast, "cancelButton", Child("Cancel", toastObject.transform).AddComponent<FrontlineButton>());
-        SetField(toast, "clickBlocker", Child("Click Blocker", toastObject.transform));
-
-        var stateViewer = Child("Login Loading", canvas.transform).AddComponent<LoginSceneLoadingViewer>();
-
-        GameObject viewersObject = new GameObject("Viewers Manager");
-        viewersObject.SetActive(false);
-        var viewers = viewersObject.AddComponent<ViewersManager>();
-        SetField(viewers, "prefabs", new List<Viewer>());
-        SetField(viewers, "sceneViewers", new List<Viewer> { stateViewer, toast });
-        viewersObject.SetActive(true);
-
-        var loginUI = Child("Login UI", canvas.transform).AddComponent<CanvasGroup>();
-        GameObject controllerObject = new GameObject("Login Loading Controller");
-        controllerObject.SetActive(false);
-        var controller = controllerObject.AddComponent<LoginSceneLoadingController>();
-        SetField(controller, "mainUICanvasGroup", loginUI);
-        controllerObject.SetActive(true);
+        Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.LoginSceneName);
         Player.Step();
-        return (controller, toast, toastText, loginUI);
+        var toast = UnityEngine.Object.FindObjectOfType<LoadingToastPopupViewer>(true);
+        return (UnityEngine.Object.FindObjectOfType<LoginSceneLoadingController>(), toast,
+            toast.transform.Find("Message").GetComponent<FrontlineText>(), GameObject.Find("Login UI").GetComponent<CanvasGroup>());
     }
 
     [Fact]
