@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 using PageView = PageName;
 
 /// <summary>

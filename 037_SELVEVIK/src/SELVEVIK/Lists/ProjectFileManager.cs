@@ -17,6 +17,7 @@ using Object = UnityEngine.Object;
 
 namespace SELVEVIK.Lists
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProjectFileManager : MonoBehaviour
     {
         private static string ShowUnpublishedPref = "SHOW_UNPUBLISHED_PROCEDURES";
