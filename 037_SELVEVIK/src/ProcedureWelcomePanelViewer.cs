@@ -166,10 +166,10 @@ public class ProcedureWelcomePanelViewer : MonoBehaviour
 
         if (!state)
         {
-            Functions.AllowLandscapeMode();
+            MainSceneLayoutController.AllowLandscapeMode();
             return;
         }
-        Functions.ForcePortraitMode();
+        MainSceneLayoutController.ForcePortraitMode();
     }
 
     private void SetMobileView()

@@ -59,5 +59,19 @@ namespace SELVEVIK.Tools
             }
             rectTransform.offsetMin = rectTransform.offsetMax = Vector2.zero;
         }
+
+        /// <summary>
+        /// On a phone a panel takes the whole screen: it is stretched over its parent and its
+        /// background, when given, loses its rounded corners.
+        /// </summary>
+        public static void SetMobileFullscreen(Transform panel, FrontlineImage background = null)
+        {
+            ExpandRectTransform((RectTransform)panel);
+            if (background != null)
+            {
+                background.Radius = UIRadiuses.Type.None;
+                background.ApplyStyle();
+            }
+        }
     }
 }
