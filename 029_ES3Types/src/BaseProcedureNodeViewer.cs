@@ -184,7 +184,7 @@ public abstract class BaseProcedureNodeViewer : MonoBehaviour
 
     private void SetTtsButtonState(CloudTTSManager.TTSState state)
     {
-        textToSpeechPlayButton.SetIsOnWithoutNotify(state == CloudTTSManager.TTSState.SPEAKING);
+        textToSpeechPlayButton.SetIsOnWithoutNotify(state == CloudTTSManager.TTSState.Play);
     }
 
     /// <summary>
