@@ -33,7 +33,7 @@ namespace SELVEVIK.Data
         /// <summary>
         /// The int cast drops the fractional part of Size, so 1.9 becomes 1.
         /// </summary>
-        public static FileData ConvertFileSchemaToFileData(FileSchema fileSchema)
+        public static FileData ConvertFileSchemaToFileData(this FileSchema fileSchema)
         {
             return new FileData()
                    {

@@ -12,7 +12,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
 {
     public static class ImmersiveRoomUtils
     {
-        public static bool IsMeetingInProgress(ImmersiveRoomProperties roomProperties)
+        public static bool IsMeetingInProgress(this ImmersiveRoomProperties roomProperties)
         {
             // Relies on ImmersiveRoomProperties being usable as the short data type; the cast
             // yields null otherwise.
@@ -46,7 +46,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             
         }
 
-        public static bool ValidateOwnership(ImmersiveRoomProperties data, ScriptableVariable<AppUser> activeUser)
+        public static bool ValidateOwnership(this ImmersiveRoomProperties data, ScriptableVariable<AppUser> activeUser)
         {
             // A room with no owner compares null with the user id and is not owned.
             return data.Owner?.id == activeUser.Value.id;

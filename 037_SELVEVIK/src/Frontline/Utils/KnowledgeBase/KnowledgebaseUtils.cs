@@ -252,7 +252,7 @@ namespace Frontline.Utils.KnowledgeBase
         /// </summary>
         public static bool DoneSettingCustomInteractionData { get; private set; } = true;
 
-        public static void GetAnimationBuilderInteractions(Procedure activeModel)
+        public static void GetAnimationBuilderInteractions(this Procedure activeModel)
         {
             if (activeModel == null)
                 return;
