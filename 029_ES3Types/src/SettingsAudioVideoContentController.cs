@@ -4,6 +4,7 @@ using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
 using System.Collections.Generic;
 using System;
+using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Tools;
 
 /// <summary>
@@ -144,7 +145,7 @@ public class SettingsAudioVideoContentController : MonoBehaviour
 
                     screens.ForEach(AddScreenShareDevice(screens, startIndex));
                 },
-                maxTime: -1
+                frameDurationSec: -1
             );
     }
 

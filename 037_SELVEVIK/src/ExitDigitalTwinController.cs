@@ -7,6 +7,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Lists.SceneObjects;
 using SELVEVIK.Managers;
 using SELVEVIK.RuntimeManagment.VR;
+using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using SELVEVIK.VirtualRooms;

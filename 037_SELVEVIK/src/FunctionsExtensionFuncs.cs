@@ -32,6 +32,11 @@ public static class FunctionsExtensionFuncs
     public static Sprite ToSprite(this byte[] bytes, int maxsize = 2048) => Functions.ToSprite(bytes, maxsize);
 
     /// <summary>
+    /// A sprite of the whole texture, as Functions.ToSprite.
+    /// </summary>
+    public static Sprite ToSprite(this Texture2D texture, int maxsize = 2048) => Functions.ToSprite(texture, maxsize);
+
+    /// <summary>
     /// The colour of an HTML colour string, as Functions.GetColor.
     /// </summary>
     public static Color GetColor(this string htmlColor) => Functions.GetColor(htmlColor);
