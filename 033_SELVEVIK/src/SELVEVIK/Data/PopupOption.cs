@@ -8,7 +8,7 @@ namespace SELVEVIK.Data
     /// </summary>
     public class PopupOption : PopupOptionBase
     {
-        public PopupOption(string option, Action onClick)
+        public PopupOption(string option, Action onClick = null)
         {
             Option = option;
             OnClick = onClick;
