@@ -1,9 +1,6 @@
 using System;
-using SELVEVIK.Data.Users;
 using SELVEVIK.Tools;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The helpers of SELVEVIK.Tools.Functions that callers use as extension methods on the value
@@ -40,11 +37,6 @@ public static class FunctionsExtensionFuncs
     /// The colour of an HTML colour string, as Functions.GetColor.
     /// </summary>
     public static Color GetColor(this string htmlColor) => Functions.GetColor(htmlColor);
-
-    /// <summary>
-    /// The UTC time of a Unix time stamp in seconds, as Functions.UnixToDateTime.
-    /// </summary>
-    public static DateTime UnixToDateTime(this int unixTimeStamp) => Functions.UnixToDateTime(unixTimeStamp);
 
     /// <summary>
     /// The time of day as a message shows it: hours and minutes, "14:05".
@@ -88,11 +80,6 @@ public static class FunctionsExtensionFuncs
     /// True when the file of that id is already cached, as Functions.IsFileExsitsLocal.
     /// </summary>
     public static bool DoesFileExistLocal(this string fileId) => Functions.IsFileExsitsLocal(fileId);
-
-    /// <summary>
-    /// Shows the user's picture, or their initials, as Functions.SetAvatar.
-    /// </summary>
-    public static void SetAvatar(this AppUser user, Image avatar, TMP_Text initials) => Functions.SetAvatar(user, avatar, initials);
 
     /// <summary>
     /// The sum of the text's character codes: the same text always gives the same number.
