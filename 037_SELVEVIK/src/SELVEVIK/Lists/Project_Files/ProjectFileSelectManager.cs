@@ -14,6 +14,7 @@ using Vector3 = UnityEngine.Vector3;
 
 namespace SELVEVIK.Lists.Project_Files
 {
+    using Procedure = SELVEVIK.Data.Procedure;
     public class ProjectFileListItem : MonoBehaviour
     {
         public Procedure ProcedureRef;
