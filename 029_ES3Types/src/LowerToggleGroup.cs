@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using PageView = PageName;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Keeps exactly one page open: opening one closes all others.

@@ -4,6 +4,7 @@ using MaterialUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Gallery of note thumbnails with multi-select, select-all and delete.
