@@ -30,7 +30,7 @@ public class KnowledgeBaseLocalService : ScriptableObject, IKnowledgeBaseStorage
 
     public uPromise.Promise<Dictionary<string, Project>> GetAllProjects()
     {
-        return LoadLocalList(GetAllProjectsPath(), project => project.ProjectIdentifier);
+        return LoadLocalList<Project>(GetAllProjectsPath(), project => project.ProjectIdentifier);
     }
 
     public uPromise.Promise<Project> GetProject(string projectIdentifier)
@@ -54,17 +54,17 @@ public class KnowledgeBaseLocalService : ScriptableObject, IKnowledgeBaseStorage
 
     public uPromise.Promise<Dictionary<string, Folder>> GetAllFoldersInProject(string projectIdentifier)
     {
-        return LoadLocalList(GetAllFoldersPath(projectIdentifier), folder => folder.FolderIdentifier);
+        return LoadLocalList<Folder>(GetAllFoldersPath(projectIdentifier), folder => folder.FolderIdentifier);
     }
 
     public uPromise.Promise<Dictionary<string, Procedure>> GetAllItemsInProject(string projectIdentifier)
     {
-        return LoadLocalList(GetAllItemsPath(projectIdentifier), item => item.ProcedureIdentifier);
+        return LoadLocalList<Procedure>(GetAllItemsPath(projectIdentifier), item => item.ProcedureIdentifier);
     }
 
     public uPromise.Promise<Dictionary<string, FrontlineDigitalTwinMap>> GetAllDigitalTwinMapsInProject(string projectIdentifier)
     {
-        return LoadLocalList(GetAllDigitalTwinMapsPath(projectIdentifier), item => item.ProcedureId);
+        return LoadLocalList<FrontlineDigitalTwinMap>(GetAllDigitalTwinMapsPath(projectIdentifier), item => item.ProcedureId);
     }
 
     public uPromise.Promise<Procedure> GetItemById(string itemIdentifier)
