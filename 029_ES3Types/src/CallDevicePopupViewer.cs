@@ -7,7 +7,6 @@ using SELVEVIK;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
-using SELVEVIK.UI.Core;
 using MaterialUI;
 using TMPro;
 using UnityEngine;
@@ -143,6 +142,6 @@ public class CallDevicePopupViewer : MonoBehaviour
         if (!ApplicationConfig.IsSmallMobile()) return;
         
         Functions.ExpandRectTransform(GetComponent<RectTransform>(), false);
-        panelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.Square;
+        panelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
     }
 }

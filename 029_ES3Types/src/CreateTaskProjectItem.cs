@@ -1,5 +1,5 @@
-using SBoxUpdate.Data;
 using SELVEVIK.Data;
+using SELVEVIK.Tools;
 using System;
 using TMPro;
 using UnityEngine;

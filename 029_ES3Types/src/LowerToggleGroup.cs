@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using SELVEVIK.Managers.Panelmanager;
+using PageView = PageName;
 
 /// <summary>
 /// Keeps exactly one page open: opening one closes all others.

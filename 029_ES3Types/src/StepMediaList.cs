@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleFileBrowser;
 using SELVEVIK.Data;
 using System;
-using FrontlineSDK.Datasources;
 using System.IO;
 using System.Linq;
 using UnityEngine.Events;

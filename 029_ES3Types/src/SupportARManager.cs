@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using FrostweepGames.VoicePro;
 using SELVEVIK;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 using SELVEVIK.UI;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
@@ -1596,7 +1597,7 @@ public class SupportARManager : MonoBehaviour, IMixedRealityPointerHandler
             true, RemoteConnectionManager.Instance.ActiveView.RemoteId);
     }
 
-    public void SendCommandToUser(string command, ConnectionId id, string[] args = null)
+    public void SendCommandToUser(string command, ConnectionId id, params string[] args)
     {
         CommandMessage message = new CommandMessage();
         message.Command = command;
