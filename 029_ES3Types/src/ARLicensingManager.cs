@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 using Visometry.VisionLib.SDK.Core;
+using SELVEVIK.Static;
 
 
 /// <summary>

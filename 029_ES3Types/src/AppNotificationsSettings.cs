@@ -6,6 +6,7 @@ using SELVEVIK.FunctionalPatterns;
 using OneSignalSDK;
 using OneSignalSDK.Notifications;
 using UnityEngine;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Bridges OneSignal push notifications to scriptable events and variables; it is only active

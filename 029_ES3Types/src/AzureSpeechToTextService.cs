@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
+using SELVEVIK.Static;
 
 public class AzureSpeechToTextService : ISpeechToTextService
 {

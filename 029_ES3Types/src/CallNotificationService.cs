@@ -1,4 +1,5 @@
 using UnityEngine;
+using SELVEVIK.Static;
 
 [CreateAssetMenuAttribute(fileName = "CallNotificationService", menuName = "Scriptable Services/Call Notification Service")]
 public class CallNotificationService : ScriptableObject

@@ -8,6 +8,7 @@ using SELVEVIK.Data;
 using Frontline.Utils.KnowledgeBase;
 using SELVEVIK.NetworkManager;
 using Frontline.ScriptableData.Events;
+using SELVEVIK.Static;
 
 public class ChatKnowledgeBaseController : FrontlineUIController
 {

@@ -5,6 +5,7 @@ using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Drives the one-to-one chat screen; the last instance to wake becomes the static Instance.

@@ -6,6 +6,7 @@ using System;
 using System.Text;
 using UnityEngine;
 using uPromise;
+using SELVEVIK.Static;
 
 public class ChatNetworkManager
 {

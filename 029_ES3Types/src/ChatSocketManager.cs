@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Opens a chat over the shared socket, waits for the server to answer the conversation request,

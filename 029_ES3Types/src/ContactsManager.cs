@@ -2,6 +2,7 @@ using SELVEVIK.Data.Users;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Fills the shared list either with conversations or with contacts; the last instance to run Awake

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Create-task form. It saves new tasks on the server, or saves them locally as dirty when the

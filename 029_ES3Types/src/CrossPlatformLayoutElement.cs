@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Meant to override preferred layout values that respond to platform type in runtime

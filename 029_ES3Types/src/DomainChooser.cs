@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Lets the user pick a backend endpoint from a sorted dropdown of presets plus one remembered

@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using InnovationJam.UI.ScriptableData;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Controller for a signed-in user's favorites and recently viewed lists. Each list is kept in a

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using SELVEVIK.Data;
+using SELVEVIK.Static;
 
 /// <summary>
 /// A breadcrumb entry: clicking it opens its folder, and it acts as a drop target while dragging.

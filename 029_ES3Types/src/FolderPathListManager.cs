@@ -2,6 +2,7 @@ using SELVEVIK.Data;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Builds the breadcrumb path from the active folder up to the root.

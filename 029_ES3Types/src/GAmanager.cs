@@ -4,6 +4,7 @@ using SELVEVIK.Static;
 using Siccity.GLTFUtility;
 using UnityEngine;
 using UnityEngine.Networking;
+using SELVEVIK.NetworkManager;
 
 
 /// <summary>

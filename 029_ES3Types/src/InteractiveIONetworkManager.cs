@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Text;
 using uPromise;
 using UnityEngine;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Contains network methods regarding interactive IO objects

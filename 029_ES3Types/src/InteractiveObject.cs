@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using SELVEVIK.Static;
 
 public class InteractiveObject : MonoBehaviour
 {

@@ -17,6 +17,7 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;
 using Option = SELVEVIK.FunctionalPatterns.Option;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Controller for Knowledge base (Quick access page)

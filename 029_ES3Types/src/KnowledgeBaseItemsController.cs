@@ -20,6 +20,7 @@ using UnityEngine.UI;
 using UnifiedIO;
 using SELVEVIK.Runtime.SearchSettings;
 using SELVEVIK.Static;
+using SELVEVIK.NetworkManager;
 
 public partial class KnowledgeBaseItemsController : FrontlineUIController
 {

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using System.Xml;
 using System;
 using UnityEngine;
+using SELVEVIK.Static;
 
 public class LoginNetworkManager : MonoBehaviour {
 

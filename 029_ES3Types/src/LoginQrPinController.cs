@@ -4,6 +4,7 @@ using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using UnityEngine;
 using Frontline.ScriptableData.Variables;
 using TMPro;
+using SELVEVIK.Static;
 
 public class LoginQrPinController : SingletonMonoBehavior<LoginQrPinController>, IOptionalExistenceLifeCycle
 {

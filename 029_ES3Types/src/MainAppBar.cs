@@ -10,6 +10,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Top bar of the main screen: user name and avatar, logo variant, recorder and notification

@@ -26,6 +26,7 @@ using UnityEngine.ResourceManagement.ResourceLocations;
 using UnityEngine.UI;
 using uPromise;
 using File = System.IO.File;
+using SELVEVIK.NetworkManager;
 
 /// <summary>
 /// Keeps the room's media library list in step with Addressable thumbnails, custom items, uploads

@@ -6,6 +6,7 @@ using UnityEngine.Networking;
 using TMPro;
 using System.Diagnostics;
 using Path = System.IO.Path;
+using SELVEVIK.Static;
 
 public class NewVersionUpdateScreen : MonoBehaviour
 {

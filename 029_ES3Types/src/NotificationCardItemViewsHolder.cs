@@ -17,6 +17,7 @@ using Frontline.ScriptableData.Events;
 using TMPro;
 using UnityEngine.UI;
 using DataHelpers = Com.TheFallenGames.OSA.DataHelpers;
+using SELVEVIK.Static;
 
 
 

@@ -2,6 +2,7 @@ using MaterialUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// One row in the notification list, with a colour that shows its read state and an action button.

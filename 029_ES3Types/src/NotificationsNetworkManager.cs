@@ -5,6 +5,7 @@ using UnityEngine;
 using SELVEVIK.Data;
 using Newtonsoft.Json;
 using uPromise;
+using SELVEVIK.Static;
 
 public class NotificationsNetworkManager : MonoBehaviour
 {

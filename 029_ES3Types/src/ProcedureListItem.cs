@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using SELVEVIK;
 
 using TMPro;
+using SELVEVIK.NetworkManager;
 
 /// <summary>
 /// This item is associated with a procedure file on the server.

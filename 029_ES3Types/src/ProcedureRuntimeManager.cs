@@ -34,6 +34,7 @@ using FM.LiveSwitch;
 using UnityEngine.Serialization;
 using RootMotion.FinalIK;
 using UniTask = Cysharp.Threading.Tasks.UniTask;
+using SELVEVIK.NetworkManager;
 
 public partial class ProcedureRuntimeManager : MonoBehaviour
 {

@@ -13,6 +13,7 @@ using System.IO;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using MaterialUI;
+using SELVEVIK.NetworkManager;
 
 /// <summary>
 /// Unity component that lists the active project's procedures and folders, tracks multi-selection

@@ -12,6 +12,7 @@ using System.Text;
 using UnityEngine.Networking;
 using UnityEngine;
 using uPromise;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Static wrappers over the project-management web API; every call returns a promise that resolves

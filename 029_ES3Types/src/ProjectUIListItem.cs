@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
+using SELVEVIK.NetworkManager;
 
 /// <summary>
 /// One row of the project list, bound to a Project through ProjectRef. It renders that project's

@@ -11,6 +11,8 @@ using System.Linq;
 using Frontline.ScriptableData.Variables;
 using Dispatcher = SELVEVIK_Battlehub.Dispatcher.Dispatcher;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
+using SELVEVIK.NetworkManager;
 
 /// <summary>
 /// Builds and filters the list of project rows, keeps an offline JSON copy of the list, and makes

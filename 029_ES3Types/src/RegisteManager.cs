@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using uPromise;
+using SELVEVIK.Static;
 
 public class RegisteManager : MonoBehaviour
 {

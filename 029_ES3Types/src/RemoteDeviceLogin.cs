@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Static;
 
 public class RemoteDeviceLogin : MonoBehaviour
 {

@@ -6,6 +6,7 @@ using MaterialUI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SELVEVIK.Managers.Panelmanager;
 
 /// <summary>
 /// Runs before default-order scripts so the wiring in Awake is in place before their Awake or Start

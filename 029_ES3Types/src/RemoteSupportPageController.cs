@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using InnovationJam.UI.ScriptableData;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Page controller for remote support: creates, joins and schedules meetings, places device and

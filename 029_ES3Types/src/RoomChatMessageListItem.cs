@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using InnovationJam.UI.ScriptableData;
+using SELVEVIK.Static;
 
     /// <summary>
     /// One room-chat entry. The string MessageDataType takes precedence, and the messageType enum

@@ -6,6 +6,7 @@ using SELVEVIK.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Shared model for the form and the meeting list. minutes holds a real minute count (0, 15, 30 or

@@ -14,6 +14,7 @@ using BestHTTP;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Paged, searchable user list on a recycling scroll view; users being dialed are taken out of the

@@ -4,6 +4,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Tools;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.Static;
 
 /// <summary>
 /// General page: version label, clear-cache action and the unpublished-content toggle.

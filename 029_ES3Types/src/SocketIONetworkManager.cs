@@ -9,6 +9,7 @@ using BestHTTP.SocketIO.Events;
 using PlatformSupport.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Frontline;
+using SELVEVIK.Static;
 
 
 

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Socket = BestHTTP.SocketIO.Socket;
+using SELVEVIK.Static;
 
 [DefaultExecutionOrder(-100)]
 public class SocketNetworkManager : MonoBehaviour

@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using MaterialUI;
 using BestHTTP;
 using System.IO;
+using SELVEVIK.NetworkManager;
 
 public class StepMediaItem : MonoBehaviour
 {

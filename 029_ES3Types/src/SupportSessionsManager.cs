@@ -4,6 +4,7 @@ using Debug = UnityEngine.Debug;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;
 using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Logs one support session per call, from call start to call end, and sends it to the server on

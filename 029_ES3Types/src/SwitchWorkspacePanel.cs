@@ -11,6 +11,7 @@ using UnityEngine.UI;
 using BestHTTP;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Lets a signed-in user switch to another active workspace; selecting one updates config and then

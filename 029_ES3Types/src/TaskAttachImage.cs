@@ -5,6 +5,8 @@ using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using MaterialUI;
 using UnityEngine;
+using SELVEVIK.Static;
+using SELVEVIK.NetworkManager;
 
 public class TaskAttachImage : MonoBehaviour
 {

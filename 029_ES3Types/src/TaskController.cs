@@ -10,6 +10,7 @@ using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Static;
 
 public class TaskController : MonoBehaviour
 {

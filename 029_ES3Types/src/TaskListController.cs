@@ -11,6 +11,7 @@ using UnifiedIO;
 using UnityEngine;
 using UnityEngine.UI;
 using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Static;
 
 public enum TaskListMode
 {

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using TMPro;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Keeps UI rows and AllTaskProcedureListObjectControllers in step; the procedure list is read back

@@ -12,6 +12,7 @@ using uPromise;
 using UnityEngine;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;
+using SELVEVIK.Static;
 
 /// <summary>
 /// Static HTTP client for task endpoints. Every call goes through Send, so each request carries the

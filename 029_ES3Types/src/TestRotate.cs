@@ -1,6 +1,7 @@
 using System.IO;
 using ExifLib;
 using UnityEngine;
+using SELVEVIK.Static;
 
 public class TestRotate : MonoBehaviour
 {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Com.TheFallenGames.OSA.Core;
 using Com.TheFallenGames.OSA.CustomParams;
 using Com.TheFallenGames.OSA.DataHelpers;
+using SELVEVIK.UI;
 
 /// <summary>
 /// Row model holding one time zone option.

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 public class TopBarViewer : Viewer<TopBarData, TopBarEvents>
 {

@@ -14,6 +14,7 @@ using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
 using SELVEVIK.Tools;
 using Language = MultiLanguage.Language;
+using SELVEVIK.Static;
 
 public class TranslationController : FrontlineUIController
 {

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using SELVEVIK.Static;
 
 public class VerifyMailScreen : MonoBehaviour
 {

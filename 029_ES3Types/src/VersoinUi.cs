@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 
 public class VersoinUi : FrontlineUIController
 {

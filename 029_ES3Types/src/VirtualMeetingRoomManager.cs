@@ -77,7 +77,7 @@ public class VirtualMeetingRoomManager : MonoBehaviour
 
     [Header("Other")] public Transform SceneRoot;
     public camera cameraRig;
-    public Location MoveToLocation;
+    public Device.Location MoveToLocation;
 
     public ObjectControlsManager ObjectControlsManager;
     public SceneObjectHolder ActiveSceneObjectHolder;

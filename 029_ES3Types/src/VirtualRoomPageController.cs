@@ -5,6 +5,7 @@ using SELVEVIK.VirtualRooms;
 using System;
 using System.Collections;
 using UnityEngine;
+using SELVEVIK.Static;
 
 public class VirtualRoomPageController : FrontlineUIController
 {

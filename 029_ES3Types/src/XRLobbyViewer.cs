@@ -5,6 +5,7 @@ using SELVEVIK.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
+using SELVEVIK.Static;
 
 public class XRLobbyViewer : MonoBehaviour
 {

@@ -83,11 +83,11 @@ namespace SELVEVIK.RuntimeManagment
             }
             // If the variable is not found, isProcedureOpen stays null and the Move methods below
             // will throw when they read its Value.
-            Teldazo.ScriptableData.GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Open Variable", out isProcedureOpen);
+            Frontline.ScriptableData.GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Open Variable", out isProcedureOpen);
             // A missing invoker is only logged, so later camera moves while a procedure is open
             // would fail on a null invoker.
             FunctionalPatterns.Option.Match(
-                Teldazo.ScriptableData.GlobalScriptableData.GetScriptableEventInvoker<ProcedureCameraService.MoveCameraParams>("Move Camera To Interaction Params Event"),
+                Frontline.ScriptableData.GlobalScriptableData.GetScriptableEventInvoker<ProcedureCameraService.MoveCameraParams>("Move Camera To Interaction Params Event"),
                 someBlock: (invoker) => { moveCameraToInteractionParamsEvent = invoker; },
                 noneBlock: () => { Debug.LogError("Move Camera To Interaction Params Event not found in 'Global Scriptable Data'"); }
             );

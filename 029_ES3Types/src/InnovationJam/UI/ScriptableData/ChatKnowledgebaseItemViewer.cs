@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using SELVEVIK.Tools;
+using SELVEVIK.Static;
 
 namespace InnovationJam.UI.ScriptableData
 {

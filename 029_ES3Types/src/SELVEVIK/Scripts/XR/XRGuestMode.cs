@@ -1,4 +1,5 @@
 using UnityEngine;
+using SELVEVIK.Static;
 
 namespace SELVEVIK.Scripts.XR
 {

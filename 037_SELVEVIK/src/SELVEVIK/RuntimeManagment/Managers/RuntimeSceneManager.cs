@@ -454,9 +454,9 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 ShowInPartsListManager.instance.CloseUI();
             }
 
-            if (config.CloseAllPanels && SELVEVIK.Managers.Panelmanager.PanelManager.Instance)
+            if (config.CloseAllPanels && global::PanelManager.Instance)
             {
-                SELVEVIK.Managers.Panelmanager.PanelManager.Instance.ResetAllPanels();
+                global::PanelManager.Instance.ResetAllPanels();
             }
 
             if (SceneObjectsListManager.Instance != null)

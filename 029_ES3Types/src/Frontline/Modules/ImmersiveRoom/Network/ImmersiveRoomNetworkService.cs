@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using uPromise;
 using UnityEngine;
 using SELVEVIK.Data.Users;
+using SELVEVIK.NetworkManager;
 
 
 namespace Frontline.Modules.ImmersiveRoom.Network

@@ -3,6 +3,7 @@ using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using SELVEVIK.NetworkManager;
 
 namespace Frontline.Modules.ImmersiveRoom.SceneObjects
 {
