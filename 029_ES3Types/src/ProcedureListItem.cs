@@ -11,6 +11,7 @@ using SELVEVIK;
 
 using TMPro;
 using SELVEVIK.NetworkManager;
+using SELVEVIK.Tools;
 
 /// <summary>
 /// This item is associated with a procedure file on the server.

@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using uPromise;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 
 public class RegisteManager : MonoBehaviour
 {

@@ -768,7 +768,7 @@ public class UserNetworkManager
                 // Status 428 means the server wants email confirmation; it is logged and still
                 // rejected like any other failure.
                 if (res.StatusCode == 428) {
-                    Debug.LogError("Power user, please confirm login in email");
+                    UnityEngine.Debug.LogError("Power user, please confirm login in email");
                 }
 
                 deferred.Reject(res);

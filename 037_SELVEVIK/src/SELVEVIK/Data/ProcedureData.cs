@@ -215,7 +215,7 @@ namespace SELVEVIK.Data
             {
                 return activeProcedureSession.Value.ProcedureLanguage;
             }
-            if (ApplicationConfig.ActiveProcedure)
+            if (ApplicationConfig.ActiveProcedure != null)
             {
                 return ApplicationConfig.ActiveProcedure.GetInitialLanguage();
             }

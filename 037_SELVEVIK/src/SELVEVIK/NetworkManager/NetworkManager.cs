@@ -15,6 +15,7 @@ using uPromise;
 namespace SELVEVIK.NetworkManager
 {
     using Procedure = SELVEVIK.Data.Procedure;
+    using SELVEVIK.Tools;
     public class NetworkManager : MonoBehaviour
     {
         private static NetworkManager _instance;
@@ -1013,7 +1014,7 @@ namespace SELVEVIK.NetworkManager
                 Debug.LogError("Bad Uri given in GetFileFromServer: " + fileID);
                 // Rejection is delayed one frame so the promise returned below already has its
                 // handlers when it fails.
-                Extensions.CallInXFrames(Functions.Instance, () =>
+                Functions.Instance.CallInXFrames(() =>
                 {
                     deferred.Reject("Bad Uri given in GetFileFromServer: " + fileID);
                 }, 1);
@@ -1022,7 +1023,7 @@ namespace SELVEVIK.NetworkManager
             {
                 Debug.LogError("General Exception in GetFileFromServer. Exception : " + e.Message);
 
-                Extensions.CallInXFrames(Functions.Instance, () =>
+                Functions.Instance.CallInXFrames(() =>
                 {
                     deferred.Reject("General Exception in GetFileFromServer. Exception : " + e.Message);
                 }, 1);

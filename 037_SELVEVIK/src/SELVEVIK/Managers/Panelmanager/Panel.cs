@@ -4,6 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI; 
 using SELVEVIK.Tools;
 namespace SELVEVIK.Managers.Panelmanager {
+	using PlayAnim = SELVEVIK.Tools.PlayAnim;
 	public class Panel : MonoBehaviour
 	{
 		[SerializeField]
