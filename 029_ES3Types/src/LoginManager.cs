@@ -599,7 +599,7 @@ public class LoginManager : MonoBehaviour
     {
         if (currentUserEmail == "INTERNAL_USER_PLACEHOLDER" && currentUserPassword == "INTERNAL_PASSWORD_PLACEHOLDER")
         {
-            SELVEVIK.Tools.LoggerMgr.Instance.SetLogWindowAndButton(true);
+            LoggerMgr.Instance.SetLogWindowAndButton(true);
             return;
         }
         // The email is lowercased and trimmed before it is sent. The password is sent exactly as

@@ -79,10 +79,10 @@ public class ProjectFileManager : MonoBehaviour
 
     private void GetFrontlineDigitalTwinMap()
     {
-        if (SELVEVIK.Tools.UnifiedIO.File.Exists(FrontlineDigitalTwinMapPath))
+        if (UnifiedIO.File.Exists(FrontlineDigitalTwinMapPath))
             AllFrontlineDigitalTwinMap =
                 JsonConvert.DeserializeObject<List<FrontlineDigitalTwinMap>>(
-                    SELVEVIK.Tools.UnifiedIO.File.ReadText(FrontlineDigitalTwinMapPath));
+                    UnifiedIO.File.ReadText(FrontlineDigitalTwinMapPath));
 
         if (AllFrontlineDigitalTwinMap.Count > 0)
         {
@@ -93,7 +93,7 @@ public class ProjectFileManager : MonoBehaviour
             {
                 FrontlineDigitalTwinMap map = AllFrontlineDigitalTwinMap[i];
 
-                if (!SELVEVIK.Tools.UnifiedIO.File.Exists(map.LastFileId._id))
+                if (!UnifiedIO.File.Exists(map.LastFileId._id))
                 {
                     AllFrontlineDigitalTwinMap.Remove(map);
                     needToSave = true;
@@ -137,7 +137,7 @@ public class ProjectFileManager : MonoBehaviour
 
     public static void SaveFrontlineDigitalTwinMap()
     {
-        SELVEVIK.Tools.UnifiedIO.File.WriteText(FrontlineDigitalTwinMapPath,
+        UnifiedIO.File.WriteText(FrontlineDigitalTwinMapPath,
             JsonConvert.SerializeObject(AllFrontlineDigitalTwinMap));
     }
 
@@ -272,9 +272,9 @@ public class ProjectFileManager : MonoBehaviour
         // The local file is read right after the request is sent, so the list first shows cached
         // data. When the server reply arrives, AllProcedures is replaced and the list is populated
         // again.
-        if (SELVEVIK.Tools.UnifiedIO.File.Exists(pathToOfflineProcedures))
+        if (UnifiedIO.File.Exists(pathToOfflineProcedures))
         {
-            string localProcedureString = SELVEVIK.Tools.UnifiedIO.File.ReadText(pathToOfflineProcedures);
+            string localProcedureString = UnifiedIO.File.ReadText(pathToOfflineProcedures);
             AllProcedures = JsonConvert.DeserializeObject<List<Procedure>>(localProcedureString);
             PopulateProcedureList();
         }
@@ -329,7 +329,7 @@ public class ProjectFileManager : MonoBehaviour
                 PopulateProcedureList();
 
                 var allProceduresJson = JsonConvert.SerializeObject(SELVEVIK.Static.ApplicationConfig.ProjectProcedures);
-                SELVEVIK.Tools.UnifiedIO.File.WriteText(pathToOfflineProcedures, allProceduresJson);
+                UnifiedIO.File.WriteText(pathToOfflineProcedures, allProceduresJson);
             }).Fail(o =>
         {
             ToastManager.Show("Procedure refresh failed");
@@ -657,12 +657,12 @@ public class ProjectFileManager : MonoBehaviour
         {
             AllFolders = JsonConvert.DeserializeObject<List<Folder>>(serverFolders);
             UpdateProjectFolders(AllFolders);
-            SELVEVIK.Tools.UnifiedIO.File.WriteText(localFoldersPath, serverFolders);
+            UnifiedIO.File.WriteText(localFoldersPath, serverFolders);
         }).Fail(() => { Debug.Log("Failed to get folders folders : "); });
 
-        if (SELVEVIK.Tools.UnifiedIO.File.Exists(localFoldersPath))
+        if (UnifiedIO.File.Exists(localFoldersPath))
         {
-            string localFoldersString = SELVEVIK.Tools.UnifiedIO.File.ReadText(localFoldersPath);
+            string localFoldersString = UnifiedIO.File.ReadText(localFoldersPath);
             List<Folder> localFolders = JsonConvert.DeserializeObject<List<Folder>>(localFoldersString);
             UpdateProjectFolders(localFolders);
         }

@@ -88,8 +88,8 @@ namespace SELVEVIK.RuntimeManagment
             // would fail on a null invoker.
             FunctionalPatterns.Option.Match(
                 Frontline.ScriptableData.GlobalScriptableData.GetScriptableEventInvoker<ProcedureCameraService.MoveCameraParams>("Move Camera To Interaction Params Event"),
-                someBlock: (invoker) => { moveCameraToInteractionParamsEvent = invoker; },
-                noneBlock: () => { Debug.LogError("Move Camera To Interaction Params Event not found in 'Global Scriptable Data'"); }
+                (invoker) => { moveCameraToInteractionParamsEvent = invoker; },
+                () => { Debug.LogError("Move Camera To Interaction Params Event not found in 'Global Scriptable Data'"); }
             );
         }
 
