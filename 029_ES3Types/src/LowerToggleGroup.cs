@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using PageView = PageName;
 using SELVEVIK.Managers.Panelmanager;
+using PageView = PageName;
 
 /// <summary>
 /// Keeps exactly one page open: opening one closes all others.
