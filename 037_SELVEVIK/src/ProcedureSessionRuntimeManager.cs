@@ -196,7 +196,7 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
                 SentSessionToServer(s);
                 SaveAllSessions();
             }).
-                Progress(o => Debug.Log(o.PercentUploaded));
+                Progress(o => Debug.Log(o));
         }
     }
 
