@@ -672,8 +672,8 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
     private void InitializeGlobalVariables()
     {
         GlobalScriptableData.TryToGetScriptableVariable("Is Procedure Open Variable", out isProcedureOpen);
-        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Next Procedure Node Event", ref requestNextProcedureNodeEvent);
-        GlobalScriptableData.TryToGetScriptableEventInvoker("Object Target Placed Event", ref objectTargetPlacedEvent);
+        GlobalScriptableData.TryToGetScriptableEventInvoker("Request Next Procedure Node Event", out requestNextProcedureNodeEvent);
+        GlobalScriptableData.TryToGetScriptableEventInvoker("Object Target Placed Event", out objectTargetPlacedEvent);
         GlobalScriptableData.TryToGetScriptableVariable("Is Target Auto Place", out isTargetAutoPlace);
         GlobalScriptableData.TryToGetScriptableVariable("Main Model Transform", out mainModelTransform);
         GlobalScriptableData.TryToGetScriptableVariable("Is Main Model Placed In AR", out isMainModelPlacedInAR);
