@@ -852,7 +852,7 @@ public class RemoteViewHolder : MonoBehaviour
         MarkerManager markerManager = go.GetComponent<MarkerManager>();
         markerManager.ThisMarkerInfo = markerInfo;
         markerManager.gameObject.SetActive(true);
-        markerManager.Init(isFreeze: true, importantClient: SupportARManager.Instance.RemoteCamera, false);
+        markerManager.Init(true, SupportARManager.Instance.RemoteCamera, false);
         Functions.SetLayerRecursively(markerManager.gameObject, 31);
         FreezeMarkers.Add(markerManager.gameObject);
 
@@ -965,7 +965,7 @@ public class RemoteViewHolder : MonoBehaviour
         {
             var ray3 = RaycastHL2(marker);
             marker.transform.position = ray3.GetPoint(2);
-            marker.Init(importantClient: SupportARManager.Instance.RemoteCamera);
+            marker.Init(SupportARManager.Instance.RemoteCamera);
             marker.UpdateInfo();
         }
         else
