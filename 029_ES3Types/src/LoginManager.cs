@@ -266,7 +266,7 @@ public class LoginManager : MonoBehaviour
             Title = "Login as Guest",
             Description = "To login as a guest, enter your name",
             CanClickOnBackground = false,
-            ContentType = SELVEVIK.Data.ContentType.GENERIC,
+            ContentType = SELVEVIK.Data.ContentType.Standard,
             CharacterLimit = 30,
             CancelText = "Not a guest",
             Options = new List<PopupOptionBase>

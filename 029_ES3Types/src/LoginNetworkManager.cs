@@ -641,6 +641,30 @@ public class LoginNetworkManager : MonoBehaviour {
 		return deferred.Promise;
 	}
 	
+	/// <summary>
+	/// Asks the server for a guest session: the guest user, the guest workspace and its token. A
+	/// failed request or an unreadable reply rejects, and the caller falls back to a local guest.
+	/// </summary>
+	public static Promise<LoginAsGuestResult> LoginAsGuest() {
+		Deferred<LoginAsGuestResult> deferred = new Deferred<LoginAsGuestResult>();
+		SendNetReq<object>($"users/login-as-guest", null, delCookies : true)
+			.Then((res) => {
+				try
+				{
+					var responseData = JsonConvert.DeserializeObject<LoginAsGuestResult>(res.DataAsText);
+					deferred.Resolve(responseData);
+				}
+				catch (Exception exception)
+				{
+					Debug.LogError(exception);
+					deferred.Reject(res);
+				}
+			}).Fail((res) => { 
+				deferred.Reject(res); 
+			});
+		return deferred.Promise;
+	}
+	
 	public static XmlDocument ConvertStringToXML(string xmlString) {
 		XmlDocument xmlDocument = new XmlDocument();
 		// A null resolver stops DTD and external entity references from being fetched while

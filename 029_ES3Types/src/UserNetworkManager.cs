@@ -732,6 +732,48 @@ public class UserNetworkManager
         return deferred.Promise;
     }
 
+    /// <summary>
+    /// The user the current token belongs to, for a login that came with a token only (a deep
+    /// link). Rejects when there is no response or it cannot be read.
+    /// </summary>
+    public static Promise<AppUser> GetCurrentUser()
+    {
+        var deferred = new Deferred<AppUser>();
+
+        var url = $"{ApplicationConfig.ServerEndPoint}/users/{ApplicationConfig.ActiveDomain}/GetCurrentUser";
+        var req = new HTTPRequest(new Uri(url), HTTPMethods.Get, (req, res) =>
+        {
+            if (res == null)
+            {
+                deferred.Reject("fail");
+                return;
+            }
+            if (res.IsSuccess)
+            {
+                try
+                {
+                    var user = JsonConvert.DeserializeObject<AppUser>(res.DataAsText);
+                    deferred.Resolve(user);
+                }
+                catch (Exception ex)
+                {
+                    deferred.Reject(res.DataAsText);
+                }
+            }
+            else
+            {
+                deferred.Reject(res.DataAsText);
+            }
+        });
+
+        req.SetHeader("Content-Type", "application/json");
+        req.AddHeader("token", ApplicationConfig.ApplicationToken);
+        req.AddHeader("platform", SELVEVIK.NetworkManager.NetworkManager.GetOperationSystem());
+        req.Send();
+
+        return deferred.Promise;
+    }
+
     #region Moved from the namespaced copy
     // Members callers use that only SELVEVIK.NetworkManager.UserNetworkManager (037) held; that
     // copy is left out, since this one is built.
