@@ -26,6 +26,9 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;
 using Debug = UnityEngine.Debug;
+#if !UNITY_STANDALONE_WIN
+using static Win32.User32;
+#endif
 
 /// <summary>
 /// Visit routes for more info:
@@ -1140,7 +1143,7 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
                 ApplicationConfig.ActiveDomain = workspace;
 
                 LoginNetworkManager
-                    .Login(loginWithId: false)
+                    .Login("", "", false)
                     .Then(() =>
                     {
                         LoginManager.Instance.onLoginFinished();

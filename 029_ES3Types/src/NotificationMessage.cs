@@ -87,7 +87,7 @@ public class NotificationMessage : MonoBehaviour
     private void openProcedureAction(string procedureId)
     {
         Debug.Log("Notification Opening Procedure " + procedureId);
-        DeepLinkManager.Instance.doViewProcedure(procedureId, ApplicationConfig.ActiveDomain);
+        DeepLinkManager.Instance.doViewProcedure(procedureId, ApplicationConfig.ActiveDomain, ApplicationConfig.ServerEndPoint);
 
     }
     private void openTaskAction(string taskId)

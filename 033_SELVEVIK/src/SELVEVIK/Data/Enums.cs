@@ -9,6 +9,7 @@ namespace SELVEVIK.Data
         MainMenu = 0,
         DigitalTwin = 1,
         Internal = 2,
+        UI = 3,
     }
 
     public enum fileTypeEnum { image, video, pdf, three_d, other }
