@@ -211,15 +211,15 @@ namespace Frontline.Utils.KnowledgeBase
             FoldersUtils.LoadAllFoldersRemotely(
                 projectIdentifier: projectIdentifier,
                 (list) => folders = list,
-                onFinal: () => fetched++,
-                onError: () => failed = true);
+                finalCallback: () => fetched++,
+                failedCallback: () => failed = true);
 
             ItemsUtils.LoadItemsRemotely(
                 projectIdentifier: projectIdentifier,
-                loadProcedures: (list) => items = list,
-                onFinal: () => fetched++,
+                remoteLoadCallback: (list) => items = list,
+                finalCallback: () => fetched++,
                 loadUnpublished: loadUnpublished,
-                onError: () => failed = true);
+                failedCallback: () => failed = true);
 
 
             while (fetched < 2 && !failed)
