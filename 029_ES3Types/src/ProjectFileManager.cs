@@ -436,23 +436,23 @@ public class ProjectFileManager : MonoBehaviour
 
                 switch (listItem.ThisProcedure.ProcedureType)
                 {
-                    case ProcedureTypeEnum.Standard:
+                    case ProcedureTypeEnum.REGULAR:
                         listItem.ProcedureTags.text = "Standard";
                         break;
-                    case ProcedureTypeEnum.ThreeD:
+                    case ProcedureTypeEnum.THREE_D:
                     case ProcedureTypeEnum.Standard360:
                         listItem.ProcedureTags.text = "3D";
                         break;
-                    case ProcedureTypeEnum.immersiveRoom:
+                    case ProcedureTypeEnum.VirtualClassRoom:
                         listItem.ProcedureTags.text = "Immersive Room";
                         break;
-                    case ProcedureTypeEnum.SitePrep:
+                    case ProcedureTypeEnum.SITE_PREP:
                         listItem.ProcedureTags.text = "Site Prep";
                         break;
-                    case ProcedureTypeEnum.Link:
+                    case ProcedureTypeEnum.LINK:
                         listItem.ProcedureTags.text = "Link";
                         break;
-                    case ProcedureTypeEnum.Media:
+                    case ProcedureTypeEnum.MEDIA:
                         if (listItem.ThisProcedure!=null && listItem.ThisProcedure.MediaProcedureFile!=null && !string.IsNullOrEmpty(listItem.ThisProcedure.MediaProcedureFile.FileExtension))
                         {
                             // Matching is case-insensitive and ignores the dot, so ".PNG" and

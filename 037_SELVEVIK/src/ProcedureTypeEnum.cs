@@ -11,5 +11,9 @@ public enum ProcedureTypeEnum
     SITE_PREP = 5,
     ALVINOR_PATIENT = 6,
     LINK = 7,
-    VirtualClassRoom = 9
+    VirtualClassRoom = 9,
+    /// <summary>
+    /// Named by the callers with no number of its own: it follows the numbered types.
+    /// </summary>
+    Standard360
 }
