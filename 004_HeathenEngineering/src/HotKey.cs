@@ -83,5 +83,8 @@ public enum HotKey
 
     // recording panel: held together; no key is bound to either
     RadialMenu = 900,
-    ToggleRecordingPanel
+    ToggleRecordingPanel,
+
+    // parts list: held with ToggleVisibility, isolates the selection instead of hiding it
+    IsolateAdditiveToggle
 }

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Frontline;
 using Frontline.Data;
+using Teldazo.Data;
 using Frontline.Modules.ImmersiveRoom.Network;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;

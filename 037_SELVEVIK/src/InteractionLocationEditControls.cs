@@ -549,7 +549,7 @@ public class InteractionLocationEditControls : MonoBehaviour{
 			new ContextMenuItemData
 			{
 				Text = () => "Copy animation values",
-				Icon = AppIcons.Type.copy,
+				Icon = AppIcons.Type.Duplicate,
 				Callback = CopyValues
 			},
 			new ContextMenuItemData

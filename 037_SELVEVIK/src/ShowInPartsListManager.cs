@@ -372,7 +372,7 @@ public class ShowInPartsListManager : MonoBehaviour
     private void SetHighlightColor()
     {
         // Keeps the palette's RGB but forces alpha to 0.2.
-        highlightedColor = new Color(GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.r, GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.g, GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.b, 0.2f);
+        highlightedColor = new Color(GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.r, GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.g, GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.b, 0.2f);
     }
 
     private void OnSelectionColorChanged(Color color)
@@ -1300,7 +1300,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     #region Keyboard Input
     
-    private bool IsNoneAdditiveClick => CanSelect() && HotkeyManager.IsKey(HotKey.SelectAdditiveToggle);
+    private bool IsNoneAdditiveClick => CanSelect() && HotkeyManager.IsKey(HotKey.SelectPartSingle);
 
     private bool isInSelectionMode => IsAdditiveClick() || IsNoneAdditiveClick;
 
@@ -1313,7 +1313,7 @@ public class ShowInPartsListManager : MonoBehaviour
         // The popup follows whether either selection modifier is held. On key release the cursor
         // is reset even if the other modifier is still down.
         selectionPopupPrefab.SetActive(isInSelectionMode);
-        if (HotkeyManager.IsKeyUp(HotKey.SelectAdditive) || HotkeyManager.IsKeyUp(HotKey.SelectAdditiveToggle))
+        if (HotkeyManager.IsKeyUp(HotKey.SelectPartAdditive) || HotkeyManager.IsKeyUp(HotKey.SelectPartSingle))
         {
             CursorUtils.SetCursorToNormal();
             return;
@@ -1337,7 +1337,7 @@ public class ShowInPartsListManager : MonoBehaviour
             return false;
         }
 
-        return HotkeyManager.IsKey(HotKey.SelectAdditive);
+        return HotkeyManager.IsKey(HotKey.SelectPartAdditive);
     }
 
     private bool IsMouseBlockedByUI => !isCameraInRightPosition.Value || !CanSelect();
@@ -1948,7 +1948,7 @@ public class ShowInPartsListManager : MonoBehaviour
         }
 
         if (!CustomInteractionEditor.IsAnimationBuilderRunning &&
-            HotkeyManager.IsKeyDown(HotKey.LocateSelectionInParts))
+            HotkeyManager.IsKeyDown(HotKey.LocateSelection))
         {
             LocateSelection(clickedItems);
         }
@@ -1961,19 +1961,19 @@ public class ShowInPartsListManager : MonoBehaviour
             return;
         }
 
-        if (HotkeyManager.IsKey(HotKey.DigitalTwinEditorAdditive))
+        if (HotkeyManager.IsKey(HotKey.Control))
         {
-            if (HotkeyManager.IsKeyDown(HotKey.CopyClippingVolume))
+            if (HotkeyManager.IsKeyDown(HotKey.Copy))
             {
                 copySelectionEvent.Invoke();
             }
-            else if (HotkeyManager.IsKeyDown(HotKey.CutClippingVolume))
+            else if (HotkeyManager.IsKeyDown(HotKey.Cut))
             {
                 cutSelectionEvent.Invoke();
             }
 
             // Paste is offered only for zero or one selected part.
-            if (clickedItems.Count <= 1 && HotkeyManager.IsKeyDown(HotKey.PasteClippingVolume))
+            if (clickedItems.Count <= 1 && HotkeyManager.IsKeyDown(HotKey.Paste))
             {
                 pasteCopiedPartsEvent.Invoke();
             }
@@ -1982,8 +1982,8 @@ public class ShowInPartsListManager : MonoBehaviour
 
     private void HandleDuplicateHotkey()
     {
-        if (HotkeyManager.IsKey(HotKey.DigitalTwinEditorAdditive) &&
-            HotkeyManager.IsKeyDown(HotKey.DuplicatePartsInProcedure) && isDigitalTwinEditorOpen.Value && !IsLegacyDigitalTwin &&
+        if (HotkeyManager.IsKey(HotKey.Control) &&
+            HotkeyManager.IsKeyDown(HotKey.DuplicatePart) && isDigitalTwinEditorOpen.Value && !IsLegacyDigitalTwin &&
             supportDigitalTwinCreation.Value)
         {
             duplicatePartsEvent.Invoke();
@@ -1992,7 +1992,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     private void HandleDeleteHotkey()
     {
-        if (HotkeyManager.IsKeyDown(HotKey.DeleteHotkey) && isDigitalTwinEditorOpen.Value && !IsLegacyDigitalTwin && supportDigitalTwinCreation.Value)
+        if (HotkeyManager.IsKeyDown(HotKey.Delete) && isDigitalTwinEditorOpen.Value && !IsLegacyDigitalTwin && supportDigitalTwinCreation.Value)
         {
             deletePartsEvent.Invoke();
         }
@@ -2013,7 +2013,7 @@ public class ShowInPartsListManager : MonoBehaviour
             return;
         }
 
-        if (!HotkeyManager.IsKeyDown(HotKey.LocateSelectionInParts))
+        if (!HotkeyManager.IsKeyDown(HotKey.LocateSelection))
         {
             return;
         }
@@ -2099,7 +2099,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     bool IsSelectSiblingClick()
     {
-        return HotkeyManager.IsKeyDown(HotKey.SelectSiblingInPartsHierarchy);
+        return HotkeyManager.IsKeyDown(HotKey.SelectNextSibling);
     }
 
     bool IsSelectPreviousSiblingClick()
@@ -2109,18 +2109,18 @@ public class ShowInPartsListManager : MonoBehaviour
 
     bool IsSelectChildrenClick()
     {
-        return HotkeyManager.IsKeyDown(HotKey.SelectChildrenInPartsHierarchy);
+        return HotkeyManager.IsKeyDown(HotKey.SelectPartChild);
     }
 
     bool IsSelectParentClicked()
     {
-        return HotkeyManager.IsKeyDown(HotKey.SelectParentInPartsHierarchy);
+        return HotkeyManager.IsKeyDown(HotKey.SelectPartParent);
     }
 
     bool IsShiftClicked()
     {
-        Debug.Log(HotkeyManager.IsKey(HotKey.SelectAdditiveToTopLevel));
-        return HotkeyManager.IsKey(HotKey.SelectAdditiveToTopLevel);
+        Debug.Log(HotkeyManager.IsKey(HotKey.Shift));
+        return HotkeyManager.IsKey(HotKey.Shift);
     }
     #endregion
 
@@ -2252,7 +2252,7 @@ public class ShowInPartsListManager : MonoBehaviour
                 Text = () => "Hide",
                 Callback = rightClickMenu.OnHideObjectClicked,
                 IsVisible = () => !NoClickedItems,
-                Icon = AppIcons.Type.Hide
+                Icon = AppIcons.Type.EyeOff
             },
             new ContextMenuItemData
             {
@@ -2324,7 +2324,7 @@ public class ShowInPartsListManager : MonoBehaviour
                     ToastManager.ShowInstantly("Name copied to clipboard", 2);
                 },
                 IsVisible = () => !MultiplePartsSelected && !NoClickedItems,
-                Icon = AppIcons.Type.Copy
+                Icon = AppIcons.Type.Duplicate
             },
             new ContextMenuItemData
             {
@@ -2335,7 +2335,7 @@ public class ShowInPartsListManager : MonoBehaviour
                     ToastManager.ShowInstantly("Names copied to clipboard", 2);
                 },
                 IsVisible = () => MultiplePartsSelected && !NoClickedItems,
-                Icon = AppIcons.Type.Copy
+                Icon = AppIcons.Type.Duplicate
             },
             new ContextMenuItemData
             {

@@ -14,6 +14,9 @@ namespace SELVEVIK.Data.Avatars
         Standard = 0,
         AR = 1,
         VR = 2,
+        Hands = 3,
+        Vector = 4,
+        Head = 5,
     }
 
     [Serializable]
