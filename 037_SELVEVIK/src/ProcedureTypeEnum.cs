@@ -11,5 +11,6 @@ public enum ProcedureTypeEnum
     SITE_PREP = 5,
     ALVINOR_PATIENT = 6,
     LINK = 7,
-    VirtualClassRoom = 9
+    VirtualClassRoom = 9,
+    AugmentedVideo
 }

@@ -58,6 +58,16 @@ namespace Frontline.Modules.ImmersiveRoom.Network
             public List<string> sceneObjectsIds;
         }
 
+        /// <summary>
+        /// The projects in short form, each with its augmented-video items only.
+        /// </summary>
+        public Promise<List<ProjectShortData>> GetAllProjects()
+        {
+            Deferred<List<ProjectShortData>> deferred = new Deferred<List<ProjectShortData>>();
+            FakeGetShortProject(deferred);
+            return deferred.Promise;
+        }
+
         private void FakeGetShortProject(Deferred<List<ProjectShortData>> deferred)
         {
             ProjectNetworkManager.GetAllProjects().Then((List<Project> allProjects) =>
