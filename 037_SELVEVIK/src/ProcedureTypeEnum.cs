@@ -15,5 +15,6 @@ public enum ProcedureTypeEnum
     /// <summary>
     /// Named by the callers with no number of its own: it follows the numbered types.
     /// </summary>
-    Standard360
+    Standard360,
+    AugmentedVideo
 }
