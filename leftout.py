@@ -122,6 +122,10 @@ def build():
 DECLARES = re.compile(r'\b(?:class|struct|interface|enum|delegate\s+[\w<>\[\],.\s]+?)\s+(\w+)')
 
 
+# Errors by which a built file tells that a re-added file declares a type of the same name again.
+CLASH = {'CS0101', 'CS0104', 'CS0111', 'CS0121', 'CS0229', 'CS0260', 'CS0263', 'CS0433', 'CS0436', 'CS0579'}
+
+
 def declarers(names, files, cache={}):
     """The files among these that declare a type of one of the simple names."""
     simple = {n.split('<')[0].split('.')[-1] for n in names}
@@ -186,8 +190,8 @@ def main(args):
         out = {}
         for f, errs in errors.items():
             code, msg, _ = errs[0]
-            if f in kept:
-                names = [n for c, m, _ in errs for n in re.findall(r"'([^']+)'", m)]
+            if f in kept and any(c in CLASH for c, _, _ in errs):
+                names = [n for c, m, _ in errs if c in CLASH for n in re.findall(r"'([^']+)'", m)]
                 culprits = [g for g in declarers(names, building) if g not in kept and g != f]
                 if culprits:
                     for g in culprits:
