@@ -56,8 +56,6 @@ public static class HotkeyManager
         { HotKey.ExtractTool, new KeyBinding(false, KeyCode.X) },
         { HotKey.SaveAnimation, new KeyBinding(true, KeyCode.S) },
         { HotKey.PlayPauseAnimationPreview, new KeyBinding(false, KeyCode.Space) },
-        // The parts list's additive click is a Ctrl click (037's ShowInPartsListManager).
-        { HotKey.SelectPartAdditive, new KeyBinding(false, controlKeys) },
     };
 
     private static bool hotkeysEnabled = true;
