@@ -27,6 +27,7 @@ public class ColorPalette {
     public ColorPaletteItem WhiteAttention;
     public ColorPaletteItem RedAttention;
     public ColorPaletteItem BlueSchema;
+    public ColorPaletteItem HighlightItemsBackground;
 
     /// <summary>
     /// A fully transparent colour used to build the shared Transparent set.
@@ -56,12 +57,15 @@ public class ColorPalette {
         WhiteAttention,
         RedAttention,
         BlueSchema,
+        HighlightItemsBackground,
         /// <summary>
         /// The input-field roles under the names FrontlineDropdown gives them when enabled and
         /// disabled.
         /// </summary>
         InputFieldEnableBackground = InputField,
         InputFieldDisableBackground = DisabledUnselected,
+        /// <summary>The background role under the name VersoinUi gives it.</summary>
+        BackgroundContent = Background,
         /// <summary>
         /// Set to -1 so it sits outside the 0-based run of serialized roles. This lets later roles
         /// be appended without shifting stored values.
@@ -95,6 +99,7 @@ public class ColorPalette {
             case ColorPalette.Type.WhiteAttention: return WhiteAttention;
             case ColorPalette.Type.RedAttention: return RedAttention;
             case ColorPalette.Type.BlueSchema: return BlueSchema;
+            case ColorPalette.Type.HighlightItemsBackground: return HighlightItemsBackground;
 
             default: return null;
         }

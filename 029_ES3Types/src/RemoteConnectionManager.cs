@@ -4,6 +4,7 @@ using System.Linq;
 using BestHTTP.SocketIO;
 using FrostweepGames.VoicePro;
 using Frontline.Data;
+using SELVEVIK.Tools;
 using Newtonsoft.Json;
 using MaterialUI;
 using UnityEngine;

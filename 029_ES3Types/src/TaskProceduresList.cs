@@ -217,7 +217,7 @@ public class TaskProceduresList : MonoBehaviour
     IEnumerator UpdateView()
     {
         yield return null;
-        LayoutRebuilder.ForceRebuildLayoutImmediate(ProcedureListContent);
+        LayoutRebuilder.ForceRebuildLayoutImmediate(ProcedureListContent as RectTransform);
         yield return null;
         LayoutRebuilder.ForceRebuildLayoutImmediate(transform as RectTransform);
     }

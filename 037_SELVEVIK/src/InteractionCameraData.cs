@@ -268,11 +268,11 @@ public class InteractionCamera : InteractionBase
             Vector3 worldPosition = mainModel.transform.TransformPoint(localPosition);
             Quaternion worldRotation = mainModel.transform.rotation * localRotation;
 
-            mainCameraManager.Value.MoveToLocation(worldPosition, worldRotation.eulerAngles, zDistance, shouldRotateToModel: true);
+            mainCameraManager.Value.MoveToLocation(worldPosition, worldRotation.eulerAngles, zDistance, rotation: true);
         }
         else
         {
-            mainCameraManager.Value.MoveToLocation(localPosition, localRotation.eulerAngles, zDistance, shouldRotateToModel: true);
+            mainCameraManager.Value.MoveToLocation(localPosition, localRotation.eulerAngles, zDistance, rotation: true);
         }
     }
 

@@ -312,7 +312,7 @@ public class MoveablePivot : MonoBehaviour
     /// </summary>
     public SerializedTransform GetFullTransform()
     {
-        var objPivotFullTransform = new SerializedTransform(includePosition: true, includeScale: true);
+        var objPivotFullTransform = new SerializedTransform();
         objPivotFullTransform.position.setVector(transform.localPosition);
 
         objPivotFullTransform.axis.setVector(rotationTracker.rotationAxis);

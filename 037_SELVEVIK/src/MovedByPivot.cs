@@ -52,7 +52,7 @@ public class MovedByPivot : MonoBehaviour
 
     public SerializedTransform GetPivotRelativePos()
     {
-        var relativePos = new SerializedTransform(includePosition: false, includeScale: false);
+        var relativePos = new SerializedTransform();
         relativePos.position.setVector(transform.InverseTransformPoint(pivot.transform.position));
 
         var rot = Quaternion.Inverse(transform.rotation) * pivot.transform.rotation;

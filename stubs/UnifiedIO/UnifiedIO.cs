@@ -59,6 +59,9 @@ namespace UnifiedIO
 
         public static byte[] ReadAllBytes(string path) => ReadBytes(path);
 
+        /// <summary>The same read from position; the callers' fourth argument changes nothing here.</summary>
+        public static byte[] ReadAllBytes(string path, int position, int nBytes, bool unused) => ReadBytes(path, position, nBytes);
+
         public static void WriteBytes(string path, byte[] bytes)
         {
             System.IO.File.WriteAllBytes(Path.Prepare(path), bytes ?? new byte[0]);

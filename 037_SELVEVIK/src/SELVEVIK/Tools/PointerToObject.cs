@@ -9,6 +9,7 @@ using System;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Animations;
 using UnityEngine.UI;
 using SELVEVIK.Static;
 using DG.Tweening;
