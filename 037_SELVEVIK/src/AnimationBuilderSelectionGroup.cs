@@ -285,7 +285,7 @@ public class AnimationBuilderSelectionGroup : MonoBehaviour
             line.OnGroupClicked += () => selectGroupButton.SetIsOnWithoutNotify(true);
             line.onPartRemoved += OnLineRemoved;
 
-            line.SetGroupState(true, notInteractable: false);
+            line.SetGroupState(true, wasAnimated: false);
             items.Add(line);
         }
         // Unsubscribing first stops a second SetGroup call from adding a duplicate handler.
@@ -367,7 +367,7 @@ public class AnimationBuilderSelectionGroup : MonoBehaviour
             if (!line.IsNull())
             {
                 var wasPartAnimated = interactionEditor.WasPartAnimated(line.relatedItem);
-                line.SetGroupState(false, isAnimated: wasPartAnimated);
+                line.SetGroupState(false, wasAnimated: wasPartAnimated);
                 line.transform.parent = ungroupedContentPanel;
                 line.gameObject.SetActive(true);
                 line.EnableSelection(false);

@@ -677,7 +677,7 @@ public class CustomInteractionEditor : MonoBehaviour
                             PivotsManager.ClearAll();
                         }
 
-                        ShowInPartsListManager.Instance.CloseUI( changeMainList: true, cancelPlacementOfPart: false );
+                        ShowInPartsListManager.Instance.CloseUI( true, false );
                     },
                     () =>
                     {

@@ -349,7 +349,7 @@ public class InteractionCameraEditor : InteractionEditor<InteractionCompoundData
                 // Without a scene manager or camera manager, DOTween moves Camera.main over the
                 // same duration instead.
                 RuntimeSceneManager.Instance.MainCamera.MoveToLocation(CameraData.cameraStartLocation.position, CameraData.cameraStartLocation.euler, CameraData.ZDistance,
-                    moveSpeedMultiplier: cameraSpeed);
+                    moveTime: cameraSpeed);
             }
             else
             {

@@ -124,7 +124,7 @@ public class InteractionPartsSelectEditor : MonoBehaviour
     {
         var clearingMessage = "Clearing the selected parts will remove the existing waypoints.\nAre you sure you want to continue?";
         PopupDialogManager.Show("Attention", "Continue",
-        (v, i) => { onOk?.Invoke(); }, "Cancel", v => { }, null, clearingMessage, true, overlayAllWindows: true);
+        (v, i) => { onOk?.Invoke(); }, "Cancel", v => { }, null, clearingMessage, true);
     }
 
     void ShowWarning(List<GameObject> partsToDelete, Action onOk) // a warning that some of the parts will need to be deleted if the try deleting
@@ -135,7 +135,7 @@ public class InteractionPartsSelectEditor : MonoBehaviour
         {
             SceneRefs.instance.partsListAndSubsystems.GetComponent<Panel>().ClosePanel();
             HighlightManager.Instance.UnHighlightAll();
-        }, null, warningMessage, true, overlayAllWindows: true);
+        }, null, warningMessage, true);
     }
 
     private void SelectParts(List<GameObject> newParts)

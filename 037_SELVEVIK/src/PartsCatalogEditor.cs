@@ -113,7 +113,7 @@ public partial class PartsCatalogEditor : MonoBehaviour
                 runningImportCommand = null;
             });
             runningImportCommand.Execute();
-        }), "xlsx");
+        }), new[] { "xlsx" });
     }
 
     /// <summary>

@@ -208,7 +208,7 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
         {
             // Only assemblies with children get a toggle label; the label and icons follow the
             // grouped state of this identifier.
-            bool isGrouped = PartsCatalogLists.IsPartGrouped(data.Identifier, returnOnCollapsedNoTitleOnly: true);
+            bool isGrouped = PartsCatalogLists.IsPartGrouped(data.Identifier, true);
 
             groupIcon.SetActive(!isGrouped);
             ungroupIcon.SetActive(isGrouped);

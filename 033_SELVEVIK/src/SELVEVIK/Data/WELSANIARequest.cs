@@ -10,9 +10,10 @@ namespace SELVEVIK.Data
         public bool UsePooling { get; set; }
         
         /// <summary>
-        /// The useCaching argument is stored in UsePooling.
+        /// The useCaching argument is stored in UsePooling; pooling is on unless asked otherwise, as in
+        /// WELSANIAFileService.LoadFromLocalCache.
         /// </summary>
-        public WELSANIARequest(string id, FileData fileData, bool useCaching)
+        public WELSANIARequest(string id, FileData fileData, bool useCaching = true)
         {
             ProcedureIdentifier = id;
             WELSANIA = fileData;

@@ -80,7 +80,7 @@ namespace SELVEVIK.Lists
                         float prog = (float) uploaded / (float) length;
                         MediFileRef.PercentUploaded = prog;
                     })
-                .Fail(delegate
+                .Fail(delegate()
                 {
                     ToastManager.Show("Failed to upload file", null);
                     // Clearing the flag stops progress reporting; the row itself stays in the

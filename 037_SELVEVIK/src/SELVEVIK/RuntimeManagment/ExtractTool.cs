@@ -330,7 +330,7 @@ namespace SELVEVIK.RuntimeManagment
                     objectToHighlight = InteractableObjectRef.GetMyGroupParent().gameObject;
                 }
 
-                HighlightManager.Instance.HighlightObject(objectToHighlight, forceNoSync: true);
+                HighlightManager.Instance.HighlightObject(objectToHighlight);
             }
         }
 
@@ -345,7 +345,7 @@ namespace SELVEVIK.RuntimeManagment
 
             var objectToHighlight = InteractableObjectRef != null ? InteractableObjectRef.GetMyGroupParent().gameObject : gameObject;
 
-            HighlightManager.Instance.HighlightObject(objectToHighlight, ExtractManager.Instance.ActiveColor, forceNoSync: true);
+            HighlightManager.Instance.HighlightObject(objectToHighlight, ExtractManager.Instance.ActiveColor);
 
             IsHighlighted = true;
             SetSyncRepeatState(true);

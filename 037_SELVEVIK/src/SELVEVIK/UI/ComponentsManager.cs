@@ -42,7 +42,7 @@ namespace SELVEVIK.UI
         {
           if (state)
           {
-            HighlightManager.Instance.HighlightObject(c, HighlightColor, changeColor: true);
+            HighlightManager.Instance.HighlightObject(c, HighlightColor);
           }
           else
             HighlightManager.Instance.UnHighlightObject(c);

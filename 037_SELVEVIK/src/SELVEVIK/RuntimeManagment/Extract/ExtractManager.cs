@@ -239,7 +239,7 @@ namespace SELVEVIK.RuntimeManagment.Extract
                 if (item == null)
                     continue;
                 // A time of zero makes every part snap back without animation.
-                item.Reset(OnlyResetLocation, newTime: 0.0f);
+                item.Reset(OnlyResetLocation, customTime: 0.0f);
             }
             MovedExtractTools.Clear();
             OnResetAllGlobal?.Invoke(CopyMovedExtractTools);
