@@ -1,3 +1,4 @@
+using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK;
 using SELVEVIK.Static;

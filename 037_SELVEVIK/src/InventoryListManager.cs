@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SELVEVIK;
+using SELVEVIK.Data;
 using SELVEVIK.Managers.Panelmanager;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.Managers;

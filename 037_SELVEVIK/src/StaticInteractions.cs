@@ -52,7 +52,7 @@ public class StaticInteractions : MonoBehaviour
 
             interactiveIOUI.transform.parent = transform;
             // Name and ID come from the entry; the project key comes from ApplicationConfig.
-            interactiveIOUI.InteractiveIORef = new InteractiveIO()
+            interactiveIOUI.InteractiveIORef = new SELVEVIK.Data.InteractiveIO()
             {
                 ActionName = interaction.name,
                 InteractiveStepID = interaction.ID,

@@ -8,6 +8,7 @@ using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.Static;
 using TMPro;
 using UnityEngine;
+using Extensions = System.String;
 
 ///<summary>Manages the Main menu in the virtual room.</summary>
 public class XRDigitalTwinMainMenuViewer : MonoBehaviour

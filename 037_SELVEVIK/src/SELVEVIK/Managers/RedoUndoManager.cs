@@ -9,6 +9,8 @@ using UnityEngine.UI;
 
 namespace SELVEVIK.Managers
 {
+    using Procedure = SELVEVIK.Data.Procedure;
+
     /// <summary>
     /// One undo snapshot: the whole procedure as JSON, plus the identifiers of the nodes that were
     /// selected when it was taken.

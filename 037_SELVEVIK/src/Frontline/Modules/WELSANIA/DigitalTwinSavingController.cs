@@ -9,6 +9,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Frontline.ScriptableData.Utils;
 using SELVEVIK.Data.Users;
+using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.Popups;
 using UnityEngine;
 
