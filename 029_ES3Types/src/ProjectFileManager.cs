@@ -1055,4 +1055,105 @@ public class ProjectFileManager : MonoBehaviour
     }
 
     #endregion
+
+    #region Moved from the namespaced copy
+    // Members callers use that only SELVEVIK.Lists.ProjectFileManager (037) held; that copy is
+    // left out, since this one is built.
+    private static string ShowUnpublishedPref = "SHOW_UNPUBLISHED_PROCEDURES";
+    public Toggle ShowUnpublishedToggle;
+    public Toggle ShowUnpublishedToggleVR;
+    public bool ShowUnpublished;
+    public string PathToOfflineProjectData;
+
+    public void InitProcedureList()
+    {
+        PathToOfflineProjectData = Application.streamingAssetsPath;
+        // Procedures and folders already held in ApplicationConfig are used first. Otherwise
+        // the JSON files in streaming assets are read, and if those are missing as well the
+        // lists stay as they are.
+        if(ApplicationConfig.ProjectProcedures != null && ApplicationConfig.ProjectProcedures.Count > 0)
+        {
+            // Both references point to the same list, so changes through one are seen through
+            // the other.
+            AllProcedures = ApplicationConfig.ProjectProcedures;
+            PopulateProcedureList();
+        }else
+        {
+            LoadLocalProcedureData();
+        }
+        if(ApplicationConfig.ProjectFolders != null && ApplicationConfig.ProjectFolders.Count > 0)
+        {
+            AllFolders = ApplicationConfig.ProjectFolders;
+            PopulateFolderList(true);
+        }else
+        {
+            LoadLocalFolderData();
+        }
+        
+
+        InitUnpublishedCheckbox();
+        
+        // The server refresh is delayed one second after the cached or local data is shown.
+        if (ForceUpdateOnStart) SELVEVIK.Tools.Functions.instance.CallInXSecs(1, RefreshData);
+    }
+
+    private void SetUnpublishedStateFromSave()
+    {
+        if (ShowUnpublishedToggle != null && PlayerPrefs.HasKey(ShowUnpublishedPref))
+        {
+            // The preference is stored as 1 or 0, and any other stored value reads as false.
+            bool state = PlayerPrefs.GetInt(ShowUnpublishedPref) == 1;
+            // Restores the saved state without saving it again or starting a refresh, since
+            // InitProcedureList loads data itself.
+            SetShowUnpublished(state, false, false);
+        }
+    }
+
+    public void SetShowUnpublished(bool state, bool save, bool refreshData = true)
+    {
+        if (save) PlayerPrefs.SetInt(ShowUnpublishedPref, state ? 1 : 0);
+        ShowUnpublished = state;
+
+        if (ShowUnpublishedToggle != null)
+            ShowUnpublishedToggle.isOn = state;
+
+        if (ShowUnpublishedToggleVR != null)
+            ShowUnpublishedToggleVR.isOn = state;
+
+        if (refreshData) RefreshData();
+    }
+
+    [UnityEngine.ContextMenu("InitUnpublishedCheckbox")]
+    private void InitUnpublishedCheckbox()
+    {
+        // Hidden by default and shown only to a signed-in user who may see unpublished items,
+        // never on small mobile.
+        ShowUnpublishedToggle?.gameObject.SetActive(false);
+        if (ApplicationConfig.ActiveUser != null && PermissionsManager.CanSeeUnpublishedItems() && !ApplicationConfig.IsSmallMobile())
+        {
+            ShowUnpublishedToggle?.gameObject.SetActive(true);
+            SetUnpublishedStateFromSave();
+        }
+    }
+
+    public void LoadLocalProcedureData()
+    {
+        if (File.Exists(Path.Combine(PathToOfflineProjectData,ApplicationConfig.ProjectKey + "Procedures")))
+        {
+            AllProcedures = JsonConvert.DeserializeObject<List<Procedure>>(File.ReadAllText(Path.Combine(PathToOfflineProjectData,ApplicationConfig.ProjectKey + "Procedures")));
+            ApplicationConfig.ProjectProcedures = AllProcedures;
+            PopulateProcedureList();
+        }
+    }
+
+    public void LoadLocalFolderData()
+    {
+        if (File.Exists(Path.Combine(PathToOfflineProjectData,ApplicationConfig.ProjectKey + "Folders")))
+        {
+            AllFolders = JsonConvert.DeserializeObject<List<Folder>>(File.ReadAllText(Path.Combine(PathToOfflineProjectData,ApplicationConfig.ProjectKey + "Folders")));
+            ApplicationConfig.ProjectFolders = AllFolders;
+            PopulateFolderList();
+        }
+    }
+    #endregion
 }

@@ -138,7 +138,7 @@ namespace SELVEVIK.NetworkManager
             return deferred.Promise;
         }
 
-        public static uPromise.Promise<Procedure> GetProcedure(string procedureId)
+        public static uPromise.Promise<Procedure> GetUnpublishedProcedureById(string procedureId)
         {
             uPromise.Deferred<Procedure> deferred = new uPromise.Deferred<Procedure>();
             var request = new HTTPRequest(new Uri(string.Format("{0}/ProcedureManagment/{1}/{2}",
@@ -162,7 +162,7 @@ namespace SELVEVIK.NetworkManager
                                                                     }
                                                                     catch (Exception)
                                                                     {
-                                                                        deferred.Reject();
+                                                                        deferred.Reject(res);
                                                                     }
                                                                 });
             if (!string.IsNullOrEmpty(ApplicationConfig.ApplicationToken))
