@@ -949,7 +949,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             select new {pr = procedures.Find(procedure => procedure.ProcedureIdentifier == p)}
             into a
             where a.pr != null && !string.IsNullOrEmpty(a.pr.ProcedureIdentifier)
-            select Functions.GetProcedueDefaultNodes(a.pr);
+            select GetProcedureDefaultNodes(a.pr);
     }
 
     private void ProcessNodeLists(IEnumerable<IEnumerable<Node>> nodeLists, List<Node> allProcedureNodes)
@@ -1631,8 +1631,8 @@ public partial class ProcedureFlowController : MonoBehaviour
     }
 
     /// <summary>
-    /// Warning popups are shown in order: PopupsConfirmed counts confirmed ones, but this always
-    /// opens index 0, so confirming must remove or reorder identifiers for later ones to show.
+    /// Warning popups are shown in order: PopupsConfirmed counts confirmed ones and is the index of
+    /// the next one to open.
     /// </summary>
     private void OpenWarningPopups()
     {
@@ -1648,7 +1648,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         }
 
         isProcedureNodePopupOpen.Value = true;
-        activeProcedureNodePopup.Value = GetNodeById(activeProcedureNode.Value.WarningPopupIdentifiers[0]);
+        activeProcedureNodePopup.Value = GetNodeById(activeProcedureNode.Value.WarningPopupIdentifiers[activeProcedureNode.Value.PopupsConfirmed]);
     }
 
     private bool ActivateNodeObjectTarget(Node node)
