@@ -174,6 +174,18 @@ namespace SELVEVIK.NetworkManager
             return deferred.Promise;
         }
 
+        /// <summary>
+        /// Replaces the interaction items of one node of the unpublished procedure. A failure
+        /// rejects with the HTTPResponse.
+        /// </summary>
+        public static uPromise.Promise<string> UpdateNodeInteractions(string procedureId, Node node, Workspace workspace, List<InteractionItem> interactionItems)
+        {
+            uPromise.Deferred<string> deferred = new uPromise.Deferred<string>();
+            GenericNetwork<string>.Put(res => deferred.Resolve(res), res => deferred.Reject(res),
+                $"ProcedureManagment/{workspace.Name}/{procedureId}/{node.Identifier}/update-node-interactions", interactionItems);
+            return deferred.Promise;
+        }
+
         public static uPromise.Promise<List<Procedure>> GetAllProcedures()
         {
             uPromise.Deferred<List<Procedure>> deferred = new uPromise.Deferred<List<Procedure>>();
