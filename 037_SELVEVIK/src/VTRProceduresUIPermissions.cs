@@ -157,6 +157,23 @@ public class VTRProceduresUIPermissions : VTRDataPermisision
         isCameraLocked.Value = true;
     }
 
+    /// <summary>
+    /// Shows here the option the host chose: the option's button is switched as a click would
+    /// switch it (a toggle turns on, a button flips), so its own handlers pick the option. Only
+    /// the host sends choices, so nothing is sent back. An id with no button does nothing.
+    /// </summary>
+    public void OnChooseOption(int id)
+    {
+        procedureOptionButtons = procedureOptionButtons.Where(b => b != null).ToList();
+        FrontlineButton chosen = procedureOptionButtons.Find(b => b.id == id);
+        if (chosen == null)
+        {
+            return;
+        }
+
+        chosen.isOn = chosen.isToggle || !chosen.isOn;
+    }
+
     public void AddOptionButton(FrontlineButton btn)
     {
         procedureOptionButtons = procedureOptionButtons.Where(b => b != null).ToList();

@@ -826,6 +826,28 @@ namespace SELVEVIK.Data
         }
 
         /// <summary>
+        /// The procedures that pass the filter, and the folders on their paths up to the root, so
+        /// the tree shows each procedure under its folders. None are listed when no procedures are
+        /// loaded.
+        /// </summary>
+        public (List<Folder> Folders, List<Procedure> Procedures) GetFilteredData(Func<Procedure, bool> filter)
+        {
+            if (projectItems.Value == null)
+            {
+                return (new List<Folder>(), new List<Procedure>());
+            }
+
+            var procedures = projectItems.Value.Values.Where(filter).ToList();
+            var folders = procedures
+                .SelectMany(GetFoldersPath)
+                .Distinct()
+                .Bind(folderIdentifier => CollectionsOperations.LookUp(projectFolders.Value, folderIdentifier))
+                .ToList();
+
+            return (folders, procedures);
+        }
+
+        /// <summary>
         /// Lists folder IDs from the procedure's direct parent upward, stopping at a null, empty or
         /// "root" folder. An unknown folder ends the walk. A cycle in the parent links would never
         /// end.

@@ -45,5 +45,19 @@ namespace SELVEVIK.Tools
             float angleLength = 2 * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return (2 * maxOfObject) / angleLength + (0.5f * maxOfObject);
         }
+
+        /// <summary>
+        /// Frames the objects with the camera: it keeps its rotation and stands back from the
+        /// centre of their bounds by GetZDistance. With nothing rendered among them it stays put.
+        /// </summary>
+        public static void ZoomOnObjects(List<GameObject> gameObjects, GameObject cameraObject)
+        {
+            Bounds bounds = GetObjectsFullSize(gameObjects);
+            if (bounds.size == Vector3.zero)
+            {
+                return;
+            }
+            cameraObject.transform.position = bounds.center - cameraObject.transform.forward * GetZDistance(bounds);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,6 +73,48 @@ namespace SELVEVIK.Tools
                 background.Radius = UIRadiuses.Type.None;
                 background.ApplyStyle();
             }
+        }
+
+        /// <summary>
+        /// On a phone a panel opens as the context menu does: it is stretched along the bottom edge
+        /// of its parent, keeps its height and stands above that edge, sliding up when animate is
+        /// set.
+        /// </summary>
+        public void SetMobileContextMenuLayout(RectTransform panel, bool animate = true)
+        {
+            panel.DOKill();
+            panel.gameObject.SetActive(true);
+            float height = panel.rect.height;
+            panel.anchorMin = Vector2.zero;
+            panel.anchorMax = Vector2.right;
+            panel.pivot = new Vector2(0.5f, 1);
+            panel.sizeDelta = new Vector2(0, height);
+
+            var openPosition = new Vector2(0, height);
+            if (animate)
+            {
+                panel.anchoredPosition = Vector2.zero;
+                panel.DOAnchorPos(openPosition, 0.3f);
+            }
+            else
+            {
+                panel.anchoredPosition = openPosition;
+            }
+        }
+
+        /// <summary>
+        /// Slides a panel laid out by SetMobileContextMenuLayout down below its parent's bottom
+        /// edge, then hides it.
+        /// </summary>
+        public void CloseMobileContextMenuLayout(RectTransform panel)
+        {
+            panel.DOKill();
+            if (!panel.gameObject.activeInHierarchy)
+            {
+                panel.gameObject.SetActive(false);
+                return;
+            }
+            panel.DOAnchorPos(Vector2.zero, 0.3f).OnComplete(() => panel.gameObject.SetActive(false));
         }
     }
 }

@@ -90,6 +90,11 @@ namespace SELVEVIK.Tools
         public InteractableObject groupParent;
         [JsonIgnore]
         public Material[] StartMaterials = new Material[] {};
+        /// <summary>
+        /// The material the part's renderer shows now; null when the part has no renderer.
+        /// </summary>
+        [JsonIgnore]
+        public Material CurrentMaterial => TryGetComponent(out Renderer renderer) ? renderer.sharedMaterial : null;
         public InteractibleObjectData ObjectData = new InteractibleObjectData();
         [JsonIgnore]
         public Collider meshCollider { get; private set; }
