@@ -6,6 +6,7 @@ using Microsoft.MixedReality.Toolkit;
 using UnityEngine.Rendering;
 using SELVEVIK.Managers.Panelmanager;
 using SELVEVIK.RuntimeManagment;
+using SELVEVIK.RuntimeManagment.Extract;
 using SELVEVIK.RuntimeManagment.Managers;
 
 

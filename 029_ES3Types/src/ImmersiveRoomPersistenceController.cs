@@ -7,6 +7,7 @@ using Frontline.Modules.ImmersiveRoom.Network;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
+using Teldazo.Data.ImmersiveRoom;
 using UnityEngine;
 
 /// <summary>

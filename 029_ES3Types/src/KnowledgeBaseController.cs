@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontline;
 using Frontline.DigitalTwinEditor;
+using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.ContextMenu;
@@ -511,7 +512,7 @@ public class KnowledgeBaseController : FrontlineUIController
             
             if (viewUnpublishedData.Value)
             {
-                NetworkManager.GetUnpublishedProcedureById(identifier)
+                NetworkManager.GetProcedure(identifier)
                               .Then(result =>
                               {
                                   GetController<KnowledgeBaseItemsController>()

@@ -4,6 +4,7 @@ using Frontline.PagesSystem;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Utils;
+using InnovationJam.UI.ScriptableData;
 using SELVEVIK.Data;
 using SELVEVIK.Tools;
 using UnityEngine;

@@ -7,6 +7,7 @@ using Frontline.Data;
 using Newtonsoft.Json;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using SELVEVIK;
 using SELVEVIK.Data.Users;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.NetworkManagement.Core;
