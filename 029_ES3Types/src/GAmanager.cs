@@ -28,7 +28,7 @@ public class GAmanager
             workspace = ApplicationConfig.ActiveDomain
         };
         // Runs asynchronously. A failure is only logged and never reaches the caller.
-        NetworkManager.instance.WebRequestPost<string>("global-management/send-analytics-event", data,null,false,false)
+        NetworkManager.Instance.WebRequestPost<string>("global-management/send-analytics-event", data,null,false,false)
            .Then(res =>
            {
                Debug.Log("send-analytics-event Data sent successfully" + data.platform);

@@ -377,7 +377,7 @@ public class MediaLibraryController : MonoBehaviour
         }
     }
 
-    private Action<FileData> CreateSceneObject(Func<FileData, SceneObjectData> createData)
+    private Action<FileSchema> CreateSceneObject(Func<FileData, SceneObjectData> createData)
     {
         return fileData =>
         {
@@ -516,7 +516,7 @@ public class MediaLibraryController : MonoBehaviour
         ToastManager.Show("Upload Failed", null);
     }
 
-    private uPromise.Promise<FileData> UploadFile(FileInfo fileInfo)
+    private uPromise.Promise<FileSchema> UploadFile(FileInfo fileInfo)
     {
         isUploading.Value = true;
         // Reads the whole file into memory on the calling thread before sending.

@@ -22,14 +22,14 @@ public class PartsOptionsService : Frontline.ScriptableData.PartsOptionsService 
 
         // Missing move data is logged as an error, but the result still returns with default move
         // options.
-        currentInteractionCompoundData.Value.GetAllMoveData().LookUp(IsPartExists(partGuid))
+        currentInteractionCompoundData.Value.GetAllMoveData().LookUp<InteractionMoveData>(IsPartExists(partGuid))
             .Match(PopulateMoveData(partOptionData),
             () => {
                 Debug.LogError("No Move Data found for partGuid: " + partGuid);
             });
 
         // Highlight data is optional; with none found the colour keeps its default.
-        currentInteractionCompoundData.Value.GetAllHighlightData().LookUp(IsPartExists(partGuid))
+        currentInteractionCompoundData.Value.GetAllHighlightData().LookUp<InteractionHighlightData>(IsPartExists(partGuid))
             .Do(PopulateHighlightData(partOptionData));
         
         return partOptionData;
@@ -54,10 +54,10 @@ public class PartsOptionsService : Frontline.ScriptableData.PartsOptionsService 
             return;
         }
 
-        currentInteractionCompoundData.Value.GetAllMoveData().Where(IsPartExists(partOptionData.PartGuid))
+        currentInteractionCompoundData.Value.GetAllMoveData().Where<InteractionMoveData>(IsPartExists(partOptionData.PartGuid))
             .ForEach(SetMoveData(partOptionData));
         
-        currentInteractionCompoundData.Value.GetAllHighlightData().Where(IsPartExists(partOptionData.PartGuid))
+        currentInteractionCompoundData.Value.GetAllHighlightData().Where<InteractionHighlightData>(IsPartExists(partOptionData.PartGuid))
             .ForEach(SetHighlightData(partOptionData));
     }
 

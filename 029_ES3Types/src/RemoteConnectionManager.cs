@@ -815,8 +815,11 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 MainCallAppUi.Join(newRoomId, false, true);
                 IsInMeeting = true;
             });
-        }).Fail(ex =>
+        }).Fail(error =>
         {
+            // The promise fails with an object: an exception as it is, any other reason as the
+            // message of one.
+            Exception ex = error as Exception ?? new Exception(error?.ToString());
             Debug.LogError($"Failed to create room: {ex.Message}");
             if (ex.InnerException != null)
             {
@@ -865,8 +868,9 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 // field to itself.
                 IsCall = IsCall;
             });
-        }).Fail(ex =>
+        }).Fail(error =>
         {            
+            Exception ex = error as Exception ?? new Exception(error?.ToString());
             Debug.LogError($"Failed to create room: {ex.Message}");
             if (ex.InnerException != null)
             {

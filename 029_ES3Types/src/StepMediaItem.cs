@@ -49,7 +49,7 @@ public class StepMediaItem : MonoBehaviour
         var bytes = File.ReadAllBytes(newFile);
         string fileName = Path.GetFileName(newFile);
         MediFileRef.IsUploading = true;
-        NetworkManager.SendFileToServer(bytes, fileName, (FileData f) =>
+        NetworkManager.SendFileToServer(bytes, fileName, (FileSchema f) =>
         {
             Debug.Log("Upload Complete " + f.FileId);
             // The server's ids are copied into the shared FileSchema so that the saved step points
@@ -65,7 +65,6 @@ public class StepMediaItem : MonoBehaviour
             float percent = (float)uploaded / (float)length;
             MediFileRef.PercentUploaded = percent;
         }
-        , fireFailError: false
         ).Fail(()=>
         {
             ToastManager.Show("Failed to upload file");

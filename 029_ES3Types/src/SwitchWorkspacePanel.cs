@@ -187,7 +187,7 @@ public class SwitchWorkspacePanel : DomainChooseScreen
     private void OnSelectedExpiredWorkspace()
     {
         PopupWindowsManager.OpenMessagePopup("Workspace Expired",
-            "It seems that your workspcace has expired. If you would like to re-activate it, please contact us");
+            "It seems that your workspcace has expired. If you would like to re-activate it, please contact us", null);
         Debug.Log("expired workspace");
         ResetDomainPanel();
     }

@@ -57,7 +57,7 @@ public class TaskSubtasksList : MonoBehaviour
     System.Collections.IEnumerator UpdateView()
     {
         yield return null;
-        LayoutRebuilder.ForceRebuildLayoutImmediate(linesContainer);
+        LayoutRebuilder.ForceRebuildLayoutImmediate(linesContainer as RectTransform);
         yield return null;
         LayoutRebuilder.ForceRebuildLayoutImmediate(transform as RectTransform);
     }

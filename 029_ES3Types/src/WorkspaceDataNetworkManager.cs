@@ -28,7 +28,7 @@ public static class WorkspaceDataNetworkManager
         var deferred = new Deferred<GetWorkspaceDataResponse>();
         
         IsFetchingWorkspaceData = true;
-        LoginNetworkManager.SendNetReq<GetWorkspaceDataResponse>(apiPath)
+        LoginNetworkManager.SendNetReq<GetWorkspaceDataResponse>(apiPath, null)
             .Then(res =>
             {
                 // Body is parsed again from raw text; parse errors reject with null, the same as
@@ -64,7 +64,7 @@ public static class WorkspaceDataNetworkManager
         string apiPath = "users/get-domain-permissions/" + workspaceName;
         var deferred = new Deferred<GetWorkspacePermissionsResponse>();
         
-        LoginNetworkManager.SendNetReq<GetWorkspacePermissionsResponse>(apiPath)
+        LoginNetworkManager.SendNetReq<GetWorkspacePermissionsResponse>(apiPath, null)
             .Then(res =>
             {
                 try

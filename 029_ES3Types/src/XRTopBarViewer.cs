@@ -151,7 +151,7 @@ public class XRTopBarViewer : MonoBehaviour
 
     private void StartManipulation(ManipulationEventData eventData)
     {
-        ActiveMainMenuControl?.SetIsManipulatedState(manipulated:true, flat:true);
+        ActiveMainMenuControl?.SetIsManipulatedState(true, true);
         // Moving the bar by hand pins the main UI, and OnLockChanged turns the pin toggle on to
         // match.
         isXrMainUiLocked.Value = true;
@@ -159,7 +159,7 @@ public class XRTopBarViewer : MonoBehaviour
 
     private void EndManipulation(ManipulationEventData eventData)
     {
-        ActiveMainMenuControl?.SetIsManipulatedState(manipulated:false);
+        ActiveMainMenuControl?.SetIsManipulatedState(false);
     }
 
     private void OnLockChanged(bool state)
