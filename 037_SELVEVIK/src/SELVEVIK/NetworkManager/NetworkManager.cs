@@ -1032,6 +1032,67 @@ namespace SELVEVIK.NetworkManager
         }
 
         /// <summary>
+        /// Upload a file to the server. 
+        /// The form with the offline fallback: callback, progress and saveLocallyIfFailed are all
+        /// given, so a call without them keeps to the upload above.
+        /// </summary>
+        /// <returns> A promise that returns the file data of the uploaded file on the server. </returns>
+        public static Promise<FileData> SendFileToServer(byte[] FileSchema, string fileName, Action<FileData> callback, OnProgressDelegate onUploadProgress, bool saveLocallyIfFailed, Action<byte[]> OnNoNetwork = null)
+        {
+            Deferred<FileData> deferred = new Deferred<FileData>();
+            var path = $"{ApplicationConfig.ServerEndPoint}/FileIO/{ApplicationConfig.ActiveDomain}/UploadFile";
+
+            var request = new HTTPRequest(new Uri(path), HTTPMethods.Post, (originalRequest, response) =>
+            {
+                // With saveLocallyIfFailed set, the bytes go to OnNoNetwork and the promise never
+                // settles.
+                if (response == null)
+                {
+                    if (saveLocallyIfFailed)
+                    {
+                        OnNoNetwork?.Invoke(FileSchema);
+                    }
+                    else
+                    {
+                        Debug.LogError("Res is null!");
+                        Debug.LogError(originalRequest.Exception);
+                        deferred.Reject("Null response");
+                    }
+
+                    return;
+                }
+
+                if (response.IsSuccess)
+                {
+                    // The callback runs before Resolve, so it sees the FileData before any Then
+                    // handler.
+                    var d = JsonConvert.DeserializeObject<FileData>(response.DataAsText);
+                    if (callback != null)
+                    {
+                        callback(d);
+                    }
+                    deferred.Resolve(d);
+                }
+                else
+                {
+                    Debug.LogError($"Failed to upload file: {response.DataAsText}, {response.Message} : {path}");
+                    deferred.Reject(response.DataAsText);
+                }
+            });
+            request.AddHeader("token", ApplicationConfig.ApplicationToken);
+            request.AddHeader("platform", SELVEVIK.NetworkManager.NetworkManager.GetOperationSystem());
+
+            request.AddBinaryData("file", FileSchema, fileName);
+            if (onUploadProgress != null)
+            {
+                request.OnUploadProgress = onUploadProgress;
+            }
+
+            request.Send();
+            return deferred.Promise;
+        }
+
+        /// <summary>
         /// Header names are compared case sensitively, and only the first value is returned; null when
         /// absent.
         /// </summary>
