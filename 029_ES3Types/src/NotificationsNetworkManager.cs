@@ -102,6 +102,37 @@ public class NotificationsNetworkManager : MonoBehaviour
 		return defer.Promise;
 	}
 	/// <summary>
+	/// Tells the user (or device, with isDeviceCall) at address that the active user's call was
+	/// missed. Rejects with the response (null when none came).
+	/// </summary>
+	public static Promise<HTTPResponse> SendMissedCallNotification(string address, bool isDeviceCall)
+	{
+		return SendCallNotification("SendMissedCallNotification", address, isDeviceCall);
+	}
+
+	/// <summary>
+	/// Tells the user with userId that the active user is calling.
+	/// </summary>
+	public static Promise<HTTPResponse> SendUserCallNotification(string userId)
+	{
+		return SendCallNotification("SendCallNotification", userId, false);
+	}
+
+	/// <summary>
+	/// Tells the device with deviceNumber that the active user is calling.
+	/// </summary>
+	public static Promise<HTTPResponse> SendDeviceCallNotification(string deviceNumber)
+	{
+		return SendCallNotification("SendCallNotification", deviceNumber, true);
+	}
+
+	private static Promise<HTTPResponse> SendCallNotification(string route, string receiverId, bool isDeviceCall)
+	{
+		CallNotificationData msg = new CallNotificationData(ApplicationConfig.ActiveUser.GetFullNameOrGuest(), receiverId, isDeviceCall);
+		return LoginNetworkManager.SendNetReq<CallNotificationData>("notifications/" + ApplicationConfig.ActiveDomain + "/" + route, msg, HTTPMethods.Post);
+	}
+
+	/// <summary>
 	/// Resolves null, not an empty list, on a non-success response; callers must check for null.
 	/// </summary>
 	public static Promise<List<NotificationData>> GetAll()

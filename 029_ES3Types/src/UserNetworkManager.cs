@@ -641,6 +641,51 @@ public class UserNetworkManager
         public string searchStr;
         public string[] ignoredIds;
     }
+
+    /// <summary>
+    /// One page of the domain's users whose name or email holds searchStr, leaving out
+    /// ignoredIds. Rejects with the response (null when none came).
+    /// </summary>
+    public static Promise<List<AppUser>> GetSupportARUsersPagedWithSearch(int pageNumber, int pageSize, string searchStr, string[] ignoredIds)
+    {
+        var deferred = new Deferred<List<AppUser>>();
+        GenericNetwork<List<AppUser>>.Post(
+            deferred.Resolve,
+            response => deferred.Reject(response),
+            $"users/{ApplicationConfig.ActiveDomain}/get-users-with-search",
+            new UsersSearchData
+            {
+                pageNumber = pageNumber,
+                pageSize = pageSize,
+                searchStr = searchStr,
+                ignoredIds = ignoredIds
+            });
+        return deferred.Promise;
+    }
+
+    /// <summary>
+    /// The users with the given ids, as the server finds them.
+    /// </summary>
+    public static Promise<List<AppUser>> GetMany(List<string> ids)
+    {
+        var deferred = new Deferred<List<AppUser>>();
+        GenericNetwork<List<AppUser>>.Post(
+            deferred.Resolve,
+            response => deferred.Reject(response),
+            $"users/{ApplicationConfig.ActiveDomain}/GetManyUsers",
+            ids);
+        return deferred.Promise;
+    }
+
+    public static Promise<AppUser> GetUserById(string id)
+    {
+        var deferred = new Deferred<AppUser>();
+        GenericNetwork<AppUser>.Get(
+            deferred.Resolve,
+            response => deferred.Reject(response),
+            $"users/{ApplicationConfig.ActiveDomain}/GetUserById/{id}");
+        return deferred.Promise;
+    }
     public static Promise<List<AppUser>> FetchUsers(string name)
     {
         var deferred = new Deferred<List<AppUser>>();

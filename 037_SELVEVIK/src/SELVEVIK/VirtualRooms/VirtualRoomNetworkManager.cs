@@ -34,5 +34,17 @@ namespace SELVEVIK.VirtualRooms
         {
             return SupportRoomNetworkManager.CreateVirtualRoom(new SupportRoomData(ApplicationConfig.virtualRoomId, ApplicationConfig.virtualRoomId));
         }
+
+        /// <summary>
+        /// The virtual room with roomId in the active workspace, with the procedure it runs. Fails
+        /// with the server's response (null when none came).
+        /// </summary>
+        public static Promise<VirtualRoomResponseData> getRoomData(string roomId)
+        {
+            Deferred<VirtualRoomResponseData> deferred = new Deferred<VirtualRoomResponseData>();
+            GenericNetwork<VirtualRoomResponseData>.Get(deferred.Resolve, response => deferred.Reject(response),
+                $"room-management/room/{ApplicationConfig.ActiveWorkspace}/{roomId}");
+            return deferred.Promise;
+        }
     }
 }
