@@ -73,6 +73,11 @@ namespace Frontline.Data
         public static explicit operator Participant(AppUserShort user) => CopyFromUser(user, false);
 
         /// <summary>
+        /// The user in short form, as room events name them (id and device).
+        /// </summary>
+        public static explicit operator AppUserShort(Participant participant) => (AppUser)participant;
+
+        /// <summary>
         /// The user the participant is, for what draws users (avatar, initials, name).
         /// </summary>
         public static implicit operator AppUser(Participant participant)
