@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace SELVEVIK.Tools
 {
@@ -20,6 +21,15 @@ namespace SELVEVIK.Tools
                 return "Yesterday";
             }
             return date.ToString("dd/MM/yyyy");
+        }
+
+        /// <summary>
+        /// The date as text to store (PlayerPrefs): the round-trip form, the same on every
+        /// machine, which DateTime.Parse reads back.
+        /// </summary>
+        public static string DateToString(DateTime date)
+        {
+            return date.ToString("o", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -62,10 +62,18 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
         public int InitActiveLayer = 10;
         public int PartIsoLayer = 10;
+        /// <summary>
+        /// The layer an isolated device's elements move to.
+        /// </summary>
+        public int IsoLayer = (int)LayersManager.Layer.IsoLayer;
         public int DefaultLayer;
         public bool CreateListOnStart;
 
         //my vars
+        /// <summary>
+        /// The VR rig a device's location moves when it has a VR position; null outside VR.
+        /// </summary>
+        public GameObject VrPlayer;
         public camera ActiveCamera;
         public camera MainCamera;
         private Vector3 cameraStartingPosition;
@@ -350,6 +358,15 @@ namespace SELVEVIK.RuntimeManagment.Managers
             {
                 currentHiddenInteractables.Add(interactable);
             }
+        }
+
+        /// <summary>
+        /// While the device is isolated the active camera's clicks and obstacle checks use its iso
+        /// layer mask; otherwise its normal one.
+        /// </summary>
+        public void SetIsoState(bool state)
+        {
+            ActiveCamera.SetMode(state ? "Iso" : "Normal");
         }
 
         public void SetPartIso(bool state, ExtractTool isoPart = null, bool extractPartEffected = true)
