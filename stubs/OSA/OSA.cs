@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Com.TheFallenGames.OSA.Core
 {
@@ -287,6 +288,19 @@ namespace Com.TheFallenGames.OSA.Core
             double clamped = Math.Max(0d, Math.Min(1d, pos));
             contentPosChanged = clamped != m_NormalizedScrollPosition;
             m_NormalizedScrollPosition = clamped;
+        }
+
+        /// <summary>A drag on the list: every item is visible, so it has nothing to scroll.</summary>
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
         }
 
         /// <summary>Sizes would be measured again on the next frame; nothing is laid out here.</summary>

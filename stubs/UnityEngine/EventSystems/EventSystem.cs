@@ -20,8 +20,23 @@ namespace UnityEngine.EventSystems
         [System.NonSerialized] private GameObject m_CurrentSelected;
         [System.NonSerialized] private bool m_SelectionGuard;
 
-        /// <summary>The first enabled event system.</summary>
-        public static EventSystem current => m_EventSystems.Count > 0 ? m_EventSystems[0] : null;
+        /// <summary>The first enabled event system. Setting an enabled one moves it to the front;
+        /// one that is not enabled is refused with an error.</summary>
+        public static EventSystem current
+        {
+            get { return m_EventSystems.Count > 0 ? m_EventSystems[0] : null; }
+            set
+            {
+                int index = m_EventSystems.IndexOf(value);
+                if (index < 0)
+                {
+                    Debug.LogError("Failed setting EventSystem.current to unknown EventSystem " + value);
+                    return;
+                }
+                m_EventSystems.RemoveAt(index);
+                m_EventSystems.Insert(0, value);
+            }
+        }
 
         /// <summary>Stand-in only: what IsPointerOverGameObject answers. A test sets it; false by default.</summary>
         public bool PointerIsOverGameObject { get; set; }
