@@ -17,6 +17,10 @@ namespace SELVEVIK.Data.Avatars
         Hands = 3,
         Vector = 4,
         Head = 5,
+        Immersive = 6,
+        Laser = 7,
+        Touch = 8,
+        Pen = 9,
     }
 
     [Serializable]
