@@ -512,7 +512,7 @@ public class KnowledgeBaseController : FrontlineUIController
             
             if (viewUnpublishedData.Value)
             {
-                NetworkManager.GetProcedure(identifier)
+                NetworkManager.GetUnpublishedProcedureById(identifier)
                               .Then(result =>
                               {
                                   GetController<KnowledgeBaseItemsController>()

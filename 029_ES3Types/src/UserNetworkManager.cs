@@ -823,14 +823,6 @@ public class UserNetworkManager
     /// A workspace user by the id the server gave it (AppUser.id), the form in which collaborators
     /// and chat senders name users. A failure rejects with the HTTPResponse.
     /// </summary>
-    public static Promise<AppUser> GetUserById(string userId)
-    {
-        var deferred = new Deferred<AppUser>();
-        GenericNetwork<AppUser>.Get(user => deferred.Resolve(user), response => deferred.Reject(response),
-            $"users/{ApplicationConfig.ActiveDomain}/GetUserById/{userId}");
-        return deferred.Promise;
-    }
-
     #region Moved from the namespaced copy
     // Members callers use that only SELVEVIK.NetworkManager.UserNetworkManager (037) held; that
     // copy is left out, since this one is built.
