@@ -291,6 +291,39 @@ public class AppIcons {
         /// </summary>
         DigitalTwinGrid,
         VoiceCommands,
+        /// <summary>
+        /// The icons the knowledge base, call, schedule and menu views name, appended after the
+        /// two above; their fields follow those two at the bottom of the class.
+        /// </summary>
+        IconChevronsRight,
+        RemoveFromFavorites,
+        DigitalTwin,
+        Guide,
+        SOP,
+        Documentation,
+        WORKORDER_FILLED,
+        DESKTOP_CASE,
+        SORT_VALUES_NEWST_OLDEST,
+        READ_TUTORIAL,
+        SWITCH_CAMERA_LATEST,
+        thumbnail,
+        restore_site_icon,
+        RocketLaunch,
+        FreeFormProcedurev2,
+        UprightDiagram,
+        BrokenFile,
+        google,
+        Unstar,
+        RemoteSupport,
+        Logout,
+        Mail,
+        Close,
+        KnowledgeBase_BuildingBlock,
+        I_KB_ScriptableProcedure,
+        Link,
+        Explode,
+        Unlock,
+        Stop,
     }
 
     /// <summary>
@@ -434,6 +467,35 @@ public class AppIcons {
             case AppIcons.Type.ArrowPointer: return arrowPointer;
             case AppIcons.Type.DigitalTwinGrid: return digitalTwinGrid;
             case AppIcons.Type.VoiceCommands: return voiceCommands;
+            case AppIcons.Type.IconChevronsRight: return iconChevronsRight;
+            case AppIcons.Type.RemoveFromFavorites: return removeFromFavorites;
+            case AppIcons.Type.DigitalTwin: return digitalTwin;
+            case AppIcons.Type.Guide: return guide;
+            case AppIcons.Type.SOP: return sop;
+            case AppIcons.Type.Documentation: return documentation;
+            case AppIcons.Type.WORKORDER_FILLED: return workorderFilled;
+            case AppIcons.Type.DESKTOP_CASE: return desktopCase;
+            case AppIcons.Type.SORT_VALUES_NEWST_OLDEST: return sortValuesNewstOldest;
+            case AppIcons.Type.READ_TUTORIAL: return readTutorial;
+            case AppIcons.Type.SWITCH_CAMERA_LATEST: return switchCameraLatest;
+            case AppIcons.Type.thumbnail: return thumbnail;
+            case AppIcons.Type.restore_site_icon: return restoreSiteIcon;
+            case AppIcons.Type.RocketLaunch: return rocketLaunch;
+            case AppIcons.Type.FreeFormProcedurev2: return freeFormProcedurev2;
+            case AppIcons.Type.UprightDiagram: return uprightDiagram;
+            case AppIcons.Type.BrokenFile: return brokenFile;
+            case AppIcons.Type.google: return google;
+            case AppIcons.Type.Unstar: return unstar;
+            case AppIcons.Type.RemoteSupport: return remoteSupport;
+            case AppIcons.Type.Logout: return logout;
+            case AppIcons.Type.Mail: return mail;
+            case AppIcons.Type.Close: return close;
+            case AppIcons.Type.KnowledgeBase_BuildingBlock: return knowledgeBaseBuildingBlock;
+            case AppIcons.Type.I_KB_ScriptableProcedure: return kbScriptableProcedure;
+            case AppIcons.Type.Link: return link;
+            case AppIcons.Type.Explode: return explode;
+            case AppIcons.Type.Unlock: return unlock;
+            case AppIcons.Type.Stop: return stop;
 
             // Covers None and any integer cast to Type that has no case, for example (Type)9999.
             default: return null;
@@ -455,4 +517,33 @@ public class AppIcons {
     /// </summary>
     public IconPrefab digitalTwinGrid;
     public IconPrefab voiceCommands;
+    public IconPrefab iconChevronsRight;
+    public IconPrefab removeFromFavorites;
+    public IconPrefab digitalTwin;
+    public IconPrefab guide;
+    public IconPrefab sop;
+    public IconPrefab documentation;
+    public IconPrefab workorderFilled;
+    public IconPrefab desktopCase;
+    public IconPrefab sortValuesNewstOldest;
+    public IconPrefab readTutorial;
+    public IconPrefab switchCameraLatest;
+    public IconPrefab thumbnail;
+    public IconPrefab restoreSiteIcon;
+    public IconPrefab rocketLaunch;
+    public IconPrefab freeFormProcedurev2;
+    public IconPrefab uprightDiagram;
+    public IconPrefab brokenFile;
+    public IconPrefab google;
+    public IconPrefab unstar;
+    public IconPrefab remoteSupport;
+    public IconPrefab logout;
+    public IconPrefab mail;
+    public IconPrefab close;
+    public IconPrefab knowledgeBaseBuildingBlock;
+    public IconPrefab kbScriptableProcedure;
+    public IconPrefab link;
+    public IconPrefab explode;
+    public IconPrefab unlock;
+    public IconPrefab stop;
 }

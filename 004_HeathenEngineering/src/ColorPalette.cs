@@ -28,6 +28,23 @@ public class ColorPalette {
     public ColorPaletteItem RedAttention;
     public ColorPaletteItem BlueSchema;
     public ColorPaletteItem HighlightItemsBackground;
+    public ColorPaletteItem Breadcrumbs;
+    public ColorPaletteItem OfflineUser;
+    public ColorPaletteItem L1;
+    public ColorPaletteItem Valid;
+    public ColorPaletteItem Invalid;
+    public ColorPaletteItem White;
+    public ColorPaletteItem WhiteTone90;
+    public ColorPaletteItem Secondary;
+    public ColorPaletteItem Active;
+    public ColorPaletteItem UserIconBackgroundNormal;
+    public ColorPaletteItem MaterialBlue280;
+    public ColorPaletteItem SECONDARY_BORDER;
+    public ColorPaletteItem BrandBlue;
+    public ColorPaletteItem MediumGray;
+    public ColorPaletteItem DARK_GREY;
+    public ColorPaletteItem Cold;
+    public ColorPaletteItem BackgroundLight2;
 
     /// <summary>
     /// A fully transparent colour used to build the shared Transparent set.
@@ -58,6 +75,27 @@ public class ColorPalette {
         RedAttention,
         BlueSchema,
         HighlightItemsBackground,
+        /// <summary>
+        /// The roles the breadcrumbs, user, notification, room, measure and hotspot views name,
+        /// appended after the serialized roles above.
+        /// </summary>
+        Breadcrumbs,
+        OfflineUser,
+        L1,
+        Valid,
+        Invalid,
+        White,
+        WhiteTone90,
+        Secondary,
+        Active,
+        UserIconBackgroundNormal,
+        MaterialBlue280,
+        SECONDARY_BORDER,
+        BrandBlue,
+        MediumGray,
+        DARK_GREY,
+        Cold,
+        BackgroundLight2,
         /// <summary>
         /// The input-field roles under the names FrontlineDropdown gives them when enabled and
         /// disabled.
@@ -100,6 +138,23 @@ public class ColorPalette {
             case ColorPalette.Type.RedAttention: return RedAttention;
             case ColorPalette.Type.BlueSchema: return BlueSchema;
             case ColorPalette.Type.HighlightItemsBackground: return HighlightItemsBackground;
+            case ColorPalette.Type.Breadcrumbs: return Breadcrumbs;
+            case ColorPalette.Type.OfflineUser: return OfflineUser;
+            case ColorPalette.Type.L1: return L1;
+            case ColorPalette.Type.Valid: return Valid;
+            case ColorPalette.Type.Invalid: return Invalid;
+            case ColorPalette.Type.White: return White;
+            case ColorPalette.Type.WhiteTone90: return WhiteTone90;
+            case ColorPalette.Type.Secondary: return Secondary;
+            case ColorPalette.Type.Active: return Active;
+            case ColorPalette.Type.UserIconBackgroundNormal: return UserIconBackgroundNormal;
+            case ColorPalette.Type.MaterialBlue280: return MaterialBlue280;
+            case ColorPalette.Type.SECONDARY_BORDER: return SECONDARY_BORDER;
+            case ColorPalette.Type.BrandBlue: return BrandBlue;
+            case ColorPalette.Type.MediumGray: return MediumGray;
+            case ColorPalette.Type.DARK_GREY: return DARK_GREY;
+            case ColorPalette.Type.Cold: return Cold;
+            case ColorPalette.Type.BackgroundLight2: return BackgroundLight2;
 
             default: return null;
         }

@@ -42,6 +42,21 @@ public enum ContentColor
     /// Content of lesser weight, shown muted.
     /// </summary>
     Secondary,
+
+    /// <summary>
+    /// Content shown over a bright colour (high perceived brightness).
+    /// </summary>
+    High,
+
+    /// <summary>
+    /// Content shown over a dark colour (low perceived brightness).
+    /// </summary>
+    Low,
+
+    /// <summary>
+    /// Content shown over the theme's background.
+    /// </summary>
+    OnBackground,
     
     /// <summary>
     /// Set explicitly to -1 so it stays out of the ordinal range used by the other values.

@@ -15,6 +15,9 @@ public class ContentColorsSettings {
     public Color DangerColor = Color.red;
     public Color RedColor = Color.red;
     public Color SecondaryColor = Color.gray;
+    public Color HighColor = Color.black;
+    public Color LowColor = Color.white;
+    public Color OnBackgroundColor = Color.black;
 
     public Color Get(ContentColor color) {
         switch (color) {
@@ -26,6 +29,9 @@ public class ContentColorsSettings {
             case ContentColor.Danger: return DangerColor;
             case ContentColor.Red: return RedColor;
             case ContentColor.Secondary: return SecondaryColor;
+            case ContentColor.High: return HighColor;
+            case ContentColor.Low: return LowColor;
+            case ContentColor.OnBackground: return OnBackgroundColor;
             // White leaves a sprite's own colours unchanged when used as a tint, because Unity
             // multiplies the tint by white as identity.
             case ContentColor.OriginalColor: return Color.white;

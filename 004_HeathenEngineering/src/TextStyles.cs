@@ -21,6 +21,10 @@ public class TextStyles {
     public TextStyle Description2;
     public TextStyle Description3;
     public TextStyle Description4;
+    // Named by their views
+    public TextStyle Breadcrumbs;
+    public TextStyle Accent3;
+    public TextStyle SlimBody;
 
     /// <summary>
     /// Stored as integers in serialized data. Append new members at the end of the list, because
@@ -42,6 +46,10 @@ public class TextStyles {
         Description2,
         Description3,
         Description4,
+        // Named by their views (the breadcrumbs, the workspace list)
+        Breadcrumbs,
+        Accent3,
+        SlimBody,
     }
 
     /// <summary>
@@ -65,6 +73,10 @@ public class TextStyles {
             case TextStyles.Type.Description2: return Description2;
             case TextStyles.Type.Description3: return Description3;
             case TextStyles.Type.Description4: return Description4;
+            // Named by their views
+            case TextStyles.Type.Breadcrumbs: return Breadcrumbs;
+            case TextStyles.Type.Accent3: return Accent3;
+            case TextStyles.Type.SlimBody: return SlimBody;
 
             default: return null;
         }

@@ -13,6 +13,8 @@ public class UIRadiuses {
     public float PopupWindows;
     public float Menus;
     public float CheckBox;
+    public float Big;
+    public float Medium;
 
     public enum Type {
         None,
@@ -21,7 +23,12 @@ public class UIRadiuses {
         InputFields,
         PopupWindows,
         Menus,
-        CheckBox
+        CheckBox,
+        /// <summary>
+        /// Radii by size, as the panels that ask for them name them.
+        /// </summary>
+        Big,
+        Medium
     }
 
     public float Get(Type type) {
@@ -34,6 +41,8 @@ public class UIRadiuses {
             case Type.PopupWindows: return PopupWindows;
             case Type.Menus: return Menus;
             case Type.CheckBox: return CheckBox;
+            case Type.Big: return Big;
+            case Type.Medium: return Medium;
 
             default: return 0;
         };
@@ -52,6 +61,8 @@ public class UIRadiuses {
             case Type.PopupWindows: PopupWindows = value; break;
             case Type.Menus: Menus = value; break;
             case Type.CheckBox: CheckBox = value; break;
+            case Type.Big: Big = value; break;
+            case Type.Medium: Medium = value; break;
 
             default: return;
         };

@@ -256,7 +256,7 @@ public partial class PlayerObjectTargetController : MonoBehaviour
     /// </summary>
     private void SaveObjectTargetHistory(ObjectTargetItem newActiveObjectTargetItem)
     {
-        if (activeProcedureNode.Value.NodeType == NodeType.NODE_TYPE_ACTIVATE_OBJECT_TRACKER_OVERLAY)
+        if (activeProcedureNode.Value.NodeType == (int)Node.Type.ObjectTarget)
         {
             objectTargetHistoryService.RecordObjectTargetItem(newActiveObjectTargetItem);
         }

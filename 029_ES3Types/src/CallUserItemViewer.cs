@@ -94,7 +94,7 @@ public class CallUserItemViewer : Viewer<AppUser, CallUserItemEvents>, IPointerE
             return UIThemeManager.GetColorPaletteItem(ColorPalette.Type.OfflineUser).Normal.Color;
         }
 
-        return UIThemeManager.GetColorPaletteItem(ColorPalette.Type.OnlineUser).Normal.Color;
+        return UIThemeManager.GetColorPaletteItem(ColorPalette.Type.OnlineSuccess).Normal.Color;
     }
 
     private void DrawUserWorkspace(AppUser data)

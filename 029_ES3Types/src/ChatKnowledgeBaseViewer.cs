@@ -114,8 +114,8 @@ public class ChatKnowledgeBaseViewer : Viewer<ChatKnowledgeBaseData, ChatKnowled
             Group = toggleGroup,
             IsSelected = true,
             Name = "My Favorites",
-            SelectedIcon = AppIcons.Type.Favorites,
-            UnselectedIcon = AppIcons.Type.Favorites
+            SelectedIcon = AppIcons.Type.FavoriteSelected,
+            UnselectedIcon = AppIcons.Type.FavoriteUnselected
         };
         
         favoritesButton.Draw(favoritesButtonData);
@@ -162,8 +162,8 @@ public class ChatKnowledgeBaseViewer : Viewer<ChatKnowledgeBaseData, ChatKnowled
                 IsSelected = false,
                 Name = project.ProjectName,
                 Group = toggleGroup,
-                SelectedIcon = AppIcons.Type.Projects,
-                UnselectedIcon = AppIcons.Type.Projects
+                SelectedIcon = AppIcons.Type.Project,
+                UnselectedIcon = AppIcons.Type.Project
             };
             // The lambda captures this iteration's project, so each button reports its own
             // project.

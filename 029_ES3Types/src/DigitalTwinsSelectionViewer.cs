@@ -87,7 +87,7 @@ public class DigitalTwinsSelectionViewer : Viewer<DigitalTwinsSelectionData, Dig
             // Asks only for published 3D model items of this project in the active domain.
             GenericNetwork<List<Procedure>>.Post(success, error, url, new DigitalTwinsRequest()
             {
-                itemTypes = new[] { ProcedureTypeEnum.model3d }
+                itemTypes = new[] { ProcedureTypeEnum.THREE_D }
             });
         }
         else

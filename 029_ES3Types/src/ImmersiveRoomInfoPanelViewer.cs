@@ -227,7 +227,7 @@ public class ImmersiveRoomInfoPanelViewer : MonoBehaviour
             return;
 
         roomInfoPanelHolder.ExpandRectTransform(false);
-        roomInfoPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.Off;
+        roomInfoPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
         dragElementHolder.SetActive(false);
     }
 

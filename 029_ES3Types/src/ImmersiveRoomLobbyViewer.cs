@@ -401,7 +401,7 @@ public class ImmersiveRoomLobbyViewer : MonoBehaviour
             return;
         settingsButton.gameObject.SetActive(false);
         roomInfoPanelHolder.ExpandRectTransform(false);
-        roomInfoPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.Off;
+        roomInfoPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
         roomInfoPanelHolder.offsetMin = new Vector2(roomInfoPanelHolder.offsetMin.x, 100);
         bottomRowHolder.anchorMin = new Vector2(0, 0);
         bottomRowHolder.anchorMax = new Vector2(1, 0);

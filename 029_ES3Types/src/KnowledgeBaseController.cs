@@ -346,7 +346,7 @@ public class KnowledgeBaseController : FrontlineUIController
 
         // Digital twins are shown on every page of the project, so no folder path is needed to
         // reach them.
-        if (procedure.ProcedureType == ProcedureTypeEnum.DIGITAL_TWIN)
+        if (procedure.ProcedureType == ProcedureTypeEnum.Fusion)
         {
             ShowContent(itemIdentifier);
             callback?.Invoke();
@@ -395,7 +395,7 @@ public class KnowledgeBaseController : FrontlineUIController
             itemData = new ContextMenuItemData()
             {
                 Text = () => "Remove from favorites",
-                Icon = AppIcons.Type.StarFull,
+                Icon = AppIcons.Type.FavoriteSelected,
                 IconColor = ContentColor.Secondary,
                 Callback = () => favoritesAndRecentlyViewedController.RemoveFavorite(item),
             };
@@ -406,7 +406,7 @@ public class KnowledgeBaseController : FrontlineUIController
             itemData = new ContextMenuItemData()
             {
                 Text = () => "Add to favorites",
-                Icon = AppIcons.Type.StarEmpty,
+                Icon = AppIcons.Type.FavoriteUnselected,
                 IconColor = ContentColor.Secondary,
                 Callback = () => favoritesAndRecentlyViewedController.AddFavorite(item),
             };
@@ -418,7 +418,7 @@ public class KnowledgeBaseController : FrontlineUIController
             itemsData.Add(new ContextMenuItemData()
             {
                 Text = () => "Delete",
-                Icon = AppIcons.Type.Delete,
+                Icon = AppIcons.Type.Trash,
                 IconColor = ContentColor.Danger,
                 Callback = OnDeleteButtonClicked(identifier),
                 IsVisible = PermissionsManager.CanMoveOrDeleteItems
@@ -939,7 +939,7 @@ public class KnowledgeBaseController : FrontlineUIController
         foreach (var item in items)
         {
             currentItems[item.ProcedureIdentifier] = item;
-            if (item.ProcedureType == ProcedureTypeEnum.DIGITAL_TWIN)
+            if (item.ProcedureType == ProcedureTypeEnum.Fusion)
             {
                 allDigitalTwins[item.ProcedureIdentifier] = item;
             }

@@ -212,11 +212,11 @@ public class KnowledgeBaseFoldersController : FrontlineUIController
 
     private static void InitFolderLevels(List<Procedure> allItems, Dictionary<string, FolderLevel> folderLevels)
     {
-        // Counts only direct children. Procedure groups, items at root, and items whose parent
+        // Counts only direct children. Digital twins, items at root, and items whose parent
         // folder is unknown are not counted.
         foreach (Procedure item in allItems)
         {
-            if (item.ProcedureType == ProcedureTypeEnum._AJAnywareProcedureGroup) continue;
+            if (item.ProcedureType == ProcedureTypeEnum.Fusion) continue;
             if (IsRootFolder(item.ParentFolder)) continue;
             if (folderLevels.ContainsKey(item.ParentFolder) == false) continue;
             folderLevels[item.ParentFolder].FOlderRef.NumberOfItems++;

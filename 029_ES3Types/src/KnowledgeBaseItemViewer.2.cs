@@ -92,7 +92,7 @@ public class KnowledgeBaseItemViewer : Viewer<KnowledgeBaseItemData, KnowledgeBa
     {
         Project project = data.Project;
         SetTooltip(project.ProjectName);
-        data.ItemTypeIcon = AppIcons.Type.Projects;
+        data.ItemTypeIcon = AppIcons.Type.Project;
 
         itemName.text = project.ProjectName;
         itemDescription.text = "";

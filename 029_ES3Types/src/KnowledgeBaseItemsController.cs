@@ -240,7 +240,7 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
     {
         // Only Model items with neither WELSANIA nor Windows 3D files are excluded; every other type
         // passes.
-        bool isNotWindowsModel = item.ProcedureType == ProcedureTypeEnum.Model && item.WELSANIA == null && item.ThreeDFilesWin == null;
+        bool isNotWindowsModel = item.ProcedureType == ProcedureTypeEnum.Fusion&& item.WELSANIA == null && item.ThreeDFilesWin == null;
         return !isNotWindowsModel;
     }
 
@@ -580,7 +580,7 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
                 HasInput = false
             }, temp =>
             {
-                bool isDigitalTwinWithModels = item.ProcedureType == ProcedureTypeEnum.Procedure && item.ThreeDModelsConnected != null && item.ThreeDModelsConnected.Count > 0;
+                bool isDigitalTwinWithModels = item.ProcedureType == ProcedureTypeEnum.REGULAR&& item.ThreeDModelsConnected != null && item.ThreeDModelsConnected.Count > 0;
                 if (remote && isDigitalTwinWithModels)
                 {
                     StartCoroutine(PopulateAttachedModelFromRemoteItem(item, workspace, () =>
@@ -606,7 +606,7 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
         }
         else
         {
-            bool isDigitalTwinWithModels = item.ProcedureType == ProcedureTypeEnum.Procedure && item.ThreeDModelsConnected != null && item.ThreeDModelsConnected.Count > 0;
+            bool isDigitalTwinWithModels = item.ProcedureType == ProcedureTypeEnum.REGULAR&& item.ThreeDModelsConnected != null && item.ThreeDModelsConnected.Count > 0;
             if (remote && isDigitalTwinWithModels )
             {
                 StartCoroutine(PopulateAttachedModelFromRemoteItem(item, workspace, () =>

@@ -158,9 +158,9 @@ public class KnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, KnowledgeBa
         currentDigitalTwinIndex = 1; // leader is an extra child
         foreach (Procedure procedure in data.Procedures)
         {
-            if(procedure.ProcedureType == ProcedureTypeEnum.DigitalTwin) doesThisFolderContainDT = true;
+            if(procedure.ProcedureType == ProcedureTypeEnum.Fusion) doesThisFolderContainDT = true;
             KnowledgeBaseItemViewer itemPrefab =
-                procedure.ProcedureType == ProcedureTypeEnum.DigitalTwin
+                procedure.ProcedureType == ProcedureTypeEnum.Fusion
                     ? GetOrAddItem(digitalTwinsLayout, ref currentDigitalTwinIndex, digitalTwinsContentCount)
                     : GetOrAddItem(contentGrid.transform, ref currentIndex, contentCount);
             
@@ -255,7 +255,7 @@ public class KnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, KnowledgeBa
                 Project = project,
                 Folder = null,
                 Procedure = null,
-                ItemTypeIcon = AppIcons.Type.Projects,
+                ItemTypeIcon = AppIcons.Type.Project,
                 IsFavorite = false
             };
 
@@ -317,11 +317,11 @@ public class KnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, KnowledgeBa
     {
         switch (type)
         {
-            case ProcedureTypeEnum.DigitalTwin:
+            case ProcedureTypeEnum.Fusion:
             {
                 return AppIcons.Type.DigitalTwin;
             }
-            case ProcedureTypeEnum.Procedure:
+            case ProcedureTypeEnum.REGULAR:
             {
                 return AppIcons.Type.Guide;
             }

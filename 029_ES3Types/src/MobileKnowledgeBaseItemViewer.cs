@@ -50,7 +50,7 @@ public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, Knowle
     {
         itemName.text = data.Project.ProjectName;
         itemDetails.text = "";
-        itemTypeIcon.Icon = AppIcons.Type.ProjectList;
+        itemTypeIcon.Icon = AppIcons.Type.Project;
         itemTypeIcon.ApplyStyle();
         dateText.gameObject.SetActive(false);
         openFolderIcon.SetActive(true);
@@ -59,7 +59,7 @@ public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, Knowle
     {
         itemName.text = data.Folder.FolderName;
         itemDetails.text = string.Format("{0} items", data.Folder.NumberOfItems);
-        itemTypeIcon.Icon = AppIcons.Type.FolderList;
+        itemTypeIcon.Icon = AppIcons.Type.Folder;
         itemTypeIcon.ApplyStyle();
         dateText.gameObject.SetActive(false);
         openFolderIcon.SetActive(true);
@@ -108,17 +108,17 @@ public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, Knowle
     {
         switch (type)
         {
-            case ProcedureTypeEnum.FLOW:
+            case ProcedureTypeEnum.REGULAR:
                 return "Flow";
             case ProcedureTypeEnum.MEDIA:
                 return "Media";
-            case ProcedureTypeEnum.INDUSTRY:
+            case ProcedureTypeEnum.Fusion:
                 return "Digital Twin";
-            case ProcedureTypeEnum.SITEPREP:
+            case ProcedureTypeEnum.SITE_PREP:
                 return "Site Prep";
             case ProcedureTypeEnum.LINK:
                 return "Link";
-            case ProcedureTypeEnum.VIRTUAL_ROOM:
+            case ProcedureTypeEnum.VirtualClassRoom:
                 return "Immersive Space";
         }
         // Unlisted types give null, leaving the details text empty.

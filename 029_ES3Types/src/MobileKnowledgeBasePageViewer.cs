@@ -261,10 +261,10 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
 
         // Folders count toward both kinds, so a folder-only page keeps whichever panel was active.
         var hasItemsAndFolders = data.Folders.Count > 0 ||
-                                 data.Procedures.Any(procedure => procedure.ProcedureType != ProcedureTypeEnum.DigitalTwin);
+                                 data.Procedures.Any(procedure => procedure.ProcedureType != ProcedureTypeEnum.Fusion);
 
         var hasDigitalTwins =  data.Folders.Count > 0  || 
-                               data.Procedures.Any(procedure => procedure.ProcedureType == ProcedureTypeEnum.DigitalTwin);
+                               data.Procedures.Any(procedure => procedure.ProcedureType == ProcedureTypeEnum.Fusion);
 
         var showDigitalTwins = hasDigitalTwins && (isDigitalTwinsList || !hasItemsAndFolders);
 
@@ -291,10 +291,10 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
         
         foreach (var procedure in data.Procedures)
         {
-            if (procedure.ProcedureType == ProcedureTypeEnum.DigitalTwin)
+            if (procedure.ProcedureType == ProcedureTypeEnum.Fusion)
                 isDigitalTwinsList = true;
 
-            var itemViewer = procedure.ProcedureType == ProcedureTypeEnum.DigitalTwin ? GetOrAddItem(digitalTwinsContent, ref currentDigitalTwinIndex, digitalTwinsContentCount) : GetOrAddItem(itemsAndFoldersContent, ref currentIndex, contentCount);
+            var itemViewer = procedure.ProcedureType == ProcedureTypeEnum.Fusion ? GetOrAddItem(digitalTwinsContent, ref currentDigitalTwinIndex, digitalTwinsContentCount) : GetOrAddItem(itemsAndFoldersContent, ref currentIndex, contentCount);
             var itemData = new KnowledgeBaseItemData()
             {
                 Folder = null,
@@ -329,7 +329,7 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
             {
                 Folder = folder,
                 Procedure = null,
-                ItemTypeIcon = AppIcons.Type.FOLDER_UNFILLED,
+                ItemTypeIcon = AppIcons.Type.Folder,
                 IsFavorite = false,
             };
 
@@ -428,13 +428,13 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
     {
         return type switch
         {
-            ProcedureTypeEnum.DigitalTwin => AppIcons.Type.DIGITAL_TWIN,
+            ProcedureTypeEnum.Fusion => AppIcons.Type.DigitalTwin,
             ProcedureTypeEnum.Vision => AppIcons.Type.DESKTOP_CASE,
             ProcedureTypeEnum.Supervisor => AppIcons.Type.SORT_VALUES_NEWST_OLDEST,
-            ProcedureTypeEnum.Video => AppIcons.Type.PLAY_FILLED,
+            ProcedureTypeEnum.Video => AppIcons.Type.Play,
             ProcedureTypeEnum.KnowledgeBaseArticle => AppIcons.Type.READ_TUTORIAL,
             ProcedureTypeEnum.DigitalTwinV2 => AppIcons.Type.SWITCH_CAMERA_LATEST,
-            _ => AppIcons.Type.NONE,
+            _ => AppIcons.Type.None,
         };
     }
     #endregion

@@ -98,7 +98,7 @@ public class NotificationCardViewer : Viewer<NotificationsListItemModel, Notific
 
             // The button shows the state it would switch to: unread icon on read cards, read icon
             // on unread ones.
-            unreadButtonIcon.Icon = !data.data.IsUnread ? AppIcons.Type.UNREAD_FILLED : AppIcons.Type.READ_FILLED;
+            unreadButtonIcon.Icon = !data.data.IsUnread ? AppIcons.Type.Unread : AppIcons.Type.Read;
             unreadButtonIcon.ApplyStyle();
 
             // Redraws keep the hover buttons matching the pointer, since a card can be redrawn

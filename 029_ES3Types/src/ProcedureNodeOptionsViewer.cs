@@ -99,7 +99,7 @@ public class ProcedureNodeOptionsViewer : MonoBehaviour
     /// since one path needs no choice. Reads the active node, so it must not be null here.
     /// </summary>
     private int MinimumOptionsToShow =>
-        activeProcedureNode.Value.NodeType == ProcedureNodeTypeEnum.EndNode ? 0 : 1;
+        activeProcedureNode.Value.NodeType == (int)Node.Type.End ? 0 : 1;
 
     private void OnPopupStateChanged(bool isPopupOpen)
     {
@@ -177,7 +177,7 @@ public class ProcedureNodeOptionsViewer : MonoBehaviour
             options[i].onStyle.BackgroundColor = ColorPalette.Type.Transparent;
         }
 
-        options[i].iconRef.Icon = data.isEndNode ? AppIcons.Type.CheckGood : AppIcons.Type.None;
+        options[i].iconRef.Icon = data.isEndNode ? AppIcons.Type.CheckMark : AppIcons.Type.None;
 
         options[i].ApplyStyle();
         options[i].SetTooltipOnAndOff(data.isEndNode ? "This leads to the end of the procedure" : "");

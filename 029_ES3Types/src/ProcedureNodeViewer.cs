@@ -69,10 +69,10 @@ public class ProcedureNodeViewer : BaseProcedureNodeViewer
         // input panel.
         inputActions = new Dictionary<inputTypeEnum, Action<Node>>
         {
-            { inputTypeEnum.Barcode, HandleBarcodeInput },
-            { inputTypeEnum.Number, HandleNumberInput },
-            { inputTypeEnum.Image, HandleImageInput },
-            { inputTypeEnum.Text, HandleTextInput }
+            { inputTypeEnum.BARCODE, HandleBarcodeInput },
+            { inputTypeEnum.NUMBER, HandleNumberInput },
+            { inputTypeEnum.IMAGE, HandleImageInput },
+            { inputTypeEnum.TEXT, HandleTextInput }
         };
     }
 
@@ -150,7 +150,7 @@ public class ProcedureNodeViewer : BaseProcedureNodeViewer
             var rectTransform = this.gameObject.GetRectTransform();
             rectTransform.offsetMin = Vector2.zero;
             rectTransform.offsetMax = Vector2.zero;
-            panelImage.Radius = UIRadiuses.Type.NoneAtAll;
+            panelImage.Radius = UIRadiuses.Type.None;
         }
     }
 

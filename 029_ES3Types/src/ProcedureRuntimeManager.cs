@@ -239,26 +239,26 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
         OnProcedureEvent?.Invoke(p.id, true);
         switch (p.ProcedureType)
         {
-            case ProcedureTypeEnum.Regular:
+            case ProcedureTypeEnum.REGULAR:
                 ActivateRegularProcedure(p);
                 break;
-            case ProcedureTypeEnum.Media:
+            case ProcedureTypeEnum.MEDIA:
                 ActivateMediaProcedure(p);
                 break;
-            case ProcedureTypeEnum.DigitalTwin:
-            case ProcedureTypeEnum.SitePrep:
+            case ProcedureTypeEnum.Fusion:
+            case ProcedureTypeEnum.SITE_PREP:
                 ActivateSitePrep(p, saveLocal, maps);
                 break;
-            case ProcedureTypeEnum.Model3D:
+            case ProcedureTypeEnum.THREE_D:
                 Open3DProcedure(p);
                 break;
-            case ProcedureTypeEnum.VirtualRoom:
+            case ProcedureTypeEnum.VirtualClassRoom:
                 Functions.UpdateFusionData();
                 AssetBundleLoader.Instance.OnLoadStarted.Invoke();
                 AssetBundleLoader.Instance.OnOpenVirtualRoom.Invoke();
                 SceneConnector.Instance.ChangeScene(3, true, null, false, progress => { }, () => { }, false);
                 break;
-            case ProcedureTypeEnum.Link:
+            case ProcedureTypeEnum.LINK:
                 OnMediaProcedureOpen();
                 loadMediaUrlEvent.Invoke(p.ProcedureLink);
                 break;
@@ -275,7 +275,7 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
             return;
         }
 
-        if (p.ProcedureType == ProcedureTypeEnum.SitePrep)
+        if (p.ProcedureType == ProcedureTypeEnum.SITE_PREP)
         {
             ApplicationConfig.IsSitePrepActivated = true;
             SELVEVIK.Static.ApplicationConfig.IsSitePrep = ApplicationConfig.IsSitePrepActivated;
@@ -585,7 +585,7 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
         {
             SELVEVIK.Static.ApplicationConfig.ActiveProcedure = null;
         }
-        if (activeProcedure.ProcedureType == ProcedureTypeEnum.DigitalTwin)
+        if (activeProcedure.ProcedureType == ProcedureTypeEnum.Fusion)
         {
             AssetBundleLoader.Instance.CancelLoading();
         }

@@ -574,7 +574,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     private bool IsInFusionOr3DProcedure()
     {
         return ApplicationConfig.LoadedProcedure != null && !string.IsNullOrEmpty(ApplicationConfig.LoadedProcedure.ProcedureIdentifier)
-                || ApplicationConfig.ActiveProcedure != null && ( ApplicationConfig.ActiveProcedure.ProcedureType == ProcedureTypeEnum.Procedure3D || ApplicationConfig.ActiveProcedure.ProcedureType == ProcedureTypeEnum.Qualification);
+                || ApplicationConfig.ActiveProcedure != null && ( ApplicationConfig.ActiveProcedure.ProcedureType == ProcedureTypeEnum.THREE_D || ApplicationConfig.ActiveProcedure.ProcedureType == ProcedureTypeEnum.Qualification);
     }
     
     public void SetControlState(bool state, bool turnPages)

@@ -539,32 +539,32 @@ public class RemoteSupportCallViewer : SingletonMonoBehavior<RemoteSupportCallVi
             {
                 Text = () => "Participants",
                 Callback = OnMobileParticipantsOptionClicked,
-                Icon = AppIcons.Type.FL_Users,
+                Icon = AppIcons.Type.MultipleUsers,
             },
             new()
             {
                 Text = () => "Settings",
                 Callback = () => isSettingsPanelOpen.Value = true,
-                Icon = AppIcons.Type.SL_Settings1,
+                Icon = AppIcons.Type.Settings,
             },
             new()
             {
                 Text = () => "Minimize",
                 Callback = OnMinimizeClicked,
-                Icon = AppIcons.Type.FL_MinimizeScreen,
+                Icon = AppIcons.Type.MinimizeCall,
             },
             new ()
             {
                 Text = () => isCaptionsOn.Value? "Hide captions" : "Show captions",
                 Callback = () => ToggleCaptionsPanel(!isCaptionsOn.Value),
                 IsVisible = () => !SELVEVIK.Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.TranscriptionToken.IsNullOrEmpty(),
-                Icon = AppIcons.Type.SL_Captions_2,
+                Icon = AppIcons.Type.Caption,
             },
             new ()
             {
                 Text = () => "Call info",
                 Callback = OnCallInfoOptionClicked,
-                Icon = AppIcons.Type.SL_Info,
+                Icon = AppIcons.Type.Info,
             }
         };
     }

@@ -127,7 +127,7 @@ public abstract class SchedulePanelController : FrontlineUIController
         {
             Text = () => "Delete",
             Icon = AppIcons.Type.Unstar,
-            IconColor = ContentColor.Error,
+            IconColor = ContentColor.Danger,
             Callback = () => DeleteMeeting(meetingData)
         };
 

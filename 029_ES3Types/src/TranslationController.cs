@@ -43,21 +43,21 @@ public class TranslationController : FrontlineUIController
 
     private readonly Dictionary<string, Language> languagesDictionary = new()
     {
-        { "en-US", Language.English_US },
-        { "en-GB", Language.English_GB },
-        { "fr-FR", Language.French_FR },
-        { "it-IT", Language.Italian },
-        { "de-DE", Language.German },
-        { "es-ES", Language.Spanish },
-        { "es-MX", Language.Spanish_MX },
-        { "pt-PT", Language.Portuguese },
-        { "pt-BR", Language.Portuguese_BR },
-        { "ja-JP", Language.Japanese },
-        { "ko-KR", Language.Korean },
-        { "zh-CN", Language.Chinese_Simplified },
-        { "zh-HK", Language.Chinese_Traditional },
-        { "ru-RU", Language.Russian },
-        { "id-ID", Language.Indonesia },
+        { "en-US", Language.ENGLISH_US },
+        { "en-GB", Language.ENGLISH_GB },
+        { "fr-FR", Language.FRENCH },
+        { "it-IT", Language.ITALIAN },
+        { "de-DE", Language.GERMAN },
+        { "es-ES", Language.SPANISH_ES },
+        { "es-MX", Language.SPANISH_MX },
+        { "pt-PT", Language.PORTUGUESE_PT },
+        { "pt-BR", Language.PORTUGUESE_BR },
+        { "ja-JP", Language.JAPANESE },
+        { "ko-KR", Language.KOREAN },
+        { "zh-CN", Language.CHINESE_CN },
+        { "zh-HK", Language.CHINESE_HK },
+        { "ru-RU", Language.RUSSIAN },
+        { "id-ID", Language.INDONESIAN },
     };
 
     private bool isFinishedSentence;
@@ -224,7 +224,7 @@ public class TranslationController : FrontlineUIController
         captionsPanel.Draw(new CaptionsLanguagePanelData()
         {
             defaultLanguage = this.language, Languages = this.TranscriptionLanguages,
-            Convertor = (language) => languagesDictionary.GetValueOrDefault(this.language, Language.English_US)
+            Convertor = (language) => languagesDictionary.GetValueOrDefault(this.language, Language.ENGLISH_US)
         });
     }
 

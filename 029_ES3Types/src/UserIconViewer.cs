@@ -107,6 +107,6 @@ public class UserIconViewer : Viewer<UserIconData, NoEvents>, IPointerEnterHandl
         // No tooltip is shown for guests or for users without an online indication.
         if (string.IsNullOrEmpty(tooltipText)) return;
 
-        FrontlineToolTipManager.Show(tooltipText, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.Default, false);
+        FrontlineToolTipManager.Show(tooltipText, rectTransform, secondsBeforeTooltip, ToolTipData.Direction.Auto, false);
     }
 }

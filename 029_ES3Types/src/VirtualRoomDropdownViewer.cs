@@ -82,7 +82,7 @@ public class VirtualRoomDropdownViewer : Viewer<VirtualRoomDropdownData, Virtual
     /// </summary>
     private bool IsSupportPlatform(Procedure procedure)
     {
-        if (procedure.ProcedureType != ProcedureTypeEnum.ThreeD)
+        if (procedure.ProcedureType != ProcedureTypeEnum.THREE_D)
             return true;
         return !(procedure.ThreeDFilesWin is null);
     }

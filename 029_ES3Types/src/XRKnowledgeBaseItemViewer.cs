@@ -78,7 +78,7 @@ public class XRKnowledgeBaseItemViewer : MonoBehaviour
     {
         titleText.text = folder.FolderName;
         icon.gameObject.SetActive(true);
-        icon.Icon = AppIcons.Type.I_Folder;
+        icon.Icon = AppIcons.Type.Folder;
         icon.ApplyStyle();
         image.gameObject.SetActive(false);
         
@@ -107,8 +107,8 @@ public class XRKnowledgeBaseItemViewer : MonoBehaviour
         {
             ProcedureTypeEnum.BuildingBlocks => AppIcons.Type.KnowledgeBase_BuildingBlock,
             ProcedureTypeEnum.ScriptableProcedure => AppIcons.Type.I_KB_ScriptableProcedure,
-            ProcedureTypeEnum.Document => AppIcons.Type.I_KB_Procedure,
-            _ => AppIcons.Type.I_KB_Procedure
+            ProcedureTypeEnum.Document => AppIcons.Type.Procedure,
+            _ => AppIcons.Type.Procedure
         };
 
         icon.ApplyStyle();

@@ -79,18 +79,18 @@ public class XRProcedureNavigationViewer : MonoBehaviour {
         // A node with no outgoing connections shows "End" with the apply icon instead of "Next
         // Step".
         nextButton.textRef.text = data.ConnectionsData.Count > 0 ? "Next Step" : "End";
-        nextButton.iconRef.Icon = data.ConnectionsData.Count > 0 ? AppIcons.Type.RightChevron : AppIcons.Type.Apply;
+        nextButton.iconRef.Icon = data.ConnectionsData.Count > 0 ? AppIcons.Type.NextStep : AppIcons.Type.CheckMark;
         var nodeState = DetermineNodeState();
         switch(nodeState) {
-            case NodeState.End:
+            case NodeState.EndNode:
                 break;
-            case NodeState.ForceFinishRequired:
+            case NodeState.NotActiveOrNotAllowed:
                 break;
-            case NodeState.Branch:
+            case NodeState.MultipleConnections:
                 break;
-            case NodeState.Next:
+            case NodeState.HasNextNode:
                 break;
-            case NodeState.Exit:
+            case NodeState.Default:
                 break;
             default:
                 // Any NodeState value without its own case throws here.
@@ -117,23 +117,23 @@ public class XRProcedureNavigationViewer : MonoBehaviour {
     private NodeState DetermineNodeState() {
         var nextNode = activeProcedureNextNode.Value;
         if(nextNode is { isEndNode: true }) {
-            return NodeState.End;
+            return NodeState.EndNode;
         }
 
-        // With ALLOW_NEXT_SKIP off, the result is ForceFinishRequired whatever the connection
+        // With ALLOW_NEXT_SKIP off, the result is NotActiveOrNotAllowed whatever the connection
         // count.
         if(!ProcedureModsManager.ActiveMod.Features.ALLOW_NEXT_SKIP) {
-            return NodeState.ForceFinishRequired;
+            return NodeState.NotActiveOrNotAllowed;
         }
 
         if(activeProcedureNode.Value.ConnectionsData.Count > 1) {
-            return NodeState.Branch;
+            return NodeState.MultipleConnections;
         }
 
         if(activeProcedureNode.Value.ConnectionsData.Count > 0) {
-            return NodeState.Next;
+            return NodeState.HasNextNode;
         }
 
-        return NodeState.Exit;
+        return NodeState.Default;
     }
 }

@@ -43,14 +43,14 @@ public class AnimationBuilderHighlightPanelViewer : Viewer<AnimationBuilderHighl
         {
             highlightFlashingToggle.gameObject.SetActive(val);
             
-            events.OnHighlightTypeChange?.Invoke(val ? InteractionHighlightData.HighlightType.HIGHLIGHT : InteractionHighlightData.HighlightType.NONE, HIGHLIGHT_DURATION);
+            events.OnHighlightTypeChange?.Invoke(val ? InteractionHighlightData.HighlightType.CONSTANT : InteractionHighlightData.HighlightType.NONE, HIGHLIGHT_DURATION);
         };
         
         highlightFlashingToggle.onValueChanged += val =>
         {
             // Turning flashing off falls back to a plain highlight rather than none.
-            events.OnHighlightTypeChange?.Invoke(val ? InteractionHighlightData.HighlightType.FLASHING : InteractionHighlightData.HighlightType.HIGHLIGHT, HIGHLIGHT_DURATION);
-            currentHighlightType = val ? InteractionHighlightData.HighlightType.FLASHING : InteractionHighlightData.HighlightType.HIGHLIGHT;
+            events.OnHighlightTypeChange?.Invoke(val ? InteractionHighlightData.HighlightType.FLASHING : InteractionHighlightData.HighlightType.CONSTANT, HIGHLIGHT_DURATION);
+            currentHighlightType = val ? InteractionHighlightData.HighlightType.FLASHING : InteractionHighlightData.HighlightType.CONSTANT;
         };
     }
 }

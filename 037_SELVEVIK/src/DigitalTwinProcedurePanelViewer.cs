@@ -211,7 +211,7 @@ public class DigitalTwinProcedurePanelViewer : MonoBehaviour, IPointerClickHandl
         dragElement.enabled = !isOpen;
 
         GetComponent<RectTransform>().ExpandRectTransform(isOpen);
-        proceduresPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.noRadius;
+        proceduresPanelHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
     }
 
     public void OnPointerClick(PointerEventData eventData)

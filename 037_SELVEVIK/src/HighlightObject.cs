@@ -17,7 +17,13 @@ public class HighlightOptions
     {
         HIGHLIGHT_PLUS,
         HIGHLIGHT_SYSTEM,
-        XRHighlight
+        XRHighlight,
+        /// <summary>
+        /// Named by the immersive room's objects and measure points; HighlightManager has no branch
+        /// of its own for them, so they get the simple highlight as XRHighlight does.
+        /// </summary>
+        PETUNIO,
+        OUTLINE_SHADER_V2
     }
 
     /// <summary>

@@ -107,7 +107,7 @@ public class ModeSelectionPanelViewer : MonoBehaviour
         if (ApplicationConfig.IsSmallMobile())
         {
             Functions.ExpandRectTransform(contentHolder.GetComponent<RectTransform>(), false);
-            contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.none;
+            contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
         }
     }
 }

@@ -145,7 +145,7 @@ public class MoreOptionsPanelController : MonoBehaviour
             new ContextMenuItemData
             {
                 Text = () => isVROpen.Value ? "Deactivate VR" : "Activate VR",
-                Icon = AppIcons.Type.VrToggle,
+                Icon = AppIcons.Type.Xr,
                 Callback = () => isVROpen.Value = !isVROpen.Value,
                 IsVisible = () => supportVR.Value && !ApplicationConfig.IsMobile() && !isImmersiveRoomOpen.Value &&
                                   !isDigitalTwinEditorOpen.Value,
@@ -153,7 +153,7 @@ public class MoreOptionsPanelController : MonoBehaviour
             new ContextMenuItemData
             {
                 Text = () => "Recorder",
-                Icon = AppIcons.Type.Recording,
+                Icon = AppIcons.Type.Camera,
                 Callback = () => ToggleRecorder(!isRecordingPanelOpen.Value),
                 IsVisible = () => !ApplicationConfig.IsMobile(),
             },
@@ -174,7 +174,7 @@ public class MoreOptionsPanelController : MonoBehaviour
             new ContextMenuItemData()
             {
                 Text = () => isCameraLocked.Value ? "Unlock View" : "Lock View",
-                Icon = isCameraLocked.Value ? AppIcons.Type.Lock : AppIcons.Type.Unlock,
+                Icon = isCameraLocked.Value ? AppIcons.Type.LockClosed: AppIcons.Type.Unlock,
                 Callback = () => isCameraLocked.Notify(),
                 IsVisible = () => isProcedureOpen.Value && ApplicationConfig.IsMobile() && !isAROpen.Value
             },

@@ -133,18 +133,18 @@ public class NodeMediaInfo : MonoBehaviour
         {
             switch (file.FileType)
             {
-                case fileTypeEnum.Image:
+                case fileTypeEnum.image:
                     imageCount++;
                     break;
-                case fileTypeEnum.Video:
+                case fileTypeEnum.video:
                     videoCount++;
                     break;
-                case fileTypeEnum.Pdf:
+                case fileTypeEnum.pdf:
                     pdfCount++;
                     break;
                 // GLB files are valid but not counted. Any unknown type throws, so new file types
                 // must be added here.
-                case fileTypeEnum.Glb:
+                case fileTypeEnum.three_d:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

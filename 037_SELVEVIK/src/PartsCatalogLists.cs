@@ -185,7 +185,7 @@ public static class PartsCatalogLists
             {
                 Visibility = interactableObject.gameObject.activeSelf ?
                                     (interactableObject.ShowOnPartsList ? PartsCatalogViewData.VisibilityType.Displayed
-                                                                        : PartsCatalogViewData.VisibilityType.HiddenFromPartsList)
+                                                                        : PartsCatalogViewData.VisibilityType.InModelOnly)
                                     : PartsCatalogViewData.VisibilityType.Hidden
             }
         };

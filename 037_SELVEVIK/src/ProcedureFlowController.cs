@@ -643,7 +643,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         ProcedureSessionRuntimeManager.Init();
         createProcedureSessionEvent.Invoke();
         if (activeProcedureNode.Value.NodeType ==
-            (int)Node.NodeTypes.Start)
+            (int)Node.Type.Start)
         {
             NextStep();
         }
@@ -1017,7 +1017,7 @@ public partial class ProcedureFlowController : MonoBehaviour
                     _id = procedure.MediaProcedureFile._id,
                     FileId = procedure.MediaProcedureFile.FileId,
                     FileExtension = procedure.MediaProcedureFile.FileExtension,
-                    FileType = fileTypeEnum.DOCUMENT,
+                    FileType = fileTypeEnum.pdf,
                 };
                 NodeMediaViewer.Instance.LoadAttachment(file, true);
                 yield return null;
@@ -1159,7 +1159,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             }
 
             //Will avoid infinite recursion loops
-            if (node.NodeType == (int)Node.NodeTypes.PinP && visitedProcedureIds.Contains(node.InnerProcedureRef) == false)
+            if (node.NodeType == (int)Node.Type.Goto && visitedProcedureIds.Contains(node.InnerProcedureRef) == false)
             {
                 activeProjectItems.Value.LookUp(node.InnerProcedureRef).Do(innerProcedure =>
                 {
@@ -1218,7 +1218,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         foreach (var node in procedure.NestedNodes)
         {
             node.ProcessNodeData();
-            if (node.NodeType == (int)Node.NodeTypes.PinP)
+            if (node.NodeType == (int)Node.Type.Goto)
             {
                 activeProjectItems.Value.LookUp(node.InnerProcedureRef).Do(innerProcedure =>
                 {
@@ -1262,7 +1262,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
         restarting = false;
         if (!isProcedureOpen.Value) isProcedureOpen.Value = true;
-        if (activeProcedureNode.Value.NodeType == (int)Node.NodeTypes.Start)
+        if (activeProcedureNode.Value.NodeType == (int)Node.Type.Start)
         {
             NextStep();
         }
@@ -1275,7 +1275,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
     private Node GetStartNode(Procedure procedure)
     {
-        return procedure.NestedNodes.Find(node => node.NodeType == (int)Node.NodeTypes.Start);
+        return procedure.NestedNodes.Find(node => node.NodeType == (int)Node.Type.Start);
     }
 
     public void DeActivateProcedure()
@@ -1610,7 +1610,7 @@ public partial class ProcedureFlowController : MonoBehaviour
     /// </summary>
     private void TryActivateNodeObjectTarget()
     {
-        if (activeProcedureNode.Value.NodeType != (int)Node.NodeTypes.ObjectTarget) return;
+        if (activeProcedureNode.Value.NodeType != (int)Node.Type.ObjectTarget) return;
         if (!ActivateNodeObjectTarget(activeProcedureNode.Value))
         {
             nextNodeLock = false;
@@ -2152,7 +2152,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             SetNodePDValue(0.999f);
             // A Start node is pushed only when history is empty, so the Start node of a nested
             // procedure does not become a back-step target.
-            if (activeProcedureNode.Value.NodeType != (int)Node.NodeTypes.Start ||
+            if (activeProcedureNode.Value.NodeType != (int)Node.Type.Start ||
                 activeProcedureHistory.Value.Count == 0)
             {
                 activeProcedureHistory.Value.Push(oldNodeHistory);
@@ -2178,7 +2178,7 @@ public partial class ProcedureFlowController : MonoBehaviour
                 ProcedureSessionRuntimeManager.ActiveNode?.NodeSubEvents.Add(subEvent);
             }
 
-            if (activeProcedureNode.Value.NodeType != (int)Node.NodeTypes.Start ||
+            if (activeProcedureNode.Value.NodeType != (int)Node.Type.Start ||
                 activeProcedureHistory.Value.Count == 0)
             {
                 activeProcedureHistory.Value.Push(oldNodeHistory);
@@ -2194,7 +2194,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             // may have popped nested-procedure frames while searching.
             ApplyHistoryData(oldNodeHistory);
             // Reaching the end inside a procedure-in-procedure node does not show the summary.
-            if (activeProcedureNode.Value.NodeType != (int)Node.NodeTypes.PinP)
+            if (activeProcedureNode.Value.NodeType != (int)Node.Type.Goto)
             {
                 GoToEndNode();
             }
@@ -2254,7 +2254,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         Node fakeNode = new Node()
         {
             StepText = text,
-            NodeType = (int)Node.NodeTypes.Regular,
+            NodeType = (int)Node.Type.Step,
             ConnectionsData = new List<ConnectionData>(origConnections)
         };
         fakeNode.ConnectionsData.ForEach(e => e.ConnectionName = "Skip");
@@ -2279,7 +2279,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             {
                 // comingBackFromPinP stops the node that was just returned to from being entered
                 // again; its own outgoing connection is followed instead.
-                if (node.NodeType == (int)Node.NodeTypes.PinP && !comingBackFromPinP)
+                if (node.NodeType == (int)Node.Type.Goto && !comingBackFromPinP)
                 {
                     if (!string.IsNullOrEmpty(node.InnerProcedureRef))
                     {
@@ -2366,7 +2366,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
             // A next node that is itself a procedure-in-procedure is entered at once, so callers
             // never receive one as the next step.
-            if (nextNode != null && nextNode.NodeType == (int)Node.NodeTypes.PinP)
+            if (nextNode != null && nextNode.NodeType == (int)Node.Type.Goto)
             {
                 return GetNextNodeRec(nextNode, 0, updateActiveProcedure);
             }
@@ -2450,7 +2450,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         {
             // Platform-switch and object-select nodes branch by view: connection 1 for AR, 2 for
             // VR and 3 otherwise, so such nodes need at least four connections.
-            if (nextNode.IsPlatformSwitch || nextNode.NodeType == (int)Node.NodeTypes.ObjectSelect)
+            if (nextNode.IsPlatformSwitch || nextNode.NodeType == (int)Node.Type.ObjectSelect)
             {
                 if (isAROpen.Value)
                 {
@@ -2520,7 +2520,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
     private bool IsObjectTargetNode(Node nextNode)
     {
-        return nextNode != null && nextNode.NodeType == (int)Node.NodeTypes.ObjectTarget && isAROpen.Value == false;
+        return nextNode != null && nextNode.NodeType == (int)Node.Type.ObjectTarget && isAROpen.Value == false;
     }
 
     private Node HandlePlatformSwitchNode(Node node)

@@ -320,7 +320,7 @@ public class ProcedurePlayerViewer : MonoBehaviour {
         // A null or empty connection list labels the button End with a Stop icon; otherwise it
         // reads Next Step.
         nextStepButton.textRef.text = data.ConnectionsData?.Count is > 0 ? "Next Step" : "End";
-        nextStepButton.iconRef.Icon = data.ConnectionsData?.Count is > 0 ? AppIcons.Type.Wipe_next : AppIcons.Type.Stop;
+        nextStepButton.iconRef.Icon = data.ConnectionsData?.Count is > 0 ? AppIcons.Type.NextStep : AppIcons.Type.Stop;
 
         // Every known state leads to the same branch, so the switch only rejects undefined enum
         // values.

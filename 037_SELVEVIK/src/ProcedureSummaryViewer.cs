@@ -109,7 +109,7 @@ public class ProcedureSummaryViewer : MonoBehaviour
         {
             // On small phones the content fills the screen with no rounded corners.
             contentHolder.GetComponent<RectTransform>().ExpandRectTransform(false);
-            contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.rNone;
+            contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
         }
     }
 }

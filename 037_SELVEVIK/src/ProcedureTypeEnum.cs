@@ -16,5 +16,28 @@ public enum ProcedureTypeEnum
     /// Named by the callers with no number of its own: it follows the numbered types.
     /// </summary>
     Standard360,
-    AugmentedVideo
+    AugmentedVideo,
+    /// <summary>
+    /// The further item types the knowledge-base lists, filters and pickers name, after the ones
+    /// above.
+    /// </summary>
+    Survey,
+    Checklist,
+    SOP,
+    Document,
+    Workflow,
+    Vision,
+    Supervisor,
+    Video,
+    KnowledgeBaseArticle,
+    DigitalTwinV2,
+    Qualification,
+    Task_Guide,
+    Book,
+    Upright_Diagram,
+    Free_Form_Procedure,
+    XR,
+    AR,
+    BuildingBlocks,
+    ScriptableProcedure
 }

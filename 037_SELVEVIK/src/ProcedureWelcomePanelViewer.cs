@@ -179,6 +179,6 @@ public class ProcedureWelcomePanelViewer : MonoBehaviour
         if(contentHolder.GetComponent<ContentSizeFitter>())
             contentHolder.GetComponent<ContentSizeFitter>().enabled = false;
         Functions.ExpandRectTransform(contentHolder.GetComponent<RectTransform>(), false);
-        contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.none;
+        contentHolder.GetComponent<FrontlineImage>().Radius = UIRadiuses.Type.None;
     }
 }

@@ -354,7 +354,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   public void OnHostToggleProcedureCamera(bool state)
   {
     // Only attached participants mirror the host's camera toggle.
-    if (this.manager.isHost || this.State != ProcedureSyncState.Attached)
+    if (this.manager.isHost || this.State != ProcedureSyncState.AttachToHost)
       return;
     Debug.Log((object) string.Format("Host toggle camera to state: {0}. Sync with host.", (object) state), (UnityEngine.Object) this.manager);
     this.isCameraLocked.Value = state;
@@ -433,7 +433,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     while (true)
     {
       // Sends every second, but only while the active node has at least one video file.
-      if (syncObject.activeProcedureNode.Value != null && syncObject.activeProcedureNode.Value.NodeMediaFilesRefs.Any<FileSchema>((Func<FileSchema, bool>) (file => file.FileType == fileTypeEnum.Video)))
+      if (syncObject.activeProcedureNode.Value != null && syncObject.activeProcedureNode.Value.NodeMediaFilesRefs.Any<FileSchema>((Func<FileSchema, bool>) (file => file.FileType == fileTypeEnum.video)))
         syncObject.SendVideoData();
       yield return (object) wait;
     }
@@ -649,7 +649,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     // The participant follows the host only when the host's procedure camera is free and this user
     // is attached. In every other case following stops and the camera jumps to the host's saved
     // location.
-    if (!this.initData.IsProcedureCameraAttached && this.State == ProcedureSyncState.Attached)
+    if (!this.initData.IsProcedureCameraAttached && this.State == ProcedureSyncState.AttachToHost)
     {
       this.manager.OnFollowRequest(hostId, true, false);
     }
@@ -836,7 +836,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       return;
     Debug.Log((object) "Init data", (UnityEngine.Object) this.manager);
     // The sync state is derived from whether this user currently follows the host.
-    this.State = !this.manager.IsAttachedToHost ? ProcedureSyncState.Detached : ProcedureSyncState.Attached;
+    this.State = !this.manager.IsAttachedToHost ? ProcedureSyncState.FreeRoam : ProcedureSyncState.AttachToHost;
     this.initData = data;
   }
 

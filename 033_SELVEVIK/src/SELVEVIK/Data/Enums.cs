@@ -10,6 +10,14 @@ namespace SELVEVIK.Data
         DigitalTwin = 1,
         Internal = 2,
         UI = 3,
+        /// <summary>
+        /// The procedure's pages, gone back through while a digital twin stays open.
+        /// </summary>
+        Procedure,
+        /// <summary>
+        /// The XR procedure lobby's pages.
+        /// </summary>
+        WR,
     }
 
     public enum fileTypeEnum { image, video, pdf, three_d, other }

@@ -68,7 +68,15 @@ namespace SELVEVIK.Data
             Goto = 7,
             Popup = 8,
             PlatformSwitch = 9,
-            ObjectTarget = 11
+            ObjectTarget = 11,
+            /// <summary>
+            /// Branch by view like a platform switch (the flow controller's next-node choice).
+            /// </summary>
+            ObjectSelect,
+            /// <summary>
+            /// An object-target placement tutorial step; the target picker stays hidden on it.
+            /// </summary>
+            Tutorial
         }; 
 
         public int NodeType;

@@ -200,7 +200,7 @@ namespace SELVEVIK.Module.ObjectTargetPlayer
             if (activeProcedureNode.Value == null)
                 return false;
 
-            if (activeProcedureNode.Value.NodeType == NodeType.StartNode)
+            if (activeProcedureNode.Value.NodeType == (int)Node.Type.Start)
                 return false;
             return true;
         }

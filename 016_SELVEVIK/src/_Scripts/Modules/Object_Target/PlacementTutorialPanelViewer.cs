@@ -166,7 +166,7 @@ namespace _Scripts.Modules.Object_Target
         {
             requestObjectTargetActivation = CreateObjectTargetActivationRequest(activeObjectTargetItem.Value);
             // Tutorial nodes hide the target picker; other node types show it.
-            SetTargetDropdownState(activeProcedureNode.Value.NodeType != NodeType.Tutorial);
+            SetTargetDropdownState(activeProcedureNode.Value.NodeType != (int)Node.Type.Tutorial);
             StartTutorialAnimation(activeObjectTargetItem.Value);
         }
         
@@ -281,7 +281,7 @@ namespace _Scripts.Modules.Object_Target
             {
                 var node = activeProcedureNode.Value;
                 // A procedure with no active node still shows the dropdown.
-                isShowDropDown = node == null || node.NodeType != NodeType.Tutorial;
+                isShowDropDown = node == null || node.NodeType != (int)Node.Type.Tutorial;
             }
             
             SetTargetDropdownState(isShowDropDown);

@@ -161,17 +161,17 @@ namespace Frontline.Modules.XR
 
         private void OnFilterKnowledgeBaseByProcedures()
         {
-            FilterKnowledgeBaseItems(ProcedureTypeEnum.Default);
+            FilterKnowledgeBaseItems(ProcedureTypeEnum.REGULAR);
         }
 
         private void OnFilterKnowledgeBaseByDigitalTwins()
         {
-            FilterKnowledgeBaseItems(ProcedureTypeEnum.DigitalTwin);
+            FilterKnowledgeBaseItems(ProcedureTypeEnum.Fusion);
         }
 
         private void OnFilterKnowledgeBaseByMedia()
         {
-            FilterKnowledgeBaseItems(ProcedureTypeEnum.Media);
+            FilterKnowledgeBaseItems(ProcedureTypeEnum.MEDIA);
         }
 
         /// <summary>

@@ -200,9 +200,9 @@ namespace InnovationJam.UI.ScriptableData
 
         private void OnClearAllButtonClicked() => requestClearAllMarkingsEvent.Invoke(false);
         private void OnClearLastButtonClicked() => requestClearLastMarkingEvent.Invoke();
-        private void OnMarkerButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int) LocalMarkerType.MARKER);
-        private void OnBeaconButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int)LocalMarkerType.BEACON);
-        private void OnDrawButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int)LocalMarkerType.DRAW);
+        private void OnMarkerButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int) MarkingMode.Pin);
+        private void OnBeaconButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int)MarkingMode.Beacon);
+        private void OnDrawButtonClicked(bool isActive) => SetActiveLocalMarkerType(isActive, (int)MarkingMode.Draw);
 
         /// <summary>
         /// SetCanMarkState is given a false state if no tool is on, so switching a tool off stops

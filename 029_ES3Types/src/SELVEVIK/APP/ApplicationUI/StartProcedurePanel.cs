@@ -73,7 +73,7 @@ namespace SELVEVIK.APP.ApplicationUI
             // Initialises on start only if a CLASSIC procedure was already open before this panel
             // started; later opens come through OnProcedure.
             if (!string.IsNullOrEmpty(activeProcedure.Value.ProcedureName) && 
-                !WasInit && activeProcedure.Value.ProcedureType == Procedure.ProcedureTypeEnum.CLASSIC)
+                !WasInit && activeProcedure.Value.ProcedureType == ProcedureTypeEnum.REGULAR)
             {
                 Init();
             }
@@ -96,7 +96,7 @@ namespace SELVEVIK.APP.ApplicationUI
         void Init()
         {
             WasInit = true;
-            if (ApplicationConfig.ActiveProcedure?.ProcedureType == Procedure.ProcedureTypeEnum.CLASSIC)
+            if (ApplicationConfig.ActiveProcedure?.ProcedureType == ProcedureTypeEnum.REGULAR)
             {
                 if (languageDropdown)
                 {
@@ -163,14 +163,14 @@ namespace SELVEVIK.APP.ApplicationUI
             procedures3DDropDown.gameObject.SetActive(false);
 
             //Set procedure btns availables based on procedure run setting (2D|3D|Both)
-            if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.Run3DOnly)
+            if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.three_d)
             {
                 foreach (GameObject runIn3DControll in runIn3DControlls)
                 {
                     runIn3DControll.SetActive(true);
                 }
             }
-            else if(ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.RunBoth)
+            else if(ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.both)
             {
                 foreach (GameObject runIn3DControll in runIn3DControlls)
                 {
@@ -179,7 +179,7 @@ namespace SELVEVIK.APP.ApplicationUI
                 runIn2DBtn.gameObject.SetActive(true);
 
             }
-            else if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.Run2DOnly)
+            else if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.two_d)
             {
                 runIn2DBtn.gameObject.SetActive(true);
                 runIn2DBtnText.text = runIn2DOnlyText;
@@ -197,7 +197,7 @@ namespace SELVEVIK.APP.ApplicationUI
             if (procedures3DDropDown != null)
             {
                 procedures3DDropDown.ClearOptions();
-                if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.Run3DOnly || ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.RunBoth)
+                if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.three_d || ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.both)
                 {
                     if (ApplicationConfig.ActiveProcedure.ThreeDModelsConnected != null && ApplicationConfig.ActiveProcedure.ThreeDModelsConnected.Count > 0)
                     {
@@ -431,7 +431,7 @@ namespace SELVEVIK.APP.ApplicationUI
                     {
                         // With both modes allowed and one model with no 3D file, the 3D controls
                         // are hidden and the 2D button is relabelled as the only start.
-                        if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.RunBoth && IsSingleModel())
+                        if (ApplicationConfig.ActiveProcedure.AllowRun == Procedure.RunProcedureInEnum.both && IsSingleModel())
                         {
                             foreach (GameObject runIn3DControll in runIn3DControlls)
                             {

@@ -56,11 +56,11 @@ namespace SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel
             itemName.text = data.Name;
             itemName.Style = data.IsProject ? TextStyles.Type.Accent3 : TextStyles.Type.SlimBody;
             itemName.ApplyStyle();
-            itemIcon.Icon = data.IsProject ? AppIcons.Type.folder : AppIcons.Type.thumbnail;
+            itemIcon.Icon = data.IsProject ? AppIcons.Type.Folder : AppIcons.Type.thumbnail;
             itemIcon.ApplyStyle();
             
             // The folder icon is used as the fallback when an item is not mirrored.
-            isMirroredIcon.Icon = data.IsMirrored ? AppIcons.Type.restore_site_icon : AppIcons.Type.folder;
+            isMirroredIcon.Icon = data.IsMirrored ? AppIcons.Type.restore_site_icon : AppIcons.Type.Folder;
             isMirroredIcon.ApplyStyle();
         }
 

@@ -177,7 +177,7 @@ namespace SELVEVIK.Scripts.VirtualMeetingRoom.Managers
             // Toggles appear only if there is something to switch between: any folder or any
             // immersive room entry.
             var hasToggles = data.Folders.Count > 0 ||
-                             data.Procedures.Any(procedure => procedure.ProcedureType == ProcedureTypeEnum.Immersive_Room);
+                             data.Procedures.Any(procedure => procedure.ProcedureType == ProcedureTypeEnum.VirtualClassRoom);
             // Keeps the digital twins tab open across redraws only if it was already open and
             // toggles still exist.
             var showDigitalTwinsContent = hasToggles && wasShowingDigitalTwins;
@@ -203,12 +203,12 @@ namespace SELVEVIK.Scripts.VirtualMeetingRoom.Managers
 
             foreach (var procedure in data.Procedures)
             {
-                if (procedure.ProcedureType == ProcedureTypeEnum.Immersive_Room)
+                if (procedure.ProcedureType == ProcedureTypeEnum.VirtualClassRoom)
                 {
                     isDigitalTwinsCategory = true;
                 }
 
-                var viewer = procedure.ProcedureType == ProcedureTypeEnum.Immersive_Room ?
+                var viewer = procedure.ProcedureType == ProcedureTypeEnum.VirtualClassRoom ?
                     GetOrAddItem(digitalTwinsContent, ref currentDigitalTwinIndex, digitalTwinsContentCount) :
                     GetOrAddItem(itemsAndFoldersContent, ref currentIndex, contentCount);
 
@@ -278,7 +278,7 @@ namespace SELVEVIK.Scripts.VirtualMeetingRoom.Managers
         {
             switch (type)
             {
-                case ProcedureTypeEnum.Immersive_Room:
+                case ProcedureTypeEnum.VirtualClassRoom:
                     return AppIcons.Type.RocketLaunch;
                 case ProcedureTypeEnum.Task_Guide:
                     return AppIcons.Type.FreeFormProcedurev2;
