@@ -40,10 +40,13 @@ public enum HotKey
     Zoom,
     FullScreen,
     /// <summary>
-    /// Held with the left button, drags a remote-support video instead of drawing on it; no key is
-    /// bound to it.
+    /// Held with the left button, drags a remote-support video instead of drawing on it.
     /// </summary>
     DrawPanAlone,
+    /// <summary>
+    /// Held while the left button turns the camera, so a parts-list click then picks nothing.
+    /// </summary>
+    RotateCamera,
 
     // Editor
     ToggleTooltips3D = 300,
@@ -72,19 +75,33 @@ public enum HotKey
     // editor
     SelectPartChildEditor = 600,
     DuplicatePart,
+    /// <summary>
+    /// Closes the parts catalog's save confirmation.
+    /// </summary>
+    M,
 
     // animation
     PlayPauseAnimationPreview = 700,
     AddWaypoint,
     SaveAnimation,
+    /// <summary>
+    /// Held while AddWaypoint is pressed to add a waypoint to the moved parts.
+    /// </summary>
+    SetPoint,
 
     // audio
     Record = 800,
 
-    // recording panel: held together; no key is bound to either
+    // recording panel: held together
     RadialMenu = 900,
     ToggleRecordingPanel,
 
     // parts list: held with ToggleVisibility, isolates the selection instead of hiding it
-    IsolateAdditiveToggle
+    IsolateAdditiveToggle,
+
+    // immersive room: selecting a scene object (a click, or the right hand's pinch or A button) and
+    // editing the selected media
+    Immersive_Room_Select_Scene_Object = 1000,
+    Immersive_Room_Select_Scene_Object_With_Right_PinchA,
+    EditMedia
 }

@@ -56,6 +56,51 @@ public static class HotkeyManager
         { HotKey.ExtractTool, new KeyBinding(false, KeyCode.X) },
         { HotKey.SaveAnimation, new KeyBinding(true, KeyCode.S) },
         { HotKey.PlayPauseAnimationPreview, new KeyBinding(false, KeyCode.Space) },
+        // The parts list's clicks (037's ShowInPartsListManager): a part is selected by a left
+        // click, added to the selection by a Ctrl click (its "CTRL click"); the camera turns on
+        // the left button and pans on the right (037's camera), so those hold the view still.
+        { HotKey.SelectPartSingle, new KeyBinding(false, KeyCode.Mouse0) },
+        { HotKey.SelectPartAdditive, new KeyBinding(false, controlKeys) },
+        { HotKey.RotateCamera, new KeyBinding(false, KeyCode.Mouse0) },
+        { HotKey.Pan, new KeyBinding(false, KeyCode.Mouse1) },
+        { HotKey.Zoom, new KeyBinding(false, KeyCode.Mouse2) },
+        // The selection's keys: F frames it, H hides it (Shift+H isolates), Tab walks to the next
+        // sibling (Shift+Tab to the one before), Enter and Backspace go down to a child and up to
+        // the parent, Ctrl+D duplicates.
+        { HotKey.LocateSelection, new KeyBinding(false, KeyCode.F) },
+        { HotKey.ToggleVisibility, new KeyBinding(false, KeyCode.H) },
+        { HotKey.IsolateAdditiveToggle, new KeyBinding(false, KeyCode.LeftShift, KeyCode.RightShift) },
+        { HotKey.SelectNextSibling, new KeyBinding(false, KeyCode.Tab) },
+        { HotKey.SelectPartChild, new KeyBinding(false, KeyCode.Return) },
+        { HotKey.SelectPartParent, new KeyBinding(false, KeyCode.Backspace) },
+        { HotKey.DuplicatePart, new KeyBinding(true, KeyCode.D) },
+        // The digital twin's view: the selection tool on N, the parts list on L and the
+        // subsystems on U (P and S are the screenshot and the backward move), the free flight up
+        // and down on E and Q, the camera's reset on Home, Esc out of full-screen media, F1 for
+        // help, Ctrl+Comma for the settings.
+        { HotKey.NoTool, new KeyBinding(false, KeyCode.N) },
+        { HotKey.TogglePartsCatalog, new KeyBinding(false, KeyCode.L) },
+        { HotKey.ToggleSubsystems, new KeyBinding(false, KeyCode.U) },
+        { HotKey.MoveUp, new KeyBinding(false, KeyCode.E) },
+        { HotKey.MoveDown, new KeyBinding(false, KeyCode.Q) },
+        { HotKey.ResetCamera, new KeyBinding(false, KeyCode.Home) },
+        { HotKey.FullScreen, new KeyBinding(false, KeyCode.Escape) },
+        { HotKey.ToggleHelp3D, new KeyBinding(false, KeyCode.F1) },
+        { HotKey.ToggleSettings3D, new KeyBinding(true, KeyCode.Comma) },
+        // The animation builder's Ctrl+W adds a waypoint; M closes the parts catalog's save
+        // confirmation.
+        { HotKey.SetPoint, new KeyBinding(false, controlKeys) },
+        { HotKey.AddWaypoint, new KeyBinding(false, KeyCode.W) },
+        { HotKey.M, new KeyBinding(false, KeyCode.M) },
+        // Space held pans a remote-support video with the left button; Alt+C opens the recorder.
+        { HotKey.DrawPanAlone, new KeyBinding(false, KeyCode.Space) },
+        { HotKey.RadialMenu, new KeyBinding(false, KeyCode.LeftAlt, KeyCode.RightAlt) },
+        { HotKey.ToggleRecordingPanel, new KeyBinding(false, KeyCode.C) },
+        // The immersive room's objects: selected by a click or by the right controller's A button
+        // (the pinch), the selected text edited on F2.
+        { HotKey.Immersive_Room_Select_Scene_Object, new KeyBinding(false, KeyCode.Mouse0) },
+        { HotKey.Immersive_Room_Select_Scene_Object_With_Right_PinchA, new KeyBinding(false, KeyCode.JoystickButton0) },
+        { HotKey.EditMedia, new KeyBinding(false, KeyCode.F2) },
     };
 
     private static bool hotkeysEnabled = true;
@@ -126,6 +171,10 @@ public static class HotkeyManager
             case KeyCode.Delete: return "Del";
             case KeyCode.UpArrow: return "Up";
             case KeyCode.DownArrow: return "Down";
+            case KeyCode.Comma: return ",";
+            case KeyCode.Mouse0: return "Left Click";
+            case KeyCode.Mouse1: return "Right Click";
+            case KeyCode.Mouse2: return "Middle Click";
             default: return key.ToString();
         }
     }

@@ -129,7 +129,7 @@ public class RemoteSupportPageController : FrontlineUIController
 
     private void Update()
     {
-        if (HotkeyManager.IsKey(HotKey.ClosePopup))
+        if (HotkeyManager.IsKey(HotKey.Escape))
         {
             PopupWindowsManager.ClosePopup();
         }

@@ -351,7 +351,7 @@ public abstract class SceneObject2D<T> : SceneObject<T> where T : SceneObjectDat
 
         while (true)
         {
-            if (HotkeyManager.IsKeyDown(HotKey.Immersive_Room_Send_Focus_Content))
+            if (HotkeyManager.IsKeyDown(HotKey.LocateSelection))
             {
                 FocusOnMedia();
             }

@@ -154,12 +154,12 @@ public class SettingsController : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (HotkeyManager.IsKeyDown(HotKey.CloseSettings) && isSettingsPanelOpen.Value)
+        if (HotkeyManager.IsKeyDown(HotKey.Escape) && isSettingsPanelOpen.Value)
         {
             isSettingsPanelOpen.Value = false;
         }
 
-        if (HotkeyManager.IsKeyDown(HotKey.Settings))
+        if (HotkeyManager.IsKeyDown(HotKey.ToggleSettings3D))
         {
             isSettingsPanelOpen.Value = !isSettingsPanelOpen.Value;
         }
@@ -169,7 +169,7 @@ public class SettingsController : MonoBehaviour
             return;
         }
 
-        if (HotkeyManager.IsKey(HotKey.CloseSettings) && isSettingsPanelOpen.Value)
+        if (HotkeyManager.IsKey(HotKey.Escape) && isSettingsPanelOpen.Value)
         {
             isSettingsPanelOpen.Value = false;
         }

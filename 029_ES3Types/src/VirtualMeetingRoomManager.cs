@@ -277,7 +277,7 @@ public class VirtualMeetingRoomManager : MonoBehaviour
             lastSync = Time.time;
         }
 
-        if (HotkeyManager.IsKeyDown(HotKey.ToggleFocus))
+        if (HotkeyManager.IsKeyDown(HotKey.LocateSelection))
         {
             FocusOnMedia();
         }

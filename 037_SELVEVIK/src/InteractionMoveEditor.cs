@@ -61,7 +61,7 @@ public class InteractionMoveEditor : InteractionEditor<InteractionCompoundData>
 
     void Update()
     {
-        if (HotkeyManager.IsKey(HotKey.SetPoint) && CanEditWaypoints() && HotkeyManager.IsKeyDown(HotKey.SetWaypoint))
+        if (HotkeyManager.IsKey(HotKey.SetPoint) && CanEditWaypoints() && HotkeyManager.IsKeyDown(HotKey.AddWaypoint))
         {
             OnAddWaypoint();
         }

@@ -185,7 +185,7 @@ public class MoreOptionsPanelViewer : MonoBehaviour
 
     private void Update()
     {
-        if (HotkeyManager.IsKeyDown(HotKey.OpenHelp))
+        if (HotkeyManager.IsKeyDown(HotKey.ToggleHelp3D))
             isHelpPanelOpen.Value = !isHelpPanelOpen.Value;
     }
 

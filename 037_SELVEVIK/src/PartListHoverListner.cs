@@ -95,7 +95,7 @@ public class PartListHoverListner : MonoBehaviour, IPointerEnterHandler, IPointe
         } else {
             // No selection while a camera rotate or move hotkey is held, so dragging the view does
             // not pick parts.
-            if (!HotkeyManager.IsKey (HotKey.RotateCamera) && !HotkeyManager.IsKey (HotKey.MoveCamera)) {
+            if (!HotkeyManager.IsKey (HotKey.RotateCamera) && !HotkeyManager.IsKey (HotKey.Pan)) {
                 bool isRightButton = eventData.button == PointerEventData.InputButton.Right;
                 // Because && binds tighter than ||, any button other than the right one always
                 // selects, and a right click selects only when the hovered item is not already

@@ -14,15 +14,24 @@ namespace UnityEngine
         Return = 13,
         Escape = 27,
         Space = 32,
+        Comma = 44,
         A = 97,
         C = 99,
         D = 100,
+        E = 101,
+        F = 102,
+        H = 104,
         I = 105,
         K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
         P = 112,
+        Q = 113,
         R = 114,
         S = 115,
         T = 116,
+        U = 117,
         V = 118,
         W = 119,
         X = 120,
@@ -34,6 +43,9 @@ namespace UnityEngine
         DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
+        Home = 278,
+        F1 = 282,
+        F2 = 283,
         F5 = 286,
         F11 = 292,
         RightShift = 303,
@@ -43,7 +55,11 @@ namespace UnityEngine
         RightAlt = 307,
         LeftAlt = 308,
         RightCommand = 309,
-        LeftCommand = 310
+        LeftCommand = 310,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325,
+        JoystickButton0 = 330
     }
 
     public enum TouchPhase
@@ -83,9 +99,12 @@ namespace UnityEngine
 
         private static bool ThisFrame(int stamp) => stamp == StandIn.Player.FrameCount;
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => pressedAt.TryGetValue(key, out int stamp) && ThisFrame(stamp);
-        public static bool GetKeyUp(KeyCode key) => releasedAt.TryGetValue(key, out int stamp) && ThisFrame(stamp);
+        // Mouse0..Mouse2 are the mouse buttons, as in the engine.
+        public static bool GetKey(KeyCode key) => IsMouse(key) ? GetMouseButton(key - KeyCode.Mouse0) : held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => IsMouse(key) ? GetMouseButtonDown(key - KeyCode.Mouse0) : pressedAt.TryGetValue(key, out int stamp) && ThisFrame(stamp);
+        public static bool GetKeyUp(KeyCode key) => IsMouse(key) ? GetMouseButtonUp(key - KeyCode.Mouse0) : releasedAt.TryGetValue(key, out int stamp) && ThisFrame(stamp);
+
+        private static bool IsMouse(KeyCode key) => key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2;
 
         public static bool GetMouseButton(int button) => buttonHeld[button];
         public static bool GetMouseButtonDown(int button) => ThisFrame(buttonPressedAt[button]);

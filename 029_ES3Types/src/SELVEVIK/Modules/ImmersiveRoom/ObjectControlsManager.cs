@@ -111,7 +111,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
                 }
             }
 
-            if(HotkeyManager.IsKeyDown(HotKey.RemoveSelection))
+            if(HotkeyManager.IsKeyDown(HotKey.Delete))
             {
                 // DeleteObject does nothing when there is no selection.
                 DeleteObject();

@@ -336,16 +336,16 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
         return;
       }
 
-      // Deselects by click only while a multi-select key is held; otherwise the click is ignored.
-      if (!HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS) &&
-          !HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS_ALTERNAITE))
+      // Deselects by click only while a select key is held; otherwise the click is ignored.
+      if (!HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object) &&
+          !HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object_With_Right_PinchA))
       {
         return;
       }
 
       isSelected = false;
       // Lets the following OnDeSelect from the selection change skip its teardown once when no
-      // multi-select key is held.
+      // select key is held.
       wasDeslectedLocally = true;
       if (selectedSceneObject.Value == data)
       {
@@ -360,8 +360,8 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
       // A forced select from local creation skips the hotkey check.
       if (!forceSelect)
       {
-        if (!HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS) &&
-            !HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS_ALTERNAITE))
+        if (!HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object) &&
+            !HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object_With_Right_PinchA))
         {
           yield break;
         }
@@ -407,7 +407,7 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
     {
       while (true)
       {
-        if (HotkeyManager.IsKeyDown(HotKey.FOCUS_OBJECT))
+        if (HotkeyManager.IsKeyDown(HotKey.LocateSelection))
         {
           FocusOnMedia();
         }
@@ -467,10 +467,10 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
 
     private void OnDeSelect()
     {
-      // Skips teardown once after a local deselect when no multi-select key is held, then clears
+      // Skips teardown once after a local deselect when no select key is held, then clears
       // the flag.
-      if (wasDeslectedLocally && !HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS) &&
-          !HotkeyManager.IsKey(HotKey.SELECT_MULTIPLE_OBJECTS_ALTERNAITE))
+      if (wasDeslectedLocally && !HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object) &&
+          !HotkeyManager.IsKey(HotKey.Immersive_Room_Select_Scene_Object_With_Right_PinchA))
       {
         wasDeslectedLocally = false;
         return;
