@@ -807,7 +807,7 @@ public class Part004UIBaseTests
         keyboard.ShiftHighlights = new[] { Child("Shift Highlight", keyboardObject.transform, false) };
         var opened = new List<GameObject>();
         var done = new List<string>();
-        keyboard.OnKeyboardSeleted = new UnityEventGameObject();
+        keyboard.OnKeyboardSeleted = new HeathenEngineering.UIX.UnityEventGameObject();
         keyboard.OnKeyboardSeleted.AddListener(opened.Add);
         keyboard.OnDoneEditing = new UnityEvent();
         keyboard.OnDoneEditing.AddListener(() => done.Add("done"));
