@@ -1,0 +1,162 @@
+// Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
+// items (procedures, media, 3D models...) of a project, as edited and as published.
+// Callers: NetworkManager (both copies), UserNetworkManager (GetProcedureById,
+// GetConnectedProcedureById, GetAllProcedures, GetModelRelatedProceduresAndFolders),
+// KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures, DigitalTwinsSelectionViewer,
+// DigitalTwinNetworkService.
+// An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
+// publish copies the edited one over). Opening a published item puts it in the user's recent items;
+// publishing one tells the other members of the workspace in a notification.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Backend
+{
+    internal static class ProcedureRoutes
+    {
+        public static void Map(BackendHost host)
+        {
+            host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
+            host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
+            host.Map("PUT", "ProcedureManagment/publish/{ws}/{id}", Publish);
+            host.Map("PUT", "ProcedureManagment/{ws}/UpdateProcedure", UpdateProcedure);
+            host.Map("POST", "ProcedureManagment/{ws}/GetManyPublishedProcedures", GetMany);
+            host.Map("PUT", "ProcedureManagment/{ws}/changeFolder/{id}/{folder}", call => Change(call, "ParentFolder", call["folder"]));
+            host.Map("PUT", "ProcedureManagment/{ws}/RenameProcedure/{id}/{name}", call => Change(call, "ProcedureName", call["name"]));
+            host.Map("GET", "ProcedureManagment/{ws}/{project}/GetAllProcedures", call => Reply.Json(new JArray(Items(call, "items", call["project"]))));
+            host.Map("GET", "ProcedureManagment/{ws}/{project}/GetAllPublishProcedures", call => Reply.Json(new JArray(Items(call, "published", call["project"]))));
+            host.Map("POST", "ProcedureManagment/{ws}/{project}/get-all-publish-items", GetPublishedOfTypes);
+            host.Map("GET", "ProcedureManagment/{ws}/{project}/{model}/get-all-published-procedures-and-folders-for-model", call => ForModel(call, "published"));
+            host.Map("GET", "ProcedureManagment/{ws}/{project}/{model}/get-all-procedures-and-folders-for-model", call => ForModel(call, "items"));
+            host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
+            host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
+            host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
+        }
+
+        /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
+        public static IEnumerable<JObject> Items(Call call, string list, string projectId)
+        {
+            return call.Store.All(list).Where(item => InWorkspace(call, item) && Store.Is(item, "ProjectRef", projectId));
+        }
+
+        public static JObject Item(Call call, string list, string id)
+        {
+            return call.Store.Find(list, item => InWorkspace(call, item) && Store.Is(item, "ProcedureIdentifier", id));
+        }
+
+        private static bool InWorkspace(Call call, JObject item)
+        {
+            return Store.Is(item, "Workspace", call["ws"]) && !(bool)(item["IsDeleted"] ?? false);
+        }
+
+        private static Reply Found(JObject item, string id)
+        {
+            return item == null ? Reply.Error(532, "No item " + id) : Reply.Json(item);
+        }
+
+        private static Reply GetPublished(Call call)
+        {
+            JObject item = Item(call, "published", call["id"]);
+            if (item != null)
+            {
+                ProjectRoutes.Viewed(call, item);
+            }
+            return Found(item, call["id"]);
+        }
+
+        /// <summary>Stores the item as sent; a new one gets its identifiers and creation date.</summary>
+        private static Reply UpdateProcedure(Call call)
+        {
+            JObject item = call.Object;
+            if (ProjectRoutes.Project(call, (string)item["ProjectRef"]) == null)
+            {
+                return Reply.Error(532, "No project " + item["ProjectRef"]);
+            }
+            JObject old = Item(call, "items", (string)item["ProcedureIdentifier"]);
+            if (string.IsNullOrEmpty((string)item["ProcedureIdentifier"]))
+            {
+                item["ProcedureIdentifier"] = Guid.NewGuid().ToString();
+            }
+            item["_id"] = old?["_id"] ?? Store.NewId();
+            item["DateCreated"] = old?["DateCreated"] ?? item["DateCreated"] ?? Store.Now();
+            item["LastUpdate"] = Store.Now();
+            item["Workspace"] = call["ws"];
+            old?.Remove();
+            call.Store.Add("items", item);
+            return Reply.Json(item);
+        }
+
+        /// <summary>Copies the item as edited over its published copy, with the body's version.</summary>
+        private static Reply Publish(Call call)
+        {
+            JObject item = Item(call, "items", call["id"]);
+            if (item == null)
+            {
+                return Reply.Error(532, "No item " + call["id"]);
+            }
+            item["IsPublished"] = true;
+            JToken version = call.Object["VersionObject"]?["VersionNumber"];
+            if (version != null && version.Type != JTokenType.Null)
+            {
+                item["CurrentVersion"] = version;
+            }
+            call.Store.Remove("published", p => Store.Is(p, "Workspace", call["ws"]) && Store.Is(p, "ProcedureIdentifier", call["id"]));
+            var published = (JObject)item.DeepClone();
+            published["ChangeNotes"] = call.Object["VersionObject"]?["ChangeNotes"];
+            call.Store.Add("published", published);
+            foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
+            {
+                NotificationRoutes.Notify(call.Store, (string)member["_id"], call["ws"], "knowledge_base", "procedure_published",
+                    "New item published", item["ProcedureName"] + " was published", (string)item["ProcedureIdentifier"]);
+            }
+            return Reply.Ok();
+        }
+
+        private static Reply GetMany(Call call)
+        {
+            return Reply.Json(new JArray((call.Json as JArray ?? new JArray()).Select(id => Item(call, "published", (string)id)).Where(item => item != null)));
+        }
+
+        /// <summary>The project's published items of the types the body lists (ProcedureTypeEnum values).</summary>
+        private static Reply GetPublishedOfTypes(Call call)
+        {
+            var types = (call.Object["itemTypes"] as JArray ?? new JArray()).Select(type => (int)type).ToList();
+            return Reply.Json(new JArray(Items(call, "published", call["project"]).Where(item => types.Contains((int)(item["ProcedureType"] ?? 0)))));
+        }
+
+        /// <summary>The project's items connected to the 3D model, and the project's folders.</summary>
+        private static Reply ForModel(Call call, string list)
+        {
+            var items = Items(call, list, call["project"])
+                .Where(item => (item["ThreeDModelsConnected"] as JArray ?? new JArray()).Any(model => (string)model == call["model"]));
+            return Reply.Json(new JObject
+            {
+                ["publishedProcedures"] = new JArray(items),
+                ["folders"] = new JArray(ProjectRoutes.Folders(call, call["project"]))
+            });
+        }
+
+        /// <summary>Sets a field of the item, as edited and as published.</summary>
+        private static Reply Change(Call call, string field, JToken value)
+        {
+            JObject[] copies = new[] { Item(call, "items", call["id"]), Item(call, "published", call["id"]) }.Where(item => item != null).ToArray();
+            if (copies.Length == 0)
+            {
+                return Reply.Error(532, "No item " + call["id"]);
+            }
+            foreach (JObject item in copies)
+            {
+                item[field] = value;
+                item["LastUpdate"] = Store.Now();
+            }
+            return Reply.Ok();
+        }
+
+        private static Reply Delete(Call call)
+        {
+            return Change(call, "IsDeleted", true);
+        }
+    }
+}

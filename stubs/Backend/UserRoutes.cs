@@ -1,0 +1,312 @@
+// Stand-in for the company backend's users routes: sign-in (get-domains, login, the guest login),
+// sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
+// Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
+// UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
+// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Backend
+{
+    internal static class UserRoutes
+    {
+        public static void Map(BackendHost host)
+        {
+            host.Map("POST", "users/get-domains", GetDomains, true);
+            host.Map("POST", "users/login", Login, true);
+            host.Map("POST", "users/login-as-guest", LoginAsGuest, true);
+            host.Map("POST", "users/get-sso-login-url", call => Reply.Error(533, "No SSO for this e-mail"), true);
+            host.Map("POST", "users/create-pending-user", CreatePendingUser, true);
+            host.Map("POST", "users/verify", Verify, true);
+            host.Map("POST", "users/Register", Register, true);
+            host.Map("POST", "users/resetPassword", ResetPassword, true);
+            host.Map("POST", "users/{ws}/GetUser", GetUser, true);
+            host.Map("PUT", "users/{ws}/update-login-date", call => Touch(call, "LastLoginDate"));
+            host.Map("PUT", "users/update-online", call => Touch(call, "LastOnline"));
+            host.Map("POST", "users/get-online-users", GetOnlineUsers);
+            host.Map("PUT", "users/update-user-allow-performance-data", AllowPerformanceData);
+            host.Map("GET", "users/{ws}/GetCurrentUser", call => Reply.Json(call.Store.Public(call.User, call["ws"])));
+            host.Map("GET", "users/{ws}/GetAllDomainUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"]))));
+            host.Map("GET", "users/{ws}/get-users/{max}/{page}", GetUsersPage);
+            host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
+            host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
+            host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+        }
+
+        /// <summary>The user whose e-mail and password the body holds; else the session's user when
+        /// the body names no password (a workspace switch); else the refusal the login shows.</summary>
+        private static Reply Authenticate(Call call, out JObject user)
+        {
+            JObject body = call.Object;
+            string email = (string)body["email"];
+            string password = (string)body["password"];
+            user = null;
+            if (string.IsNullOrEmpty(password))
+            {
+                if (call.User != null && (string.IsNullOrEmpty(email) || Store.Is(call.User, "Email", email)))
+                {
+                    user = call.User;
+                    return null;
+                }
+                return string.IsNullOrEmpty(email) ? Reply.Error(401, "Unauthorized") : Reply.Error(533, "Wrong e-mail or password");
+            }
+            user = call.Store.UserByEmail(email);
+            if (user == null)
+            {
+                return Reply.Error(532, "User does not exist");
+            }
+            if ((string)user["Password"] != password)
+            {
+                user = null;
+                return Reply.Error(533, "Wrong e-mail or password");
+            }
+            return null;
+        }
+
+        private static Reply GetDomains(Call call)
+        {
+            JObject user;
+            Reply refused = Authenticate(call, out user);
+            if (refused != null)
+            {
+                return refused;
+            }
+            var list = new JArray();
+            foreach (JProperty domain in ((JObject)user["Domains"]).Properties())
+            {
+                JObject workspace = call.Store.Workspace(domain.Name);
+                list.Add(new JObject
+                {
+                    ["Workspace"] = domain.Name,
+                    ["WorkspaceDisplayedName"] = (string)workspace?["WorkspaceDisplayedName"] ?? domain.Name,
+                    ["Statues"] = (int)(domain.Value["Statues"] ?? 0)
+                });
+            }
+            return Reply.Json(new JObject { ["domainsDisplayedNames"] = list });
+        }
+
+        /// <summary>With an e-mail and password, a new session in the body's domain; without them,
+        /// the token's session moved to that domain. A new domain is made with its owner.</summary>
+        private static Reply Login(Call call)
+        {
+            JObject user;
+            Reply refused = Authenticate(call, out user);
+            if (refused != null)
+            {
+                return refused;
+            }
+            JObject body = call.Object;
+            string domain = (string)body["domain"];
+            if (string.IsNullOrEmpty(domain))
+            {
+                domain = (string)call.Session?["Workspace"];
+            }
+            if ((bool)(body["isNewDomain"] ?? false))
+            {
+                Reply made = WorkspaceRoutes.Create(call.Store, domain, user);
+                if (made != null)
+                {
+                    return made;
+                }
+            }
+            if (string.IsNullOrEmpty(domain) || !call.Store.IsMember(user, domain))
+            {
+                return Reply.Error(533, "Not a member of workspace " + domain);
+            }
+            string token;
+            if (string.IsNullOrEmpty((string)body["password"]))
+            {
+                token = call.Token;
+                call.Session["Workspace"] = domain;
+            }
+            else
+            {
+                token = call.Store.NewSession(user, domain);
+            }
+            if (body["deviceType"] != null)
+            {
+                user["deviceType"] = body["deviceType"];
+            }
+            Reply reply = Reply.Json(new JObject { ["user"] = call.Store.Public(user, domain) });
+            reply.Headers["token"] = token;
+            return reply;
+        }
+
+        /// <summary>A guest of the config's guest workspace, with a session of its own.</summary>
+        private static Reply LoginAsGuest(Call call)
+        {
+            string workspace = (string)call.Store.Data["config"]?["guestWorkspace"];
+            if (string.IsNullOrEmpty(workspace) || call.Store.Workspace(workspace) == null)
+            {
+                return Reply.Error(534, "No guest workspace");
+            }
+            var guest = new JObject
+            {
+                ["_id"] = Store.NewId(),
+                ["Name"] = "Guest",
+                ["Email"] = "",
+                ["IsGuest"] = true,
+                ["Workspace"] = workspace,
+                ["Domains"] = new JObject { [workspace] = new JObject { ["IsWorkspaceOwner"] = false, ["Statues"] = 0 } }
+            };
+            call.Store.Add("users", guest);
+            return Reply.Json(new JObject { ["GuestUser"] = call.Store.Public(guest, workspace), ["Workspace"] = workspace, ["Token"] = call.Store.NewSession(guest, workspace) });
+        }
+
+        /// <summary>Keeps the sign-up until its e-mail is verified; the code the server would mail
+        /// goes to the log.</summary>
+        private static Reply CreatePendingUser(Call call)
+        {
+            JObject body = call.Object;
+            string email = ((string)body["email"] ?? "").Trim().ToLowerInvariant();
+            if (email.Length == 0 || string.IsNullOrEmpty((string)body["password"]))
+            {
+                return Reply.Error(534, "E-mail and password are needed");
+            }
+            if (call.Store.UserByEmail(email) != null)
+            {
+                return Reply.Error(531, "User exists");
+            }
+            body["email"] = email;
+            body["verificationCode"] = new Random().Next(100000, 1000000).ToString();
+            call.Store.Put("pending", "email", body);
+            call.Host.Log?.Invoke("Verification code for " + email + ": " + body["verificationCode"]);
+            return Reply.Ok();
+        }
+
+        private static Reply Verify(Call call)
+        {
+            JObject pending = call.Store.Find("pending", p => Store.Is(p, "email", (string)call.Object["email"]));
+            if (pending == null)
+            {
+                return Reply.Error(532, "No sign-up for this e-mail");
+            }
+            if ((string)pending["verificationCode"] != (string)call.Object["verificationCode"])
+            {
+                return Reply.Error(533, "Wrong verification code");
+            }
+            pending["Verified"] = true;
+            return Reply.Json(new JObject { ["domainsDisplayedNames"] = new JArray() });
+        }
+
+        /// <summary>Makes the user, a member of the body's domain (its owner when the domain is new),
+        /// and answers the user with a session token.</summary>
+        private static Reply Register(Call call)
+        {
+            JObject body = call.Object;
+            string email = ((string)body["email"] ?? "").Trim().ToLowerInvariant();
+            string domain = (string)body["domain"];
+            bool isNew = (bool)(body["isNewDomain"] ?? false);
+            if (email.Length == 0 || string.IsNullOrEmpty((string)body["password"]) || string.IsNullOrEmpty(domain))
+            {
+                return Reply.Error(534, "E-mail, password and workspace are needed");
+            }
+            if (call.Store.UserByEmail(email) != null)
+            {
+                return Reply.Error(531, "User exists");
+            }
+            if (!isNew && call.Store.Workspace(domain) == null)
+            {
+                return Reply.Error(532, "No workspace " + domain);
+            }
+            var user = new JObject
+            {
+                ["_id"] = Store.NewId(),
+                ["Name"] = body["firstName"],
+                ["LastName"] = body["lastName"],
+                ["Email"] = email,
+                ["Password"] = body["password"],
+                ["Workspace"] = domain,
+                ["deviceType"] = body["deviceType"],
+                ["DeviceGuid"] = body["deviceId"],
+                ["Domains"] = new JObject { [domain] = new JObject { ["IsWorkspaceOwner"] = false, ["Statues"] = 0 } }
+            };
+            if (isNew)
+            {
+                Reply made = WorkspaceRoutes.Create(call.Store, domain, user);
+                if (made != null)
+                {
+                    return made;
+                }
+            }
+            call.Store.Add("users", user);
+            call.Store.Remove("pending", p => Store.Is(p, "email", email));
+            Reply reply = Reply.Json(Store.Public(user));
+            reply.Headers["token"] = call.Store.NewSession(user, domain);
+            return reply;
+        }
+
+        private static Reply ResetPassword(Call call)
+        {
+            string email = (string)call.Object["email"];
+            if (call.Store.UserByEmail(email) == null)
+            {
+                return Reply.Error(532, "User does not exist");
+            }
+            call.Host.Log?.Invoke("Password reset mail for " + email);
+            return Reply.Ok();
+        }
+
+        private static Reply GetUser(Call call)
+        {
+            JObject user = call.Store.UserByEmail((string)call.Object["Email"]);
+            return user == null || !call.Store.IsMember(user, call["ws"]) ? Reply.Error(532, "User does not exist") : Reply.Json(Store.Public(user));
+        }
+
+        private static Reply Touch(Call call, string field)
+        {
+            call.User[field] = Store.Now();
+            return Reply.Ok();
+        }
+
+        /// <summary>Each asked id's last update-online time; users never seen are left out.</summary>
+        private static Reply GetOnlineUsers(Call call)
+        {
+            var answer = new JObject();
+            foreach (string id in (call.Json as JArray ?? new JArray()).Select(id => (string)id))
+            {
+                JObject user = call.Store.UserById(id);
+                if (user?["LastOnline"] != null)
+                {
+                    answer[id] = user["LastOnline"];
+                }
+            }
+            return Reply.Json(answer);
+        }
+
+        private static Reply AllowPerformanceData(Call call)
+        {
+            call.User["AllowPerformanceData"] = call.Object["allowPerformanceData"];
+            return Reply.Ok();
+        }
+
+        /// <summary>Page 1 is the first maxCount members.</summary>
+        private static Reply GetUsersPage(Call call)
+        {
+            int max = int.Parse(call["max"]);
+            int page = Math.Max(1, int.Parse(call["page"]));
+            return Reply.Json(new JArray(call.Store.Members(call["ws"]).Skip((page - 1) * max).Take(max)));
+        }
+
+        private static Reply SearchUser(Call call)
+        {
+            string text = call["name"].ToLowerInvariant();
+            return Reply.Json(new JArray(call.Store.Members(call["ws"]).Where(user =>
+                ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))));
+        }
+
+        /// <summary>A session whose device was disconnected no longer answers, so the poll of a
+        /// live session asks for no disconnect.</summary>
+        private static Reply DataPoll(Call call)
+        {
+            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+        }
+
+        private static Reply DisconnectMyDevice(Call call)
+        {
+            call.Session.Remove();
+            return Reply.Ok();
+        }
+    }
+}

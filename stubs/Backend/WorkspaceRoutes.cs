@@ -1,0 +1,100 @@
+// Stand-in for the company backend's workspace (domain) and config routes: the app config, a
+// workspace's config, display name and permissions, the new-workspace check and the update check.
+// Callers: LoginNetworkManager (LoginManager, NewDomainScreen), WorkspaceDataNetworkManager.
+// The config names this server as the Default endpoint and the socket stand-in
+// (FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace Backend
+{
+    internal static class WorkspaceRoutes
+    {
+        public static void Map(BackendHost host)
+        {
+            host.Map("POST", "get-config", GetConfig, true);
+            host.Map("GET", "domains/{ws}/get-domain-config", GetDomainConfig);
+            host.Map("POST", "domains/{ws}/get-workspace-displayed-name", GetDisplayedName, true);
+            host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
+            host.Map("POST", "users/check-domain", CheckDomain, true);
+            host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
+        }
+
+        /// <summary>Makes the workspace with the user as its owner; the refusal when it exists.</summary>
+        public static Reply Create(Store store, string name, JObject owner)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return Reply.Error(534, "No workspace name");
+            }
+            if (store.Workspace(name) != null)
+            {
+                return Reply.Error(531, "Workspace exists");
+            }
+            store.Add("workspaces", new JObject
+            {
+                ["Workspace"] = name,
+                ["WorkspaceDisplayedName"] = name,
+                ["DomainConfig"] = new JObject { ["status"] = "active", ["userSpecifiedName"] = name },
+                ["Permissions"] = new JArray()
+            });
+            owner["Domains"][name] = new JObject { ["IsWorkspaceOwner"] = true, ["Statues"] = 0 };
+            return null;
+        }
+
+        private static Reply GetConfig(Call call)
+        {
+            var config = (JObject)(call.Store.Data["config"]?.DeepClone() ?? new JObject());
+            int socketPort;
+            if (!int.TryParse(Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT"), out socketPort))
+            {
+                socketPort = 5100;
+            }
+            string socket = "http://127.0.0.1:" + socketPort + "/socket.io/";
+            config["SocketServerEndPoint"] = socket;
+            config["endpoints"] = new JObject { ["Default"] = new JObject { ["Name"] = "Global", ["Url"] = call.Origin, ["SocketUrl"] = socket } };
+            config.Remove("modelConverterLicense");
+            config.Remove("xmlLicense");
+            config.Remove("versionUpdate");
+            return Reply.Json(config);
+        }
+
+        private static Reply GetDomainConfig(Call call)
+        {
+            return Reply.Json(call.Store.Workspace(call["ws"])?["DomainConfig"] ?? new JObject());
+        }
+
+        private static Reply GetDisplayedName(Call call)
+        {
+            JObject workspace = call.Store.Workspace(call["ws"]);
+            if (workspace == null)
+            {
+                return Reply.Error(532, "No workspace " + call["ws"]);
+            }
+            return Reply.Json(new JObject { ["workspace"] = workspace["Workspace"], ["workspaceDisplayedName"] = workspace["WorkspaceDisplayedName"] });
+        }
+
+        /// <summary>The member's own permissions, else the workspace's.</summary>
+        private static Reply GetPermissions(Call call)
+        {
+            return Reply.Json(new JObject { ["Permissions"] = call.Store.Permissions(call.User, call["ws"]) });
+        }
+
+        private static Reply CheckDomain(Call call)
+        {
+            bool isNew = (bool)(call.Object["isNewDomain"] ?? false);
+            bool exists = call.Store.Workspace((string)call.Object["domain"]?["Name"]) != null;
+            if (isNew && exists)
+            {
+                return Reply.Error(531, "Workspace exists");
+            }
+            return !isNew && !exists ? Reply.Error(532, "No such workspace") : Reply.Ok();
+        }
+
+        /// <summary>The seed config's versionUpdate; none offers no update.</summary>
+        private static Reply GetVersionForUpdate(Call call)
+        {
+            return Reply.Json(call.Store.Data["config"]?["versionUpdate"] ?? new JObject());
+        }
+    }
+}
