@@ -12,7 +12,7 @@ using UnityEngine.StandIn;
 /// project's own classes and runs the player loop until the program quits, or until the frame bound
 /// given with <c>--frames N</c> is reached.
 /// </summary>
-public static class Program
+public static partial class Program
 {
     public const string LoginSceneName = "Login";
 
@@ -39,40 +39,6 @@ public static class Program
         int ran = Player.Run(frames);
         Debug.Log($"The player ran {ran} frames.");
         return 0;
-    }
-
-    /// <summary>
-    /// What the login scene holds: its camera, event system and managers; the login UI's canvas
-    /// with the loading indicator (its controller, the viewer of the login states and the shared
-    /// loading toast), wired as the scene wires them.
-    /// </summary>
-    public static void BuildLoginScene()
-    {
-        GameObject camera = new GameObject("Main Camera", typeof(Camera));
-        camera.tag = "MainCamera";
-        new GameObject("EventSystem", typeof(EventSystem));
-        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
-
-        GameObject toastObject = Child("Loading Toast", canvas.transform, false);
-        var toast = toastObject.AddComponent<LoadingToastPopupViewer>();
-        Wire(toast, "message", Child("Message", toastObject.transform).AddComponent<FrontlineText>());
-        Wire(toast, "cancelButton", Child("Cancel", toastObject.transform).AddComponent<FrontlineButton>());
-        Wire(toast, "clickBlocker", Child("Click Blocker", toastObject.transform));
-
-        var stateViewer = Child("Login Loading", canvas.transform).AddComponent<LoginSceneLoadingViewer>();
-
-        GameObject viewersObject = new GameObject("Viewers Manager");
-        viewersObject.SetActive(false);
-        var viewers = viewersObject.AddComponent<ViewersManager>();
-        Wire(viewers, "prefabs", new List<Viewer>());
-        Wire(viewers, "sceneViewers", new List<Viewer> { stateViewer, toast });
-        viewersObject.SetActive(true);
-
-        var loginUI = Child("Login UI", canvas.transform).AddComponent<CanvasGroup>();
-        GameObject controllerObject = new GameObject("Login Loading Controller");
-        controllerObject.SetActive(false);
-        Wire(controllerObject.AddComponent<LoginSceneLoadingController>(), "mainUICanvasGroup", loginUI);
-        controllerObject.SetActive(true);
     }
 
     private static GameObject Child(string name, Transform parent, bool active = true)
