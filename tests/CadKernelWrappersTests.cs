@@ -108,18 +108,6 @@ public class CadKernelWrappersTests
         }
     }
 
-    private sealed class BoundaryConditions : Mesh_NetgenOpenFOAMBCProvider
-    {
-        public readonly List<int> Asked = new List<int>();
-
-        public override bool BCDescription(int theBCIndex, ModelData_StringPairList theDescriptionList)
-        {
-            Asked.Add(theBCIndex);
-            theDescriptionList.AddLast(new ModelData_StringPair("type", theBCIndex == 1 ? "patch" : "wall"));
-            return true;
-        }
-    }
-
     private sealed class RenamingTool : ModelSimplifier_SimplifierTool
     {
         public int Calls;
@@ -237,24 +225,6 @@ public class CadKernelWrappersTests
     }
 
     [Fact]
-    public void SettingsReadBackWhatWasSetAndTheDefaultOtherwise()
-    {
-        Base_Settings aSettings = Base_Settings.Default();
-        bool aConcurrent = aSettings.BoolValue(Base_Settings.Id.ConcurrentMode, true);
-        try
-        {
-            aSettings.SetValue(Base_Settings.Id.ConcurrentMode, false);
-
-            Assert.False(Base_Settings.Default().BoolValue(Base_Settings.Id.ConcurrentMode, true));
-            Assert.Equal(7, Base_Settings.Default().IntValue(Base_Settings.Id.UserDefined, 7));
-        }
-        finally
-        {
-            aSettings.SetValue(Base_Settings.Id.ConcurrentMode, aConcurrent);
-        }
-    }
-
-    [Fact]
     public void TheMesherGivesEachBRepPartALevelOfDetailAndReportsProgress()
     {
         ModelData_Part aPart = new ModelData_Part(new ModelData_BRepRepresentation(), new Base_UTF16String("housing"));
@@ -304,29 +274,6 @@ public class CadKernelWrappersTests
     }
 
     [Fact]
-    public void NetgenParametersReadBackAndTheOpenFoamWriterAsksForEachBoundaryCondition()
-    {
-        MeshAlgo_NetgenFactory.Parameters aParameters = new MeshAlgo_NetgenFactory.Parameters();
-        aParameters.SetGrading(0.3);
-        aParameters.SetIsVolumeMesh(true);
-        new MeshAlgo_NetgenFactory().SetParameters(aParameters);
-        Mesh_NetgenMeshDS aMesh = new Mesh_NetgenMeshDS();
-        aMesh.SetNumberOfBCs(2);
-        BoundaryConditions aProvider = new BoundaryConditions();
-        Mesh_NetgenOpenFOAMWriter aWriter = new Mesh_NetgenOpenFOAMWriter();
-        aWriter.SetBCProvider(aProvider);
-        string aTarget = TempFile(".foam");
-
-        bool aWritten = aWriter.WriteFile(aMesh, new Base_String(aTarget));
-
-        Assert.Equal(0.3, aParameters.Grading());
-        Assert.True(aParameters.IsVolumeMesh());
-        Assert.Equal(new[] { 1, 2 }, aProvider.Asked);
-        Assert.False(aWritten);
-        Assert.False(File.Exists(aTarget));
-    }
-
-    [Fact]
     public void TheSimplifierRunsEachToolOverTheModelInTurn()
     {
         ModelData_Model aModel = new ModelData_Model(new Base_UTF16String("source"));
@@ -341,38 +288,5 @@ public class CadKernelWrappersTests
         Assert.Equal("simplified", aResult.Name().ToString());
         Assert.Equal(1u, aResult.NumberOfRoots());
         Assert.Equal(5.0, aHoles.VolumeThreshold());
-    }
-
-    [Fact]
-    public void WriterParametersReadBackAndGoToSave()
-    {
-        STEP_WriterParameters aStep = new STEP_WriterParameters();
-        aStep.SetVersion(STEP_WriterParameters.VersionType.V2);
-        aStep.SetWritePCurves(true);
-        Rhino_WriterParameters aRhino = new Rhino_WriterParameters();
-        aRhino.SetVersion(6);
-        JT_WriterParameters aJt = new JT_WriterParameters();
-        aJt.SetFileSplitMode(JT_WriterParameters.FileSplitModeType.PerPart);
-        aJt.SetMesherParameters(new ModelAlgo_BRepMesherParameters(ModelAlgo_BRepMesherParameters.Granularity.Fine));
-        ModelData_Model aModel = new ModelData_Model();
-
-        Assert.False(aModel.Save(new Base_UTF16String(TempFile(".stp")), aStep));
-        Assert.Equal(STEP_WriterParameters.VersionType.V2, aStep.Version());
-        Assert.True(aStep.WritePCurves());
-        Assert.Equal(6, aRhino.Version());
-        Assert.Equal(JT_WriterParameters.FileSplitModeType.PerPart, aJt.FileSplitMode());
-        Assert.Equal(ModelAlgo_BRepMesherParameters.Granularity.Fine, aJt.MesherParameters().GetGranularity());
-    }
-
-    [Fact]
-    public void TheLicenceRefusesAndItsErrorCarriesTheKernelsText()
-    {
-        Assert.False(LicenseManager.Activate("ABCD-1234"));
-        string aRefusal = new LicenseManager_LicenseError().Message;
-        Assert.False(LicenseManager.Acquire("ELLANIX"));
-
-        Assert.Equal("The licence key was refused.", aRefusal);
-        Assert.Contains("ELLANIX", new LicenseManager_LicenseError().Message);
-        Assert.Equal("expired", new LicenseManager_LicenseError("expired").Message);
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Frontline.ScriptableData.Variables;
 using Mediapipe.SelfieSegmentation;
 using Teldazo.ScriptableData;
@@ -6,6 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 003: the web camera service that replaces the camera's background, driven each frame by a
@@ -28,9 +28,6 @@ public class Part003ProcessWebCameraTests
 
         private void OnApplicationQuit() => Service.DisposeSegmentationOnQuit();
     }
-
-    private static void SetField(object target, string name, object value) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     [Fact]
     public void ProcessWebCam_BlitsThePlainFeed_ThenCompositesOverTheChosenBackground()

@@ -16,6 +16,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 004, the UI kit: themed widgets, the context menu, tooltips, controllers and viewers, screen
@@ -29,20 +30,6 @@ public class Part004UIBaseTests
     private static readonly Color LightMain = new Color(0.1f, 0.2f, 0.9f, 1f);
     private static readonly Color LightMainHovered = new Color(0.2f, 0.3f, 1f, 1f);
     private static readonly Color DarkMain = new Color(0.05f, 0.05f, 0.3f, 1f);
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
 
     private static ItemColor State(Color color, ContentColor content) =>
         new ItemColor { Color = color, contentColor = content, EnableBorder = true, BorderColor = color * 0.5f };

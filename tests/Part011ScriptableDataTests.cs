@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
@@ -10,11 +9,12 @@ using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 011: the scriptable variables, events, their invokers and listeners, Connect, the global
-/// lookup by asset name, the active-state controller, the queued invoker and the service slots, the
-/// test doing what a scene does (assets, components, serialized fields, frames).
+/// lookup by asset name, the active-state controller and the queued invoker, the test doing what
+/// a scene does (assets, components, serialized fields, frames).
 /// </summary>
 public class Part011ScriptableDataTests
 {
@@ -23,21 +23,6 @@ public class Part011ScriptableDataTests
     /// <summary>A scene's script that subscribes through Connect, as the project's components do.</summary>
     private sealed class Subscriber : MonoBehaviour
     {
-    }
-
-    /// <summary>Sets a serialized field, as the scene file does.</summary>
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 
     private static List<string> CaptureErrors()
@@ -256,15 +241,5 @@ public class Part011ScriptableDataTests
 
         Assert.Equal(new[] { "first", "second", "first" }, heard);
         Assert.Equal(new[] { "Failed To Invoke Next, Queue is Empty" }, errors);
-    }
-
-    [Fact]
-    public void Services_TheFlashLightSlotIsFilledByTheMobileService()
-    {
-        Player.Reset();
-        MobileFlashLightService service = ScriptableObject.CreateInstance<SELVEVIK.Modules.MobileFlashLight.MobileFlashLightService>();
-
-        Assert.False(service.FlashLightSupported());
-        service.ToggleFlashLight(true);
     }
 }

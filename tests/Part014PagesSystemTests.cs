@@ -1,4 +1,3 @@
-using System.Reflection;
 using Frontline.PagesSystem;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
@@ -7,6 +6,7 @@ using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 014: PagesService (the "Settings" asset from Resources) switches pages and walks back
@@ -17,20 +17,6 @@ using Xunit;
 public class Part014PagesSystemTests
 {
     #region Scene the host builds
-
-    private static void Set(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
-    }
 
     private static Page NewPage(PageGroup group)
     {
@@ -49,9 +35,9 @@ public class Part014PagesSystemTests
         content.SetActive(false);
 
         PageVisibilityViewer viewer = root.AddComponent<PageVisibilityViewer>();
-        Set(viewer, "myPages", new System.Collections.Generic.List<Page> { page });
-        Set(viewer, "content", content.transform);
-        Set(viewer, "switchPageEvent", new ScriptableEventListener<SwitchPageData>(switchPageEvent));
+        SetField(viewer, "myPages", new System.Collections.Generic.List<Page> { page });
+        SetField(viewer, "content", content.transform);
+        SetField(viewer, "switchPageEvent", new ScriptableEventListener<SwitchPageData>(switchPageEvent));
         root.SetActive(true);
         return content;
     }

@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 023: PopupsService checks a popup's options and hands it through the show-popup events to
@@ -29,12 +30,6 @@ public class Part023PopupsTests
         public ScriptableBoolVariable CanClickOnPopupBackground;
         public readonly List<PopupDataBase> Shown = new List<PopupDataBase>();
         public readonly List<string> Errors = new List<string>();
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-        info.SetValue(target, value);
     }
 
     private static T Widget<T>(string name, Transform parent) where T : Component
@@ -62,7 +57,7 @@ public class Part023PopupsTests
         new GameObject("EventSystem", typeof(EventSystem));
         GameObject themeObject = new GameObject("UI Theme Manager");
         themeObject.SetActive(false);
-        Set(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
         themeObject.SetActive(true);
 
         ScriptableBoolVariable isPopupOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
@@ -75,9 +70,9 @@ public class Part023PopupsTests
         holderObject.SetActive(false);
         PopupsHolder holder = holderObject.AddComponent<PopupsHolder>();
         FrontlineButton background = Button("Background", holderObject.transform);
-        Set(holder, "isPopupOpen", isPopupOpen);
-        Set(holder, "canClickOnPopupBackground", wiring.CanClickOnPopupBackground);
-        Set(holder, "popupBackground", background);
+        SetField(holder, "isPopupOpen", isPopupOpen);
+        SetField(holder, "canClickOnPopupBackground", wiring.CanClickOnPopupBackground);
+        SetField(holder, "popupBackground", background);
         holderObject.SetActive(true);
 
         GameObject buttonPrefab = Button("Option Button", null).gameObject;
@@ -87,18 +82,18 @@ public class Part023PopupsTests
         viewerObject.transform.SetParent(canvas, false);
         viewerObject.SetActive(false);
         ChoiceMessagePopupViewer viewer = viewerObject.AddComponent<ChoiceMessagePopupViewer>();
-        Set(viewer, "showChoiceMessagePopupEvent", new ScriptableEventListener<PopupData>(wiring.ShowPopupEvent));
-        Set(viewer, "showInputPopupEvent", new ScriptableEventListener<InputPopupData>(wiring.ShowInputPopupEvent));
-        Set(viewer, "isPopupOpen", isPopupOpen);
-        Set(viewer, "title", Widget<FrontlineText>("Title", viewerObject.transform));
-        Set(viewer, "description", Widget<FrontlineText>("Description", viewerObject.transform));
-        Set(viewer, "buttonPrefab", buttonPrefab.GetComponent<FrontlineButton>());
-        Set(viewer, "buttonsHolder", Widget<CanvasGroup>("Buttons", viewerObject.transform).transform);
+        SetField(viewer, "showChoiceMessagePopupEvent", new ScriptableEventListener<PopupData>(wiring.ShowPopupEvent));
+        SetField(viewer, "showInputPopupEvent", new ScriptableEventListener<InputPopupData>(wiring.ShowInputPopupEvent));
+        SetField(viewer, "isPopupOpen", isPopupOpen);
+        SetField(viewer, "title", Widget<FrontlineText>("Title", viewerObject.transform));
+        SetField(viewer, "description", Widget<FrontlineText>("Description", viewerObject.transform));
+        SetField(viewer, "buttonPrefab", buttonPrefab.GetComponent<FrontlineButton>());
+        SetField(viewer, "buttonsHolder", Widget<CanvasGroup>("Buttons", viewerObject.transform).transform);
         FrontlineInputField inputField = Widget<FrontlineInputField>("Input", viewerObject.transform);
         inputField.textComponent = Widget<FrontlineText>("Text", inputField.transform);
-        Set(viewer, "inputField", inputField);
-        Set(viewer, "invalidInputText", Widget<FrontlineText>("Invalid Input", viewerObject.transform));
-        Set(viewer, "closeButton", Button("Close", viewerObject.transform));
+        SetField(viewer, "inputField", inputField);
+        SetField(viewer, "invalidInputText", Widget<FrontlineText>("Invalid Input", viewerObject.transform));
+        SetField(viewer, "closeButton", Button("Close", viewerObject.transform));
         viewerObject.SetActive(true);
         Player.Step();
         return (viewer, background);
@@ -114,9 +109,9 @@ public class Part023PopupsTests
             ShowInputPopupEvent = ScriptableObject.CreateInstance<ScriptableInputPopupDataEvent>(),
             CanClickOnPopupBackground = ScriptableObject.CreateInstance<ScriptableBoolVariable>()
         };
-        Set(wiring.Service, "showChoiceMessagePopupEvent", new ScriptableEventInvoker<PopupData>(wiring.ShowPopupEvent));
-        Set(wiring.Service, "showInputPopupEvent", new ScriptableEventInvoker<InputPopupData>(wiring.ShowInputPopupEvent));
-        Set(wiring.Service, "canClickOnPopupBackground", wiring.CanClickOnPopupBackground);
+        SetField(wiring.Service, "showChoiceMessagePopupEvent", new ScriptableEventInvoker<PopupData>(wiring.ShowPopupEvent));
+        SetField(wiring.Service, "showInputPopupEvent", new ScriptableEventInvoker<InputPopupData>(wiring.ShowInputPopupEvent));
+        SetField(wiring.Service, "canClickOnPopupBackground", wiring.CanClickOnPopupBackground);
         wiring.ShowPopupEvent.Event += wiring.Shown.Add;
         wiring.ShowInputPopupEvent.Event += wiring.Shown.Add;
         Application.logMessageReceived += (condition, _, type) =>

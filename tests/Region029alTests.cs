@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Region 029 A-L (029's src root files A to L): the jobs of its files in the build, run through
@@ -15,20 +16,6 @@ using Xunit;
 /// </summary>
 public class Region029alTests
 {
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     private static GameObject Child(string name, Transform parent, bool active = true)
     {
         var child = new GameObject(name, typeof(RectTransform));

@@ -112,9 +112,9 @@ public class Region029tzBookmarksTests
         scene.LocalService = ScriptableObject.CreateInstance<BookmarksLocalDataService>();
         foreach (ScriptableObject service in new ScriptableObject[] { networkService, scene.LocalService })
         {
-            Set(service, "activeUser", activeUser);
-            Set(service, "activeWorkspace", activeWorkspace);
-            Set(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+            SetField(service, "activeUser", activeUser);
+            SetField(service, "activeWorkspace", activeWorkspace);
+            SetField(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
         }
 
         scene.CameraPivot = new GameObject("Camera Pivot").transform;
@@ -131,22 +131,22 @@ public class Region029tzBookmarksTests
         var host = new GameObject("Bookmarks");
         host.SetActive(false);
         scene.Controller = host.AddComponent<BookmarksController>();
-        Set(scene.Controller, "activeUser", activeUser);
-        Set(scene.Controller, "activeWorkspace", activeWorkspace);
-        Set(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
-        Set(scene.Controller, "myBookmarksList", scene.MyBookmarks);
-        Set(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
-        Set(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
-        Set(scene.Controller, "cachedCameraTransform", cachedCamera);
-        Set(scene.Controller, "mainModelTransform", modelTransform);
-        Set(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
+        SetField(scene.Controller, "activeUser", activeUser);
+        SetField(scene.Controller, "activeWorkspace", activeWorkspace);
+        SetField(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+        SetField(scene.Controller, "myBookmarksList", scene.MyBookmarks);
+        SetField(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
+        SetField(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
+        SetField(scene.Controller, "cachedCameraTransform", cachedCamera);
+        SetField(scene.Controller, "mainModelTransform", modelTransform);
+        SetField(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
         foreach (string flag in new[] { "isPublicBookmarksViewSelected", "isImmersiveRoomOpenVariable", "canSyncLocalData", "isHostInImmersiveRoom", "isBookmarksPanelOpen" })
         {
-            Set(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            SetField(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
         }
-        Set(scene.Controller, "bookmarksNetworkService", networkService);
-        Set(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
-        Set(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
+        SetField(scene.Controller, "bookmarksNetworkService", networkService);
+        SetField(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
+        SetField(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
         scene.Events = WireEvents(scene.Controller);
         host.SetActive(true);
         return scene;

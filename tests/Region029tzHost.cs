@@ -19,7 +19,11 @@ internal static class Region029tzHost
 {
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-    public static void Set(object target, string name, object value)
+    /// <summary>
+    /// Sets a serialized field by name, declared on the target's type or a base, as the scene file
+    /// does.
+    /// </summary>
+    public static void SetField(object target, string name, object value)
     {
         for (Type type = target.GetType(); type != null; type = type.BaseType)
         {

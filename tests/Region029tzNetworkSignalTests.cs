@@ -29,10 +29,10 @@ public class Region029tzNetworkSignalTests
         var host = new GameObject("Network Signal");
         host.SetActive(false);
         var controller = host.AddComponent<NetworkSignalController>();
-        Set(controller, "mediaSocketServerUrl", mediaServer);
-        Set(controller, "checkInterval", 1f);
-        Set(controller, "networkAvailabilityCheckInterval", 0.5f);
-        Set(controller, "networkGeneralStatusReportEvent", new Frontline.ScriptableData.Events.ScriptableEventInvoker<NetworkGeneralStatus>(reportEvent));
+        SetField(controller, "mediaSocketServerUrl", mediaServer);
+        SetField(controller, "checkInterval", 1f);
+        SetField(controller, "networkAvailabilityCheckInterval", 0.5f);
+        SetField(controller, "networkGeneralStatusReportEvent", new Frontline.ScriptableData.Events.ScriptableEventInvoker<NetworkGeneralStatus>(reportEvent));
         var events = WireEvents(controller);
         host.SetActive(true);
         Player.Step();

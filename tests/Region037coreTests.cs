@@ -12,6 +12,7 @@ using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 037's SELVEVIK runtime: the recorder panel (video and snapshots of the view, with the
@@ -20,9 +21,6 @@ using Xunit;
 /// </summary>
 public class Region037coreTests
 {
-    private static void SetField(object target, string name, object value) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
     private static string NewDataFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "Region037core", Path.GetRandomFileName());

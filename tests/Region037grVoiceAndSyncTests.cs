@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static Region029tzHost;
 
 /// <summary>
 /// Part 037, root files G-R: the mobile microphone recorder (the microphone is the engine stand-in's,
@@ -18,21 +18,6 @@ using Xunit;
 public class Region037grVoiceAndSyncTests
 {
     #region Host
-
-    /// <summary>Sets a serialized field, as the scene file does.</summary>
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
 
     /// <summary>A scene object whose component gets its serialized fields before it wakes.</summary>
     private static T AddConfigured<T>(string name, Action<T> configure) where T : MonoBehaviour

@@ -23,6 +23,7 @@ using UnityEngine.Video;
 using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Region029tzHost;
 
 /// <summary>
 /// 037's root files S-Z and 029's subfolders: the immersive rooms' local list and join rules, the
@@ -31,20 +32,6 @@ using Object = UnityEngine.Object;
 public class Region037szTests
 {
     #region What the host sets up
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(name);
-    }
 
     private static T Asset<T>(string name) where T : ScriptableObject
     {

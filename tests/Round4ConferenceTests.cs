@@ -45,22 +45,22 @@ public class Round4ConferenceTests
 
         scene.AddText = Button("Add Text");
         scene.AddMedia = Button("Add Media");
-        Set(scene.Viewer, "addTextButton", scene.AddText);
-        Set(scene.Viewer, "addMediaButton", scene.AddMedia);
-        Set(scene.Viewer, "measureButton", Button("Measure"));
+        SetField(scene.Viewer, "addTextButton", scene.AddText);
+        SetField(scene.Viewer, "addMediaButton", scene.AddMedia);
+        SetField(scene.Viewer, "measureButton", Button("Measure"));
 
         scene.IsPanelOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         scene.IsLibraryOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
-        Set(scene.Viewer, "isMediaPanelOpen", scene.IsPanelOpen);
-        Set(scene.Viewer, "isMediaLibraryPanelOpen", scene.IsLibraryOpen);
+        SetField(scene.Viewer, "isMediaPanelOpen", scene.IsPanelOpen);
+        SetField(scene.Viewer, "isMediaLibraryPanelOpen", scene.IsLibraryOpen);
         foreach (string flag in new[] { "isAddMediaAllowed", "isHostInImmersiveRoom" })
         {
-            Set(scene.Viewer, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            SetField(scene.Viewer, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
         }
 
         var room = ScriptableObject.CreateInstance<ScriptableImmersiveRoomPropertiesVariable>();
         room.Value = new ImmersiveRoomProperties { RoomId = "room-9" };
-        Set(scene.Viewer, "currentImmersiveRoomProperties", room);
+        SetField(scene.Viewer, "currentImmersiveRoomProperties", room);
         scene.Events = WireEvents(scene.Viewer);
 
         host.SetActive(true);

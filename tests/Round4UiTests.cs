@@ -59,20 +59,20 @@ public class Round4UiTests
         var editor = new GameObject("Material Editor");
         editor.SetActive(false);
         var categories = editor.AddComponent<MaterialEditorCategoriesController>();
-        Set(categories, "guidToMaterialDataDictionary", scene.LocalMaterials);
-        Set(categories, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
-        Set(categories, "uiCategoryMaterialItems", scene.Categories);
-        Set(categories, "localMaterialsCategory", scene.MyMaterials);
-        Set(categories, "workSpaceMaterialsCategory", Asset<ScriptableLocalUICategoryData>());
-        Set(categories, "libraryMaterialDataDictionary", scene.Library);
-        Set(categories, "isFilterUsedMaterialsVariable", Asset<ScriptableBoolVariable>());
+        SetField(categories, "guidToMaterialDataDictionary", scene.LocalMaterials);
+        SetField(categories, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        SetField(categories, "uiCategoryMaterialItems", scene.Categories);
+        SetField(categories, "localMaterialsCategory", scene.MyMaterials);
+        SetField(categories, "workSpaceMaterialsCategory", Asset<ScriptableLocalUICategoryData>());
+        SetField(categories, "libraryMaterialDataDictionary", scene.Library);
+        SetField(categories, "isFilterUsedMaterialsVariable", Asset<ScriptableBoolVariable>());
         WireEvents(categories);
 
         var addAndRemove = editor.AddComponent<MaterialEditorDataAddAndRemoveController>();
-        Set(addAndRemove, "materialDataDictionary", scene.LocalMaterials);
-        Set(addAndRemove, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
-        Set(addAndRemove, "materialToMaterialDataDictionary", materialLookup);
-        Set(addAndRemove, "libraryMaterialDataDictionary", scene.Library);
+        SetField(addAndRemove, "materialDataDictionary", scene.LocalMaterials);
+        SetField(addAndRemove, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        SetField(addAndRemove, "materialToMaterialDataDictionary", materialLookup);
+        SetField(addAndRemove, "libraryMaterialDataDictionary", scene.Library);
         scene.EditorEvents = WireEvents(addAndRemove);
         editor.SetActive(true);
         Player.Step();
@@ -111,8 +111,8 @@ public class Round4UiTests
         Player.Reset();
         MaterialEditorScene scene = NewMaterialEditor();
         var renamer = new GameObject("Material Modification").AddComponent<MaterialEditorDataMaterialModificationController>();
-        Set(renamer, "materialDataDictionary", scene.LocalMaterials);
-        Set(renamer, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        SetField(renamer, "materialDataDictionary", scene.LocalMaterials);
+        SetField(renamer, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
         var renamerEvents = WireEvents(renamer);
         var renamed = new List<string>();
         ((ScriptableEvent<string>)renamerEvents["onMaterialNameChangedEvent"]).Event += renamed.Add;
@@ -153,11 +153,11 @@ public class Round4UiTests
         var end = new GameObject("End Procedure").AddComponent<FrontlineButton>();
         var visible = Asset<ScriptableBoolVariable>();
         var digitalTwinOpen = Asset<ScriptableBoolVariable>();
-        Set(viewer, "contentHolder", content);
-        Set(viewer, "restartProcedure", new GameObject("Restart Procedure").AddComponent<FrontlineButton>());
-        Set(viewer, "endProcedure", end);
-        Set(viewer, "isProcedureSummaryVisible", visible);
-        Set(viewer, "isDigitalTwinOpen", digitalTwinOpen);
+        SetField(viewer, "contentHolder", content);
+        SetField(viewer, "restartProcedure", new GameObject("Restart Procedure").AddComponent<FrontlineButton>());
+        SetField(viewer, "endProcedure", end);
+        SetField(viewer, "isProcedureSummaryVisible", visible);
+        SetField(viewer, "isDigitalTwinOpen", digitalTwinOpen);
         var events = WireEvents(viewer);
         root.SetActive(true);
         return (viewer, end, content, visible, digitalTwinOpen, (ScriptableEvent)events["closeProcedureEvent"]);
@@ -225,21 +225,21 @@ public class Round4UiTests
         var root = new GameObject("Material Thumbnail", typeof(RectTransform));
         root.SetActive(false);
         var thumbnail = root.AddComponent<MaterialItemThumbnailViewer>();
-        Set(thumbnail, "optionsButton", NewButton("Options", root.transform));
-        Set(thumbnail, "thumbnailButton", NewButton("Thumbnail", root.transform));
-        Set(thumbnail, "useMaterialButton", NewButton("Use", root.transform));
-        Set(thumbnail, "resetToDefaultButton", NewButton("Reset", root.transform));
+        SetField(thumbnail, "optionsButton", NewButton("Options", root.transform));
+        SetField(thumbnail, "thumbnailButton", NewButton("Thumbnail", root.transform));
+        SetField(thumbnail, "useMaterialButton", NewButton("Use", root.transform));
+        SetField(thumbnail, "resetToDefaultButton", NewButton("Reset", root.transform));
         var nameField = new GameObject("Name", typeof(RectTransform)).AddComponent<FrontlineInputField>();
         nameField.transform.SetParent(root.transform, false);
-        Set(thumbnail, "nameInputField", nameField);
+        SetField(thumbnail, "nameInputField", nameField);
         var workspaceIcon = new GameObject("Workspace Icon");
         workspaceIcon.transform.SetParent(root.transform, false);
-        Set(thumbnail, "workspaceMaterialIcon", workspaceIcon);
+        SetField(thumbnail, "workspaceMaterialIcon", workspaceIcon);
         var no3DPart = new GameObject("No 3D Part");
         no3DPart.transform.SetParent(root.transform, false);
-        Set(thumbnail, "no3DPartHolder", no3DPart);
-        Set(thumbnail, "currentSearchPromptVariable", searchPrompt);
-        Set(thumbnail, "isFilterUsedMaterials", Asset<ScriptableBoolVariable>());
+        SetField(thumbnail, "no3DPartHolder", no3DPart);
+        SetField(thumbnail, "currentSearchPromptVariable", searchPrompt);
+        SetField(thumbnail, "isFilterUsedMaterials", Asset<ScriptableBoolVariable>());
         WireEvents(thumbnail);
         Player.AsPrefab(root);
         root.SetActive(true);
@@ -261,7 +261,7 @@ public class Round4UiTests
         }
         var managerObject = new GameObject("UI Theme Manager");
         managerObject.SetActive(false);
-        Set(managerObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
+        SetField(managerObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
         managerObject.SetActive(true);
     }
 
@@ -281,10 +281,10 @@ public class Round4UiTests
         var categoryObject = new GameObject("Category");
         categoryObject.SetActive(false);
         var category = categoryObject.AddComponent<MaterialsCategoryViewer>();
-        Set(category, "categoryTitleText", new GameObject("Title").AddComponent<FrontlineText>());
-        Set(category, "categoryContentParent", parent);
-        Set(category, "categoryContentPrefab", holderPrefab);
-        Set(category, "materialItemThumbnailViewer", NewThumbnailPrefab(searchPrompt));
+        SetField(category, "categoryTitleText", new GameObject("Title").AddComponent<FrontlineText>());
+        SetField(category, "categoryContentParent", parent);
+        SetField(category, "categoryContentPrefab", holderPrefab);
+        SetField(category, "materialItemThumbnailViewer", NewThumbnailPrefab(searchPrompt));
         var requested = new List<List<Material>>();
         ((ScriptableEvent<List<Material>>)WireEvents(category)["requestMaterialThumbnailsEvent"]).Event += requested.Add;
         categoryObject.SetActive(true);
@@ -320,10 +320,10 @@ public class Round4UiTests
         content.transform.SetParent(panelObject.transform);
         var toggleGroup = content.AddComponent<UnityEngine.UI.ToggleGroup>();
         var panel = panelObject.AddComponent<MaterialSelectionPanelViewer>();
-        Set(panel, "materialItemPrefab", NewThumbnailPrefab(searchPrompt));
-        Set(panel, "selectionPanelContentHolder", content);
-        Set(panel, "selectionToggleGroup", toggleGroup);
-        Set(panel, "uiSelectionMaterialItems", selection);
+        SetField(panel, "materialItemPrefab", NewThumbnailPrefab(searchPrompt));
+        SetField(panel, "selectionPanelContentHolder", content);
+        SetField(panel, "selectionToggleGroup", toggleGroup);
+        SetField(panel, "uiSelectionMaterialItems", selection);
         var requested = new List<List<Material>>();
         ((ScriptableEvent<List<Material>>)WireEvents(panel)["requestMaterialThumbnailsEvent"]).Event += requested.Add;
         panelObject.SetActive(true);
@@ -366,7 +366,7 @@ public class Round4UiTests
         var menu = menuObject.AddComponent<MaterialOptionMenuController>();
         foreach (string shared in new[] { "deleteMaterialEvent", "duplicateMaterialEvent", "shareInWorkSpaceEvent" })
         {
-            Set(menu, shared, new ScriptableEventInvoker<string>((ScriptableEvent<string>)scene.EditorEvents[shared]));
+            SetField(menu, shared, new ScriptableEventInvoker<string>((ScriptableEvent<string>)scene.EditorEvents[shared]));
         }
         var openMenu = (ScriptableEvent<LocalUIMaterialData, RectTransform>)WireEvents(menu)["openMaterialContextMenuEvent"];
         menuObject.SetActive(true);
@@ -393,9 +393,9 @@ public class Round4UiTests
         var sliderObject = new GameObject(name, typeof(RectTransform));
         sliderObject.transform.SetParent(parent, false);
         var viewer = sliderObject.AddComponent<PropertySliderViewer>();
-        Set(viewer, "propertyNameText", new GameObject("Name").AddComponent<FrontlineText>());
-        Set(viewer, "propertySlider", new GameObject("Slider").AddComponent<UnityEngine.UI.Slider>());
-        Set(viewer, "propertyValueInputField", new GameObject("Value").AddComponent<FrontlineInputField>());
+        SetField(viewer, "propertyNameText", new GameObject("Name").AddComponent<FrontlineText>());
+        SetField(viewer, "propertySlider", new GameObject("Slider").AddComponent<UnityEngine.UI.Slider>());
+        SetField(viewer, "propertyValueInputField", new GameObject("Value").AddComponent<FrontlineInputField>());
         return viewer;
     }
 
@@ -405,24 +405,24 @@ public class Round4UiTests
         var (_, canvas) = ((UIThemeManager, Canvas))Part004("NewScene");
         MaterialEditorScene scene = NewMaterialEditor();
         var modification = new GameObject("Material Modification").AddComponent<MaterialEditorDataMaterialModificationController>();
-        Set(modification, "materialDataDictionary", scene.LocalMaterials);
-        Set(modification, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
+        SetField(modification, "materialDataDictionary", scene.LocalMaterials);
+        SetField(modification, "workSpaceMaterialDataDictionary", scene.WorkspaceMaterials);
         var modificationEvents = WireEvents(modification);
 
         var editorObject = new GameObject("Material Property Editor", typeof(RectTransform));
         editorObject.transform.SetParent(canvas.transform, false);
         editorObject.SetActive(false);
         var editor = editorObject.AddComponent<MaterialPropertyEditorViewer>();
-        Set(editor, "colorPreviewImage", new GameObject("Color Preview").AddComponent<FrontlineCustomImage>());
-        Set(editor, "editColorIcon", new GameObject("Edit Color").AddComponent<FrontlineIcon>());
-        Set(editor, "colorPickerButton", NewButton("Color Picker", editorObject.transform));
-        Set(editor, "previewImage", new GameObject("Preview").AddComponent<FrontlineCustomImage>());
-        Set(editor, "closeButton", NewButton("Close", editorObject.transform));
+        SetField(editor, "colorPreviewImage", new GameObject("Color Preview").AddComponent<FrontlineCustomImage>());
+        SetField(editor, "editColorIcon", new GameObject("Edit Color").AddComponent<FrontlineIcon>());
+        SetField(editor, "colorPickerButton", NewButton("Color Picker", editorObject.transform));
+        SetField(editor, "previewImage", new GameObject("Preview").AddComponent<FrontlineCustomImage>());
+        SetField(editor, "closeButton", NewButton("Close", editorObject.transform));
         PropertySliderViewer metallic = NewPropertySlider("Metallic", editorObject.transform);
-        Set(editor, "metallicSliderViewer", metallic);
-        Set(editor, "smoothnessSliderViewer", NewPropertySlider("Smoothness", editorObject.transform));
-        Set(editor, "emissionSliderViewer", NewPropertySlider("Emission", editorObject.transform));
-        Set(editor, "setStandardMaterialMetallicEvent", new ScriptableEventInvoker<StandardMaterialPropertyChangeData>(
+        SetField(editor, "metallicSliderViewer", metallic);
+        SetField(editor, "smoothnessSliderViewer", NewPropertySlider("Smoothness", editorObject.transform));
+        SetField(editor, "emissionSliderViewer", NewPropertySlider("Emission", editorObject.transform));
+        SetField(editor, "setStandardMaterialMetallicEvent", new ScriptableEventInvoker<StandardMaterialPropertyChangeData>(
             (ScriptableEvent<StandardMaterialPropertyChangeData>)modificationEvents["setStandardMaterialMetallicEvent"]));
         var editMaterial = (ScriptableEvent<LocalStandardMaterialData>)WireEvents(editor)["onMaterialEditEvent"];
         editorObject.SetActive(true);

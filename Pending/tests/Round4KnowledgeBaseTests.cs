@@ -36,9 +36,9 @@ public class Round4KnowledgeBaseTests
         var unpublished = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         unpublished.Value = viewUnpublished;
         var service = ScriptableObject.CreateInstance<KnowledgeBaseNetworkService>();
-        Set(service, "activeWorkspace", workspace);
-        Set(service, "activeUser", user);
-        Set(service, "viewUnpublishedData", unpublished);
+        SetField(service, "activeWorkspace", workspace);
+        SetField(service, "activeUser", user);
+        SetField(service, "viewUnpublishedData", unpublished);
         return service;
     }
 
@@ -70,8 +70,8 @@ public class Round4KnowledgeBaseTests
         try
         {
             var pipeline = ScriptableObject.CreateInstance<ItemsLoadingPipeline>();
-            Set(pipeline, "networkService", NetworkService());
-            Set(pipeline, "localService", ScriptableObject.CreateInstance<KnowledgeBaseLocalService>());
+            SetField(pipeline, "networkService", NetworkService());
+            SetField(pipeline, "localService", ScriptableObject.CreateInstance<KnowledgeBaseLocalService>());
             var events = WireEvents(pipeline);
             var media = new List<Procedure>();
             ((ScriptableEvent<Procedure>)events["mediaLoadedEvent"]).Event += media.Add;
@@ -105,10 +105,10 @@ public class Round4KnowledgeBaseTests
                 ["p-9"] = new Procedure { ProcedureIdentifier = "p-9", ProcedureName = "Kept", ProcedureType = ProcedureTypeEnum.REGULAR }
             };
             var local = ScriptableObject.CreateInstance<KnowledgeBaseLocalService>();
-            Set(local, "activeProjectItems", items);
+            SetField(local, "activeProjectItems", items);
             var pipeline = ScriptableObject.CreateInstance<ItemsLoadingPipeline>();
-            Set(pipeline, "networkService", NetworkService());
-            Set(pipeline, "localService", local);
+            SetField(pipeline, "networkService", NetworkService());
+            SetField(pipeline, "localService", local);
             var events = WireEvents(pipeline);
             var procedures = new List<Procedure>();
             ((ScriptableEvent<Procedure>)events["procedureLoadedEvent"]).Event += procedures.Add;
