@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 003: the web camera service that replaces the camera's background, driven each frame by a

@@ -16,7 +16,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 004, the UI kit: themed widgets, the context menu, tooltips, controllers and viewers, screen

@@ -9,7 +9,7 @@ using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 011: the scriptable variables, events, their invokers and listeners, Connect, the global

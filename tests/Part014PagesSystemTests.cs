@@ -6,7 +6,7 @@ using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 014: PagesService (the "Settings" asset from Resources) switches pages and walks back

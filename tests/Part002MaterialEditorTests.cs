@@ -13,14 +13,14 @@ using SELVEVIK.Modules.MaterialEditor;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
 /// them, renamed or given new values, a material's menu, a category's thumbnails and the search over them, the selected
 /// parts' materials, and the procedure summary's way out of a procedure.
 /// </summary>
-public class Round4UiTests
+public class Part002MaterialEditorTests
 {
     #region What the scene sets up
 

@@ -7,7 +7,7 @@ using Xunit;
 /// Part 032: code carried by a procedure step, run by the script engine that the engine manager
 /// starts, as the procedure flow hands it over the bridge.
 /// </summary>
-public class Region029tzFLCodeTests
+public class Part032FLCodeTests
 {
     [Fact]
     public void CodeSentOverTheBridgeRunsInTheEngine_ABadScriptIsLoggedAndTheNextOneStillRuns()

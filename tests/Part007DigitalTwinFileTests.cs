@@ -8,13 +8,13 @@ using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 007: the ".welsania" digital twin file, written and read back through the WELSANIA file
 /// service as the twin editor and the knowledge base call it.
 /// </summary>
-public class Region029tzDigitalTwinFileTests
+public class Part007DigitalTwinFileTests
 {
     /// <summary>
     /// The scene's interactable-objects service as the twin scene registers it; no part of this

@@ -6,14 +6,15 @@ using Teldazo.NetworkSignal;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// Parts 028 and 035: the connection-quality monitor of a call, reporting the general status of the
-/// network through its event while the periodic check runs. The internet answer is the online
-/// check's setting; the speed test's download goes to this machine, where nothing serves it.
+/// Part 028: the connection-quality monitor of a call, reporting the general status of the
+/// network through its event (part 035's asset) while the periodic check runs. The internet answer
+/// is the online check's setting; the speed test's download goes to this machine, where nothing
+/// serves it.
 /// </summary>
-public class Region029tzNetworkSignalTests
+public class Part028NetworkSignalTests
 {
     [Fact]
     public void TheMonitorReportsOkOnConnecting_NotConnectedWhenOffline_AndWeakWhenBackWithAFailingSpeedTest()

@@ -10,13 +10,13 @@ using SELVEVIK.Data.Users;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// The knowledge base's server half (KnowledgeBaseNetworkService) against a company server on this
-/// machine that answers the project and procedure management routes.
+/// Part 037: the knowledge base's server half (KnowledgeBaseNetworkService) against a company
+/// server on this machine that answers the project and procedure management routes.
 /// </summary>
-public class Round4KnowledgeBaseTests
+public class Part037KnowledgeBaseTests
 {
     private sealed class ActiveUserVariable : ScriptableVariable<AppUser>
     {
@@ -65,7 +65,7 @@ public class Round4KnowledgeBaseTests
     public void OpeningAnItem_FetchesItsPublishedVersion_AndRaisesTheLoadedEventOfItsType()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -95,7 +95,7 @@ public class Round4KnowledgeBaseTests
     public void WhenTheServerHasNoSuchItem_ItComesFromTheOpenProjectsItems()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -128,7 +128,7 @@ public class Round4KnowledgeBaseTests
     public void TheProjectsListIsAskedForTheActiveUser_AndKeyedById_FirstOfARepeatedIdKept()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -150,7 +150,7 @@ public class Round4KnowledgeBaseTests
     public void DraftsComeOnlyWhileUnpublishedDataIsShown_AndAFailureRejectsWithTheServersResponse()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {

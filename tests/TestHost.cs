@@ -12,10 +12,10 @@ using SELVEVIK.Tools;
 using UnityEngine;
 
 /// <summary>
-/// What a scene does for the region 029tz tests: serialized fields set by name, event assets made
+/// What a scene does for the tests: serialized fields set by name, event assets made
 /// for every event field a component leaves empty, and the company server on this machine.
 /// </summary>
-internal static class Region029tzHost
+internal static class TestHost
 {
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
@@ -117,7 +117,7 @@ internal static class Region029tzHost
     /// </summary>
     public static string FreshDataFolder()
     {
-        string path = Path.Combine(Path.GetTempPath(), "Region029tz", Guid.NewGuid().ToString("N"));
+        string path = Path.Combine(Path.GetTempPath(), "FrontlineTests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(path);
         UnityEngine.StandIn.Player.PersistentDataPath = path;
         return path;
@@ -128,14 +128,14 @@ internal static class Region029tzHost
 /// The company server for one test: a listener on 127.0.0.1 that records each request and answers
 /// through the test's handler (method, path, body) with a status and a body.
 /// </summary>
-internal sealed class Region029tzServer : IDisposable
+internal sealed class TestServer : IDisposable
 {
     private readonly HttpListener listener = new HttpListener();
     private readonly Func<string, string, string, (int status, string body)> answer;
 
     public readonly List<(string Method, string Path, string Token, string Body)> Requests = new List<(string, string, string, string)>();
 
-    public Region029tzServer(Func<string, string, string, (int status, string body)> answer)
+    public TestServer(Func<string, string, string, (int status, string body)> answer)
     {
         this.answer = answer;
         var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -23,13 +23,13 @@ using UnityEngine.Video;
 using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
 using Xunit;
 using Object = UnityEngine.Object;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// 037's root files S-Z and 029's subfolders: the immersive rooms' local list and join rules, the
 /// video player controller, and a digital twin's scene saved and loaded through its Easy Save types.
 /// </summary>
-public class Region037szTests
+public class ImmersiveRoomsTests
 {
     #region What the host sets up
 
@@ -42,7 +42,7 @@ public class Region037szTests
 
     private static string NewDataFolder()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "Region037szTests", Guid.NewGuid().ToString("N"));
+        string folder = Path.Combine(Path.GetTempPath(), "ImmersiveRoomsTests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Player.PersistentDataPath = folder;
         return folder;

@@ -6,13 +6,13 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Jobs of the files the round-4 conference group brought in: the immersive room's media panel and
 /// the animator controls that follow a toggle.
 /// </summary>
-public class Round4ConferenceTests
+public class Part029ImmersiveMediaPanelTests
 {
     private sealed class MediaPanelScene
     {

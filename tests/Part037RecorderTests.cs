@@ -12,14 +12,14 @@ using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 037's SELVEVIK runtime: the recorder panel (video and snapshots of the view, with the
 /// layer culling stepping aside while the feed is captured), the file browser that reads a file
 /// the user picks, and the tracker that tells a shared room when an object moved.
 /// </summary>
-public class Region037coreTests
+public class Part037RecorderTests
 {
     private static string NewDataFolder()
     {

@@ -7,14 +7,14 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Region 029 A-L (029's src root files A to L): the jobs of its files in the build, run through
 /// the project's own classes on the engine stand-in, the test building the scene as the login
 /// scene holds it.
 /// </summary>
-public class Region029alTests
+public class Part029LoginSceneTests
 {
     private static GameObject Child(string name, Transform parent, bool active = true)
     {

@@ -2,16 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// The runtime pieces every part calls: the Functions helper's deferred calls, through the
-/// project's classes with the test doing the host's part.
+/// Part 037: the bottom panels manager, which takes its panels under it a frame after it starts
+/// (through the Functions helper's deferred call), the test doing the host's part.
 /// </summary>
-public class SharedRuntimeTests
+public class Part037BottomPanelsTests
 {
-    #region Functions
-
     [Fact]
     public void CallInXFramesRunsAfterThatManyFrames()
     {
@@ -30,6 +28,4 @@ public class SharedRuntimeTests
         Player.Step();
         Assert.Same(manager.transform, panel.parent);
     }
-
-    #endregion
 }

@@ -7,7 +7,7 @@ using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 037, root files G-R: the mobile microphone recorder (the microphone is the engine stand-in's,
@@ -15,7 +15,7 @@ using static Region029tzHost;
 /// buttons and scene resets (the test delivers the records as the room's sync layer would), and the
 /// hierarchical list the parts and procedure lists draw from.
 /// </summary>
-public class Region037grVoiceAndSyncTests
+public class Part037ImmersiveRoomSyncTests
 {
     #region Host
 

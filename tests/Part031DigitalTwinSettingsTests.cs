@@ -14,14 +14,14 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Files that came into the build once the namespaces their using lines named were joined to
 /// where their types stand (round 4): their jobs, run through the project's own classes on the
 /// engine stand-in, the test doing what the scene does.
 /// </summary>
-public class Round4NamespacesTests
+public class Part031DigitalTwinSettingsTests
 {
     private static GameObject Child(string name, Transform parent)
     {

@@ -15,7 +15,7 @@ using Xunit;
 /// <summary>
 /// Round 4, engine and plug-in roots: the jobs of the files their stand-ins brought into the build.
 /// </summary>
-public class Round4EngineTests
+public class Part029MqttTests
 {
     /// <summary>Raises a click as the engine's input module does: a mouse button's pointer id.</summary>
     private static void Click(GameObject target, int pointerId)

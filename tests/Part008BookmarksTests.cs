@@ -9,13 +9,13 @@ using SELVEVIK.Modules.Bookmarks;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 008: the saved viewpoints of a digital twin. The bookmarks controller, as the twin scene
 /// holds it, with its network and local services, against a bookmark store on this machine.
 /// </summary>
-public class Region029tzBookmarksTests
+public class Part008BookmarksTests
 {
     /// <summary>The asset type the scene's "Active User" variable has.</summary>
     public class AppUserVariable : ScriptableVariable<AppUser>
@@ -168,7 +168,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -210,7 +210,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -239,7 +239,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
