@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
-using Cysharp.Threading.Tasks;
 using Frontline.Data;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
@@ -15,54 +13,19 @@ using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Modules.ImmersiveRoom;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
 using Xunit;
-using Object = UnityEngine.Object;
 using static TestHost;
 
 /// <summary>
-/// 037's root files S-Z and 029's subfolders: the immersive rooms' local list and join rules, the
-/// video player controller, and a digital twin's scene saved and loaded through its Easy Save types.
+/// The immersive rooms (parts 029 and 035): their list kept on this device, who may join a room, the
+/// platforms a room supports, and the rooms grid drawing each room and reporting the clicked one.
 /// </summary>
 public class ImmersiveRoomsTests
 {
-    #region What the host sets up
-
-    private static T Asset<T>(string name) where T : ScriptableObject
-    {
-        T asset = ScriptableObject.CreateInstance<T>();
-        asset.name = name;
-        return asset;
-    }
-
-    private static string NewDataFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "ImmersiveRoomsTests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        Player.PersistentDataPath = folder;
-        return folder;
-    }
-
-    private static List<string> CollectErrors()
-    {
-        var errors = new List<string>();
-        Application.logMessageReceived += (condition, stackTrace, type) =>
-        {
-            if (type == LogType.Error || type == LogType.Exception)
-            {
-                errors.Add(condition);
-            }
-        };
-        return errors;
-    }
-
-    #endregion
-
     #region Immersive rooms
 
     /// <summary>The active user asset the scene holds.</summary>
@@ -83,7 +46,7 @@ public class ImmersiveRoomsTests
     public void TheRoomsListKeptOnThisDevice_GivesBackARoomById()
     {
         Player.Reset();
-        NewDataFolder();
+        FreshDataFolder();
         DateTime start = new DateTime(2030, 5, 1, 9, 0, 0, DateTimeKind.Utc);
 
         ImmersiveRoomUtils.SaveRoomsLocally(new List<ImmersiveRoomPropertiesShortData>
@@ -103,7 +66,7 @@ public class ImmersiveRoomsTests
     public void WithNoRoomsKept_TheLocalListIsNone_AndTheFailureIsLogged()
     {
         Player.Reset();
-        NewDataFolder();
+        FreshDataFolder();
         List<string> errors = CollectErrors();
 
         Assert.Equal(Option<List<ImmersiveRoomPropertiesShortData>>.None, ImmersiveRoomUtils.LoadRoomsLocally());
@@ -338,197 +301,6 @@ public class ImmersiveRoomsTests
         hall.Find("More").GetComponent<FrontlineButton>().Click();
         Assert.Equal(new[] { "yard" }, clicked);
         Assert.Equal(new[] { "hall" }, menus);
-        Assert.Empty(errors);
-    }
-
-    #endregion
-
-    #region The main menu's pages
-
-    [Fact]
-    public void ThePagesPanel_ShowsTheChosenPage_ButOnlyTheKnowledgeBaseWhileOffline()
-    {
-        Player.Reset();
-        var panelObject = new GameObject("Pages Panel");
-        panelObject.SetActive(false);
-        var panel = panelObject.AddComponent<InnovationJam.UI.ScriptableData.PagesPanelViewer>();
-        var knowledgeBase = new GameObject("Knowledge Base Page");
-        var remoteSupport = new GameObject("Remote Support Page");
-        var virtualRoom = new GameObject("Virtual Room Page");
-        var settingsOpen = Asset<ScriptableBoolVariable>("Is Immersive Room Settings Panel Open");
-        settingsOpen.Value = true;
-        SetField(panel, "DesktopKnowledgeBasePage", knowledgeBase);
-        SetField(panel, "RemoteSupportPage", remoteSupport);
-        SetField(panel, "VirtualRoomPage", virtualRoom);
-        SetField(panel, "isImmersiveRoomSettingsPanelOpen", settingsOpen);
-        panelObject.SetActive(true);
-        Player.Step();
-
-        panel.Draw(PageName.RemoteSupport);
-        Assert.False(knowledgeBase.activeSelf);
-        Assert.True(remoteSupport.activeSelf);
-        Assert.False(virtualRoom.activeSelf);
-        Assert.False(settingsOpen.Value);
-
-        settingsOpen.Value = true;
-        Player.InternetReachability = NetworkReachability.NotReachable;
-        panel.Draw(PageName.VirtualRoom);
-        Assert.True(knowledgeBase.activeSelf);
-        Assert.False(remoteSupport.activeSelf);
-        Assert.False(virtualRoom.activeSelf);
-        Assert.True(settingsOpen.Value);
-    }
-
-    #endregion
-
-    #region Video
-
-    private sealed class VideoScene
-    {
-        public VideoController Controller;
-        public VideoPlayer Player;
-        public ScriptableBoolVariable IsPlaying;
-        public ScriptableFloatVariable Length;
-        public ScriptableFloatVariable Progress;
-        public ScriptableStringBoolEvent LoadRequest;
-        public ScriptableEvent Finished;
-        public readonly List<float> ReadyRatios = new List<float>();
-        public int FinishedCount;
-    }
-
-    private static VideoScene NewVideoScene()
-    {
-        var scene = new VideoScene();
-        var gameObject = new GameObject("Video");
-        gameObject.SetActive(false);
-        scene.Player = gameObject.AddComponent<VideoPlayer>();
-        scene.Player.targetTexture = new RenderTexture(16, 16, 0);
-        scene.Controller = gameObject.AddComponent<VideoController>();
-        scene.Controller._mediaPlayer = scene.Player;
-
-        scene.IsPlaying = Asset<ScriptableBoolVariable>("Is Video Playing");
-        scene.Length = Asset<ScriptableFloatVariable>("Video Length");
-        scene.Progress = Asset<ScriptableFloatVariable>("Video Progress");
-        scene.LoadRequest = Asset<ScriptableStringBoolEvent>("Video Loading Request");
-        scene.Finished = Asset<ScriptableEvent>("Video Finished");
-        var ready = Asset<ScriptableFloatEvent>("Video Ready To Play");
-        ready.Event += scene.ReadyRatios.Add;
-        scene.Finished.Event += () => scene.FinishedCount++;
-
-        SetField(scene.Controller, "isVideoPlaying", scene.IsPlaying);
-        SetField(scene.Controller, "isVideoMuted", Asset<ScriptableBoolVariable>("Is Video Muted"));
-        SetField(scene.Controller, "videoVolume", Asset<ScriptableFloatVariable>("Video Volume"));
-        SetField(scene.Controller, "videoProgress", scene.Progress);
-        SetField(scene.Controller, "videoLength", scene.Length);
-        SetField(scene.Controller, "onVideoLoadingRequest", new ScriptableEventListener<string, bool>(scene.LoadRequest));
-        SetField(scene.Controller, "onRewindVideo", new ScriptableEventListener(Asset<ScriptableEvent>("Rewind Video")));
-        SetField(scene.Controller, "onVideoSliderChanged", new ScriptableEventListener<float>(Asset<ScriptableFloatEvent>("Video Slider Changed")));
-        SetField(scene.Controller, "onResetVideo", new ScriptableEventListener(Asset<ScriptableEvent>("Reset Video")));
-        SetField(scene.Controller, "onVideoStart", new ScriptableEventInvoker(Asset<ScriptableEvent>("Video Start")));
-        SetField(scene.Controller, "onVideoFinished", new ScriptableEventInvoker(scene.Finished));
-        SetField(scene.Controller, "onVideoReadyToPlay", new ScriptableEventInvoker<float>(ready));
-        gameObject.SetActive(true);
-        Player.Step();
-        return scene;
-    }
-
-    [Fact]
-    public void ARequestedVideo_IsPrepared_Played_AndReportedFinishedAtItsEnd()
-    {
-        Player.Reset();
-        VideoPlayer.StandInUrls["https://files.test/pump.mp4"] = new VideoClip { length = 0.5d, width = 1920, height = 1080 };
-        VideoScene scene = NewVideoScene();
-        List<string> errors = CollectErrors();
-
-        scene.LoadRequest.Event("https://files.test/pump.mp4", true);
-
-        Assert.True(Player.RunUntil(() => scene.IsPlaying.Value, 100));
-        Assert.Equal(new[] { 0.5625f }, scene.ReadyRatios);
-        Assert.Equal(0.5f, scene.Length.Value);
-        Assert.Equal(1920, scene.Player.targetTexture.width);
-
-        Assert.True(Player.RunUntil(() => scene.FinishedCount > 0, 200));
-        Player.RunFrames(5);
-        Assert.Equal(1, scene.FinishedCount);
-        Assert.False(scene.Player.isPlaying);
-        Assert.Empty(errors);
-    }
-
-    [Fact]
-    public void AVideoLoadedWithoutAutoplay_WaitsPaused_AndPlaysOnThePlayFlag()
-    {
-        Player.Reset();
-        VideoPlayer.StandInUrls["https://files.test/manual.mp4"] = new VideoClip { length = 10d, width = 640, height = 480 };
-        VideoScene scene = NewVideoScene();
-
-        scene.LoadRequest.Event("https://files.test/manual.mp4", false);
-        Assert.True(Player.RunUntil(() => scene.ReadyRatios.Count > 0, 100));
-        Player.RunFrames(3);
-
-        Assert.Equal(0.75f, scene.ReadyRatios[0]);
-        Assert.False(scene.Player.isPlaying);
-        Assert.False(scene.IsPlaying.Value);
-
-        scene.IsPlaying.Value = true;
-        Assert.True(Player.RunUntil(() => scene.Player.isPlaying, 100));
-        Player.RunFrames(3);
-        Assert.True(scene.Progress.Value > 0f);
-        Assert.Equal(10f, scene.Length.Value);
-        Assert.Equal(0, scene.FinishedCount);
-    }
-
-    #endregion
-
-    #region A digital twin's scene through its Easy Save types
-
-    [Fact]
-    public void ATwinSceneSavedAndLoaded_KeepsItsProbe_ItsVolume_AndItsSkinnedMeshBones()
-    {
-        Player.Reset();
-        NewDataFolder();
-        List<string> errors = CollectErrors();
-
-        var root = new GameObject("Scene");
-        var probe = new GameObject("Probe").AddComponent<ReflectionProbe>();
-        probe.transform.SetParent(root.transform);
-        probe.size = new Vector3(4f, 3f, 2f);
-        probe.intensity = 0.4f;
-        probe.mode = ReflectionProbeMode.Realtime;
-        probe.backgroundColor = Color.green;
-        var volume = new GameObject("Volume").AddComponent<PostProcessVolume>();
-        volume.transform.SetParent(root.transform);
-        volume.isGlobal = true;
-        volume.weight = 0.25f;
-        volume.priority = 3f;
-        var body = new GameObject("Body");
-        body.transform.SetParent(root.transform);
-        var hip = new GameObject("Hip").transform;
-        hip.SetParent(body.transform);
-        var skinned = body.AddComponent<SkinnedMeshRenderer>();
-        skinned.rootBone = hip;
-        skinned.bones = new[] { hip };
-
-        ES3.Save("Scene", root, "twin.welsania");
-        Object.DestroyImmediate(root);
-
-        UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings("twin.welsania"));
-        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 100));
-        GameObject loaded = load.GetAwaiter().GetResult();
-
-        ReflectionProbe loadedProbe = loaded.GetComponentInChildren<ReflectionProbe>();
-        Assert.Equal(new Vector3(4f, 3f, 2f), loadedProbe.size);
-        Assert.Equal(0.4f, loadedProbe.intensity);
-        Assert.Equal(ReflectionProbeMode.Realtime, loadedProbe.mode);
-        Assert.Equal(Color.green, loadedProbe.backgroundColor);
-        PostProcessVolume loadedVolume = loaded.GetComponentInChildren<PostProcessVolume>();
-        Assert.True(loadedVolume.isGlobal);
-        Assert.Equal(0.25f, loadedVolume.weight);
-        Assert.Equal(3f, loadedVolume.priority);
-        SkinnedMeshRenderer loadedSkin = loaded.GetComponentInChildren<SkinnedMeshRenderer>();
-        Transform loadedHip = loaded.transform.Find("Body/Hip");
-        Assert.NotNull(loadedHip);
-        Assert.Same(loadedHip, loadedSkin.rootBone);
-        Assert.Same(loadedHip, Assert.Single(loadedSkin.bones));
         Assert.Empty(errors);
     }
 

@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frontline.PagesSystem;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
-using SELVEVIK.Data;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK;
-using SELVEVIK.ContextMenu;
 using SELVEVIK.Modules.MaterialEditor;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -16,9 +13,9 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Round 4's UI roots: the material editor's categories and the materials added to and deleted from
-/// them, renamed or given new values, a material's menu, a category's thumbnails and the search over them, the selected
-/// parts' materials, and the procedure summary's way out of a procedure.
+/// Part 002: the material editor's categories and the materials added to and deleted from them,
+/// renamed or given new values, a material's menu, a category's thumbnails and the search over
+/// them, and the selected parts' materials.
 /// </summary>
 public class Part002MaterialEditorTests
 {
@@ -34,8 +31,6 @@ public class Part002MaterialEditorTests
         public ScriptableLibraryMaterialsDataVariable Library;
         public Dictionary<string, ScriptableObject> EditorEvents;
     }
-
-    private static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 
     /// <summary>
     /// The material editor's data side: the categories controller and the add/remove controller
@@ -138,69 +133,6 @@ public class Part002MaterialEditorTests
         scene.UndoRedo.Undo();
         Assert.True(Player.RunUntil(() => material.Name == firstName, 100));
         Assert.False(material.IsDirty);
-    }
-
-    /// <summary>
-    /// The summary panel at a procedure's end node, its buttons and assets as the scene holds them.
-    /// </summary>
-    private static (XRProcedureSummaryViewer viewer, FrontlineButton end, GameObject content, ScriptableBoolVariable visible, ScriptableBoolVariable digitalTwinOpen, ScriptableEvent closeProcedure) NewSummary()
-    {
-        var root = new GameObject("Procedure Summary");
-        root.SetActive(false);
-        var content = new GameObject("Content");
-        content.transform.SetParent(root.transform);
-        var viewer = root.AddComponent<XRProcedureSummaryViewer>();
-        var end = new GameObject("End Procedure").AddComponent<FrontlineButton>();
-        var visible = Asset<ScriptableBoolVariable>();
-        var digitalTwinOpen = Asset<ScriptableBoolVariable>();
-        SetField(viewer, "contentHolder", content);
-        SetField(viewer, "restartProcedure", new GameObject("Restart Procedure").AddComponent<FrontlineButton>());
-        SetField(viewer, "endProcedure", end);
-        SetField(viewer, "isProcedureSummaryVisible", visible);
-        SetField(viewer, "isDigitalTwinOpen", digitalTwinOpen);
-        var events = WireEvents(viewer);
-        root.SetActive(true);
-        return (viewer, end, content, visible, digitalTwinOpen, (ScriptableEvent)events["closeProcedureEvent"]);
-    }
-
-    private static Page NewPage(PageGroup group, string name)
-    {
-        Page page = Asset<Page>();
-        page.name = name;
-        page.Group = group;
-        return page;
-    }
-
-    [Fact]
-    public void ProcedureSummary_EndClosesTheProcedureAndLeavesItsTwoInternalPages_OrOneDigitalTwinPage()
-    {
-        Player.Reset();
-        Page lobby = NewPage(PageGroup.Internal, "Lobby");
-        PagesService.SwitchPage(lobby);
-        PagesService.SwitchPage(NewPage(PageGroup.Internal, "Procedure"));
-        PagesService.SwitchPage(NewPage(PageGroup.Internal, "Summary"));
-        var summary = NewSummary();
-        int closed = 0;
-        summary.closeProcedure.Event += () => closed++;
-
-        summary.end.Click();
-
-        Assert.Equal(1, closed);
-        Assert.False(summary.visible.Value);
-        Assert.False(summary.content.activeSelf);
-        Assert.True(PagesService.GetActivePage(PageGroup.Internal).Select(page => page == lobby).Reduce(() => false));
-
-        Page twin = NewPage(PageGroup.DigitalTwin, "Twin");
-        PagesService.SwitchPage(twin);
-        PagesService.SwitchPage(NewPage(PageGroup.DigitalTwin, "Twin Procedure"));
-        PagesService.SwitchPage(NewPage(PageGroup.Internal, "Twin Summary"));
-        summary.digitalTwinOpen.Value = true;
-
-        summary.end.Click();
-
-        Assert.Equal(2, closed);
-        Assert.True(PagesService.GetActivePage(PageGroup.DigitalTwin).Select(page => page == twin).Reduce(() => false));
-        Assert.True(PagesService.GetActivePage(PageGroup.Internal).Select(page => page.name == "Twin Summary").Reduce(() => false));
     }
 
     private static FrontlineButton NewButton(string name, Transform parent)

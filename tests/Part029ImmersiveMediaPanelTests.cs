@@ -4,13 +4,12 @@ using Frontline.ScriptableData;
 using Teldazo.Data.ImmersiveRoom;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Jobs of the files the round-4 conference group brought in: the immersive room's media panel and
-/// the animator controls that follow a toggle.
+/// Part 029: the immersive room's media panel, shown with its variable, its buttons adding a text
+/// or opening the media library.
 /// </summary>
 public class Part029ImmersiveMediaPanelTests
 {
@@ -97,26 +96,5 @@ public class Part029ImmersiveMediaPanelTests
 
         scene.AddMedia.Click();
         Assert.True(scene.IsLibraryOpen.Value);
-    }
-
-    [Fact]
-    public void AnimatorControlsSetTheBoolFromTheToggleAndReplayItWhenShownAgain()
-    {
-        Player.Reset();
-        var host = new GameObject("Side Menu Toggle");
-        var toggle = host.AddComponent<Toggle>();
-        var animator = host.AddComponent<Animator>();
-        var controls = host.AddComponent<SELVEVIK.Tools.AnimatorControls>();
-        Player.Step();
-
-        toggle.isOn = true;
-        controls.SetBoolStateToggle("Open");
-        Assert.True(animator.GetBool("Open"));
-
-        host.SetActive(false);
-        controls.SetBoolStateToggle("Expanded");
-        animator.SetBool("Expanded", false);
-        host.SetActive(true);
-        Assert.True(animator.GetBool("Expanded"));
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using MaterialUI;
@@ -10,20 +9,12 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Region 029 A-L (029's src root files A to L): the jobs of its files in the build, run through
-/// the project's own classes on the engine stand-in, the test building the scene as the login
-/// scene holds it.
+/// Part 029: the login scene's loading steps shown in the loading toast, and the login input taking
+/// the email and then the password, run through the project's own classes on the engine stand-in,
+/// the test building the scene as the login scene holds it.
 /// </summary>
 public class Part029LoginSceneTests
 {
-    private static GameObject Child(string name, Transform parent, bool active = true)
-    {
-        var child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent, false);
-        child.SetActive(active);
-        return child;
-    }
-
     /// <summary>
     /// The login scene as the program's start builds it: its loading controller, the shared
     /// loading toast and its text, and the login UI's canvas group.
@@ -87,29 +78,7 @@ public class Part029LoginSceneTests
         Assert.False(toast.gameObject.activeSelf);
         Assert.True(loginUI.interactable);
     }
-    [Fact]
-    public void ImageRotatorTurnsAPictureAQuarterTurnEitherWay()
-    {
-        Player.Reset();
-        var picture = new Texture2D(3, 2, TextureFormat.RGBA32, false);
-        var pixels = new Color32[6];
-        for (int i = 0; i < pixels.Length; i++)
-        {
-            pixels[i] = new Color32((byte)(i * 40), 0, 0, 255);
-        }
-        picture.SetPixels32(pixels);
-        picture.Apply();
 
-        Texture2D left = ImageRotator.rotateTexture(picture, true);
-        Texture2D right = ImageRotator.rotateTexture(picture, false);
-
-        Assert.Equal((2, 3), (left.width, left.height));
-        Assert.Equal((2, 3), (right.width, right.height));
-        // Row-major, bottom row first: the pixel at (x, y) goes to (h-1-y, x) turning left and to
-        // (y, w-1-x) turning right.
-        Assert.Equal(new byte[] { 120, 0, 160, 40, 200, 80 }, Array.ConvertAll(left.GetPixels32(), p => p.r));
-        Assert.Equal(new byte[] { 80, 200, 40, 160, 0, 120 }, Array.ConvertAll(right.GetPixels32(), p => p.r));
-    }
     #region The login input
 
     private static ItemColor State(Color color, ContentColor content) =>

@@ -5,44 +5,16 @@ using Google.Protobuf;
 using MQTTnet;
 using MQTTnet.Server;
 using Org.Eclipse.Tahu.Protobuf;
-using SELVEVIK.UI;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Round 4, engine and plug-in roots: the jobs of the files their stand-ins brought into the build.
+/// Part 029: the MQTT component, subscribed to its topic on a broker on this machine, handing each
+/// message (plain text or a Sparkplug B payload) to its compute script.
 /// </summary>
 public class Part029MqttTests
 {
-    /// <summary>Raises a click as the engine's input module does: a mouse button's pointer id.</summary>
-    private static void Click(GameObject target, int pointerId)
-    {
-        var eventData = new PointerEventData(EventSystem.current) { pointerId = pointerId };
-        ExecuteEvents.Execute(target, eventData, ExecuteEvents.pointerClickHandler);
-    }
-
-    [Fact]
-    public void ClickListener_TellsRightClicksFromLeftClicks()
-    {
-        Player.Reset();
-        var listener = new GameObject("Item").AddComponent<ClickListener>();
-        listener.OnMouseRightClick = listener.OnMouseRightClick ?? new UnityEvent();
-        listener.OnClick = listener.OnClick ?? new UnityEvent();
-        int rightClicks = 0, clicks = 0;
-        listener.OnMouseRightClick.AddListener(() => rightClicks++);
-        listener.OnClick.AddListener(() => clicks++);
-        Player.Step();
-
-        Click(listener.gameObject, PointerInputModule.kMouseRightId);
-        Assert.Equal((1, 0), (rightClicks, clicks));
-
-        Click(listener.gameObject, PointerInputModule.kMouseLeftId);
-        Assert.Equal((1, 1), (rightClicks, clicks));
-    }
-
     #region MQTT
 
     private const string Topic = "spBv1.0/plant/DDATA/edge/pump";

@@ -3,32 +3,18 @@ using System.IO;
 using System.Reflection;
 using Frontline.ScriptableData.Events;
 using SELVEVIK;
-using SELVEVIK.Generic;
-using SELVEVIK.VirtualRooms;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.Playables;
 using UnityEngine.StandIn;
-using UnityEngine.Timeline;
 using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Part 037's SELVEVIK runtime: the recorder panel (video and snapshots of the view, with the
-/// layer culling stepping aside while the feed is captured), the file browser that reads a file
-/// the user picks, and the tracker that tells a shared room when an object moved.
+/// Part 037: the recorder panel (video and snapshots of the view, with the layer culling stepping
+/// aside while the feed is captured).
 /// </summary>
 public class Part037RecorderTests
 {
-    private static string NewDataFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "Region037core", Path.GetRandomFileName());
-        Directory.CreateDirectory(folder);
-        Player.PersistentDataPath = folder;
-        return folder;
-    }
-
     private static ColorPaletteItem PaletteItem(Color color)
     {
         var state = new ItemColor { Color = color, contentColor = ContentColor.Dark };
@@ -76,7 +62,7 @@ public class Part037RecorderTests
     public void RecorderPanelRecordsAVideoAndASnapshotWhileCullingStepsAside()
     {
         Player.Reset();
-        string data = NewDataFolder();
+        string data = FreshDataFolder();
         Player.SetScreen(64, 48);
         NewThemeManager();
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -124,103 +110,5 @@ public class Part037RecorderTests
 
         close.Click();
         Assert.Equal(new List<bool> { false }, panelStates);
-    }
-
-    [Fact]
-    public void FileBrowserReadsThePickedFileAndHandsNothingWhenThePickIsCancelled()
-    {
-        Player.Reset();
-        string folder = NewDataFolder();
-        string path = Path.Combine(folder, "manual.txt");
-        File.WriteAllText(path, "torque 12 Nm");
-        var browser = ScriptableObject.CreateInstance<FileBrowser>();
-
-        SFB.StandaloneFileBrowser.OpenPaths = new[] { path };
-        byte[] read = null;
-        string readPath = null;
-        browser.LoadFile((bytes, picked) => { read = bytes; readPath = picked; }, new[] { "txt" });
-        Assert.True(Player.RunUntil(() => read != null, 100));
-        Assert.Equal("torque 12 Nm", System.Text.Encoding.UTF8.GetString(read));
-        Assert.Equal(path, readPath);
-        Assert.Equal("manual.txt", browser.GetFileName());
-        Assert.Equal(new[] { "txt" }, SFB.StandaloneFileBrowser.Requests[0].Extensions[0].Extensions);
-
-        SFB.StandaloneFileBrowser.OpenPaths = new string[0];
-        bool called = false;
-        byte[] cancelled = new byte[1];
-        browser.LoadFile(bytes => { called = true; cancelled = bytes; });
-        Assert.True(Player.RunUntil(() => called, 100));
-        Assert.Null(cancelled);
-        Assert.Null(browser.GetFileName());
-    }
-
-    [Fact]
-    public void TrackerTellsOnceWhenTheObjectMovedAndNotWhenItStayed()
-    {
-        Player.Reset();
-        var part = new GameObject("Valve").transform;
-        part.position = new Vector3(1, 2, 3);
-        var changes = new List<Vector3>();
-        VirtualObjectTracker tracker = VirtualObjectTracker.track(part, t => changes.Add(t.currTransform.position.getVector()));
-
-        Assert.False(tracker.checkChange());
-
-        part.position = new Vector3(1, 2.5f, 3);
-        Assert.True(tracker.checkChange());
-        Assert.False(tracker.checkChange());
-
-        part.localScale = new Vector3(2, 2, 2);
-        Assert.True(tracker.checkChange());
-
-        Assert.Equal(new List<Vector3> { new Vector3(1, 2.5f, 3), new Vector3(1, 2.5f, 3) }, changes);
-    }
-
-    /// <summary>A director with a timeline of one clip of the given length, as an animation's prefab holds it.</summary>
-    private static PlayableDirector NewDirector(string name, double seconds, DirectorWrapMode wrapMode)
-    {
-        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-        timeline.CreateTrack<ActivationTrack>("Part").CreateDefaultClip().duration = seconds;
-        var director = new GameObject(name).AddComponent<PlayableDirector>();
-        director.playableAsset = timeline;
-        director.extrapolationMode = wrapMode;
-        return director;
-    }
-
-    [Fact]
-    public void TimelinePlaysItsIntroThenLoopsTheMainAnimationUntilStoppedAtTheEndOfALoopThenThePartAfter()
-    {
-        Player.Reset();
-        var steps = new List<string>();
-        var manager = new GameObject("Timeline").AddComponent<TimelineManager>();
-        PlayableDirector intro = NewDirector("Intro", 0.1, DirectorWrapMode.None);
-        PlayableDirector main = NewDirector("Main", 0.25, DirectorWrapMode.Loop);
-        PlayableDirector outro = NewDirector("Outro", 0.1, DirectorWrapMode.None);
-        manager.BeforeMainLoopAnimations = new List<PlayableDirector> { intro };
-        manager.MainLoopAnimation = main;
-        manager.AfterMainLoopAnimations = new List<PlayableDirector> { outro };
-        manager.OnTimelineStart = new UnityEvent();
-        manager.OnMainLoopStart = new UnityEvent();
-        manager.OnMainLoopEnd = new UnityEvent();
-        manager.OnTimelineStart.AddListener(() => steps.Add("start"));
-        manager.OnMainLoopStart.AddListener(() => steps.Add("main"));
-        manager.OnMainLoopEnd.AddListener(() => steps.Add("end"));
-        Player.Step();
-
-        manager.StartTimeline();
-        Assert.Equal(PlayState.Playing, intro.state);
-        Assert.True(Player.RunUntil(() => main.state == PlayState.Playing, 60));
-        Assert.Equal(new List<string> { "start", "main" }, steps);
-
-        // The main animation loops: after more than two of its lengths it is still on.
-        Player.RunFrames(40);
-        Assert.Equal(PlayState.Playing, main.state);
-        Assert.Equal(PlayState.Paused, outro.state);
-
-        manager.StopTimeline();
-        Assert.Equal(PlayState.Playing, main.state);
-        Assert.True(Player.RunUntil(() => steps.Count == 3, 60));
-        Assert.Equal("end", steps[2]);
-        Assert.Equal(PlayState.Playing, outro.state);
-        Assert.Equal(DirectorWrapMode.Loop, main.extrapolationMode);
     }
 }

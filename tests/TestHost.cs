@@ -12,8 +12,9 @@ using SELVEVIK.Tools;
 using UnityEngine;
 
 /// <summary>
-/// What a scene does for the tests: serialized fields set by name, event assets made
-/// for every event field a component leaves empty, and the company server on this machine.
+/// What a scene does for the tests: serialized fields set by name, UI children and assets as the
+/// scene holds them, event assets made for every event field a component leaves empty, the errors
+/// the engine logs, and the company server on this machine.
 /// </summary>
 internal static class TestHost
 {
@@ -48,6 +49,46 @@ internal static class TestHost
             }
         }
         throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>
+    /// A UI child of the parent, as the scene's hierarchy holds it.
+    /// </summary>
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>
+    /// A new asset of the type, named as the project's asset is when a name is given.
+    /// </summary>
+    public static T Asset<T>(string name = null) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        if (name != null)
+        {
+            asset.name = name;
+        }
+        return asset;
+    }
+
+    /// <summary>
+    /// The errors and exceptions the engine logs from now on.
+    /// </summary>
+    public static List<string> CollectErrors()
+    {
+        var errors = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                errors.Add(condition);
+            }
+        };
+        return errors;
     }
 
     /// <summary>
