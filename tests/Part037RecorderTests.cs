@@ -92,18 +92,16 @@ public class Part037RecorderTests
         Player.RunFrames(3);
 
         stop.Click();
-        Assert.True(Player.RunUntil(() => recorder.LastSavedPath != null, 100));
+        string recordings = Path.Combine(data, "Recordings");
+        Assert.True(Player.RunUntil(() => Directory.Exists(recordings) && Directory.GetFiles(recordings, "*.mp4").Length == 1, 100));
         Assert.False(recorder.IsRecording);
         Assert.True(close.interactable);
         Assert.True(culling.cullingEnabled);
-        Assert.Equal(Path.Combine(data, "Recordings"), Path.GetDirectoryName(recorder.LastSavedPath));
-        Assert.EndsWith(".mp4", recorder.LastSavedPath);
-        Assert.True(File.Exists(recorder.LastSavedPath));
 
         snapshot.Click();
-        Assert.True(Player.RunUntil(() => recorder.LastSavedPath.EndsWith(".png"), 100));
+        Assert.True(Player.RunUntil(() => Directory.GetFiles(recordings, "*.png").Length == 1, 100));
         var image = new Texture2D(2, 2);
-        image.LoadImage(File.ReadAllBytes(recorder.LastSavedPath));
+        image.LoadImage(File.ReadAllBytes(Directory.GetFiles(recordings, "*.png")[0]));
         // The panel asks for snapshots at twice the screen's size.
         Assert.Equal((128, 96), (image.width, image.height));
         Assert.True(culling.cullingEnabled);

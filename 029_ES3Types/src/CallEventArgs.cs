@@ -52,12 +52,10 @@ public class CallEndedEventArgs : CallEventArgs
 public class MessageEventArgs : CallEventArgs
 {
     public string Content { get; }
-    public bool Reliable { get; }
 
     public MessageEventArgs(ConnectionId connectionId, string content, bool reliable) : base(CallEventType.Message, connectionId)
     {
         Content = content;
-        Reliable = reliable;
     }
 }
 
@@ -67,12 +65,10 @@ public class MessageEventArgs : CallEventArgs
 public class DataMessageEventArgs : CallEventArgs
 {
     public byte[] Content { get; }
-    public bool Reliable { get; }
     public double TimeStamp;
 
     public DataMessageEventArgs(ConnectionId connectionId, byte[] content, bool reliable) : base(CallEventType.DataMessage, connectionId)
     {
         Content = content;
-        Reliable = reliable;
     }
 }

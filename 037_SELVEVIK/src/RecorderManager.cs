@@ -37,11 +37,6 @@ public class RecorderManager : MonoBehaviour
     public bool IsRecording { get; private set; }
 
     /// <summary>
-    /// Where the last video or screenshot was saved.
-    /// </summary>
-    public string LastSavedPath { get; private set; }
-
-    /// <summary>
     /// Sets the factor the next screenshot's size is multiplied by (1 and up).
     /// </summary>
     public void SetOption(int option)
@@ -71,7 +66,7 @@ public class RecorderManager : MonoBehaviour
         }
         IsRecording = false;
         string videoPath = await recorder.FinishWriting();
-        LastSavedPath = MoveToRecordings(videoPath, "Video", ".mp4");
+        MoveToRecordings(videoPath, "Video", ".mp4");
         OnCaptureCameraFeedEnds?.Invoke();
     }
 
@@ -108,16 +103,14 @@ public class RecorderManager : MonoBehaviour
         string path = Path.Combine(GetRecordingsFolder(), $"Snapshot_{DateTime.Now:yyyyMMdd_HHmmss}.png");
         File.WriteAllBytes(path, screenshot.EncodeToPNG());
         Destroy(screenshot);
-        LastSavedPath = path;
         OnCaptureCameraFeedEnds?.Invoke();
     }
 
-    private static string MoveToRecordings(string tempPath, string name, string extension)
+    private static void MoveToRecordings(string tempPath, string name, string extension)
     {
         string path = Path.Combine(GetRecordingsFolder(), $"{name}_{DateTime.Now:yyyyMMdd_HHmmss}{extension}");
         File.Copy(tempPath, path, true);
         File.Delete(tempPath);
-        return path;
     }
 
     private static string GetRecordingsFolder()
