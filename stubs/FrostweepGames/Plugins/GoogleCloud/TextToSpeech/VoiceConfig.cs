@@ -1,3 +1,5 @@
+// Stand-in for Frostweep Games' Google Cloud text-to-speech plug-in's VoiceConfig: one language's
+// voice, with the fields its callers read. Not the real plug-in.
 using System;
 using FrostweepGames.Plugins.GoogleCloud.TextToSpeech.Enumerators;
 
