@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Services;
+using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -177,6 +178,28 @@ public class Part007DigitalTwinFileTests
         // With nothing cached, the next open reads the file again.
         var again = Await(service.LoadFromLocalCache(path));
         Assert.Equal(3, again.transform.childCount);
+    }
+
+    [Fact]
+    public void TwoTwinsDownloadedTogether_SettleOnTheMainThread()
+    {
+        Player.Reset();
+        var service = ScriptableObject.CreateInstance<WELSANIAFileService>();
+        string path = SaveAndClose(service);
+
+        // Two procedures open their twins at once and the caller waits for both; the second
+        // twin's file is gone from where it is downloaded.
+        var pump = service.Load(new WELSANIARequest("pump", new FileData { FileId = new Uri(path).AbsoluteUri }, false));
+        var valve = service.Load(new WELSANIARequest("valve", new FileData { FileId = new Uri(path + ".gone").AbsoluteUri }, false));
+        var settled = new List<string>();
+        pump.Then(root => settled.Add($"{root.name} main={Player.IsMainThread}"));
+        valve.Fail(e => settled.Add($"{e.Message.Split('\n')[0]} main={Player.IsMainThread}"));
+        bool? bothOnMainThread = null;
+        Promise.All(pump, valve).Fail(e => bothOnMainThread = Player.IsMainThread);
+
+        Assert.True(Player.RunUntil(() => settled.Count == 2, 600), "the downloads did not settle");
+        Assert.Equal(new[] { "Failed to download digital twin main=True", "Pump main=True" }, settled.OrderBy(s => s));
+        Assert.True(bothOnMainThread);
     }
 
     [Fact]

@@ -2,14 +2,16 @@
 // methods return, built over System.Threading.Tasks.Task. Not the real library.
 using System;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine.StandIn;
 
 namespace Cysharp.Threading.Tasks
 {
     /// <summary>
-    /// An awaitable with no result; default(UniTask) is already completed. The awaiting method goes
-    /// on where the task completes (on the main thread for the frame waits), with no context
-    /// captured.
+    /// An awaitable with no result; default(UniTask) is already completed. The code after the await
+    /// runs on the main thread, as in the engine: at once when the task completes there, else at
+    /// the next frame.
     /// </summary>
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder))]
     public readonly partial struct UniTask
@@ -22,6 +24,25 @@ namespace Cysharp.Threading.Tasks
         }
 
         public Awaiter GetAwaiter() => new Awaiter(task);
+
+        /// <summary>
+        /// Runs the awaiting method's continuation once the task completes: at once when it
+        /// completes on the main thread, else on the main thread at the next frame.
+        /// </summary>
+        internal static void ContinueOnMainThread(Task task, Action continuation)
+        {
+            task.ContinueWith(_ =>
+            {
+                if (Player.IsMainThread)
+                {
+                    continuation();
+                }
+                else
+                {
+                    Player.Post(continuation);
+                }
+            }, CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+        }
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
@@ -47,7 +68,7 @@ namespace Cysharp.Threading.Tasks
                 }
                 else
                 {
-                    task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
+                    ContinueOnMainThread(task, continuation);
                 }
             }
 
@@ -89,7 +110,7 @@ namespace Cysharp.Threading.Tasks
                 }
                 else
                 {
-                    task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
+                    UniTask.ContinueOnMainThread(task, continuation);
                 }
             }
 
