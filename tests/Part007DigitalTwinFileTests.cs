@@ -203,6 +203,29 @@ public class Part007DigitalTwinFileTests
     }
 
     [Fact]
+    public void ACachedTwinReopened_GivesItsCopy_AndAMissingFileFails()
+    {
+        Player.Reset();
+        var service = ScriptableObject.CreateInstance<WELSANIAFileService>();
+        string path = SaveAndClose(service);
+        var first = Await(service.LoadFromLocalCache(path));
+
+        // Opened again once the first load has finished: the copy comes from the cache at once.
+        var again = Await(service.LoadFromLocalCache(path));
+        Assert.NotSame(first, again);
+        Assert.True(again.activeSelf);
+        UnityEngine.Object.Destroy(first);
+        UnityEngine.Object.Destroy(again);
+        Player.RunFrames(2);
+        Assert.Empty(Roots("Pump"));
+
+        Exception failure = null;
+        service.LoadFromLocalCache(path + ".gone", false).Fail(e => failure = e);
+        Assert.True(Player.RunUntil(() => failure != null, 100));
+        Assert.IsType<FileNotFoundException>(failure);
+    }
+
+    [Fact]
     public void ATwinFromANewerExporterIsRefused()
     {
         Player.Reset();
