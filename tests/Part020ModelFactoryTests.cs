@@ -168,6 +168,28 @@ public class Part020ModelFactoryTests
     }
 
     [Fact]
+    public void APartWithAFileTextureMadeWithoutParametersIsBuiltWithThatTexture()
+    {
+        Player.Reset();
+        string aFile = Path.Combine(Path.GetTempPath(), "rust-" + Guid.NewGuid().ToString("N") + ".png");
+        File.WriteAllBytes(aFile, new Texture2D(4, 2).EncodeToPNG());
+        ModelData_TextureSet aTextures = new ModelData_TextureSet();
+        aTextures.Add(new ModelData_FileTexture(new Base_UTF16String(aFile), ModelData_TextureType.ModelData_TT_DiffuseMap));
+        ModelData_Appearance anAppearance = Colored(1f, 1f, 1f);
+        anAppearance.SetTextureSet(aTextures);
+        ModelData_Model aModel = new ModelData_Model();
+        aModel.AddRoot(new ModelData_Part(new ModelData_PolyRepresentation(Triangle(anAppearance)), new Base_UTF16String("plate")));
+        GameObject aResult = null;
+
+        new Unity_ObjectFactory().CreateAsync(aModel, "Plate", theObject => aResult = theObject);
+
+        Assert.True(Player.RunUntil(() => aResult != null, 3000), "the model was not built");
+        Texture aTexture = aResult.GetComponentInChildren<MeshRenderer>().sharedMaterial.mainTexture;
+        Assert.Equal((4, 2), (aTexture.width, aTexture.height));
+        File.Delete(aFile);
+    }
+
+    [Fact]
     public void GameObjectsBecomeAModelWithTheirMeshesColoursAndTexturesAsPng()
     {
         Player.Reset();

@@ -67,6 +67,14 @@ namespace evdarex
                     theObject.Values.Remove("Element");
                     theObject.Values.Remove("Trsf");
                     break;
+                case "ModelData_FileTexture":
+                case "ModelData_PixMapTexture":
+                    // A texture made without parameters has the default ones.
+                    if (theObject["Parameters"] == null)
+                    {
+                        theObject["Parameters"] = Make("ModelData_TextureParameters");
+                    }
+                    break;
                 case "Base_Uuid":
                     EvdaRexNativeObject aData = theObject["Value"] as EvdaRexNativeObject;
                     theObject.Values.Remove("Value");
