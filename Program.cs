@@ -42,15 +42,21 @@ public static class Program
     }
 
     /// <summary>
-    /// What the login scene holds: its camera, event system and managers; the login UI's canvas
-    /// with the loading indicator (its controller, the viewer of the login states and the shared
-    /// loading toast), wired as the scene wires them.
+    /// What the login scene holds: its camera, event system and managers (the theme manager with
+    /// the light theme); the login UI's canvas with the loading indicator (its controller, the
+    /// viewer of the login states and the shared loading toast), wired as the scene wires them.
     /// </summary>
     public static void BuildLoginScene()
     {
         GameObject camera = new GameObject("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
         new GameObject("EventSystem", typeof(EventSystem));
+
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        Wire(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
+        themeObject.SetActive(true);
+
         var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
 
         GameObject toastObject = Child("Loading Toast", canvas.transform, false);

@@ -34,6 +34,7 @@ public class Part029LoginSceneTests
     public void LoginSceneShowsEachLoadingStepInTheToastAndFreesTheLoginUIOnlyWhenWaitingForTheUser()
     {
         var (controller, toast, toastText, loginUI) = NewLoginScene();
+        List<string> errors = CollectErrors();
 
         controller.ShowCheckingForUpdatesIndicator();
         Assert.True(toast.gameObject.activeSelf);
@@ -51,6 +52,9 @@ public class Part029LoginSceneTests
         Assert.True(toast.gameObject.activeSelf);
         Assert.Equal("Signing in, please wait", toastText.text);
         Assert.False(loginUI.interactable);
+        // The toast's widgets take their style from the scene's theme.
+        Player.Step();
+        Assert.Empty(errors);
     }
 
     [Fact]
