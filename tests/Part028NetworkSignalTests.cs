@@ -6,14 +6,15 @@ using Teldazo.NetworkSignal;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// Parts 028 and 035: the connection-quality monitor of a call, reporting the general status of the
-/// network through its event while the periodic check runs. The internet answer is the online
-/// check's setting; the speed test's download goes to this machine, where nothing serves it.
+/// Part 028: the connection-quality monitor of a call, reporting the general status of the
+/// network through its event (part 035's asset) while the periodic check runs. The internet answer
+/// is the online check's setting; the speed test's download goes to this machine, where nothing
+/// serves it.
 /// </summary>
-public class Region029tzNetworkSignalTests
+public class Part028NetworkSignalTests
 {
     [Fact]
     public void TheMonitorReportsOkOnConnecting_NotConnectedWhenOffline_AndWeakWhenBackWithAFailingSpeedTest()
@@ -29,10 +30,10 @@ public class Region029tzNetworkSignalTests
         var host = new GameObject("Network Signal");
         host.SetActive(false);
         var controller = host.AddComponent<NetworkSignalController>();
-        Set(controller, "mediaSocketServerUrl", mediaServer);
-        Set(controller, "checkInterval", 1f);
-        Set(controller, "networkAvailabilityCheckInterval", 0.5f);
-        Set(controller, "networkGeneralStatusReportEvent", new Frontline.ScriptableData.Events.ScriptableEventInvoker<NetworkGeneralStatus>(reportEvent));
+        SetField(controller, "mediaSocketServerUrl", mediaServer);
+        SetField(controller, "checkInterval", 1f);
+        SetField(controller, "networkAvailabilityCheckInterval", 0.5f);
+        SetField(controller, "networkGeneralStatusReportEvent", new Frontline.ScriptableData.Events.ScriptableEventInvoker<NetworkGeneralStatus>(reportEvent));
         var events = WireEvents(controller);
         host.SetActive(true);
         Player.Step();

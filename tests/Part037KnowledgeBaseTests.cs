@@ -10,13 +10,13 @@ using SELVEVIK.Data.Users;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// The knowledge base's server half (KnowledgeBaseNetworkService) against a company server on this
-/// machine that answers the project and procedure management routes.
+/// Part 037: the knowledge base's server half (KnowledgeBaseNetworkService) against a company
+/// server on this machine that answers the project and procedure management routes.
 /// </summary>
-public class Round4KnowledgeBaseTests
+public class Part037KnowledgeBaseTests
 {
     private sealed class ActiveUserVariable : ScriptableVariable<AppUser>
     {
@@ -36,9 +36,9 @@ public class Round4KnowledgeBaseTests
         var unpublished = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         unpublished.Value = viewUnpublished;
         var service = ScriptableObject.CreateInstance<KnowledgeBaseNetworkService>();
-        Set(service, "activeWorkspace", workspace);
-        Set(service, "activeUser", user);
-        Set(service, "viewUnpublishedData", unpublished);
+        SetField(service, "activeWorkspace", workspace);
+        SetField(service, "activeUser", user);
+        SetField(service, "viewUnpublishedData", unpublished);
         return service;
     }
 
@@ -65,13 +65,13 @@ public class Round4KnowledgeBaseTests
     public void OpeningAnItem_FetchesItsPublishedVersion_AndRaisesTheLoadedEventOfItsType()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
             var pipeline = ScriptableObject.CreateInstance<ItemsLoadingPipeline>();
-            Set(pipeline, "networkService", NetworkService());
-            Set(pipeline, "localService", ScriptableObject.CreateInstance<KnowledgeBaseLocalService>());
+            SetField(pipeline, "networkService", NetworkService());
+            SetField(pipeline, "localService", ScriptableObject.CreateInstance<KnowledgeBaseLocalService>());
             var events = WireEvents(pipeline);
             var media = new List<Procedure>();
             ((ScriptableEvent<Procedure>)events["mediaLoadedEvent"]).Event += media.Add;
@@ -95,7 +95,7 @@ public class Round4KnowledgeBaseTests
     public void WhenTheServerHasNoSuchItem_ItComesFromTheOpenProjectsItems()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -105,10 +105,10 @@ public class Round4KnowledgeBaseTests
                 ["p-9"] = new Procedure { ProcedureIdentifier = "p-9", ProcedureName = "Kept", ProcedureType = ProcedureTypeEnum.REGULAR }
             };
             var local = ScriptableObject.CreateInstance<KnowledgeBaseLocalService>();
-            Set(local, "activeProjectItems", items);
+            SetField(local, "activeProjectItems", items);
             var pipeline = ScriptableObject.CreateInstance<ItemsLoadingPipeline>();
-            Set(pipeline, "networkService", NetworkService());
-            Set(pipeline, "localService", local);
+            SetField(pipeline, "networkService", NetworkService());
+            SetField(pipeline, "localService", local);
             var events = WireEvents(pipeline);
             var procedures = new List<Procedure>();
             ((ScriptableEvent<Procedure>)events["procedureLoadedEvent"]).Event += procedures.Add;
@@ -128,7 +128,7 @@ public class Round4KnowledgeBaseTests
     public void TheProjectsListIsAskedForTheActiveUser_AndKeyedById_FirstOfARepeatedIdKept()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -150,7 +150,7 @@ public class Round4KnowledgeBaseTests
     public void DraftsComeOnlyWhileUnpublishedDataIsShown_AndAFailureRejectsWithTheServersResponse()
     {
         Player.Reset();
-        using var server = new Region029tzServer(Answer);
+        using var server = new TestServer(Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {

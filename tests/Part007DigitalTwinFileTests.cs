@@ -4,17 +4,18 @@ using System.IO;
 using System.Linq;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Services;
+using SELVEVIK.Data;
 using SELVEVIK.FunctionalPatterns;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 007: the ".welsania" digital twin file, written and read back through the WELSANIA file
 /// service as the twin editor and the knowledge base call it.
 /// </summary>
-public class Region029tzDigitalTwinFileTests
+public class Part007DigitalTwinFileTests
 {
     /// <summary>
     /// The scene's interactable-objects service as the twin scene registers it; no part of this
@@ -177,6 +178,51 @@ public class Region029tzDigitalTwinFileTests
         // With nothing cached, the next open reads the file again.
         var again = Await(service.LoadFromLocalCache(path));
         Assert.Equal(3, again.transform.childCount);
+    }
+
+    [Fact]
+    public void TwoTwinsDownloadedTogether_SettleOnTheMainThread()
+    {
+        Player.Reset();
+        var service = ScriptableObject.CreateInstance<WELSANIAFileService>();
+        string path = SaveAndClose(service);
+
+        // Two procedures open their twins at once and the caller waits for both; the second
+        // twin's file is gone from where it is downloaded.
+        var pump = service.Load(new WELSANIARequest("pump", new FileData { FileId = new Uri(path).AbsoluteUri }, false));
+        var valve = service.Load(new WELSANIARequest("valve", new FileData { FileId = new Uri(path + ".gone").AbsoluteUri }, false));
+        var settled = new List<string>();
+        pump.Then(root => settled.Add($"{root.name} main={Player.IsMainThread}"));
+        valve.Fail(e => settled.Add($"{e.Message.Split('\n')[0]} main={Player.IsMainThread}"));
+        bool? bothOnMainThread = null;
+        Promise.All(pump, valve).Fail(e => bothOnMainThread = Player.IsMainThread);
+
+        Assert.True(Player.RunUntil(() => settled.Count == 2, 600), "the downloads did not settle");
+        Assert.Equal(new[] { "Failed to download digital twin main=True", "Pump main=True" }, settled.OrderBy(s => s));
+        Assert.True(bothOnMainThread);
+    }
+
+    [Fact]
+    public void ACachedTwinReopened_GivesItsCopy_AndAMissingFileFails()
+    {
+        Player.Reset();
+        var service = ScriptableObject.CreateInstance<WELSANIAFileService>();
+        string path = SaveAndClose(service);
+        var first = Await(service.LoadFromLocalCache(path));
+
+        // Opened again once the first load has finished: the copy comes from the cache at once.
+        var again = Await(service.LoadFromLocalCache(path));
+        Assert.NotSame(first, again);
+        Assert.True(again.activeSelf);
+        UnityEngine.Object.Destroy(first);
+        UnityEngine.Object.Destroy(again);
+        Player.RunFrames(2);
+        Assert.Empty(Roots("Pump"));
+
+        Exception failure = null;
+        service.LoadFromLocalCache(path + ".gone", false).Fail(e => failure = e);
+        Assert.True(Player.RunUntil(() => failure != null, 100));
+        Assert.IsType<FileNotFoundException>(failure);
     }
 
     [Fact]

@@ -9,13 +9,13 @@ using SELVEVIK.Modules.Bookmarks;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 008: the saved viewpoints of a digital twin. The bookmarks controller, as the twin scene
 /// holds it, with its network and local services, against a bookmark store on this machine.
 /// </summary>
-public class Region029tzBookmarksTests
+public class Part008BookmarksTests
 {
     /// <summary>The asset type the scene's "Active User" variable has.</summary>
     public class AppUserVariable : ScriptableVariable<AppUser>
@@ -112,9 +112,9 @@ public class Region029tzBookmarksTests
         scene.LocalService = ScriptableObject.CreateInstance<BookmarksLocalDataService>();
         foreach (ScriptableObject service in new ScriptableObject[] { networkService, scene.LocalService })
         {
-            Set(service, "activeUser", activeUser);
-            Set(service, "activeWorkspace", activeWorkspace);
-            Set(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+            SetField(service, "activeUser", activeUser);
+            SetField(service, "activeWorkspace", activeWorkspace);
+            SetField(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
         }
 
         scene.CameraPivot = new GameObject("Camera Pivot").transform;
@@ -131,22 +131,22 @@ public class Region029tzBookmarksTests
         var host = new GameObject("Bookmarks");
         host.SetActive(false);
         scene.Controller = host.AddComponent<BookmarksController>();
-        Set(scene.Controller, "activeUser", activeUser);
-        Set(scene.Controller, "activeWorkspace", activeWorkspace);
-        Set(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
-        Set(scene.Controller, "myBookmarksList", scene.MyBookmarks);
-        Set(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
-        Set(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
-        Set(scene.Controller, "cachedCameraTransform", cachedCamera);
-        Set(scene.Controller, "mainModelTransform", modelTransform);
-        Set(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
+        SetField(scene.Controller, "activeUser", activeUser);
+        SetField(scene.Controller, "activeWorkspace", activeWorkspace);
+        SetField(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+        SetField(scene.Controller, "myBookmarksList", scene.MyBookmarks);
+        SetField(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
+        SetField(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
+        SetField(scene.Controller, "cachedCameraTransform", cachedCamera);
+        SetField(scene.Controller, "mainModelTransform", modelTransform);
+        SetField(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
         foreach (string flag in new[] { "isPublicBookmarksViewSelected", "isImmersiveRoomOpenVariable", "canSyncLocalData", "isHostInImmersiveRoom", "isBookmarksPanelOpen" })
         {
-            Set(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            SetField(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
         }
-        Set(scene.Controller, "bookmarksNetworkService", networkService);
-        Set(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
-        Set(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
+        SetField(scene.Controller, "bookmarksNetworkService", networkService);
+        SetField(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
+        SetField(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
         scene.Events = WireEvents(scene.Controller);
         host.SetActive(true);
         return scene;
@@ -168,7 +168,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -210,7 +210,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
@@ -239,7 +239,7 @@ public class Region029tzBookmarksTests
         Player.Reset();
         FreshDataFolder();
         var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
+        using var server = new TestServer(store.Answer);
         WireGenericNetwork(server.EndPoint);
         try
         {
