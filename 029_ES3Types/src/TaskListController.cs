@@ -152,12 +152,12 @@ public class TaskListController : MonoBehaviour
         switch (CompleteFilter)
         {
             case TaskCompleteFilter.Open:
-                filteredTasks = filteredTasks.Where(data => data.IsCompleted).ToList();
+                filteredTasks = filteredTasks.Where(data => !data.IsCompleted).ToList();
                 // Every branch falls through to All, so the shared deleted/archive/parent filter
                 // and the ordering always run last.
                 goto case TaskCompleteFilter.All;
             case TaskCompleteFilter.Closed:
-                filteredTasks = filteredTasks.Where(data => !data.IsCompleted).ToList();
+                filteredTasks = filteredTasks.Where(data => data.IsCompleted).ToList();
                 goto case TaskCompleteFilter.All;
             case TaskCompleteFilter.All:
                 filteredTasks = filteredTasks.Where(data => !data.IsDeleted && data.IsArchive == false && string.IsNullOrEmpty(data.ParentTask)).ToList();

@@ -1,5 +1,6 @@
 // Stand-in for the company backend's task routes (TaskManagement/*): tasks of a workspace, their
-// comments (added through AddComment only), completion and lock. A new task tells each user it is assigned to in a notification.
+// comments (added through AddComment, or sent with the task by a client that made them offline),
+// completion and lock. A new task tells each user it is assigned to in a notification.
 // Callers: TasksNetworkManager (TaskListController, CreateTaskController, TaskCommentsController,
 // TaskDelete, TaskListObjectController). A deleted task answers "Deleted" to a change.
 using System;
@@ -92,7 +93,12 @@ namespace Backend
             }
             task["_id"] = old["_id"];
             task["CreatedIn"] = old["CreatedIn"];
-            task["AttachedComments"] = old["AttachedComments"];
+            var comments = task["AttachedComments"] as JArray ?? old["AttachedComments"] as JArray ?? new JArray();
+            foreach (JObject comment in comments.OfType<JObject>().Where(comment => string.IsNullOrEmpty((string)comment["_id"])))
+            {
+                comment["_id"] = Store.NewId();
+            }
+            task["AttachedComments"] = comments;
             task["LastUpdated"] = Store.Now();
             task["IsDirty"] = false;
             task["Workspace"] = call["ws"];

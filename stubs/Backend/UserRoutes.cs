@@ -2,7 +2,8 @@
 // sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
-// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager.
+// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager, the task checklist's
+// users (GetManyUsers), CollaboratorListItem and Conversation (GetUserById).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -30,6 +31,10 @@ namespace Backend
             host.Map("GET", "users/{ws}/GetAllDomainUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"]))));
             host.Map("GET", "users/{ws}/get-users/{max}/{page}", GetUsersPage);
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
+            host.Map("POST", "users/{ws}/GetManyUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"])
+                .Where(user => (call.Json as JArray ?? new JArray()).Any(id => (string)id == (string)user["_id"])))));
+            host.Map("GET", "users/{ws}/GetUserById/{id}", GetUserById);
+            host.Map("POST", "users/{ws}/get-users-with-search", SearchUsersPage);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
         }
@@ -287,6 +292,26 @@ namespace Backend
             int max = int.Parse(call["max"]);
             int page = Math.Max(1, int.Parse(call["page"]));
             return Reply.Json(new JArray(call.Store.Members(call["ws"]).Skip((page - 1) * max).Take(max)));
+        }
+
+        private static Reply GetUserById(Call call)
+        {
+            JObject user = call.Store.Members(call["ws"]).FirstOrDefault(member => Store.Is(member, "_id", call["id"]));
+            return user == null ? Reply.Error(532, "No user " + call["id"]) : Reply.Json(user);
+        }
+
+        /// <summary>A page (pageNumber 0 the first) of the members whose name or e-mail holds
+        /// searchStr, leaving out ignoredIds.</summary>
+        private static Reply SearchUsersPage(Call call)
+        {
+            JObject body = call.Object;
+            string text = ((string)body["searchStr"] ?? "").ToLowerInvariant();
+            var ignored = (body["ignoredIds"] as JArray ?? new JArray()).Select(id => (string)id).ToList();
+            int size = (int?)body["pageSize"] ?? 20;
+            return Reply.Json(new JArray(call.Store.Members(call["ws"])
+                .Where(user => !ignored.Contains((string)user["_id"]))
+                .Where(user => ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))
+                .Skip(((int?)body["pageNumber"] ?? 0) * size).Take(size)));
         }
 
         private static Reply SearchUser(Call call)

@@ -1,0 +1,149 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data.Users;
+using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Static;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the sign-in leaves behind for the part 029 T-Z tests: a fresh player and data folder, the
+/// backend stand-in on this machine with a session of a seed user, and the application's config and
+/// network delegates pointing at it, as the login flow and the app's start set them.
+/// </summary>
+internal sealed class Part029TzSession : IDisposable
+{
+    /// <summary>The asset type of the project's "Active User" variable.</summary>
+    public sealed class UserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    /// <summary>The asset type of the project's "Active Procedure" variable.</summary>
+    public sealed class ProcedureVariable : ScriptableVariable<SELVEVIK.Data.Procedure>
+    {
+    }
+
+    public Part029TzSession(string email = "ana@acme.test", string workspace = "acme")
+    {
+        Player.Reset();
+        DataFolder = TestHost.FreshDataFolder();
+        Backend = new BackendHost();
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Backend.Start(port);
+
+        JObject user = Backend.Store.UserByEmail(email);
+        Token = Backend.Store.NewSession(user, workspace);
+        User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        ApplicationConfig.ServerEndPoint = Backend.Address;
+        ApplicationConfig.ApplicationToken = Token;
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.IsLoggedAsGuest = false;
+        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        ApplicationConfig.ActiveUser = User;
+
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => Backend.Address;
+        GenericNetwork.GetApplicationToken = () => Token;
+        GenericNetwork.GetDeviceID = () => "device-7";
+        GenericNetwork.GetActiveWorkspace = () => workspace;
+        GenericNetwork.GetActiveProjectIdentifier = () => null;
+    }
+
+    public BackendHost Backend { get; }
+
+    public string Token { get; }
+
+    public AppUser User { get; }
+
+    public string DataFolder { get; }
+
+    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
+    private static PermissionsManager NewPermissionsManager()
+    {
+        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
+            }
+        }
+        return manager;
+    }
+
+    /// <summary>
+    /// Lists an asset in the Global Scriptable Data settings under its name, as the project's
+    /// settings asset lists the global variables the code looks up by name.
+    /// </summary>
+    public static T Global<T>(string name) where T : ScriptableObject
+    {
+        T asset = TestHost.Asset<T>(name);
+        var index = TestHost.Get<System.Collections.Generic.Dictionary<string, ScriptableObject>>(GlobalScriptableData.LoadSettings(), "allScriptableObjects");
+        index[name] = asset;
+        return asset;
+    }
+
+    /// <summary>A copy of a record of the backend's store, by its list and a field's value.</summary>
+    public JObject Stored(string list, string field, string value)
+    {
+        lock (Backend.Store)
+        {
+            return (JObject)Backend.Store.Find(list, record => Store.Is(record, field, value))?.DeepClone();
+        }
+    }
+
+    /// <summary>Changes the backend's data as another client would.</summary>
+    public void Change(Action<Store> change)
+    {
+        lock (Backend.Store)
+        {
+            change(Backend.Store);
+        }
+    }
+
+    public void Dispose()
+    {
+        Backend.Dispose();
+        ApplicationConfig.ApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
+        ApplicationConfig.IsCustomServer = false;
+        ApplicationConfig.customServerEndPoint = "";
+        TestHost.UnwireGenericNetwork();
+        Player.Reset();
+    }
+
+    /// <summary>
+    /// What every screen of the signed-in scene stands on: the event system, the theme manager
+    /// with the light theme its widgets read, and the canvas.
+    /// </summary>
+    public static Canvas NewCanvas()
+    {
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes",
+            new System.Collections.Generic.List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
+        themeObject.SetActive(true);
+        return new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+    }
+
+    /// <summary>A UI child holding one component of the type.</summary>
+    public static T Child<T>(string name, Transform parent) where T : Component
+    {
+        return TestHost.Child(name, parent).AddComponent<T>();
+    }
+}
