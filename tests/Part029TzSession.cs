@@ -123,6 +123,7 @@ internal sealed class Part029TzSession : IDisposable
         ApplicationConfig.IsCustomServer = false;
         ApplicationConfig.customServerEndPoint = "";
         TestHost.UnwireGenericNetwork();
+        DbgSettings.disableDataPoll = false;
         Player.Reset();
     }
 
