@@ -25,6 +25,43 @@ internal sealed class Part029TzSession : IDisposable
     {
     }
 
+    /// <summary>A value asset of any type, as the project's variable assets are.</summary>
+    public sealed class Variable<T> : ScriptableVariable<T>
+    {
+    }
+
+    /// <summary>
+    /// Gives each empty value-asset field of the target a new asset of its type, as the scene's
+    /// references would; returns them by field name.
+    /// </summary>
+    public static System.Collections.Generic.Dictionary<string, ScriptableObject> WireVariables(object target)
+    {
+        var assets = new System.Collections.Generic.Dictionary<string, ScriptableObject>();
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                Type valueType = null;
+                for (Type t = field.FieldType; t != null && valueType == null; t = t.BaseType)
+                {
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ScriptableVariable<>))
+                    {
+                        valueType = t.GetGenericArguments()[0];
+                    }
+                }
+                if (valueType == null || field.GetValue(target) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                Type assetType = field.FieldType.IsAbstract ? typeof(Variable<>).MakeGenericType(valueType) : field.FieldType;
+                var asset = ScriptableObject.CreateInstance(assetType);
+                field.SetValue(target, asset);
+                assets[field.Name] = asset;
+            }
+        }
+        return assets;
+    }
+
     /// <summary>The asset type of the project's "Active Procedure" variable.</summary>
     public sealed class ProcedureVariable : ScriptableVariable<SELVEVIK.Data.Procedure>
     {

@@ -24,11 +24,6 @@ using static TestHost;
 /// </summary>
 public class Part029UsersTests
 {
-    /// <summary>A value asset of any type, as the project's variable assets are.</summary>
-    public sealed class Variable<T> : ScriptableVariable<T>
-    {
-    }
-
     /// <summary>Runs frames until the promise settles; its value, or the reason it failed.</summary>
     private static (bool resolved, T value, object reason) Settle<T>(Promise<T> promise)
     {

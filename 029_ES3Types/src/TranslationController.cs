@@ -563,15 +563,14 @@ public class TranslationController : FrontlineUIController
         {
             TMP_LineInfo lineInfo = textComponent.textInfo.lineInfo[i];
             // The length is clamped to the remaining text so Substring cannot run past the end.
-            // lastCharacterIndex is inclusive, so subtracting without +1 drops the last character
-            // of each line.
-            int endIndex = Mathf.Min(lineInfo.lastCharacterIndex - lineInfo.firstCharacterIndex, text.Length - lineInfo.firstCharacterIndex);
-            string lineText = text.Substring(lineInfo.firstCharacterIndex, endIndex);
+            // lastCharacterIndex is inclusive; the space a wrapped line ends with is trimmed.
+            int endIndex = Mathf.Min(lineInfo.lastCharacterIndex - lineInfo.firstCharacterIndex + 1, text.Length - lineInfo.firstCharacterIndex);
+            string lineText = text.Substring(lineInfo.firstCharacterIndex, endIndex).TrimEnd();
             if (i + 1 < textComponent.textInfo.lineCount)
             {
                 var nextLineInfo = textComponent.textInfo.lineInfo[i + 1];
-                int _endIndex = Mathf.Min(nextLineInfo.lastCharacterIndex - nextLineInfo.firstCharacterIndex, text.Length - nextLineInfo.firstCharacterIndex);
-                lineText += " " + text.Substring(nextLineInfo.firstCharacterIndex, _endIndex);
+                int _endIndex = Mathf.Min(nextLineInfo.lastCharacterIndex - nextLineInfo.firstCharacterIndex + 1, text.Length - nextLineInfo.firstCharacterIndex);
+                lineText += " " + text.Substring(nextLineInfo.firstCharacterIndex, _endIndex).TrimEnd();
             }
             lineTexts.Add(lineText);
         }
