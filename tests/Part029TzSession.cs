@@ -85,6 +85,7 @@ internal sealed class Part029TzSession : IDisposable
         ApplicationConfig.ApplicationToken = Token;
         ApplicationConfig.ActiveDomain = workspace;
         ApplicationConfig.IsLoggedAsGuest = false;
+        Global<ScriptableWorkspaceDataVariable>("Active Workspace").Value = new SELVEVIK.Data.Workspace(workspace, workspace);
         Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
         ApplicationConfig.ActiveUser = User;
 

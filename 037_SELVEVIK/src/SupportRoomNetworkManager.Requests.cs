@@ -49,7 +49,7 @@ public partial class SupportRoomNetworkManager
     {
         var deferred = new Deferred<SupportRoomData>();
         GenericNetwork<SupportRoomData>.Post(room => deferred.Resolve(room), response => deferred.Reject(response),
-            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}", roomData);
+            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}/create", roomData);
         return deferred.Promise;
     }
 

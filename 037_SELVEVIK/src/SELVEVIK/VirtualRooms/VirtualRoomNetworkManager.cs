@@ -36,14 +36,16 @@ namespace SELVEVIK.VirtualRooms
         }
 
         /// <summary>
-        /// The virtual room with roomId in the active workspace, with the procedure it runs. Fails
-        /// with the server's response (null when none came).
+        /// The virtual room with roomId in the active workspace, with the procedure it runs, asked
+        /// for as a support room is (get-room). Fails with the server's response (null when none
+        /// came).
         /// </summary>
         public static Promise<VirtualRoomResponseData> getRoomData(string roomId)
         {
             Deferred<VirtualRoomResponseData> deferred = new Deferred<VirtualRoomResponseData>();
-            GenericNetwork<VirtualRoomResponseData>.Get(deferred.Resolve, response => deferred.Reject(response),
-                $"room-management/room/{ApplicationConfig.ActiveWorkspace}/{roomId}");
+            GenericNetwork<VirtualRoomResponseData>.Post(deferred.Resolve, response => deferred.Reject(response),
+                $"room-management/room/{ApplicationConfig.ActiveWorkspace}/get-room",
+                new System.Collections.Generic.Dictionary<string, string> { ["roomIdentifier"] = roomId });
             return deferred.Promise;
         }
     }
