@@ -191,4 +191,32 @@ public class Part029VirtualRoomsTests
         shown.Click();
         Assert.Same(seal, chosen.Single());
     }
+
+    [Fact]
+    public void UploadingPanel_ShowsWhileAFileGoesUp_WithItsProgress()
+    {
+        Player.Reset();
+        Canvas canvas = NewCanvas();
+        GameObject panel = TestHost.Child("Uploading Panel", canvas.transform, false);
+        var viewer = panel.AddComponent<UploadingPanelViewer>();
+        viewer.UploadingPanel = (RectTransform)panel.transform;
+        CanvasGroup group = panel.AddComponent<CanvasGroup>();
+        group.alpha = 0;
+        viewer.uploadingPanelText = Child<FrontlineText>("Text", panel.transform);
+        var uploading = Asset<Frontline.ScriptableData.ScriptableBoolVariable>("Is Uploading");
+        viewer.isUploading = uploading;
+        var progress = Asset<ScriptableEvent<float>>("Uploading Progress Event");
+        viewer.uploadingProgressEvent = new ScriptableEventListener<float>(progress);
+        panel.SetActive(true);
+        Player.Step();
+
+        uploading.Value = true;
+        Raise(progress, 42.5f);
+        Assert.Equal((1f, true), (group.alpha, group.blocksRaycasts));
+        Assert.Equal("Uploading 42.50%", viewer.uploadingPanelText.text);
+        Raise(progress, 100f);
+        Assert.Equal("Loading...", viewer.uploadingPanelText.text);
+        uploading.Value = false;
+        Assert.Equal((0f, false), (group.alpha, group.interactable));
+    }
 }

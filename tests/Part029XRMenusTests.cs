@@ -7,6 +7,7 @@ using Microsoft.MixedReality.Toolkit.Utilities;
 using Microsoft.MixedReality.Toolkit.Utilities.Solvers;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
+using SELVEVIK.Static;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -211,6 +212,58 @@ public class Part029XRMenusTests
         Object.Destroy(room);
         Player.Step();
         Assert.True(Flag(variables, "isXrMainUiVisible").Value);
+    }
+
+    [Fact]
+    public void Lobby_ShowsThisDevicesId_AndItsButtonsGoToTheirPages_OrBackToARunningCall()
+    {
+        using var session = new Part029TzSession();
+        ApplicationConfig.DeviceGUID = "123456789";
+        var switchPage = Resources.Load<Frontline.ScriptableData.ScriptablePageChangedEvent>("Scriptable Data/Switch Page Event");
+        var shown = new List<Page>();
+        switchPage.Event += data => shown.Add(data.CurrentPage);
+        GameObject lobby = new GameObject("XR Lobby");
+        lobby.SetActive(false);
+        var visibility = lobby.AddComponent<Frontline.PagesSystem.PageVisibilityViewer>();
+        SetField(visibility, "content", TestHost.Child("Content", lobby.transform).transform);
+        SetField(visibility, "switchPageEvent", new ScriptableEventListener<SwitchPageData>(switchPage));
+        var viewer = lobby.AddComponent<XRLobbyViewer>();
+        var buttons = new[] { "knowledgeBaseButton", "remoteSupportButton", "immersiveRoomButton" }.Select(name =>
+        {
+            var button = Child<FrontlineButton>(name, lobby.transform);
+            SetField(viewer, name, button);
+            return button;
+        }).ToArray();
+        SetField(viewer, "deviceIdText", Child<FrontlineText>("Device Id", lobby.transform));
+        var pages = new[] { "lobbyPage", "projectsPage", "remoteSupportPage", "immersiveRoomPage" }.ToDictionary(name => name, name =>
+        {
+            var page = Asset<Page>(name);
+            page.Group = PageGroup.MainMenu;
+            SetField(viewer, name, page);
+            return page;
+        });
+        Dictionary<string, ScriptableObject> variables = WireVariables(viewer);
+        ((ScriptableVariable<Workspace>)variables["activeWorkspace"]).Value = new Workspace("acme", "Acme Field Service");
+        var topBars = new List<XRTopBarData>();
+        ((ScriptableEvent<XRTopBarData>)WireEvents(viewer)["drawXRTopBarEvent"]).Event += topBars.Add;
+        lobby.SetActive(true);
+        Player.Step();
+
+        Assert.Same(pages["lobbyPage"], shown[0]);
+        Assert.Equal("123 456 789 ", Get<FrontlineText>(viewer, "deviceIdText").text);
+        Assert.Equal("Acme Field Service", topBars.Last().Title);
+        buttons[0].Click();
+        Assert.Same(pages["projectsPage"], shown.Last());
+        buttons[2].Click();
+        Assert.Same(pages["immersiveRoomPage"], shown.Last());
+
+        // With a call running, the remote-support button goes back to the call, hiding the menu.
+        var mainUiVisible = (ScriptableVariable<bool>)variables["isXrMainUiVisible"];
+        mainUiVisible.Value = true;
+        ((ScriptableVariable<bool>)variables["isRemoteSupportOpen"]).Value = true;
+        buttons[1].Click();
+        Assert.False(mainUiVisible.Value);
+        Assert.Same(pages["immersiveRoomPage"], shown.Last());
     }
 
     [Fact]
