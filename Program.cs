@@ -1,20 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
-using MaterialUI;
+using System.Text.RegularExpressions;
+using Frontline.ScriptableData.Variables;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
 
 /// <summary>
-/// The program's start: sets the engine stand-in going, creates the first scene's objects from the
-/// project's own classes and runs the player loop until the program quits, or until the frame bound
-/// given with <c>--frames N</c> is reached.
+/// The program's start: sets the engine stand-in going, registers the scenes the code loads (build
+/// index = order of registration), creates the first scene's objects from the project's own classes
+/// and runs the player loop until the program quits, or until the frame bound given with
+/// <c>--frames N</c> is reached.
 /// </summary>
 public static partial class Program
 {
     public const string LoginSceneName = "Login";
+    public const string ThreeDSceneName = "ThreeDScene";
+    public const string ImmersiveRoomSceneName = "ImmersiveRoom";
+    public const string DigitalTwinViewerSceneName = "DigitalTwinViewerScene";
 
     public static int Main(string[] args)
     {
@@ -34,11 +41,26 @@ public static partial class Program
         }
 
         Player.Reset();
-        Player.RegisterScene(LoginSceneName, BuildLoginScene);
+        RegisterScenes();
         SceneManager.LoadScene(LoginSceneName);
         int ran = Player.Run(frames);
         Debug.Log($"The player ran {ran} frames.");
         return 0;
+    }
+
+    /// <summary>
+    /// The scenes in build order, as the code loads them: 0 login, 1 main menu, 2 the 3D scene (a 3D
+    /// procedure, the editor's preview), 3 the immersive room, 4 the digital twin (the twin creation
+    /// loads index 4 and the twin loading loads it by name); the procedure editor by name only.
+    /// </summary>
+    public static void RegisterScenes()
+    {
+        Player.RegisterScene(LoginSceneName, BuildLoginScene);
+        Player.RegisterScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName, BuildMainMenuScene);
+        Player.RegisterScene(ThreeDSceneName, BuildThreeDScene);
+        Player.RegisterScene(ImmersiveRoomSceneName, BuildImmersiveRoomScene);
+        Player.RegisterScene(DigitalTwinViewerSceneName, BuildDigitalTwinViewerScene);
+        Player.RegisterScene(SELVEVIK.Static.ApplicationConfig.EditorSceneName, BuildEditorScene);
     }
 
     private static GameObject Child(string name, Transform parent, bool active = true)
@@ -63,4 +85,193 @@ public static partial class Program
         }
         throw new MissingFieldException(target.GetType().Name, name);
     }
+
+    #region Assets
+
+    /// <summary>The project's assets the scenes name (variables, events, services, pages), by name and kind.</summary>
+    private static readonly Dictionary<string, ScriptableObject> assets = new Dictionary<string, ScriptableObject>();
+
+    /// <summary>The assets that ship in Resources, by the name their fields give them.</summary>
+    private static Dictionary<string, List<ScriptableObject>> shipped;
+
+    private static Dictionary<Type, Type> concreteTypes;
+
+    static Program()
+    {
+        Player.Resetting += () =>
+        {
+            assets.Clear();
+            shipped = null;
+        };
+    }
+
+    /// <summary>
+    /// The asset a scene names by <paramref name="name"/> (a field's name or the asset's own): the one
+    /// that ships in Resources under that name, else one made the first time and shared after, as
+    /// every scene's reference to one asset file is the same object.
+    /// </summary>
+    public static T Asset<T>(string name) where T : ScriptableObject => (T)Asset(typeof(T), name);
+
+    private static ScriptableObject Asset(Type type, string name)
+    {
+        string key = Key(name) + "|" + Kind(type);
+        if (assets.TryGetValue(key, out ScriptableObject asset) && asset != null)
+        {
+            return asset;
+        }
+        shipped ??= Resources.LoadAll<ScriptableObject>("").GroupBy(found => Key(found.name)).ToDictionary(group => group.Key, group => group.ToList());
+        asset = shipped.TryGetValue(Key(name), out List<ScriptableObject> found) ? found.FirstOrDefault(type.IsInstanceOfType) : null;
+        if (asset != null)
+        {
+            assets[key] = asset;
+            Assets(asset);
+            return asset;
+        }
+        return Player.LoadAsset(Concrete(type), made =>
+        {
+            made.name = Regex.Replace(char.ToUpperInvariant(name[0]) + name.Substring(1), "(?<=[a-z0-9])(?=[A-Z])", " ");
+            assets[key] = made;
+            Assets(made);
+        });
+    }
+
+    /// <summary>Sets the scriptable fields still empty (variables, events, services, pages) to the assets of their names.</summary>
+    private static void Assets(object target)
+    {
+        foreach (FieldInfo field in Serialized(target.GetType()))
+        {
+            Type type = field.FieldType;
+            FieldInfo inner = type.Namespace == "Frontline.ScriptableData.Events" && !typeof(Object).IsAssignableFrom(type)
+                ? type.GetField("_event", BindingFlags.Instance | BindingFlags.NonPublic)
+                : null;
+            if (inner != null)
+            {
+                object wrapper = field.GetValue(target) ?? Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { null }, null);
+                if (inner.GetValue(wrapper) as Object == null)
+                {
+                    inner.SetValue(wrapper, Asset(inner.FieldType, field.Name));
+                }
+                field.SetValue(target, wrapper);
+            }
+            else if (typeof(ScriptableObject).IsAssignableFrom(type) && field.GetValue(target) as Object == null)
+            {
+                field.SetValue(target, Asset(type, field.Name));
+            }
+        }
+    }
+
+    /// <summary>"isProcedureOpen", "Is Procedure Open Variable" and "IsProcedureOpen" name one asset.</summary>
+    private static string Key(string name)
+    {
+        string key = name.Replace(" ", "").Replace("_", "").ToLowerInvariant();
+        return key.EndsWith("variable") && key.Length > 8 ? key.Substring(0, key.Length - 8) : key;
+    }
+
+    /// <summary>What an asset holds: a variable's value type, an event's arguments, else its class.</summary>
+    private static string Kind(Type type)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(ScriptableVariable<>) || t.Name.StartsWith("ScriptableEvent`")))
+            {
+                return t.GetGenericTypeDefinition().Name + string.Join(",", t.GetGenericArguments().Select(a => a.FullName));
+            }
+        }
+        return typeof(Frontline.ScriptableData.Events.ScriptableEvent).IsAssignableFrom(type) ? "ScriptableEvent" : type.FullName;
+    }
+
+    /// <summary>The project's own class of an asset the field names by its abstract or generic base.</summary>
+    private static Type Concrete(Type type)
+    {
+        concreteTypes ??= typeof(Program).Assembly.GetTypes()
+            .Where(t => typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
+            .SelectMany(t => Bases(t).Select(b => (Base: b, Type: t)))
+            .GroupBy(pair => pair.Base)
+            .ToDictionary(group => group.Key, group => group.OrderBy(pair => Bases(pair.Type).Count()).First().Type);
+        if (concreteTypes.TryGetValue(type, out Type concrete))
+        {
+            return concrete;
+        }
+        return type.IsAbstract && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ScriptableVariable<>)
+            ? typeof(SceneVariable<>).MakeGenericType(type.GetGenericArguments())
+            : type;
+    }
+
+    private static IEnumerable<Type> Bases(Type type)
+    {
+        for (Type t = type; t != null && t != typeof(ScriptableObject); t = t.BaseType)
+        {
+            yield return t;
+        }
+    }
+
+    /// <summary>A variable of a value type that no class of the project's holds.</summary>
+    private sealed class SceneVariable<TValue> : ScriptableVariable<TValue>
+    {
+    }
+
+    #endregion
+
+    #region Blank art
+
+    /// <summary>
+    /// Gives the serialized references still empty of every script in the scene being built their
+    /// assets, and each UI element (a GameObject, a transform, an engine or UI-kit component, the
+    /// project's controls built on them) a blank one of its own, as the scene's art would.
+    /// </summary>
+    private static void Complete(string sceneName)
+    {
+        foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>(true).Where(script => script.gameObject.scene.name == sceneName))
+        {
+            Assets(script);
+            Blank(script, 0);
+        }
+    }
+
+    private static void Blank(Component owner, int depth)
+    {
+        foreach (FieldInfo field in Serialized(owner.GetType()))
+        {
+            Type type = field.FieldType;
+            if (field.GetValue(owner) as Object != null || type.IsAbstract)
+            {
+                continue;
+            }
+            if (type == typeof(GameObject))
+            {
+                field.SetValue(owner, Child(field.Name, owner.transform));
+            }
+            else if (typeof(Transform).IsAssignableFrom(type))
+            {
+                field.SetValue(owner, Child(field.Name, owner.transform).transform);
+            }
+            else if (typeof(Component).IsAssignableFrom(type) && (type.Assembly == typeof(Object).Assembly || typeof(UIBehaviour).IsAssignableFrom(type)))
+            {
+                Component element = Child(field.Name, owner.transform).AddComponent(type);
+                field.SetValue(owner, element);
+                if (type.Assembly == typeof(Program).Assembly && depth < 2)
+                {
+                    Assets(element);
+                    Blank(element, depth + 1);
+                }
+            }
+        }
+    }
+
+    /// <summary>The fields the engine serializes that the project's classes declare.</summary>
+    private static IEnumerable<FieldInfo> Serialized(Type type)
+    {
+        for (Type t = type; t != null && t.Assembly == typeof(Program).Assembly; t = t.BaseType)
+        {
+            foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+                {
+                    yield return field;
+                }
+            }
+        }
+    }
+
+    #endregion
 }

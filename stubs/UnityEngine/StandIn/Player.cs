@@ -155,6 +155,17 @@ namespace UnityEngine.StandIn
             return root;
         }
 
+        /// <summary>An asset as the editor saved it, as the engine loads it: its saved fields set first (by
+        /// <paramref name="saved"/>), then Awake and OnEnable.</summary>
+        public static ScriptableObject LoadAsset(Type type, Action<ScriptableObject> saved)
+        {
+            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serializer.FillDefaults(asset);
+            saved(asset);
+            asset.Awaken();
+            return asset;
+        }
+
         /// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause.</summary>
         public static void SendApplicationPause(bool paused) => SendToScripts(m => m.OnApplicationPause, paused);
 

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>The start's builder of the immersive room scene (build index 3, loaded additively).</summary>
+public static partial class Program
+{
+    /// <summary>
+    /// What the immersive room scene holds: its camera (the room's main camera variable names it) and
+    /// canvas. A part adds its objects in <see cref="AddImmersiveRoomObjects"/>.
+    /// </summary>
+    public static void BuildImmersiveRoomScene()
+    {
+        GameObject camera = new GameObject("Immersive Room Main Camera", typeof(Camera));
+        Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Main Camera").Value = camera.transform;
+        var canvas = new GameObject("Immersive Room Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+
+        AddImmersiveRoomObjects(canvas);
+        Complete(ImmersiveRoomSceneName);
+    }
+
+    /// <summary>The objects the parts' jobs add to the immersive room, beside the frame above.</summary>
+    private static void AddImmersiveRoomObjects(Canvas canvas)
+    {
+    }
+}

@@ -1,0 +1,37 @@
+using SELVEVIK.RuntimeManagment.Managers;
+using UnityEngine;
+
+/// <summary>The start's builder of the 3D scene (build index 2): a 3D procedure, the procedure editor's preview.</summary>
+public static partial class Program
+{
+    /// <summary>
+    /// What the 3D scene holds: its camera rig, event system and canvas, the runtime scene manager,
+    /// and the procedure runtime that plays the procedure there (the flow controller, the session
+    /// manager, the step panel and the player controls). A part adds its objects in
+    /// <see cref="AddThreeDObjects"/>.
+    /// </summary>
+    public static void BuildThreeDScene()
+    {
+        Canvas canvas = SceneFrame();
+        var cameraRig = Camera.main.gameObject.AddComponent<SELVEVIK.RuntimeManagment.camera>();
+        var runtime = new GameObject("Runtime Scene Manager").AddComponent<RuntimeSceneManager>();
+        runtime.MainCamera = cameraRig;
+        runtime.ActiveCamera = cameraRig;
+
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        GameObject procedures = new GameObject("Procedure Runtime");
+        Add<ProcedureFlowController>(procedures);
+        Add<ProcedureSessionRuntimeManager>(procedures);
+        Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node").is3DProcedure = true;
+        Add<ProcedurePlayerViewer>(canvas.gameObject, "Procedure Player");
+
+        AddThreeDObjects(canvas);
+        UIManagers(ThreeDSceneName, canvas);
+        Complete(ThreeDSceneName);
+    }
+
+    /// <summary>The objects the parts' jobs add to the 3D scene, beside the frame above.</summary>
+    private static void AddThreeDObjects(Canvas canvas)
+    {
+    }
+}
