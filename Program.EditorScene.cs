@@ -12,7 +12,7 @@ public static partial class Program
     public static void BuildEditorScene()
     {
         Canvas canvas = SceneFrame();
-        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        AppManagers();
         var editor = new GameObject("Procedure IO Scene Manager").AddComponent<ProcedureIOSceneManager>();
         editor.CanvesGrid = Child("Canvas Grid", canvas.transform).GetComponent<RectTransform>();
 

@@ -22,8 +22,7 @@ public static partial class Program
     {
         Canvas canvas = SceneFrame();
 
-        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
-        new GameObject("Functions").AddComponent<Functions>();
+        AppManagers();
         new GameObject("Panel Manager").AddComponent<PanelManager>();
         new GameObject("Post Login Manager").AddComponent<PostLoginManager>();
         new GameObject("Asset Bundle Loader").AddComponent<AssetBundleLoader>();
@@ -36,12 +35,19 @@ public static partial class Program
         Add<TopBarController>(controllers);
         Add<FavoritsAndRecentlyViewdController>(controllers);
         Add<OverlayCanvasController>(controllers);
+        var notifications = Add<NotificationsManager>(canvas.gameObject, "Notifications");
+        Wire(notifications, "knowledgeBaseController", controllers.GetComponent<KnowledgeBaseController>());
+        Part<NotificationsListAdapted>(notifications, "osaList");
+        Wire(Add<NotificationsPanelController>(controllers), "manager", notifications);
 
-        Add<TopBarViewer>(canvas.gameObject, "Top Bar");
+        Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
         Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs");
         Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
-        Add<ItemLoadingPageViewer>(canvas.gameObject, "Item Loading Page");
+        Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
+        Add<NotificationsPanelViewer>(canvas.gameObject, "Notifications Panel").gameObject.AddComponent<CanvasGroup>();
+        Popups(canvas);
+        Part<LanguageDropdownFlagController>(Add<ItemLoadingPageViewer>(canvas.gameObject, "Item Loading Page"), "languageDropdown");
         Add<LoadingBarViewer>(canvas.gameObject, "Loading Bar");
         Add<LoadingToastPopupViewer>(canvas.gameObject, "Loading Toast");
 
@@ -55,7 +61,11 @@ public static partial class Program
         AddMainMenuObjects(canvas);
 
         string scene = SELVEVIK.Static.ApplicationConfig.MainMenuSceneName;
-        UIManagers(scene, canvas, Prefab<KnowledgeBaseItemViewer>("Knowledge Base Item"));
+        UIManagers(scene, canvas, Prefab<KnowledgeBaseItemViewer>("Knowledge Base Item", item =>
+        {
+            item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
+            item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
+        }));
         Complete(scene);
     }
 
@@ -81,13 +91,47 @@ public static partial class Program
         return (name == null ? parent : Child(name, parent.transform)).AddComponent<T>();
     }
 
-    /// <summary>A prefab asset of the viewer, its elements blank, as the viewers manager's list names it.</summary>
-    private static Viewer Prefab<T>(string name) where T : Viewer
+    /// <summary>
+    /// The managers every scene after the login holds (each stays once across the scenes): the
+    /// integration layer that hands the UI modules the config and network, Functions, the theme
+    /// manager with the built-in themes, and the deep link manager.
+    /// </summary>
+    private static void AppManagers()
+    {
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        new GameObject("Functions").AddComponent<Functions>();
+        var themes = new GameObject("UI Theme Manager").AddComponent<UIThemeManager>();
+        Wire(themes, "themes", new List<Theme> { Asset<Theme>(UIThemeManager.LightThemeName), Asset<Theme>(UIThemeManager.DarkThemeName) });
+        new GameObject("Deep Link Manager").AddComponent<DeepLinkManager>();
+    }
+
+    /// <summary>The popup windows manager on the popups' canvas (its first child holds the popups).</summary>
+    private static void Popups(Canvas canvas)
+    {
+        GameObject popupsCanvas = Child("Popups Canvas", canvas.transform);
+        popupsCanvas.AddComponent<CanvasGroup>();
+        Child("Content", popupsCanvas.transform);
+        Wire(new GameObject("Popup Windows Manager").AddComponent<PopupWindowsManager>(), "popupsCanvas", popupsCanvas.AddComponent<Canvas>());
+    }
+
+    /// <summary>A part of the owner's own (a sub-view or control of the project's), on a child, in the owner's field.</summary>
+    private static T Part<T>(Component owner, string field) where T : Component
+    {
+        T part = Add<T>(owner.gameObject, field);
+        Wire(owner, field, part);
+        Assets(part);
+        Blank(part, 1);
+        return part;
+    }
+
+    /// <summary>A prefab asset of the viewer, its elements blank (and those its own code looks for), as the viewers manager's list names it.</summary>
+    private static Viewer Prefab<T>(string name, System.Action<T> elements = null) where T : Viewer
     {
         GameObject root = new GameObject(name, typeof(RectTransform));
         T viewer = root.AddComponent<T>();
         Assets(viewer);
         Blank(viewer, 0);
+        elements?.Invoke(viewer);
         Player.AsPrefab(root);
         root.SetActive(true);
         return viewer;

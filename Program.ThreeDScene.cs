@@ -18,7 +18,7 @@ public static partial class Program
         runtime.MainCamera = cameraRig;
         runtime.ActiveCamera = cameraRig;
 
-        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        AppManagers();
         GameObject procedures = new GameObject("Procedure Runtime");
         Add<ProcedureFlowController>(procedures);
         Add<ProcedureSessionRuntimeManager>(procedures);

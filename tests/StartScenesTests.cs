@@ -46,6 +46,7 @@ public class StartScenesTests
         output.WriteLine("signed in " + signedIn); foreach (var log in logs) output.WriteLine("LOGIN " + log); logs.Clear();
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(300);
-        foreach (var log in logs.Take(40)) output.WriteLine(log);
+        foreach (var item in UnityEngine.Object.FindObjectsOfType<KnowledgeBaseItemViewer>()) output.WriteLine("ITEM " + item.GetComponentsInChildren<FrontlineText>(true).FirstOrDefault(t => t.name == "itemName")?.text);
+        foreach (var g in logs.GroupBy(l => string.Join(" | ", l.Split('\n').Take(2)))) output.WriteLine(g.Count() + "x " + g.Key);
     }
 }
