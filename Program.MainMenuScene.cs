@@ -6,6 +6,7 @@ using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 /// <summary>The start's builder of the main menu scene (build index 1, ApplicationConfig.MainMenuSceneName).</summary>
 public static partial class Program
@@ -35,16 +36,23 @@ public static partial class Program
         Add<TopBarController>(controllers);
         Add<FavoritsAndRecentlyViewdController>(controllers);
         Add<OverlayCanvasController>(controllers);
+        Add<PagesController>(controllers);
+        Add<RemoteSupportSchedulePanelController>(controllers);
         var notifications = Add<NotificationsManager>(canvas.gameObject, "Notifications");
         Wire(notifications, "knowledgeBaseController", controllers.GetComponent<KnowledgeBaseController>());
         Part<NotificationsListAdapted>(notifications, "osaList");
         Wire(Add<NotificationsPanelController>(controllers), "manager", notifications);
 
         Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
-        Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs");
+        Wire(Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs"), "breadcrumbsItemPrefab", Prefab<BreadcrumbsItem>("Breadcrumbs Item"));
         Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
+        Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        Add<PagesPanelViewer>(canvas.gameObject, "Pages Panel");
+        Add<MainSidePanelViewer>(canvas.gameObject, "Main Side Panel").gameObject.AddComponent<LayoutElement>();
+        Add<ScheduledMeetingsPanelViewer>(canvas.gameObject, "Scheduled Meetings Panel").gameObject.AddComponent<LayoutElement>();
+        Add<RemoteSupportPageViewer>(canvas.gameObject, "Remote Support Page");
         Add<NotificationsPanelViewer>(canvas.gameObject, "Notifications Panel").gameObject.AddComponent<CanvasGroup>();
         Popups(canvas);
         Part<LanguageDropdownFlagController>(Add<ItemLoadingPageViewer>(canvas.gameObject, "Item Loading Page"), "languageDropdown");
@@ -124,8 +132,8 @@ public static partial class Program
         return part;
     }
 
-    /// <summary>A prefab asset of the viewer, its elements blank (and those its own code looks for), as the viewers manager's list names it.</summary>
-    private static Viewer Prefab<T>(string name, System.Action<T> elements = null) where T : Viewer
+    /// <summary>A prefab asset of the script, its elements blank (and those its own code looks for), as a list or field of the scene names it.</summary>
+    private static T Prefab<T>(string name, System.Action<T> elements = null) where T : Component
     {
         GameObject root = new GameObject(name, typeof(RectTransform));
         T viewer = root.AddComponent<T>();

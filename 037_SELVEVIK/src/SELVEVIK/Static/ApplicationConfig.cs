@@ -360,6 +360,8 @@ namespace SELVEVIK.Static {
             set
             {
                 _activeProject = value;
+                ValidateProjectVariable();
+                _activeProjectVariable?.SetValueWithValidation(value);
                 OnActiveProjectChanged?.Invoke(value);
                 // ForceCustomMods overrides the project's mods. Otherwise unselectable modes are
                 // filtered out, and a null project or null mod array leaves the current list
