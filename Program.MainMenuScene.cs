@@ -62,8 +62,8 @@ public static partial class Program
         GameObject procedures = new GameObject("Procedure Runtime");
         Add<ProcedureFlowController>(procedures);
         Add<ProcedureSessionRuntimeManager>(procedures);
-        Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node");
-        Add<ProcedurePlayerViewer>(canvas.gameObject, "Procedure Player");
+        Part<PictureTaker>(Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node"), "pictureTaker");
+        PlayerControls(canvas);
         Add<DigitalTwinLoadingController>(new GameObject("Digital Twin Loading"));
 
         AddMainMenuObjects(canvas);
@@ -111,6 +111,14 @@ public static partial class Program
         var themes = new GameObject("UI Theme Manager").AddComponent<UIThemeManager>();
         Wire(themes, "themes", new List<Theme> { Asset<Theme>(UIThemeManager.LightThemeName), Asset<Theme>(UIThemeManager.DarkThemeName) });
         new GameObject("Deep Link Manager").AddComponent<DeepLinkManager>();
+    }
+
+    /// <summary>The procedure player's controls, the step-changed indicator fading through its canvas group.</summary>
+    private static void PlayerControls(Canvas canvas)
+    {
+        var player = Add<ProcedurePlayerViewer>(canvas.gameObject, "Procedure Player");
+        Blank(player, 0);
+        player.transform.Find("stepChangedIndicator").gameObject.AddComponent<CanvasGroup>();
     }
 
     /// <summary>The popup windows manager on the popups' canvas (its first child holds the popups).</summary>

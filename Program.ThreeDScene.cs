@@ -22,8 +22,8 @@ public static partial class Program
         GameObject procedures = new GameObject("Procedure Runtime");
         Add<ProcedureFlowController>(procedures);
         Add<ProcedureSessionRuntimeManager>(procedures);
-        Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node").is3DProcedure = true;
-        Add<ProcedurePlayerViewer>(canvas.gameObject, "Procedure Player");
+        Part<PictureTaker>(Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node"), "pictureTaker").GetComponentInParent<ProcedureNodeViewer>().is3DProcedure = true;
+        PlayerControls(canvas);
 
         AddThreeDObjects(canvas);
         UIManagers(ThreeDSceneName, canvas);

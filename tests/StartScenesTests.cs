@@ -87,6 +87,13 @@ public class StartScenesTests
         Player.RunFrames(60);
         var node = UnityEngine.Object.FindObjectOfType<ProcedureNodeViewer>();
         output.WriteLine("STEP " + node.GetComponentsInChildren<FrontlineText>(true).FirstOrDefault(t => t.name == "headerText")?.text);
+        Click(prep.transform.Find("backButton").gameObject);
+        Player.RunFrames(30);
+        Click(Card("Pump digital twin"));
+        bool loaded = Player.RunUntil(() => SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000);
+        output.WriteLine("TWIN " + loaded + " " + SceneManager.GetActiveScene().name + " refs " + (SceneRefs.instance != null));
+        Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000);
+        output.WriteLine("BACK " + SceneManager.GetActiveScene().name + " " + string.Join(",", Cards()));
         } finally {
         foreach (var g in logs.GroupBy(l => string.Join(" | ", l.Split('\n').Take(2)))) output.WriteLine(g.Count() + "x " + g.Key);
         }

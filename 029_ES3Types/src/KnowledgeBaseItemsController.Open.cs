@@ -28,12 +28,15 @@ public partial class KnowledgeBaseItemsController
     }
 
     /// <summary>
-    /// The models offered are the connected ones found in the project's items; without the
-    /// project's items (an item opened from a link) they are the ones fetched for it before.
+    /// The procedure is opened at its start node while the page shows (the page's return closes
+    /// it, its 2D start moves to the first step). The models offered are the connected ones found
+    /// in the project's items; without the project's items (an item opened from a link) they are
+    /// the ones fetched for it before.
     /// </summary>
     private void OpenProcedurePreparationPage(Procedure procedure, Dictionary<string, Procedure> allProjectItems)
     {
         ApplicationConfig.ActiveProcedure = procedure;
+        openProcedureEvent.Invoke(procedure);
         if (allProjectItems != null)
         {
             connectedModelsList = procedure.ThreeDModelsConnected.Where(allProjectItems.ContainsKey).ToList();

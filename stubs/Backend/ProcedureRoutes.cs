@@ -20,6 +20,7 @@ namespace Backend
         {
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
+            host.Map("GET", "ProcedureManagment/{ws}/get-published-cad-data/{id}", GetPublishedCadData);
             host.Map("PUT", "ProcedureManagment/publish/{ws}/{id}", Publish);
             host.Map("PUT", "ProcedureManagment/{ws}/UpdateProcedure", UpdateProcedure);
             host.Map("POST", "ProcedureManagment/{ws}/GetManyPublishedProcedures", GetMany);
@@ -64,6 +65,13 @@ namespace Backend
                 ProjectRoutes.Viewed(call, item);
             }
             return Found(item, call["id"]);
+        }
+
+        /// <summary>The published item's parts catalog, by part (its "CadData"; none yet: empty).</summary>
+        private static Reply GetPublishedCadData(Call call)
+        {
+            JObject item = Item(call, "published", call["id"]);
+            return item == null ? Found(null, call["id"]) : Reply.Json(item["CadData"] ?? new JObject());
         }
 
         /// <summary>Stores the item as sent; a new one gets its identifiers and creation date.</summary>
