@@ -1,3 +1,4 @@
+using Frontline.ScriptableData.Events;
 using SELVEVIK.RuntimeManagment.Managers;
 using UnityEngine;
 
@@ -27,7 +28,8 @@ public static partial class Program
         refs.mainCanvas = canvas;
         refs.camerasHolder = cameras;
 
-        new GameObject("Exit Digital Twin").AddComponent<ExitDigitalTwinController>();
+        var exit = new GameObject("Exit Digital Twin").AddComponent<ExitDigitalTwinController>();
+        Wire(exit, "onExitDigitalTwin", new ScriptableEventListener(Asset<ScriptableEvent>("Exit Digital Twin Event")));
 
         AddDigitalTwinViewerObjects(canvas);
         Complete(DigitalTwinViewerSceneName);
