@@ -1,7 +1,7 @@
 // Stand-in for the company backend's notification routes (notifications/*): each user's
 // notifications of a workspace, read flags and deletion. The server makes them itself (a task
-// assigned, an item published) or takes them from the seed.
-// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage).
+// assigned, an item published, a call) or takes them from the seed.
+// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, CallNotificationService).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -14,6 +14,8 @@ namespace Backend
             host.Map("GET", "notifications/{ws}/GetAllDomainNotifications", call => Reply.Json(new JArray(Mine(call).Reverse())));
             host.Map("PUT", "notifications/{ws}/UpdateUnreadAll", SetAllUnread);
             host.Map("PUT", "notifications/{ws}/{id}/UpdateUnread", SetUnread);
+            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "call", "Incoming call", " is calling you"));
+            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "missed_call", "Missed call", " called you"));
             host.Map("DELETE", "notifications/{ws}/AllDomain", call =>
             {
                 call.Store.Remove("notifications", n => IsMine(call, n));
@@ -39,6 +41,25 @@ namespace Backend
                 ["IsUnread"] = true,
                 ["CreatedIn"] = Store.Now()
             });
+        }
+
+        /// <summary>Tells the receiver (a member's id, or with isDeviceCall the device's number) of
+        /// the caller's call; a device's notification is kept under its number.</summary>
+        private static Reply CallNotification(Call call, string type, string header, string text)
+        {
+            JObject body = call.Object;
+            string receiver = (string)body["receiverId"];
+            bool isDevice = (bool)(body["isDeviceCall"] ?? false);
+            if (!isDevice && !call.Store.Members(call["ws"]).Any(member => Store.Is(member, "_id", receiver)))
+            {
+                return Reply.Error(532, "No user " + receiver);
+            }
+            Notify(call.Store, isDevice ? null : receiver, call["ws"], "remote_support", type, header, body["caller"] + text, (string)call.User["_id"]);
+            if (isDevice)
+            {
+                call.Store.List("notifications").Last["DeviceId"] = receiver;
+            }
+            return Reply.Ok();
         }
 
         private static bool IsMine(Call call, JObject notification)

@@ -1,9 +1,9 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
 // items (procedures, media, 3D models...) of a project, as edited and as published.
-// Callers: NetworkManager (both copies), UserNetworkManager (GetProcedureById,
-// GetConnectedProcedureById, GetAllProcedures, GetModelRelatedProceduresAndFolders),
-// KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures, DigitalTwinsSelectionViewer,
-// DigitalTwinNetworkService.
+// Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
+// UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
+// GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
+// DigitalTwinsSelectionViewer, DigitalTwinNetworkService.
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -25,6 +25,7 @@ namespace Backend
             host.Map("POST", "ProcedureManagment/{ws}/GetManyPublishedProcedures", GetMany);
             host.Map("PUT", "ProcedureManagment/{ws}/changeFolder/{id}/{folder}", call => Change(call, "ParentFolder", call["folder"]));
             host.Map("PUT", "ProcedureManagment/{ws}/RenameProcedure/{id}/{name}", call => Change(call, "ProcedureName", call["name"]));
+            host.Map("PUT", "ProcedureManagment/{ws}/{id}/{node}/update-node-interactions", UpdateNodeInteractions);
             host.Map("GET", "ProcedureManagment/{ws}/{project}/GetAllProcedures", call => Reply.Json(new JArray(Items(call, "items", call["project"]))));
             host.Map("GET", "ProcedureManagment/{ws}/{project}/GetAllPublishProcedures", call => Reply.Json(new JArray(Items(call, "published", call["project"]))));
             host.Map("POST", "ProcedureManagment/{ws}/{project}/get-all-publish-items", GetPublishedOfTypes);
@@ -86,6 +87,19 @@ namespace Backend
             old?.Remove();
             call.Store.Add("items", item);
             return Reply.Json(item);
+        }
+
+        /// <summary>Puts the body's interaction items on the node of the item as edited.</summary>
+        private static Reply UpdateNodeInteractions(Call call)
+        {
+            JObject node = Item(call, "items", call["id"])?.Descendants().OfType<JObject>()
+                .FirstOrDefault(n => Store.Is(n, "Identifier", call["node"]) && (n.Parent?.Parent as JProperty)?.Name == "NestedNodes");
+            if (node == null)
+            {
+                return Reply.Error(532, "No node " + call["node"] + " in item " + call["id"]);
+            }
+            node["NodeInteractionItems"] = call.Json as JArray ?? new JArray();
+            return Reply.Ok();
         }
 
         /// <summary>Copies the item as edited over its published copy, with the body's version.</summary>

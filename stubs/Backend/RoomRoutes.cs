@@ -2,10 +2,9 @@
 // ("support-room") and virtual rooms ("room") with the participants' ping, invitations and support
 // sessions, and immersive rooms with their persistent scene objects.
 // Callers: SupportARParticipantsManager (ping), SupportARInvitationsManager (invite-user),
-// ProcedureSessionSessionNetworkManager (update-session). The room calls of SupportRoomNetworkManager
-// (create, update, delete, get-room, get-by-date) and of ImmersiveRoomNetworkService (the list, a
-// room, update, delete, scene objects) are the halves those classes still lack; their routes here
-// are the ones those halves are to call.
+// ProcedureSessionSessionNetworkManager (update-session), SupportRoomNetworkManager and
+// VirtualRoomNetworkManager (create, update, delete, a room, the rooms by date),
+// ImmersiveRoomNetworkService (the list, a room, update, delete, scene objects).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,14 +28,16 @@ namespace Backend
             host.Map("PUT", "room-management/support-session/update-session", UpdateSession);
             foreach (string kind in new[] { "support-room", "room" })
             {
-                host.Map("POST", "room-management/" + kind + "/{ws}/create", call => SaveRoom(call, kind, true));
-                host.Map("PUT", "room-management/" + kind + "/{ws}/update", call => SaveRoom(call, kind, false));
-                host.Map("POST", "room-management/" + kind + "/{ws}/get-by-date", call => GetRoomsByDate(call, kind));
-                host.Map("POST", "room-management/" + kind + "/{workspace}/get-room", call => GetRoom(call, kind));
+                host.Map("POST", "room-management/" + kind + "/{ws}", call => SaveRoom(call, kind, true));
+                host.Map("PUT", "room-management/" + kind + "/{ws}", call => SaveRoom(call, kind, false));
+                host.Map("GET", "room-management/" + kind + "/{ws}/by-date", call => GetRoomsByDate(call, kind));
+                host.Map("GET", "room-management/" + kind + "/{workspace}/{id}", call => GetRoom(call, kind));
+                host.Map("GET", "room-management/" + kind + "/{id}", call => GetRoom(call, kind));
                 host.Map("DELETE", "room-management/" + kind + "/{ws}/{id}", call => DeleteRoom(call, kind));
             }
             host.Map("GET", Immersive, GetImmersiveRooms);
             host.Map("PUT", Immersive, SaveImmersiveRoom);
+            host.Map("PUT", Immersive + "/{id}", SaveImmersiveRoom);
             host.Map("GET", Immersive + "/{id}", call => WithImmersiveRoom(call, Reply.Json));
             host.Map("DELETE", Immersive + "/{id}", DeleteImmersiveRoom);
             host.Map("GET", Immersive + "/{id}/scene-objects", call => WithImmersiveRoom(call, room => Reply.Json(new JObject { ["sceneObjects"] = new JArray(SceneObjects(call)) })));
@@ -97,31 +98,31 @@ namespace Backend
             return Reply.Json(Answer(room));
         }
 
-        /// <summary>The rooms that end at or after the body's date.</summary>
+        /// <summary>The rooms that end at or after the query's date.</summary>
         private static Reply GetRoomsByDate(Call call, string kind)
         {
-            DateTime from = Date(call.Object["date"], DateTime.MinValue);
+            DateTime from = Date(call.Request.QueryString["date"], DateTime.MinValue);
             return Reply.Json(new JArray(call.Store.All("rooms")
                 .Where(room => Store.Is(room, "Kind", kind) && Store.Is(room, "Workspace", call["ws"]) && !(bool)(room["IsDeleted"] ?? false))
                 .Where(room => Date(room["EndDate"], DateTime.MaxValue) >= from || Date(room["StartDate"], DateTime.MaxValue) >= from)
                 .Select(Answer)));
         }
 
-        /// <summary>A room and its procedure by the body's roomIdentifier and password; anyone with
-        /// both may join, a member of the workspace or not.</summary>
+        /// <summary>A room and its procedure by its id (in the workspace when the path names one) and
+        /// the query's password; anyone with both may join, a member of the workspace or not.</summary>
         private static Reply GetRoom(Call call, string kind)
         {
-            JObject room = Room(call.Store, kind, call["workspace"], (string)call.Object["roomIdentifier"]);
+            JObject room = Room(call.Store, kind, call.Value("workspace"), call["id"]);
             if (room == null || (bool)(room["IsDeleted"] ?? false))
             {
-                return Reply.Error(532, "No room " + call.Object["roomIdentifier"]);
+                return Reply.Error(532, "No room " + call["id"]);
             }
-            if ((bool)(room["PasswordRequired"] ?? false) && (string)room["Password"] != (string)call.Object["password"])
+            if ((bool)(room["PasswordRequired"] ?? false) && (string)room["Password"] != call.Request.QueryString["password"])
             {
                 return Reply.Error(533, "Password needed");
             }
             JObject procedure = call.Store.Find("published", item => Store.Is(item, "ProcedureIdentifier", (string)room["ProcedureRef"])
-                                                                   && Store.Is(item, "Workspace", (string)room["ProcedureWorkspace"] ?? call["workspace"]));
+                                                                   && Store.Is(item, "Workspace", (string)room["ProcedureWorkspace"] ?? (string)room["Workspace"]));
             return Reply.Json(new JObject { ["room"] = Answer(room), ["procedure"] = procedure });
         }
 
@@ -235,7 +236,7 @@ namespace Backend
             JObject room = call.Object;
             if (string.IsNullOrEmpty((string)room["RoomId"]))
             {
-                room["RoomId"] = Guid.NewGuid().ToString();
+                room["RoomId"] = call.Value("id") ?? Guid.NewGuid().ToString();
             }
             JObject old = call.Store.Find("immersiveRooms", r => Store.Is(r, "Workspace", call["ws"]) && Store.Is(r, "RoomId", (string)room["RoomId"]));
             if (old != null && !Store.Is(old["Owner"] as JObject ?? new JObject(), "_id", (string)call.User["_id"]))
@@ -277,7 +278,9 @@ namespace Backend
         {
             return WithImmersiveRoom(call, room =>
             {
-                foreach (JObject sceneObject in (call.Object["sceneObjects"] as JArray ?? new JArray()).OfType<JObject>())
+                // Sent with its types, the list comes as {"$type", "$values"}.
+                JToken list = call.Object["sceneObjects"];
+                foreach (JObject sceneObject in (list?["$values"] ?? list as JArray ?? new JArray()).OfType<JObject>())
                 {
                     sceneObject["ImmersiveRoomId"] = call["id"];
                     call.Store.Remove("sceneObjects", o => Store.Is(o, "SceneObjectIdentifier", (string)sceneObject["SceneObjectIdentifier"]) && Store.Is(o, "ImmersiveRoomId", call["id"]));

@@ -2,7 +2,8 @@
 // sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
-// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager.
+// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer (the user search), ContactsManager,
+// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -29,6 +30,9 @@ namespace Backend
             host.Map("GET", "users/{ws}/GetCurrentUser", call => Reply.Json(call.Store.Public(call.User, call["ws"])));
             host.Map("GET", "users/{ws}/GetAllDomainUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"]))));
             host.Map("GET", "users/{ws}/get-users/{max}/{page}", GetUsersPage);
+            host.Map("POST", "users/{ws}/get-users-with-search", SearchUsersPage);
+            host.Map("POST", "users/{ws}/GetManyUsers", GetManyUsers);
+            host.Map("GET", "users/{ws}/GetUserById/{id}", GetUserById);
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
@@ -291,9 +295,38 @@ namespace Backend
 
         private static Reply SearchUser(Call call)
         {
-            string text = call["name"].ToLowerInvariant();
-            return Reply.Json(new JArray(call.Store.Members(call["ws"]).Where(user =>
-                ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))));
+            return Reply.Json(new JArray(Search(call, call["name"])));
+        }
+
+        /// <summary>The members whose e-mail or name holds the text (any case).</summary>
+        private static System.Collections.Generic.IEnumerable<JObject> Search(Call call, string text)
+        {
+            text = (text ?? "").ToLowerInvariant();
+            return call.Store.Members(call["ws"]).Where(user =>
+                ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text));
+        }
+
+        /// <summary>Page pageNumber (from 0) of pageSize members found by searchStr, ignoredIds left out.</summary>
+        private static Reply SearchUsersPage(Call call)
+        {
+            JObject body = call.Object;
+            var ignored = (body["ignoredIds"] as JArray ?? new JArray()).Select(id => (string)id).ToList();
+            int size = (int)(body["pageSize"] ?? 0);
+            return Reply.Json(new JArray(Search(call, (string)body["searchStr"]).Where(user => !ignored.Contains((string)user["_id"]))
+                .Skip(Math.Max(0, (int)(body["pageNumber"] ?? 0)) * size).Take(size)));
+        }
+
+        /// <summary>The members with the body's ids; ids of no member are left out.</summary>
+        private static Reply GetManyUsers(Call call)
+        {
+            var ids = (call.Json as JArray ?? new JArray()).Select(id => (string)id).ToList();
+            return Reply.Json(new JArray(call.Store.Members(call["ws"]).Where(user => ids.Contains((string)user["_id"]))));
+        }
+
+        private static Reply GetUserById(Call call)
+        {
+            JObject user = call.Store.Members(call["ws"]).FirstOrDefault(member => Store.Is(member, "_id", call["id"]));
+            return user == null ? Reply.Error(532, "User does not exist") : Reply.Json(user);
         }
 
         /// <summary>A session whose device was disconnected no longer answers, so the poll of a

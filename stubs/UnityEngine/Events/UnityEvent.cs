@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
-// to four arguments. Listeners added in code are called in order; an Instantiate copy starts with
-// none (as in Unity, where only inspector-set calls are serialized, and there are none here).
+// to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
+// scene or prefab built in code sets them) are serialized: an Instantiate copy calls the copied
+// target. Listeners added in code come after them, in order, and are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -18,8 +20,13 @@ namespace UnityEngine.Events
         [NonSerialized]
         private List<Delegate> m_Calls = new List<Delegate>();
 
-        /// <summary>The calls set in the inspector: scenes built in code have none.</summary>
-        public int GetPersistentEventCount() => 0;
+        /// <summary>The calls set in the inspector: a target and the name of its method.</summary>
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+
+        internal void AddPersistent(Delegate call) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
 
         public void RemoveAllListeners() => m_Calls.Clear();
 
@@ -27,8 +34,17 @@ namespace UnityEngine.Events
 
         internal void Remove(Delegate call) => m_Calls.RemoveAll(c => c.Equals(call));
 
-        /// <summary>The listeners as they stand when the event is invoked.</summary>
-        internal Delegate[] Calls() => m_Calls.ToArray();
+        /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
+        /// when the event is invoked.</summary>
+        internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
+            .Select(call => Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
+    }
+
+    [Serializable]
+    internal sealed class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
     }
 
     [Serializable]
@@ -40,7 +56,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (Delegate call in Calls())
+            foreach (Delegate call in Calls(typeof(UnityAction)))
             {
                 ((UnityAction)call)();
             }
@@ -56,7 +72,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate call in Calls())
+            foreach (Delegate call in Calls(typeof(UnityAction<T0>)))
             {
                 ((UnityAction<T0>)call)(arg0);
             }
@@ -72,7 +88,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (Delegate call in Calls())
+            foreach (Delegate call in Calls(typeof(UnityAction<T0, T1>)))
             {
                 ((UnityAction<T0, T1>)call)(arg0, arg1);
             }
@@ -88,7 +104,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {
-            foreach (Delegate call in Calls())
+            foreach (Delegate call in Calls(typeof(UnityAction<T0, T1, T2>)))
             {
                 ((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
             }
@@ -104,10 +120,23 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
         {
-            foreach (Delegate call in Calls())
+            foreach (Delegate call in Calls(typeof(UnityAction<T0, T1, T2, T3>)))
             {
                 ((UnityAction<T0, T1, T2, T3>)call)(arg0, arg1, arg2, arg3);
             }
         }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    /// <summary>Stand-in for the editor's UnityEventTools: sets a call as the inspector does.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
+
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
     }
 }
