@@ -154,6 +154,21 @@ internal static class TestHost
     }
 
     /// <summary>
+    /// The company backend's stand-in, run in this process on a free port of this machine, its store
+    /// filled from the seed file (users ana@acme.test and ben@acme.test, workspaces acme and demo).
+    /// </summary>
+    public static Backend.BackendHost StartBackend()
+    {
+        var backend = new Backend.BackendHost();
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        backend.Start(port);
+        return backend;
+    }
+
+    /// <summary>
     /// A fresh persistent data folder for one test.
     /// </summary>
     public static string FreshDataFolder()
