@@ -90,10 +90,17 @@ namespace Backend
             return Reply.Json(details);
         }
 
+        /// <summary>The file's bytes, with the validator a storage gives (the clients cache by it).</summary>
         private static Reply Download(Call call)
         {
             JObject file = Find(call);
-            return file == null ? Reply.Error(404, "No file " + call["id"]) : Reply.Bytes(Convert.FromBase64String((string)file["Data"]), "application/octet-stream");
+            if (file == null)
+            {
+                return Reply.Error(404, "No file " + call["id"]);
+            }
+            Reply reply = Reply.Bytes(Convert.FromBase64String((string)file["Data"]), "application/octet-stream");
+            reply.Headers["ETag"] = "\"" + file["_id"] + "\"";
+            return reply;
         }
     }
 }
