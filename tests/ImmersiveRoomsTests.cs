@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using Frontline.Data;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
@@ -122,60 +119,6 @@ public class ImmersiveRoomsTests
 
     #region The immersive rooms grid
 
-    /// <summary>The file server: it answers each path with the bytes the test gave it, else 404.</summary>
-    private sealed class FileServerStandIn : IDisposable
-    {
-        private readonly HttpListener listener = new HttpListener();
-        private readonly Dictionary<string, byte[]> files;
-
-        public FileServerStandIn(Dictionary<string, byte[]> files)
-        {
-            this.files = files;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            EndPoint = $"http://127.0.0.1:{port}";
-            listener.Prefixes.Add(EndPoint + "/");
-            listener.Start();
-            Task.Run(Serve);
-        }
-
-        public string EndPoint { get; }
-
-        private async Task Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await listener.GetContextAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (files.TryGetValue(context.Request.Url.AbsolutePath, out byte[] bytes))
-                {
-                    context.Response.StatusCode = 200;
-                    context.Response.ContentType = "image/png";
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                }
-                else
-                {
-                    context.Response.StatusCode = 404;
-                }
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-        }
-    }
-
     /// <summary>The scene's theme manager with one light theme: every palette role, style and radius set.</summary>
     private static void NewThemeManager()
     {
@@ -239,7 +182,9 @@ public class ImmersiveRoomsTests
         new GameObject("EventSystem", typeof(EventSystem));
         NewThemeManager();
         var png = new Texture2D(8, 4);
-        using var server = new FileServerStandIn(new Dictionary<string, byte[]> { ["/rooms/pump-hall.png"] = png.EncodeToPNG() });
+        // The room's thumbnail is a file the backend's stand-in keeps.
+        using var backend = StartBackend();
+        backend.Store.Add("files", new Newtonsoft.Json.Linq.JObject { ["_id"] = "f-hall", ["Data"] = Convert.ToBase64String(png.EncodeToPNG()) });
         List<string> errors = CollectErrors();
 
         var wasGuest = Asset<ScriptableBoolVariable>("Was Logged In As Guest");
@@ -270,7 +215,7 @@ public class ImmersiveRoomsTests
         roomsChanged.Event(new List<ImmersiveRoomPropertiesShortData>
         {
             new ImmersiveRoomPropertiesShortData { RoomId = "hall", RoomName = "Pump hall", MeetingStartDate = now.AddHours(-1),
-                ThumbnailUrl = server.EndPoint + "/rooms/pump-hall.png" },
+                ThumbnailUrl = backend.Address + "/FileIO/files/f-hall/pump-hall.png" },
             new ImmersiveRoomPropertiesShortData { RoomId = "yard", RoomName = "Yard", MeetingStartDate = now.AddDays(1) }
         });
         Assert.True(Player.RunUntil(() => loaded.Count > 0, 300));

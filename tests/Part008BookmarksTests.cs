@@ -13,68 +13,14 @@ using static TestHost;
 
 /// <summary>
 /// Part 008: the saved viewpoints of a digital twin. The bookmarks controller, as the twin scene
-/// holds it, with its network and local services, against a bookmark store on this machine.
+/// holds it, with its network and local services, against the backend's stand-in run in this
+/// process, signed in as the seed's user ana@acme.test.
 /// </summary>
 public class Part008BookmarksTests
 {
     /// <summary>The asset type the scene's "Active User" variable has.</summary>
     public class AppUserVariable : ScriptableVariable<AppUser>
     {
-    }
-
-    /// <summary>
-    /// The company server's bookmark routes: bookmarks kept as sent, the list answered from them.
-    /// Down answers every request with 500.
-    /// </summary>
-    private sealed class BookmarkStore
-    {
-        private readonly Dictionary<string, JObject> bookmarks = new Dictionary<string, JObject>();
-        public bool Down;
-
-        public (int, string) Answer(string method, string path, string body)
-        {
-            lock (bookmarks)
-            {
-                if (Down)
-                {
-                    return (500, "server error");
-                }
-                string[] parts = path.Trim('/').Split('/');
-                if (parts.Length < 3 || parts[0] != "BookmarksManagment")
-                {
-                    return (404, "");
-                }
-                var response = new JObject();
-                if (parts.Length == 3 && method == "PUT")
-                {
-                    var bookmark = JObject.Parse(body);
-                    bookmarks[(string)bookmark["Identifier"]] = bookmark;
-                    response["BookmarkData"] = bookmark;
-                }
-                else if (parts.Length == 4 && method == "GET")
-                {
-                    if (!bookmarks.TryGetValue(parts[3], out var bookmark))
-                    {
-                        return (404, "");
-                    }
-                    response["BookmarkData"] = bookmark;
-                }
-                else if (parts.Length == 4 && method == "DELETE")
-                {
-                    bookmarks.Remove(parts[3]);
-                }
-                response["ShortBookmarkData"] = new JArray(bookmarks.Values.Select(b => new JObject
-                {
-                    ["Identifier"] = b["Identifier"],
-                    ["BookmarkName"] = b["BookmarkName"],
-                    ["LastUpdate"] = b["LastUpdate"],
-                    ["Owner"] = b["Owner"],
-                    ["IsPublic"] = b["IsPublic"],
-                    ["IsFavorite"] = b["IsFavorite"],
-                }));
-                return (200, response.ToString());
-            }
-        }
     }
 
     private sealed class TwinScene
@@ -92,12 +38,12 @@ public class Part008BookmarksTests
 
     /// <summary>
     /// The twin scene's bookmarks objects: the controller's variables, events and services, the
-    /// camera under its pivot, a signed-in user in workspace "acme". The twin opens afterwards.
+    /// camera under its pivot, the signed-in user in workspace "acme". The twin opens afterwards.
     /// </summary>
     private static TwinScene BuildScene()
     {
         var activeUser = ScriptableObject.CreateInstance<AppUserVariable>();
-        activeUser.Value = new AppUser { id = "user-1", Name = "Dana", LastName = "Levi", Email = "dana@acme.test" };
+        activeUser.Value = new AppUser { id = "u-ana", Name = "Ana", LastName = "Lopez", Email = "ana@acme.test" };
         var activeWorkspace = ScriptableObject.CreateInstance<ScriptableWorkspaceDataVariable>();
         activeWorkspace.Value = new Workspace("acme");
         var scene = new TwinScene
@@ -167,14 +113,12 @@ public class Part008BookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new TestServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();
             OpenTwin(scene);
-            Assert.Single(server.Received());
             Assert.Empty(scene.MyBookmarks.Value);
 
             Raise(scene.Events["createNewBookmarkEvent"], "Front view");
@@ -182,13 +126,12 @@ public class Part008BookmarksTests
 
             var listed = scene.MyBookmarks.Value.Single();
             Assert.Equal("Front view", listed.BookmarkName);
-            Assert.Equal("user-1", listed.Owner.id);
+            Assert.Equal("u-ana", listed.Owner.id);
             Assert.Empty(scene.PublicBookmarks.Value);
             Assert.False(scene.IsLoading.Value);
 
-            var put = server.Received().Last();
-            Assert.Equal(("PUT", "/BookmarksManagment/acme/twin-1", "session-token"), (put.Method, put.Path, put.Token));
-            var sent = JObject.Parse(put.Body);
+            JObject sent = backend.Store.All("bookmarks").Single();
+            Assert.Equal("acme", (string)sent["Workspace"]);
             Assert.StartsWith("SELVEVIK.Data.BookmarkData", (string)sent["$type"]);
             Assert.Equal("twin-1", (string)sent["DigitalTwinId"]);
             Assert.Equal(-4f, (float)sent["CameraDistance"]);
@@ -209,9 +152,8 @@ public class Part008BookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new TestServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();
@@ -219,7 +161,7 @@ public class Part008BookmarksTests
             Raise(scene.Events["createNewBookmarkEvent"], "Pump side");
             Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
 
-            store.Down = true;
+            backend.Stop();
             int notified = 0;
             scene.MyBookmarks.OnValueChanged += _ => notified++;
             Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
@@ -238,9 +180,8 @@ public class Part008BookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new TestServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();

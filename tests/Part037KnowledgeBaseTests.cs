@@ -13,8 +13,9 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Part 037: the knowledge base's server half (KnowledgeBaseNetworkService) against a company
-/// server on this machine that answers the project and procedure management routes.
+/// Part 037: the knowledge base's server half (KnowledgeBaseNetworkService) against the backend's
+/// stand-in run in this process (its seed's project "p-pumps" with a folder, two published items and
+/// a draft), signed in as the seed's user ana@acme.test.
 /// </summary>
 public class Part037KnowledgeBaseTests
 {
@@ -26,13 +27,13 @@ public class Part037KnowledgeBaseTests
     {
     }
 
-    /// <summary>The service asset as the scene holds it: workspace "acme", user "user-1".</summary>
+    /// <summary>The service asset as the scene holds it: workspace "acme", the signed-in user.</summary>
     private static KnowledgeBaseNetworkService NetworkService(bool viewUnpublished = false)
     {
         var workspace = ScriptableObject.CreateInstance<ScriptableWorkspaceDataVariable>();
         workspace.Value = new Workspace("acme");
         var user = ScriptableObject.CreateInstance<ActiveUserVariable>();
-        user.Value = new AppUser { id = "user-1" };
+        user.Value = new AppUser { id = "u-ana" };
         var unpublished = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         unpublished.Value = viewUnpublished;
         var service = ScriptableObject.CreateInstance<KnowledgeBaseNetworkService>();
@@ -42,31 +43,12 @@ public class Part037KnowledgeBaseTests
         return service;
     }
 
-    private static (int, string) Answer(string method, string path, string body)
-    {
-        switch ((method, path))
-        {
-            case ("POST", "/ProjectManagment/acme/GetAllProjects"):
-                return (200, "[{\"ProjectIdentifier\":\"pr-1\",\"ProjectName\":\"Pumps\"},null,{\"ProjectIdentifier\":\"pr-2\",\"ProjectName\":\"Valves\"},{\"ProjectIdentifier\":\"pr-1\",\"ProjectName\":\"Pumps again\"}]");
-            case ("GET", "/ProjectManagment/acme/pr-1/GetAllFolders"):
-                return (200, "[{\"FolderIdentifier\":\"f-1\",\"FolderName\":\"Manuals\"}]");
-            case ("GET", "/ProcedureManagment/acme/pr-1/GetAllPublishProcedures"):
-                return (200, "[{\"ProcedureIdentifier\":\"p-1\",\"ProcedureName\":\"Published\"}]");
-            case ("GET", "/ProcedureManagment/acme/pr-1/GetAllProcedures"):
-                return (200, "[{\"ProcedureIdentifier\":\"p-1\",\"ProcedureName\":\"Published\"},{\"ProcedureIdentifier\":\"p-2\",\"ProcedureName\":\"Draft\"}]");
-            case ("GET", "/ProcedureManagment/published/acme/p-1"):
-                return (200, "{\"ProcedureIdentifier\":\"p-1\",\"ProcedureName\":\"Filter change\",\"ProcedureType\":" + (int)ProcedureTypeEnum.MEDIA + "}");
-            default:
-                return (404, "not found");
-        }
-    }
-
     [Fact]
     public void OpeningAnItem_FetchesItsPublishedVersion_AndRaisesTheLoadedEventOfItsType()
     {
         Player.Reset();
-        using var server = new TestServer(Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var pipeline = ScriptableObject.CreateInstance<ItemsLoadingPipeline>();
@@ -78,12 +60,12 @@ public class Part037KnowledgeBaseTests
             int finished = 0;
             ((ScriptableEvent)events["fetchingItemFinishedEvent"]).Event += () => finished++;
 
-            pipeline.LoadItem("p-1");
+            pipeline.LoadItem("i-manual");
 
             Assert.True(Player.RunUntil(() => finished > 0, 2000));
-            Assert.Equal("Filter change", media.Single().ProcedureName);
-            var request = server.Received().Single();
-            Assert.Equal(("GET", "/ProcedureManagment/published/acme/p-1", "session-token"), (request.Method, request.Path, request.Token));
+            Assert.Equal("Pump manual", media.Single().ProcedureName);
+            // The server keeps the published item it gave among the user's recent items.
+            Assert.Equal(("u-ana", "i-manual"), ((string)backend.Store.All("recent").Single()["UserId"], (string)backend.Store.All("recent").Single()["ProcedureIdentifier"]));
         }
         finally
         {
@@ -95,8 +77,8 @@ public class Part037KnowledgeBaseTests
     public void WhenTheServerHasNoSuchItem_ItComesFromTheOpenProjectsItems()
     {
         Player.Reset();
-        using var server = new TestServer(Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var items = ScriptableObject.CreateInstance<ItemsVariable>();
@@ -125,20 +107,21 @@ public class Part037KnowledgeBaseTests
     }
 
     [Fact]
-    public void TheProjectsListIsAskedForTheActiveUser_AndKeyedById_FirstOfARepeatedIdKept()
+    public void TheProjectsListIsTheUsers_AndKeyedById_FirstOfARepeatedIdKept()
     {
         Player.Reset();
-        using var server = new TestServer(Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
+            // The server holds a second project under the same id.
+            backend.Store.Add("projects", new JObject { ["Workspace"] = "acme", ["ProjectIdentifier"] = "p-pumps", ["ProjectName"] = "Pumps again" });
             Dictionary<string, Project> projects = null;
             NetworkService().GetAllProjects().Then(result => projects = result);
 
             Assert.True(Player.RunUntil(() => projects != null, 2000));
-            Assert.Equal(new[] { "pr-1", "pr-2" }, projects.Keys.OrderBy(k => k));
-            Assert.Equal("Pumps", projects["pr-1"].ProjectName);
-            Assert.Equal("user-1", (string)JObject.Parse(server.Received().Single().Body)["_id"]);
+            Assert.Equal(new[] { "p-private", "p-pumps" }, projects.Keys.OrderBy(k => k));
+            Assert.Equal("Pump maintenance", projects["p-pumps"].ProjectName);
         }
         finally
         {
@@ -150,24 +133,24 @@ public class Part037KnowledgeBaseTests
     public void DraftsComeOnlyWhileUnpublishedDataIsShown_AndAFailureRejectsWithTheServersResponse()
     {
         Player.Reset();
-        using var server = new TestServer(Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             Dictionary<string, Procedure> published = null, all = null;
             Dictionary<string, Folder> folders = null;
             object failure = null;
-            NetworkService().GetAllItemsInProject("pr-1").Then(result => published = result);
-            NetworkService(viewUnpublished: true).GetAllItemsInProject("pr-1").Then(result => all = result);
-            NetworkService().GetAllFoldersInProject("pr-1").Then(result => folders = result);
-            NetworkService(viewUnpublished: true).GetItemById("p-1", "other").Fail(err => failure = err);
+            NetworkService().GetAllItemsInProject("p-pumps").Then(result => published = result);
+            NetworkService(viewUnpublished: true).GetAllItemsInProject("p-pumps").Then(result => all = result);
+            NetworkService().GetAllFoldersInProject("p-pumps").Then(result => folders = result);
+            NetworkService(viewUnpublished: true).GetItemById("i-seal", "demo").Fail(err => failure = err);
 
             Assert.True(Player.RunUntil(() => published != null && all != null && folders != null && failure != null, 2000));
-            Assert.Equal(new[] { "p-1" }, published.Keys);
-            Assert.Equal(new[] { "p-1", "p-2" }, all.Keys.OrderBy(k => k));
-            Assert.Equal("Manuals", folders["f-1"].FolderName);
-            Assert.Equal(404, Assert.IsType<HTTPResponse>(failure).StatusCode);
-            Assert.Contains(server.Received(), r => r.Path == "/ProcedureManagment/other/p-1");
+            Assert.Equal(new[] { "i-manual", "i-seal" }, published.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-draft", "i-manual", "i-seal" }, all.Keys.OrderBy(k => k));
+            Assert.Equal("Daily checks", folders["f-checks"].FolderName);
+            // The item is not in that workspace: the server's "not found".
+            Assert.Equal(532, Assert.IsType<HTTPResponse>(failure).StatusCode);
         }
         finally
         {

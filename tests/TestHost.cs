@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Tools;
@@ -14,7 +13,7 @@ using UnityEngine;
 /// <summary>
 /// What a scene does for the tests: serialized fields set by name, UI children and assets as the
 /// scene holds them, event assets made for every event field a component leaves empty, the errors
-/// the engine logs, and the company server on this machine.
+/// the engine logs, and the company backend's stand-in run in this process.
 /// </summary>
 internal static class TestHost
 {
@@ -131,13 +130,15 @@ internal static class TestHost
     public static void Raise(ScriptableObject asset) => ((ScriptableEvent)asset).Event?.Invoke();
 
     /// <summary>
-    /// What the application hands GenericNetwork at start, with this machine's server.
+    /// What the application hands GenericNetwork at start (this device, workspace "acme"), with a
+    /// session of the seed's user on the backend's stand-in, as signing in gives one.
     /// </summary>
-    public static void WireGenericNetwork(string endPoint)
+    public static void WireGenericNetwork(Backend.BackendHost backend, string userId)
     {
+        string token = backend.Store.NewSession(backend.Store.UserById(userId), "acme");
         GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => endPoint;
-        GenericNetwork.GetApplicationToken = () => "session-token";
+        GenericNetwork.GetServerEndPoint = () => backend.Address;
+        GenericNetwork.GetApplicationToken = () => token;
         GenericNetwork.GetDeviceID = () => "device-7";
         GenericNetwork.GetActiveWorkspace = () => "acme";
         GenericNetwork.GetActiveProjectIdentifier = () => null;
@@ -177,81 +178,5 @@ internal static class TestHost
         Directory.CreateDirectory(path);
         UnityEngine.StandIn.Player.PersistentDataPath = path;
         return path;
-    }
-}
-
-/// <summary>
-/// The company server for one test: a listener on 127.0.0.1 that records each request and answers
-/// through the test's handler (method, path, body) with a status and a body.
-/// </summary>
-internal sealed class TestServer : IDisposable
-{
-    private readonly HttpListener listener = new HttpListener();
-    private readonly Func<string, string, string, (int status, string body)> answer;
-
-    public readonly List<(string Method, string Path, string Token, string Body)> Requests = new List<(string, string, string, string)>();
-
-    public TestServer(Func<string, string, string, (int status, string body)> answer)
-    {
-        this.answer = answer;
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        EndPoint = $"http://127.0.0.1:{port}";
-        listener.Prefixes.Add(EndPoint + "/");
-        listener.Start();
-        Task.Run(Serve);
-    }
-
-    public string EndPoint { get; }
-
-    public (string Method, string Path, string Token, string Body)[] Received()
-    {
-        lock (Requests)
-        {
-            return Requests.ToArray();
-        }
-    }
-
-    private async Task Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try
-            {
-                context = await listener.GetContextAsync();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            try
-            {
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
-                lock (Requests)
-                {
-                    Requests.Add((context.Request.HttpMethod, path, context.Request.Headers["token"], body));
-                }
-                (int status, string text) = answer(context.Request.HttpMethod, path, body);
-                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.KeepAlive = false;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("The test server failed to answer: " + e);
-            }
-        }
-    }
-
-    public void Dispose()
-    {
-        listener.Close();
     }
 }

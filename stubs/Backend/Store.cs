@@ -4,7 +4,7 @@
 // Collections: users, workspaces, projects, folders, items (procedures as edited), published (their
 // published copies), files, notifications, tasks, rooms, immersiveRooms, sceneObjects,
 // conversations, favorites, recent, sessions, pending (sign-ups awaiting their code),
-// invitations, supportSessions.
+// invitations, supportSessions, bookmarks.
 using System;
 using System.Collections.Generic;
 using System.IO;
