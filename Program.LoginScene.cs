@@ -26,6 +26,7 @@ public static partial class Program
     public const string SocketUrlSetting = "FRONTLINE_SOCKET_URL";
 
     private static readonly Dictionary<string, ScriptableObject> sceneAssets = NewSceneAssets();
+    private static bool serverPreset;
 
     /// <summary>
     /// What the login scene holds, wired as the scene wires it: the camera, the event system and
@@ -299,11 +300,17 @@ public static partial class Program
     }
 
     /// <summary>
-    /// Saves the server choice's Custom entry (the address the setting names, else the stand-in on
-    /// this machine) and chooses it, as a user who typed it into the custom server field would.
+    /// Once a run: saves the server choice's Custom entry (the address the setting names, else the
+    /// stand-in on this machine) and chooses it, as a user who typed it into the custom server field
+    /// would; a later login scene keeps what the user chose since.
     /// </summary>
     private static void PresetCustomServer()
     {
+        if (serverPreset)
+        {
+            return;
+        }
+        serverPreset = true;
         string backend = Environment.GetEnvironmentVariable(BackendUrlSetting);
         if (string.IsNullOrEmpty(backend))
         {
@@ -340,11 +347,15 @@ public static partial class Program
         return (T)asset;
     }
 
-    /// <summary>The assets are the player's: a reset of the player forgets them.</summary>
+    /// <summary>The assets and the preset are the player's: a reset of the player forgets them.</summary>
     private static Dictionary<string, ScriptableObject> NewSceneAssets()
     {
         var assets = new Dictionary<string, ScriptableObject>();
-        Player.Resetting += assets.Clear;
+        Player.Resetting += () =>
+        {
+            assets.Clear();
+            serverPreset = false;
+        };
         return assets;
     }
 

@@ -13,18 +13,34 @@ using static TestHost;
 /// the email and then the password, run through the project's own classes on the engine stand-in,
 /// the test building the scene as the login scene holds it.
 /// </summary>
-public class Part029LoginSceneTests
+public class Part029LoginSceneTests : System.IDisposable
 {
+    private Backend.BackendHost backend;
+
+    public void Dispose()
+    {
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
+        backend?.Dispose();
+    }
+
     /// <summary>
-    /// The login scene as the program's start builds it: its loading controller, the shared
-    /// loading toast and its text, and the login UI's canvas group.
+    /// The login scene as the program's start builds it, against the backend's stand-in, once its
+    /// start-up (the update check) is over: its loading controller, the shared loading toast and its
+    /// text, and the login UI's canvas group.
     /// </summary>
-    private static (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene()
+    private (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene()
     {
         Player.Reset();
+        FreshDataFolder();
+        backend = StartBackend();
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
         Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.LoginSceneName);
         Player.Step();
+        bool started = false;
+        LoginManager.Instance.RunIfFinishedCheckForUpdates(() => started = true);
+        Assert.True(Player.RunUntil(() => started && SELVEVIK.Static.ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+        Player.RunFrames(60);
         var toast = UnityEngine.Object.FindObjectOfType<LoadingToastPopupViewer>(true);
         return (UnityEngine.Object.FindObjectOfType<LoginSceneLoadingController>(), toast,
             toast.transform.Find("Message").GetComponent<FrontlineText>(), GameObject.Find("Login UI").GetComponent<CanvasGroup>());

@@ -55,9 +55,12 @@ public class Part029SignInTests : IDisposable
 
     private LoginManager SignIn(string email, string password)
     {
-        LoginManager login = null;
-        Assert.True(Player.RunUntil(() => (login = UnityEngine.Object.FindObjectOfType<LoginManager>()) != null
-                                          && ApplicationConfig.ServerEndPoint == backend.Address, 600));
+        // The user waits for the login page: the server chosen and the update check over.
+        Player.Step();
+        bool started = false;
+        LoginManager login = LoginManager.Instance;
+        login.RunIfFinishedCheckForUpdates(() => started = true);
+        Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
         TypeAndGoOn(login, email);
         Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 600));
         TypeAndGoOn(login, password);
