@@ -97,7 +97,7 @@ public static partial class Program
         Wire(deepLinks, "activeProcedure", SceneAsset<ScriptableVariable<Procedure>>("Active Procedure"));
         Wire(deepLinks, "popupsService", popupsService);
 
-        var settings = ScriptableObject.CreateInstance<ApplicationSettingsData>();
+        var settings = SceneAsset<ApplicationSettingsData>("Application Settings Data");
         Wire(settings, "folderPath", "Settings");
         Wire(settings, "activeUser", activeUser);
 
@@ -116,7 +116,7 @@ public static partial class Program
         Wire(loginManager, "applicationSettingsData", settings);
         Wire(loginManager, "popupsService", popupsService);
         Wire(loginManager, "loginSceneLoadingController", loadingController);
-        loginManager.OnUserLogin.AddListener(loginManager.ChangeScene);
+        UnityEventTools.AddPersistentListener(loginManager.OnUserLogin, loginManager.ChangeScene);
 
         BuildLoginPages(loginUI.transform, loginManager, activeWorkspace);
     }
@@ -259,6 +259,16 @@ public static partial class Program
         tooMany.backPanel = tooManyObject;
         tooMany.mainPanel = Child("Panel", tooManyObject.transform);
         tooMany.DescriptionText = NewText("Description", tooMany.mainPanel.transform);
+        GameObject titlesObject = Child("Titles", Child("Devices", tooMany.mainPanel.transform).transform);
+        tooMany.TitlesLine = titlesObject.AddComponent<TooManyUsersUserLine>();
+        tooMany.TitlesLine.isTitle = true;
+        tooMany.TitlesLine.tooManyUsersPanel = tooMany;
+        tooMany.TitlesLine.DeviceTypeTxt = NewText("Device Type", titlesObject.transform);
+        tooMany.TitlesLine.IPTxt = NewText("IP", titlesObject.transform);
+        tooMany.TitlesLine.LoginDateText = NewText("Login Date", titlesObject.transform);
+        tooMany.TitlesLine.DisconnectBtn = NewButton("Disconnect", titlesObject.transform);
+        tooMany.TitlesLine.DisconnectBtn.gameObject.SetActive(false);
+        UnityEventTools.AddPersistentListener(tooMany.TitlesLine.DisconnectBtn.onToggleOn, tooMany.TitlesLine.OnDisconnectUserClicked);
         loginManager.tooManyUsersPanel = tooMany;
     }
 
