@@ -146,8 +146,8 @@ public class Part037KnowledgeBaseTests
             NetworkService(viewUnpublished: true).GetItemById("i-seal", "demo").Fail(err => failure = err);
 
             Assert.True(Player.RunUntil(() => published != null && all != null && folders != null && failure != null, 2000));
-            Assert.Equal(new[] { "i-manual", "i-seal" }, published.Keys.OrderBy(k => k));
-            Assert.Equal(new[] { "i-draft", "i-manual", "i-seal" }, all.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, published.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-draft", "i-manual", "i-seal", "i-twin" }, all.Keys.OrderBy(k => k));
             Assert.Equal("Daily checks", folders["f-checks"].FolderName);
             // The item is not in that workspace: the server's "not found".
             Assert.Equal(532, Assert.IsType<HTTPResponse>(failure).StatusCode);
