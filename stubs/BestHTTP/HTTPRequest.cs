@@ -33,6 +33,7 @@ namespace BestHTTP
         private readonly Dictionary<string, List<string>> m_Headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         private readonly List<HTTPFieldData> m_Fields = new List<HTTPFieldData>();
         private volatile HTTPRequestStates m_State = HTTPRequestStates.Initial;
+        private int m_Generation;
 
         public HTTPRequest(Uri uri)
             : this(uri, HTTPMethods.Get, null)
@@ -126,6 +127,7 @@ namespace BestHTTP
                 return this;
             }
             m_State = HTTPRequestStates.Queued;
+            m_Generation = MainThread.Generation;
             Task.Run(ProcessAsync);
             return this;
         }
@@ -155,13 +157,14 @@ namespace BestHTTP
                 }
             }
             // The request finishes on the main thread, at the next frame, as the engine's update
-            // applies it: code that polls State never sees it finish in the frame it was sent.
+            // applies it: code that polls State never sees it finish in the frame it was sent. A
+            // request sent before the player was reset finishes in no later run.
             MainThread.Post(() =>
             {
                 Response = response;
                 m_State = state;
                 Callback?.Invoke(this, Response);
-            });
+            }, m_Generation);
         }
 
         private async Task<HTTPResponse> ExchangeAsync(CancellationToken token)

@@ -21,9 +21,12 @@ namespace BestHTTP.Extensions
         public static int Generation => Volatile.Read(ref s_Generation);
 
         /// <summary>Runs the action on the main thread at the next frame, unless the player was reset since.</summary>
-        public static void Post(Action action)
+        public static void Post(Action action) => Post(action, Generation);
+
+        /// <summary>Runs the action on the main thread at the next frame, unless the player was reset
+        /// since the given run (the one the work was started in).</summary>
+        public static void Post(Action action, int generation)
         {
-            int generation = Generation;
             Player.Post(() =>
             {
                 if (generation == Generation)
