@@ -73,13 +73,61 @@ public static partial class Program
         {
             item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
             item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
-        }));
+        }), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
         Complete(scene);
     }
 
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        AddTasksAndShell(canvas);
+    }
+
+    /// <summary>
+    /// Part 029 T-Z: the tasks page (the list under its adapter, the task panel with its parts, the
+    /// picture attachment and the delete dialog), the user icon's dropdown and the version overlay
+    /// beside the top bar, the captions controller, and the virtual-room page with the remote
+    /// connection interface.
+    /// </summary>
+    private static void AddTasksAndShell(Canvas canvas)
+    {
+        GameObject tasksPage = Child("Tasks", canvas.transform);
+        tasksPage.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var tasks = tasksPage.AddComponent<TaskListController>();
+        var adapter = Part<TaskListAdapter>(tasks, "TaskListAdapter");
+        tasks.ListContent = adapter.Parameters.Content = (RectTransform)Child("Content", adapter.transform).transform;
+        adapter.Parameters.ItemPrefab = (RectTransform)Prefab<TaskListObjectController>("Task Row").transform;
+
+        GameObject taskPanel = Child("Task", canvas.transform);
+        var task = taskPanel.AddComponent<TaskController>();
+        task.panel = taskPanel.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Part<TaskDueDateController>(task, "TaskDueDateController").gameObject.AddComponent<Button>();
+        Wire(Part<TaskProceduresList>(task, "TaskProceduresList"), "ProcedureListObjectPrefab", Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject);
+        Wire(Part<TaskCommentsController>(task, "TaskCommentsController"), "CommentListObjectPrefab", Prefab<TaskCommentListObjectController>("Comment").gameObject);
+        Wire(Part<TaskAssignTo>(task, "TaskAssignTo"), "ResultPrefab", Prefab<AssigneeController>("Assignee").gameObject);
+        Part<CheckboxToggle>(task, "CheckboxToggle");
+        Wire(Part<TaskChecklist>(task, "checklist"), "checklistItemPrefab", Prefab<TaskChecklistItem>("Checklist Item", item =>
+        {
+            Part<TaskDueDateController>(item, "DueDate").gameObject.AddComponent<Button>();
+            Part<TaskProceduresList>(item, "procedureList");
+        }));
+        Wire(Part<TaskSubtasksList>(task, "subTasks"), "linePrefab", Prefab<TaskSubtaskLine>("Sub Task Line"));
+        Part<UserIconUi>(task, "UserIconPrefab").gameObject.SetActive(false);
+        task.lockBtn = Add<Button>(taskPanel, "Lock");
+        task.lockBtn.gameObject.AddComponent<Image>();
+        Add<TaskAttachImage>(taskPanel, "Attach Image");
+        Wire(Add<TaskDelete>(taskPanel, "Delete"), "Task", task);
+
+        GameObject topBar = GameObject.Find("Top Bar");
+        Add<UserIconUi>(topBar, "User Icon Dropdown");
+        var version = Add<VersoinUi>(topBar, "Version");
+        version.AllVerHolders = new[] { Add<TMPro.TextMeshProUGUI>(topBar, "Version Text") };
+        Add<TranslationController>(canvas.gameObject, "Captions");
+
+        var roomsPage = Add<VirtualRoomPageViewer>(canvas.gameObject, "Virtual Room Page");
+        Part<DigitalTwinsSelectionViewer>(roomsPage, "selectionList");
+        Add<VirtualRoomPageController>(roomsPage.gameObject);
+        new GameObject("Remote Connection Interface").AddComponent<RemoteConnectionInterface>();
     }
 
     #region Scene helpers

@@ -570,6 +570,27 @@ public class Part029TasksTests
         Assert.Equal(new[] { "Replace seal (urgent)" }, scene.Headers());
     }
 
+    [Fact]
+    public void TheStartsMainMenu_HoldsTheTasksPage_WhichListsTheUsersTasks_AndOpensOne()
+    {
+        using var session = new Part029TzSession();
+        AddTask(session, "t-seal", "Replace seal", "u-ben", new[] { "u-ana" }, DateTime.UtcNow);
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        TaskListController list = TaskListController.Instance;
+        Assert.NotNull(list);
+
+        list.GetTasks();
+        Assert.True(Player.RunUntil(() => list.ListContent.GetComponentsInChildren<TaskListObjectController>().Length == 1, 600));
+        TaskListObjectController row = list.ListContent.GetComponentInChildren<TaskListObjectController>();
+        Assert.Equal("Replace seal", row.Header.text);
+
+        row.OpenTask();
+        Assert.True(TaskController.Instance.IsOpen);
+        Assert.Equal("Replace seal", TaskController.Instance.Headline.text);
+    }
+
     #endregion
 
     #region Rules
