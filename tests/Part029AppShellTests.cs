@@ -319,6 +319,68 @@ public class Part029AppShellTests
         }
     }
 
+    [Fact]
+    public void TooManyDevices_TheLoginListsTheAccountsDevices_AndOneDisconnectedLetsTheUserIn()
+    {
+        FreshDataFolder();
+        using Backend.BackendHost backend = StartBackend();
+        lock (backend.Store)
+        {
+            Newtonsoft.Json.Linq.JObject ana = backend.Store.UserByEmail("ana@acme.test");
+            ana["DeviceLimit"] = 1;
+            backend.Store.Session(backend.Store.NewSession(ana, "acme"))["DeviceType"] = "HoloLens";
+        }
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
+        try
+        {
+            Player.Reset();
+            Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
+            Player.RegisterScene(ApplicationConfig.MainMenuSceneName, () => new GameObject("Main Menu"));
+            SceneManager.LoadScene(Program.LoginSceneName);
+            Player.Step();
+            LoginManager login = LoginManager.Instance;
+            bool started = false;
+            login.RunIfFinishedCheckForUpdates(() => started = true);
+            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+            void TypeAndGoOn(string text)
+            {
+                var field = Get<FrontlineInputField>(Object.FindObjectOfType<LoginInputViewer>(), "inputField");
+                ExecuteEvents.Execute(field.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                field.TypeKeys(text);
+                Player.RunFrames(2);
+                login.LoginButton.Click();
+            }
+            void ChooseAcme()
+            {
+                var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
+                Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 600));
+                choose.domainLinesContainer.GetComponentsInChildren<DomainLine>().Single(line => line.domain.Name == "acme").button.Click();
+            }
+            TypeAndGoOn("ana@acme.test");
+            Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 600));
+            TypeAndGoOn("ana-pass-1");
+            ChooseAcme();
+
+            TooManyUsersPanel panel = login.tooManyUsersPanel;
+            Assert.True(Player.RunUntil(() => panel.backPanel.activeSelf, 600));
+            TooManyUsersUserLine device = panel.TitlesLine.transform.parent.GetComponentsInChildren<TooManyUsersUserLine>().Single(line => !line.isTitle);
+            Assert.Equal("HoloLens", device.DeviceTypeTxt.text);
+            Assert.Equal("127.0.0.1", device.IPTxt.text);
+            Assert.Contains("already has <b>1</b> active connections", panel.DescriptionText.text);
+
+            device.DisconnectBtn.Click();
+            Assert.True(Player.RunUntil(() => backend.Store.All("sessions").Count() == 0, 600));
+            ChooseAcme();
+            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 600));
+            Assert.Equal("u-ana", ApplicationConfig.ActiveUser.id);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
+            Player.Reset();
+        }
+    }
+
     #endregion
 
     #region Widgets

@@ -3,7 +3,8 @@
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
 // NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer (the user search), ContactsManager,
-// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById).
+// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById), the too-many-devices
+// panel (DisconnectDevice; a user's optional DeviceLimit makes the login refuse one more device).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -36,6 +37,7 @@ namespace Backend
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+            host.Map("POST", "users/DisconnectDevice", DisconnectDevice, true);
         }
 
         /// <summary>The user whose e-mail and password the body holds; else the session's user when
@@ -126,7 +128,23 @@ namespace Backend
             }
             else
             {
+                // A user with a DeviceLimit signs in on no more devices than that: the login answers
+                // 429 with the devices' sessions, one of which DisconnectDevice ends.
+                var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+                if (user["DeviceLimit"] != null && devices.Count >= (int)user["DeviceLimit"])
+                {
+                    var list = new JArray(devices.Select(session => new JObject
+                    {
+                        ["DeviceIdentifier"] = session["DeviceId"], ["LastLoginDate"] = session["Started"], ["IP"] = "127.0.0.1", ["DeviceType"] = session["DeviceType"]
+                    }));
+                    Reply tooMany = Reply.Json(new JObject { ["connectionsList"] = list });
+                    tooMany.Status = 429;
+                    return tooMany;
+                }
                 token = call.Store.NewSession(user, domain);
+                JObject started = call.Store.Session(token);
+                started["DeviceId"] = call.Request.Headers["deviceId"];
+                started["DeviceType"] = body["deviceType"];
             }
             if (body["deviceType"] != null)
             {
@@ -334,6 +352,25 @@ namespace Backend
         private static Reply DataPoll(Call call)
         {
             return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+        }
+
+        /// <summary>Ends the user's device session at deviceIndex of the list a refused login answered.</summary>
+        private static Reply DisconnectDevice(Call call)
+        {
+            JObject user;
+            Reply refused = Authenticate(call, out user);
+            if (refused != null)
+            {
+                return refused;
+            }
+            var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+            int index = (int?)call.Object["deviceIndex"] ?? -1;
+            if (index < 0 || index >= devices.Count)
+            {
+                return Reply.Error(532, "No device " + index);
+            }
+            devices[index].Remove();
+            return Reply.Ok();
         }
 
         private static Reply DisconnectMyDevice(Call call)
