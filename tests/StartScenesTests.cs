@@ -139,8 +139,7 @@ public class StartScenesTests
     public void AfterALogin_TheMainMenuListsTheKnowledgeBase_OpensAProceduresFirstStep_AndTheTwinViewer_AndComesBack()
     {
         NewPlayer();
-        using var backend = new BackendHost();
-        backend.Start(5291);
+        using var backend = TestHost.StartBackend();
         ApplicationConfig.ServerEndPoint = backend.Address;
         ApplicationConfig.ActiveDomain = "acme";
         bool? signedIn = null;
