@@ -211,6 +211,7 @@ public class DomainChooser : MonoBehaviour
 
     public void OnCustomServerInputChange(string server)
     {
+        DebugConfig.setSecret(server);
         // Typing "dev" or "qa" in any case maps to the preset Url instead of being treated as a
         // host name.
         server = HandleDevServers(server);
@@ -222,7 +223,6 @@ public class DomainChooser : MonoBehaviour
         endPoints[CUSTOM_SERVER].Url = server;
         ES3.Save("LastUsedCustomServer", server);
         OptionSet(endPoints[CUSTOM_SERVER]);
-        DebugConfig.setSecret(server);
     }
 
     private string HandleDevServers(string server)

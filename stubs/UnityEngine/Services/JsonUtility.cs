@@ -3,6 +3,7 @@
 // primitive, enum, string, [Serializable] or engine value types and lists or arrays of them; no
 // properties, no dictionaries; the top level must be an object. A field that holds an engine object
 // (or a list or array of them) is not written; read, a string names the Resources asset to put there.
+// A value that does not fit its field's type is skipped on reading, the field keeping what it held.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -19,7 +20,14 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-            TypeNameHandling = TypeNameHandling.None
+            TypeNameHandling = TypeNameHandling.None,
+            Error = (sender, args) =>
+            {
+                if (args.ErrorContext.Member != null && (args.ErrorContext.Error.InnerException ?? args.ErrorContext.Error) is ArgumentException)
+                {
+                    args.ErrorContext.Handled = true;
+                }
+            }
         };
 
         public static string ToJson(object obj) => ToJson(obj, false);

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Static;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the part 029 A-D tests share: the backend stand-in on this machine with a seed user signed
+/// in (the application's config and GenericNetwork pointing at it, as the login and the scene's
+/// integration layer leave them), and the widgets a scene holds.
+/// </summary>
+internal sealed class Part029AdSession : IDisposable
+{
+    public sealed class UserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    public Part029AdSession(string email = "ana@acme.test", string workspace = "acme")
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        Backend = new BackendHost();
+        Backend.Start(FreePort());
+        JObject user = Backend.Store.UserByEmail(email);
+        lock (Backend.Store)
+        {
+            Token = Backend.Store.NewSession(user, workspace);
+            User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        }
+        ApplicationConfig.ServerEndPoint = Backend.Address;
+        ApplicationConfig.ApplicationToken = Token;
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.IsLoggedAsGuest = false;
+        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        ApplicationConfig.ActiveUser = User;
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
+        GenericNetwork.GetApplicationToken = () => ApplicationConfig.ApplicationToken;
+        GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceID;
+        GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveWorkspace;
+        GenericNetwork.GetActiveProjectIdentifier = () => null;
+    }
+
+    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
+    private static PermissionsManager NewPermissionsManager()
+    {
+        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
+            }
+        }
+        return manager;
+    }
+
+    public BackendHost Backend { get; }
+
+    public string Token { get; }
+
+    public AppUser User { get; }
+
+    /// <summary>The stored record of a list by a field's value.</summary>
+    public JObject Find(string list, string field, string value)
+    {
+        lock (Backend.Store)
+        {
+            return Backend.Store.Find(list, record => Store.Is(record, field, value));
+        }
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    public void Dispose()
+    {
+        Backend.Dispose();
+        TestHost.UnwireGenericNetwork();
+        ApplicationConfig.ApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
+    }
+}
+
+/// <summary>The widgets and clicks of the part 029 A-D screens.</summary>
+internal static class Part029AdUi
+{
+    /// <summary>The event system and the theme manager every screen's widgets read; the canvas.</summary>
+    public static Transform NewCanvas()
+    {
+        new GameObject("EventSystem", typeof(EventSystem));
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        themeObject.SetActive(true);
+        return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+    }
+
+    public static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        return TestHost.Child(name, parent).AddComponent<T>();
+    }
+
+    public static void Click(Component target)
+    {
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+}
