@@ -107,6 +107,35 @@ internal sealed class Part029AdSession : IDisposable
 /// <summary>The widgets and clicks of the part 029 A-D screens.</summary>
 internal static class Part029AdUi
 {
+    /// <summary>A variable asset of any value type, as the project's variable assets are.</summary>
+    public sealed class Variable<T> : ScriptableVariable<T>
+    {
+    }
+
+    /// <summary>
+    /// Gives each empty variable field of the target a new variable asset, and each empty event
+    /// field a new event asset, as the scene's references would; returns the assets by field name.
+    /// </summary>
+    public static Dictionary<string, ScriptableObject> WireAssets(object target)
+    {
+        Dictionary<string, ScriptableObject> assets = TestHost.WireEvents(target);
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                Type fieldType = field.FieldType;
+                if (!fieldType.IsGenericType || fieldType.GetGenericTypeDefinition() != typeof(ScriptableVariable<>) || field.GetValue(target) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                var asset = ScriptableObject.CreateInstance(typeof(Variable<>).MakeGenericType(fieldType.GetGenericArguments()));
+                field.SetValue(target, asset);
+                assets[field.Name] = asset;
+            }
+        }
+        return assets;
+    }
+
     /// <summary>The event system and the theme manager every screen's widgets read; the canvas.</summary>
     public static Transform NewCanvas()
     {

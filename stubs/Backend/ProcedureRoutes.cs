@@ -3,7 +3,8 @@
 // Callers: NetworkManager (both copies), UserNetworkManager (GetProcedureById,
 // GetConnectedProcedureById, GetAllProcedures, GetModelRelatedProceduresAndFolders),
 // KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures, DigitalTwinsSelectionViewer,
-// DigitalTwinNetworkService.
+// DigitalTwinNetworkService; DeepLinkManager (a short link's target, from "shortUrls": token,
+// baseUrl, url, as the web portal stores them).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -18,6 +19,12 @@ namespace Backend
     {
         public static void Map(BackendHost host)
         {
+            host.Map("GET", "ProcedureManagment/short-url/get/{token}", call =>
+            {
+                JObject link = call.Store.Find("shortUrls", record => Store.Is(record, "token", call["token"]));
+                return link == null ? Reply.Error(532, "No short link " + call["token"])
+                    : Reply.Json(new JObject { ["baseUrl"] = link["baseUrl"], ["url"] = link["url"] });
+            }, true);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
             host.Map("PUT", "ProcedureManagment/publish/{ws}/{id}", Publish);

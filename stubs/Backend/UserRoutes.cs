@@ -1,8 +1,8 @@
 // Stand-in for the company backend's users routes: sign-in (get-domains, login, the guest login),
-// sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
+// sign-up (create-pending-user, verify, Register, the e-mail validation link), and the user lists and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
-// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager.
+// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager, DeepLinkManager.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -32,6 +32,7 @@ namespace Backend
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+            host.Map("POST", "users/{ws}/{validationId}", ValidateEmail, true);
         }
 
         /// <summary>The user whose e-mail and password the body holds; else the session's user when
@@ -273,6 +274,19 @@ namespace Backend
                 }
             }
             return Reply.Json(answer);
+        }
+
+        /// <summary>The e-mail validation the server mailed ("validations": _id, Workspace, Email)
+        /// is marked done; 532 for an unknown one.</summary>
+        private static Reply ValidateEmail(Call call)
+        {
+            JObject validation = call.Store.Find("validations", record => Store.Is(record, "_id", call["validationId"]) && Store.Is(record, "Workspace", call["ws"]));
+            if (validation == null)
+            {
+                return Reply.Error(532, "No validation " + call["validationId"]);
+            }
+            validation["Validated"] = true;
+            return Reply.Ok();
         }
 
         private static Reply AllowPerformanceData(Call call)

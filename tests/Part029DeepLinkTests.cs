@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Frontline.ScriptableData.Events;
+using MaterialUI;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using static Part029AdUi;
+using static TestHost;
+
+/// <summary>
+/// Part 029, deep links: DeepLinkManager keeps one running instance through its lock file (a second
+/// instance hands its link over through PlayerPrefs and quits), and routes the links it gets: a
+/// short link resolved through the backend, an e-mail validation, an immersive room opened in the
+/// main menu, and the editors that want a permission.
+/// </summary>
+public class Part029DeepLinkTests
+{
+    private const string ValidateLink = "https://app.vendor.example/links/validate/acme/v-77";
+
+    /// <summary>The manager as the start's scene holds it, its variables and events wired.</summary>
+    private static (DeepLinkManager manager, Dictionary<string, ScriptableObject> assets) NewDeepLinkManager()
+    {
+        GameObject managerObject = new GameObject("Deep Link Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<DeepLinkManager>();
+        Dictionary<string, ScriptableObject> assets = WireAssets(manager);
+        managerObject.SetActive(true);
+        Player.Step();
+        return (manager, assets);
+    }
+
+    private static void AddValidation(Part029AdSession session)
+    {
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("validations", new JObject { ["_id"] = "v-77", ["Workspace"] = "acme", ["Email"] = "ana@acme.test" });
+        }
+    }
+
+    private static bool Validated(Part029AdSession session) => (bool?)session.Find("validations", "_id", "v-77")["Validated"] == true;
+
+    [Fact]
+    public void DeepLinkManager_TheRunningInstanceLocksAndHandlesALinkASecondInstanceHandedOver()
+    {
+        using var session = new Part029AdSession();
+        AddValidation(session);
+        var (manager, _) = NewDeepLinkManager();
+        string lockFile = Path.Combine(Application.persistentDataPath, "selvevik.lock");
+        Assert.Single(File.ReadAllLines(lockFile));
+        // The login's end hands the manager the links that came before it.
+        manager.HandleDelayedLinks();
+
+        // A hand-over older than 40 s is dropped.
+        PlayerPrefs.SetString("DeepLinkFromSecInstance", ValidateLink + "!!!" + DateTime.Now.AddSeconds(-41));
+        Player.RunFrames(130);
+        Assert.False(PlayerPrefs.HasKey("DeepLinkFromSecInstance"));
+        Assert.False(Validated(session));
+
+        PlayerPrefs.SetString("DeepLinkFromSecInstance", ValidateLink + "!!!" + DateTime.Now);
+        Assert.True(Player.RunUntil(() => Validated(session), 600));
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Email has been confirmed", 60));
+
+        UnityEngine.Object.Destroy(manager.gameObject);
+        Player.Step();
+        Assert.Empty(File.ReadAllLines(lockFile));
+    }
+
+    [Fact]
+    public void DeepLinkManager_AnInstanceOpenedWithALinkWhileAnotherRunsHandsItOverAndQuits()
+    {
+        using var session = new Part029AdSession();
+        // Another instance of the program runs and holds the lock.
+        string name = Process.GetCurrentProcess().ProcessName;
+        string folder = Path.Combine(Path.GetTempPath(), "FrontlineTests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        File.Copy("/bin/sleep", Path.Combine(folder, name));
+        using Process other = Process.Start(Path.Combine(folder, name), "30");
+        try
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "selvevik.lock"), Guid.NewGuid() + "\n");
+            Player.AbsoluteURL = ValidateLink;
+
+            NewDeepLinkManager();
+
+            string handed = PlayerPrefs.GetString("DeepLinkFromSecInstance");
+            Assert.StartsWith(ValidateLink + "!!!", handed);
+            Assert.True(Player.QuitRequested);
+        }
+        finally
+        {
+            other.Kill();
+        }
+    }
+
+    [Fact]
+    public void DeepLinkManager_AShortLinkOpensTheLinkTheBackendKeepsForIt()
+    {
+        using var session = new Part029AdSession();
+        AddValidation(session);
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("shortUrls", new JObject { ["token"] = "Xy12", ["baseUrl"] = "https://app.vendor.example", ["url"] = "/links/validate/acme/v-77" });
+        }
+        var (manager, _) = NewDeepLinkManager();
+        manager.HandleDelayedLinks();
+
+        // The program is opened through the link.
+        ImaginationOverflow.UniversalDeepLinking.DeepLinkManager.Instance.Activate("frn://s/Xy12");
+
+        Assert.True(Player.RunUntil(() => Validated(session), 600));
+    }
+
+    [Fact]
+    public void DeepLinkManager_ARoomLinkAtLoginOpensTheRoomInTheMainMenu_TheEditorsWantTheirPermission()
+    {
+        using var session = new Part029AdSession("ben@acme.test");
+        Player.RegisterScene("Login", () =>
+        {
+            new GameObject("Scene Connector").AddComponent<SceneConnector>();
+        });
+        Player.RegisterScene("MainMenu", () => { });
+        SceneManager.LoadScene("Login");
+        Player.Step();
+        var (manager, assets) = NewDeepLinkManager();
+        var opened = new List<string>();
+        ((ScriptableEvent<string>)assets["openImmersiveRoomByIdEvent"]).Event += opened.Add;
+        // A link that comes before the login waits for it.
+        manager.linkActivated("https://app.vendor.example/links/virtualroom/acme/room-9");
+        manager.HandleDelayedLinks();
+        Assert.True(Player.RunUntil(() => ((Variable<Workspace>)assets["activeWorkspace"]).Value.DisplayName == "Acme Field Service", 600));
+        Assert.Empty(opened);
+
+        SceneManager.LoadScene("MainMenu");
+        Player.Step();
+        Assert.Equal(new[] { "room-9" }, opened);
+
+        // Ben's role in acme holds neither editor's permission.
+        manager.linkActivated("https://app.vendor.example/links/edit-interactions/acme/p-1");
+        Assert.Equal("Your role don't have permission to create interactions.", ToastManager.LastToast.content);
+        manager.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast.content == "Only advanced content creators can edit Parts Catalog.", 60));
+    }
+}
