@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -145,6 +146,45 @@ internal static class Part029AdUi
         TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
         themeObject.SetActive(true);
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+    }
+
+    /// <summary>
+    /// Gives each empty component or GameObject field of the target a child of its own, holding
+    /// that component (its own empty fields filled the same way, to the depth given), and each
+    /// empty variable and event field an asset, as the scene's hierarchy and references would. A
+    /// field of a type the chain above already holds is a reference back to it, left for the code.
+    /// </summary>
+    public static void Fill(Component target, int depth = 2, List<Type> chain = null)
+    {
+        chain = new List<Type>(chain ?? new List<Type>()) { target.GetType() };
+        WireAssets(target);
+        for (Type type = target.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+                if (!serialized || field.GetValue(target) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                if (field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(target, TestHost.Child(field.Name, target.transform));
+                }
+                else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform)
+                    && !chain.Any(field.FieldType.IsAssignableFrom))
+                {
+                    GameObject child = TestHost.Child(field.Name, target.transform, false);
+                    Component component = field.FieldType == typeof(RectTransform) ? child.transform : child.AddComponent(field.FieldType);
+                    if (depth > 0 && component is MonoBehaviour)
+                    {
+                        Fill(component, depth - 1, chain);
+                    }
+                    field.SetValue(target, component);
+                    child.SetActive(true);
+                }
+            }
+        }
     }
 
     public static T Widget<T>(string name, Transform parent) where T : Component

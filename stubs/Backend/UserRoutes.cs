@@ -2,7 +2,8 @@
 // sign-up (create-pending-user, verify, Register, the e-mail validation link), and the user lists and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
-// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager, DeepLinkManager.
+// NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager, DeepLinkManager,
+// ChecklistItemData.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -32,6 +33,8 @@ namespace Backend
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+            host.Map("POST", "users/{ws}/GetManyUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"])
+                .Where(user => (call.Json as JArray ?? new JArray()).Any(id => (string)id == (string)user["_id"])))));
             host.Map("POST", "users/{ws}/{validationId}", ValidateEmail, true);
         }
 
