@@ -44,6 +44,7 @@ internal sealed class Part029AdSession : IDisposable
         ApplicationConfig.ApplicationToken = Token;
         ApplicationConfig.ActiveDomain = workspace;
         ApplicationConfig.IsLoggedAsGuest = false;
+        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
         Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
         ApplicationConfig.ActiveUser = User;
         GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);

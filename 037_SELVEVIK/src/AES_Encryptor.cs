@@ -198,7 +198,8 @@ public class AES_Encryptor : MonoBehaviour
             {
                 var value = new byte[data.Length];
                 
-                var bytesRead = csDecrypt.Read(value, 0, data.Length);
+                // Reads until the stream ends: a single Read may return only part of the data.
+                var bytesRead = csDecrypt.ReadAtLeast(value, data.Length, false);
 
                 return value.Take(bytesRead).ToArray();
             }
