@@ -138,13 +138,17 @@ internal static class Part029AdUi
         return assets;
     }
 
-    /// <summary>The event system and the theme manager every screen's widgets read; the canvas.</summary>
+    /// <summary>The event system and the theme manager every screen's widgets read (its theme with
+    /// the pointer's hand cursor); the canvas.</summary>
     public static Transform NewCanvas()
     {
         new GameObject("EventSystem", typeof(EventSystem));
         GameObject themeObject = new GameObject("UI Theme Manager");
         themeObject.SetActive(false);
-        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        Sprite hand = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        theme.AppIcons = new AppIcons { HandCursor = new IconPrefab { Name = "hand", Image = hand } };
+        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
         themeObject.SetActive(true);
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
     }
