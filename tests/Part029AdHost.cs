@@ -139,7 +139,7 @@ internal static class Part029AdUi
     }
 
     /// <summary>The event system and the theme manager every screen's widgets read (its theme with
-    /// the pointer's hand cursor); the canvas.</summary>
+    /// the pointer's hand cursor and a grey palette); the canvas.</summary>
     public static Transform NewCanvas()
     {
         new GameObject("EventSystem", typeof(EventSystem));
@@ -148,6 +148,15 @@ internal static class Part029AdUi
         var theme = ScriptableObject.CreateInstance<Theme>();
         Sprite hand = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
         theme.AppIcons = new AppIcons { HandCursor = new IconPrefab { Name = "hand", Image = hand } };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            if (field.FieldType == typeof(ColorPaletteItem))
+            {
+                var state = new ItemColor { Color = Color.gray, contentColor = ContentColor.Dark, BorderColor = Color.black };
+                field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
+            }
+        }
         TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
         themeObject.SetActive(true);
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
@@ -158,12 +167,14 @@ internal static class Part029AdUi
     /// that component (its own empty fields filled the same way, to the depth given), and each
     /// empty variable and event field an asset, as the scene's hierarchy and references would. A
     /// field of a type the chain above already holds is a reference back to it, left for the code.
+    /// Returns the target's own assets by field name.
     /// </summary>
-    public static void Fill(Component target, int depth = 2, List<Type> chain = null)
+    public static Dictionary<string, ScriptableObject> Fill(Component target, int depth = 2, List<Type> chain = null)
     {
         chain = new List<Type>(chain ?? new List<Type>()) { target.GetType() };
-        WireAssets(target);
-        for (Type type = target.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+        Dictionary<string, ScriptableObject> assets = WireAssets(target);
+        // The project's own fields; the engine's and plug-ins' components keep theirs.
+        for (Type type = target.GetType(); type != null && type.Assembly == typeof(AssetBundleLoader).Assembly; type = type.BaseType)
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
@@ -190,6 +201,7 @@ internal static class Part029AdUi
                 }
             }
         }
+        return assets;
     }
 
     public static T Widget<T>(string name, Transform parent) where T : Component

@@ -1,7 +1,7 @@
 // Stand-in for the company backend's notification routes (notifications/*): each user's
 // notifications of a workspace, read flags and deletion. The server makes them itself (a task
-// assigned, an item published) or takes them from the seed.
-// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage).
+// assigned, an item published, a call to a user or a device) or takes them from the seed.
+// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, CallNotificationService).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -19,6 +19,8 @@ namespace Backend
                 call.Store.Remove("notifications", n => IsMine(call, n));
                 return Reply.Ok();
             });
+            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "Incoming call"));
+            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "Missed call"));
             host.Map("DELETE", "notifications/{ws}/{id}", call => Deleted(call.Store.Remove("notifications", n => IsMine(call, n) && Store.Is(n, "_id", call["id"]))));
         }
 
@@ -39,6 +41,20 @@ namespace Backend
                 ["IsUnread"] = true,
                 ["CreatedIn"] = Store.Now()
             });
+        }
+
+        /// <summary>The receiver (a user's id, or a device's number for a device call) is told who
+        /// calls.</summary>
+        private static Reply CallNotification(Call call, string header)
+        {
+            JObject body = call.Object;
+            if (string.IsNullOrEmpty((string)body["receiverId"]))
+            {
+                return Reply.Error(534, "No receiver");
+            }
+            Notify(call.Store, (string)body["receiverId"], call["ws"], "call", (bool)(body["isDeviceCall"] ?? false) ? "device_call" : "user_call",
+                header, (string)body["caller"], (string)call.User["_id"]);
+            return Reply.Ok();
         }
 
         private static bool IsMine(Call call, JObject notification)
