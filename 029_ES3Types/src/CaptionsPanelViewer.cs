@@ -99,7 +99,7 @@ public class CaptionsPanelViewer : MonoBehaviour
     private void Draw(TranslationLinesHolderData data)
     {
         // A recognition message takes priority; lines are left as they are while it shows.
-        if (!data.languageRecognitionMessage.IsNullOrEmpty())
+        if (!(data?.languageRecognitionMessage).IsNullOrEmpty())
         {
             languageRecognitionMessageText.text = data.languageRecognitionMessage;
             languageRecognitionMessageText.gameObject.SetActive(true);
@@ -108,8 +108,8 @@ public class CaptionsPanelViewer : MonoBehaviour
 
         languageRecognitionMessageText.gameObject.SetActive(false);
 
-        // No data or no lines hides every line viewer.
-        if (data == null || data.translationLines == null)
+        // No data or no lines hides every line viewer. (The data's == is false for any null side.)
+        if (data is null || data.translationLines == null)
         {
             translationLineViewer.ForEach(viewer => viewer.gameObject.SetActive(false));
             return;
