@@ -187,7 +187,7 @@ public class DualScreenManager : MonoBehaviour
                 if (cameraHolder.ChangeActiveState) cameraHolder.Camera.gameObject.SetActive(false);
                 foreach (var canvasDataHolder in cameraHolder.RelatedCanveses)
                 {
-                    canvasDataHolder.CanvasRef.renderMode = canvasDataHolder.DualScreenRenderMode;
+                    canvasDataHolder.CanvasRef.renderMode = canvasDataHolder.OrigRenderMode;
                     if (canvasDataHolder.CanvasRef.renderMode != RenderMode.ScreenSpaceOverlay)
                         canvasDataHolder.CanvasRef.worldCamera = cameraHolder.Camera;
                 }
