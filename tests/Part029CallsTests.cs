@@ -140,11 +140,11 @@ public class Part029CallsTests
         using var session = new Part029AdSession();
         var service = ScriptableObject.CreateInstance<CallNotificationService>();
         string benId = (string)session.Backend.Store.UserByEmail("ben@acme.test")["_id"];
-        JObject[] Calls(string receiver)
+        JObject[] Calls(string field, string receiver)
         {
             lock (session.Backend.Store)
             {
-                return session.Backend.Store.All("notifications").Where(n => (string)n["UserId"] == receiver && (string)n["Category"] == "call").ToArray();
+                return session.Backend.Store.All("notifications").Where(n => (string)n[field] == receiver && (string)n["Category"] == "remote_support").ToArray();
             }
         }
 
@@ -152,9 +152,9 @@ public class Part029CallsTests
         service.SendMissedCallNotification(benId, false);
         service.SendDeviceCallNotification("123456789");
 
-        Assert.True(Player.RunUntil(() => Calls(benId).Length == 2 && Calls("123456789").Length == 1, 600));
-        Assert.Equal(new[] { "Incoming call", "Missed call" }, Calls(benId).Select(n => (string)n["Header"]).OrderBy(h => h));
-        Assert.Equal(session.User.GetFullNameOrGuest(), (string)Calls(benId)[0]["Description"]);
-        Assert.Equal("device_call", (string)Calls("123456789")[0]["Type"]);
+        Assert.True(Player.RunUntil(() => Calls("UserId", benId).Length == 2 && Calls("DeviceId", "123456789").Length == 1, 600));
+        Assert.Equal(new[] { "Incoming call", "Missed call" }, Calls("UserId", benId).Select(n => (string)n["Header"]).OrderBy(h => h));
+        Assert.StartsWith(session.User.GetFullNameOrGuest(), (string)Calls("UserId", benId)[0]["Description"]);
+        Assert.Equal("call", (string)Calls("DeviceId", "123456789")[0]["Type"]);
     }
 }

@@ -27,7 +27,7 @@ public class Part029ConfigTests
 
         versionUi.ShowVer();
 
-        Assert.StartsWith("Version: 1 (", ToastManager.LastToast.content);
+        Assert.StartsWith("Version: 25 (", ToastManager.LastToast.content);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the company backend's notification routes (notifications/*): each user's
 // notifications of a workspace, read flags and deletion. The server makes them itself (a task
-// assigned, an item published, a call to a user or a device) or takes them from the seed.
+// assigned, an item published, a call) or takes them from the seed.
 // Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, CallNotificationService).
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -14,13 +14,13 @@ namespace Backend
             host.Map("GET", "notifications/{ws}/GetAllDomainNotifications", call => Reply.Json(new JArray(Mine(call).Reverse())));
             host.Map("PUT", "notifications/{ws}/UpdateUnreadAll", SetAllUnread);
             host.Map("PUT", "notifications/{ws}/{id}/UpdateUnread", SetUnread);
+            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "call", "Incoming call", " is calling you"));
+            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "missed_call", "Missed call", " called you"));
             host.Map("DELETE", "notifications/{ws}/AllDomain", call =>
             {
                 call.Store.Remove("notifications", n => IsMine(call, n));
                 return Reply.Ok();
             });
-            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "Incoming call"));
-            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "Missed call"));
             host.Map("DELETE", "notifications/{ws}/{id}", call => Deleted(call.Store.Remove("notifications", n => IsMine(call, n) && Store.Is(n, "_id", call["id"]))));
         }
 
@@ -43,17 +43,22 @@ namespace Backend
             });
         }
 
-        /// <summary>The receiver (a user's id, or a device's number for a device call) is told who
-        /// calls.</summary>
-        private static Reply CallNotification(Call call, string header)
+        /// <summary>Tells the receiver (a member's id, or with isDeviceCall the device's number) of
+        /// the caller's call; a device's notification is kept under its number.</summary>
+        private static Reply CallNotification(Call call, string type, string header, string text)
         {
             JObject body = call.Object;
-            if (string.IsNullOrEmpty((string)body["receiverId"]))
+            string receiver = (string)body["receiverId"];
+            bool isDevice = (bool)(body["isDeviceCall"] ?? false);
+            if (!isDevice && !call.Store.Members(call["ws"]).Any(member => Store.Is(member, "_id", receiver)))
             {
-                return Reply.Error(534, "No receiver");
+                return Reply.Error(532, "No user " + receiver);
             }
-            Notify(call.Store, (string)body["receiverId"], call["ws"], "call", (bool)(body["isDeviceCall"] ?? false) ? "device_call" : "user_call",
-                header, (string)body["caller"], (string)call.User["_id"]);
+            Notify(call.Store, isDevice ? null : receiver, call["ws"], "remote_support", type, header, body["caller"] + text, (string)call.User["_id"]);
+            if (isDevice)
+            {
+                call.Store.List("notifications").Last["DeviceId"] = receiver;
+            }
             return Reply.Ok();
         }
 

@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.Linq;
+using Frontline.Modules.WELSANIA;
+using InnovationJam.UI.ScriptableData;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>The start's builder of the main menu scene (build index 1, ApplicationConfig.MainMenuSceneName).</summary>
+public static partial class Program
+{
+    /// <summary>
+    /// What the main menu holds: its camera, event system and canvas; the managers every scene after
+    /// the login finds (the integration layer, Functions, the panel manager, the post-login manager,
+    /// the asset bundle loader); the knowledge base (its controllers and page, breadcrumbs, item
+    /// cards, the item loading page and the overlay canvas); the procedure runtime (the flow
+    /// controller, the session manager, the 2D step panel and the player controls) and the twin
+    /// loader. A part adds its objects in <see cref="AddMainMenuObjects"/>.
+    /// </summary>
+    public static void BuildMainMenuScene()
+    {
+        Canvas canvas = SceneFrame();
+
+        AppManagers();
+        new GameObject("Panel Manager").AddComponent<PanelManager>();
+        new GameObject("Post Login Manager").AddComponent<PostLoginManager>();
+        new GameObject("Asset Bundle Loader").AddComponent<AssetBundleLoader>();
+
+        GameObject controllers = new GameObject("Controllers");
+        Add<KnowledgeBaseController>(controllers);
+        Add<KnowledgeBaseProjectsController>(controllers);
+        Add<KnowledgeBaseFoldersController>(controllers);
+        Add<KnowledgeBaseItemsController>(controllers);
+        Add<TopBarController>(controllers);
+        Add<FavoritsAndRecentlyViewdController>(controllers);
+        Add<OverlayCanvasController>(controllers);
+        Add<PagesController>(controllers);
+        Add<RemoteSupportSchedulePanelController>(controllers);
+        var notifications = Add<NotificationsManager>(canvas.gameObject, "Notifications");
+        Wire(notifications, "knowledgeBaseController", controllers.GetComponent<KnowledgeBaseController>());
+        Part<NotificationsListAdapted>(notifications, "osaList");
+        Wire(Add<NotificationsPanelController>(controllers), "manager", notifications);
+
+        Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
+        Wire(Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs"), "breadcrumbsItemPrefab", Prefab<BreadcrumbsItem>("Breadcrumbs Item"));
+        Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
+        Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
+        Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        Add<PagesPanelViewer>(canvas.gameObject, "Pages Panel");
+        Add<MainSidePanelViewer>(canvas.gameObject, "Main Side Panel").gameObject.AddComponent<LayoutElement>();
+        Add<ScheduledMeetingsPanelViewer>(canvas.gameObject, "Scheduled Meetings Panel").gameObject.AddComponent<LayoutElement>();
+        Add<RemoteSupportPageViewer>(canvas.gameObject, "Remote Support Page");
+        Add<NotificationsPanelViewer>(canvas.gameObject, "Notifications Panel").gameObject.AddComponent<CanvasGroup>();
+        Popups(canvas);
+        Part<LanguageDropdownFlagController>(Add<ItemLoadingPageViewer>(canvas.gameObject, "Item Loading Page"), "languageDropdown");
+        Add<LoadingBarViewer>(canvas.gameObject, "Loading Bar");
+        Add<LoadingToastPopupViewer>(canvas.gameObject, "Loading Toast");
+
+        GameObject procedures = new GameObject("Procedure Runtime");
+        Add<ProcedureFlowController>(procedures);
+        Add<ProcedureSessionRuntimeManager>(procedures);
+        Part<PictureTaker>(Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node"), "pictureTaker");
+        PlayerControls(canvas);
+        Add<DigitalTwinLoadingController>(new GameObject("Digital Twin Loading"));
+
+        AddMainMenuObjects(canvas);
+
+        string scene = SELVEVIK.Static.ApplicationConfig.MainMenuSceneName;
+        UIManagers(scene, canvas, Prefab<KnowledgeBaseItemViewer>("Knowledge Base Item", item =>
+        {
+            item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
+            item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
+        }));
+        Complete(scene);
+    }
+
+    /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
+    private static void AddMainMenuObjects(Canvas canvas)
+    {
+    }
+
+    #region Scene helpers
+
+    /// <summary>A scene's camera, event system and canvas.</summary>
+    private static Canvas SceneFrame()
+    {
+        GameObject camera = new GameObject("Main Camera", typeof(Camera));
+        camera.tag = "MainCamera";
+        new GameObject("EventSystem", typeof(EventSystem));
+        return new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+    }
+
+    /// <summary>A script on its own child of the parent, or on the parent when no name is given.</summary>
+    private static T Add<T>(GameObject parent, string name = null) where T : Component
+    {
+        return (name == null ? parent : Child(name, parent.transform)).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The managers every scene after the login holds (each stays once across the scenes): the
+    /// integration layer that hands the UI modules the config and network, Functions, the theme
+    /// manager with the built-in themes, and the deep link manager.
+    /// </summary>
+    private static void AppManagers()
+    {
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        new GameObject("Functions").AddComponent<Functions>();
+        var themes = new GameObject("UI Theme Manager").AddComponent<UIThemeManager>();
+        Wire(themes, "themes", new List<Theme> { Asset<Theme>(UIThemeManager.LightThemeName), Asset<Theme>(UIThemeManager.DarkThemeName) });
+        new GameObject("Deep Link Manager").AddComponent<DeepLinkManager>();
+    }
+
+    /// <summary>The procedure player's controls, the step-changed indicator fading through its canvas group.</summary>
+    private static void PlayerControls(Canvas canvas)
+    {
+        var player = Add<ProcedurePlayerViewer>(canvas.gameObject, "Procedure Player");
+        Blank(player, 0);
+        player.transform.Find("stepChangedIndicator").gameObject.AddComponent<CanvasGroup>();
+    }
+
+    /// <summary>The popup windows manager on the popups' canvas (its first child holds the popups).</summary>
+    private static void Popups(Canvas canvas)
+    {
+        GameObject popupsCanvas = Child("Popups Canvas", canvas.transform);
+        popupsCanvas.AddComponent<CanvasGroup>();
+        Child("Content", popupsCanvas.transform);
+        Wire(new GameObject("Popup Windows Manager").AddComponent<PopupWindowsManager>(), "popupsCanvas", popupsCanvas.AddComponent<Canvas>());
+    }
+
+    /// <summary>A part of the owner's own (a sub-view or control of the project's), on a child, in the owner's field.</summary>
+    private static T Part<T>(Component owner, string field) where T : Component
+    {
+        T part = Add<T>(owner.gameObject, field);
+        Wire(owner, field, part);
+        Assets(part);
+        Blank(part, 1);
+        return part;
+    }
+
+    /// <summary>A prefab asset of the script, its elements blank (and those its own code looks for), as a list or field of the scene names it.</summary>
+    private static T Prefab<T>(string name, System.Action<T> elements = null) where T : Component
+    {
+        GameObject root = new GameObject(name, typeof(RectTransform));
+        T viewer = root.AddComponent<T>();
+        Assets(viewer);
+        Blank(viewer, 0);
+        elements?.Invoke(viewer);
+        Player.AsPrefab(root);
+        root.SetActive(true);
+        return viewer;
+    }
+
+    /// <summary>
+    /// The scene's UI managers, as the scene lists them: the scene UI manager with the scene's
+    /// controllers and the viewers manager with its viewers and prefabs.
+    /// </summary>
+    private static void UIManagers(string scene, Canvas canvas, params Viewer[] prefabs)
+    {
+        var sceneUI = new GameObject("Scene UI Manager").AddComponent<SceneUIManager>();
+        Wire(sceneUI, "mainCanvas", canvas);
+        Wire(sceneUI, "controllers", Object.FindObjectsOfType<FrontlineUIController>(true).Where(found => found.gameObject.scene.name == scene).ToList());
+
+        var viewers = new GameObject("Viewers Manager").AddComponent<ViewersManager>();
+        Wire(viewers, "prefabs", prefabs.ToList());
+        Wire(viewers, "sceneViewers", Object.FindObjectsOfType<Viewer>(true).Where(found => found.gameObject.scene.name == scene).ToList());
+    }
+
+    #endregion
+}
