@@ -38,5 +38,7 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the twin scene, beside the frame above.</summary>
     private static void AddDigitalTwinViewerObjects(Canvas canvas)
     {
+        // Part 029 A-D: the twin's devices.
+        new GameObject("Device Manager").AddComponent<DeviceManager>();
     }
 }

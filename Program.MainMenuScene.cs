@@ -80,6 +80,35 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        // Part 029 A-D: the consent popup, the chat page, the create-task form, the picture notes,
+        // the twin's loading page and culling, the call's camera and video, its captions,
+        // call-a-device popup and split screen, the step popup.
+        GameObject part029 = new GameObject("Part 029 A-D");
+        Add<AllowGatherDataPopup>(canvas.gameObject, "Allow Gather Data Popup");
+        GameObject chat = Child("Chat", canvas.transform);
+        chat.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Wire(Add<ChatManager>(chat), "ChatSocketManager", Add<ChatSocketManager>(chat));
+        Part<MessagesManager>(chat.GetComponent<ChatManager>(), "MessagesManager");
+        Add<ContactsManager>(canvas.gameObject, "Contacts").Chat = chat.GetComponent<ChatManager>();
+        Add<SocketIONetworkManager>(part029);
+        GameObject createTask = Child("Create Task", canvas.transform);
+        createTask.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Part<TaskProceduresList>(Add<CreateTaskController>(createTask), "TaskProceduresList");
+        var notes = Add<AddPicNoteMgr>(canvas.gameObject, "Picture Notes");
+        foreach (MonoBehaviour panel in new MonoBehaviour[] { Part<AddPicNote>(notes, "AddNotePanel"), Part<ApproveNote>(notes, "NoteApprovePanel"), Part<ViewNotes>(notes, "MediaGalleryPanel") })
+        {
+            panel.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+            Wire(panel, "noteMgr", notes);
+        }
+        Add<DigitalTwinLoadingPageViewer>(canvas.gameObject, "Digital Twin Loading Page");
+        Add<DCCManager>(part029);
+        Add<ConferenceApp>(part029);
+        Add<XRCameraService>(part029);
+        Wire(Add<VirtualCamera>(part029), "_Camera", Camera.main);
+        Add<CaptionsPanelViewer>(canvas.gameObject, "Captions Panel");
+        Add<CallDevicePopupViewer>(canvas.gameObject, "Call Device Popup");
+        Add<DualScreenManager>(part029);
+        Add<ProcedureNodePopupViewer>(canvas.gameObject, "Procedure Node Popup");
     }
 
     #region Scene helpers
