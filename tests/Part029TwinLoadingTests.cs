@@ -20,7 +20,8 @@ using static TestHost;
 /// <summary>
 /// Part 029, a digital twin loaded: AssetBundleLoader downloads the twin's file from the backend,
 /// splits the combined file into its bundle and mesh data, decrypts a bundle that lacks its header
-/// and loads the bundle's scene, while the loading page shows the progress.
+/// and loads the bundle's scene, while the loading page shows the progress; the twins to choose
+/// from, each project's published 3D models fetched when the project is opened.
 /// </summary>
 public class Part029TwinLoadingTests
 {
@@ -102,5 +103,55 @@ public class Part029TwinLoadingTests
         Assert.Contains("DOWNLOADING", scene.Statuses.Select(status => status.Split('\n')[0]));
         Assert.Equal("Pump Station", Get<TextMeshProUGUI>(scene.Page, "digitalTwinName").text);
         Assert.Equal("LOADING", Get<TextMeshProUGUI>(scene.Page, "statusText").text);
+    }
+
+    [Fact]
+    public void DigitalTwinsSelectionViewer_AProjectOpenedListsItsPublishedModelsForThisPlatformAndOneIsChosen()
+    {
+        using var session = new Part029AdSession();
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("published", new JObject { ["Workspace"] = "acme", ["ProjectRef"] = "p-pumps", ["ProcedureIdentifier"] = "m-pump", ["ProcedureName"] = "Pump model", ["ProcedureType"] = 2, ["IsPublished"] = true, ["ThreeDFilesWin"] = new JObject { ["_id"] = "f-pump", ["FileName"] = "pump.twin" } });
+            session.Backend.Store.Add("published", new JObject { ["Workspace"] = "acme", ["ProjectRef"] = "p-pumps", ["ProcedureIdentifier"] = "m-phone", ["ProcedureName"] = "Phone-only model", ["ProcedureType"] = 2, ["IsPublished"] = true });
+        }
+        Transform canvas = NewCanvas();
+        GameObject dropdownPrefab = Child("Project Dropdown", null);
+        var dropdown = dropdownPrefab.AddComponent<VirtualRoomDropdownViewer>();
+        Fill(dropdown);
+        SetField(dropdown, "optionsLayout", Widget<RectTransform>("Options", dropdownPrefab.transform));
+        SetField(dropdown, "icon", Widget<RectTransform>("Icon", dropdownPrefab.transform));
+        Get<FrontlineButton>(dropdown, "button").isToggle = true;
+        Get<FrontlineButton>(dropdown, "button").textRef = Widget<FrontlineText>("Label", dropdownPrefab.transform);
+        GameObject optionPrefab = Child("Option", null);
+        var option = optionPrefab.AddComponent<FrontlineButton>();
+        option.textRef = Widget<FrontlineText>("Label", optionPrefab.transform);
+        Player.AsPrefab(optionPrefab);
+        SetField(dropdown, "optionPrefab", option);
+        Player.AsPrefab(dropdownPrefab);
+        GameObject listObject = Child("Digital Twins", canvas, false);
+        var list = listObject.AddComponent<DigitalTwinsSelectionViewer>();
+        SetField(list, "content", Widget<RectTransform>("Content", listObject.transform));
+        listObject.SetActive(true);
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        var viewers = viewersObject.AddComponent<ViewersManager>();
+        SetField(viewers, "prefabs", new List<Viewer> { dropdown });
+        SetField(viewers, "sceneViewers", new List<Viewer> { list });
+        viewersObject.SetActive(true);
+        var chosen = new List<Procedure>();
+        list.GetEvents().OnDigitalTwinChosen += chosen.Add;
+
+        list.Draw(new DigitalTwinsSelectionData { AllProjects = new List<Project> { new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" } } });
+        Player.Step();
+        VirtualRoomDropdownViewer project = listObject.GetComponentInChildren<VirtualRoomDropdownViewer>();
+        Get<FrontlineButton>(project, "button").isOn = true;
+
+        Transform options = Get<Transform>(project, "optionsLayout");
+        Assert.True(Player.RunUntil(() => options.GetComponentsInChildren<FrontlineButton>().Length == 1, 600));
+        Assert.Equal("Pump maintenance (2 items)", Get<FrontlineButton>(project, "button").textRef.text);
+        FrontlineButton pump = options.GetComponentInChildren<FrontlineButton>();
+        Assert.Equal("Pump model", pump.textRef.text);
+        pump.Click();
+        Assert.Equal("m-pump", chosen.Single().ProcedureIdentifier);
     }
 }
