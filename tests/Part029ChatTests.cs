@@ -16,7 +16,8 @@ using static TestHost;
 /// <summary>
 /// Part 029, chat: the contacts list from the backend with its search, and a chat opened with a
 /// contact over the socket (ChatManager, ChatSocketManager, MessagesManager), the test answering
-/// as the chat server does.
+/// as the chat server does; a knowledge-base item a room's chat carries is added to the favourites
+/// on the backend (ChatProjectItemsController).
 /// </summary>
 public class Part029ChatTests
 {
@@ -186,5 +187,41 @@ public class Part029ChatTests
         Assert.True(Player.RunUntil(() => scene.Chat.Error.activeSelf, 600));
         Assert.False(scene.Chat.Loading.activeSelf);
         Assert.False(scene.Chat.AddComment.activeSelf);
+    }
+
+    [Fact]
+    public void ChatProjectItemsController_AnItemSentInTheRoomsChatIsAddedToTheFavourites()
+    {
+        using var session = new Part029AdSession();
+        Transform canvas = NewCanvas();
+        GameObject chatObject = TestHost.Child("Room Chat", canvas, false);
+        var roomChat = chatObject.AddComponent<RoomChatManager>();
+        Fill(roomChat);
+        chatObject.SetActive(true);
+        GameObject controllers = new GameObject("Controllers");
+        controllers.SetActive(false);
+        var items = controllers.AddComponent<ChatProjectItemsController>();
+        WireAssets(items);
+        var favourites = controllers.AddComponent<FavoritsAndRecentlyViewdController>();
+        WireAssets(favourites);
+        controllers.SetActive(true);
+        GameObject uiObject = new GameObject("Scene UI Manager");
+        uiObject.SetActive(false);
+        var sceneUI = uiObject.AddComponent<SceneUIManager>();
+        SetField(sceneUI, "controllers", new List<FrontlineUIController> { items, favourites });
+        uiObject.SetActive(true);
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        var viewers = viewersObject.AddComponent<ViewersManager>();
+        SetField(viewers, "prefabs", new List<Viewer>());
+        SetField(viewers, "sceneViewers", new List<Viewer>());
+        viewersObject.SetActive(true);
+        Player.RunFrames(3);
+
+        // The chat's message list hands on the star clicked on the item a peer sent.
+        roomChat.OnAddItemToFavorites(new ChatProjectItemData { Identifier = "i-manual", Name = "Pump manual", ProjectRef = "p-pumps", ProjectName = "Pump maintenance", Workspace = "acme", ItemType = ProcedureTypeEnum.MEDIA });
+
+        Assert.True(Player.RunUntil(() => session.Find("favorites", "ProcedureIdentifier", "i-manual") != null, 600));
+        Assert.Equal("p-pumps", (string)session.Find("favorites", "ProcedureIdentifier", "i-manual")["ProjectRef"]);
     }
 }
