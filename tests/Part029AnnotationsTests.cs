@@ -75,6 +75,7 @@ public class Part029AnnotationsTests
         Assert.Equal(1f, (float)marker["MarkerColor"]["x"]);
         Assert.Same(raycaster, ChalkBoardRaycaster.ActiveChalkBoardRaycaster);
         Assert.True(((Variable<bool>)markingAssets["isRemoteSupportPaused"]).Value);
+        RemoteSupportManager.MessageQueue.Clear();
     }
 
     [Fact]

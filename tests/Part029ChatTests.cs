@@ -169,6 +169,7 @@ public class Part029ChatTests
         Assert.Equal(new[] { "It is off", "Is the pump off?" }, Bubbles(scene));
         Assert.Equal("Not Connected", scene.Chat.Status.GetComponent<TextMeshProUGUI>().text);
         scene.Chat.ChatSocketManager.LeaveChat();
+        SocketIONetworkManager.SocketManager.Close();
     }
 
     [Fact]
@@ -187,6 +188,7 @@ public class Part029ChatTests
         Assert.True(Player.RunUntil(() => scene.Chat.Error.activeSelf, 600));
         Assert.False(scene.Chat.Loading.activeSelf);
         Assert.False(scene.Chat.AddComment.activeSelf);
+        SocketIONetworkManager.SocketManager.Close();
     }
 
     [Fact]
