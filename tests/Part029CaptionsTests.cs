@@ -1,127 +1,147 @@
 using System.Collections.Generic;
-using System.Linq;
+using Frontline.Data;
+using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json;
+using SELVEVIK.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
-using static Part029AdUi;
+using static Part029TzSession;
 using static TestHost;
 
 /// <summary>
-/// Part 029, captions in a call: the captions panel shows the latest translated lines (a new line
-/// scrolls in, a language-recognition message takes their place), the captions language panel
-/// passes on the language picked, and the cloud speech service (its stand-in translates nothing)
-/// starts and stops as its token and state say.
+/// Part 029's live captions in a remote-support call: turning them on starts the speech service
+/// (the cloud stand-in, which hears nothing) with the call room's transcription settings, and a
+/// peer's translated words, arriving as a call message, become caption lines.
 /// </summary>
 public class Part029CaptionsTests
 {
-    private static TranslationLineData Line(string text, string userId) =>
-        new TranslationLineData { translation = text, userIconData = new UserIconData { UserId = userId, Initials = "AR" } };
-
-    [Fact]
-    public void CaptionsPanelViewer_ShowsTheLatestLinesWhileCaptionsAreOnAndScrollsANewOneIn()
+    private sealed class CallScene
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
-        GameObject panelObject = Child("Captions", canvas, false);
-        var panel = panelObject.AddComponent<CaptionsPanelViewer>();
-        Dictionary<string, ScriptableObject> assets = Fill(panel);
-        var lines = Enumerable.Range(0, 2).Select(i =>
+        public TranslationController Captions;
+        public ConferenceApp App;
+        public Dictionary<string, ScriptableObject> Variables;
+        public ScriptableEvent StartCall;
+
+        public ScriptableVariable<bool> Var(string name) => (ScriptableVariable<bool>)Variables[name];
+
+        public List<TranslationLineData> Lines =>
+            ((ScriptableVariable<TranslationLinesHolderData>)Variables["currentTranslationLinesHolderData"]).Value.translationLines;
+    }
+
+    /// <summary>
+    /// A call's scene: the call manager with its room (transcription token, region and languages),
+    /// the conference app (connected, its media manager beside it), the AR support manager that
+    /// reads the call's messages, and the captions controller with its assets, English chosen.
+    /// </summary>
+    private static CallScene BuildCall()
+    {
+        var scene = new CallScene();
+        Global<Variable<string>>("Media Socket Server Url");
+        GameObject call = new GameObject("Remote Support");
+        call.SetActive(false);
+        var calls = call.AddComponent<RemoteConnectionManager>();
+        WireVariables(calls);
+        WireEvents(calls);
+        var media = call.AddComponent<RemoteSupportManager>();
+        WireVariables(media);
+        scene.App = call.AddComponent<ConferenceApp>();
+        scene.App.RemoteSupportManagerRef = media;
+        var support = call.AddComponent<SupportARManager>();
+        WireVariables(support);
+        WireEvents(support);
+        support.CallManager = scene.App;
+
+        GameObject captions = new GameObject("Captions");
+        captions.SetActive(false);
+        scene.Captions = captions.AddComponent<TranslationController>();
+        // The hidden text that lays the words out in lines as wide as the captions panel's.
+        var counter = Child<TextMeshProUGUI>("Lines Counter", captions.transform);
+        counter.rectTransform.sizeDelta = new Vector2(600, 100);
+        SetField(scene.Captions, "linesCounter", counter);
+        scene.Variables = WireVariables(scene.Captions);
+        scene.StartCall = (ScriptableEvent)WireEvents(scene.Captions)["startRemoteSupportCallEvent"];
+        ((ScriptableVariable<int>)scene.Variables["selectedLanguage"]).Value = (int)MultiLanguage.Language.ENGLISH_US;
+        ((ScriptableVariable<List<Participant>>)scene.Variables["participantsList"]).Value = new List<Participant>();
+
+        call.SetActive(true);
+        captions.SetActive(true);
+        calls.ActiveCallRoom = new SupportRoomData("Pump room", "room-7", "", false, "")
         {
-            var line = Widget<TranslationLineViewer>("Line " + i, panelObject.transform);
-            Fill(line);
-            return line;
-        }).ToList();
-        SetField(panel, "translationLineViewer", lines);
-        var support = (Variable<bool>)assets["supportCaptions"];
-        var captionsOn = (Variable<bool>)assets["isCaptionsOn"];
-        var current = (Variable<TranslationLinesHolderData>)assets["currentTranslationLinesHolderData"];
-        support.Value = true;
-        panelObject.SetActive(true);
-        GameObject holder = Get<GameObject>(panel, "panelHolder");
-        Assert.False(holder.activeSelf);
-
-        // Captions on before any line arrives.
-        List<string> errors = CollectErrors();
-        captionsOn.Value = true;
-        Assert.True(holder.activeSelf);
-        Assert.Empty(errors);
-
-        current.Value = new TranslationLinesHolderData { translationLines = new List<TranslationLineData> { Line("Open the lid", "u-ana"), Line("Check the seal", "u-ben"), Line("dropped", "u-ana") } };
-        string[] Shown() => lines.Where(line => line.gameObject.activeSelf).Select(line => Get<FrontlineText>(line, "translationText").text).ToArray();
-        Assert.Equal(new[] { "Open the lid", "Check the seal" }, Shown());
-
-        current.Value = new TranslationLinesHolderData { translationLines = new List<TranslationLineData> { Line("Check the seal", "u-ben") }, needToIncrement = true };
-        var scrollbar = Get<Scrollbar>(panel, "scrollbar");
-        Assert.Equal(1f, scrollbar.value);
-        Player.RunFrames(20);
-        Assert.Equal(0f, scrollbar.value);
-        Assert.Equal(new[] { "Check the seal" }, Shown());
-
-        current.Value = new TranslationLinesHolderData { languageRecognitionMessage = "Recognizing your language..." };
-        var message = Get<FrontlineText>(panel, "languageRecognitionMessageText");
-        Assert.True(message.gameObject.activeSelf);
-        Assert.Equal("Recognizing your language...", message.text);
-
-        captionsOn.Value = false;
-        Assert.False(holder.activeSelf);
+            TranscriptionToken = "speech-token",
+            TranscriptionRegion = "westeurope",
+            TranscriptionLanguages = "{\"English\":\"en-US\",\"German\":\"de-DE\"}"
+        };
+        scene.App.IsConnected = true;
+        Player.RunFrames(2);
+        return scene;
     }
 
     [Fact]
-    public void CaptionsLanguagePanelViewer_ThePickedLanguageIsPassedOn()
+    public void CaptionsTurnedOnInACall_StartTheSpeechServiceWithTheRoomsTranscriptionSettings()
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
-        GameObject panelObject = Child("Captions Language", canvas, false);
-        var panel = panelObject.AddComponent<CaptionsLanguagePanelViewer>();
-        var dropdown = Widget<LanguageDropdownFlagController>("Language", panelObject.transform);
-        SetField(panel, "languageDropdown", dropdown);
-        SetField(panel, "closeButton", Widget<FrontlineButton>("Close", panelObject.transform));
-        panelObject.SetActive(true);
-        Player.Step();
-        var picked = new List<string>();
-        int closed = 0;
-        panel.GetEvents().OnLanguageChanged += picked.Add;
-        panel.GetEvents().OnClose += () => closed++;
+        using var session = new Part029TzSession();
+        CallScene scene = BuildCall();
+        Assert.True(scene.Var("supportCaptions").Value);
 
-        panel.Draw(new CaptionsLanguagePanelData
-        {
-            defaultLanguage = "en-US",
-            Languages = new Dictionary<string, string> { ["English"] = "en-US", ["Deutsch"] = "de-DE" },
-            Convertor = tag => tag == "de-DE" ? MultiLanguage.Language.GERMAN : MultiLanguage.Language.ENGLISH_US
-        });
-        TMP_Dropdown options = dropdown.GetComponent<TMP_Dropdown>();
-        Assert.Equal(new[] { "English", "Deutsch" }, options.options.Select(option => option.text));
+        Raise(scene.StartCall);
+        scene.Var("isCaptionsOn").Value = true;
 
-        options.value = 1;
-        Get<FrontlineButton>(panel, "closeButton").Click();
+        Assert.True(scene.Captions.isTranslationRequired);
+        Assert.True(scene.Captions.SpeechToTextService.IsServiceWorking());
 
-        Assert.Equal(new[] { "de-DE" }, picked);
-        Assert.Equal(1, closed);
+        scene.Var("isCaptionsOn").Value = false;
+        Assert.False(scene.Captions.isTranslationRequired);
+        Assert.False(scene.Captions.SpeechToTextService.IsServiceWorking());
     }
 
     [Fact]
-    public void AzureSpeechToTextService_RunsOnlyWithATokenRegionAndLanguagesAndStopsOnRequest()
+    public void APeersTranslatedWords_BecomeCaptionLinesInTheChosenLanguage()
     {
-        Player.Reset();
-        var service = new AzureSpeechToTextService();
-        var languages = new Dictionary<string, string> { ["en"] = "en-US", ["de"] = "de-DE" };
-        service.SetGetStateFunction(() => SpeechToTextState.Recording);
+        using var session = new Part029TzSession();
+        CallScene scene = BuildCall();
+        Raise(scene.StartCall);
+        Player.RunFrames(2);
+        var words = new TranslationMessage
+        {
+            Translations = new Dictionary<string, string> { ["en-US"] = "The seal is cracked", ["de-DE"] = "Die Dichtung ist gerissen" },
+            Sender = new ChatSender { id = "device-ben", Name = "Ben" }
+        };
 
-        service.StartService("", "westeurope", languages);
-        Assert.False(service.IsServiceWorking());
-        service.StartService("speech-token", "westeurope", new Dictionary<string, string>());
-        Assert.False(service.IsServiceWorking());
+        scene.App.Call_CallEvent(new MessageEventArgs(new ConnectionId("sid-ben", 1), JsonConvert.SerializeObject(words), true));
 
-        service.ChangeLanguage("en-US");
-        service.StartService("speech-token", "westeurope", languages);
-        Assert.True(service.IsServiceWorking());
-        service.UpdateToken("next-token");
-        Assert.True(service.IsServiceWorking());
+        Assert.True(Player.RunUntil(() => scene.Lines?.Count == 1, 60));
+        TranslationLineData line = scene.Lines[0];
+        Assert.Equal("The seal is cracked", line.translation);
+        Assert.True(line.ShowUserIcon);
+        Assert.True(line.userIconData.IsGuest);
+        Assert.Equal("device-ben", line.userIconData.UserId);
+        // A peer's captions switch them on here too.
+        Assert.True(scene.Captions.isTranslationRequired);
+    }
 
-        service.StopService();
-        Assert.False(service.IsServiceWorking());
+    [Fact]
+    public void ALongCaption_IsQueuedTwoLaidOutLinesAtATime_WithNoWordLost()
+    {
+        using var session = new Part029TzSession();
+        CallScene scene = BuildCall();
+        Raise(scene.StartCall);
+        Player.RunFrames(2);
+        string said = "Close the inlet valve first, then drain the pump housing completely before you take the old seal out of its seat";
+        var words = new TranslationMessage
+        {
+            Translations = new Dictionary<string, string> { ["en-US"] = said },
+            Sender = new ChatSender { id = "device-ben", Name = "Ben" }
+        };
+
+        scene.App.Call_CallEvent(new MessageEventArgs(new ConnectionId("sid-ben", 1), JsonConvert.SerializeObject(words), true));
+
+        Assert.True(Player.RunUntil(() => scene.Lines?.Count > 1, 60));
+        Assert.Equal(2, scene.Lines.Count);
+        Assert.Equal(said, scene.Lines[0].translation + " " + scene.Lines[1].translation);
+        Assert.True(scene.Lines[0].ShowUserIcon);
+        Assert.False(scene.Lines[1].ShowUserIcon);
     }
 }
