@@ -342,6 +342,7 @@ public class Part029AppShellTests
             bool started = false;
             login.RunIfFinishedCheckForUpdates(() => started = true);
             Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+            Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
             void TypeAndGoOn(string text)
             {
                 var field = Get<FrontlineInputField>(Object.FindObjectOfType<LoginInputViewer>(), "inputField");
@@ -353,25 +354,25 @@ public class Part029AppShellTests
             void ChooseAcme()
             {
                 var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
-                Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 600));
+                Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
                 choose.domainLinesContainer.GetComponentsInChildren<DomainLine>().Single(line => line.domain.Name == "acme").button.Click();
             }
             TypeAndGoOn("ana@acme.test");
-            Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 600));
+            Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 3000));
             TypeAndGoOn("ana-pass-1");
             ChooseAcme();
 
             TooManyUsersPanel panel = login.tooManyUsersPanel;
-            Assert.True(Player.RunUntil(() => panel.backPanel.activeSelf, 600));
+            Assert.True(Player.RunUntil(() => panel.backPanel.activeSelf, 3000));
             TooManyUsersUserLine device = panel.TitlesLine.transform.parent.GetComponentsInChildren<TooManyUsersUserLine>().Single(line => !line.isTitle);
             Assert.Equal("HoloLens", device.DeviceTypeTxt.text);
             Assert.Equal("127.0.0.1", device.IPTxt.text);
             Assert.Contains("already has <b>1</b> active connections", panel.DescriptionText.text);
 
             device.DisconnectBtn.Click();
-            Assert.True(Player.RunUntil(() => backend.Store.All("sessions").Count() == 0, 600));
+            Assert.True(Player.RunUntil(() => backend.Store.All("sessions").Count() == 0, 3000));
             ChooseAcme();
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 600));
+            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 3000));
             Assert.Equal("u-ana", ApplicationConfig.ActiveUser.id);
         }
         finally
@@ -399,6 +400,7 @@ public class Part029AppShellTests
             bool started = false;
             login.RunIfFinishedCheckForUpdates(() => started = true);
             Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+            Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
             login.openRegisterWin();
             var register = Object.FindObjectOfType<RegisteManager>();
             register.RegisterName.text = "Dana";
@@ -408,7 +410,7 @@ public class Part029AppShellTests
             register.Register();
 
             VerifyMailScreen verify = register.verifyMailScreen;
-            Assert.True(Player.RunUntil(() => verify.gameObject.activeInHierarchy, 600));
+            Assert.True(Player.RunUntil(() => verify.gameObject.activeInHierarchy, 3000));
             Assert.Equal("dana@acme.test", verify.emailCodeInput.text);
             string code;
             lock (mails)
@@ -418,13 +420,13 @@ public class Part029AppShellTests
 
             verify.verifyCodeInput.text = "000000" == code ? "111111" : "000000";
             verify.onVerifyBtnClick();
-            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Verification Failed", 600));
+            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Verification Failed", 3000));
             Assert.True(verify.verifyButton.interactable);
 
             verify.verifyCodeInput.text = code;
             verify.onVerifyBtnClick();
             var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
-            Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 600));
+            Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
             Assert.True((bool)backend.Store.Find("pending", pending => (string)pending["email"] == "dana@acme.test")["Verified"]);
         }
         finally

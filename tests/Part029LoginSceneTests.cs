@@ -40,10 +40,13 @@ public class Part029LoginSceneTests : System.IDisposable
         bool started = false;
         LoginManager.Instance.RunIfFinishedCheckForUpdates(() => started = true);
         Assert.True(Player.RunUntil(() => started && SELVEVIK.Static.ApplicationConfig.ServerEndPoint == backend.Address, 1200));
-        Player.RunFrames(60);
         var toast = UnityEngine.Object.FindObjectOfType<LoadingToastPopupViewer>(true);
+        var loginUI = GameObject.Find("Login UI").GetComponent<CanvasGroup>();
+        // The start-up's last steps answer over the network: wait until the scene waits for the user.
+        Assert.True(Player.RunUntil(() => !toast.gameObject.activeSelf && loginUI.interactable, 1200));
+        Player.RunFrames(60);
         return (UnityEngine.Object.FindObjectOfType<LoginSceneLoadingController>(), toast,
-            toast.transform.Find("Message").GetComponent<FrontlineText>(), GameObject.Find("Login UI").GetComponent<CanvasGroup>());
+            toast.transform.Find("Message").GetComponent<FrontlineText>(), loginUI);
     }
 
     [Fact]

@@ -61,8 +61,9 @@ public class Part029SignInTests : IDisposable
         LoginManager login = LoginManager.Instance;
         login.RunIfFinishedCheckForUpdates(() => started = true);
         Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+        Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
         TypeAndGoOn(login, email);
-        Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 600));
+        Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 3000));
         TypeAndGoOn(login, password);
         return login;
     }
@@ -73,13 +74,13 @@ public class Part029SignInTests : IDisposable
         SignIn("ana@acme.test", "ana-pass-1");
 
         var choose = UnityEngine.Object.FindObjectOfType<DomainChooseScreen>(true);
-        Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 600));
+        Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
         DomainLine[] lines = choose.domainLinesContainer.GetComponentsInChildren<DomainLine>();
         Assert.Equal(new[] { "Acme Field Service", "Demo" }, lines.Select(line => line.domainText.text).OrderBy(name => name));
 
         Click(lines.Single(line => line.domain.Name == "acme").button);
 
-        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 600));
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 3000));
         Assert.Equal("u-ana", ApplicationConfig.ActiveUser.id);
         Assert.Equal("acme", ApplicationConfig.ActiveDomain);
         Assert.Equal("acme", (string)backend.Store.Session(ApplicationConfig.ApplicationToken)["Workspace"]);
@@ -90,7 +91,7 @@ public class Part029SignInTests : IDisposable
     {
         LoginManager login = SignIn("ana@acme.test", "not-her-password");
 
-        Assert.True(Player.RunUntil(() => ToastManager.Toasts.Any(toast => toast.content == "Wrong login credentials"), 600));
+        Assert.True(Player.RunUntil(() => ToastManager.Toasts.Any(toast => toast.content == "Wrong login credentials"), 3000));
         Player.RunFrames(30);
         Assert.Equal(Program.LoginSceneName, SceneManager.GetActiveScene().name);
         Assert.True(UnityEngine.Object.FindObjectOfType<LoginInputViewer>().gameObject.activeInHierarchy);

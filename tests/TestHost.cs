@@ -20,6 +20,21 @@ internal static class TestHost
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
     /// <summary>
+    /// Each run of the player is a new start of the program: no user is signed in yet, whatever an
+    /// earlier test's sign-in left in the session's statics.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void EachRunStartsSignedOut()
+    {
+        UnityEngine.StandIn.Player.Resetting += () =>
+        {
+            SELVEVIK.Static.ApplicationConfig.IsLoggedIn = false;
+            SELVEVIK.Static.ApplicationConfig.IsLoggedAsGuest = false;
+            SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";
+        };
+    }
+
+    /// <summary>
     /// Sets a serialized field by name, declared on the target's type or a base, as the scene file
     /// does.
     /// </summary>
