@@ -93,7 +93,14 @@ namespace Backend
         private static Reply Download(Call call)
         {
             JObject file = Find(call);
-            return file == null ? Reply.Error(404, "No file " + call["id"]) : Reply.Bytes(Convert.FromBase64String((string)file["Data"]), "application/octet-stream");
+            if (file == null)
+            {
+                return Reply.Error(404, "No file " + call["id"]);
+            }
+            // As a file storage answers: with a validator, so the client may keep the file in its cache.
+            Reply reply = Reply.Bytes(Convert.FromBase64String((string)file["Data"]), "application/octet-stream");
+            reply.Headers["ETag"] = "\"" + call["id"] + "\"";
+            return reply;
         }
     }
 }

@@ -3,7 +3,8 @@
 // Callers: NetworkManager (both copies), UserNetworkManager (GetProcedureById,
 // GetConnectedProcedureById, GetAllProcedures, GetModelRelatedProceduresAndFolders),
 // KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures, DigitalTwinsSelectionViewer,
-// DigitalTwinNetworkService.
+// DigitalTwinNetworkService; ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the
+// record of each run of a procedure).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -33,6 +34,9 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
+            host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
+            host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
+            host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
@@ -152,6 +156,30 @@ namespace Backend
                 item["LastUpdate"] = Store.Now();
             }
             return Reply.Ok();
+        }
+
+        private static IEnumerable<JObject> Sessions(Call call)
+        {
+            return call.Store.All("procedureSessions").Where(s => Store.Is(s, "Workspace", call["ws"]));
+        }
+
+        private static bool IsSession(Call call, JObject session, string id)
+        {
+            return Store.Is(session, "Workspace", call["ws"]) && Store.Is(session, "ProcedureSessionId", id);
+        }
+
+        /// <summary>Stores the session as sent, over the one with its id; a new one gets its id.</summary>
+        private static Reply UpdateSession(Call call)
+        {
+            JObject session = call.Object;
+            if (string.IsNullOrEmpty((string)session["ProcedureSessionId"]))
+            {
+                session["ProcedureSessionId"] = Guid.NewGuid().ToString();
+            }
+            session["Workspace"] = call["ws"];
+            call.Store.Remove("procedureSessions", s => IsSession(call, s, (string)session["ProcedureSessionId"]));
+            call.Store.Add("procedureSessions", session);
+            return Reply.Json(session);
         }
 
         private static Reply Delete(Call call)

@@ -1,0 +1,92 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the sign-in leaves behind for the part 029 M-Q tests: the backend stand-in on this machine
+/// with a session of a seed user, and the application's config pointing at it (server, token,
+/// workspace, user), as the login flow sets them.
+/// </summary>
+internal sealed class Part029Session : IDisposable
+{
+    public Part029Session(string email = "ana@acme.test", string workspace = "acme")
+    {
+        Player.Reset();
+        Region029tzHost.FreshDataFolder();
+        Backend = new BackendHost();
+        Backend.Start(FreePort());
+        JObject user = Backend.Store.UserByEmail(email);
+        Token = Backend.Store.NewSession(user, workspace);
+        ApplicationConfig.ServerEndPoint = Backend.Address;
+        ApplicationConfig.ApplicationToken = Token;
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.IsLoggedAsGuest = false;
+        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
+        User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        ApplicationConfig.ActiveUser = User;
+    }
+
+    private sealed class ActiveUserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
+    private static PermissionsManager NewPermissionsManager()
+    {
+        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ActiveUserVariable>());
+            }
+        }
+        return manager;
+    }
+
+    public BackendHost Backend { get; }
+
+    public string Token { get; }
+
+    public AppUser User { get; }
+
+    /// <summary>The stored record of a list ("items", "published", "notifications"...) by a field's value.</summary>
+    public JObject Find(string list, string field, string value)
+    {
+        lock (Backend.Store)
+        {
+            return Backend.Store.Find(list, record => Store.Is(record, field, value));
+        }
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    public void Dispose()
+    {
+        Backend.Dispose();
+        ApplicationConfig.ApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
+    }
+}
