@@ -90,3 +90,38 @@ internal sealed class Part029Session : IDisposable
         ApplicationConfig.ActiveDomain = "";
     }
 }
+
+/// <summary>What a scene holds for the part 029 M-Q screens: the event system, the theme, widgets.</summary>
+internal static class Part029Ui
+{
+    /// <summary>The event system and the theme manager every screen's widgets read.</summary>
+    public static Transform NewCanvas()
+    {
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        Region029tzHost.Set(themeObject.AddComponent<UIThemeManager>(), "themes", new System.Collections.Generic.List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        themeObject.SetActive(true);
+        return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+    }
+
+    public static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        GameObject gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent, false);
+        return gameObject.AddComponent<T>();
+    }
+
+    public static FrontlineButton Button(string name, Transform parent)
+    {
+        FrontlineButton button = Widget<FrontlineButton>(name, parent);
+        button.textRef = Widget<FrontlineText>("Label", button.transform);
+        return button;
+    }
+
+    public static void Click(Component target)
+    {
+        UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current),
+            UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+}
