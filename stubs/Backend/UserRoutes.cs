@@ -296,11 +296,11 @@ namespace Backend
                 ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))));
         }
 
-        /// <summary>A session whose device was disconnected no longer answers, so the poll of a
-        /// live session asks for no disconnect.</summary>
+        /// <summary>The poll asks the device to disconnect when its session was marked Disconnected
+        /// (from the workspace's device panel); a removed session no longer answers.</summary>
         private static Reply DataPoll(Call call)
         {
-            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = call.Session["Disconnected"] ?? false });
         }
 
         private static Reply DisconnectMyDevice(Call call)

@@ -1,6 +1,8 @@
 // Stand-in for the company backend's workspace (domain) and config routes: the app config, a
-// workspace's config, display name and permissions, the new-workspace check and the update check.
-// Callers: LoginNetworkManager (LoginManager, NewDomainScreen), WorkspaceDataNetworkManager.
+// workspace's config, display name and permissions, the new-workspace check, the update check and
+// the link of the latest installer (a stored file the config's installers name by kind), and the
+// analytics events the app sends (kept in analyticsEvents).
+// Callers: LoginNetworkManager (LoginManager, NewDomainScreen, NewVersionUpdateScreen), WorkspaceDataNetworkManager, GAmanager.
 // The config names this server as the Default endpoint and the socket stand-in
 // (FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
 using System;
@@ -18,6 +20,15 @@ namespace Backend
             host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
             host.Map("POST", "users/check-domain", CheckDomain, true);
             host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
+            host.Map("GET", "downloads/frontline-ar/{kind}", GetInstallerLink, true);
+            host.Map("POST", "global-management/send-analytics-event", call =>
+            {
+                JObject analyticsEvent = call.Object;
+                analyticsEvent["UserId"] = call.User["_id"];
+                analyticsEvent["Time"] = Store.Now();
+                call.Store.Add("analyticsEvents", analyticsEvent);
+                return Reply.Ok();
+            });
         }
 
         /// <summary>Makes the workspace with the user as its owner; the refusal when it exists.</summary>
@@ -89,6 +100,19 @@ namespace Backend
                 return Reply.Error(531, "Workspace exists");
             }
             return !isNew && !exists ? Reply.Error(532, "No such workspace") : Reply.Ok();
+        }
+
+        /// <summary>The link of the latest installer of the kind (getLatestAsZip, getLatestAsMsi,
+        /// getLatestAsDmg): the stored file the config's installers name for it.</summary>
+        private static Reply GetInstallerLink(Call call)
+        {
+            string fileId = (string)call.Store.Data["config"]?["installers"]?[call["kind"]];
+            JObject file = fileId == null ? null : call.Store.Find("files", f => Store.Is(f, "_id", fileId));
+            if (file == null)
+            {
+                return Reply.Error(532, "No installer for " + call["kind"]);
+            }
+            return Reply.Text(call.Origin + "/FileIO/files/" + fileId + "/" + Uri.EscapeDataString((string)file["FileName"]));
         }
 
         /// <summary>The seed config's versionUpdate; none offers no update.</summary>
