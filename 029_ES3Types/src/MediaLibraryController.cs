@@ -283,6 +283,12 @@ public class MediaLibraryController : MonoBehaviour
     private void AddNewMedia()
     {
         if(isUploading.Value) return;
+        // Phones and tablets pick the file with the native picker.
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            SelectFileOnMobile();
+            return;
+        }
         
         var extensionsFilter = new[]
         {

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Frontline.Modules.ImmersiveRoom.SceneObjects;
+using SFB;
+using Teldazo.Data.ImmersiveRoom;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.StandIn;
+using Xunit;
+using static Region029tzHost;
+
+/// <summary>
+/// Part 029, the room's media library: MediaLibraryController lists the room media the
+/// Addressables label "Scene Object Thumbnail" holds and marks one as used once it is placed in the
+/// room; a file picked on the desktop is uploaded to the backend and placed as a scene object.
+/// </summary>
+public class Part029MediaLibraryTests
+{
+    private static (MediaLibraryController Controller, Part029Assets Assets) NewLibrary()
+    {
+        var assets = new Part029Assets();
+        GameObject libraryObject = new GameObject("Media Library");
+        libraryObject.SetActive(false);
+        var controller = assets.Wire(libraryObject.AddComponent<MediaLibraryController>());
+        libraryObject.SetActive(true);
+        return (controller, assets);
+    }
+
+    [Fact]
+    public void MediaLibraryController_ListsTheRoomMediaAndMarksAPlacedOneAsUsed()
+    {
+        using var session = new Part029Session();
+        var pump = ScriptableObject.CreateInstance<ThreeDMediaData>();
+        pump.title = "Pump";
+        pump.category = MediaCategoryType.Tools;
+        pump.prefabReference = new AssetReference("guid-pump");
+        Addressables.Register("Thumbnails/Pump", pump, "Scene Object Thumbnail");
+        Addressables.Register("guid-pump", Player.AsPrefab(new GameObject("Pump Model")));
+        (MediaLibraryController controller, Part029Assets assets) = NewLibrary();
+        var list = assets.Variable<List<ThreeDMediaData>>("threeDMediaDataList");
+
+        Assert.True(Player.RunUntil(() => list.Value.Count == 1, 60));
+        Assert.Equal("Pump", list.Value[0].title);
+        Assert.NotSame(pump, list.Value[0]);
+
+        Raise(assets.ByName["onSceneObjectThumbnailClickedEvent"], list.Value[0]);
+
+        Assert.True(Player.RunUntil(() => list.Value.Count == 2, 60));
+        ThreeDMediaData used = list.Value[1];
+        Assert.True(used.isUsed);
+        Assert.NotNull(used.attachedSceneObjectGuid());
+    }
+
+    /// <summary>The desktop's file browser, or a phone's native picker, gives the file.</summary>
+    [Theory]
+    [InlineData(RuntimePlatform.WindowsPlayer)]
+    [InlineData(RuntimePlatform.Android)]
+    public void MediaLibraryController_UploadsAPickedImageAndPlacesItInTheRoom(RuntimePlatform platform)
+    {
+        using var session = new Part029Session();
+        Player.Platform = platform;
+        string picture = Path.Combine(Application.persistentDataPath, "valve.png");
+        File.WriteAllBytes(picture, new byte[] { 0x89, 0x50, 0x4e, 0x47, 1, 2, 3 });
+        if (platform == RuntimePlatform.Android)
+        {
+            NativeFilePicker.PickedPath = picture;
+        }
+        else
+        {
+            StandaloneFileBrowser.OpenPaths = new[] { picture };
+        }
+        var placed = new List<SceneObjectData>();
+        SceneObjectData.OnSceneObjectAdded += placed.Add;
+        try
+        {
+            (MediaLibraryController controller, Part029Assets assets) = NewLibrary();
+            Player.Step();
+
+            Raise(assets.ByName["addNewMediaToImmersiveRoomEvent"]);
+
+            Assert.True(Player.RunUntil(() => placed.Count == 1, 600));
+            var image = Assert.IsType<ImageSceneObjectData>(placed[0]);
+            Assert.Equal("valve.png", (string)session.Find("files", "FileName", "valve.png")?["FileName"]);
+            Assert.EndsWith("/valve.png", image.FileSchema.FileId);
+            Assert.False(assets.Variable<bool>("isUploading").Value);
+        }
+        finally
+        {
+            SceneObjectData.OnSceneObjectAdded -= placed.Add;
+            NativeFilePicker.PickedPath = null;
+            Player.Platform = RuntimePlatform.WindowsPlayer;
+        }
+    }
+}
