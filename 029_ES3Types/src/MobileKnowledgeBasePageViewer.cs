@@ -367,10 +367,10 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
             itemViewer.Draw(itemData);
 
             var itemEvents = itemViewer.GetEvents();
-            // Unlike folders and procedures these use +=, so a reused viewer keeps earlier
-            // handlers as well and fires every one on each choice.
-            itemEvents.OnItemChosen += (identifier, isFolder, isProject) => events?.OnItemChosen?.Invoke(identifier, isFolder, isProject);
-            itemEvents.OnContextMenu += (identifier) => events?.OnContextMenu?.Invoke(identifier);
+            // Assigned as for folders and procedures, so a reused viewer drops the handlers of its
+            // previous draw and a choice is reported once.
+            itemEvents.OnItemChosen = (identifier, isFolder, isProject) => events?.OnItemChosen?.Invoke(identifier, isFolder, isProject);
+            itemEvents.OnContextMenu = (identifier) => events?.OnContextMenu?.Invoke(identifier);
         }
     }
 

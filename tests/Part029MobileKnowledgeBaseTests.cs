@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using SELVEVIK.Data;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using static Part029Ui;
+using static Region029tzHost;
+
+/// <summary>
+/// Part 029, the knowledge base on phones: MobileKnowledgeBasePageViewer lists projects, or a
+/// folder's folders and items with its digital twins apart, through pooled
+/// MobileKnowledgeBaseItemViewer rows, and reports the row the user picks.
+/// </summary>
+public class Part029MobileKnowledgeBaseTests
+{
+    /// <summary>A row prefab as the viewers manager holds it.</summary>
+    private static MobileKnowledgeBaseItemViewer NewRowPrefab()
+    {
+        var row = Widget<MobileKnowledgeBaseItemViewer>("Knowledge Base Row", null);
+        row.gameObject.SetActive(false);
+        Set(row, "backgroundButton", Widget<TeldazoButton>("Background", row.transform));
+        Set(row, "itemName", Widget<TeldazoText>("Name", row.transform));
+        Set(row, "itemDetails", Widget<TeldazoText>("Details", row.transform));
+        Set(row, "dateText", Widget<TeldazoText>("Date", row.transform));
+        Set(row, "itemTypeIcon", Widget<TeldazoIcon>("Type", row.transform));
+        Set(row, "openFolderIcon", Widget<RectTransform>("Open Folder", row.transform).gameObject);
+        Set(row, "isUnpublishedIndicator", Widget<RectTransform>("Unpublished", row.transform).gameObject);
+        row.gameObject.SetActive(true);
+        return Player.AsPrefab(row.gameObject).GetComponent<MobileKnowledgeBaseItemViewer>();
+    }
+
+    private static MobileKnowledgeBasePageViewer NewPage()
+    {
+        Transform canvas = NewCanvas();
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        Set(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { NewRowPrefab() });
+        viewersObject.SetActive(true);
+
+        GameObject pageObject = Widget<RectTransform>("Knowledge Base Page", canvas).gameObject;
+        pageObject.SetActive(false);
+        var page = pageObject.AddComponent<MobileKnowledgeBasePageViewer>();
+        Transform t = pageObject.transform;
+        Set(page, "search", Widget<FrontlineInputField>("Search", t));
+        Set(page, "searchMagnifyingGlass", Widget<FrontlineIcon>("Magnifier", t));
+        Set(page, "clearSearchButton", Button("Clear Search", t));
+        Set(page, "searchHolder", Widget<RectTransform>("Search Holder", t).gameObject);
+        Set(page, "previousFolderButtonHolder", Widget<RectTransform>("Previous Holder", t).gameObject);
+        Set(page, "previousFolderButton", Button("Previous Folder", t));
+        Set(page, "returnToProjectsButton", Button("Return To Projects", t));
+        Set(page, "togglesHolder", Widget<RectTransform>("Toggles", t).gameObject);
+        FrontlineButton itemsToggle = Button("Items Toggle", t), twinsToggle = Button("Twins Toggle", t);
+        itemsToggle.isToggle = twinsToggle.isToggle = true;
+        Set(page, "itemsAndFoldersToggle", itemsToggle);
+        Set(page, "digitalTwinsToggle", twinsToggle);
+        foreach (string list in new[] { "itemsAndFolders", "digitalTwins" })
+        {
+            ScrollRect scroll = Widget<ScrollRect>(list + " Scroll", t);
+            scroll.content = Widget<RectTransform>(list + " Content", scroll.transform);
+            Set(page, list + "ContentHolder", scroll.gameObject);
+            Set(page, list + "Content", scroll.content);
+            Set(page, list == "itemsAndFolders" ? "itemsScrollRect" : "digitalTwinsScrollRect", scroll);
+        }
+        Set(page, "folderName", Widget<FrontlineText>("Folder Name", t));
+        Set(page, "itemsRefreshIcon", Widget<FrontlineIcon>("Items Refresh", t));
+        Set(page, "digitalTwinsRefreshIcon", Widget<FrontlineIcon>("Twins Refresh", t));
+        new Part029Assets().Wire(page);
+        pageObject.SetActive(true);
+        Player.Step();
+        return page;
+    }
+
+    private static string[] Rows(MobileKnowledgeBasePageViewer page, string list) =>
+        page.transform.Find(list + " Scroll/" + list + " Content").GetComponentsInChildren<MobileKnowledgeBaseItemViewer>()
+            .Select(row => row.transform.Find("Name").GetComponent<TeldazoText>().text).ToArray();
+
+    private static void Pick(MobileKnowledgeBasePageViewer page, string list, int index) =>
+        Click(page.transform.Find(list + " Scroll/" + list + " Content").GetComponentsInChildren<MobileKnowledgeBaseItemViewer>()[index].transform.Find("Background"));
+
+    [Fact]
+    public void MobileKnowledgeBasePageViewer_ListsAFoldersItemsApartFromItsTwinsAndReportsAPick()
+    {
+        Player.Reset();
+        MobileKnowledgeBasePageViewer page = NewPage();
+        var chosen = new List<(string Id, bool IsFolder, bool IsProject)>();
+        page.GetEvents().OnItemChosen = (id, isFolder, isProject) => chosen.Add((id, isFolder, isProject));
+        var projects = new KnowledgeBasePageData { Projects = new List<Project> { new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" } } };
+
+        page.Draw(projects);
+        page.Draw(projects);
+        Pick(page, "itemsAndFolders", 0);
+        Assert.Equal(new[] { ("p-pumps", false, true) }, chosen);
+
+        page.Draw(new KnowledgeBasePageData
+        {
+            CurrentFolderName = "Daily checks",
+            PreviousFolderName = "Pump maintenance",
+            Folders = new List<Folder> { new Folder { FolderIdentifier = "f-seals", FolderName = "Seals", NumberOfItems = 2 } },
+            Procedures = new List<Procedure>
+            {
+                new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", IsPublished = true },
+                new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump twin", ProcedureType = ProcedureTypeEnum.Fusion, IsPublished = true }
+            }
+        });
+
+        Assert.Equal(new[] { "Seals", "Replace the pump seal" }, Rows(page, "itemsAndFolders"));
+        Assert.True(page.transform.Find("Toggles").gameObject.activeSelf);
+        Assert.Equal("Daily checks", page.transform.Find("Folder Name").GetComponent<FrontlineText>().text);
+        Pick(page, "itemsAndFolders", 0);
+        page.transform.Find("Twins Toggle").GetComponent<FrontlineButton>().isOn = true;
+        Assert.Equal(new[] { "Pump twin" }, Rows(page, "digitalTwins"));
+        Pick(page, "digitalTwins", 0);
+        Assert.Equal(new[] { ("p-pumps", false, true), ("f-seals", true, false), ("i-twin", false, false) }, chosen);
+    }
+}
