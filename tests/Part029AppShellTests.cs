@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using static Part029Ui;
+using static Region029tzHost;
+
+/// <summary>
+/// Part 029, the app shell: panels kept in PanelManager's history and closed by the back key, a
+/// number popup of PopupWindowsManager that hands back what was typed, the main menu's lock button
+/// (MainUILockButton, MainMenuControl) and the online indicator.
+/// </summary>
+public class Part029AppShellTests
+{
+    private static Panel NewPanel(string name)
+    {
+        var panel = new GameObject(name).AddComponent<Panel>();
+        panel.AddToHistory = true;
+        return panel;
+    }
+
+    [Fact]
+    public void PanelManager_TheBackKeyClosesTheLastPanelAndFocusesTheOneBelow()
+    {
+        Player.Reset();
+        GameObject managerObject = new GameObject("Panel Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<PanelManager>();
+        manager.IsMainInstance = true;
+        bool allClosed = false;
+        manager.OnLastClosed.AddListener(() => allClosed = true);
+        managerObject.SetActive(true);
+        Panel projects = NewPanel("Projects"), settings = NewPanel("Settings");
+        bool projectsFocused = false;
+        projects.OnFocusEvent.AddListener(() => projectsFocused = true);
+        Player.Step();
+
+        projects.OpenPanel();
+        settings.OpenPanel();
+        Assert.Equal(new List<Panel> { projects, settings }, manager.PanelsHistory);
+
+        Player.PressKey(KeyCode.Escape);
+        Player.ReleaseKey(KeyCode.Escape);
+        Player.Step();
+        Assert.False(settings.IsPanelOpen);
+        Assert.True(projectsFocused);
+        Assert.False(allClosed);
+
+        Player.PressKey(KeyCode.Escape);
+        Player.ReleaseKey(KeyCode.Escape);
+        Player.Step();
+        Assert.False(projects.IsPanelOpen);
+        Assert.True(allClosed);
+    }
+
+    [Fact]
+    public void PopupWindowsManager_ANumberPopupHandsBackWhatWasTypedAndCloses()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        var popup = Widget<GeneralMessagePopupViewer>("General Message Popup", null);
+        popup.gameObject.SetActive(false);
+        foreach (string text in new[] { "deviceID", "title", "message" })
+        {
+            Set(popup, text, Widget<FrontlineText>(text, popup.transform));
+        }
+        Set(popup, "deviceIDHolder", popup.transform.Find("deviceID").gameObject);
+        foreach (string button in new[] { "confirmationButton", "declineButton", "closeButton" })
+        {
+            Set(popup, button, Button(button, popup.transform));
+        }
+        FrontlineInputField input = Widget<FrontlineInputField>("Input", Widget<RectTransform>("Input Holder", popup.transform));
+        input.textComponent = Widget<FrontlineText>("Text", input.transform);
+        Set(popup, "inputfield", input);
+        popup.gameObject.SetActive(true);
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        Set(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { Player.AsPrefab(popup.gameObject).GetComponent<Viewer>() });
+        viewersObject.SetActive(true);
+
+        GameObject popupsCanvas = Widget<CanvasGroup>("Popups Canvas", canvas).gameObject;
+        popupsCanvas.AddComponent<Canvas>();
+        Widget<RectTransform>("Content", popupsCanvas.transform);
+        GameObject managerObject = new GameObject("Popup Windows Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<PopupWindowsManager>();
+        Set(manager, "popupsCanvas", popupsCanvas.GetComponent<Canvas>());
+        Set(manager, "backgroundButton", Widget<Button>("Background", canvas));
+        new Part029Assets().Wire(manager);
+        managerObject.SetActive(true);
+        Player.Step();
+        string joined = null;
+
+        PopupWindowsManager.OpenNumberInputPopup("Enter Room ID", "", "", "Virtual Room ID", id => joined = id, id => id.Length > 0);
+        GeneralMessagePopupViewer shown = popupsCanvas.transform.Find("Content").GetComponentInChildren<GeneralMessagePopupViewer>();
+        FrontlineButton confirm = shown.transform.Find("confirmationButton").GetComponent<FrontlineButton>();
+        Assert.Equal(1f, popupsCanvas.GetComponent<CanvasGroup>().alpha);
+        Assert.False(confirm.interactable);
+        shown.transform.Find("Input Holder/Input").GetComponent<FrontlineInputField>().text = "482913";
+        Player.Step();
+        Assert.True(confirm.interactable);
+        Click(confirm);
+
+        Assert.Equal("482913", joined);
+        Assert.Equal(0f, popupsCanvas.GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void MainUILockButton_KeepsTheButtonAndTheMenusLockInStep()
+    {
+        Player.Reset();
+        MainMenuControl.AllMenuControls.Clear();
+        var assets = new Part029Assets();
+        GameObject buttonObject = new GameObject("Lock");
+        buttonObject.SetActive(false);
+        var button = buttonObject.AddComponent<UIButton>();
+        button.isToggle = true;
+        assets.Wire(buttonObject.AddComponent<MainUILockButton>());
+        buttonObject.SetActive(true);
+        assets.Wire(new GameObject("Main Menu").AddComponent<MainMenuControl>());
+        Player.Step();
+        var locked = assets.Variable<bool>("isXrMainUiLocked");
+
+        button.OnClick();
+        Assert.True(locked.Value);
+
+        MainMenuControl.UnlockAllActiveMenusStatic();
+        Assert.False(locked.Value);
+        Player.Step();
+        Assert.False(button.isOn);
+    }
+
+    [Fact]
+    public void OnlineIndicator_ShowsOfflineOnceTheNetworkGoes()
+    {
+        Player.Reset();
+        GameObject indicatorObject = new GameObject("Online Indicator");
+        indicatorObject.SetActive(false);
+        var indicator = indicatorObject.AddComponent<OnlineIndicator>();
+        var text = Widget<FrontlineText>("Text", indicatorObject.transform);
+        Set(indicator, "onlineText", text);
+        var image = Widget<FrontlineCustomImage>("Dot", indicatorObject.transform);
+        Set(indicator, "onlineColorImage", image);
+        indicatorObject.SetActive(true);
+        Assert.Equal("Online", text.text);
+
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            Player.RunFrames(60 * 6);
+            Assert.Equal("Offline", text.text);
+            Assert.Equal(Color.red, image.color);
+        }
+        finally
+        {
+            Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            OnlineIndicator.IsOnline = true;
+        }
+    }
+}
