@@ -161,4 +161,68 @@ public class Part029AppShellTests
             OnlineIndicator.IsOnline = true;
         }
     }
+
+    /// <summary>A side panel's opener: a button with its arrow icon.</summary>
+    private static FrontlineButton Opener(Transform parent)
+    {
+        FrontlineButton opener = Button("Opener", parent);
+        Widget<FrontlineIcon>("Arrow", opener.transform);
+        return opener;
+    }
+
+    /// <summary>
+    /// The main menu's page switcher as the scene holds it: the side bar, the pages, the side panel
+    /// and the scheduled meetings panel as scene viewers, and the controller.
+    /// </summary>
+    [Fact]
+    public void PagesController_OpensTheLastPageTheUserMayStillSee()
+    {
+        using var session = new Part029Session();
+        PlayerPrefs.SetString("Last Page", PageName.RemoteSupport.ToString());
+        Transform canvas = NewCanvas();
+        var assets = new Part029Assets();
+        GameObject ui = Widget<RectTransform>("Main UI", canvas).gameObject;
+        ui.SetActive(false);
+
+        var sideBar = assets.Wire(Widget<SideBarPanelViewer>("Side Bar", ui.transform));
+        foreach (string toggle in new[] { "VirtualRoomToggle", "RemoteSupportToggle", "KnowledgeBaseToggle", "NotificationsBaseToggle", "HelpButton" })
+        {
+            Set(sideBar, toggle, Button(toggle, sideBar.transform));
+        }
+        Set(sideBar, "NotificationsCountText", Widget<FrontlineText>("Count", sideBar.transform));
+        Set(sideBar, "NotificationsCountTextHolder", Widget<RectTransform>("Count Holder", sideBar.transform).gameObject);
+
+        var pages = assets.Wire(Widget<InnovationJam.UI.ScriptableData.PagesPanelViewer>("Pages", ui.transform));
+        foreach (string page in new[] { "DesktopKnowledgeBasePage", "MobileKnowledgeBasePage", "RemoteSupportPage", "VirtualRoomPage", "SchedulePanelOpener", "GuestPage" })
+        {
+            GameObject pageObject = Widget<RectTransform>(page, pages.transform).gameObject;
+            pageObject.SetActive(false);
+            Set(pages, page, pageObject);
+        }
+
+        var sidePanel = assets.Wire(Widget<MainSidePanelViewer>("Side Panel", ui.transform));
+        sidePanel.gameObject.AddComponent<LayoutElement>();
+        Set(sidePanel, "opener", Opener(sidePanel.transform));
+        Set(sidePanel, "knowledgeBaseSidePanel", Widget<RectTransform>("Knowledge Base Side Panel", sidePanel.transform));
+        Set(sidePanel, "remoteSupportSidePanel", Widget<RectTransform>("Remote Support Side Panel", sidePanel.transform));
+        Set(sidePanel, "mobileCloseButton", Widget<TeldazoButton>("Close", sidePanel.transform));
+
+        var meetings = assets.Wire(Widget<ScheduledMeetingsPanelViewer>("Scheduled Meetings", ui.transform));
+        meetings.gameObject.AddComponent<LayoutElement>();
+        Set(meetings, "opener", Opener(meetings.transform));
+        Set(meetings, "openerAnchor", Widget<RectTransform>("Opener Anchor", meetings.transform));
+        Set(meetings, "uiHolder", Widget<RectTransform>("UI", meetings.transform).gameObject);
+        Set(meetings, "contentHolder", Widget<RectTransform>("Content", meetings.transform));
+
+        GameObject viewersObject = new GameObject("Viewers Manager");
+        viewersObject.SetActive(false);
+        Set(viewersObject.AddComponent<ViewersManager>(), "sceneViewers", new List<Viewer> { sideBar, pages, sidePanel, meetings });
+        viewersObject.SetActive(true);
+        ui.AddComponent<PagesController>();
+        ui.SetActive(true);
+
+        Assert.True(Player.RunUntil(() => pages.transform.Find("RemoteSupportPage").gameObject.activeSelf, 60));
+        Assert.False(pages.transform.Find("DesktopKnowledgeBasePage").gameObject.activeSelf);
+        Assert.True(sidePanel.transform.Find("Remote Support Side Panel").gameObject.activeSelf);
+    }
 }
