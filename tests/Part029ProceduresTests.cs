@@ -95,4 +95,161 @@ public class Part029ProceduresTests
         Assert.Equal(new[] { "n-start", "n-check", "n-replace", "n-check", "n-done" },
             session.Find("procedureSessions", "ProcedureRef", "i-seal")["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
     }
+
+    [Fact]
+    public void ProcedureRuntimeManager_ANestedProcedureIsWalkedInsideItsStepAndBackedOutOf()
+    {
+        using var session = new Part029Session();
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
+        var inner = new Procedure
+        {
+            id = "bolts", ProcedureIdentifier = "i-bolts", ProcedureName = "Loosen the bolts", ProjectRef = "p-pumps",
+            NestedNodes = new List<Node> { Step("b-start", "Start", 0, To("b-loosen")), Step("b-loosen", "Loosen the bolts", 1) }
+        };
+        var outer = new Procedure
+        {
+            id = "pump", ProcedureIdentifier = "i-pump", ProcedureName = "Open the pump", ProjectRef = "p-pumps",
+            NestedNodes = new List<Node>
+            {
+                Step("p-start", "Start", 0, To("p-check")),
+                Step("p-check", "Check the pump", 1, To("p-inner")),
+                new Node { Identifier = "p-inner", NodeType = 7, InnerProcedureRef = "i-bolts", ConnectionsData = new List<ConnectionData> { To("p-valve") } },
+                Step("p-valve", "Close the valve", 1)
+            }
+        };
+        ApplicationConfig.ProjectProcedures = new List<Procedure> { outer, inner };
+        Part029Assets assets = NewScene();
+
+        Raise(assets.ByName["openProcedureEvent"], outer);
+        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the pump", 60));
+        Raise(assets.ByName["requestNextProcedureNodeEvent"]);
+        Assert.Equal("Loosen the bolts", ActiveStep(assets));
+        Assert.Equal("i-bolts", ApplicationConfig.ActiveProcedure.ProcedureIdentifier);
+        Raise(assets.ByName["requestNextProcedureNodeEvent"]);
+        Assert.Equal("Close the valve", ActiveStep(assets));
+        Assert.Equal("i-pump", ApplicationConfig.ActiveProcedure.ProcedureIdentifier);
+
+        Raise(assets.ByName["requestPreviousProcedureNodeEvent"]);
+        Assert.Equal("Loosen the bolts", ActiveStep(assets));
+        Assert.Equal("i-bolts", ApplicationConfig.ActiveProcedure.ProcedureIdentifier);
+    }
+
+    [Fact]
+    public void ProcedureRuntimeManager_KeepsTheProjectsProceduresFromTheBackendForOfflineStarts()
+    {
+        using var session = new Part029Session();
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
+        ApplicationConfig.ProjectProcedures = new List<Procedure>();
+        NewScene();
+        bool updated = false;
+        ProcedureRuntimeManager.Instance.OnProcedureListUpdate.AddListener(() => updated = true);
+
+        ProcedureRuntimeManager.Instance.UpdateProcedureLisFromCloud();
+        Assert.True(Player.RunUntil(() => updated, 600));
+        Assert.Equal(new[] { "i-manual", "i-seal" }, ApplicationConfig.ProjectProcedures.Select(p => p.ProcedureIdentifier).OrderBy(id => id));
+
+        ApplicationConfig.ProjectProcedures = new List<Procedure>();
+        NewScene();
+        Assert.Equal(2, ApplicationConfig.ProjectProcedures.Count);
+    }
+
+    [Fact]
+    public void ProcedureRuntimeManager_ALinkItemOpensItsAddressAsMedia()
+    {
+        using var session = new Part029Session();
+        Part029Assets assets = NewScene();
+        string loaded = null;
+        ((Frontline.ScriptableData.Events.ScriptableEvent<string>)assets.ByName["loadMediaUrlEvent"]).Event += url => loaded = url;
+        bool mediaOpened = false;
+        ProcedureRuntimeManager.Instance.OnMediaProcedureOpened.AddListener(() => mediaOpened = true);
+
+        Raise(assets.ByName["openProcedureEvent"], new Procedure { id = "link", ProcedureIdentifier = "i-link", ProcedureType = ProcedureTypeEnum.LINK, ProcedureLink = "https://plant.example/pump-manual" });
+
+        Assert.True(Player.RunUntil(() => loaded != null, 60));
+        Assert.Equal("https://plant.example/pump-manual", loaded);
+        Assert.True(mediaOpened);
+    }
+
+    /// <summary>The base node viewer's texts and buttons under the viewer.</summary>
+    private static void WireNodeViewer(BaseProcedureNodeViewer viewer)
+    {
+        Transform t = viewer.transform;
+        Set(viewer, "headerText", Part029Ui.Widget<FrontlineText>("Header", t));
+        Set(viewer, "descriptionText", Part029Ui.Widget<FrontlineText>("Description", t));
+        Set(viewer, "panelImage", Part029Ui.Widget<FrontlineCustomImage>("Panel", t));
+        Set(viewer, "mediaButton", Part029Ui.Button("Media", t));
+        Set(viewer, "textToSpeechPlayButton", Part029Ui.Button("Speak", t));
+    }
+
+    /// <summary>
+    /// The 2D procedure page: the step panel, its options, its warning popup and the page's name,
+    /// on the runtime manager's variables.
+    /// </summary>
+    [Fact]
+    public void ProcedureViews_DrawTheStepItsOptionsAndItsWarningUntilConfirmed()
+    {
+        using var session = new Part029Session();
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
+        Procedure seal = SealProcedure();
+        Node check = seal.NestedNodes[1];
+        check.StepText = "Look for cracks";
+        check.WarningPopupIdentifiers.Add("n-warn");
+        Node warning = Step("n-warn", "Pressure", 1);
+        warning.ConfirmationText = "Pressure released";
+        seal.NestedNodes.Add(warning);
+        Part029Assets assets = NewScene();
+        Transform canvas = Part029Ui.NewCanvas();
+        GameObject page = Part029Ui.Widget<RectTransform>("Procedure Page", canvas).gameObject;
+        page.SetActive(false);
+
+        var pageViewer = assets.Wire(page.AddComponent<ProcedurePageViewer>());
+        Set(pageViewer, "backgroundHolder", Part029Ui.Widget<RectTransform>("Background", page.transform).gameObject);
+        Set(pageViewer, "topBarHolder", Part029Ui.Widget<RectTransform>("Top Bar", page.transform).gameObject);
+        Set(pageViewer, "procedureNameText", Part029Ui.Widget<FrontlineText>("Procedure Name", page.transform));
+
+        var nodeViewer = assets.Wire(Part029Ui.Widget<ProcedureNodeViewer>("Step", page.transform));
+        WireNodeViewer(nodeViewer);
+        Set(nodeViewer, "userInputField", Part029Ui.Widget<FrontlineInputField>("Input", nodeViewer.transform));
+        Set(nodeViewer, "pictureTaker", Part029Ui.Widget<PictureTaker>("Picture", nodeViewer.transform));
+        Set(nodeViewer, "openWarningPopupButton", Part029Ui.Button("Warning", nodeViewer.transform));
+        Set(nodeViewer, "contentHolder", Part029Ui.Widget<RectTransform>("Content", nodeViewer.transform).gameObject);
+        Set(nodeViewer, "procedureScoreText", Part029Ui.Widget<FrontlineText>("Score", nodeViewer.transform));
+        Set(nodeViewer, "inputPanelHolder", Part029Ui.Widget<RectTransform>("Input Panel", nodeViewer.transform).gameObject);
+
+        var options = Part029Ui.Widget<ProcedureNodeOptionsViewer>("Options", page.transform);
+        options.areOptionsVertical = true;
+        assets.Wire(options);
+        Set(options, "contentHolder", Part029Ui.Widget<RectTransform>("Options Content", options.transform).gameObject);
+        Set(options, "optionsParent", Part029Ui.Widget<RectTransform>("Options List", options.transform));
+        FrontlineButton option = Part029Ui.Button("Option", null);
+        option.iconRef = Part029Ui.Widget<FrontlineIcon>("Icon", option.transform);
+        Set(options, "optionPrefab", Player.AsPrefab(option.gameObject).GetComponent<FrontlineButton>());
+
+        var popup = assets.Wire(Part029Ui.Widget<ProcedureNodePopupViewer>("Warning Popup", page.transform));
+        WireNodeViewer(popup);
+        Set(popup, "contentHolder", Part029Ui.Widget<RectTransform>("Popup Content", popup.transform).gameObject);
+        Set(popup, "confirmButton", Part029Ui.Button("Confirm", popup.transform));
+        Set(popup, "darkBackground", Part029Ui.Button("Dark Background", popup.transform));
+        page.SetActive(true);
+        var chosen = new List<string>();
+        ((Frontline.ScriptableData.Events.ScriptableEvent<string>)assets.ByName["nextProcedureNodeSelectedEvent"]).Event += chosen.Add;
+
+        Raise(assets.ByName["openProcedureEvent"], seal);
+        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 60));
+        Player.Step();
+
+        Assert.Equal("Replace the pump seal", page.transform.Find("Procedure Name").GetComponent<FrontlineText>().text);
+        Assert.Equal(("Check the seal", "Look for cracks"), (nodeViewer.transform.Find("Header").GetComponent<FrontlineText>().text,
+            nodeViewer.transform.Find("Description").GetComponent<FrontlineText>().text));
+        Assert.True(popup.transform.Find("Popup Content").gameObject.activeSelf);
+        Assert.Equal("Pressure released", popup.transform.Find("Confirm/Label").GetComponent<FrontlineText>().text);
+
+        Part029Ui.Click(popup.transform.Find("Confirm"));
+        Assert.False(assets.Variable<bool>("isProcedureNodePopupOpen").Value);
+        Assert.True(options.transform.Find("Options Content").gameObject.activeSelf);
+        FrontlineButton[] drawn = options.transform.Find("Options List").GetComponentsInChildren<FrontlineButton>();
+        Assert.Equal(new[] { "Worn", "Fine" }, drawn.Select(button => button.textRef.text));
+        drawn[0].isOn = true;
+        Assert.Equal(new[] { "n-replace" }, chosen);
+    }
 }
