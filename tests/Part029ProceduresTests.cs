@@ -252,4 +252,89 @@ public class Part029ProceduresTests
         drawn[0].isOn = true;
         Assert.Equal(new[] { "n-replace" }, chosen);
     }
+
+    private static CustomInteractionData UsesTool(string step, string tool, params string[] guids)
+    {
+        var data = new InteractionCompoundData();
+        data.customInteractionTools.Add(new CustomInteractionToolsData(tool) { toolInstanceGUIDs = guids.ToList() });
+        return new CustomInteractionData { InteractiveStepID = step, InteractionData = data.Serialize() };
+    }
+
+    [Fact]
+    public void ProcedureToolInteractionController_PlacesEnoughToolsForEveryInteractionAndConnectsTheirGuids()
+    {
+        Player.Reset();
+        UnityEngine.AddressableAssets.Addressables.Register("Tools/Wrench", Player.AsPrefab(new GameObject("Wrench")));
+        var assets = new Part029Assets();
+        GameObject controllerObject = new GameObject("Procedure Tools");
+        controllerObject.SetActive(false);
+        assets.Wire(controllerObject.AddComponent<ProcedureToolInteractionController>());
+        Transform twinRoot = new GameObject("Digital Twin Root").transform;
+        assets.Variable<Transform>("digitalTwinRootTransform").Value = twinRoot;
+        controllerObject.SetActive(true);
+        Player.Step();
+        bool finished = false;
+        ((Frontline.ScriptableData.Events.ScriptableEvent)assets.ByName["finishedInitiatingToolsEvent"]).Event += () => finished = true;
+
+        Raise(assets.ByName["instantiateToolObjectsEvent"], new List<CustomInteractionData>
+        {
+            UsesTool("loosen", "Tools/Wrench", "g-loosen-1", "g-loosen-2"),
+            UsesTool("tighten", "Tools/Wrench", "g-tighten-1")
+        });
+
+        Assert.True(Player.RunUntil(() => finished, 60));
+        Assert.Equal(2, twinRoot.childCount);
+        SELVEVIK.Tools.InteractableObject first = twinRoot.GetChild(0).GetComponent<SELVEVIK.Tools.InteractableObject>();
+        Assert.Same(first, SELVEVIK.Tools.InteractableObject.Get("g-loosen-1"));
+        Assert.Same(first, SELVEVIK.Tools.InteractableObject.Get("g-tighten-1"));
+        Assert.Same(twinRoot.GetChild(1).GetComponent<SELVEVIK.Tools.InteractableObject>(), SELVEVIK.Tools.InteractableObject.Get("g-loosen-2"));
+    }
+
+    /// <summary>The popup dialog of the 2D scene, each of its parts a widget of its field's type.</summary>
+    private static PopupDialog NewPopupDialog()
+    {
+        GameObject dialogObject = new GameObject("Popup Dialog", typeof(RectTransform));
+        dialogObject.SetActive(false);
+        var dialog = dialogObject.AddComponent<PopupDialog>();
+        foreach (System.Reflection.FieldInfo field in typeof(PopupDialog).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                     .Where(f => f.IsDefined(typeof(SerializeField), false)))
+        {
+            Component part = field.FieldType == typeof(GameObject)
+                ? Part029Ui.Widget<RectTransform>(field.Name, dialogObject.transform)
+                : field.FieldType == typeof(FrontlineButton) ? Part029Ui.Button(field.Name, dialogObject.transform)
+                : (Component)new GameObject(field.Name, typeof(RectTransform)).AddComponent(field.FieldType);
+            part.transform.SetParent(dialogObject.transform, false);
+            field.SetValue(dialog, field.FieldType == typeof(GameObject) ? part.gameObject : (object)part);
+        }
+        dialogObject.SetActive(true);
+        return dialog;
+    }
+
+    [Fact]
+    public void ProcedureHelper_OpensAProcedureByItsIdInPlaceOfTheOneRunningOnceConfirmed()
+    {
+        using var session = new Part029Session();
+        Part029Ui.NewCanvas();
+        PopupDialogManager.IsPopupOpen = false;
+        PopupDialog dialog = NewPopupDialog();
+        var assets = new Part029Assets();
+        GameObject helperObject = new GameObject("Procedure Helper");
+        helperObject.SetActive(false);
+        var helper = assets.Wire(helperObject.AddComponent<ProcedureHelper>());
+        helperObject.SetActive(true);
+        ApplicationConfig.ActiveProcedure = new Procedure { id = "running", ProcedureIdentifier = "i-running" };
+        Player.Step();
+        var opened = new List<Procedure>();
+        ((Frontline.ScriptableData.Events.ScriptableEvent<Procedure>)assets.ByName["openProcedureEvent"]).Event += opened.Add;
+        bool closed = false;
+        ((Frontline.ScriptableData.Events.ScriptableEvent)assets.ByName["closeProcedureEvent"]).Event += () => closed = true;
+
+        helper.GetAndOpenProcedureByIdAndDomain("i-seal", "acme");
+        Assert.True(Player.RunUntil(() => dialog.transform.Find("mainText").GetComponent<FrontlineText>().text == "Run new item?", 600));
+        Part029Ui.Click(dialog.transform.Find("okBtn"));
+
+        Assert.True(closed);
+        Assert.Equal("i-seal", opened.Single().ProcedureIdentifier);
+        Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 600));
+    }
 }
