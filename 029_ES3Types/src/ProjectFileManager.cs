@@ -502,6 +502,13 @@ public class ProjectFileManager : MonoBehaviour
             }
         }
 
+        // Pooled items left unused hold no listed procedure, so the search below does not show
+        // them again beside the items now showing their procedures.
+        foreach (ProcedureListItem unused in ProcedureList.Where(p => p && !p.gameObject.activeSelf))
+        {
+            unused.ThisProcedure = new Procedure();
+        }
+
         // Search is run again so that the text in the search box still filters the rebuilt list.
         OnSearch();
     }
