@@ -337,4 +337,41 @@ public class Part029ProceduresTests
         Assert.Equal("i-seal", opened.Single().ProcedureIdentifier);
         Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 600));
     }
+
+    [Fact]
+    public void ProcedureListPanel_ListsTheProjectsProceduresAndOpensTheOnePicked()
+    {
+        Player.Reset();
+        Transform canvas = Part029Ui.NewCanvas();
+        SELVEVIK.Static.ApplicationConfig.ProjectProcedures = new List<Procedure>
+        {
+            new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ProcedureTags = "pump,seal" },
+            new Procedure { ProcedureIdentifier = "i-valve", ProcedureName = "Valve check", ProcedureTags = "valve" }
+        };
+        var assets = new Part029Assets();
+        GameObject panelObject = Part029Ui.Widget<RectTransform>("Procedure List", canvas).gameObject;
+        panelObject.SetActive(false);
+        var panel = assets.Wire(panelObject.AddComponent<ProcedureListPanel>());
+        panel.SearchInputField = Part029Ui.Widget<UnityEngine.UI.InputField>("Search", panelObject.transform);
+        var item = Part029Ui.Widget<RuntimeProcedureItem>("Item", Part029Ui.Widget<RectTransform>("Items", panelObject.transform));
+        item.ProNameHolder = Part029Ui.Widget<UnityEngine.UI.Text>("Name", item.transform);
+        item.ProTagsHolder = Part029Ui.Widget<UnityEngine.UI.Text>("Tags", item.transform);
+        item.gameObject.SetActive(false);
+        panel.ItemPrefab = item.gameObject;
+        panelObject.SetActive(true);
+        Player.Step();
+        var opened = new List<Procedure>();
+        ((Frontline.ScriptableData.Events.ScriptableEvent<Procedure>)assets.ByName["openProcedureEvent"]).Event += opened.Add;
+
+        panel.OpenPanel();
+        panel.PopulateList();
+        panel.SearchInputField.text = "VALVE";
+        panel.OnSearchChanged();
+        RuntimeProcedureItem shown = panel.AllProcedureItems.Single(p => p.gameObject.activeSelf);
+        Assert.Equal("Tags:valve", shown.ProTagsHolder.text);
+        panel.OnProcedureSelected(shown);
+
+        Assert.Equal("i-valve", opened.Single().ProcedureIdentifier);
+        Assert.False(panel.IsPanelOpen);
+    }
 }
