@@ -374,4 +374,28 @@ public class Part029ProceduresTests
         Assert.Equal("i-valve", opened.Single().ProcedureIdentifier);
         Assert.False(panel.IsPanelOpen);
     }
+
+    /// <summary>
+    /// The animation builder's part options: what is set for a part reaches every move and
+    /// highlight of that part in the interaction being edited, and is read back from them.
+    /// </summary>
+    [Fact]
+    public void PartsOptionsService_KeepsAPartsOptionsInTheInteractionBeingEdited()
+    {
+        Player.Reset();
+        var service = new Part029Assets().Wire(ScriptableObject.CreateInstance<PartsOptionsService>());
+        var part = new SELVEVIK.Tools.SerializedGameobject { guid = "part-impeller" };
+        var other = new SELVEVIK.Tools.SerializedGameobject { guid = "part-housing" };
+        var compound = new InteractionCompoundData();
+        compound.interactionsData.Add(new InteractionMoveData { target = part });
+        compound.interactionsData.Add(new InteractionHighlightData { target = part });
+        compound.interactionsData.Add(new InteractionMoveData { target = other });
+        Get<Frontline.ScriptableData.Variables.ScriptableVariable<InteractionCompoundData>>(service, "currentInteractionCompoundData").Value = compound;
+
+        service.SetPartOptionData(new PartOptionData { PartGuid = "part-impeller", CanBeActivator = false, IsShowBreadcrumbs = false, HighlightOverrideColor = Color.red });
+        PartOptionData read = service.GetPartOptionData("part-impeller");
+
+        Assert.Equal((false, false, Color.red), (read.CanBeActivator, read.IsShowBreadcrumbs, read.HighlightOverrideColor));
+        Assert.True(service.GetPartOptionData("part-housing").CanBeActivator);
+    }
 }
