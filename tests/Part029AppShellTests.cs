@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, the app shell: panels kept in PanelManager's history and closed by the back key, a
@@ -66,20 +66,20 @@ public class Part029AppShellTests
         popup.gameObject.SetActive(false);
         foreach (string text in new[] { "deviceID", "title", "message" })
         {
-            Set(popup, text, Widget<FrontlineText>(text, popup.transform));
+            SetField(popup, text, Widget<FrontlineText>(text, popup.transform));
         }
-        Set(popup, "deviceIDHolder", popup.transform.Find("deviceID").gameObject);
+        SetField(popup, "deviceIDHolder", popup.transform.Find("deviceID").gameObject);
         foreach (string button in new[] { "confirmationButton", "declineButton", "closeButton" })
         {
-            Set(popup, button, Button(button, popup.transform));
+            SetField(popup, button, Button(button, popup.transform));
         }
         FrontlineInputField input = Widget<FrontlineInputField>("Input", Widget<RectTransform>("Input Holder", popup.transform));
         input.textComponent = Widget<FrontlineText>("Text", input.transform);
-        Set(popup, "inputfield", input);
+        SetField(popup, "inputfield", input);
         popup.gameObject.SetActive(true);
         GameObject viewersObject = new GameObject("Viewers Manager");
         viewersObject.SetActive(false);
-        Set(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { Player.AsPrefab(popup.gameObject).GetComponent<Viewer>() });
+        SetField(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { Player.AsPrefab(popup.gameObject).GetComponent<Viewer>() });
         viewersObject.SetActive(true);
 
         GameObject popupsCanvas = Widget<CanvasGroup>("Popups Canvas", canvas).gameObject;
@@ -88,8 +88,8 @@ public class Part029AppShellTests
         GameObject managerObject = new GameObject("Popup Windows Manager");
         managerObject.SetActive(false);
         var manager = managerObject.AddComponent<PopupWindowsManager>();
-        Set(manager, "popupsCanvas", popupsCanvas.GetComponent<Canvas>());
-        Set(manager, "backgroundButton", Widget<Button>("Background", canvas));
+        SetField(manager, "popupsCanvas", popupsCanvas.GetComponent<Canvas>());
+        SetField(manager, "backgroundButton", Widget<Button>("Background", canvas));
         new Part029Assets().Wire(manager);
         managerObject.SetActive(true);
         Player.Step();
@@ -142,9 +142,9 @@ public class Part029AppShellTests
         indicatorObject.SetActive(false);
         var indicator = indicatorObject.AddComponent<OnlineIndicator>();
         var text = Widget<FrontlineText>("Text", indicatorObject.transform);
-        Set(indicator, "onlineText", text);
+        SetField(indicator, "onlineText", text);
         var image = Widget<FrontlineCustomImage>("Dot", indicatorObject.transform);
-        Set(indicator, "onlineColorImage", image);
+        SetField(indicator, "onlineColorImage", image);
         indicatorObject.SetActive(true);
         Assert.Equal("Online", text.text);
 
@@ -187,36 +187,36 @@ public class Part029AppShellTests
         var sideBar = assets.Wire(Widget<SideBarPanelViewer>("Side Bar", ui.transform));
         foreach (string toggle in new[] { "VirtualRoomToggle", "RemoteSupportToggle", "KnowledgeBaseToggle", "NotificationsBaseToggle", "HelpButton" })
         {
-            Set(sideBar, toggle, Button(toggle, sideBar.transform));
+            SetField(sideBar, toggle, Button(toggle, sideBar.transform));
         }
-        Set(sideBar, "NotificationsCountText", Widget<FrontlineText>("Count", sideBar.transform));
-        Set(sideBar, "NotificationsCountTextHolder", Widget<RectTransform>("Count Holder", sideBar.transform).gameObject);
+        SetField(sideBar, "NotificationsCountText", Widget<FrontlineText>("Count", sideBar.transform));
+        SetField(sideBar, "NotificationsCountTextHolder", Widget<RectTransform>("Count Holder", sideBar.transform).gameObject);
 
         var pages = assets.Wire(Widget<InnovationJam.UI.ScriptableData.PagesPanelViewer>("Pages", ui.transform));
         foreach (string page in new[] { "DesktopKnowledgeBasePage", "MobileKnowledgeBasePage", "RemoteSupportPage", "VirtualRoomPage", "SchedulePanelOpener", "GuestPage" })
         {
             GameObject pageObject = Widget<RectTransform>(page, pages.transform).gameObject;
             pageObject.SetActive(false);
-            Set(pages, page, pageObject);
+            SetField(pages, page, pageObject);
         }
 
         var sidePanel = assets.Wire(Widget<MainSidePanelViewer>("Side Panel", ui.transform));
         sidePanel.gameObject.AddComponent<LayoutElement>();
-        Set(sidePanel, "opener", Opener(sidePanel.transform));
-        Set(sidePanel, "knowledgeBaseSidePanel", Widget<RectTransform>("Knowledge Base Side Panel", sidePanel.transform));
-        Set(sidePanel, "remoteSupportSidePanel", Widget<RectTransform>("Remote Support Side Panel", sidePanel.transform));
-        Set(sidePanel, "mobileCloseButton", Widget<TeldazoButton>("Close", sidePanel.transform));
+        SetField(sidePanel, "opener", Opener(sidePanel.transform));
+        SetField(sidePanel, "knowledgeBaseSidePanel", Widget<RectTransform>("Knowledge Base Side Panel", sidePanel.transform));
+        SetField(sidePanel, "remoteSupportSidePanel", Widget<RectTransform>("Remote Support Side Panel", sidePanel.transform));
+        SetField(sidePanel, "mobileCloseButton", Widget<TeldazoButton>("Close", sidePanel.transform));
 
         var meetings = assets.Wire(Widget<ScheduledMeetingsPanelViewer>("Scheduled Meetings", ui.transform));
         meetings.gameObject.AddComponent<LayoutElement>();
-        Set(meetings, "opener", Opener(meetings.transform));
-        Set(meetings, "openerAnchor", Widget<RectTransform>("Opener Anchor", meetings.transform));
-        Set(meetings, "uiHolder", Widget<RectTransform>("UI", meetings.transform).gameObject);
-        Set(meetings, "contentHolder", Widget<RectTransform>("Content", meetings.transform));
+        SetField(meetings, "opener", Opener(meetings.transform));
+        SetField(meetings, "openerAnchor", Widget<RectTransform>("Opener Anchor", meetings.transform));
+        SetField(meetings, "uiHolder", Widget<RectTransform>("UI", meetings.transform).gameObject);
+        SetField(meetings, "contentHolder", Widget<RectTransform>("Content", meetings.transform));
 
         GameObject viewersObject = new GameObject("Viewers Manager");
         viewersObject.SetActive(false);
-        Set(viewersObject.AddComponent<ViewersManager>(), "sceneViewers", new List<Viewer> { sideBar, pages, sidePanel, meetings });
+        SetField(viewersObject.AddComponent<ViewersManager>(), "sceneViewers", new List<Viewer> { sideBar, pages, sidePanel, meetings });
         viewersObject.SetActive(true);
         ui.AddComponent<PagesController>();
         ui.SetActive(true);

@@ -9,7 +9,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, the screens around the login: a new workspace's name checked on the backend
@@ -136,7 +136,7 @@ public class Part029LoginScreensTests
         var viewer = field.gameObject.AddComponent<PasswordFieldViewer>();
         var toggle = Widget<TeldazoButton>("Show Password", field.transform);
         toggle.isToggle = true;
-        Set(viewer, "ShowPasswordToggle", toggle);
+        SetField(viewer, "ShowPasswordToggle", toggle);
         field.gameObject.SetActive(true);
         Player.Step();
         Assert.Equal(TMP_InputField.ContentType.Password, field.contentType);

@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, the knowledge base on phones: MobileKnowledgeBasePageViewer lists projects, or a
@@ -20,13 +20,13 @@ public class Part029MobileKnowledgeBaseTests
     {
         var row = Widget<MobileKnowledgeBaseItemViewer>("Knowledge Base Row", null);
         row.gameObject.SetActive(false);
-        Set(row, "backgroundButton", Widget<TeldazoButton>("Background", row.transform));
-        Set(row, "itemName", Widget<TeldazoText>("Name", row.transform));
-        Set(row, "itemDetails", Widget<TeldazoText>("Details", row.transform));
-        Set(row, "dateText", Widget<TeldazoText>("Date", row.transform));
-        Set(row, "itemTypeIcon", Widget<TeldazoIcon>("Type", row.transform));
-        Set(row, "openFolderIcon", Widget<RectTransform>("Open Folder", row.transform).gameObject);
-        Set(row, "isUnpublishedIndicator", Widget<RectTransform>("Unpublished", row.transform).gameObject);
+        SetField(row, "backgroundButton", Widget<TeldazoButton>("Background", row.transform));
+        SetField(row, "itemName", Widget<TeldazoText>("Name", row.transform));
+        SetField(row, "itemDetails", Widget<TeldazoText>("Details", row.transform));
+        SetField(row, "dateText", Widget<TeldazoText>("Date", row.transform));
+        SetField(row, "itemTypeIcon", Widget<TeldazoIcon>("Type", row.transform));
+        SetField(row, "openFolderIcon", Widget<RectTransform>("Open Folder", row.transform).gameObject);
+        SetField(row, "isUnpublishedIndicator", Widget<RectTransform>("Unpublished", row.transform).gameObject);
         row.gameObject.SetActive(true);
         return Player.AsPrefab(row.gameObject).GetComponent<MobileKnowledgeBaseItemViewer>();
     }
@@ -36,36 +36,36 @@ public class Part029MobileKnowledgeBaseTests
         Transform canvas = NewCanvas();
         GameObject viewersObject = new GameObject("Viewers Manager");
         viewersObject.SetActive(false);
-        Set(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { NewRowPrefab() });
+        SetField(viewersObject.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { NewRowPrefab() });
         viewersObject.SetActive(true);
 
         GameObject pageObject = Widget<RectTransform>("Knowledge Base Page", canvas).gameObject;
         pageObject.SetActive(false);
         var page = pageObject.AddComponent<MobileKnowledgeBasePageViewer>();
         Transform t = pageObject.transform;
-        Set(page, "search", Widget<FrontlineInputField>("Search", t));
-        Set(page, "searchMagnifyingGlass", Widget<FrontlineIcon>("Magnifier", t));
-        Set(page, "clearSearchButton", Button("Clear Search", t));
-        Set(page, "searchHolder", Widget<RectTransform>("Search Holder", t).gameObject);
-        Set(page, "previousFolderButtonHolder", Widget<RectTransform>("Previous Holder", t).gameObject);
-        Set(page, "previousFolderButton", Button("Previous Folder", t));
-        Set(page, "returnToProjectsButton", Button("Return To Projects", t));
-        Set(page, "togglesHolder", Widget<RectTransform>("Toggles", t).gameObject);
+        SetField(page, "search", Widget<FrontlineInputField>("Search", t));
+        SetField(page, "searchMagnifyingGlass", Widget<FrontlineIcon>("Magnifier", t));
+        SetField(page, "clearSearchButton", Button("Clear Search", t));
+        SetField(page, "searchHolder", Widget<RectTransform>("Search Holder", t).gameObject);
+        SetField(page, "previousFolderButtonHolder", Widget<RectTransform>("Previous Holder", t).gameObject);
+        SetField(page, "previousFolderButton", Button("Previous Folder", t));
+        SetField(page, "returnToProjectsButton", Button("Return To Projects", t));
+        SetField(page, "togglesHolder", Widget<RectTransform>("Toggles", t).gameObject);
         FrontlineButton itemsToggle = Button("Items Toggle", t), twinsToggle = Button("Twins Toggle", t);
         itemsToggle.isToggle = twinsToggle.isToggle = true;
-        Set(page, "itemsAndFoldersToggle", itemsToggle);
-        Set(page, "digitalTwinsToggle", twinsToggle);
+        SetField(page, "itemsAndFoldersToggle", itemsToggle);
+        SetField(page, "digitalTwinsToggle", twinsToggle);
         foreach (string list in new[] { "itemsAndFolders", "digitalTwins" })
         {
             ScrollRect scroll = Widget<ScrollRect>(list + " Scroll", t);
             scroll.content = Widget<RectTransform>(list + " Content", scroll.transform);
-            Set(page, list + "ContentHolder", scroll.gameObject);
-            Set(page, list + "Content", scroll.content);
-            Set(page, list == "itemsAndFolders" ? "itemsScrollRect" : "digitalTwinsScrollRect", scroll);
+            SetField(page, list + "ContentHolder", scroll.gameObject);
+            SetField(page, list + "Content", scroll.content);
+            SetField(page, list == "itemsAndFolders" ? "itemsScrollRect" : "digitalTwinsScrollRect", scroll);
         }
-        Set(page, "folderName", Widget<FrontlineText>("Folder Name", t));
-        Set(page, "itemsRefreshIcon", Widget<FrontlineIcon>("Items Refresh", t));
-        Set(page, "digitalTwinsRefreshIcon", Widget<FrontlineIcon>("Twins Refresh", t));
+        SetField(page, "folderName", Widget<FrontlineText>("Folder Name", t));
+        SetField(page, "itemsRefreshIcon", Widget<FrontlineIcon>("Items Refresh", t));
+        SetField(page, "digitalTwinsRefreshIcon", Widget<FrontlineIcon>("Twins Refresh", t));
         new Part029Assets().Wire(page);
         pageObject.SetActive(true);
         Player.Step();

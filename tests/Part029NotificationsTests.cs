@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, notifications: NotificationsManager fetches the user's notifications, lists them by
@@ -32,22 +32,22 @@ public class Part029NotificationsTests
         card.SetActive(false);
         NotificationCardViewer viewer = card.AddComponent<NotificationCardViewer>();
         Transform texts = Widget<RectTransform>("Texts", card.transform);
-        Set(viewer, "textsHolder", texts.gameObject);
-        Set(viewer, "title", Widget<FrontlineText>("Title", texts));
-        Set(viewer, "message", Widget<FrontlineText>("Message", texts));
-        Set(viewer, "date", Widget<FrontlineText>("Date", texts));
+        SetField(viewer, "textsHolder", texts.gameObject);
+        SetField(viewer, "title", Widget<FrontlineText>("Title", texts));
+        SetField(viewer, "message", Widget<FrontlineText>("Message", texts));
+        SetField(viewer, "date", Widget<FrontlineText>("Date", texts));
         Transform toggles = Widget<RectTransform>("Toggles", card.transform);
-        Set(viewer, "togglesHolder", toggles.gameObject);
-        Set(viewer, "unreadButton", Button("Unread", toggles));
-        Set(viewer, "deleteButton", Button("Delete", toggles));
-        Set(viewer, "unreadButtonIcon", Widget<FrontlineIcon>("Unread Icon", toggles));
+        SetField(viewer, "togglesHolder", toggles.gameObject);
+        SetField(viewer, "unreadButton", Button("Unread", toggles));
+        SetField(viewer, "deleteButton", Button("Delete", toggles));
+        SetField(viewer, "unreadButtonIcon", Widget<FrontlineIcon>("Unread Icon", toggles));
         Transform unread = Widget<RectTransform>("Unread Dot", card.transform);
-        Set(viewer, "unreadIconHolder", unread.gameObject);
-        Set(viewer, "unreadIcon", Widget<FrontlineIcon>("Dot", unread));
+        SetField(viewer, "unreadIconHolder", unread.gameObject);
+        SetField(viewer, "unreadIcon", Widget<FrontlineIcon>("Dot", unread));
         FrontlineButton background = Button("Background", card.transform);
         background.targetGraphic = Widget<FrontlineImage>("Image", background.transform);
-        Set(viewer, "background", background);
-        Set(viewer, "timeGroup", Widget<FrontlineText>("Day", card.transform));
+        SetField(viewer, "background", background);
+        SetField(viewer, "timeGroup", Widget<FrontlineText>("Day", card.transform));
         card.SetActive(true);
         Player.AsPrefab(card);
         return (RectTransform)card.transform;
@@ -64,14 +64,14 @@ public class Part029NotificationsTests
         scene.List = panel.AddComponent<NotificationsListAdapted>();
         scene.List.newSystem = true;
         scene.List.Parameters.Content = Widget<RectTransform>("Content", panel.transform);
-        Set(scene.List.Parameters, "DesktopItemPrefab", NewCardPrefab());
+        SetField(scene.List.Parameters, "DesktopItemPrefab", NewCardPrefab());
         scene.Manager = panel.AddComponent<NotificationsManager>();
-        Set(scene.Manager, "osaList", scene.List);
+        SetField(scene.Manager, "osaList", scene.List);
         scene.Manager.onNotificationsUnreadCountChange = new UnityEventInt();
         scene.Manager.onNotificationsUnreadCountChange.AddListener(scene.Badge.Add);
         scene.Events = WireEvents(scene.Manager);
-        Set(scene.Manager, "pushNotificationDataVariable", ScriptableObject.CreateInstance<PushNotificationDataVariable>());
-        Set(scene.Manager, "currentIncomingCallSocketMessage", ScriptableObject.CreateInstance<ScriptableSocketMessageVariable>());
+        SetField(scene.Manager, "pushNotificationDataVariable", ScriptableObject.CreateInstance<PushNotificationDataVariable>());
+        SetField(scene.Manager, "currentIncomingCallSocketMessage", ScriptableObject.CreateInstance<ScriptableSocketMessageVariable>());
         panel.SetActive(true);
         return scene;
     }

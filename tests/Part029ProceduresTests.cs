@@ -8,7 +8,7 @@ using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, procedures: ProcedureRuntimeManager opens a procedure from the open event, walks its
@@ -57,9 +57,9 @@ public class Part029ProceduresTests
         managers.SetActive(false);
         assets.Wire(managers.AddComponent<ProcedureSessionRuntimeManager>());
         ProcedureRuntimeManager runtime = assets.Wire(managers.AddComponent<ProcedureRuntimeManager>());
-        Set(runtime, "procedure2DPage", ScriptableObject.CreateInstance<Page>());
-        Set(runtime, "knowledgeBasePage", ScriptableObject.CreateInstance<Page>());
-        Set(runtime, "mediaItemPage", ScriptableObject.CreateInstance<Page>());
+        SetField(runtime, "procedure2DPage", ScriptableObject.CreateInstance<Page>());
+        SetField(runtime, "knowledgeBasePage", ScriptableObject.CreateInstance<Page>());
+        SetField(runtime, "mediaItemPage", ScriptableObject.CreateInstance<Page>());
         managers.SetActive(true);
         Player.Step();
         return assets;
@@ -174,11 +174,11 @@ public class Part029ProceduresTests
     private static void WireNodeViewer(BaseProcedureNodeViewer viewer)
     {
         Transform t = viewer.transform;
-        Set(viewer, "headerText", Part029Ui.Widget<FrontlineText>("Header", t));
-        Set(viewer, "descriptionText", Part029Ui.Widget<FrontlineText>("Description", t));
-        Set(viewer, "panelImage", Part029Ui.Widget<FrontlineCustomImage>("Panel", t));
-        Set(viewer, "mediaButton", Part029Ui.Button("Media", t));
-        Set(viewer, "textToSpeechPlayButton", Part029Ui.Button("Speak", t));
+        SetField(viewer, "headerText", Part029Ui.Widget<FrontlineText>("Header", t));
+        SetField(viewer, "descriptionText", Part029Ui.Widget<FrontlineText>("Description", t));
+        SetField(viewer, "panelImage", Part029Ui.Widget<FrontlineCustomImage>("Panel", t));
+        SetField(viewer, "mediaButton", Part029Ui.Button("Media", t));
+        SetField(viewer, "textToSpeechPlayButton", Part029Ui.Button("Speak", t));
     }
 
     /// <summary>
@@ -203,33 +203,33 @@ public class Part029ProceduresTests
         page.SetActive(false);
 
         var pageViewer = assets.Wire(page.AddComponent<ProcedurePageViewer>());
-        Set(pageViewer, "backgroundHolder", Part029Ui.Widget<RectTransform>("Background", page.transform).gameObject);
-        Set(pageViewer, "topBarHolder", Part029Ui.Widget<RectTransform>("Top Bar", page.transform).gameObject);
-        Set(pageViewer, "procedureNameText", Part029Ui.Widget<FrontlineText>("Procedure Name", page.transform));
+        SetField(pageViewer, "backgroundHolder", Part029Ui.Widget<RectTransform>("Background", page.transform).gameObject);
+        SetField(pageViewer, "topBarHolder", Part029Ui.Widget<RectTransform>("Top Bar", page.transform).gameObject);
+        SetField(pageViewer, "procedureNameText", Part029Ui.Widget<FrontlineText>("Procedure Name", page.transform));
 
         var nodeViewer = assets.Wire(Part029Ui.Widget<ProcedureNodeViewer>("Step", page.transform));
         WireNodeViewer(nodeViewer);
-        Set(nodeViewer, "userInputField", Part029Ui.Widget<FrontlineInputField>("Input", nodeViewer.transform));
-        Set(nodeViewer, "pictureTaker", Part029Ui.Widget<PictureTaker>("Picture", nodeViewer.transform));
-        Set(nodeViewer, "openWarningPopupButton", Part029Ui.Button("Warning", nodeViewer.transform));
-        Set(nodeViewer, "contentHolder", Part029Ui.Widget<RectTransform>("Content", nodeViewer.transform).gameObject);
-        Set(nodeViewer, "procedureScoreText", Part029Ui.Widget<FrontlineText>("Score", nodeViewer.transform));
-        Set(nodeViewer, "inputPanelHolder", Part029Ui.Widget<RectTransform>("Input Panel", nodeViewer.transform).gameObject);
+        SetField(nodeViewer, "userInputField", Part029Ui.Widget<FrontlineInputField>("Input", nodeViewer.transform));
+        SetField(nodeViewer, "pictureTaker", Part029Ui.Widget<PictureTaker>("Picture", nodeViewer.transform));
+        SetField(nodeViewer, "openWarningPopupButton", Part029Ui.Button("Warning", nodeViewer.transform));
+        SetField(nodeViewer, "contentHolder", Part029Ui.Widget<RectTransform>("Content", nodeViewer.transform).gameObject);
+        SetField(nodeViewer, "procedureScoreText", Part029Ui.Widget<FrontlineText>("Score", nodeViewer.transform));
+        SetField(nodeViewer, "inputPanelHolder", Part029Ui.Widget<RectTransform>("Input Panel", nodeViewer.transform).gameObject);
 
         var options = Part029Ui.Widget<ProcedureNodeOptionsViewer>("Options", page.transform);
         options.areOptionsVertical = true;
         assets.Wire(options);
-        Set(options, "contentHolder", Part029Ui.Widget<RectTransform>("Options Content", options.transform).gameObject);
-        Set(options, "optionsParent", Part029Ui.Widget<RectTransform>("Options List", options.transform));
+        SetField(options, "contentHolder", Part029Ui.Widget<RectTransform>("Options Content", options.transform).gameObject);
+        SetField(options, "optionsParent", Part029Ui.Widget<RectTransform>("Options List", options.transform));
         FrontlineButton option = Part029Ui.Button("Option", null);
         option.iconRef = Part029Ui.Widget<FrontlineIcon>("Icon", option.transform);
-        Set(options, "optionPrefab", Player.AsPrefab(option.gameObject).GetComponent<FrontlineButton>());
+        SetField(options, "optionPrefab", Player.AsPrefab(option.gameObject).GetComponent<FrontlineButton>());
 
         var popup = assets.Wire(Part029Ui.Widget<ProcedureNodePopupViewer>("Warning Popup", page.transform));
         WireNodeViewer(popup);
-        Set(popup, "contentHolder", Part029Ui.Widget<RectTransform>("Popup Content", popup.transform).gameObject);
-        Set(popup, "confirmButton", Part029Ui.Button("Confirm", popup.transform));
-        Set(popup, "darkBackground", Part029Ui.Button("Dark Background", popup.transform));
+        SetField(popup, "contentHolder", Part029Ui.Widget<RectTransform>("Popup Content", popup.transform).gameObject);
+        SetField(popup, "confirmButton", Part029Ui.Button("Confirm", popup.transform));
+        SetField(popup, "darkBackground", Part029Ui.Button("Dark Background", popup.transform));
         page.SetActive(true);
         var chosen = new List<string>();
         ((Frontline.ScriptableData.Events.ScriptableEvent<string>)assets.ByName["nextProcedureNodeSelectedEvent"]).Event += chosen.Add;

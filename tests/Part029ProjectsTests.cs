@@ -10,7 +10,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, projects and files: ProjectUIManager lists the user's projects from the backend and

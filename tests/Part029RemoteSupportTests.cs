@@ -10,7 +10,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static Part029Ui;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 029, the pieces around a remote-support call: the chat's message list (MessagesManager
@@ -94,17 +94,17 @@ public class Part029RemoteSupportTests
         GameObject galleryObject = Widget<RectTransform>("Notes Gallery", canvas).gameObject;
         galleryObject.SetActive(false);
         var gallery = galleryObject.AddComponent<ViewNotes>();
-        Set(gallery, "notesHolder", Widget<RectTransform>("Notes", galleryObject.transform));
-        Set(gallery, "botPanel", Widget<RectTransform>("Bottom Panel", galleryObject.transform).gameObject);
+        SetField(gallery, "notesHolder", Widget<RectTransform>("Notes", galleryObject.transform));
+        SetField(gallery, "botPanel", Widget<RectTransform>("Bottom Panel", galleryObject.transform).gameObject);
         var title = Widget<TextMeshProUGUI>("Title", galleryObject.transform);
-        Set(gallery, "titleText", title);
+        SetField(gallery, "titleText", title);
         var note = Widget<NoteItem>("Note", null);
         note.pic = Widget<Image>("Picture", note.transform);
-        Set(note, "textSymbol", Widget<Image>("Text Symbol", note.transform));
+        SetField(note, "textSymbol", Widget<Image>("Text Symbol", note.transform));
         var checkbox = Widget<Toggle>("Checkbox", note.transform);
         checkbox.gameObject.SetActive(false);
-        Set(note, "checkbox", checkbox);
-        Set(gallery, "noteItemPrefab", Player.AsPrefab(note.gameObject).GetComponent<NoteItem>());
+        SetField(note, "checkbox", checkbox);
+        SetField(gallery, "noteItemPrefab", Player.AsPrefab(note.gameObject).GetComponent<NoteItem>());
         galleryObject.SetActive(true);
         gallery.AddNote(null, "Seal is cracked");
         gallery.AddNote(null, "");
@@ -137,14 +137,14 @@ public class Part029RemoteSupportTests
         GameObject panelObject = Widget<RectTransform>("Meeting Info", canvas).gameObject;
         panelObject.SetActive(false);
         var viewer = panelObject.AddComponent<MeetingInfoPanelViewer>();
-        Set(viewer, "panelHolder", Widget<RectTransform>("Panel", panelObject.transform).gameObject);
+        SetField(viewer, "panelHolder", Widget<RectTransform>("Panel", panelObject.transform).gameObject);
         foreach (string text in new[] { "meetingName", "meetingID", "meetingPassword", "meetingLink" })
         {
-            Set(viewer, text, Widget<FrontlineText>(text, panelObject.transform));
+            SetField(viewer, text, Widget<FrontlineText>(text, panelObject.transform));
         }
         foreach (string button in new[] { "copyLinkButton", "copyMeetingIDButton", "copyMeetingPasswordButton", "closePanelButton" })
         {
-            Set(viewer, button, Button(button, panelObject.transform));
+            SetField(viewer, button, Button(button, panelObject.transform));
         }
         var assets = new Part029Assets();
         assets.Wire(viewer);

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Backend;
 using Frontline.ScriptableData;
@@ -22,9 +20,8 @@ internal sealed class Part029Session : IDisposable
     public Part029Session(string email = "ana@acme.test", string workspace = "acme")
     {
         Player.Reset();
-        Region029tzHost.FreshDataFolder();
-        Backend = new BackendHost();
-        Backend.Start(FreePort());
+        TestHost.FreshDataFolder();
+        Backend = TestHost.StartBackend();
         JObject user = Backend.Store.UserByEmail(email);
         Token = Backend.Store.NewSession(user, workspace);
         ApplicationConfig.ServerEndPoint = Backend.Address;
@@ -33,30 +30,7 @@ internal sealed class Part029Session : IDisposable
         ApplicationConfig.IsLoggedAsGuest = false;
         ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
         User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
-        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
         ApplicationConfig.ActiveUser = User;
-    }
-
-    private sealed class ActiveUserVariable : ScriptableVariable<AppUser>
-    {
-    }
-
-    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
-    private static PermissionsManager NewPermissionsManager()
-    {
-        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
-        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            if (field.FieldType == typeof(ScriptableVariable<bool>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
-            }
-            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<ActiveUserVariable>());
-            }
-        }
-        return manager;
     }
 
     public BackendHost Backend { get; }
@@ -72,15 +46,6 @@ internal sealed class Part029Session : IDisposable
         {
             return Backend.Store.Find(list, record => Store.Is(record, field, value));
         }
-    }
-
-    public static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 
     public void Dispose()
@@ -100,7 +65,7 @@ internal static class Part029Ui
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         GameObject themeObject = new GameObject("UI Theme Manager");
         themeObject.SetActive(false);
-        Region029tzHost.Set(themeObject.AddComponent<UIThemeManager>(), "themes", new System.Collections.Generic.List<Theme> { ScriptableObject.CreateInstance<Theme>() });
+        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new System.Collections.Generic.List<Theme> { ScriptableObject.CreateInstance<Theme>() });
         themeObject.SetActive(true);
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
     }

@@ -1,10 +1,10 @@
-using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
+using Frontline.ScriptableData.Variables;
 using UnityEngine;
 
 
 /// <summary>
-/// Scriptable asset holding a single Procedure ("Active Procedure", which ApplicationConfig.ActiveProcedure reads and sets).
+/// Scriptable asset holding a Procedure (the "Active Procedure" ApplicationConfig reads).
 /// </summary>
-[CreateAssetMenu(menuName = "Scriptable Data/Procedures/Procedure Variable")]
-public class ScriptableProcedureVariable : ScriptableVariable<Procedure> { }
+[CreateAssetMenu(menuName = "Scriptable Data/Procedures/Procedure")]
+public class ScriptableProcedureVariable: ScriptableVariable<Procedure> { }

@@ -90,6 +90,7 @@ namespace Backend
             return Reply.Json(details);
         }
 
+        /// <summary>The file's bytes, with the validator a storage gives (the clients cache by it).</summary>
         private static Reply Download(Call call)
         {
             JObject file = Find(call);
@@ -97,9 +98,8 @@ namespace Backend
             {
                 return Reply.Error(404, "No file " + call["id"]);
             }
-            // As a file storage answers: with a validator, so the client may keep the file in its cache.
             Reply reply = Reply.Bytes(Convert.FromBase64String((string)file["Data"]), "application/octet-stream");
-            reply.Headers["ETag"] = "\"" + call["id"] + "\"";
+            reply.Headers["ETag"] = "\"" + file["_id"] + "\"";
             return reply;
         }
     }

@@ -9,72 +9,18 @@ using SELVEVIK.Modules.Bookmarks;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
 /// Part 008: the saved viewpoints of a digital twin. The bookmarks controller, as the twin scene
-/// holds it, with its network and local services, against a bookmark store on this machine.
+/// holds it, with its network and local services, against the backend's stand-in run in this
+/// process, signed in as the seed's user ana@acme.test.
 /// </summary>
-public class Region029tzBookmarksTests
+public class Part008BookmarksTests
 {
     /// <summary>The asset type the scene's "Active User" variable has.</summary>
     public class AppUserVariable : ScriptableVariable<AppUser>
     {
-    }
-
-    /// <summary>
-    /// The company server's bookmark routes: bookmarks kept as sent, the list answered from them.
-    /// Down answers every request with 500.
-    /// </summary>
-    private sealed class BookmarkStore
-    {
-        private readonly Dictionary<string, JObject> bookmarks = new Dictionary<string, JObject>();
-        public bool Down;
-
-        public (int, string) Answer(string method, string path, string body)
-        {
-            lock (bookmarks)
-            {
-                if (Down)
-                {
-                    return (500, "server error");
-                }
-                string[] parts = path.Trim('/').Split('/');
-                if (parts.Length < 3 || parts[0] != "BookmarksManagment")
-                {
-                    return (404, "");
-                }
-                var response = new JObject();
-                if (parts.Length == 3 && method == "PUT")
-                {
-                    var bookmark = JObject.Parse(body);
-                    bookmarks[(string)bookmark["Identifier"]] = bookmark;
-                    response["BookmarkData"] = bookmark;
-                }
-                else if (parts.Length == 4 && method == "GET")
-                {
-                    if (!bookmarks.TryGetValue(parts[3], out var bookmark))
-                    {
-                        return (404, "");
-                    }
-                    response["BookmarkData"] = bookmark;
-                }
-                else if (parts.Length == 4 && method == "DELETE")
-                {
-                    bookmarks.Remove(parts[3]);
-                }
-                response["ShortBookmarkData"] = new JArray(bookmarks.Values.Select(b => new JObject
-                {
-                    ["Identifier"] = b["Identifier"],
-                    ["BookmarkName"] = b["BookmarkName"],
-                    ["LastUpdate"] = b["LastUpdate"],
-                    ["Owner"] = b["Owner"],
-                    ["IsPublic"] = b["IsPublic"],
-                    ["IsFavorite"] = b["IsFavorite"],
-                }));
-                return (200, response.ToString());
-            }
-        }
     }
 
     private sealed class TwinScene
@@ -92,12 +38,12 @@ public class Region029tzBookmarksTests
 
     /// <summary>
     /// The twin scene's bookmarks objects: the controller's variables, events and services, the
-    /// camera under its pivot, a signed-in user in workspace "acme". The twin opens afterwards.
+    /// camera under its pivot, the signed-in user in workspace "acme". The twin opens afterwards.
     /// </summary>
     private static TwinScene BuildScene()
     {
         var activeUser = ScriptableObject.CreateInstance<AppUserVariable>();
-        activeUser.Value = new AppUser { id = "user-1", Name = "Dana", LastName = "Levi", Email = "dana@acme.test" };
+        activeUser.Value = new AppUser { id = "u-ana", Name = "Ana", LastName = "Lopez", Email = "ana@acme.test" };
         var activeWorkspace = ScriptableObject.CreateInstance<ScriptableWorkspaceDataVariable>();
         activeWorkspace.Value = new Workspace("acme");
         var scene = new TwinScene
@@ -112,9 +58,9 @@ public class Region029tzBookmarksTests
         scene.LocalService = ScriptableObject.CreateInstance<BookmarksLocalDataService>();
         foreach (ScriptableObject service in new ScriptableObject[] { networkService, scene.LocalService })
         {
-            Set(service, "activeUser", activeUser);
-            Set(service, "activeWorkspace", activeWorkspace);
-            Set(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+            SetField(service, "activeUser", activeUser);
+            SetField(service, "activeWorkspace", activeWorkspace);
+            SetField(service, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
         }
 
         scene.CameraPivot = new GameObject("Camera Pivot").transform;
@@ -131,22 +77,22 @@ public class Region029tzBookmarksTests
         var host = new GameObject("Bookmarks");
         host.SetActive(false);
         scene.Controller = host.AddComponent<BookmarksController>();
-        Set(scene.Controller, "activeUser", activeUser);
-        Set(scene.Controller, "activeWorkspace", activeWorkspace);
-        Set(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
-        Set(scene.Controller, "myBookmarksList", scene.MyBookmarks);
-        Set(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
-        Set(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
-        Set(scene.Controller, "cachedCameraTransform", cachedCamera);
-        Set(scene.Controller, "mainModelTransform", modelTransform);
-        Set(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
+        SetField(scene.Controller, "activeUser", activeUser);
+        SetField(scene.Controller, "activeWorkspace", activeWorkspace);
+        SetField(scene.Controller, "activeDigitalTwinId", scene.ActiveDigitalTwinId);
+        SetField(scene.Controller, "myBookmarksList", scene.MyBookmarks);
+        SetField(scene.Controller, "publicBookmarksList", scene.PublicBookmarks);
+        SetField(scene.Controller, "isLoadingBookmarksVariable", scene.IsLoading);
+        SetField(scene.Controller, "cachedCameraTransform", cachedCamera);
+        SetField(scene.Controller, "mainModelTransform", modelTransform);
+        SetField(scene.Controller, "mainModelStartPosition", ScriptableObject.CreateInstance<ScriptableVector3Variable>());
         foreach (string flag in new[] { "isPublicBookmarksViewSelected", "isImmersiveRoomOpenVariable", "canSyncLocalData", "isHostInImmersiveRoom", "isBookmarksPanelOpen" })
         {
-            Set(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            SetField(scene.Controller, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
         }
-        Set(scene.Controller, "bookmarksNetworkService", networkService);
-        Set(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
-        Set(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
+        SetField(scene.Controller, "bookmarksNetworkService", networkService);
+        SetField(scene.Controller, "bookmarksLocalDataService", scene.LocalService);
+        SetField(scene.Controller, "syncLocalDataEvent", ScriptableObject.CreateInstance<ScriptableSyncDataEvent>());
         scene.Events = WireEvents(scene.Controller);
         host.SetActive(true);
         return scene;
@@ -167,14 +113,12 @@ public class Region029tzBookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();
             OpenTwin(scene);
-            Assert.Single(server.Received());
             Assert.Empty(scene.MyBookmarks.Value);
 
             Raise(scene.Events["createNewBookmarkEvent"], "Front view");
@@ -182,13 +126,12 @@ public class Region029tzBookmarksTests
 
             var listed = scene.MyBookmarks.Value.Single();
             Assert.Equal("Front view", listed.BookmarkName);
-            Assert.Equal("user-1", listed.Owner.id);
+            Assert.Equal("u-ana", listed.Owner.id);
             Assert.Empty(scene.PublicBookmarks.Value);
             Assert.False(scene.IsLoading.Value);
 
-            var put = server.Received().Last();
-            Assert.Equal(("PUT", "/BookmarksManagment/acme/twin-1", "session-token"), (put.Method, put.Path, put.Token));
-            var sent = JObject.Parse(put.Body);
+            JObject sent = backend.Store.All("bookmarks").Single();
+            Assert.Equal("acme", (string)sent["Workspace"]);
             Assert.StartsWith("SELVEVIK.Data.BookmarkData", (string)sent["$type"]);
             Assert.Equal("twin-1", (string)sent["DigitalTwinId"]);
             Assert.Equal(-4f, (float)sent["CameraDistance"]);
@@ -209,9 +152,8 @@ public class Region029tzBookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();
@@ -219,7 +161,7 @@ public class Region029tzBookmarksTests
             Raise(scene.Events["createNewBookmarkEvent"], "Pump side");
             Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
 
-            store.Down = true;
+            backend.Stop();
             int notified = 0;
             scene.MyBookmarks.OnValueChanged += _ => notified++;
             Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
@@ -238,9 +180,8 @@ public class Region029tzBookmarksTests
     {
         Player.Reset();
         FreshDataFolder();
-        var store = new BookmarkStore();
-        using var server = new Region029tzServer(store.Answer);
-        WireGenericNetwork(server.EndPoint);
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
         try
         {
             var scene = BuildScene();

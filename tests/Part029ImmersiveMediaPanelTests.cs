@@ -4,15 +4,14 @@ using Frontline.ScriptableData;
 using Teldazo.Data.ImmersiveRoom;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
-using static Region029tzHost;
+using static TestHost;
 
 /// <summary>
-/// Jobs of the files the round-4 conference group brought in: the immersive room's media panel and
-/// the animator controls that follow a toggle.
+/// Part 029: the immersive room's media panel, shown with its variable, its buttons adding a text
+/// or opening the media library.
 /// </summary>
-public class Round4ConferenceTests
+public class Part029ImmersiveMediaPanelTests
 {
     private sealed class MediaPanelScene
     {
@@ -45,22 +44,22 @@ public class Round4ConferenceTests
 
         scene.AddText = Button("Add Text");
         scene.AddMedia = Button("Add Media");
-        Set(scene.Viewer, "addTextButton", scene.AddText);
-        Set(scene.Viewer, "addMediaButton", scene.AddMedia);
-        Set(scene.Viewer, "measureButton", Button("Measure"));
+        SetField(scene.Viewer, "addTextButton", scene.AddText);
+        SetField(scene.Viewer, "addMediaButton", scene.AddMedia);
+        SetField(scene.Viewer, "measureButton", Button("Measure"));
 
         scene.IsPanelOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         scene.IsLibraryOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
-        Set(scene.Viewer, "isMediaPanelOpen", scene.IsPanelOpen);
-        Set(scene.Viewer, "isMediaLibraryPanelOpen", scene.IsLibraryOpen);
+        SetField(scene.Viewer, "isMediaPanelOpen", scene.IsPanelOpen);
+        SetField(scene.Viewer, "isMediaLibraryPanelOpen", scene.IsLibraryOpen);
         foreach (string flag in new[] { "isAddMediaAllowed", "isHostInImmersiveRoom" })
         {
-            Set(scene.Viewer, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            SetField(scene.Viewer, flag, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
         }
 
         var room = ScriptableObject.CreateInstance<ScriptableImmersiveRoomPropertiesVariable>();
         room.Value = new ImmersiveRoomProperties { RoomId = "room-9" };
-        Set(scene.Viewer, "currentImmersiveRoomProperties", room);
+        SetField(scene.Viewer, "currentImmersiveRoomProperties", room);
         scene.Events = WireEvents(scene.Viewer);
 
         host.SetActive(true);
@@ -97,26 +96,5 @@ public class Round4ConferenceTests
 
         scene.AddMedia.Click();
         Assert.True(scene.IsLibraryOpen.Value);
-    }
-
-    [Fact]
-    public void AnimatorControlsSetTheBoolFromTheToggleAndReplayItWhenShownAgain()
-    {
-        Player.Reset();
-        var host = new GameObject("Side Menu Toggle");
-        var toggle = host.AddComponent<Toggle>();
-        var animator = host.AddComponent<Animator>();
-        var controls = host.AddComponent<SELVEVIK.Tools.AnimatorControls>();
-        Player.Step();
-
-        toggle.isOn = true;
-        controls.SetBoolStateToggle("Open");
-        Assert.True(animator.GetBool("Open"));
-
-        host.SetActive(false);
-        controls.SetBoolStateToggle("Expanded");
-        animator.SetBool("Expanded", false);
-        host.SetActive(true);
-        Assert.True(animator.GetBool("Expanded"));
     }
 }

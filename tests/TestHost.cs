@@ -5,21 +5,25 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using Frontline.ScriptableData.Events;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Tools;
 using UnityEngine;
 
 /// <summary>
-/// What a scene does for the region 029tz tests: serialized fields set by name, event assets made
-/// for every event field a component leaves empty, and the company server on this machine.
+/// What a scene does for the tests: serialized fields set by name, UI children and assets as the
+/// scene holds them, event assets made for every event field a component leaves empty, the errors
+/// the engine logs, and the company backend's stand-in run in this process.
 /// </summary>
-internal static class Region029tzHost
+internal static class TestHost
 {
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-    public static void Set(object target, string name, object value)
+    /// <summary>
+    /// Sets a serialized field by name, declared on the target's type or a base, as the scene file
+    /// does.
+    /// </summary>
+    public static void SetField(object target, string name, object value)
     {
         for (Type type = target.GetType(); type != null; type = type.BaseType)
         {
@@ -44,6 +48,46 @@ internal static class Region029tzHost
             }
         }
         throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>
+    /// A UI child of the parent, as the scene's hierarchy holds it.
+    /// </summary>
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>
+    /// A new asset of the type, named as the project's asset is when a name is given.
+    /// </summary>
+    public static T Asset<T>(string name = null) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        if (name != null)
+        {
+            asset.name = name;
+        }
+        return asset;
+    }
+
+    /// <summary>
+    /// The errors and exceptions the engine logs from now on.
+    /// </summary>
+    public static List<string> CollectErrors()
+    {
+        var errors = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                errors.Add(condition);
+            }
+        };
+        return errors;
     }
 
     /// <summary>
@@ -86,13 +130,15 @@ internal static class Region029tzHost
     public static void Raise(ScriptableObject asset) => ((ScriptableEvent)asset).Event?.Invoke();
 
     /// <summary>
-    /// What the application hands GenericNetwork at start, with this machine's server.
+    /// What the application hands GenericNetwork at start (this device, workspace "acme"), with a
+    /// session of the seed's user on the backend's stand-in, as signing in gives one.
     /// </summary>
-    public static void WireGenericNetwork(string endPoint)
+    public static void WireGenericNetwork(Backend.BackendHost backend, string userId)
     {
+        string token = backend.Store.NewSession(backend.Store.UserById(userId), "acme");
         GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => endPoint;
-        GenericNetwork.GetApplicationToken = () => "session-token";
+        GenericNetwork.GetServerEndPoint = () => backend.Address;
+        GenericNetwork.GetApplicationToken = () => token;
         GenericNetwork.GetDeviceID = () => "device-7";
         GenericNetwork.GetActiveWorkspace = () => "acme";
         GenericNetwork.GetActiveProjectIdentifier = () => null;
@@ -109,89 +155,28 @@ internal static class Region029tzHost
     }
 
     /// <summary>
-    /// A fresh persistent data folder for one test.
+    /// The company backend's stand-in, run in this process on a free port of this machine, its store
+    /// filled from the seed file (users ana@acme.test and ben@acme.test, workspaces acme and demo).
     /// </summary>
-    public static string FreshDataFolder()
+    public static Backend.BackendHost StartBackend()
     {
-        string path = Path.Combine(Path.GetTempPath(), "Region029tz", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(path);
-        UnityEngine.StandIn.Player.PersistentDataPath = path;
-        return path;
-    }
-}
-
-/// <summary>
-/// The company server for one test: a listener on 127.0.0.1 that records each request and answers
-/// through the test's handler (method, path, body) with a status and a body.
-/// </summary>
-internal sealed class Region029tzServer : IDisposable
-{
-    private readonly HttpListener listener = new HttpListener();
-    private readonly Func<string, string, string, (int status, string body)> answer;
-
-    public readonly List<(string Method, string Path, string Token, string Body)> Requests = new List<(string, string, string, string)>();
-
-    public Region029tzServer(Func<string, string, string, (int status, string body)> answer)
-    {
-        this.answer = answer;
+        var backend = new Backend.BackendHost();
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        EndPoint = $"http://127.0.0.1:{port}";
-        listener.Prefixes.Add(EndPoint + "/");
-        listener.Start();
-        Task.Run(Serve);
+        backend.Start(port);
+        return backend;
     }
 
-    public string EndPoint { get; }
-
-    public (string Method, string Path, string Token, string Body)[] Received()
+    /// <summary>
+    /// A fresh persistent data folder for one test.
+    /// </summary>
+    public static string FreshDataFolder()
     {
-        lock (Requests)
-        {
-            return Requests.ToArray();
-        }
-    }
-
-    private async Task Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try
-            {
-                context = await listener.GetContextAsync();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            try
-            {
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
-                lock (Requests)
-                {
-                    Requests.Add((context.Request.HttpMethod, path, context.Request.Headers["token"], body));
-                }
-                (int status, string text) = answer(context.Request.HttpMethod, path, body);
-                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.KeepAlive = false;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("The test server failed to answer: " + e);
-            }
-        }
-    }
-
-    public void Dispose()
-    {
-        listener.Close();
+        string path = Path.Combine(Path.GetTempPath(), "FrontlineTests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        UnityEngine.StandIn.Player.PersistentDataPath = path;
+        return path;
     }
 }
