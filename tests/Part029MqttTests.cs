@@ -113,5 +113,47 @@ public class Part029MqttTests
         }
     }
 
+    /// <summary>
+    /// A second model on the same broker joins the first one's client and topic: one connection,
+    /// one subscription, and the message reaches both scripts; a number in range raises the
+    /// number and the valid events.
+    /// </summary>
+    [Fact]
+    public async Task MqttManager_ModelsOnOneHostShareItsClientAndEachRunsItsScript()
+    {
+        var (broker, first) = await StartBrokerAndSubscriber(sparkplugB: false);
+        try
+        {
+            var second = new GameObject("Gauge").AddComponent<MQTT>();
+            second.ServerId = "127.0.0.1";
+            second.Port = first.Port;
+            second.TopicName = Topic;
+            second.OnMessageCompute = "var v = parseFloat(_this.payload); _this.SetNumber(v); if (v < 5) { _this.SetValidEvent(); } else { _this.SetInvalidEvent(); }";
+            float? number = null;
+            bool valid = false;
+            second.OnNumberEvent.AddListener(value => number = value);
+            second.OnValidatedEvent.AddListener(() => valid = true);
+            string text = null;
+            first.OnStringEvent.AddListener(value => text = value);
+            Assert.True(Player.RunUntil(() => MQTTManager.Clients["127.0.0.1"].Topics[Topic].Listeners.Count == 2, 600));
+
+            // Sent from a worker, since the frames run on this thread.
+            Task.Run(() => Publish(first.Port, System.Text.Encoding.UTF8.GetBytes("2.5"))).Wait();
+
+            Assert.True(Player.RunUntil(() => text != null && number != null, 600));
+            Assert.Equal("2.5", text);
+            Assert.Equal(2.5f, number);
+            Assert.True(valid && second.IsValidated);
+            Assert.Single(MQTTManager.Clients);
+            Assert.Equal(new[] { first, second }, MQTTManager.Clients["127.0.0.1"].Listners);
+        }
+        finally
+        {
+            BestMQTT.MQTTClient.BrokerPort = null;
+            await broker.StopAsync();
+            broker.Dispose();
+        }
+    }
+
     #endregion
 }

@@ -14,7 +14,7 @@ using static TestHost;
 /// number popup of PopupWindowsManager that hands back what was typed, the main menu's lock button
 /// (MainUILockButton, MainMenuControl) and the online indicator.
 /// </summary>
-public class Part029AppShellTests
+public class Part029PagesAndPanelsTests
 {
     private static Panel NewPanel(string name)
     {
