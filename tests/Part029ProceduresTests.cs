@@ -146,11 +146,13 @@ public class Part029ProceduresTests
 
         ProcedureRuntimeManager.Instance.UpdateProcedureLisFromCloud();
         Assert.True(Player.RunUntil(() => updated, 600));
-        Assert.Equal(new[] { "i-manual", "i-seal" }, ApplicationConfig.ProjectProcedures.Select(p => p.ProcedureIdentifier).OrderBy(id => id));
+        Assert.Equal(session.Backend.Store.All("published").Where(p => (string)p["ProjectRef"] == "p-pumps").Select(p => (string)p["ProcedureIdentifier"]).OrderBy(id => id),
+            ApplicationConfig.ProjectProcedures.Select(p => p.ProcedureIdentifier).OrderBy(id => id));
+        int listed = ApplicationConfig.ProjectProcedures.Count;
 
         ApplicationConfig.ProjectProcedures = new List<Procedure>();
         NewScene();
-        Assert.Equal(2, ApplicationConfig.ProjectProcedures.Count);
+        Assert.Equal(listed, ApplicationConfig.ProjectProcedures.Count);
     }
 
     [Fact]

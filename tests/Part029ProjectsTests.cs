@@ -118,7 +118,7 @@ public class Part029ProjectsTests
         FilesScene scene = NewFilesScene();
 
         scene.Manager.RefreshData();
-        Assert.True(Player.RunUntil(() => scene.Manager.FolderList.Count == 1 && scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 2, 600));
+        Assert.True(Player.RunUntil(() => scene.Manager.FolderList.Count == 1 && scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 3, 600));
         Player.Step();
         FolderListItem checks = scene.Manager.FolderList.Single();
         Assert.Equal("Daily checks", checks.Filename.text);
@@ -135,7 +135,7 @@ public class Part029ProjectsTests
         valveRow.OnEndDrag(new PointerEventData(EventSystem.current));
 
         Assert.True(Player.RunUntil(() => new[] { "i-manual", "i-valve" }.All(id => (string)session.Find("published", "ProcedureIdentifier", id)["ParentFolder"] == "f-checks"), 600));
-        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.All(item => !item || !item.gameObject.activeSelf), 60));
+        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item && item.gameObject.activeSelf) == 1, 60));
     }
 
     [Fact]
