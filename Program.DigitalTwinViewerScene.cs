@@ -38,5 +38,10 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the twin scene, beside the frame above.</summary>
     private static void AddDigitalTwinViewerObjects(Canvas canvas)
     {
+        // Part 029 M-Q: the twin's placement (tracking helper and the tutorial's holder) and the
+        // tools a procedure's interactions use.
+        new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
+        Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
+        new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
     }
 }

@@ -20,5 +20,7 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the immersive room, beside the frame above.</summary>
     private static void AddImmersiveRoomObjects(Canvas canvas)
     {
+        // Part 029 M-Q: the room's media library.
+        new GameObject("Media Library").AddComponent<MediaLibraryController>();
     }
 }

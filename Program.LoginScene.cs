@@ -191,6 +191,7 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(NewButton("Back To Login", register).onToggleOn, loginManager.openLoginWin);
         registerManager.loginManager = loginManager;
         loginManager.registerManager = registerManager;
+        AddPasswordViewerAndContactPopup(register, registerManager);
 
         // Forgot password: the e-mail the reset goes to.
         Transform forgot = pages[(int)LoginPagesManager.PAGE.FORGOT];
@@ -400,5 +401,19 @@ public static partial class Program
         field.textComponent = NewText("Text", field.transform);
         field.placeholder = NewText("Placeholder", field.transform);
         return field;
+    }
+
+    /// <summary>
+    /// Part 029 M-Q: the register page's password shown or hidden by its toggle, and the contact
+    /// popup with its mail link.
+    /// </summary>
+    private static void AddPasswordViewerAndContactPopup(Transform register, RegisteManager registerManager)
+    {
+        registerManager.RegisterPassword.contentType = TMP_InputField.ContentType.Password;
+        var password = registerManager.RegisterPassword.gameObject.AddComponent<PasswordFieldViewer>();
+        var showPassword = Child("Show Password", registerManager.RegisterPassword.transform).AddComponent<TeldazoButton>();
+        showPassword.isToggle = true;
+        Wire(password, "ShowPasswordToggle", showPassword);
+        register.gameObject.AddComponent<PopupController>().popupPanal = Child("Contact Popup", register, false);
     }
 }

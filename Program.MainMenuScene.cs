@@ -81,6 +81,38 @@ public static partial class Program
     private static void AddMainMenuObjects(Canvas canvas)
     {
         AddTasksAndShell(canvas);
+        AddProjectsChatAndProcedurePage(canvas);
+    }
+
+    /// <summary>
+    /// Part 029 M-Q: the project list and the project browser the post-login manager names (a panel
+    /// closed until opened), the
+    /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
+    /// the 2D procedure page around the step panel (its name, options, warning popup, continue
+    /// button and closing), the procedure helper, the online indicator on the top bar and the
+    /// notifications' options (delete all, mark all as read).
+    /// </summary>
+    private static void AddProjectsChatAndProcedurePage(Canvas canvas)
+    {
+        GameObject projectBrowser = Child("Project Browser", canvas.transform, false);
+        Add<ProjectUIManager>(projectBrowser, "Projects");
+        Wire(GameObject.Find("Post Login Manager").GetComponent<PostLoginManager>(), "projectFileManager", projectBrowser.AddComponent<ProjectFileManager>());
+        Add<MobileKnowledgeBasePageViewer>(canvas.gameObject, "Mobile Knowledge Base Page");
+        var chat = Add<ChatManager>(canvas.gameObject, "Chat");
+        chat.MessagesManager = chat.gameObject.AddComponent<MessagesManager>();
+        Add<MeetingInfoPanelViewer>(canvas.gameObject, "Meeting Info Panel");
+        GameObject procedurePage = Child("Procedure Page", canvas.transform);
+        procedurePage.AddComponent<ProcedurePageViewer>();
+        Add<ProcedureNodeOptionsViewer>(procedurePage, "Options").areOptionsVertical = true;
+        Add<ProcedureNodePopupViewer>(procedurePage, "Warning Popup");
+        Add<ProcedureNodeCustomButtonViewer>(procedurePage, "Continue");
+        procedurePage.AddComponent<ProcedureClosingController>();
+        new GameObject("Procedure Helper").AddComponent<ProcedureHelper>();
+        Add<OnlineIndicator>(GameObject.Find("Top Bar"), "Online Indicator");
+        var notificationOptions = Add<MaterialUI.MaterialDropdown>(GameObject.Find("Notifications"), "Options");
+        notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });
+        notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
+        GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
     }
 
     /// <summary>
