@@ -369,11 +369,11 @@ namespace Backend
             return user == null ? Reply.Error(532, "User does not exist") : Reply.Json(user);
         }
 
-        /// <summary>A session whose device was disconnected no longer answers, so the poll of a
-        /// live session asks for no disconnect.</summary>
+        /// <summary>The poll asks the device to disconnect when its session was marked Disconnected
+        /// (from the workspace's device panel); a removed session no longer answers.</summary>
         private static Reply DataPoll(Call call)
         {
-            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = call.Session["Disconnected"] ?? false });
         }
 
         /// <summary>Ends the user's device session at deviceIndex of the list a refused login answered.</summary>
