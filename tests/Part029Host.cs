@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.Static;
+using SocketServer;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the scenes and the login before them do for the part 029 (R to S) tests: the company
+/// backend and its socket server on this machine, a signed-in user, and the scene's asset
+/// references: each scriptable variable or event field a component leaves empty gets the asset of
+/// that name, one asset per name, shared by every component that names it.
+/// </summary>
+internal sealed class Part029Host : IDisposable
+{
+    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+    private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
+
+    public readonly Dictionary<string, ScriptableObject> Assets = new Dictionary<string, ScriptableObject>();
+    public BackendHost Backend;
+    public SocketServerHost Sockets;
+    public readonly List<string> Errors = new List<string>();
+
+    public Part029Host(bool servers = true)
+    {
+        Player.Reset();
+        Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "Part029", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Player.PersistentDataPath);
+        Application.logMessageReceived += OnLog;
+        var permissions = ScriptableObject.CreateInstance<PermissionsManager>();
+        Wire(permissions);
+        Player.AddResource("Settings/Permissions Manager", permissions);
+        if (!servers)
+        {
+            return;
+        }
+        Backend = new BackendHost();
+        Backend.Start(FreePort());
+        Sockets = new SocketServerHost();
+        Sockets.Start(FreePort());
+        Environment.SetEnvironmentVariable("FRONTLINE_SOCKET_PORT", Sockets.Port.ToString());
+        ApplicationConfig.ServerEndPoint = Backend.Address;
+        ApplicationConfig.SocketServerEndPoint = Sockets.Address + "socket.io/";
+    }
+
+    private void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Error || type == LogType.Exception)
+        {
+            Errors.Add(condition);
+        }
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// What the login leaves behind: the user's session token, the user and the workspace.
+    /// </summary>
+    public AppUser SignIn(string email, string workspace = "acme")
+    {
+        JObject user = Backend.Store.UserByEmail(email);
+        ApplicationConfig.ApplicationToken = Backend.Store.NewSession(user, workspace);
+        ApplicationConfig.ActiveUser = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
+        return ApplicationConfig.ActiveUser;
+    }
+
+    /// <summary>
+    /// A new object holding the component, its fields wired by <paramref name="wire"/> and its
+    /// empty asset fields filled before it wakes, as a scene loads it.
+    /// </summary>
+    public T Add<T>(string name, Action<T> wire = null, Transform parent = null) where T : Component
+    {
+        var holder = new GameObject(name, typeof(RectTransform));
+        holder.SetActive(false);
+        if (parent != null)
+        {
+            holder.transform.SetParent(parent, false);
+        }
+        T component = holder.AddComponent<T>();
+        wire?.Invoke(component);
+        Wire(component);
+        holder.SetActive(true);
+        return component;
+    }
+
+    /// <summary>Gives each empty scriptable asset field of the target the asset of its name.</summary>
+    public void Wire(object target)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields))
+            {
+                Type fieldType = field.FieldType;
+                object value = field.GetValue(target);
+                if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !(value is UnityEngine.Object asset && asset != null))
+                {
+                    field.SetValue(target, AssetFor(field.Name, fieldType));
+                }
+                else if (fieldType.Namespace == "Frontline.ScriptableData.Events" && fieldType.GetField("_event", Fields) != null
+                         && (value == null || fieldType.GetField("_event", Fields).GetValue(value) == null))
+                {
+                    ScriptableObject eventAsset = AssetFor(field.Name, fieldType.GetField("_event", Fields).FieldType);
+                    field.SetValue(target, Activator.CreateInstance(fieldType, new object[] { eventAsset }));
+                }
+            }
+        }
+    }
+
+    public T Asset<T>(string name) where T : class => Assets[name] as T;
+
+    private ScriptableObject AssetFor(string name, Type type)
+    {
+        ScriptableObject asset;
+        if (Assets.TryGetValue(name, out asset) && type.IsInstanceOfType(asset))
+        {
+            return asset;
+        }
+        asset = ScriptableObject.CreateInstance(ConcreteOf(type));
+        asset.name = name;
+        Assets[Assets.ContainsKey(name) ? name + "/" + type.Name : name] = asset;
+        Wire(asset);
+        return asset;
+    }
+
+    private static Type ConcreteOf(Type type)
+    {
+        Type concrete;
+        if (!Concrete.TryGetValue(type, out concrete))
+        {
+            concrete = !type.IsAbstract ? type : AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(assembly => { try { return assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                .FirstOrDefault(t => !t.IsAbstract && !t.ContainsGenericParameters && type.IsAssignableFrom(t))
+                ?? throw new InvalidOperationException("No asset class for " + type);
+            Concrete[type] = concrete;
+        }
+        return concrete;
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Player.Reset();
+        Backend?.Dispose();
+        Sockets?.Dispose();
+        ApplicationConfig.ApplicationToken = "";
+    }
+}
