@@ -24,6 +24,8 @@ internal sealed class Part029Host : IDisposable
 {
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
     private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
+    private static readonly MethodInfo FillDefaults = typeof(UnityEngine.Object).Assembly.GetType("UnityEngine.Serializer").GetMethod("FillDefaults", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(object) }, null);
+    private static readonly MethodInfo Awaken = typeof(ScriptableObject).GetMethod("Awaken", BindingFlags.Instance | BindingFlags.NonPublic);
 
     public readonly Dictionary<string, ScriptableObject> Assets = new Dictionary<string, ScriptableObject>();
     public BackendHost Backend;
@@ -58,6 +60,12 @@ internal sealed class Part029Host : IDisposable
         {
             Errors.Add(condition);
         }
+    }
+
+    /// <summary>Fails with every error the scripts logged.</summary>
+    public void AssertNoErrors()
+    {
+        Xunit.Assert.True(Errors.Count == 0, string.Join("\n----\n", Errors));
     }
 
     public static int FreePort()
@@ -133,10 +141,13 @@ internal sealed class Part029Host : IDisposable
         {
             return asset;
         }
-        asset = ScriptableObject.CreateInstance(ConcreteOf(type));
+        // As an asset loads: its references are set before it wakes.
+        asset = (ScriptableObject)Activator.CreateInstance(ConcreteOf(type), true);
+        FillDefaults.Invoke(null, new object[] { asset });
         asset.name = name;
         Assets[Assets.ContainsKey(name) ? name + "/" + type.Name : name] = asset;
         Wire(asset);
+        Awaken.Invoke(asset, null);
         return asset;
     }
 

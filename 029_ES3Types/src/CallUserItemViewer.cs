@@ -30,15 +30,10 @@ public class CallUserItemViewer : Viewer<AppUser, CallUserItemEvents>, IPointerE
     private AppUser myUser;
     public bool showEmailInvitationButton = false;
     private bool isHover;
-    private UserIconData userIconData;
-
     /// <summary>
-    /// Start runs after Awake, so Draw called before Start would find userIconData still null.
+    /// Made with the item, since the list draws an item as soon as it makes it, before its Start.
     /// </summary>
-    private void Start()
-    {
-        userIconData = new();
-    }
+    private UserIconData userIconData = new();
     
     public override void Draw(AppUser data)
     {

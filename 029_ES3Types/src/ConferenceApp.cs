@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.Events;
@@ -7,8 +8,10 @@ using UnityEngine.Events;
 /// <summary>
 /// The call app of a remote-support room. It joins the room through RemoteSupportManager, sends
 /// that manager's queued messages on its socket, keeps one tile (VideoData) per participant and
-/// hands the room's events on to the tiles and to the managers that listen.
+/// hands the room's events on to the tiles and to the managers that listen. It wakes before the
+/// call's integrator (-600), which wires its events in Awake.
 /// </summary>
+[DefaultExecutionOrder(-700)]
 public class ConferenceApp : MonoBehaviour
 {
     /// <summary>
@@ -292,9 +295,11 @@ public class ConferenceApp : MonoBehaviour
             return;
         }
 
+        // The local tile shows this user; a peer's tile a user of its own.
         var view = Instantiate(remoteViewHolderPrefab);
         view.IsLocal = isLocal;
         view.RemoteId = id;
+        view.UserRef = isLocal ? ApplicationConfig.ActiveUser : new AppUser();
         AllVideosData.Add(new VideoData { ConnectionId = id, uiObject = view.gameObject, RemoteViewHolderRef = view });
         view.Init();
         if (videosHolder)

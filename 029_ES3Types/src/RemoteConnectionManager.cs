@@ -43,6 +43,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     [SerializeField] private ScriptableVariable<ImmersiveRoomProperties> currentImmersiveRoomProperties;
 
     [Header("Scriptable Events")]
+    [SerializeField] private ScriptableEventInvoker startRemoteSupportCallEvent;
     [SerializeField] private ScriptableEventInvoker endRemoteSupportCallEvent;
     [SerializeField] private ScriptableEventListener createMeetingEvent;
     [SerializeField] private ScriptableEventInvoker failRemoteSupportCallEvent;
@@ -634,6 +635,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
         OnCallStarted?.Invoke();
         OnCallState?.Invoke(true);
         IsInMeeting = true;
+        startRemoteSupportCallEvent.Invoke();
     }
 
     void SocketNetworkManagerOnOnMessage(Socket s, string msg)
@@ -813,7 +815,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 ApplicationConfig.activeSupportRoom = meet;
                 UpdateSDK(ActiveCallRoom);
                 MainCallAppUi.Join(newRoomId, false, true);
-                IsInMeeting = true;
+                CallStarted();
             });
         }).Fail(error =>
         {
@@ -863,7 +865,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 ActiveCallRoom = meet;
                 UpdateSDK(ActiveCallRoom);
                 MainCallAppUi.Join(meetingId, false, true);
-                IsInMeeting = true;
+                CallStarted();
                 // This parameterless overload has no IsCall parameter, so this line assigns the
                 // field to itself.
                 IsCall = IsCall;

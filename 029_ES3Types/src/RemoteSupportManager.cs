@@ -34,7 +34,9 @@ public class RemoteSupportManager : MonoBehaviour
     private Dictionary<string, ConnectionId> ActiveUserList = new Dictionary<string, ConnectionId>();
     public BestHTTP.SocketIO3.SocketManager m_socketManager;
     Frontline.ScriptableData.Variables.ScriptableVariable<string> mediaSocketServerUrl;
-    const string mediaSocketServerDefaultUrl = "http://203.0.113.10:8080/socket.io/";
+    // The media socket server by default: the socket server on this machine, at the port of the
+    // setting FRONTLINE_SOCKET_PORT.
+    static string mediaSocketServerDefaultUrl => "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT") ?? "5100") + "/socket.io/";
     public class MsgItem
     {
         public string EventName;
@@ -393,7 +395,7 @@ public class RemoteSupportManager : MonoBehaviour
             MaterialUI.ToastManager.Show(msg.Sender.Name + ": Shares screen", null);
         });
 
-        m_socketManager.Socket.On<BestHTTP.SocketIO3.SocketManager, BestHTTP.SocketIO3.Socket, string>("RequestKeyFrame", (socket, packet, args) =>
+        m_socketManager.Socket.On<BestHTTP.SocketIO3.SocketManager, BestHTTP.SocketIO3.Socket, string>("RequestKeyframe", (socket, packet, args) =>
         {
             SocketMessage msg = GetSocketMessage(args);
 

@@ -10,16 +10,16 @@ public partial class SupportRoomNetworkManager
 
     #region Requests
     /// <summary>
-    /// A support room with its procedure. Without a workspace the room is looked up by its id alone.
-    /// A failure rejects with the HTTPResponse, whose status code tells why (532 not found or host
-    /// offline, 533 password needed, 413 full).
+    /// A support room with its procedure, by its id and password. Without a workspace the room is
+    /// looked up in the active one. A failure rejects with the HTTPResponse, whose status code
+    /// tells why (532 not found or host offline, 533 password needed, 413 full).
     /// </summary>
     private static Promise<SupportRoomResponseData> GetRoomData(string id, string workspace, string password)
     {
         var deferred = new Deferred<SupportRoomResponseData>();
-        string workspaceSegment = string.IsNullOrEmpty(workspace) ? "" : $"/{workspace}";
-        GenericNetwork<SupportRoomResponseData>.Get(data => deferred.Resolve(data), response => deferred.Reject(response),
-            $"{ROOM_MANAGEMENT_PATH}/{SUPPORT_ROOM_API_PATH}{workspaceSegment}/{Uri.EscapeDataString(id)}?password={Uri.EscapeDataString(password ?? "")}");
+        GenericNetwork<SupportRoomResponseData>.Post(data => deferred.Resolve(data), response => deferred.Reject(response),
+            $"{ROOM_MANAGEMENT_PATH}/{SUPPORT_ROOM_API_PATH}/{workspace ?? ApplicationConfig.ActiveWorkspace}/get-room",
+            new Dictionary<string, string> { ["roomIdentifier"] = id, ["password"] = password ?? "" });
         return deferred.Promise;
     }
 
@@ -29,8 +29,8 @@ public partial class SupportRoomNetworkManager
     private static Promise<List<SupportRoomData>> GetRoomsByDate(DateTime date, string apiPath)
     {
         var deferred = new Deferred<List<SupportRoomData>>();
-        GenericNetwork<List<SupportRoomData>>.Get(rooms => deferred.Resolve(rooms), response => deferred.Reject(response),
-            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}/by-date?date={Uri.EscapeDataString(date.ToUniversalTime().ToString("o"))}");
+        GenericNetwork<List<SupportRoomData>>.Post(rooms => deferred.Resolve(rooms), response => deferred.Reject(response),
+            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}/get-by-date", new Dictionary<string, DateTime> { ["date"] = date.ToUniversalTime() });
         return deferred.Promise;
     }
 
@@ -49,7 +49,7 @@ public partial class SupportRoomNetworkManager
     {
         var deferred = new Deferred<SupportRoomData>();
         GenericNetwork<SupportRoomData>.Post(room => deferred.Resolve(room), response => deferred.Reject(response),
-            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}", roomData);
+            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}/create", roomData);
         return deferred.Promise;
     }
 
@@ -57,7 +57,7 @@ public partial class SupportRoomNetworkManager
     {
         var deferred = new Deferred<SupportRoomData>();
         GenericNetwork<SupportRoomData>.Put(room => deferred.Resolve(room), response => deferred.Reject(response),
-            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}", roomData);
+            $"{ROOM_MANAGEMENT_PATH}/{apiPath}/{ApplicationConfig.ActiveWorkspace}/update", roomData);
         return deferred.Promise;
     }
     #endregion

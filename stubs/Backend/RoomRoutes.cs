@@ -85,7 +85,8 @@ namespace Backend
                 return Reply.Error(533, "Only the host changes the room");
             }
             room["CreatedBy"] = old?["CreatedBy"] ?? Store.Public(call.User);
-            room["RoomServerId"] = old?["RoomServerId"] ?? Store.NewId();
+            // The media server of the room: the socket stand-in, unless the room names its own.
+            room["RoomServerId"] = old?["RoomServerId"] ?? (string.IsNullOrEmpty((string)room["RoomServerId"]) ? WorkspaceRoutes.SocketUrl() : room["RoomServerId"]);
             room["DateCreated"] = old?["DateCreated"] ?? Store.Now();
             room["LastUpdate"] = Store.Now();
             room["IsDirty"] = false;

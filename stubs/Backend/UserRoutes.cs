@@ -30,6 +30,7 @@ namespace Backend
             host.Map("GET", "users/{ws}/GetAllDomainUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"]))));
             host.Map("GET", "users/{ws}/get-users/{max}/{page}", GetUsersPage);
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
+            host.Map("POST", "users/{ws}/get-users-with-search", GetUsersWithSearch);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
         }
@@ -294,6 +295,20 @@ namespace Backend
             string text = call["name"].ToLowerInvariant();
             return Reply.Json(new JArray(call.Store.Members(call["ws"]).Where(user =>
                 ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))));
+        }
+
+        /// <summary>A page of the members whose name or e-mail holds searchStr, leaving out
+        /// ignoredIds (the body: pageNumber from 0, pageSize, searchStr, ignoredIds).</summary>
+        private static Reply GetUsersWithSearch(Call call)
+        {
+            JObject body = call.Object;
+            string text = ((string)body["searchStr"] ?? "").ToLowerInvariant();
+            var ignored = (body["ignoredIds"] as JArray ?? new JArray()).Select(id => (string)id).ToList();
+            int size = (int?)body["pageSize"] ?? 30;
+            return Reply.Json(new JArray(call.Store.Members(call["ws"])
+                .Where(user => !ignored.Contains((string)user["_id"]))
+                .Where(user => ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))
+                .Skip(((int?)body["pageNumber"] ?? 0) * size).Take(size)));
         }
 
         /// <summary>A session whose device was disconnected no longer answers, so the poll of a

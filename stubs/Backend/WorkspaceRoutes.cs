@@ -13,6 +13,7 @@ namespace Backend
         public static void Map(BackendHost host)
         {
             host.Map("POST", "get-config", GetConfig, true);
+            host.Map("POST", "global-management/send-analytics-event", call => { call.Store.Add("analytics", call.Object); return Reply.Ok(); }, true);
             host.Map("GET", "domains/{ws}/get-domain-config", GetDomainConfig);
             host.Map("POST", "domains/{ws}/get-workspace-displayed-name", GetDisplayedName, true);
             host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
@@ -45,18 +46,24 @@ namespace Backend
         private static Reply GetConfig(Call call)
         {
             var config = (JObject)(call.Store.Data["config"]?.DeepClone() ?? new JObject());
-            int socketPort;
-            if (!int.TryParse(Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT"), out socketPort))
-            {
-                socketPort = 5100;
-            }
-            string socket = "http://127.0.0.1:" + socketPort + "/socket.io/";
+            string socket = SocketUrl();
             config["SocketServerEndPoint"] = socket;
             config["endpoints"] = new JObject { ["Default"] = new JObject { ["Name"] = "Global", ["Url"] = call.Origin, ["SocketUrl"] = socket } };
             config.Remove("modelConverterLicense");
             config.Remove("xmlLicense");
             config.Remove("versionUpdate");
             return Reply.Json(config);
+        }
+
+        /// <summary>The socket stand-in on this machine, at FRONTLINE_SOCKET_PORT (5100).</summary>
+        internal static string SocketUrl()
+        {
+            int socketPort;
+            if (!int.TryParse(Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT"), out socketPort))
+            {
+                socketPort = 5100;
+            }
+            return "http://127.0.0.1:" + socketPort + "/socket.io/";
         }
 
         private static Reply GetDomainConfig(Call call)

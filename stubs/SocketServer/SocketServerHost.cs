@@ -9,7 +9,11 @@
 //                                     argument names in a "roomId" field (a JSON object, or a string
 //                                     holding one), the sender included; without such a field, to
 //                                     every client sharing a room with the sender (its own id's
-//                                     room aside), the sender included.
+//                                     room aside), the sender included;
+//   DataMessage-<room>(bytes)          as the media server does: to every client of <room>, as
+//                                     "OnDataMessage";
+//   dynamic<sid><res>(bytes)           a client's video at one resolution: to every client of the
+//                                     room of that name, as "GetTexture".
 // Nothing else is kept: no users, no messages, no tokens checked.
 using System;
 using System.Collections.Concurrent;
@@ -238,6 +242,18 @@ namespace SocketServer
             if (eventName == "LeaveRoom" && firstString != null)
             {
                 Leave(sender, firstString);
+                return;
+            }
+
+            string mediaRoom = eventName.StartsWith("DataMessage-") ? eventName.Substring("DataMessage-".Length) : eventName.StartsWith("dynamic") ? eventName : null;
+            if (mediaRoom != null)
+            {
+                frame["event"] = eventName.StartsWith("dynamic") ? "GetTexture" : "OnDataMessage";
+                text = frame.ToString(Formatting.None);
+                foreach (Client target in Members(RoomKey(sender.Namespace, mediaRoom)))
+                {
+                    target.Send(text);
+                }
                 return;
             }
 

@@ -1,0 +1,112 @@
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>The start's remote-support call: the prefab the remote-support page loads by name.</summary>
+public static partial class Program
+{
+    /// <summary>The Resources path RemoteSupportPageController loads the call from.</summary>
+    public const string RemoteSupportResource = "Remote Support";
+
+    /// <summary>
+    /// Builds the call's prefab and hands it to Resources as "Remote Support": its canvas, the
+    /// integrator and the managers it wires (virtual camera, feeds, connection, sessions, sounds,
+    /// AR assistance), the conference app with its media socket manager and the participant tile
+    /// it copies per peer, and the meeting manager. <paramref name="wireAssets"/> gives each
+    /// component the scriptable assets of its scene.
+    /// </summary>
+    public static RemoteSupportIntegrationManager BuildRemoteSupportPrefab(Action<object> wireAssets)
+    {
+        var root = Player.AsPrefab(new GameObject(RemoteSupportResource, typeof(RectTransform)));
+        GameObject canvas = Child("Remote Support Canvas", root.transform);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasGroup>();
+        canvas.AddComponent<CanvasScaler>();
+
+        GameObject cameraObject = Child("Virtual Camera", root.transform);
+        var virtualCamera = cameraObject.AddComponent<VirtualCamera>();
+        cameraObject.AddComponent<Camera>();
+
+        GameObject arObject = Child("Support AR Manager", root.transform);
+        var supportAR = arObject.AddComponent<SupportARManager>();
+        supportAR.drawingsCamera = Child("Drawings Camera", arObject.transform).AddComponent<Camera>();
+
+        GameObject sessionsObject = Child("Support Sessions", canvas.transform);
+        sessionsObject.AddComponent<CanvasGroup>();
+        sessionsObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var sessions = sessionsObject.AddComponent<SupportSessionsManager>();
+
+        GameObject soundsObject = Child("Call Sounds", root.transform);
+        var sounds = soundsObject.AddComponent<RemoteSupportCallSoundsController>();
+        Wire(sounds, "audioSource", soundsObject.AddComponent<AudioSource>());
+
+        var feeds = Child("Remote Feed Manager", root.transform).AddComponent<RemoteFeedManager>();
+        var connection = Child("Remote Connection Manager", root.transform).AddComponent<RemoteConnectionManager>();
+
+        GameObject videosObject = Child("Videos Holder", canvas.transform);
+        var videos = videosObject.AddComponent<SupportARVideosHolder>();
+        foreach (string row in new[] { "row1", "row2", "row3", "row4" })
+        {
+            Wire(videos, row, Child(row, videosObject.transform).AddComponent<HorizontalLayoutGroup>());
+        }
+        GameObject smallVideos = Child("Small Videos", videosObject.transform);
+        Wire(videos, "smallVideoScrollView", smallVideos);
+        Wire(videos, "smallVideosRow", Child("Small Videos Row", smallVideos.transform).AddComponent<HorizontalLayoutGroup>());
+
+        GameObject conferenceObject = Child("Conference App", root.transform);
+        var media = conferenceObject.AddComponent<RemoteSupportManager>();
+        var conference = conferenceObject.AddComponent<ConferenceApp>();
+        conference.RemoteSupportManagerRef = media;
+        Wire(conference, "remoteViewHolderPrefab", BuildRemoteViewHolderPrefab(wireAssets));
+        Wire(conference, "videosHolder", videos);
+
+        Child("Support AR Meeting Manager", root.transform).AddComponent<SupportARMeetingManager>();
+
+        var integrator = root.AddComponent<RemoteSupportIntegrationManager>();
+        integrator.RemoteSupportCanvas = canvas.GetComponent<Canvas>();
+        Wire(integrator, "virtualCamera", virtualCamera);
+        Wire(integrator, "remoteFeedManager", feeds);
+        Wire(integrator, "remoteConnectionManager", connection);
+        Wire(integrator, "supportSessionsManager", sessions);
+        Wire(integrator, "callSoundsController", sounds);
+        Wire(integrator, "supportARManager", supportAR);
+
+        foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            wireAssets(component);
+        }
+        Player.AddResource(RemoteSupportResource, root);
+        return integrator;
+    }
+
+    /// <summary>
+    /// One participant's tile: the video, the freeze frame, the name and initials, and the tile's
+    /// buttons.
+    /// </summary>
+    private static RemoteViewHolder BuildRemoteViewHolderPrefab(Action<object> wireAssets)
+    {
+        var root = Player.AsPrefab(new GameObject("Remote View Holder", typeof(RectTransform)));
+        var tile = root.AddComponent<RemoteViewHolder>();
+        GameObject video = Child("Video", root.transform);
+        tile.VideoRectTransform = video.GetComponent<RectTransform>();
+        tile.VideoHolderRef = video.AddComponent<RawImage>();
+        Wire(tile, "videoHolder", tile.VideoRectTransform);
+        Wire(tile, "aspectRatioFitter", video.AddComponent<AspectRatioFitter>());
+        GameObject freeze = Child("Freeze", root.transform);
+        tile.CameraFreezeHolderRef = Child("Freeze Frame", freeze.transform).AddComponent<RawImage>();
+        tile.UserNameRef = Child("User Name", root.transform).AddComponent<TextMeshProUGUI>();
+        GameObject initials = Child("Initials", root.transform);
+        Wire(tile, "userInitialsImage", initials.AddComponent<Image>());
+        Wire(tile, "userInitialsText", Child("Initials Text", initials.transform).AddComponent<TextMeshProUGUI>());
+        foreach (string button in new[] { "maximizeButton", "maximizeButtonSmallState", "toGridButton", "downloadButton", "noiseSuppressionButton", "drawButton" })
+        {
+            Wire(tile, button, Child(button, root.transform).AddComponent<FrontlineButton>());
+        }
+        tile.ChalkBoardRaycasterRef = root.AddComponent<ChalkBoardRaycaster>();
+        wireAssets(tile);
+        wireAssets(tile.ChalkBoardRaycasterRef);
+        return tile;
+    }
+}

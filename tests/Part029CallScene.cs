@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using SELVEVIK;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using UnityEngine.XR.ARFoundation;
+
+/// <summary>
+/// The part of the main menu scene that remote-support calls run in, as the scene holds it: the
+/// app socket, the session, the AR and XR managers the call's integrator wires, the scene UI with
+/// the remote-support page and its viewers, and the call's prefab in Resources.
+/// </summary>
+internal sealed class Part029CallScene
+{
+    public readonly Part029Host Host;
+    public SocketNetworkManager Socket;
+    public RemoteSupportPageController Page;
+    public RemoteSupportPageViewer PageViewer;
+    public FrontlineButton CreateMeetingButton;
+    public FrontlineButton JoinMeetingButton;
+    public FrontlineButton CallDeviceButton;
+    public FrontlineButton ScheduleButton;
+
+    public Part029CallScene(Part029Host host)
+    {
+        Host = host;
+        host.Add<UICoreIntegrationLayer>("UI Core Integration Layer");
+        host.Add<UIThemeManager>("UI Theme Manager", theme => TestHost.SetField(theme, "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) }));
+        Socket = host.Add<SocketNetworkManager>("Socket Network Manager", m => m.InitiateSocketOnStart = true);
+        host.Add<DeepLinkManager>("Deep Link Manager");
+        host.Add<PostLoginManager>("Post Login Manager");
+        host.Add<MainARSceneManager>("Main AR Scene Manager");
+        host.Add<XRIntegrationManager>("XR Integration Manager", xr =>
+        {
+            xr.EmptyCamera = new GameObject("Empty Camera").AddComponent<Camera>();
+            xr.ARCamera = new GameObject("AR Camera").AddComponent<Camera>();
+            xr.ARRaycastManager = xr.gameObject.AddComponent<ARRaycastManager>();
+            xr.ARAnchorManager = xr.gameObject.AddComponent<ARAnchorManager>();
+            xr.ARSession = xr.gameObject.AddComponent<ARSession>();
+        });
+        host.Add<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>("Runtime XR Manager");
+
+        var canvas = new GameObject("Main UI", typeof(RectTransform)).AddComponent<Canvas>();
+        PageViewer = host.Add<RemoteSupportPageViewer>("Remote Support Page", viewer =>
+        {
+            CreateMeetingButton = Button(viewer, "RemoteSupportCreateMeeting");
+            JoinMeetingButton = Button(viewer, "RemoteSupportJoinMeeting");
+            CallDeviceButton = Button(viewer, "RemoteSupportCallADevice");
+            ScheduleButton = Button(viewer, "scheduleMeetingButton");
+            Button(viewer, "UsersListButton");
+            var deviceId = new GameObject("Device Id Button", typeof(RectTransform)).AddComponent<FrontlineButton>();
+            deviceId.transform.SetParent(viewer.transform, false);
+            var deviceIdText = new GameObject("Device Id", typeof(RectTransform)).AddComponent<FrontlineText>();
+            deviceIdText.transform.SetParent(deviceId.transform, false);
+            TestHost.SetField(viewer, "DeviceIdText", deviceIdText);
+        }, canvas.transform);
+        var usersList = host.Add<RemoteSupportUsersListViewer>("Users List", viewer =>
+        {
+            TestHost.SetField(viewer, "searchInputField", new GameObject("Search", typeof(RectTransform)).AddComponent<FrontlineInputField>());
+            TestHost.SetField(viewer, "usersList", UsersList(host, viewer.transform));
+        }, canvas.transform);
+        host.Add<ViewersManager>("Viewers Manager", viewers => TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList }));
+        Page = host.Add<RemoteSupportPageController>("Remote Support Page Controller");
+        host.Add<SceneUIManager>("Scene UI Manager", ui => TestHost.SetField(ui, "controllers", new List<FrontlineUIController> { Page }));
+
+        Program.BuildRemoteSupportPrefab(host.Wire);
+    }
+
+    /// <summary>The users list with its scroll bar and the prefab of its items.</summary>
+    private RemoteSupportUsersRecycledList UsersList(Part029Host host, Transform parent)
+    {
+        var item = Player.AsPrefab(new GameObject("Call User Item", typeof(RectTransform)));
+        var itemViewer = item.AddComponent<CallUserItemViewer>();
+        TestHost.SetField(itemViewer, "userName", TestHost.Child("Name", item.transform).AddComponent<FrontlineText>());
+        Button(itemViewer, "callButton");
+        Button(itemViewer, "emailInvitationButton");
+        TestHost.SetField(itemViewer, "userIcon", UserIcon(item.transform));
+        GameObject workspace = TestHost.Child("Workspace", item.transform);
+        TestHost.SetField(itemViewer, "userWorkspaceHolder", workspace);
+        TestHost.SetField(itemViewer, "userWorkspaceText", workspace.AddComponent<FrontlineText>());
+        host.Wire(itemViewer);
+        return host.Add<RemoteSupportUsersRecycledList>("Users", list =>
+        {
+            list.Parameters.Content = TestHost.Child("Content", list.transform).GetComponent<RectTransform>();
+            list.Parameters.Scrollbar = TestHost.Child("Scrollbar", list.transform).AddComponent<Scrollbar>();
+            list.Parameters.ItemPrefab = item.GetComponent<RectTransform>();
+        }, parent);
+    }
+
+    /// <summary>A user's avatar: background, guest icon, initials and online dot.</summary>
+    public static UserIconViewer UserIcon(Transform parent)
+    {
+        GameObject iconObject = TestHost.Child("Icon", parent);
+        var icon = iconObject.AddComponent<UserIconViewer>();
+        TestHost.SetField(icon, "background", iconObject.AddComponent<FrontlineCustomImage>());
+        TestHost.SetField(icon, "guestIcon", TestHost.Child("Guest", iconObject.transform).AddComponent<FrontlineImage>());
+        TestHost.SetField(icon, "initials", TestHost.Child("Initials", iconObject.transform).AddComponent<FrontlineText>());
+        TestHost.SetField(icon, "onlineStatusIndication", TestHost.Child("Online", iconObject.transform).AddComponent<FrontlineCustomImage>());
+        return icon;
+    }
+
+    private static FrontlineButton Button(object viewer, string field)
+    {
+        var button = new GameObject(field, typeof(RectTransform)).AddComponent<FrontlineButton>();
+        button.transform.SetParent(((Component)viewer).transform, false);
+        TestHost.SetField(viewer, field, button);
+        return button;
+    }
+
+    public RemoteConnectionManager Connection => Singleton<RemoteConnectionManager>.Instance;
+
+    /// <summary>Runs frames until the app socket is connected.</summary>
+    public bool Connect() => Player.RunUntil(() => Socket.isConnected, 3000);
+}
