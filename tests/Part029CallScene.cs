@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SELVEVIK;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -20,11 +21,13 @@ internal sealed class Part029CallScene
     public FrontlineButton JoinMeetingButton;
     public FrontlineButton CallDeviceButton;
     public FrontlineButton ScheduleButton;
+    public CallDevicePopupViewer CallDevicePopup;
 
     public Part029CallScene(Part029Host host)
     {
         Host = host;
         host.Add<UICoreIntegrationLayer>("UI Core Integration Layer");
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         host.Add<UIThemeManager>("UI Theme Manager", theme => TestHost.SetField(theme, "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) }));
         Socket = host.Add<SocketNetworkManager>("Socket Network Manager", m => m.InitiateSocketOnStart = true);
         host.Add<DeepLinkManager>("Deep Link Manager");
@@ -56,10 +59,30 @@ internal sealed class Part029CallScene
         }, canvas.transform);
         var usersList = host.Add<RemoteSupportUsersListViewer>("Users List", viewer =>
         {
-            TestHost.SetField(viewer, "searchInputField", new GameObject("Search", typeof(RectTransform)).AddComponent<FrontlineInputField>());
+            TestHost.SetField(viewer, "searchInputField", Input(viewer.transform));
             TestHost.SetField(viewer, "usersList", UsersList(host, viewer.transform));
         }, canvas.transform);
-        host.Add<ViewersManager>("Viewers Manager", viewers => TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList }));
+        host.Add<ViewersManager>("Viewers Manager", viewers =>
+        {
+            TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList });
+            TestHost.SetField(viewers, "prefabs", new List<Viewer> { IncomingCallPopup(host) });
+        });
+        GameObject popupsCanvas = TestHost.Child("Popups Canvas", canvas.transform);
+        popupsCanvas.AddComponent<CanvasGroup>();
+        TestHost.Child("Content", popupsCanvas.transform);
+        host.Add<PopupWindowsManager>("Popup Windows Manager", popups =>
+        {
+            TestHost.SetField(popups, "popupsCanvas", popupsCanvas.AddComponent<Canvas>());
+            TestHost.SetField(popups, "backgroundButton", TestHost.Child("Background", popupsCanvas.transform).AddComponent<Button>());
+        });
+        CallDevicePopup = host.Add<CallDevicePopupViewer>("Call Device Popup", popup =>
+        {
+            TestHost.SetField(popup, "panelHolder", TestHost.Child("Panel", popup.transform));
+            TestHost.SetField(popup, "closerPanelHolder", TestHost.Child("Closer", popup.transform));
+            Button(popup, "closePopupButton");
+            Button(popup, "callButton");
+            TestHost.SetField(popup, "deviceIdInputField", Input(popup.transform));
+        }, canvas.transform);
         Page = host.Add<RemoteSupportPageController>("Remote Support Page Controller");
         host.Add<SceneUIManager>("Scene UI Manager", ui => TestHost.SetField(ui, "controllers", new List<FrontlineUIController> { Page }));
 
@@ -87,6 +110,20 @@ internal sealed class Part029CallScene
         }, parent);
     }
 
+    /// <summary>The incoming call popup the popups manager makes from its prefab.</summary>
+    private static IncomingCallPopupViewer IncomingCallPopup(Part029Host host)
+    {
+        var popup = Player.AsPrefab(new GameObject("Incoming Call Popup", typeof(RectTransform))).AddComponent<IncomingCallPopupViewer>();
+        TestHost.SetField(popup, "userIconViewer", UserIcon(popup.transform));
+        TestHost.SetField(popup, "callingUser", TestHost.Child("Calling User", popup.transform).AddComponent<FrontlineText>());
+        TestHost.SetField(popup, "incomingCallText", TestHost.Child("Incoming Call", popup.transform).AddComponent<FrontlineText>());
+        Button(popup, "acceptButton");
+        Button(popup, "declineButton");
+        TestHost.SetField(popup, "audioSource", popup.gameObject.AddComponent<AudioSource>());
+        host.Wire(popup);
+        return popup;
+    }
+
     /// <summary>A user's avatar: background, guest icon, initials and online dot.</summary>
     public static UserIconViewer UserIcon(Transform parent)
     {
@@ -97,6 +134,14 @@ internal sealed class Part029CallScene
         TestHost.SetField(icon, "initials", TestHost.Child("Initials", iconObject.transform).AddComponent<FrontlineText>());
         TestHost.SetField(icon, "onlineStatusIndication", TestHost.Child("Online", iconObject.transform).AddComponent<FrontlineCustomImage>());
         return icon;
+    }
+
+    /// <summary>An input field with the text it shows.</summary>
+    public static FrontlineInputField Input(Transform parent)
+    {
+        var input = TestHost.Child("Input", parent).AddComponent<FrontlineInputField>();
+        input.textComponent = TestHost.Child("Text", input.transform).AddComponent<FrontlineText>();
+        return input;
     }
 
     private static FrontlineButton Button(object viewer, string field)

@@ -62,10 +62,11 @@ internal sealed class Part029Host : IDisposable
         }
     }
 
-    /// <summary>Fails with every error the scripts logged.</summary>
-    public void AssertNoErrors()
+    /// <summary>Fails with every error the scripts logged, but those the test expects.</summary>
+    public void AssertNoErrors(params string[] expected)
     {
-        Xunit.Assert.True(Errors.Count == 0, string.Join("\n----\n", Errors));
+        List<string> errors = Errors.Where(error => !expected.Contains(error)).ToList();
+        Xunit.Assert.True(errors.Count == 0, string.Join("\n----\n", errors));
     }
 
     public static int FreePort()

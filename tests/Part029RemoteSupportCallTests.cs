@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using SELVEVIK;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -34,6 +38,98 @@ public class Part029RemoteSupportCallTests
             Assert.Equal(roomId, (string)host.Backend.Store.Find("supportSessions", session => true)["RoomIdentifier"]);
             Assert.True(Player.RunUntil(() => stored["Participants"].HasValues, 3000));
             Assert.Equal(ana.Email, (string)stored["Participants"].First.First["Email"]);
+            host.AssertNoErrors();
+        }
+    }
+
+    /// <summary>A call message as another device sends it on the app socket.</summary>
+    private static string CallMessage(MessageId id, string toRoom, string email, string deviceGuid, string data = "")
+    {
+        return JsonConvert.SerializeObject(new SocketMessage
+        {
+            MessageIdRef = id,
+            roomId = toRoom,
+            data = data,
+            SenderSocketId = "other-device",
+            Sender = new AppUserShort { id = "u-" + deviceGuid, Name = "Ben", LastName = "Field", Email = email, DeviceGuid = deviceGuid }
+        });
+    }
+
+    private static List<SocketMessage> RoomMessagesTo(Part029Host host, string room)
+    {
+        var sent = new List<SocketMessage>();
+        host.Sockets.EventReceived += (client, name, args) =>
+        {
+            var message = name == "RoomMessage" ? JsonConvert.DeserializeObject<SocketMessage>((string)args[0]) : null;
+            if (message?.roomId == room)
+            {
+                lock (sent) sent.Add(message);
+            }
+        };
+        return sent;
+    }
+
+    [Fact]
+    public void CallingADeviceRingsItUntilItAnswers()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            Assert.True(scene.Connect());
+            List<SocketMessage> toDevice = RoomMessagesTo(host, "123456789");
+
+            scene.CallDeviceButton.Click();
+            TestHost.Get<FrontlineInputField>(scene.CallDevicePopup, "deviceIdInputField").TypeKeys("123456789");
+            TestHost.Get<FrontlineButton>(scene.CallDevicePopup, "callButton").Click();
+
+            // The meeting is made, then the device is rung once a second in the device's room.
+            Assert.True(Player.RunUntil(() => { lock (toDevice) return toDevice.Count >= 2; }, 3000));
+            SocketMessage ring = toDevice[0];
+            Assert.Equal(MessageId.CallRequested, ring.MessageIdRef);
+            Assert.Equal(scene.Connection.ActiveCallRoom.RoomIdentifier, JsonConvert.DeserializeObject<SupportRoomData>(ring.data).RoomIdentifier);
+            Assert.Equal(ApplicationConfig.DeviceGUID, ring.Sender.DeviceGuid);
+            Assert.NotNull(host.Backend.Store.Find("callNotifications", n => (string)n["receiverId"] == "123456789" && (bool)n["isDeviceCall"]));
+
+            // The device answers: the ringing stops.
+            host.Sockets.Emit(ApplicationConfig.DeviceGUID, "RoomMessage", CallMessage(MessageId.CallStarted, ApplicationConfig.DeviceGUID, "device@acme.test", "123456789"));
+            Assert.True(Player.RunUntil(() => !SupportARMeetingManager.Instance.IsCallingADevice(), 3000));
+            int rings = toDevice.Count;
+            Player.RunFrames(150);
+            System.Threading.Thread.Sleep(200);
+            Assert.Equal(rings, toDevice.Count);
+            // The answer starts the call again: the session of the meeting so far is closed.
+            host.AssertNoErrors("A new remote support session log was started before the previous was ended");
+        }
+    }
+
+    [Fact]
+    public void AnIncomingCallAcceptedTellsTheCallerAndJoinsItsRoom()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var ben = host.Backend.Store.UserByEmail("ben@acme.test");
+            var scene = new Part029CallScene(host);
+            Assert.True(scene.Connect());
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(ApplicationConfig.DeviceGUID).Count == 1, 3000));
+            List<SocketMessage> toCaller = RoomMessagesTo(host, "987654321");
+            // The caller's meeting, as its app stored it.
+            var room = new SupportRoomData("Ben Meeting", "555666777", "123456", false, "") { RoomServerId = host.Sockets.Address + "socket.io/" };
+            host.Backend.Store.Add("rooms", Newtonsoft.Json.Linq.JObject.FromObject(room));
+
+            // Calls are taken once the page has been open for ten seconds.
+            Player.RunFrames(610);
+            host.Sockets.Emit(ApplicationConfig.DeviceGUID, "RoomMessage",
+                CallMessage(MessageId.CallRequested, ApplicationConfig.DeviceGUID, (string)ben["Email"], "987654321", JsonConvert.SerializeObject(room)));
+            Assert.True(Player.RunUntil(() => Object.FindObjectOfType<IncomingCallPopupViewer>() != null, 3000));
+            TestHost.Get<FrontlineButton>(Object.FindObjectOfType<IncomingCallPopupViewer>(), "acceptButton").Click();
+
+            Assert.True(Player.RunUntil(() => { lock (toCaller) return toCaller.Count == 1; }, 3000));
+            Assert.Equal(MessageId.CallStarted, toCaller[0].MessageIdRef);
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("555666777").Count == 1, 3000));
+            Assert.Equal("555666777", scene.Connection.ActiveCallRoom.RoomIdentifier);
+            Assert.Null(Object.FindObjectOfType<IncomingCallPopupViewer>());
             host.AssertNoErrors();
         }
     }

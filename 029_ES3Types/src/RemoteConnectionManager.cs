@@ -634,8 +634,13 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     {
         OnCallStarted?.Invoke();
         OnCallState?.Invoke(true);
-        IsInMeeting = true;
-        startRemoteSupportCallEvent.Invoke();
+        // The meeting starts once: an answer to a call made from it starts the call again, not
+        // the meeting.
+        if (!IsInMeeting)
+        {
+            IsInMeeting = true;
+            startRemoteSupportCallEvent.Invoke();
+        }
     }
 
     void SocketNetworkManagerOnOnMessage(Socket s, string msg)

@@ -1,7 +1,9 @@
 // Stand-in for the company backend's notification routes (notifications/*): each user's
 // notifications of a workspace, read flags and deletion. The server makes them itself (a task
 // assigned, an item published) or takes them from the seed.
-// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage).
+// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, and the call
+// notifications of CallNotificationService: the push to a called user or device is kept as a record
+// of "callNotifications"; a missed call of a user also becomes that user's notification).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -19,6 +21,8 @@ namespace Backend
                 call.Store.Remove("notifications", n => IsMine(call, n));
                 return Reply.Ok();
             });
+            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "call"));
+            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "missed_call"));
             host.Map("DELETE", "notifications/{ws}/{id}", call => Deleted(call.Store.Remove("notifications", n => IsMine(call, n) && Store.Is(n, "_id", call["id"]))));
         }
 
@@ -39,6 +43,21 @@ namespace Backend
                 ["IsUnread"] = true,
                 ["CreatedIn"] = Store.Now()
             });
+        }
+
+        /// <summary>The body: caller, receiverId (a user id or a device number), isDeviceCall.</summary>
+        private static Reply CallNotification(Call call, string type)
+        {
+            JObject body = call.Object;
+            body["Type"] = type;
+            body["Workspace"] = call["ws"];
+            body["Date"] = Store.Now();
+            call.Store.Add("callNotifications", body);
+            if (type == "missed_call" && !(bool)(body["isDeviceCall"] ?? false))
+            {
+                Notify(call.Store, (string)body["receiverId"], call["ws"], "remote_support", type, "Missed call", body["caller"] + " called you", null);
+            }
+            return Reply.Ok();
         }
 
         private static bool IsMine(Call call, JObject notification)
