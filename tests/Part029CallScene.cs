@@ -65,7 +65,7 @@ internal sealed class Part029CallScene
         host.Add<ViewersManager>("Viewers Manager", viewers =>
         {
             TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList });
-            TestHost.SetField(viewers, "prefabs", new List<Viewer> { IncomingCallPopup(host) });
+            TestHost.SetField(viewers, "prefabs", new List<Viewer> { IncomingCallPopup(host), MessagePopup(host) });
         });
         GameObject popupsCanvas = TestHost.Child("Popups Canvas", canvas.transform);
         popupsCanvas.AddComponent<CanvasGroup>();
@@ -120,6 +120,24 @@ internal sealed class Part029CallScene
         Button(popup, "acceptButton");
         Button(popup, "declineButton");
         TestHost.SetField(popup, "audioSource", popup.gameObject.AddComponent<AudioSource>());
+        host.Wire(popup);
+        return popup;
+    }
+
+    /// <summary>The popup of a message or a typed value the popups manager makes from its prefab.</summary>
+    private static GeneralMessagePopupViewer MessagePopup(Part029Host host)
+    {
+        var popup = Player.AsPrefab(new GameObject("General Message Popup", typeof(RectTransform))).AddComponent<GeneralMessagePopupViewer>();
+        GameObject deviceId = TestHost.Child("Device Id", popup.transform);
+        TestHost.SetField(popup, "deviceIDHolder", deviceId);
+        TestHost.SetField(popup, "deviceID", deviceId.AddComponent<FrontlineText>());
+        TestHost.SetField(popup, "title", TestHost.Child("Title", popup.transform).AddComponent<FrontlineText>());
+        TestHost.SetField(popup, "message", TestHost.Child("Message", popup.transform).AddComponent<FrontlineText>());
+        foreach (string button in new[] { "confirmationButton", "declineButton", "closeButton" })
+        {
+            Button(popup, button).textRef = TestHost.Child("Text", TestHost.Get<FrontlineButton>(popup, button).transform).AddComponent<FrontlineText>();
+        }
+        TestHost.SetField(popup, "inputfield", Input(popup.transform));
         host.Wire(popup);
         return popup;
     }

@@ -133,4 +133,46 @@ public class Part029RemoteSupportCallTests
             host.AssertNoErrors();
         }
     }
+
+    /// <summary>A meeting another user made, as the backend keeps it.</summary>
+    private static SupportRoomData StoreRoom(Part029Host host, string id, string password)
+    {
+        var room = new SupportRoomData("Ben Meeting", id, password, false, "") { RoomServerId = host.Sockets.Address + "socket.io/" };
+        var stored = Newtonsoft.Json.Linq.JObject.FromObject(room);
+        stored["Kind"] = "support-room";
+        stored["Workspace"] = "acme";
+        host.Backend.Store.Add("rooms", stored);
+        return room;
+    }
+
+    private static GeneralMessagePopupViewer TypeInPopup(string keys)
+    {
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<GeneralMessagePopupViewer>() != null, 3000));
+        var popup = Object.FindObjectOfType<GeneralMessagePopupViewer>();
+        TestHost.Get<FrontlineInputField>(popup, "inputfield").TypeKeys(keys);
+        TestHost.Get<FrontlineButton>(popup, "confirmationButton").Click();
+        return popup;
+    }
+
+    [Fact]
+    public void JoinMeetingAsksForTheIdThenThePasswordAndJoinsTheRoom()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            StoreRoom(host, "444555666", "135790");
+            var scene = new Part029CallScene(host);
+            Assert.True(scene.Connect());
+
+            scene.JoinMeetingButton.Click();
+            TypeInPopup("444555666");
+            // The room wants its password: a second popup asks for it.
+            Player.RunUntil(() => Object.FindObjectOfType<GeneralMessagePopupViewer>() == null, 100);
+            TypeInPopup("135790");
+
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("444555666").Count == 1, 3000));
+            Assert.Equal("135790", scene.Connection.ActiveCallRoom.Password);
+            host.AssertNoErrors();
+        }
+    }
 }
