@@ -92,6 +92,7 @@ public static partial class Program
         GameObject video = Child("Video", root.transform);
         tile.VideoRectTransform = video.GetComponent<RectTransform>();
         tile.VideoHolderRef = video.AddComponent<RawImage>();
+        video.AddComponent<CanvasGroup>();
         Wire(tile, "videoHolder", tile.VideoRectTransform);
         Wire(tile, "aspectRatioFitter", video.AddComponent<AspectRatioFitter>());
         GameObject freeze = Child("Freeze", root.transform);

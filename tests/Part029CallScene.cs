@@ -175,3 +175,50 @@ internal sealed class Part029CallScene
     /// <summary>Runs frames until the app socket is connected.</summary>
     public bool Connect() => Player.RunUntil(() => Socket.isConnected, 3000);
 }
+
+/// <summary>
+/// Another party of a call on the media server: its own socket, which joins the rooms it is asked
+/// to and records the room messages it gets.
+/// </summary>
+internal sealed class Part029MediaPeer
+{
+    public readonly string Sid;
+    public readonly BestHTTP.SocketIO3.SocketManager Manager;
+    public readonly List<(string Event, SocketMessage Message)> Received = new List<(string, SocketMessage)>();
+
+    public Part029MediaPeer(Part029Host host, string sid, params string[] events)
+    {
+        Sid = sid;
+        Manager = new BestHTTP.SocketIO3.SocketManager(new System.Uri(host.Sockets.Address + "socket.io/"), new BestHTTP.SocketIO3.SocketOptions());
+        foreach (string name in events)
+        {
+            Manager.Socket.On<BestHTTP.SocketIO3.SocketManager, BestHTTP.SocketIO3.Socket, string>(name, (manager, socket, text) =>
+                Received.Add((name, Newtonsoft.Json.JsonConvert.DeserializeObject<SocketMessage>(text))));
+        }
+        // Each party is in the room of its session id, where messages meant for it go.
+        Manager.Socket.Emit("JoinRoom", sid);
+    }
+
+    /// <summary>A room message from this party, as its app sends it.</summary>
+    public void Send(string eventName, string roomId, string data = "", MessageId id = MessageId.ChatMessage)
+    {
+        Manager.Socket.Emit(eventName, Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage
+        {
+            roomId = roomId,
+            data = data,
+            MessageIdRef = id,
+            SenderSocketId = Sid,
+            Sender = new SELVEVIK.Data.Users.AppUserShort { id = "u-" + Sid, Name = "Ben", LastName = "Field", Email = "ben@acme.test", DeviceGuid = "987654321" }
+        }));
+    }
+
+    /// <summary>A binary message: the length of the JSON header, the header, the payload.</summary>
+    public void SendBinary(string eventName, object header, byte[] payload)
+    {
+        byte[] json = System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(header));
+        var data = new List<byte>(System.BitConverter.GetBytes(json.Length));
+        data.AddRange(json);
+        data.AddRange(payload);
+        Manager.Socket.Emit(eventName, data.ToArray());
+    }
+}

@@ -175,4 +175,49 @@ public class Part029RemoteSupportCallTests
             host.AssertNoErrors();
         }
     }
+
+    /// <summary>Creates a meeting from the page and waits until the call is in its media room.</summary>
+    private static string CreateMeeting(Part029Host host, Part029CallScene scene)
+    {
+        Assert.True(scene.Connect());
+        scene.CreateMeetingButton.Click();
+        Assert.True(Player.RunUntil(() => scene.Connection != null && scene.Connection.IsInMeeting && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
+        string room = scene.Connection.ActiveCallRoom.RoomIdentifier;
+        Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 1, 3000));
+        return room;
+    }
+
+    [Fact]
+    public void APeerOfTheMediaRoomGetsATileIsAskedForKeyFramesSendsFramesAndLeaves()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            string room = CreateMeeting(host, scene);
+            var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe");
+            peer.Manager.Socket.Emit("JoinRoom", room);
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 2, 3000));
+
+            // The peer's first message makes it a participant with a tile of its own.
+            peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
+            Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
+            RemoteViewHolder tile = ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == "peer-sid").RemoteViewHolderRef;
+
+            // The tile subscribes to the peer's video and asks the peer for a key frame.
+            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "RequestKeyframe") && host.Sockets.MembersOf("dynamicpeer-sidHalf").Count == 1, 3000));
+            Assert.Equal("peer-sid", peer.Received.First(r => r.Event == "RequestKeyframe").Message.roomId);
+            peer.SendBinary("dynamicpeer-sidHalf", new FrameInfo { sid = "peer-sid", Width = 64, Height = 48, frameId = 3 }, new byte[] { 1, 2, 3 });
+            // The frame reaches the tile's decoder, made for the frame's size.
+            Assert.True(Player.RunUntil(() => tile.VP8DecoderRef != null, 3000));
+            Assert.Equal(2, tile.ActiveFrameId);
+            Assert.Equal((64, 48), (tile.VP8DecoderRef.width, tile.VP8DecoderRef.height));
+
+            // The peer leaves: its tile goes.
+            peer.Send("OnUserLeft", room, "", MessageId.UserLeft);
+            Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 1, 3000));
+            Assert.True(tile == null);
+            host.AssertNoErrors();
+        }
+    }
 }

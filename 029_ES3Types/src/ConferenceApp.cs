@@ -73,10 +73,25 @@ public class ConferenceApp : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends what RemoteSupportManager queued, in order, once its socket exists.
+    /// Decodes the frames each tile queued, in order, and sends what RemoteSupportManager queued,
+    /// in order, once its socket exists.
     /// </summary>
     private void Update()
     {
+        foreach (VideoData video in AllVideosData.ToArray())
+        {
+            RemoteViewHolder tile = video.RemoteViewHolderRef;
+            if (tile != null)
+            {
+                QueuedDecoderFrame[] frames = tile.QueuedDecoderFrames.ToArray();
+                tile.QueuedDecoderFrames.Clear();
+                foreach (QueuedDecoderFrame frame in frames)
+                {
+                    tile.DecodeThreaded(frame.Data, frame.width, frame.height);
+                }
+            }
+        }
+
         if (RemoteSupportManagerRef == null || RemoteSupportManagerRef.m_socketManager == null)
         {
             return;
