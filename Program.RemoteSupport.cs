@@ -32,6 +32,7 @@ public static partial class Program
         GameObject arObject = Child("Support AR Manager", root.transform);
         var supportAR = arObject.AddComponent<SupportARManager>();
         supportAR.drawingsCamera = Child("Drawings Camera", arObject.transform).AddComponent<Camera>();
+        supportAR.RemoteCamera = Child("Remote Camera", arObject.transform, false).AddComponent<Camera>();
 
         GameObject sessionsObject = Child("Support Sessions", canvas.transform);
         sessionsObject.AddComponent<CanvasGroup>();

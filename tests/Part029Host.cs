@@ -31,12 +31,13 @@ internal sealed class Part029Host : IDisposable
     public BackendHost Backend;
     public SocketServerHost Sockets;
     public readonly List<string> Errors = new List<string>();
+    public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "Part029", Guid.NewGuid().ToString("N"));
 
     public Part029Host(bool servers = true)
     {
         Player.Reset();
-        Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "Part029", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Player.PersistentDataPath);
+        Player.PersistentDataPath = DataFolder;
+        Directory.CreateDirectory(DataFolder);
         Application.logMessageReceived += OnLog;
         var permissions = ScriptableObject.CreateInstance<PermissionsManager>();
         Wire(permissions);

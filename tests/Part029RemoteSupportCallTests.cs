@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -8,6 +9,7 @@ using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Remote-support calls from the remote-support page, against the backend and the socket server
@@ -187,6 +189,19 @@ public class Part029RemoteSupportCallTests
         return room;
     }
 
+    /// <summary>A meeting made from the page with a peer in its media room that has its tile.</summary>
+    private static (string Room, Part029MediaPeer Peer, RemoteViewHolder Tile) MeetingWithPeer(Part029Host host, Part029CallScene scene)
+    {
+        string room = CreateMeeting(host, scene);
+        var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe");
+        peer.Manager.Socket.Emit("JoinRoom", room);
+        Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 2, 3000));
+        // The peer's first message makes it a participant with a tile of its own.
+        peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
+        Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
+        return (room, peer, ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == "peer-sid").RemoteViewHolderRef);
+    }
+
     [Fact]
     public void APeerOfTheMediaRoomGetsATileIsAskedForKeyFramesSendsFramesAndLeaves()
     {
@@ -194,15 +209,7 @@ public class Part029RemoteSupportCallTests
         {
             host.SignIn("ana@acme.test");
             var scene = new Part029CallScene(host);
-            string room = CreateMeeting(host, scene);
-            var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe");
-            peer.Manager.Socket.Emit("JoinRoom", room);
-            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 2, 3000));
-
-            // The peer's first message makes it a participant with a tile of its own.
-            peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
-            Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
-            RemoteViewHolder tile = ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == "peer-sid").RemoteViewHolderRef;
+            (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
 
             // The tile subscribes to the peer's video and asks the peer for a key frame.
             Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "RequestKeyframe") && host.Sockets.MembersOf("dynamicpeer-sidHalf").Count == 1, 3000));
@@ -217,6 +224,50 @@ public class Part029RemoteSupportCallTests
             peer.Send("OnUserLeft", room, "", MessageId.UserLeft);
             Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 1, 3000));
             Assert.True(tile == null);
+            host.AssertNoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHighResolutionFrameFreezesTheTileAndItsDownloadSavesItAsPng()
+    {
+        string home = Environment.GetEnvironmentVariable("HOME");
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
+            peer.SendBinary("dynamicpeer-sidHalf", new FrameInfo { sid = "peer-sid", Width = 64, Height = 48, frameId = 1 }, new byte[] { 1 });
+            Assert.True(Player.RunUntil(() => tile.VP8DecoderRef != null, 3000));
+
+            // The peer sends a still on the room's data channel: a 3x2 picture.
+            var picture = new Texture2D(3, 2, TextureFormat.RGBA32, false);
+            picture.SetPixels32(Enumerable.Repeat(new Color32(200, 10, 10, 255), 6).ToArray());
+            byte[] json = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new SupportARFrameInformation { SupportArSystemType = SupportArSystemType.MobileAR, DeviceGUID = "987654321" }));
+            var still = new List<byte> { 4 };
+            still.AddRange(BitConverter.GetBytes(json.Length));
+            still.AddRange(json);
+            still.AddRange(picture.EncodeToPNG());
+            peer.SendBinary("DataMessage-" + room, new DataMessage { sid = "peer-sid" }, still.ToArray());
+            Assert.True(Player.RunUntil(() => tile.IsFreezed, 3000));
+
+            string documents = System.IO.Path.Combine(host.DataFolder, "home", "Documents");
+            System.IO.Directory.CreateDirectory(documents);
+            Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(host.DataFolder, "home"));
+            try
+            {
+                TestHost.Get<FrontlineButton>(tile, "downloadButton").Click();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", home);
+            }
+
+            string saved = System.IO.Directory.GetFiles(System.IO.Path.Combine(documents, Application.productName, "Recordings"), "*.png").Single();
+            var image = new Texture2D(2, 2);
+            Assert.True(image.LoadImage(System.IO.File.ReadAllBytes(saved)));
+            Assert.Equal((3, 2), (image.width, image.height));
+            Assert.Equal(new Color32(200, 10, 10, 255), (Color32)image.GetPixel(1, 1));
             host.AssertNoErrors();
         }
     }
