@@ -27,12 +27,15 @@ public static partial class Program
 
         GameObject cameraObject = Child("Virtual Camera", root.transform);
         var virtualCamera = cameraObject.AddComponent<VirtualCamera>();
-        cameraObject.AddComponent<Camera>();
+        virtualCamera._Camera = cameraObject.AddComponent<Camera>();
+        GameObject background = Child("Virtual Camera Background", canvas.transform);
+        virtualCamera.VirtualCameraBackground = Child("Background", background.transform).AddComponent<RawImage>();
 
         GameObject arObject = Child("Support AR Manager", root.transform);
         var supportAR = arObject.AddComponent<SupportARManager>();
         supportAR.drawingsCamera = Child("Drawings Camera", arObject.transform).AddComponent<Camera>();
         supportAR.RemoteCamera = Child("Remote Camera", arObject.transform, false).AddComponent<Camera>();
+        supportAR.CueHolder = Child("Cue Holder", arObject.transform).transform;
 
         GameObject sessionsObject = Child("Support Sessions", canvas.transform);
         sessionsObject.AddComponent<CanvasGroup>();
@@ -56,6 +59,8 @@ public static partial class Program
         Wire(videos, "smallVideoScrollView", smallVideos);
         Wire(videos, "smallVideosRow", Child("Small Videos Row", smallVideos.transform).AddComponent<HorizontalLayoutGroup>());
 
+        BuildCallViewer(canvas.transform, videos);
+
         GameObject conferenceObject = Child("Conference App", root.transform);
         var media = conferenceObject.AddComponent<RemoteSupportManager>();
         var conference = conferenceObject.AddComponent<ConferenceApp>();
@@ -64,6 +69,9 @@ public static partial class Program
         Wire(conference, "videosHolder", videos);
 
         Child("Support AR Meeting Manager", root.transform).AddComponent<SupportARMeetingManager>();
+        GameObject voice = Child("Voice", root.transform);
+        voice.AddComponent<FrostweepGames.VoicePro.Recorder>();
+        voice.AddComponent<FrostweepGames.VoicePro.Listener>();
 
         var integrator = root.AddComponent<RemoteSupportIntegrationManager>();
         integrator.RemoteSupportCanvas = canvas.GetComponent<Canvas>();
@@ -83,6 +91,36 @@ public static partial class Program
     }
 
     /// <summary>
+    /// The call's own view: its content with the videos, the screens to share and the bar of the
+    /// call's buttons (end call, video, microphone, chat, participants, captions...).
+    /// </summary>
+    private static void BuildCallViewer(Transform canvas, SupportARVideosHolder videos)
+    {
+        GameObject viewerObject = Child("Remote Support Call", canvas);
+        var viewer = viewerObject.AddComponent<RemoteSupportCallViewer>();
+        GameObject content = Child("Content", viewerObject.transform);
+        Wire(viewer, "contentHolder", content);
+        Wire(viewer, "videosPanel", Child("Videos Panel", content.transform));
+        Wire(viewer, "screensPanel", Child("Screens Panel", content.transform, false));
+        Wire(viewer, "chooseScreenButtonPrefab", Child("Choose Screen", content.transform, false).AddComponent<Toggle>());
+        Wire(viewer, "camerasToggleGroup", Child("Cameras", content.transform).AddComponent<ToggleGroup>());
+        GameObject bar = Child("Bottom Bar", content.transform);
+        foreach (string button in new[] { "endCallButton", "showVideoToggle", "microphoneToggle", "chatToggle", "participantsToggle", "infoPanelToggle",
+                     "captionsToggle", "callInfoButton", "drawMenuToggle", "minimizeButton", "settingsToggle", "BluetoothToggle", "moreOptionsToggle", "chooseScreenToggle" })
+        {
+            var barButton = Child(button, bar.transform).AddComponent<FrontlineButton>();
+            barButton.textRef = Child("Text", barButton.transform).AddComponent<FrontlineText>();
+            Wire(viewer, button, barButton);
+        }
+        GameObject missed = Child("Missed Messages", bar.transform, false);
+        Wire(viewer, "missedMessagesCounterHolder", missed);
+        Wire(viewer, "missedMessagesCounterText", missed.AddComponent<FrontlineText>());
+        Wire(viewer, "leftSpacer", Child("Left Spacer", bar.transform));
+        Wire(viewer, "rightSpacer", Child("Right Spacer", bar.transform));
+        Wire(viewer, "videosHolder", videos);
+    }
+
+    /// <summary>
     /// One participant's tile: the video, the freeze frame, the name and initials, and the tile's
     /// buttons.
     /// </summary>
@@ -99,6 +137,7 @@ public static partial class Program
         GameObject freeze = Child("Freeze", root.transform);
         tile.CameraFreezeHolderRef = Child("Freeze Frame", freeze.transform).AddComponent<RawImage>();
         tile.UserNameRef = Child("User Name", root.transform).AddComponent<TextMeshProUGUI>();
+        tile.IsMutedGameObject = Child("Muted", root.transform, false);
         GameObject initials = Child("Initials", root.transform);
         Wire(tile, "userInitialsImage", initials.AddComponent<Image>());
         Wire(tile, "userInitialsText", Child("Initials Text", initials.transform).AddComponent<TextMeshProUGUI>());

@@ -271,4 +271,30 @@ public class Part029RemoteSupportCallTests
             host.AssertNoErrors();
         }
     }
+
+    [Fact]
+    public void EndCallTellsTheRoomClosesTheSessionAndRemovesTheCall()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
+            var peerHears = new Part029MediaPeer(host, "listener-sid", "OnUserLeft");
+            peerHears.Manager.Socket.Emit("JoinRoom", room);
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 3, 3000));
+
+            TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "endCallButton").Click();
+
+            Assert.True(Player.RunUntil(() => peerHears.Received.Any(r => r.Event == "OnUserLeft"), 3000));
+            Assert.Equal(ApplicationConfig.SessionId, peerHears.Received.Single().Message.SenderSocketId);
+            Assert.True(Player.RunUntil(() => Object.FindObjectOfType<RemoteSupportIntegrationManager>() == null && host.Sockets.MembersOf(room).Count == 2, 3000));
+            Assert.False(scene.Connection != null && scene.Connection.IsInMeeting);
+            Assert.Empty(ConferenceApp.Instance == null ? new List<ConferenceApp.VideoData>() : ConferenceApp.Instance.AllVideosData);
+            var session = host.Backend.Store.Find("supportSessions", s => (string)s["RoomIdentifier"] == room);
+            Assert.NotNull(session["EndTimeStamp"]);
+            Assert.NotEqual(Newtonsoft.Json.Linq.JTokenType.Null, session["EndTimeStamp"].Type);
+            host.AssertNoErrors();
+        }
+    }
 }
