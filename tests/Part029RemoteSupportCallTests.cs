@@ -8,6 +8,7 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -294,6 +295,29 @@ public class Part029RemoteSupportCallTests
             var session = host.Backend.Store.Find("supportSessions", s => (string)s["RoomIdentifier"] == room);
             Assert.NotNull(session["EndTimeStamp"]);
             Assert.NotEqual(Newtonsoft.Json.Linq.JTokenType.Null, session["EndTimeStamp"].Type);
+            host.AssertNoErrors();
+        }
+    }
+
+    [Fact]
+    public void AMaximizedTileIsShownAloneAtFullResolutionAndTheGridButtonBringsBackTheRows()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
+            var videos = Object.FindObjectOfType<SupportARVideosHolder>();
+            Transform row1 = TestHost.Get<HorizontalLayoutGroup>(videos, "row1").transform;
+            Transform smallRow = TestHost.Get<HorizontalLayoutGroup>(videos, "smallVideosRow").transform;
+            RemoteViewHolder local = RemoteViewHolder.LocalRemoteViewHolder;
+
+            TestHost.Get<FrontlineButton>(tile, "maximizeButton").Click();
+            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == smallRow, 100));
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("dynamicpeer-sidFull").Count == 1, 3000));
+
+            TestHost.Get<FrontlineButton>(tile, "toGridButton").Click();
+            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == row1, 100));
             host.AssertNoErrors();
         }
     }

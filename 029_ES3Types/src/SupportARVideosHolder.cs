@@ -140,9 +140,9 @@ public class SupportARVideosHolder : MonoBehaviour
         {
             var video = remoteSupportVideos.Value[i];
 
-            // A non-null fullscreen value sends tiles back into the rows, and null sends them to
-            // the small row. This is the reverse of what the names suggest, so read it as written.
-            if (currentVideoInFullscreen.Value != null)
+            // With no video in fullscreen the tiles are in the rows; beside a fullscreen video they
+            // are in the small row.
+            if (currentVideoInFullscreen.Value == null)
             {
                 AddToRows(video);
             }
