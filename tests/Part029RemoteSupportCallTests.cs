@@ -194,7 +194,7 @@ public class Part029RemoteSupportCallTests
     private static (string Room, Part029MediaPeer Peer, RemoteViewHolder Tile) MeetingWithPeer(Part029Host host, Part029CallScene scene)
     {
         string room = CreateMeeting(host, scene);
-        var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe");
+        var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe", "OnRoomMessage");
         peer.Manager.Socket.Emit("JoinRoom", room);
         Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 2, 3000));
         // The peer's first message makes it a participant with a tile of its own.
@@ -318,6 +318,60 @@ public class Part029RemoteSupportCallTests
 
             TestHost.Get<FrontlineButton>(tile, "toGridButton").Click();
             Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == row1, 100));
+            host.AssertNoErrors();
+        }
+    }
+
+    [Fact]
+    public void AssistanceCommandsGoBetweenTheTileAndItsPeer()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
+
+            // The tile in the grid asks its peer for video at half resolution, in the peer's room.
+            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "OnRoomMessage" && r.Message.roomId == "peer-sid"), 3000));
+            var asked = JsonConvert.DeserializeObject<CommandMessage>(peer.Received.First(r => r.Event == "OnRoomMessage" && r.Message.roomId == "peer-sid").Message.data);
+            Assert.Equal(("SetRequestedRes", "3"), (asked.Command, asked.Args.Single()));
+
+            // The peer asks this device for its video at full resolution.
+            peer.Send("OnRoomMessage", room, JsonConvert.SerializeObject(new CommandMessage { Command = "SetRequestedRes", Args = new[] { "4" } }));
+            ConferenceApp.VideoData video = ConferenceApp.Instance.AllVideosData.Single(v => v.RemoteViewHolderRef == tile);
+            Assert.True(Player.RunUntil(() => video.RequestedRes == ConferenceApp.RequestedRes.Full, 3000));
+            host.AssertNoErrors();
+        }
+    }
+
+    [Fact]
+    public void CallingAUserFromTheListRingsTheUserUntilTheUserDeclines()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            string benId = (string)host.Backend.Store.UserByEmail("ben@acme.test")["_id"];
+            var scene = new Part029CallScene(host);
+            Assert.True(scene.Connect());
+            List<SocketMessage> toBen = RoomMessagesTo(host, benId);
+
+            Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<CallUserItemViewer>().Any(item => item.name == "Ben Okafor"), 3000));
+            TestHost.Get<FrontlineButton>(Object.FindObjectsOfType<CallUserItemViewer>().Single(item => item.name == "Ben Okafor"), "callButton").Click();
+
+            // Ben is rung in his room and shows among the participants as dialing.
+            Assert.True(Player.RunUntil(() => { lock (toBen) return toBen.Count >= 1; }, 3000));
+            Assert.Equal(MessageId.CallRequested, toBen[0].MessageIdRef);
+            var participants = host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Frontline.Data.Participant>>>("participantsList");
+            Assert.True(participants.Value.Single(p => p.Email == "ben@acme.test").IsDialing);
+            Assert.NotNull(host.Backend.Store.Find("callNotifications", n => (string)n["receiverId"] == benId && !(bool)n["isDeviceCall"]));
+
+            // Ben declines: the ringing stops and he leaves the list.
+            host.Sockets.Emit(ApplicationConfig.DeviceGUID, "RoomMessage", CallMessage(MessageId.CallRejected, ApplicationConfig.DeviceGUID, "ben@acme.test", "987654321"));
+            Assert.True(Player.RunUntil(() => !participants.Value.Any(p => p.Email == "ben@acme.test"), 3000));
+            int rings = toBen.Count;
+            Player.RunFrames(150);
+            System.Threading.Thread.Sleep(200);
+            Assert.Equal(rings, toBen.Count);
             host.AssertNoErrors();
         }
     }
