@@ -30,6 +30,7 @@ public static partial class Program
         virtualCamera._Camera = cameraObject.AddComponent<Camera>();
         GameObject background = Child("Virtual Camera Background", canvas.transform);
         virtualCamera.VirtualCameraBackground = Child("Background", background.transform).AddComponent<RawImage>();
+        virtualCamera.LocalFeedRef = Child("Local Feed", background.transform).AddComponent<RawImage>();
 
         GameObject arObject = Child("Support AR Manager", root.transform);
         var supportAR = arObject.AddComponent<SupportARManager>();
@@ -101,8 +102,10 @@ public static partial class Program
         GameObject content = Child("Content", viewerObject.transform);
         Wire(viewer, "contentHolder", content);
         Wire(viewer, "videosPanel", Child("Videos Panel", content.transform));
-        Wire(viewer, "screensPanel", Child("Screens Panel", content.transform, false));
-        Wire(viewer, "chooseScreenButtonPrefab", Child("Choose Screen", content.transform, false).AddComponent<Toggle>());
+        Wire(viewer, "screensPanel", Child("Screens Panel", viewerObject.transform));
+        GameObject chooseScreen = Child("Choose Screen", content.transform, false);
+        Child("Label", chooseScreen.transform).AddComponent<TextMeshProUGUI>();
+        Wire(viewer, "chooseScreenButtonPrefab", chooseScreen.AddComponent<Toggle>());
         Wire(viewer, "camerasToggleGroup", Child("Cameras", content.transform).AddComponent<ToggleGroup>());
         GameObject bar = Child("Bottom Bar", content.transform);
         foreach (string button in new[] { "endCallButton", "showVideoToggle", "microphoneToggle", "chatToggle", "participantsToggle", "infoPanelToggle",

@@ -194,13 +194,14 @@ public class Part029RemoteSupportCallTests
     private static (string Room, Part029MediaPeer Peer, RemoteViewHolder Tile) MeetingWithPeer(Part029Host host, Part029CallScene scene)
     {
         string room = CreateMeeting(host, scene);
-        var peer = new Part029MediaPeer(host, "peer-sid", "RequestKeyframe", "OnRoomMessage");
+        // A socket id of its own: the media manager keeps a left peer's id for five seconds.
+        var peer = new Part029MediaPeer(host, "peer-" + Guid.NewGuid().ToString("N"), "RequestKeyframe", "OnRoomMessage");
         peer.Manager.Socket.Emit("JoinRoom", room);
         Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 2, 3000));
         // The peer's first message makes it a participant with a tile of its own.
         peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
         Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
-        return (room, peer, ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == "peer-sid").RemoteViewHolderRef);
+        return (room, peer, ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == peer.Sid).RemoteViewHolderRef);
     }
 
     [Fact]
@@ -213,9 +214,9 @@ public class Part029RemoteSupportCallTests
             (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
 
             // The tile subscribes to the peer's video and asks the peer for a key frame.
-            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "RequestKeyframe") && host.Sockets.MembersOf("dynamicpeer-sidHalf").Count == 1, 3000));
-            Assert.Equal("peer-sid", peer.Received.First(r => r.Event == "RequestKeyframe").Message.roomId);
-            peer.SendBinary("dynamicpeer-sidHalf", new FrameInfo { sid = "peer-sid", Width = 64, Height = 48, frameId = 3 }, new byte[] { 1, 2, 3 });
+            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "RequestKeyframe") && host.Sockets.MembersOf("dynamic" + peer.Sid + "Half").Count == 1, 3000));
+            Assert.Equal(peer.Sid, peer.Received.First(r => r.Event == "RequestKeyframe").Message.roomId);
+            peer.SendBinary("dynamic" + peer.Sid + "Half", new FrameInfo { sid = peer.Sid, Width = 64, Height = 48, frameId = 3 }, new byte[] { 1, 2, 3 });
             // The frame reaches the tile's decoder, made for the frame's size.
             Assert.True(Player.RunUntil(() => tile.VP8DecoderRef != null, 3000));
             Assert.Equal(2, tile.ActiveFrameId);
@@ -238,7 +239,7 @@ public class Part029RemoteSupportCallTests
             host.SignIn("ana@acme.test");
             var scene = new Part029CallScene(host);
             (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
-            peer.SendBinary("dynamicpeer-sidHalf", new FrameInfo { sid = "peer-sid", Width = 64, Height = 48, frameId = 1 }, new byte[] { 1 });
+            peer.SendBinary("dynamic" + peer.Sid + "Half", new FrameInfo { sid = peer.Sid, Width = 64, Height = 48, frameId = 1 }, new byte[] { 1 });
             Assert.True(Player.RunUntil(() => tile.VP8DecoderRef != null, 3000));
 
             // The peer sends a still on the room's data channel: a 3x2 picture.
@@ -249,7 +250,7 @@ public class Part029RemoteSupportCallTests
             still.AddRange(BitConverter.GetBytes(json.Length));
             still.AddRange(json);
             still.AddRange(picture.EncodeToPNG());
-            peer.SendBinary("DataMessage-" + room, new DataMessage { sid = "peer-sid" }, still.ToArray());
+            peer.SendBinary("DataMessage-" + room, new DataMessage { sid = peer.Sid }, still.ToArray());
             Assert.True(Player.RunUntil(() => tile.IsFreezed, 3000));
 
             string documents = System.IO.Path.Combine(host.DataFolder, "home", "Documents");
@@ -314,7 +315,7 @@ public class Part029RemoteSupportCallTests
 
             TestHost.Get<FrontlineButton>(tile, "maximizeButton").Click();
             Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == smallRow, 100));
-            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("dynamicpeer-sidFull").Count == 1, 3000));
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("dynamic" + peer.Sid + "Full").Count == 1, 3000));
 
             TestHost.Get<FrontlineButton>(tile, "toGridButton").Click();
             Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == row1, 100));
@@ -332,8 +333,8 @@ public class Part029RemoteSupportCallTests
             (string room, Part029MediaPeer peer, RemoteViewHolder tile) = MeetingWithPeer(host, scene);
 
             // The tile in the grid asks its peer for video at half resolution, in the peer's room.
-            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "OnRoomMessage" && r.Message.roomId == "peer-sid"), 3000));
-            var asked = JsonConvert.DeserializeObject<CommandMessage>(peer.Received.First(r => r.Event == "OnRoomMessage" && r.Message.roomId == "peer-sid").Message.data);
+            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "OnRoomMessage" && r.Message.roomId == peer.Sid), 3000));
+            var asked = JsonConvert.DeserializeObject<CommandMessage>(peer.Received.First(r => r.Event == "OnRoomMessage" && r.Message.roomId == peer.Sid).Message.data);
             Assert.Equal(("SetRequestedRes", "3"), (asked.Command, asked.Args.Single()));
 
             // The peer asks this device for its video at full resolution.
