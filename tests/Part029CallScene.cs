@@ -22,6 +22,7 @@ internal sealed class Part029CallScene
     public FrontlineButton CallDeviceButton;
     public FrontlineButton ScheduleButton;
     public CallDevicePopupViewer CallDevicePopup;
+    public ScheduledMeetingsPanelViewer SchedulesPanel;
 
     public Part029CallScene(Part029Host host)
     {
@@ -62,10 +63,21 @@ internal sealed class Part029CallScene
             TestHost.SetField(viewer, "searchInputField", Input(viewer.transform));
             TestHost.SetField(viewer, "usersList", UsersList(host, viewer.transform));
         }, canvas.transform);
+        SchedulesPanel = host.Add<ScheduledMeetingsPanelViewer>("Scheduled Meetings", panel =>
+        {
+            panel.gameObject.AddComponent<LayoutElement>();
+            GameObject opener = TestHost.Child("Opener", panel.transform);
+            TestHost.Child("Icon", opener.transform).AddComponent<FrontlineIcon>();
+            TestHost.SetField(panel, "opener", opener.AddComponent<FrontlineButton>());
+            TestHost.SetField(panel, "openerAnchor", opener.GetComponent<RectTransform>());
+            GameObject holder = TestHost.Child("UI", panel.transform);
+            TestHost.SetField(panel, "uiHolder", holder);
+            TestHost.SetField(panel, "contentHolder", TestHost.Child("Content", holder.transform).transform);
+        }, canvas.transform);
         host.Add<ViewersManager>("Viewers Manager", viewers =>
         {
-            TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList });
-            TestHost.SetField(viewers, "prefabs", new List<Viewer> { IncomingCallPopup(host), MessagePopup(host) });
+            TestHost.SetField(viewers, "sceneViewers", new List<Viewer> { PageViewer, usersList, SchedulesPanel });
+            TestHost.SetField(viewers, "prefabs", new List<Viewer> { IncomingCallPopup(host), MessagePopup(host), ScheduleForm(host), ScheduledMeeting(host) });
         });
         GameObject popupsCanvas = TestHost.Child("Popups Canvas", canvas.transform);
         popupsCanvas.AddComponent<CanvasGroup>();
@@ -84,7 +96,9 @@ internal sealed class Part029CallScene
             TestHost.SetField(popup, "deviceIdInputField", Input(popup.transform));
         }, canvas.transform);
         Page = host.Add<RemoteSupportPageController>("Remote Support Page Controller");
-        host.Add<SceneUIManager>("Scene UI Manager", ui => TestHost.SetField(ui, "controllers", new List<FrontlineUIController> { Page }));
+        var schedule = host.Add<ScheduleController>("Schedule Controller");
+        var schedulePanel = host.Add<RemoteSupportSchedulePanelController>("Remote Support Schedule Panel Controller");
+        host.Add<SceneUIManager>("Scene UI Manager", ui => TestHost.SetField(ui, "controllers", new List<FrontlineUIController> { Page, schedule, schedulePanel }));
 
         Program.BuildRemoteSupportPrefab(host.Wire);
     }
@@ -140,6 +154,55 @@ internal sealed class Part029CallScene
         TestHost.SetField(popup, "inputfield", Input(popup.transform));
         host.Wire(popup);
         return popup;
+    }
+
+    /// <summary>The form of a scheduled meeting, made in the popups canvas.</summary>
+    private static ScheduleCreationFormViewer ScheduleForm(Part029Host host)
+    {
+        var form = Player.AsPrefab(new GameObject("Schedule Creation Form", typeof(RectTransform))).AddComponent<ScheduleCreationFormViewer>();
+        GameObject main = TestHost.Child("Main", form.transform);
+        TestHost.SetField(form, "mainPanel", main);
+        foreach (string button in new[] { "CreateButton", "CancelButton", "StartDayButton", "StartTimeButton", "requiredPasswordToggle", "requiredHostAdmissionToggle",
+                     "copyMeetingLinkButton", "createButton", "cancelButton", "digitalTwinPanelBackButton" })
+        {
+            Button(form, button).textRef = TestHost.Child("Text", TestHost.Get<FrontlineButton>(form, button).transform).AddComponent<FrontlineText>();
+        }
+        GameObject selectHolder = TestHost.Child("Select Holder", main.transform);
+        var select = TestHost.Child("Select", selectHolder.transform).AddComponent<FrontlineButton>();
+        select.textRef = TestHost.Child("Text", select.transform).AddComponent<FrontlineText>();
+        TestHost.SetField(form, "selectDigitalTwinButton", select);
+        TestHost.SetField(form, "formIcon", TestHost.Child("Icon", main.transform).AddComponent<FrontlineIcon>());
+        foreach (string text in new[] { "formTitle", "meetingLink", "meetingID", "meetingPassword" })
+        {
+            TestHost.SetField(form, text, TestHost.Child(text, main.transform).AddComponent<FrontlineText>());
+        }
+        TestHost.SetField(form, "meetingTopicInputField", Input(main.transform));
+        TestHost.SetField(form, "HoursDroupdown", TestHost.Child("Hours", main.transform).AddComponent<FrontlineDropdown>());
+        TestHost.SetField(form, "MinuetsDropdown", TestHost.Child("Minutes", main.transform).AddComponent<FrontlineDropdown>());
+        GameObject twins = TestHost.Child("Digital Twins", form.transform, false);
+        TestHost.SetField(form, "digitalTwinSelectionPanel", twins);
+        var twinsViewer = twins.AddComponent<DigitalTwinsSelectionViewer>();
+        TestHost.SetField(twinsViewer, "content", TestHost.Child("Content", twins.transform).transform);
+        TestHost.SetField(form, "digitalTwinsSelectionViewer", twinsViewer);
+        host.Wire(form);
+        host.Wire(twinsViewer);
+        return form;
+    }
+
+    /// <summary>One row of the scheduled meetings list.</summary>
+    private static ScheduledMeetingItemViewer ScheduledMeeting(Part029Host host)
+    {
+        var item = Player.AsPrefab(new GameObject("Scheduled Meeting", typeof(RectTransform))).AddComponent<ScheduledMeetingItemViewer>();
+        foreach (string button in new[] { "BackgroundButton", "StartButton", "moreOptionsButton" })
+        {
+            Button(item, button);
+        }
+        foreach (string text in new[] { "meetingDate", "meetingTitle", "meetingID" })
+        {
+            TestHost.SetField(item, text, TestHost.Child(text, item.transform).AddComponent<FrontlineText>());
+        }
+        host.Wire(item);
+        return item;
     }
 
     /// <summary>A user's avatar: background, guest icon, initials and online dot.</summary>
