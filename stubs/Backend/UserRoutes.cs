@@ -1,5 +1,6 @@
 // Stand-in for the company backend's users routes: sign-in (get-domains, login, the guest login),
-// sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
+// sign-up (create-pending-user, verify, Register), a device's sign-in with a code another signed-in
+// device confirms (RemoteDeviceLogin), and the user lists and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
 // NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer, ContactsManager.
@@ -22,6 +23,9 @@ namespace Backend
             host.Map("POST", "users/Register", Register, true);
             host.Map("POST", "users/resetPassword", ResetPassword, true);
             host.Map("POST", "users/{ws}/GetUser", GetUser, true);
+            host.Map("POST", "users/create-device-login", CreateDeviceLogin, true);
+            host.Map("POST", "users/get-device-token", GetDeviceToken, true);
+            host.Map("POST", "users/{ws}/confirm-device-login", ConfirmDeviceLogin);
             host.Map("PUT", "users/{ws}/update-login-date", call => Touch(call, "LastLoginDate"));
             host.Map("PUT", "users/update-online", call => Touch(call, "LastOnline"));
             host.Map("POST", "users/get-online-users", GetOnlineUsers);
@@ -295,6 +299,51 @@ namespace Backend
             string text = call["name"].ToLowerInvariant();
             return Reply.Json(new JArray(call.Store.Members(call["ws"]).Where(user =>
                 ((string)user["Email"] + " " + (string)user["Name"] + " " + (string)user["LastName"]).ToLowerInvariant().Contains(text))));
+        }
+
+        /// <summary>A code for a device to sign in with: a user signed in elsewhere (the device-login
+        /// page) confirms it for a workspace, then the device's poll gets a session.</summary>
+        private static Reply CreateDeviceLogin(Call call)
+        {
+            string code = new Random().Next(100000, 1000000).ToString();
+            call.Store.Add("deviceLogins", new JObject { ["code"] = code, ["deviceType"] = call.Object["deviceType"], ["Date"] = Store.Now() });
+            return Reply.Json(new JObject { ["code"] = code });
+        }
+
+        private static Reply ConfirmDeviceLogin(Call call)
+        {
+            JObject login = call.Store.Find("deviceLogins", l => Store.Is(l, "code", (string)call.Object["code"]));
+            if (login == null)
+            {
+                return Reply.Error(532, "No device code " + call.Object["code"]);
+            }
+            login["UserId"] = call.User["_id"];
+            login["Workspace"] = call["ws"];
+            return Reply.Ok();
+        }
+
+        /// <summary>533 until the code is confirmed; then the device's session, once.</summary>
+        private static Reply GetDeviceToken(Call call)
+        {
+            JObject login = call.Store.Find("deviceLogins", l => Store.Is(l, "code", (string)call.Object["code"]));
+            if (login == null)
+            {
+                return Reply.Error(532, "No device code " + call.Object["code"]);
+            }
+            if (login["UserId"] == null)
+            {
+                return Reply.Error(533, "Not confirmed yet");
+            }
+            login.Remove();
+            JObject user = call.Store.UserById((string)login["UserId"]);
+            string workspace = (string)login["Workspace"];
+            return Reply.Json(new JObject
+            {
+                ["token"] = call.Store.NewSession(user, workspace),
+                ["workspace"] = workspace,
+                ["workspaceDisplayName"] = (string)call.Store.Workspace(workspace)?["WorkspaceDisplayedName"] ?? workspace,
+                ["user"] = call.Store.Public(user, workspace)
+            });
         }
 
         /// <summary>A page of the members whose name or e-mail holds searchStr, leaving out
