@@ -29,7 +29,7 @@ internal sealed class Part029CallScene
         Host = host;
         host.Add<UICoreIntegrationLayer>("UI Core Integration Layer");
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-        host.Add<UIThemeManager>("UI Theme Manager", theme => TestHost.SetField(theme, "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) }));
+        host.Theme();
         Socket = host.Add<SocketNetworkManager>("Socket Network Manager", m => m.InitiateSocketOnStart = true);
         host.Add<DeepLinkManager>("Deep Link Manager");
         host.Add<PostLoginManager>("Post Login Manager");

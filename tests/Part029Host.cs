@@ -111,6 +111,12 @@ internal sealed class Part029Host : IDisposable
         return component;
     }
 
+    /// <summary>The scene's UI theme manager with the light theme, which the app's widgets style from.</summary>
+    public UIThemeManager Theme()
+    {
+        return Add<UIThemeManager>("UI Theme Manager", theme => TestHost.SetField(theme, "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) }));
+    }
+
     /// <summary>Gives each empty scriptable asset field of the target the asset of its name.</summary>
     public void Wire(object target)
     {
