@@ -49,4 +49,36 @@ public class Part029SettingsTests
             Assert.Equal(ScriptableQualityEnumVariable.Quality.MEDIUM, host.Asset<ScriptableVariable<ScriptableQualityEnumVariable.Quality>>("currentQuality").Value);
         }
     }
+
+    [Fact]
+    public void TheWindowOpensAtItsSavedSizeF11TogglesFullScreenAndQuittingKeepsTheSize()
+    {
+        using (var host = new Part029Host(servers: false))
+        {
+            Player.SetScreen(1280, 720);
+            PlayerPrefs.SetInt("ResolutionWidth", 1024);
+            PlayerPrefs.SetInt("ResolutionHeight", 700);
+            host.Add<ResolutionController>("Resolution Controller");
+            Player.RunFrames(3);
+            Assert.Equal((1024, 700, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+            Player.PressKey(KeyCode.F11);
+            Player.Step();
+            Player.ReleaseKey(KeyCode.F11);
+            Assert.True(Screen.fullScreen);
+            Assert.Equal("Press F11 to exit full screen", MaterialUI.ToastManager.LastToast.content);
+
+            Player.PressKey(KeyCode.LeftAlt);
+            Player.PressKey(KeyCode.Return);
+            Player.Step();
+            Player.ReleaseKey(KeyCode.Return);
+            Player.ReleaseKey(KeyCode.LeftAlt);
+            // Back to the size the window had when the controller woke.
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+            Application.Quit();
+            Player.Run();
+            Assert.Equal((1280, 720), (PlayerPrefs.GetInt("ResolutionWidth"), PlayerPrefs.GetInt("ResolutionHeight")));
+        }
+    }
 }
