@@ -81,4 +81,91 @@ public class Part029SettingsTests
             Assert.Equal((1280, 720), (PlayerPrefs.GetInt("ResolutionWidth"), PlayerPrefs.GetInt("ResolutionHeight")));
         }
     }
+
+    [Fact]
+    public void TheSettingsPanelOpensOnGeneralSwitchesPagesAndTheGeneralPageTogglesUnpublishedItemsAndClearsTheCache()
+    {
+        using (var host = new Part029Host(servers: false))
+        {
+            host.Theme();
+            host.Asset<ScriptableVariable<bool>>("supportViewUnpublishedItems");
+            var root = new GameObject("Settings", typeof(RectTransform));
+            var categories = new Dictionary<string, SettingsCategory>();
+            SettingsCategory Category<T>(string name, System.Action<T> wire = null) where T : SettingsCategory
+            {
+                var page = host.Add<T>(name, category =>
+                {
+                    TestHost.SetField(category, "categoryPanel", TestHost.Child("Page", category.transform, false));
+                    wire?.Invoke(category);
+                }, root.transform);
+                categories[name] = page;
+                return page;
+            }
+            FrontlineButton Button(Transform parent, string name) => TestHost.Child(name, parent).AddComponent<FrontlineButton>();
+            Category<SettingsGeneralContentViewer>("general", general =>
+            {
+                var unpublished = Button(general.transform, "Unpublished");
+                unpublished.isToggle = true;
+                TestHost.SetField(general, "showUnpublishedItemsButton", unpublished);
+                TestHost.SetField(general, "clearCacheButton", Button(general.transform, "Clear Cache"));
+                TestHost.SetField(general, "versionText", TestHost.Child("Version", general.transform).AddComponent<FrontlineText>());
+                host.Asset<ScriptableVariable<bool>>("supportViewUnpublishedItems").Value = true;
+            });
+            foreach (string name in new[] { "threeD", "appearance", "devices", "captions", "account", "immersiveRoom" })
+            {
+                Category<SettingsCategory>(name);
+            }
+            var panel = host.Add<SettingsPanelViewer>("Settings Panel", viewer =>
+            {
+                var group = viewer.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+                TestHost.SetField(viewer, "categoriesToggleGroup", group);
+                foreach (var category in categories)
+                {
+                    var categoryButton = Button(viewer.transform, category.Key);
+                    categoryButton.isToggle = true;
+                    categoryButton.group = group;
+                    TestHost.SetField(viewer, category.Key + "Button", categoryButton);
+                    TestHost.SetField(viewer, category.Key + "Category", category.Value);
+                }
+                foreach (string button in new[] { "closeButton", "panelBackground", "reportAnIssueButton", "returnButton" })
+                {
+                    var made = Button(viewer.transform, button);
+                    made.textRef = TestHost.Child("Text", made.transform).AddComponent<FrontlineText>();
+                    TestHost.SetField(viewer, button, made);
+                }
+                TestHost.SetField(viewer, "categoriesLayoutElement", TestHost.Child("Categories", viewer.transform).AddComponent<UnityEngine.UI.LayoutElement>());
+                TestHost.SetField(viewer, "contentLayoutElement", TestHost.Child("Content", viewer.transform).AddComponent<UnityEngine.UI.LayoutElement>());
+                TestHost.SetField(viewer, "contentVerticalLayoutGroup", TestHost.Child("Content Group", viewer.transform).AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
+                foreach (string holder in new[] { "settingsHolder", "settingsPanel", "settingsTitle" })
+                {
+                    TestHost.SetField(viewer, holder, TestHost.Child(holder, viewer.transform));
+                }
+                TestHost.SetField(viewer, "returnButtonTitleText", TestHost.Child("Return Title", viewer.transform).AddComponent<FrontlineText>());
+            });
+            Player.RunFrames(2);
+            var open = host.Asset<ScriptableVariable<bool>>("isSettingsPanelOpen");
+            GameObject Page(string name) => TestHost.Get<GameObject>(categories[name], "categoryPanel");
+
+            open.Value = true;
+            Assert.True(TestHost.Get<GameObject>(panel, "settingsHolder").activeSelf);
+            Assert.True(Page("general").activeSelf);
+
+            TestHost.Get<FrontlineButton>(panel, "threeDButton").Click();
+            Assert.True(Page("threeD").activeSelf);
+            Assert.False(Page("general").activeSelf);
+
+            TestHost.Get<FrontlineButton>(panel, "generalButton").Click();
+            var general = categories["general"];
+            TestHost.Get<FrontlineButton>(general, "showUnpublishedItemsButton").Click();
+            Assert.True(host.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value);
+            int cleared = 0;
+            ((Frontline.ScriptableData.Events.ScriptableEvent)host.Assets["onClearCacheEvent"]).Event += () => cleared++;
+            TestHost.Get<FrontlineButton>(general, "clearCacheButton").Click();
+            Assert.Equal(1, cleared);
+
+            TestHost.Get<FrontlineButton>(panel, "closeButton").Click();
+            Assert.False(open.Value);
+            Assert.False(TestHost.Get<GameObject>(panel, "settingsHolder").activeSelf);
+        }
+    }
 }
