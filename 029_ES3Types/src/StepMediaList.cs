@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SFB;
 using SELVEVIK.Data;
 using System;
 using System.IO;
@@ -83,9 +84,21 @@ public class StepMediaList : MonoBehaviour
         return res;
     }
 
+    /// <summary>
+    /// Each media file the user picks is added to the list and uploaded; a cancelled dialog adds
+    /// none.
+    /// </summary>
     public void SelectNewMediaItem()
     {
+        ExtensionFilter[] extensions = new[]
+        {
+            new ExtensionFilter("Media Files", "mp4", "jpg", "jpeg", "pdf"),
+        };
 
+        foreach (string newFile in StandaloneFileBrowser.OpenFilePanel("Open File", "", extensions, true))
+        {
+            LoadNewMediaFile(newFile);
+        }
     }
 
     /// <summary>
