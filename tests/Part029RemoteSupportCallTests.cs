@@ -92,7 +92,7 @@ public class Part029RemoteSupportCallTests
             Assert.Equal(MessageId.CallRequested, ring.MessageIdRef);
             Assert.Equal(scene.Connection.ActiveCallRoom.RoomIdentifier, JsonConvert.DeserializeObject<SupportRoomData>(ring.data).RoomIdentifier);
             Assert.Equal(ApplicationConfig.DeviceGUID, ring.Sender.DeviceGuid);
-            Assert.NotNull(host.Backend.Store.Find("callNotifications", n => (string)n["receiverId"] == "123456789" && (bool)n["isDeviceCall"]));
+            Assert.NotNull(host.Backend.Store.Find("notifications", n => (string)n["DeviceId"] == "123456789" && (string)n["Type"] == "call"));
 
             // The device answers: the ringing stops.
             host.Sockets.Emit(ApplicationConfig.DeviceGUID, "RoomMessage", CallMessage(MessageId.CallStarted, ApplicationConfig.DeviceGUID, "device@acme.test", "123456789"));
@@ -364,7 +364,7 @@ public class Part029RemoteSupportCallTests
             Assert.Equal(MessageId.CallRequested, toBen[0].MessageIdRef);
             var participants = host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Frontline.Data.Participant>>>("participantsList");
             Assert.True(participants.Value.Single(p => p.Email == "ben@acme.test").IsDialing);
-            Assert.NotNull(host.Backend.Store.Find("callNotifications", n => (string)n["receiverId"] == benId && !(bool)n["isDeviceCall"]));
+            Assert.NotNull(host.Backend.Store.Find("notifications", n => (string)n["UserId"] == benId && (string)n["Type"] == "call"));
 
             // Ben declines: the ringing stops and he leaves the list.
             host.Sockets.Emit(ApplicationConfig.DeviceGUID, "RoomMessage", CallMessage(MessageId.CallRejected, ApplicationConfig.DeviceGUID, "ben@acme.test", "987654321"));

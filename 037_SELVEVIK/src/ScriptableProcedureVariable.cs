@@ -2,9 +2,9 @@ using SELVEVIK.Data;
 using Frontline.ScriptableData.Variables;
 using UnityEngine;
 
+
 /// <summary>
-/// The asset of a procedure variable, such as the active procedure that the support sessions
-/// manager reports.
+/// Scriptable asset holding a Procedure (the "Active Procedure" ApplicationConfig reads).
 /// </summary>
-[CreateAssetMenu(menuName = "Scriptable Data/Variables/Procedure Variable")]
-public class ScriptableProcedureVariable : ScriptableVariable<Procedure> { }
+[CreateAssetMenu(menuName = "Scriptable Data/Procedures/Procedure")]
+public class ScriptableProcedureVariable: ScriptableVariable<Procedure> { }

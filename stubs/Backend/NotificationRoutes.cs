@@ -1,9 +1,7 @@
 // Stand-in for the company backend's notification routes (notifications/*): each user's
 // notifications of a workspace, read flags and deletion. The server makes them itself (a task
-// assigned, an item published) or takes them from the seed.
-// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, and the call
-// notifications of CallNotificationService: the push to a called user or device is kept as a record
-// of "callNotifications"; a missed call of a user also becomes that user's notification).
+// assigned, an item published, a call) or takes them from the seed.
+// Callers: NotificationsNetworkManager (NotificationsManager, NotificationMessage, CallNotificationService).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -16,13 +14,13 @@ namespace Backend
             host.Map("GET", "notifications/{ws}/GetAllDomainNotifications", call => Reply.Json(new JArray(Mine(call).Reverse())));
             host.Map("PUT", "notifications/{ws}/UpdateUnreadAll", SetAllUnread);
             host.Map("PUT", "notifications/{ws}/{id}/UpdateUnread", SetUnread);
+            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "call", "Incoming call", " is calling you"));
+            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "missed_call", "Missed call", " called you"));
             host.Map("DELETE", "notifications/{ws}/AllDomain", call =>
             {
                 call.Store.Remove("notifications", n => IsMine(call, n));
                 return Reply.Ok();
             });
-            host.Map("POST", "notifications/{ws}/SendCallNotification", call => CallNotification(call, "call"));
-            host.Map("POST", "notifications/{ws}/SendMissedCallNotification", call => CallNotification(call, "missed_call"));
             host.Map("DELETE", "notifications/{ws}/{id}", call => Deleted(call.Store.Remove("notifications", n => IsMine(call, n) && Store.Is(n, "_id", call["id"]))));
         }
 
@@ -45,17 +43,21 @@ namespace Backend
             });
         }
 
-        /// <summary>The body: caller, receiverId (a user id or a device number), isDeviceCall.</summary>
-        private static Reply CallNotification(Call call, string type)
+        /// <summary>Tells the receiver (a member's id, or with isDeviceCall the device's number) of
+        /// the caller's call; a device's notification is kept under its number.</summary>
+        private static Reply CallNotification(Call call, string type, string header, string text)
         {
             JObject body = call.Object;
-            body["Type"] = type;
-            body["Workspace"] = call["ws"];
-            body["Date"] = Store.Now();
-            call.Store.Add("callNotifications", body);
-            if (type == "missed_call" && !(bool)(body["isDeviceCall"] ?? false))
+            string receiver = (string)body["receiverId"];
+            bool isDevice = (bool)(body["isDeviceCall"] ?? false);
+            if (!isDevice && !call.Store.Members(call["ws"]).Any(member => Store.Is(member, "_id", receiver)))
             {
-                Notify(call.Store, (string)body["receiverId"], call["ws"], "remote_support", type, "Missed call", body["caller"] + " called you", null);
+                return Reply.Error(532, "No user " + receiver);
+            }
+            Notify(call.Store, isDevice ? null : receiver, call["ws"], "remote_support", type, header, body["caller"] + text, (string)call.User["_id"]);
+            if (isDevice)
+            {
+                call.Store.List("notifications").Last["DeviceId"] = receiver;
             }
             return Reply.Ok();
         }
