@@ -31,6 +31,8 @@ internal sealed class Part029Host : IDisposable
     public BackendHost Backend;
     public SocketServerHost Sockets;
     public readonly List<string> Errors = new List<string>();
+    /// <summary>The backend's line for each request it answered: method, path, status.</summary>
+    public readonly List<string> Requests = new List<string>();
     public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "Part029", Guid.NewGuid().ToString("N"));
 
     public Part029Host(bool servers = true)
@@ -42,11 +44,15 @@ internal sealed class Part029Host : IDisposable
         var permissions = ScriptableObject.CreateInstance<PermissionsManager>();
         Wire(permissions);
         Player.AddResource("Settings/Permissions Manager", permissions);
+        // Nobody is signed in yet.
+        ApplicationConfig.ActiveUser = new AppUser();
+        ApplicationConfig.ApplicationToken = "";
         if (!servers)
         {
             return;
         }
         Backend = new BackendHost();
+        Backend.Log = line => { lock (Requests) Requests.Add(line); };
         Backend.Start(FreePort());
         Sockets = new SocketServerHost();
         Sockets.Start(FreePort());
@@ -60,6 +66,15 @@ internal sealed class Part029Host : IDisposable
         if (type == LogType.Error || type == LogType.Exception)
         {
             Errors.Add(condition);
+        }
+    }
+
+    /// <summary>Whether the backend answered a request whose line holds the text.</summary>
+    public bool Answered(string text)
+    {
+        lock (Requests)
+        {
+            return Requests.Any(line => line.Contains(text));
         }
     }
 

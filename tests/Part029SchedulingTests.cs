@@ -12,6 +12,12 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class Part029SchedulingTests
 {
+    private static void SettleNetwork()
+    {
+        int frames = 0;
+        Player.RunUntil(() => frames++ == 60);
+    }
+
     [Fact]
     public void AMeetingScheduledWithTheFormIsKeptListedAndStartedFromTheList()
     {
@@ -20,6 +26,9 @@ public class Part029SchedulingTests
             var ana = host.SignIn("ana@acme.test");
             var scene = new Part029CallScene(host);
             Assert.True(scene.Connect());
+            // The list's first sync with the backend is over (its answer taken a few frames later).
+            Assert.True(Player.RunUntil(() => host.Answered("/by-date -> 200"), 3000));
+            SettleNetwork();
 
             scene.ScheduleButton.Click();
             Player.Step();
@@ -60,6 +69,8 @@ public class Part029SchedulingTests
             var ana = host.SignIn("ana@acme.test");
             var scene = new Part029CallScene(host);
             Assert.True(scene.Connect());
+            Assert.True(Player.RunUntil(() => host.Answered("/by-date -> 200"), 3000));
+            SettleNetwork();
             int port = host.Backend.Port;
             host.Backend.Stop();
 

@@ -94,15 +94,23 @@ public class Part029ScreenShareTests
     {
         using (var host = new Part029Host(servers: false))
         {
+            string dataPath = Player.DataPath;
             Player.DataPath = Path.Combine(host.DataFolder, "App", "Data");
-            Directory.CreateDirectory(Player.DataPath);
-            host.Add<ScreenshotTool>("Screenshot Tool");
-            Player.Step();
+            try
+            {
+                Directory.CreateDirectory(Player.DataPath);
+                host.Add<ScreenshotTool>("Screenshot Tool");
+                Player.Step();
 
-            Player.PressKey(KeyCode.P);
-            Player.Step();
-            Player.ReleaseKey(KeyCode.P);
-            Player.Step();
+                Player.PressKey(KeyCode.P);
+                Player.Step();
+                Player.ReleaseKey(KeyCode.P);
+                Player.Step();
+            }
+            finally
+            {
+                Player.DataPath = dataPath;
+            }
 
             string saved = Directory.GetFiles(Path.Combine(host.DataFolder, "App"), "Screenshot*.jpg").Single();
             Assert.True(new Texture2D(2, 2).LoadImage(File.ReadAllBytes(saved)));
