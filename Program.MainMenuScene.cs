@@ -80,6 +80,7 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        RemoteSupportObjects(canvas);
     }
 
     #region Scene helpers
@@ -164,7 +165,8 @@ public static partial class Program
         Wire(sceneUI, "controllers", Object.FindObjectsOfType<FrontlineUIController>(true).Where(found => found.gameObject.scene.name == scene).ToList());
 
         var viewers = new GameObject("Viewers Manager").AddComponent<ViewersManager>();
-        Wire(viewers, "prefabs", prefabs.ToList());
+        Wire(viewers, "prefabs", prefabs.Concat(partPrefabs).ToList());
+        partPrefabs.Clear();
         Wire(viewers, "sceneViewers", Object.FindObjectsOfType<Viewer>(true).Where(found => found.gameObject.scene.name == scene).ToList());
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -9,6 +10,63 @@ public static partial class Program
 {
     /// <summary>The Resources path RemoteSupportPageController loads the call from.</summary>
     public const string RemoteSupportResource = "Remote Support";
+
+    /// <summary>Prefab viewers the scene being built adds to its viewers manager.</summary>
+    private static readonly List<Viewer> partPrefabs = new List<Viewer>();
+
+    /// <summary>
+    /// The main menu's objects of the remote-support calls, sockets, scheduling and settings (part
+    /// 029): the app sockets (the login event starts the static one), the AR and XR managers a call
+    /// wires (the screen share manager is Windows's and is not here), the remote-support page's and the schedule's controllers, the users list, the call
+    /// device popup, the settings and window controllers, the recording and screenshot keys, the
+    /// popups they open, and the call's prefab in Resources.
+    /// </summary>
+    private static void RemoteSupportObjects(Canvas canvas)
+    {
+        GameObject sockets = new GameObject("Sockets");
+        sockets.AddComponent<SocketNetworkManager>().InitiateSocketOnStart = true;
+        var socketIO = sockets.AddComponent<SocketIONetworkManager>();
+        UnityEngine.Object.FindObjectOfType<PostLoginManager>().OnUserLogin.AddListener(_ => socketIO.InitiateSocket());
+
+        new GameObject("Main AR Scene Manager").AddComponent<MainARSceneManager>();
+        new GameObject("XR Integration Manager").AddComponent<XRIntegrationManager>();
+        new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>();
+        GameObject controllers = new GameObject("Remote Support Controllers");
+        controllers.AddComponent<RemoteSupportPageController>();
+        controllers.AddComponent<ScheduleController>();
+
+        // The page's device id sits on the button that copies it.
+        var page = UnityEngine.Object.FindObjectOfType<RemoteSupportPageViewer>(true);
+        Wire(page, "DeviceIdText", Child("Device Id", Child("Device Id Button", page.transform).AddComponent<FrontlineButton>().transform).AddComponent<FrontlineText>());
+        GameObject opener = Child("opener", UnityEngine.Object.FindObjectOfType<ScheduledMeetingsPanelViewer>(true).transform);
+        Child("Icon", opener.transform).AddComponent<FrontlineIcon>();
+        Wire(UnityEngine.Object.FindObjectOfType<ScheduledMeetingsPanelViewer>(true), "opener", opener.AddComponent<FrontlineButton>());
+
+        var users = Add<RemoteSupportUsersListViewer>(canvas.gameObject, "Remote Support Users");
+        var list = Part<RemoteSupportUsersRecycledList>(users, "usersList");
+        list.Parameters.Content = Child("Content", list.transform).GetComponent<RectTransform>();
+        list.Parameters.Scrollbar = Child("Scrollbar", list.transform).AddComponent<Scrollbar>();
+        list.Parameters.ItemPrefab = Prefab<CallUserItemViewer>("Call User Item", item => Part<UserIconViewer>(item, "userIcon")).GetComponent<RectTransform>();
+        Add<CallDevicePopupViewer>(canvas.gameObject, "Call Device Popup");
+
+        var settings = new GameObject("Settings Controller");
+        settings.AddComponent<SettingsController>();
+        settings.AddComponent<ResolutionController>();
+        new GameObject("Recording Manager").AddComponent<RecordingManager>();
+        new GameObject("Screenshot Tool").AddComponent<ScreenshotTool>();
+
+        partPrefabs.Add(Prefab<IncomingCallPopupViewer>("Incoming Call Popup", popup => Part<UserIconViewer>(popup, "userIconViewer")));
+        partPrefabs.Add(Prefab<GeneralMessagePopupViewer>("General Message Popup"));
+        partPrefabs.Add(Prefab<ScheduledMeetingItemViewer>("Scheduled Meeting"));
+        partPrefabs.Add(Prefab<ScheduleCreationFormViewer>("Schedule Creation Form", form =>
+        {
+            // The twin picker's button has a holder of its own, which the form hides without twins.
+            Wire(form, "selectDigitalTwinButton", Child("Select", Child("Select Holder", form.transform).transform).AddComponent<FrontlineButton>());
+            Part<DigitalTwinsSelectionViewer>(form, "digitalTwinsSelectionViewer");
+        }));
+
+        BuildRemoteSupportPrefab(Assets);
+    }
 
     /// <summary>
     /// Builds the call's prefab and hands it to Resources as "Remote Support": its canvas, the

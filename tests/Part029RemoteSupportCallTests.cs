@@ -376,4 +376,24 @@ public class Part029RemoteSupportCallTests
             host.AssertNoErrors();
         }
     }
+
+    [Fact]
+    public void TheStartsMainMenuHoldsTheCallAMeetingCreatedThereJoinsItsMediaRoom()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            Program.RegisterScenes();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+            Player.RunFrames(3);
+            Assert.True(Player.RunUntil(() => SocketNetworkManager.Instance != null && SocketNetworkManager.Instance.isConnected && SocketIONetworkManager.SocketManager.Socket.IsOpen, 3000));
+
+            TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportPageViewer>(), "RemoteSupportCreateMeeting").Click();
+
+            Assert.True(Player.RunUntil(() => Singleton<RemoteConnectionManager>.HasInstance && Singleton<RemoteConnectionManager>.Instance.IsInMeeting
+                                               && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
+            string room = Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.RoomIdentifier;
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 1, 3000));
+        }
+    }
 }
