@@ -16,16 +16,16 @@ public static partial class Program
 
     /// <summary>
     /// The main menu's objects of the remote-support calls, sockets, scheduling and settings (part
-    /// 029): the app sockets (the login event starts the static one), the AR and XR managers a call
-    /// wires (the screen share manager is Windows's and is not here), the remote-support page's and the schedule's controllers, the users list, the call
-    /// device popup, the settings and window controllers, the recording and screenshot keys, the
-    /// popups they open, and the call's prefab in Resources.
+    /// 029 R-S): the scene's socket manager (the login event starts the static socket), the AR and
+    /// XR managers a call wires (the screen share manager is Windows's and is not here), the
+    /// remote-support page's and the schedule's controllers, the users list, the settings and window
+    /// controllers, the recording and screenshot keys, the popups they open, and the call's prefab
+    /// in Resources.
     /// </summary>
     private static void RemoteSupportObjects(Canvas canvas)
     {
-        GameObject sockets = new GameObject("Sockets");
-        sockets.AddComponent<SocketNetworkManager>().InitiateSocketOnStart = true;
-        var socketIO = sockets.AddComponent<SocketIONetworkManager>();
+        new GameObject("Socket Network Manager").AddComponent<SocketNetworkManager>().InitiateSocketOnStart = true;
+        var socketIO = UnityEngine.Object.FindObjectOfType<SocketIONetworkManager>(true);
         UnityEngine.Object.FindObjectOfType<PostLoginManager>().OnUserLogin.AddListener(_ => socketIO.InitiateSocket());
 
         new GameObject("Main AR Scene Manager").AddComponent<MainARSceneManager>();
@@ -47,7 +47,6 @@ public static partial class Program
         list.Parameters.Content = Child("Content", list.transform).GetComponent<RectTransform>();
         list.Parameters.Scrollbar = Child("Scrollbar", list.transform).AddComponent<Scrollbar>();
         list.Parameters.ItemPrefab = Prefab<CallUserItemViewer>("Call User Item", item => Part<UserIconViewer>(item, "userIcon")).GetComponent<RectTransform>();
-        Add<CallDevicePopupViewer>(canvas.gameObject, "Call Device Popup");
 
         var settings = new GameObject("Settings Controller");
         settings.AddComponent<SettingsController>();

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Static;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the part 029 A-D tests share: the backend stand-in on this machine with a seed user signed
+/// in (the application's config and GenericNetwork pointing at it, as the login and the scene's
+/// integration layer leave them), and the widgets a scene holds.
+/// </summary>
+internal sealed class Part029AdSession : IDisposable
+{
+    public sealed class UserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    public Part029AdSession(string email = "ana@acme.test", string workspace = "acme")
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        Backend = new BackendHost();
+        Backend.Start(FreePort());
+        JObject user = Backend.Store.UserByEmail(email);
+        lock (Backend.Store)
+        {
+            Token = Backend.Store.NewSession(user, workspace);
+            User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        }
+        ApplicationConfig.ServerEndPoint = Backend.Address;
+        ApplicationConfig.ApplicationToken = Token;
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.IsLoggedAsGuest = false;
+        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
+        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        ApplicationConfig.ActiveUser = User;
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
+        GenericNetwork.GetApplicationToken = () => ApplicationConfig.ApplicationToken;
+        GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceID;
+        GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveWorkspace;
+        GenericNetwork.GetActiveProjectIdentifier = () => null;
+    }
+
+    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
+    private static PermissionsManager NewPermissionsManager()
+    {
+        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
+            }
+        }
+        return manager;
+    }
+
+    public BackendHost Backend { get; }
+
+    public string Token { get; }
+
+    public AppUser User { get; }
+
+    /// <summary>The stored record of a list by a field's value.</summary>
+    public JObject Find(string list, string field, string value)
+    {
+        lock (Backend.Store)
+        {
+            return Backend.Store.Find(list, record => Store.Is(record, field, value));
+        }
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    public void Dispose()
+    {
+        Backend.Dispose();
+        TestHost.UnwireGenericNetwork();
+        ApplicationConfig.ApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
+    }
+}
+
+/// <summary>The widgets and clicks of the part 029 A-D screens.</summary>
+internal static class Part029AdUi
+{
+    /// <summary>A variable asset of any value type, as the project's variable assets are.</summary>
+    public sealed class Variable<T> : ScriptableVariable<T>
+    {
+    }
+
+    /// <summary>
+    /// Gives each empty variable field of the target a new variable asset, and each empty event
+    /// field a new event asset, as the scene's references would; returns the assets by field name.
+    /// </summary>
+    public static Dictionary<string, ScriptableObject> WireAssets(object target)
+    {
+        Dictionary<string, ScriptableObject> assets = TestHost.WireEvents(target);
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                Type fieldType = field.FieldType;
+                if (!fieldType.IsGenericType || fieldType.GetGenericTypeDefinition() != typeof(ScriptableVariable<>) || field.GetValue(target) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                var asset = ScriptableObject.CreateInstance(typeof(Variable<>).MakeGenericType(fieldType.GetGenericArguments()));
+                field.SetValue(target, asset);
+                assets[field.Name] = asset;
+            }
+        }
+        return assets;
+    }
+
+    /// <summary>The event system and the theme manager every screen's widgets read (its theme with
+    /// the pointer's hand cursor and a grey palette); the canvas.</summary>
+    public static Transform NewCanvas()
+    {
+        new GameObject("EventSystem", typeof(EventSystem));
+        GameObject themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        Sprite hand = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        theme.AppIcons = new AppIcons { HandCursor = new IconPrefab { Name = "hand", Image = hand } };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            if (field.FieldType == typeof(ColorPaletteItem))
+            {
+                var state = new ItemColor { Color = Color.gray, contentColor = ContentColor.Dark, BorderColor = Color.black };
+                field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
+            }
+        }
+        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
+        themeObject.SetActive(true);
+        return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+    }
+
+    /// <summary>
+    /// Gives each empty component or GameObject field of the target a child of its own, holding
+    /// that component (its own empty fields filled the same way, to the depth given), and each
+    /// empty variable and event field an asset, as the scene's hierarchy and references would. A
+    /// field of a type the chain above already holds is a reference back to it, left for the code.
+    /// Returns the target's own assets by field name.
+    /// </summary>
+    public static Dictionary<string, ScriptableObject> Fill(Component target, int depth = 2, List<Type> chain = null)
+    {
+        chain = new List<Type>(chain ?? new List<Type>()) { target.GetType() };
+        Dictionary<string, ScriptableObject> assets = WireAssets(target);
+        // The project's own fields; the engine's and plug-ins' components keep theirs.
+        for (Type type = target.GetType(); type != null && type.Assembly == typeof(AssetBundleLoader).Assembly; type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+                if (!serialized || field.GetValue(target) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                if (field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(target, TestHost.Child(field.Name, target.transform));
+                }
+                else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform)
+                    && !chain.Any(field.FieldType.IsAssignableFrom))
+                {
+                    GameObject child = TestHost.Child(field.Name, target.transform, false);
+                    Component component = field.FieldType == typeof(RectTransform) ? child.transform : child.AddComponent(field.FieldType);
+                    if (depth > 0 && component is MonoBehaviour)
+                    {
+                        Fill(component, depth - 1, chain);
+                    }
+                    field.SetValue(target, component);
+                    child.SetActive(true);
+                }
+            }
+        }
+        return assets;
+    }
+
+    public static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        return TestHost.Child(name, parent).AddComponent<T>();
+    }
+
+    public static void Click(Component target)
+    {
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+}
