@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Backend;
+using Frontline.ScriptableData;
+using SELVEVIK.Data;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// What the start and the login scene do for the part 037 tests: a new player with a data folder
+/// of its own, the backend stand-in on this machine as the server, the global variables the config
+/// reads, the integration layer that hands the REST calls the session, and a signed-in user.
+/// </summary>
+internal sealed class Part037Host : IDisposable
+{
+    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+    private sealed class ActiveUserVariable : Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Users.AppUser>
+    {
+    }
+
+    public readonly BackendHost Backend;
+    public readonly string DataFolder;
+    public readonly List<string> Errors = new List<string>();
+
+    public Part037Host(bool withBackend = true, params ScriptableObject[] globals)
+    {
+        Player.Reset();
+        DataFolder = Path.Combine(Path.GetTempPath(), "Part037", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataFolder);
+        Player.PersistentDataPath = DataFolder;
+        Application.logMessageReceived += OnLog;
+
+        var workspace = ScriptableObject.CreateInstance<ScriptableWorkspaceDataVariable>();
+        workspace.name = "Active Workspace";
+        workspace.Value = new Workspace("");
+        var project = ScriptableObject.CreateInstance<ScriptableProjectVariable>();
+        project.name = "Active Project";
+        var session = ScriptableObject.CreateInstance<ScriptableProcedureSessionVariable>();
+        session.name = "Active Procedure Session";
+        var language = ScriptableObject.CreateInstance<ScriptableLanguageVariable>();
+        language.name = "Procedure Selected Language";
+        var global = ScriptableObject.CreateInstance<GlobalScriptableData>();
+        var all = new List<ScriptableObject> { workspace, project, session, language };
+        all.AddRange(globals);
+        Set(global, "globalScriptableData", all);
+        Player.AddResource("Settings/Global Scriptable Data", Object.Instantiate(global));
+        var permissions = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(Fields))
+        {
+            if (field.FieldType == typeof(Frontline.ScriptableData.Variables.ScriptableVariable<bool>))
+            {
+                field.SetValue(permissions, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+        }
+        Set(permissions, "activeUser", ScriptableObject.CreateInstance<ActiveUserVariable>());
+        Player.AddResource("Settings/Permissions Manager", permissions);
+
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
+        if (withBackend)
+        {
+            Backend = new BackendHost();
+            Backend.Start(FreePort());
+            ApplicationConfig.ServerEndPoint = Backend.Address;
+        }
+    }
+
+    private void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Error || type == LogType.Exception)
+        {
+            lock (Errors)
+            {
+                Errors.Add(condition);
+            }
+        }
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>Signs in as the login page does: the workspace chosen, then the app's own login call.</summary>
+    public void SignIn(string email = "ana@acme.test", string password = "ana-pass-1", string workspace = "acme")
+    {
+        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace);
+        ApplicationConfig.ActiveDomain = workspace;
+        bool done = false;
+        UserNetworkManager.Login(email, password).Then(() => done = true);
+        if (!Player.RunUntil(() => done, 600))
+        {
+            throw new InvalidOperationException("The sign-in did not finish: " + string.Join("; ", Errors));
+        }
+    }
+
+    /// <summary>Opens a project as the knowledge base does.</summary>
+    public void OpenProject(string identifier)
+    {
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = identifier };
+        ApplicationConfig.RuntimeProjectRef = identifier;
+    }
+
+    /// <summary>Runs frames until the promise's callback set the flag; fails the test when it did not.</summary>
+    public static void Await(Func<bool> settled, int frames = 600)
+    {
+        if (!Player.RunUntil(settled, frames))
+        {
+            throw new TimeoutException("The call did not settle");
+        }
+    }
+
+    public static void Set(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    public static T Get<T>(object target, string name)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return (T)field.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>Adds the component to a new object with its serialized fields set before it wakes, as a scene does.</summary>
+    public static T Add<T>(string name, params (string field, object value)[] fields) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        T component = gameObject.AddComponent<T>();
+        foreach ((string field, object value) in fields)
+        {
+            Set(component, field, value);
+        }
+        gameObject.SetActive(true);
+        return component;
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Backend?.Dispose();
+        ApplicationConfig.ActiveUser = null;
+        ApplicationConfig.RuntimeApplicationToken = "";
+        ApplicationConfig.ActiveProject = null;
+        ApplicationConfig.RuntimeProjectRef = "";
+        ApplicationConfig.ActiveDomain = "";
+    }
+}
