@@ -29,8 +29,11 @@ internal sealed class Part037Host : IDisposable
     public readonly string DataFolder;
     public readonly List<string> Errors = new List<string>();
 
+    private static Part037Host current;
+
     public Part037Host(bool withBackend = true, params ScriptableObject[] globals)
     {
+        current = this;
         Player.Reset();
         DataFolder = Path.Combine(Path.GetTempPath(), "Part037", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataFolder);
@@ -116,7 +119,7 @@ internal sealed class Part037Host : IDisposable
     {
         if (!Player.RunUntil(settled, frames))
         {
-            throw new TimeoutException("The call did not settle");
+            throw new TimeoutException("The call did not settle. Errors: " + string.Join("; ", current?.Errors ?? new List<string>()));
         }
     }
 

@@ -108,6 +108,8 @@ namespace SELVEVIK.Data
             }
 
             Static.ApplicationConfig.RuntimeWorkspace = Workspace;
+            // The session calls (disconnect, data poll) name the workspace by ActiveDomain.
+            Static.ApplicationConfig.ActiveDomain = Workspace.Name;
             isLogginPressed = true;
             UserNetworkManager.Login(UserName, Password)
                 .Then((response) =>
@@ -218,10 +220,12 @@ namespace SELVEVIK.Data
                 {
                     Debug.Log($"Frontline login expired. Reconnecting");
                     var prevToken = Token;
-                    // Logout clears Token, so the old token is put back before Login runs again.
+                    var prevWorkspace = Workspace;
+                    // Logout clears Token and Workspace, so they are put back before Login runs again.
                     AttamptLogOut(() =>
                     {
                         Token = prevToken;
+                        Workspace = prevWorkspace;
                         Login();
                     }, null, false);
                 }
@@ -330,7 +334,7 @@ namespace SELVEVIK.Data
                 string projectsWorkspace = Workspace.Name;
                 List<ProjectOption> newProjects = new List<ProjectOption>();
 
-                ProjectNetworkManager.GetAllProjects().Then((projs) =>
+                SELVEVIK.NetworkManager.ProjectNetworkManager.GetAllProjects().Then((projs) =>
                 {
                     AllProjects = projs;
                     fetchingProjects = true;
