@@ -49,8 +49,10 @@ internal sealed class Part037Host : IDisposable
         session.name = "Active Procedure Session";
         var language = ScriptableObject.CreateInstance<ScriptableLanguageVariable>();
         language.name = "Procedure Selected Language";
+        var procedure = ScriptableObject.CreateInstance<ScriptableProcedureVariable>();
+        procedure.name = "Active Procedure";
         var global = ScriptableObject.CreateInstance<GlobalScriptableData>();
-        var all = new List<ScriptableObject> { workspace, project, session, language };
+        var all = new List<ScriptableObject> { workspace, project, session, language, procedure };
         all.AddRange(globals);
         Set(global, "globalScriptableData", all);
         Player.AddResource("Settings/Global Scriptable Data", Object.Instantiate(global));
@@ -80,7 +82,7 @@ internal sealed class Part037Host : IDisposable
         {
             lock (Errors)
             {
-                Errors.Add(condition);
+                Errors.Add(condition + (type == LogType.Exception ? stackTrace : ""));
             }
         }
     }

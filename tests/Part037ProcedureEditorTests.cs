@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Managers;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Managers.Panels;
+using SELVEVIK.NodeTypes;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Part 037's procedure editor and player pieces: the node graph (load, add, select, arrange, undo
+/// and redo, save to the backend stand-in) and the pieces the steps play.
+/// </summary>
+public class Part037ProcedureEditorTests
+{
+    /// <summary>A node template as the editor scene holds one, inactive: image, mover, the entry point it copies.</summary>
+    private static NodeUI NodePrefab(string name, int sidePanel, ProcedureIOSceneManager editor)
+    {
+        var root = new GameObject(name, typeof(RectTransform));
+        root.SetActive(false);
+        root.AddComponent<Image>();
+        root.AddComponent<Mover>().ProcedureIoSceneM = editor;
+        var entry = new GameObject("Exit", typeof(RectTransform));
+        entry.transform.SetParent(root.transform, false);
+        entry.SetActive(false);
+        var node = root.AddComponent<NodeUI>();
+        node.ConnectionsNode = new List<NodeEntryManager>();
+        node.PrefabItem = entry.AddComponent<NodeEntryManager>();
+        node.OnSelectedFN = new UnityEvent();
+        node.OnDeselectFN = new UnityEvent();
+        node.ReleventSidePanelID = sidePanel;
+        node.CreateNodeConnectionOnStart = true;
+        return node;
+    }
+
+    /// <summary>The editor scene: colours, canvas camera and grid, the main and step side panels, node prefabs, undo.</summary>
+    private static (ProcedureIOSceneManager editor, RedoUndoManager history, MainProcedureSidePanel main, SidePanelBase stepPanel) NewEditor()
+    {
+        Part037Host.Add<Defines>("Defines", ("NodeHighlightColor", Color.yellow), ("NodeNormalColor", Color.white));
+        var camera = new GameObject("Canvas Camera").AddComponent<Camera>();
+        camera.transform.position = new Vector3(0, 0, -10);
+        var grid = new GameObject("Grid", typeof(RectTransform)).GetComponent<RectTransform>();
+
+        var editorObject = new GameObject("Procedure Editor");
+        editorObject.SetActive(false);
+        var editor = editorObject.AddComponent<ProcedureIOSceneManager>();
+        var main = Part037Host.Add<MainProcedureSidePanel>("Main Side Panel",
+            ("ProcedureName", new GameObject("Name").AddComponent<InputField>()),
+            ("ProcedureTags", new GameObject("Tags").AddComponent<InputField>()),
+            ("ProcedureIoSceneM", editor));
+        var stepPanel = Part037Host.Add<SidePanelBase>("Step Side Panel");
+        editor.CanvesGrid = grid;
+        editor.CanvesCamera = camera;
+        editor.MainProcedureSidePanel = main;
+        editor.SidePanels = new[] { main, stepPanel };
+        editor.AllAppPanels = new Panel[0];
+        editor.NodePrefabs = new[] { NodePrefab("Start Node", 0, editor), NodePrefab("Step Node", 1, editor) };
+        editor.VectorLineEnum = new[] { Vector3.zero, Vector3.left, Vector3.right };
+        editor.OnReset = new UnityEvent();
+        editorObject.SetActive(true);
+
+        var history = Part037Host.Add<RedoUndoManager>("Redo Undo",
+            ("ProcedureIOSceneManager", editor),
+            ("ProcedureStateHistory", new List<SELVEVIK.Managers.ProcedureState>()),
+            ("UndoBtns", new[] { new GameObject("Undo").AddComponent<Button>() }),
+            ("RedoBtns", new[] { new GameObject("Redo").AddComponent<Button>() }),
+            ("OnRedoUndoEvent", new UnityEvent()));
+        Player.Step();
+        return (editor, history, main, stepPanel);
+    }
+
+    private static void PressWithControl(KeyCode key)
+    {
+        Player.PressKey(KeyCode.LeftControl);
+        Player.PressKey(key);
+        Player.Step();
+        Player.ReleaseKey(key);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.LeftControl);
+    }
+
+    [Fact]
+    public void TheEditorOpensAProcedure_AddsAStep_ArrangesIt_UndoesAndRedoesTheAdd_AndSavesTheGraph()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        host.OpenProject("p-pumps");
+        var (editor, history, main, stepPanel) = NewEditor();
+        Assert.True(host.Errors.Count == 0, string.Join("\n", host.Errors));
+        Assert.Single(editor.AllSceneNodes);
+
+        var start = new Node { Identifier = "n-start", NodeType = 0 };
+        start.ConnectionsData.Add(new ConnectionData { ConnectedTo = "n-seal" });
+        var opened = new Procedure { ProcedureIdentifier = "i-pump", ProcedureName = "Pump service", ParentFolder = "root" };
+        opened.NestedNodes.Add(start);
+        opened.NestedNodes.Add(new Node { Identifier = "n-seal", NodeType = 1, NodeCode = "SEAL" });
+        editor.LoadProcedure(opened);
+        Player.RunFrames(3);
+        Assert.Equal("Pump service", main.ProcedureName.text);
+        Assert.Equal(2, editor.AllSceneNodes.Count);
+
+        editor.AutoArrange();
+        NodeUI seal = editor.FindNodeByIdentifier("n-seal");
+        Assert.Equal(editor.FindNodeByIdentifier("n-start").transform.position.y - editor.AutoArrangenextStepDistance, seal.transform.position.y);
+
+        editor.AddNewNode(1);
+        Player.RunFrames(2);
+        Assert.Equal(3, editor.AllSceneNodes.Count);
+        NodeUI added = editor.AllSceneNodes[2];
+        Assert.Same(added, ProcedureIOSceneManager.ActiveNode);
+        Assert.True(stepPanel.IsPanelOpen);
+
+        history.SetHistoryEnabledState(true);
+        PressWithControl(KeyCode.Z);
+        Assert.Equal(2, editor.AllSceneNodes.Count);
+        PressWithControl(KeyCode.Y);
+        Assert.Equal(3, editor.AllSceneNodes.Count);
+
+        main.ProcedureName.text = "Pump seal service";
+        main.OnTextChanged();
+        editor.SaveProcedure();
+        Assert.True(Player.RunUntil(() => host.Backend.Store.All("items").Any(i => (string)i["ProcedureIdentifier"] == "i-pump"), 600));
+        JObject saved = host.Backend.Store.All("items").Single(i => (string)i["ProcedureIdentifier"] == "i-pump");
+        Assert.Equal(("Pump seal service", "p-pumps", 3), ((string)saved["ProcedureName"], (string)saved["ProjectRef"], ((JArray)saved["NestedNodes"]).Count));
+        Assert.Equal("n-seal", (string)saved["NestedNodes"][0]["ConnectionsData"][0]["ConnectedTo"]);
+    }
+}
