@@ -9,6 +9,8 @@ using SELVEVIK.NodeTypes;
 using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -129,5 +131,41 @@ public class Part037ProcedureEditorTests
         JObject saved = host.Backend.Store.All("items").Single(i => (string)i["ProcedureIdentifier"] == "i-pump");
         Assert.Equal(("Pump seal service", "p-pumps", 3), ((string)saved["ProcedureName"], (string)saved["ProjectRef"], ((JArray)saved["NestedNodes"]).Count));
         Assert.Equal("n-seal", (string)saved["NestedNodes"][0]["ConnectionsData"][0]["ConnectedTo"]);
+    }
+
+    [Fact]
+    public void AnInteractionStepTakesItsTimelinesLength_IsSyncedUnderItsHierarchyPath_AndDeletedFromTheServer()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        host.OpenProject("p-pumps");
+        var category = new GameObject("Pumps");
+        category.transform.SetParent(new GameObject("Interactions").transform, false);
+        category.transform.parent.SetParent(new GameObject("Scene").transform, false);
+        var stepObject = new GameObject("Open Valve");
+        stepObject.transform.SetParent(category.transform, false);
+        stepObject.SetActive(false);
+        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        timeline.CreateTrack<ActivationTrack>("Valve").CreateDefaultClip().duration = 3;
+        stepObject.AddComponent<PlayableDirector>().playableAsset = timeline;
+        var step = stepObject.AddComponent<SELVEVIK.Procedure.InteractiveIOUI>();
+        step.InteractiveIORef = new SELVEVIK.Data.InteractiveIO();
+        step.OnActivate = new UnityEvent();
+        step.OnDeactivate = new UnityEvent();
+        step.ToggleStates = new UnityEventBool();
+        stepObject.SetActive(true);
+        Player.Step();
+        Assert.Equal(3f, step.InteractionLength);
+
+        step.CreateID();
+        step.UpdateIOUIInfo();
+        bool synced = false;
+        step.SyncToServer(() => synced = true);
+        Part037Host.Await(() => synced);
+        JObject stored = host.Backend.Store.All("interactions").Single();
+        Assert.Equal(("Open Valve", "Interactions/Pumps/", "p-pumps"), ((string)stored["ActionName"], (string)stored["InteractiveIOPath"], (string)stored["ProjectRef"]));
+
+        step.DeleteFromServer();
+        Assert.True(Player.RunUntil(() => !host.Backend.Store.All("interactions").Any(), 600));
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
 // items (procedures, media, 3D models...) of a project, as edited and as published.
+// Also the 3D scenes' interaction steps (InteractiveIOManagment/*: InteractiveIOUI, InteractionNetworkManager).
 // Callers: NetworkManager (both copies), UserNetworkManager (GetProcedureById,
 // GetConnectedProcedureById, GetAllProcedures, GetModelRelatedProceduresAndFolders),
 // KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures, DigitalTwinsSelectionViewer,
@@ -33,6 +34,24 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
+            host.Map("PUT", "InteractiveIOManagment/{ws}/UpdateInteractiveIO", UpdateInteraction);
+            host.Map("GET", "InteractiveIOManagment/{ws}/{project}/GetAllInteractiveIOs", call => Reply.Json(new JArray(call.Store.All("interactions")
+                .Where(step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "ProjectRef", call["project"])))));
+            host.Map("GET", "InteractiveIOManagment/{ws}/{id}/Delete", call => Reply.Text(call.Store.Remove("interactions",
+                step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "InteractiveStepID", call["id"])).ToString()));
+        }
+
+        /// <summary>Stores a 3D scene's interaction step (InteractiveIOUI.SyncToServer) in place of the one with its step id.</summary>
+        private static Reply UpdateInteraction(Call call)
+        {
+            JObject step = call.Object;
+            if (string.IsNullOrEmpty((string)step["InteractiveStepID"]))
+            {
+                return Reply.Error(534, "No step id");
+            }
+            step["Workspace"] = call["ws"];
+            call.Store.Remove("interactions", old => Store.Is(old, "Workspace", call["ws"]) && Store.Is(old, "InteractiveStepID", (string)step["InteractiveStepID"]));
+            return Reply.Json(call.Store.Add("interactions", step));
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
