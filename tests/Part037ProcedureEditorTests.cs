@@ -14,6 +14,7 @@ using UnityEngine.Timeline;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Part 037's procedure editor and player pieces: the node graph (load, add, select, arrange, undo
@@ -167,5 +168,26 @@ public class Part037ProcedureEditorTests
 
         step.DeleteFromServer();
         Assert.True(Player.RunUntil(() => !host.Backend.Store.All("interactions").Any(), 600));
+    }
+
+    [Fact]
+    public void ASpokenStepsClipIsKeptAsAFile_AndTheNextSessionGetsItBackByItsText()
+    {
+        using var host = new Part037Host(false);
+        var first = new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
+        Player.Step();
+        AudioClip spoken = AudioClip.Create("speech", 4, 2, 22050, false);
+        spoken.SetData(new[] { 0.1f, -0.1f, 0.2f, -0.2f, 0.3f, -0.3f, 0.4f, -0.4f }, 0);
+        first.Save("Close the valve", spoken);
+        Object.DestroyImmediate(first.gameObject);
+
+        var next = new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
+        Player.Step();
+        AudioClip cached = next.GetClip("Close the valve");
+        Assert.Equal((4, 2, 22050), (cached.samples, cached.channels, cached.frequency));
+        var samples = new float[8];
+        cached.GetData(samples, 0);
+        Assert.Equal(new[] { 0.1f, -0.1f, 0.2f, -0.2f, 0.3f, -0.3f, 0.4f, -0.4f }, samples);
+        Assert.Null(next.GetClip("Open the valve"));
     }
 }

@@ -75,11 +75,13 @@ namespace SELVEVIK
         {
             try
             {
-                // The stored path is relative to the working directory rather than
-                // persistentDataPath, and the content is parsed as JSON. Any failure returns null,
-                // so callers treat it as a cache miss.
-                var rawString = File.ReadAllText(cachedTts.path);
-                AudioClipSerialized clipSerialized = JsonConvert.DeserializeObject<AudioClipSerialized>(rawString);
+                // The file holds the interleaved samples Save wrote, under persistentDataPath. Any
+                // failure returns null, so callers treat it as a cache miss.
+                var bytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, cachedTts.path));
+                var sampleData = new float[bytes.Length / 4];
+                Buffer.BlockCopy(bytes, 0, sampleData, 0, sampleData.Length * 4);
+                AudioClipSerialized clipSerialized = new AudioClipSerialized { name = cachedTts.path, samples = sampleData.Length / cachedTts.channels,
+                    channels = cachedTts.channels, frequency = cachedTts.frequency, sampleData = sampleData };
 
                 return clipSerialized.ToAudioClip();
             }
