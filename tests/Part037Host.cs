@@ -166,6 +166,79 @@ internal sealed class Part037Host : IDisposable
         return component;
     }
 
+    /// <summary>A variable asset of any value type, for the fields whose type the project leaves abstract.</summary>
+    private sealed class Variable<T> : Frontline.ScriptableData.Variables.ScriptableVariable<T>
+    {
+    }
+
+    /// <summary>
+    /// Gives each empty variable, event, listener or invoker field of the target a new asset, as
+    /// the scene's references to the project's assets would.
+    /// </summary>
+    public static void WireAssets(object target)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                Type fieldType = field.FieldType;
+                object value = field.GetValue(target);
+                FieldInfo wrapped = fieldType.Namespace == "Frontline.ScriptableData.Events" && !typeof(ScriptableObject).IsAssignableFrom(fieldType)
+                    ? fieldType.GetField("_event", Fields) : null;
+                if (wrapped != null && (value == null || wrapped.GetValue(value) == null))
+                {
+                    field.SetValue(target, Activator.CreateInstance(fieldType, new object[] { ScriptableObject.CreateInstance(wrapped.FieldType) }));
+                }
+                else if (value is Object asset ? asset == null : value == null)
+                {
+                    Type variable = VariableOf(fieldType);
+                    if (variable != null)
+                    {
+                        field.SetValue(target, ScriptableObject.CreateInstance(fieldType.IsAbstract ? typeof(Variable<>).MakeGenericType(variable) : fieldType));
+                    }
+                    else if (fieldType.Namespace == "Frontline.ScriptableData.Events" && typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                    {
+                        field.SetValue(target, ScriptableObject.CreateInstance(fieldType));
+                    }
+                }
+            }
+        }
+    }
+
+    private static Type VariableOf(Type type)
+    {
+        for (; type != null; type = type.BaseType)
+        {
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Frontline.ScriptableData.Variables.ScriptableVariable<>))
+            {
+                return type.GetGenericArguments()[0];
+            }
+        }
+        return null;
+    }
+
+    /// <summary>The asset behind a variable, event, listener or invoker field.</summary>
+    public static T Asset<T>(object target, string name) where T : ScriptableObject
+    {
+        object value = Get<object>(target, name);
+        return value as T ?? (T)value.GetType().GetField("_event", Fields).GetValue(value);
+    }
+
+    /// <summary>Like Add, and every asset field left empty gets a new asset before the component wakes.</summary>
+    public static T Scene<T>(string name, params (string field, object value)[] fields) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        T component = gameObject.AddComponent<T>();
+        foreach ((string field, object value) in fields)
+        {
+            Set(component, field, value);
+        }
+        WireAssets(component);
+        gameObject.SetActive(true);
+        return component;
+    }
+
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;

@@ -190,4 +190,71 @@ public class Part037ProcedureEditorTests
         Assert.Equal(new[] { 0.1f, -0.1f, 0.2f, -0.2f, 0.3f, -0.3f, 0.4f, -0.4f }, samples);
         Assert.Null(next.GetClip("Open the valve"));
     }
+
+    private static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    [Fact]
+    public void TheMediaPanelShowsAStepsPicture_ThenItsPdfOpenedFullScreenFromTheServer()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        FileSchema picture = null, manual = null;
+        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new Texture2D(40, 20).EncodeToPNG(), "seal.png").Then(f => picture = f);
+        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new byte[] { 37, 80, 68, 70, 45 }, "seal.pdf").Then(f => manual = f);
+        Part037Host.Await(() => picture != null && manual != null);
+
+        var panel = new GameObject("Media Panel", typeof(RectTransform)).transform;
+        var fullscreen = new GameObject("Fullscreen Media Holder", typeof(RectTransform)).transform;
+        var viewerObject = Child("Node Media Viewer", panel, false);
+        viewerObject.AddComponent<VerticalLayoutGroup>();
+        var viewer = viewerObject.AddComponent<SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer>();
+        Transform root = viewerObject.transform;
+        viewer.ImageHolder = Child("Image", root).AddComponent<Image>();
+        viewer.VideoHolder = Child("Video", root);
+        viewer.PdfHolder = Child("Pdf", root);
+        viewer.PdfViewerHolder = Child("Pdf Viewer", root);
+        viewer.PdfViewer = viewer.PdfViewerHolder.AddComponent<Paroxe.PdfRenderer.PDFViewer>();
+        viewer.ControlsGo = Child("Controls", root);
+        viewer.GifHolder = Child("Gif", root);
+        viewer.GifPlayerPanel = Child("Gif Player", viewer.GifHolder.transform).AddComponent<ProGifPlayerPanel>();
+        viewer.AmounSlider = Child("Amount", root).AddComponent<Slider>();
+        viewer.VideoControlsViewer = Child("Video Controls", root, false).AddComponent<VideoControlsViewer>();
+        viewer.OnLoadAttachment = new UnityEvent();
+        FrontlineButton next = Child("Next", root).AddComponent<FrontlineButton>();
+        FrontlineButton back = Child("Back", root).AddComponent<FrontlineButton>();
+        FrontlineButton openPdf = Child("Open Pdf", root).AddComponent<FrontlineButton>();
+        viewer.nextMediaButtons = new List<FrontlineButton> { next };
+        viewer.backMediaButtons = new List<FrontlineButton> { back };
+        Part037Host.Set(viewer, "openPdfButton", openPdf);
+        Part037Host.WireAssets(viewer);
+        Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>(viewer, "fullscreenMediaHolder").Value = fullscreen;
+        Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(viewer, "isProcedureOpen").Value = true;
+        viewerObject.SetActive(true);
+        Player.Step();
+
+        var step = new Node { Identifier = "n-seal" };
+        step.legacyNodeMediaFilesRefs.Add(picture);
+        step.legacyNodeMediaFilesRefs.Add(manual);
+        Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>(viewer, "activeProcedureNode").Value = step;
+        Assert.True(Player.RunUntil(() => viewer.ImageHolder.sprite != null, 600));
+        Assert.Equal((40, 20), (viewer.ImageHolder.sprite.texture.width, viewer.ImageHolder.sprite.texture.height));
+        Assert.True(next.gameObject.activeSelf);
+        Assert.False(back.gameObject.activeSelf);
+
+        next.Click();
+        Assert.True(viewer.PdfHolder.activeSelf);
+        Assert.False(viewer.ImageHolder.gameObject.activeSelf);
+        Assert.True(openPdf.gameObject.activeSelf);
+        openPdf.Click();
+        Assert.Same(fullscreen, root.parent);
+        Assert.True(Player.RunUntil(() => viewer.PdfViewer.IsLoaded, 600));
+        Assert.Equal(new byte[] { 37, 80, 68, 70, 45 }, viewer.PdfViewer.DataBuffer);
+        Assert.False(openPdf.gameObject.activeSelf);
+    }
 }
