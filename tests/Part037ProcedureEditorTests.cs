@@ -199,18 +199,11 @@ public class Part037ProcedureEditorTests
         return child;
     }
 
-    [Fact]
-    public void TheMediaPanelShowsAStepsPicture_ThenItsPdfOpenedFullScreenFromTheServer()
+    /// <summary>The step media panel as the procedure scene holds it, its parts and assets wired, awake.</summary>
+    private static SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer NewMediaViewer(out Transform fullscreen)
     {
-        using var host = new Part037Host();
-        host.SignIn();
-        FileSchema picture = null, manual = null;
-        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new Texture2D(40, 20).EncodeToPNG(), "seal.png").Then(f => picture = f);
-        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new byte[] { 37, 80, 68, 70, 45 }, "seal.pdf").Then(f => manual = f);
-        Part037Host.Await(() => picture != null && manual != null);
-
         var panel = new GameObject("Media Panel", typeof(RectTransform)).transform;
-        var fullscreen = new GameObject("Fullscreen Media Holder", typeof(RectTransform)).transform;
+        fullscreen = new GameObject("Fullscreen Media Holder", typeof(RectTransform)).transform;
         var viewerObject = Child("Node Media Viewer", panel, false);
         viewerObject.AddComponent<VerticalLayoutGroup>();
         var viewer = viewerObject.AddComponent<SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer>();
@@ -237,6 +230,23 @@ public class Part037ProcedureEditorTests
         Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(viewer, "isProcedureOpen").Value = true;
         viewerObject.SetActive(true);
         Player.Step();
+        return viewer;
+    }
+
+    [Fact]
+    public void TheMediaPanelShowsAStepsPicture_ThenItsPdfOpenedFullScreenFromTheServer()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        FileSchema picture = null, manual = null;
+        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new Texture2D(40, 20).EncodeToPNG(), "seal.png").Then(f => picture = f);
+        SELVEVIK.NetworkManager.NetworkManager.SendFileToServer(new byte[] { 37, 80, 68, 70, 45 }, "seal.pdf").Then(f => manual = f);
+        Part037Host.Await(() => picture != null && manual != null);
+
+        var viewer = NewMediaViewer(out Transform fullscreen);
+        Transform root = viewer.transform;
+        FrontlineButton next = viewer.nextMediaButtons[0], back = viewer.backMediaButtons[0];
+        FrontlineButton openPdf = Part037Host.Get<FrontlineButton>(viewer, "openPdfButton");
 
         var step = new Node { Identifier = "n-seal" };
         step.legacyNodeMediaFilesRefs.Add(picture);
@@ -256,5 +266,120 @@ public class Part037ProcedureEditorTests
         Assert.True(Player.RunUntil(() => viewer.PdfViewer.IsLoaded, 600));
         Assert.Equal(new byte[] { 37, 80, 68, 70, 45 }, viewer.PdfViewer.DataBuffer);
         Assert.False(openPdf.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void APanelsAnimationOpensForwardToItsEnd_AndClosesBackToItsStart_TellingWhenEachIsDone()
+    {
+        using var host = new Part037Host(false);
+        var clip = new AnimationClip { name = "Slide" };
+        clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 100)));
+        var panel = new GameObject("Panel");
+        panel.SetActive(false);
+        panel.AddComponent<Animation>().clip = clip;
+        var animation = panel.AddComponent<SELVEVIK.Tools.PlayAnim>();
+        animation.OnOpen = new UnityEvent();
+        animation.OnClose = new UnityEvent();
+        animation.OnOpenDone = new UnityEvent();
+        animation.OnCloseDone = new UnityEvent();
+        var done = new List<string>();
+        animation.OnOpenDone.AddListener(() => done.Add("opened"));
+        animation.OnCloseDone.AddListener(() => done.Add("closed"));
+        panel.SetActive(true);
+        Player.Step();
+
+        animation.Toggle();
+        Assert.True(Player.RunUntil(() => done.Count == 1, 120));
+        Assert.Equal(new[] { "opened" }, done);
+        Assert.True(animation.isopend);
+        animation.Toggle();
+        Assert.True(Player.RunUntil(() => done.Count == 2, 120));
+        Assert.Equal("closed", done[1]);
+        Assert.False(animation.isopend);
+    }
+
+    private static PlayableDirector NewDirector(string name, double seconds)
+    {
+        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        timeline.CreateTrack<ActivationTrack>("Part").CreateDefaultClip().duration = seconds;
+        var director = new GameObject(name).AddComponent<PlayableDirector>();
+        director.playableAsset = timeline;
+        return director;
+    }
+
+    [Fact]
+    public void ADirectorIsScrubbedForwardToItsEndOnOpen_AndBackToItsStartOnClose()
+    {
+        using var host = new Part037Host(false);
+        PlayableDirector director = NewDirector("Cover", 0.25);
+        var scrub = Part037Host.Add<PlayAnimPD>("Cover Toggle", ("PDRef", director), ("OnOpen", new UnityEvent()), ("OnClose", new UnityEvent()));
+        Player.Step();
+        Assert.Equal(0.25f, scrub.Duration);
+
+        scrub.open();
+        Player.RunFrames(30);
+        Assert.Equal(0.25f, scrub.AnimTime);
+        Assert.True(director.time >= 0.25);
+        scrub.Close();
+        Player.RunFrames(30);
+        Assert.Equal(0f, scrub.AnimTime);
+        Assert.True(director.time <= 0);
+    }
+
+    [Fact]
+    public void ADirectorsPlayButtonPlaysAndPauses_AndAForcedTimeHoldsTheDirectorThere()
+    {
+        using var host = new Part037Host(false);
+        PlayableDirector director = NewDirector("Pump", 2);
+        director.Play();
+        director.Pause();
+        var extender = Part037Host.Add<PlayableDirectorExtender>("Pump Controls", ("PlayableDirectorRef", director));
+        Player.Step();
+        Assert.False(extender.IsPlaying);
+
+        extender.TogglePlay();
+        Assert.True(extender.IsPlaying);
+        extender.TogglePlay();
+        Assert.Equal((PlayState.Paused, false), (director.state, extender.IsPlaying));
+
+        extender.ForcedTime = 1.5f;
+        extender.ForceTime = true;
+        Player.Step();
+        Assert.Equal(1.5, director.time, 3);
+        extender.ResetPD();
+        Assert.Equal(0, director.time, 3);
+    }
+
+    [Fact]
+    public void TheVideoPageFillsTheScreenWithTheVideoInItsMiddleAndAnExitButton_AndClosingPutsItBack()
+    {
+        using var host = new Part037Host(false);
+        var viewer = NewMediaViewer(out _);
+        var page = new GameObject("Video Page Holder", typeof(RectTransform)).transform;
+        var exit = Child("X", viewer.transform, false).GetComponent<RectTransform>();
+        exit.gameObject.AddComponent<LayoutElement>();
+        viewer.gameObject.AddComponent<LayoutElement>();
+        viewer.VideoHolder.AddComponent<LayoutElement>();
+        var rect = (RectTransform)viewer.transform;
+        rect.anchorMin = new Vector2(0.1f, 0.2f);
+        Transform panel = rect.parent;
+        var videoPage = viewer.gameObject.AddComponent<SELVEVIK.RuntimeManagment.Managers.VideoPlayPage>();
+        videoPage.newParent = page;
+        videoPage.XButton = exit;
+        Player.Step();
+
+        videoPage.OpenVideoPage();
+        Assert.True(videoPage.IsFullScreenMode);
+        Assert.Same(page, rect.parent);
+        Assert.Equal((Vector2.zero, Vector2.one), (rect.anchorMin, rect.anchorMax));
+        var video = (RectTransform)viewer.VideoHolder.transform;
+        Assert.Equal((new Vector2(0.25f, 0), new Vector2(0.75f, 1)), (video.anchorMin, video.anchorMax));
+        Assert.True(exit.gameObject.activeSelf);
+
+        videoPage.CloseVideoPage();
+        Assert.False(videoPage.IsFullScreenMode);
+        Assert.Same(panel, rect.parent);
+        Assert.Equal(new Vector2(0.1f, 0.2f), rect.anchorMin);
+        Assert.False(exit.gameObject.activeSelf);
     }
 }
