@@ -25,6 +25,8 @@ internal sealed class Part037Host : IDisposable
     {
     }
 
+    private readonly string dataPath = Player.DataPath;
+
     public readonly BackendHost Backend;
     public readonly string DataFolder;
     public readonly List<string> Errors = new List<string>();
@@ -162,8 +164,24 @@ internal sealed class Part037Host : IDisposable
         {
             Set(component, field, value);
         }
+        NewEvents(component);
         gameObject.SetActive(true);
         return component;
+    }
+
+    /// <summary>Gives each empty UnityEvent field an event with no listeners, as the engine's serializer does.</summary>
+    public static void NewEvents(object target)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(target) == null)
+                {
+                    field.SetValue(target, Activator.CreateInstance(field.FieldType));
+                }
+            }
+        }
     }
 
     /// <summary>A variable asset of any value type, for the fields whose type the project leaves abstract.</summary>
@@ -235,6 +253,7 @@ internal sealed class Part037Host : IDisposable
             Set(component, field, value);
         }
         WireAssets(component);
+        NewEvents(component);
         gameObject.SetActive(true);
         return component;
     }
@@ -242,6 +261,7 @@ internal sealed class Part037Host : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        Player.DataPath = dataPath;
         Backend?.Dispose();
         ApplicationConfig.ActiveUser = null;
         ApplicationConfig.RuntimeApplicationToken = "";

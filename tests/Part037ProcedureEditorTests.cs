@@ -43,7 +43,7 @@ public class Part037ProcedureEditorTests
     }
 
     /// <summary>The editor scene: colours, canvas camera and grid, the main and step side panels, node prefabs, undo.</summary>
-    private static (ProcedureIOSceneManager editor, RedoUndoManager history, MainProcedureSidePanel main, SidePanelBase stepPanel) NewEditor()
+    internal static (ProcedureIOSceneManager editor, RedoUndoManager history, MainProcedureSidePanel main, SidePanelBase stepPanel) NewEditor()
     {
         Part037Host.Add<Defines>("Defines", ("NodeHighlightColor", Color.yellow), ("NodeNormalColor", Color.white));
         var camera = new GameObject("Canvas Camera").AddComponent<Camera>();
