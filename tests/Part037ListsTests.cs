@@ -180,4 +180,37 @@ public class Part037ListsTests
         Assert.True(Player.RunUntil(() => row == null, 600));
         Assert.Empty(project["ProjectCollaborators"]);
     }
+
+    [Fact]
+    public void TheRuntimeListShowsTheProjectsProcedures_FiltersThemByNameOrTag_AndRefillsWithoutDuplicates()
+    {
+        using var host = new Part037Host(false);
+        ApplicationConfig.ProjectProcedures = new List<Procedure>
+        {
+            new Procedure { ProcedureName = "Replace the pump seal", ProcedureTags = "seal" },
+            new Procedure { ProcedureName = "Bearing check", ProcedureTags = "pump,weekly" },
+            new Procedure { ProcedureName = "Valve inspection", ProcedureTags = "valve" },
+        };
+        var rows = new GameObject("Rows", typeof(RectTransform)).transform;
+        var template = new GameObject("Procedure Row", typeof(RectTransform));
+        template.transform.SetParent(rows, false);
+        template.SetActive(false);
+        var item = template.AddComponent<SELVEVIK.RuntimeManagment.Lists.RuntimeProcedureItem>();
+        item.ProNameHolder = template.AddComponent<Text>();
+        item.ProTagsHolder = new GameObject("Tags").AddComponent<Text>();
+        item.ProTagsHolder.transform.SetParent(template.transform, false);
+        var panel = Part037Host.Add<SELVEVIK.RuntimeManagment.Lists.ProcedureListPanel>("Procedures Panel",
+            ("AllProcedureItems", new List<SELVEVIK.RuntimeManagment.Lists.RuntimeProcedureItem>()), ("ItemPrefab", template),
+            ("SearchInputField", new GameObject("Search").AddComponent<InputField>()));
+        panel.PopulateList();
+        Assert.Equal("Tags:pump,weekly", panel.AllProcedureItems[1].ProTagsHolder.text);
+
+        panel.SearchInputField.text = "PUMP";
+        panel.OnSearchChanged();
+        Assert.Equal(new[] { "Replace the pump seal", "Bearing check" }, panel.AllProcedureItems.Where(i => i.gameObject.activeSelf).Select(i => i.ThisProcedure.ProcedureName));
+        panel.PopulateList();
+        Player.Step();
+        Assert.Equal("", panel.SearchInputField.text);
+        Assert.Equal(3, rows.childCount - 1);
+    }
 }
