@@ -24,7 +24,9 @@ public class Part037TwinRuntimeTests
         block.name = "Block Camera Movement";
         var procedureOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         procedureOpen.name = "Is Procedure Open Variable";
-        return new ScriptableObject[] { block, procedureOpen };
+        var score = ScriptableObject.CreateInstance<Frontline.ScriptableData.Variables.ScriptableIntVariable>();
+        score.name = "Active Procedure Score";
+        return new ScriptableObject[] { block, procedureOpen, score };
     }
 
     /// <summary>The orbit rig: its pivot at the origin with the view camera ten units behind it.</summary>
@@ -89,5 +91,50 @@ public class Part037TwinRuntimeTests
         Assert.Equal(new Vector3(2, 1, 0), rig.transform.position);
         Assert.Equal(-3f, view.localPosition.z, 3);
         Assert.True(rig.canmove);
+    }
+
+    /// <summary>A part of the model: a unit cube with its own material, under its parent.</summary>
+    private static GameObject Part(string name, Transform parent, Vector3 position)
+    {
+        var part = new GameObject(name);
+        part.transform.SetParent(parent, false);
+        part.transform.localPosition = position;
+        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
+        part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+        return part;
+    }
+
+    [Fact]
+    public void TheModelsZeroStateIsCaptured_AndAResetPutsMovedHiddenRepaintedPartsBack()
+    {
+        using var host = new Part037Host(false, TwinGlobals());
+        var model = new GameObject("Pump");
+        Transform housing = Part("Housing", model.transform, Vector3.zero).transform;
+        Transform seal = Part("Seal", housing, new Vector3(0, 1, 0)).transform;
+        Material sealMaterial = seal.GetComponent<MeshRenderer>().sharedMaterial;
+        var zero = Part037Host.Add<ZeroStateManager>("Zero State", ("ResetOnStart", false));
+        zero.transform.SetParent(null);
+        model.transform.SetParent(zero.transform, false);
+        zero.RuntimeSetup();
+        Player.Step();
+        Assert.Equal(new[] { "Zero State", "Pump", "Housing", "Seal" }, zero.AllChildInteractableObject.Select(io => io.name));
+        Assert.NotNull(seal.GetComponent<MeshCollider>());
+        Assert.Same(zero, ZeroStateManager.ActiveZeroStateManager);
+
+        seal.localPosition = new Vector3(3, 0, 0);
+        seal.localEulerAngles = new Vector3(0, 45, 0);
+        seal.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "X-Ray" };
+        seal.GetComponent<MeshRenderer>().enabled = false;
+        seal.gameObject.layer = 9;
+        housing.gameObject.SetActive(false);
+
+        ZeroStateManager.ResetAllStates();
+        Assert.True(housing.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 1, 0), seal.localPosition);
+        Assert.Equal(Vector3.zero, seal.localEulerAngles);
+        Assert.Same(sealMaterial, seal.GetComponent<MeshRenderer>().sharedMaterial);
+        Assert.True(seal.GetComponent<MeshRenderer>().enabled);
+        Assert.Equal(0, seal.gameObject.layer);
+        Assert.True(seal.GetComponent<InteractableObject>().TestState());
     }
 }
