@@ -12,14 +12,19 @@ using SELVEVIK.Tools;
 using UnityEngine;
 
 /// <summary>
-/// What a scene does for the region 029tz tests: serialized fields set by name, event assets made
-/// for every event field a component leaves empty, and the company server on this machine.
+/// What a scene does for the tests: serialized fields set by name, UI children and assets as the
+/// scene holds them, event assets made for every event field a component leaves empty, the errors
+/// the engine logs, and the company server on this machine.
 /// </summary>
-internal static class Region029tzHost
+internal static class TestHost
 {
     private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-    public static void Set(object target, string name, object value)
+    /// <summary>
+    /// Sets a serialized field by name, declared on the target's type or a base, as the scene file
+    /// does.
+    /// </summary>
+    public static void SetField(object target, string name, object value)
     {
         for (Type type = target.GetType(); type != null; type = type.BaseType)
         {
@@ -44,6 +49,46 @@ internal static class Region029tzHost
             }
         }
         throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>
+    /// A UI child of the parent, as the scene's hierarchy holds it.
+    /// </summary>
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>
+    /// A new asset of the type, named as the project's asset is when a name is given.
+    /// </summary>
+    public static T Asset<T>(string name = null) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        if (name != null)
+        {
+            asset.name = name;
+        }
+        return asset;
+    }
+
+    /// <summary>
+    /// The errors and exceptions the engine logs from now on.
+    /// </summary>
+    public static List<string> CollectErrors()
+    {
+        var errors = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                errors.Add(condition);
+            }
+        };
+        return errors;
     }
 
     /// <summary>
@@ -113,7 +158,7 @@ internal static class Region029tzHost
     /// </summary>
     public static string FreshDataFolder()
     {
-        string path = Path.Combine(Path.GetTempPath(), "Region029tz", Guid.NewGuid().ToString("N"));
+        string path = Path.Combine(Path.GetTempPath(), "FrontlineTests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(path);
         UnityEngine.StandIn.Player.PersistentDataPath = path;
         return path;
@@ -124,14 +169,14 @@ internal static class Region029tzHost
 /// The company server for one test: a listener on 127.0.0.1 that records each request and answers
 /// through the test's handler (method, path, body) with a status and a body.
 /// </summary>
-internal sealed class Region029tzServer : IDisposable
+internal sealed class TestServer : IDisposable
 {
     private readonly HttpListener listener = new HttpListener();
     private readonly Func<string, string, string, (int status, string body)> answer;
 
     public readonly List<(string Method, string Path, string Token, string Body)> Requests = new List<(string, string, string, string)>();
 
-    public Region029tzServer(Func<string, string, string, (int status, string body)> answer)
+    public TestServer(Func<string, string, string, (int status, string body)> answer)
     {
         this.answer = answer;
         var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Frontline.ScriptableData.Events;
+using SELVEVIK;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+
+/// <summary>
+/// Part 037: the recorder panel (video and snapshots of the view, with the layer culling stepping
+/// aside while the feed is captured).
+/// </summary>
+public class Part037RecorderTests
+{
+    private static ColorPaletteItem PaletteItem(Color color)
+    {
+        var state = new ItemColor { Color = color, contentColor = ContentColor.Dark };
+        return new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state };
+    }
+
+    /// <summary>The scene's theme manager with one theme, every palette role filled, as the app's theme assets are.</summary>
+    private static void NewThemeManager()
+    {
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        theme.name = "Light";
+        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
+        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.ColorPalette, PaletteItem(Color.white));
+        }
+        theme.TextStyles = new TextStyles();
+        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
+        }
+        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
+        theme.AppIcons = new AppIcons();
+
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<UIThemeManager>();
+        SetField(manager, "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme("Light");
+    }
+
+    private static FrontlineButton NewButton(string name)
+    {
+        var buttonObject = new GameObject(name, typeof(RectTransform));
+        buttonObject.AddComponent<FrontlineImage>();
+        var button = buttonObject.AddComponent<FrontlineButton>();
+        button.targetGraphic = buttonObject.GetComponent<FrontlineImage>();
+        return button;
+    }
+
+    [Fact]
+    public void RecorderPanelRecordsAVideoAndASnapshotWhileCullingStepsAside()
+    {
+        Player.Reset();
+        string data = FreshDataFolder();
+        Player.SetScreen(64, 48);
+        NewThemeManager();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var culling = new GameObject("Culling").AddComponent<DistanceLayerCullingManager>();
+
+        var panel = new GameObject("Recorder Panel");
+        var recorder = panel.AddComponent<RecorderManager>();
+        var ui = panel.AddComponent<RecorderUIManager>();
+        var toggleRecorder = ScriptableObject.CreateInstance<ScriptableEvent<bool>>();
+        var panelStates = new List<bool>();
+        toggleRecorder.Event += panelStates.Add;
+        FrontlineButton close = NewButton("Close");
+        FrontlineButton record = NewButton("Record");
+        FrontlineButton stop = NewButton("Stop");
+        FrontlineButton snapshot = NewButton("Snapshot");
+        SetField(ui, "toggleRecorderEvent", new ScriptableEventInvoker<bool>(toggleRecorder));
+        SetField(ui, "closePanelButton", close);
+        SetField(ui, "recordVideoButton", record);
+        SetField(ui, "stopRecordingButton", stop);
+        SetField(ui, "takeSnapshotButton", snapshot);
+        Player.Step();
+
+        record.Click();
+        Assert.True(recorder.IsRecording);
+        Assert.False(close.interactable);
+        Assert.False(culling.cullingEnabled);
+        Player.RunFrames(3);
+
+        stop.Click();
+        string recordings = Path.Combine(data, "Recordings");
+        Assert.True(Player.RunUntil(() => Directory.Exists(recordings) && Directory.GetFiles(recordings, "*.mp4").Length == 1, 100));
+        Assert.False(recorder.IsRecording);
+        Assert.True(close.interactable);
+        Assert.True(culling.cullingEnabled);
+
+        snapshot.Click();
+        Assert.True(Player.RunUntil(() => Directory.GetFiles(recordings, "*.png").Length == 1, 100));
+        var image = new Texture2D(2, 2);
+        image.LoadImage(File.ReadAllBytes(Directory.GetFiles(recordings, "*.png")[0]));
+        // The panel asks for snapshots at twice the screen's size.
+        Assert.Equal((128, 96), (image.width, image.height));
+        Assert.True(culling.cullingEnabled);
+
+        close.Click();
+        Assert.Equal(new List<bool> { false }, panelStates);
+    }
+}
