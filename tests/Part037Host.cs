@@ -127,32 +127,9 @@ internal sealed class Part037Host : IDisposable
         }
     }
 
-    public static void Set(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
+    public static void Set(object target, string name, object value) => TestHost.SetField(target, name, value);
 
-    public static T Get<T>(object target, string name)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, Fields | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return (T)field.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
+    public static T Get<T>(object target, string name) => TestHost.Get<T>(target, name);
 
     /// <summary>Adds the component to a new object with its serialized fields set before it wakes, as a scene does.</summary>
     public static T Add<T>(string name, params (string field, object value)[] fields) where T : Component

@@ -191,37 +191,29 @@ public class Part037ProcedureEditorTests
         Assert.Null(next.GetClip("Open the valve"));
     }
 
-    private static GameObject Child(string name, Transform parent, bool active = true)
-    {
-        var child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent, false);
-        child.SetActive(active);
-        return child;
-    }
-
     /// <summary>The step media panel as the procedure scene holds it, its parts and assets wired, awake.</summary>
     private static SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer NewMediaViewer(out Transform fullscreen)
     {
         var panel = new GameObject("Media Panel", typeof(RectTransform)).transform;
         fullscreen = new GameObject("Fullscreen Media Holder", typeof(RectTransform)).transform;
-        var viewerObject = Child("Node Media Viewer", panel, false);
+        var viewerObject = TestHost.Child("Node Media Viewer", panel, false);
         viewerObject.AddComponent<VerticalLayoutGroup>();
         var viewer = viewerObject.AddComponent<SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer>();
         Transform root = viewerObject.transform;
-        viewer.ImageHolder = Child("Image", root).AddComponent<Image>();
-        viewer.VideoHolder = Child("Video", root);
-        viewer.PdfHolder = Child("Pdf", root);
-        viewer.PdfViewerHolder = Child("Pdf Viewer", root);
+        viewer.ImageHolder = TestHost.Child("Image", root).AddComponent<Image>();
+        viewer.VideoHolder = TestHost.Child("Video", root);
+        viewer.PdfHolder = TestHost.Child("Pdf", root);
+        viewer.PdfViewerHolder = TestHost.Child("Pdf Viewer", root);
         viewer.PdfViewer = viewer.PdfViewerHolder.AddComponent<Paroxe.PdfRenderer.PDFViewer>();
-        viewer.ControlsGo = Child("Controls", root);
-        viewer.GifHolder = Child("Gif", root);
-        viewer.GifPlayerPanel = Child("Gif Player", viewer.GifHolder.transform).AddComponent<ProGifPlayerPanel>();
-        viewer.AmounSlider = Child("Amount", root).AddComponent<Slider>();
-        viewer.VideoControlsViewer = Child("Video Controls", root, false).AddComponent<VideoControlsViewer>();
+        viewer.ControlsGo = TestHost.Child("Controls", root);
+        viewer.GifHolder = TestHost.Child("Gif", root);
+        viewer.GifPlayerPanel = TestHost.Child("Gif Player", viewer.GifHolder.transform).AddComponent<ProGifPlayerPanel>();
+        viewer.AmounSlider = TestHost.Child("Amount", root).AddComponent<Slider>();
+        viewer.VideoControlsViewer = TestHost.Child("Video Controls", root, false).AddComponent<VideoControlsViewer>();
         viewer.OnLoadAttachment = new UnityEvent();
-        FrontlineButton next = Child("Next", root).AddComponent<FrontlineButton>();
-        FrontlineButton back = Child("Back", root).AddComponent<FrontlineButton>();
-        FrontlineButton openPdf = Child("Open Pdf", root).AddComponent<FrontlineButton>();
+        FrontlineButton next = TestHost.Child("Next", root).AddComponent<FrontlineButton>();
+        FrontlineButton back = TestHost.Child("Back", root).AddComponent<FrontlineButton>();
+        FrontlineButton openPdf = TestHost.Child("Open Pdf", root).AddComponent<FrontlineButton>();
         viewer.nextMediaButtons = new List<FrontlineButton> { next };
         viewer.backMediaButtons = new List<FrontlineButton> { back };
         Part037Host.Set(viewer, "openPdfButton", openPdf);
@@ -356,7 +348,7 @@ public class Part037ProcedureEditorTests
         using var host = new Part037Host(false);
         var viewer = NewMediaViewer(out _);
         var page = new GameObject("Video Page Holder", typeof(RectTransform)).transform;
-        var exit = Child("X", viewer.transform, false).GetComponent<RectTransform>();
+        var exit = TestHost.Child("X", viewer.transform, false).GetComponent<RectTransform>();
         exit.gameObject.AddComponent<LayoutElement>();
         viewer.gameObject.AddComponent<LayoutElement>();
         viewer.VideoHolder.AddComponent<LayoutElement>();
