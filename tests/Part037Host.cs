@@ -131,6 +131,40 @@ internal sealed class Part037Host : IDisposable
 
     public static T Get<T>(object target, string name) => TestHost.Get<T>(target, name);
 
+    /// <summary>
+    /// Gives each empty view field of the target (a GameObject, a transform, an engine or UI kit
+    /// control, a themed widget) a new child of the target's object holding it, as the scene's
+    /// hierarchy under the component does.
+    /// </summary>
+    public static void FillViews(Component target)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                Type fieldType = field.FieldType;
+                bool view = fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract
+                    && (fieldType.Assembly == typeof(GameObject).Assembly || fieldType.Name.StartsWith("Frontline") || fieldType.Name.StartsWith("Teldazo"));
+                if (!view || field.IsStatic || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(target) as Object != null)
+                {
+                    continue;
+                }
+                GameObject child = TestHost.Child(field.Name, target.transform);
+                field.SetValue(target, fieldType == typeof(GameObject) ? child : fieldType == typeof(RectTransform) || fieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(fieldType));
+            }
+        }
+    }
+
+    /// <summary>The scene's theme manager with the light theme the app ships, as the start's scenes hold it.</summary>
+    public static void NewThemeManager()
+    {
+        var themeObject = new GameObject("UI Theme Manager");
+        themeObject.SetActive(false);
+        Set(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
+        themeObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
     /// <summary>Adds the component to a new object with its serialized fields set before it wakes, as a scene does.</summary>
     public static T Add<T>(string name, params (string field, object value)[] fields) where T : Component
     {
@@ -220,7 +254,12 @@ internal sealed class Part037Host : IDisposable
     }
 
     /// <summary>Like Add, and every asset field left empty gets a new asset before the component wakes.</summary>
-    public static T Scene<T>(string name, params (string field, object value)[] fields) where T : Component
+    public static T Scene<T>(string name, params (string field, object value)[] fields) where T : Component => Scene<T>(name, false, fields);
+
+    /// <summary>Like Scene, and with views: every empty view field gets its child (FillViews).</summary>
+    public static T SceneWithViews<T>(string name, params (string field, object value)[] fields) where T : Component => Scene<T>(name, true, fields);
+
+    private static T Scene<T>(string name, bool views, (string field, object value)[] fields) where T : Component
     {
         var gameObject = new GameObject(name, typeof(RectTransform));
         gameObject.SetActive(false);
@@ -231,6 +270,10 @@ internal sealed class Part037Host : IDisposable
         }
         WireAssets(component);
         NewEvents(component);
+        if (views)
+        {
+            FillViews(component);
+        }
         gameObject.SetActive(true);
         return component;
     }

@@ -137,4 +137,137 @@ public class Part037TwinRuntimeTests
         Assert.Equal(0, seal.gameObject.layer);
         Assert.True(seal.GetComponent<InteractableObject>().TestState());
     }
+
+    /// <summary>The twin scene with a pump model: its parts, zero state, managers and parts tree.</summary>
+    private sealed class Twin
+    {
+        public SELVEVIK.RuntimeManagment.camera Rig;
+        public RuntimeSceneManager Runtime;
+        public ZeroStateManager Zero;
+        public Transform Model, Housing, Impeller, Seal;
+        public ShowInPartsListManager Parts;
+        public SELVEVIK.Lists.SceneObjects.SceneObjectsListManager Tree;
+        public SceneObjectsLoader Loader;
+    }
+
+    private static FrontlineButton Button(string name, Transform parent)
+    {
+        return TestHost.Child(name, parent).AddComponent<FrontlineButton>();
+    }
+
+    /// <summary>A parts tree row as the list holds its template, inactive under it.</summary>
+    private static RectTransform TreeRow(SELVEVIK.Lists.SceneObjects.SceneObjectsListManager tree)
+    {
+        GameObject row = TestHost.Child("Part Row", tree.transform, false);
+        var item = row.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+        item.SceneObjectsListManagerRef = tree;
+        item.OpenIcon = Button("Open", row.transform).gameObject;
+        item.CloseIcon = Button("Close", row.transform).gameObject;
+        item.GroupIcon = TestHost.Child("Group", row.transform);
+        item.collapseButton = Button("Collapse", row.transform);
+        item.HighlightedToggle = Button("Highlighted", row.transform);
+        item.visibilityToggle = Button("Visible", row.transform);
+        Part037Host.Set(item.visibilityToggle, "isToggle", true);
+        item.visibilityToggle.isOn = true;
+        Part037Host.Set(item, "locateButton", Button("Locate", row.transform));
+        item.ItemName = TestHost.Child("Name", row.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        item.HorizontalLayoutGroupRef = row.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+        Part037Host.Set(item, "itemBackgroundImage", row.AddComponent<FrontlineImage>());
+        Part037Host.Set(item, "canvasGroup", row.AddComponent<CanvasGroup>());
+        return row.GetComponent<RectTransform>();
+    }
+
+    private static Twin NewTwin()
+    {
+        Part037Host.NewThemeManager();
+        var twin = new Twin { Rig = NewCameraRig() };
+        Part037Host.Scene<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>("XR Manager");
+        twin.Runtime = Part037Host.Scene<RuntimeSceneManager>("Runtime Scene Manager", ("MainCamera", twin.Rig), ("ActiveCamera", twin.Rig));
+
+        twin.Zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
+        twin.Model = twin.Zero.transform;
+        twin.Housing = Part("Housing", twin.Model, Vector3.zero).transform;
+        twin.Impeller = Part("Impeller", twin.Housing, new Vector3(0, 0, 1)).transform;
+        twin.Seal = Part("Seal", twin.Housing, new Vector3(0, 1, 0)).transform;
+        twin.Zero.RuntimeSetup();
+
+        var menu = new GameObject("Right Click Menu", typeof(RectTransform));
+        menu.SetActive(false);
+        Part037Host.FillViews(menu.AddComponent<ShowInPartsListUIController>());
+        menu.SetActive(true);
+        twin.Parts = Part037Host.SceneWithViews<ShowInPartsListManager>("Show In Parts List", ("rightClickMenu", menu.GetComponent<ShowInPartsListUIController>()));
+        var panel = new GameObject("Parts Tree", typeof(RectTransform));
+        panel.SetActive(false);
+        twin.Tree = panel.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        twin.Tree.Parameters.Content = TestHost.Child("Content", panel.transform).GetComponent<RectTransform>();
+        twin.Tree.Parameters.ItemPrefab = TreeRow(twin.Tree);
+        Part037Host.Set(twin.Tree, "SearchField", TestHost.Child("Search", panel.transform).AddComponent<TMPro.TMP_InputField>());
+        FrontlineButton clearSearch = Button("Clear Search", panel.transform);
+        clearSearch.iconRef = TestHost.Child("Icon", clearSearch.transform).AddComponent<FrontlineIcon>();
+        Part037Host.Set(twin.Tree, "clearSearchButton", clearSearch);
+        Part037Host.Set(twin.Tree, "AnimationBuilderDoneButton", Button("Done", panel.transform));
+        Part037Host.WireAssets(twin.Tree);
+        Part037Host.NewEvents(twin.Tree);
+        Part037Host.FillViews(twin.Tree);
+        panel.SetActive(true);
+        var greyOut = ScriptableObject.CreateInstance<InteractableObjectMaterialImplementation>();
+        Part037Host.Set(greyOut, "grayedOutMaterial", new Material(Shader.Find("Standard")) { name = "Grayed Out" });
+        Part037Host.Scene<SELVEVIK.Runtime.SearchSettings.ContextualFilteringController>("Contextual Filtering",
+            ("currentSearchSettingsData", Part037Host.Get<object>(twin.Tree, "currentSearchSettingsData")),
+            ("unfilteredPartsIDList", Part037Host.Get<object>(twin.Tree, "unfilteredPartsIDList")),
+            ("interactableObjectMaterialService", greyOut));
+        twin.Loader = Part037Host.Scene<SceneObjectsLoader>("Scene Objects Loader", ("SceneObjectsListManager", new List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { twin.Tree }));
+        Player.RunFrames(5);
+        return twin;
+    }
+
+    private static List<string> Rows(Twin twin) =>
+        Enumerable.Range(0, twin.Tree.Data.Count).Select(i => twin.Tree.Data[i].GetDisplayName()).ToList();
+
+    private static SELVEVIK.Lists.SceneObjects.SceneObjectListItem Row(Twin twin, string name) =>
+        twin.Tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>().Single(row => row.ItemName.text == name);
+
+    [Fact]
+    public void ThePartsTreeOpensLevelByLevel_FindsAPartBySearch_HidesItByItsToggle_AndExportsTheListToASpreadsheet()
+    {
+        using var host = new Part037Host(false, TwinGlobals());
+        Twin twin = NewTwin();
+        Assert.Equal(new[] { "Pump" }, Rows(twin));
+        Row(twin, "Pump").CloseIcon.GetComponent<FrontlineButton>().Click();
+        Row(twin, "Housing").CloseIcon.GetComponent<FrontlineButton>().Click();
+        Assert.Equal(new[] { "Pump", "Housing", "Impeller", "Seal" }, Rows(twin));
+
+        var search = Part037Host.Get<TMPro.TMP_InputField>(twin.Tree, "SearchField");
+        search.text = "sea";
+        Player.RunFrames(2);
+        Assert.Equal(new[] { "Seal" }, Rows(twin));
+        Assert.Equal("Grayed Out", twin.Impeller.GetComponent<MeshRenderer>().sharedMaterial.name);
+        Assert.Equal("Seal", twin.Seal.GetComponent<MeshRenderer>().sharedMaterial.name);
+        search.text = "";
+        Player.RunFrames(2);
+        Assert.Equal(4, twin.Tree.Data.Count);
+        Assert.Equal("Impeller", twin.Impeller.GetComponent<MeshRenderer>().sharedMaterial.name);
+
+        Row(twin, "Seal").visibilityToggle.Click();
+        Assert.False(twin.Seal.GetComponent<InteractableObject>().HolderRef.IsVisible);
+        Assert.False(twin.Seal.GetComponent<Collider>().enabled);
+        Assert.True(twin.Impeller.GetComponent<Collider>().enabled);
+
+        Part037Host.Asset<ScriptableVariable<SELVEVIK.Data.Procedure>>(twin.Tree, "activeDigitalTwin").Value = new SELVEVIK.Data.Procedure { ProcedureName = "Pump" };
+        Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent>(twin.Tree, "OnExportAllParts").Event.Invoke();
+        // The sheet is written, then the desktop's file browser is asked to show its folder: the
+        // test stops where the desktop would answer.
+        string sheet = System.IO.Path.Combine(Functions.GetSavedFilesFolder("Data"), "Pump FPC List.xlsx");
+        List<string[]> read = null;
+        Assert.True(Player.RunUntil(() =>
+        {
+            if (read == null && System.IO.File.Exists(sheet))
+            {
+                PartsListExcelHandler.ImportParts(sheet, rows => read = rows);
+            }
+            return read != null;
+        }, 5000));
+        Assert.Equal(5, read.Count);
+        Assert.Contains(read, row => row.Contains("Seal"));
+    }
 }
