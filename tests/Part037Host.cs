@@ -200,6 +200,15 @@ internal sealed class Part037Host : IDisposable
     {
     }
 
+    /// <summary>A named variable asset, as the global data lists the project's variables.</summary>
+    public static ScriptableObject NamedVariable<T>(string name, T value = default)
+    {
+        var variable = ScriptableObject.CreateInstance<Variable<T>>();
+        variable.name = name;
+        variable.Value = value;
+        return variable;
+    }
+
     /// <summary>
     /// Gives each empty variable, event, listener or invoker field of the target a new asset, as
     /// the scene's references to the project's assets would.

@@ -26,7 +26,8 @@ public class Part037TwinRuntimeTests
         procedureOpen.name = "Is Procedure Open Variable";
         var score = ScriptableObject.CreateInstance<Frontline.ScriptableData.Variables.ScriptableIntVariable>();
         score.name = "Active Procedure Score";
-        return new ScriptableObject[] { block, procedureOpen, score };
+        return new ScriptableObject[] { block, procedureOpen, score, Part037Host.NamedVariable("Main Model Start Position", Vector3.zero),
+            Part037Host.NamedVariable("Active Digital Twin Id", "dt-pump") };
     }
 
     /// <summary>The orbit rig: its pivot at the origin with the view camera ten units behind it.</summary>
@@ -180,6 +181,10 @@ public class Part037TwinRuntimeTests
     private static Twin NewTwin()
     {
         Part037Host.NewThemeManager();
+        var highlights = ScriptableObject.CreateInstance<HighlightManager>();
+        Part037Host.WireAssets(highlights);
+        Player.AddResource("Settings/Highlight Manager", highlights);
+        new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
         var twin = new Twin { Rig = NewCameraRig() };
         Part037Host.Scene<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>("XR Manager");
         twin.Runtime = Part037Host.Scene<RuntimeSceneManager>("Runtime Scene Manager", ("MainCamera", twin.Rig), ("ActiveCamera", twin.Rig));
@@ -190,12 +195,15 @@ public class Part037TwinRuntimeTests
         twin.Impeller = Part("Impeller", twin.Housing, new Vector3(0, 0, 1)).transform;
         twin.Seal = Part("Seal", twin.Housing, new Vector3(0, 1, 0)).transform;
         twin.Zero.RuntimeSetup();
+        var dummy = new GameObject("Camera Dummy").AddComponent<Camera>().gameObject;
+        Part037Host.Add<UIData>("UI Data", ("SceneData", new UIData.SceneDataContainer { MainModel = twin.Model.gameObject, CameraDummy = dummy }));
 
         var menu = new GameObject("Right Click Menu", typeof(RectTransform));
         menu.SetActive(false);
         Part037Host.FillViews(menu.AddComponent<ShowInPartsListUIController>());
         menu.SetActive(true);
-        twin.Parts = Part037Host.SceneWithViews<ShowInPartsListManager>("Show In Parts List", ("rightClickMenu", menu.GetComponent<ShowInPartsListUIController>()));
+        twin.Parts = Part037Host.SceneWithViews<ShowInPartsListManager>("Show In Parts List", ("rightClickMenu", menu.GetComponent<ShowInPartsListUIController>()),
+            ("HighlightMaterial", new Material(Shader.Find("Standard")) { name = "Highlight" }));
         var panel = new GameObject("Parts Tree", typeof(RectTransform));
         panel.SetActive(false);
         twin.Tree = panel.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
@@ -216,6 +224,22 @@ public class Part037TwinRuntimeTests
             ("currentSearchSettingsData", Part037Host.Get<object>(twin.Tree, "currentSearchSettingsData")),
             ("unfilteredPartsIDList", Part037Host.Get<object>(twin.Tree, "unfilteredPartsIDList")),
             ("interactableObjectMaterialService", greyOut));
+        var catalogPanel = Part037Host.Add<SELVEVIK.Managers.Panelmanager.Panel>("Parts Catalog Panel");
+        GameObject editor = TestHost.Child("Custom Interaction Editor", twin.Tree.transform, false);
+        var refs = Part037Host.SceneWithViews<SceneRefs>("Scene Refs", ("runtimeSceneManager", twin.Runtime), ("PartsCatalogPanel", catalogPanel), ("camerasHolder", twin.Rig.gameObject),
+            ("customInteractionEditor", editor.AddComponent<CustomInteractionEditor>()));
+        var menuObject = new GameObject("Parts And Subsystems", typeof(RectTransform));
+        menuObject.SetActive(false);
+        Part037Host.NewEvents(menuObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>());
+        menuObject.AddComponent<FrontlineImage>();
+        var partsMenu = menuObject.AddComponent<PartsListAndSubsystemsMenu>();
+        Part037Host.Set(partsMenu, "partsListPanel", catalogPanel);
+        Part037Host.Set(partsMenu, "subSystemsPanel", Part037Host.Add<SELVEVIK.Managers.Panelmanager.Panel>("Subsystems Panel"));
+        Part037Host.WireAssets(partsMenu);
+        Part037Host.Set(partsMenu, "dragElement", TestHost.Child("Drag", menuObject.transform, false).AddComponent<MinimizerByDrag>());
+        Part037Host.FillViews(partsMenu);
+        refs.partsListAndSubsystems = partsMenu;
+        menuObject.SetActive(true);
         twin.Loader = Part037Host.Scene<SceneObjectsLoader>("Scene Objects Loader", ("SceneObjectsListManager", new List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { twin.Tree }));
         Player.RunFrames(5);
         return twin;
@@ -257,11 +281,13 @@ public class Part037TwinRuntimeTests
         Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent>(twin.Tree, "OnExportAllParts").Event.Invoke();
         // The sheet is written, then the desktop's file browser is asked to show its folder: the
         // test stops where the desktop would answer.
-        string sheet = System.IO.Path.Combine(Functions.GetSavedFilesFolder("Data"), "Pump FPC List.xlsx");
+        // Named after the twin and the list shown (the parts catalog's or the CAD one).
+        string folder = Functions.GetSavedFilesFolder("Data");
         List<string[]> read = null;
         Assert.True(Player.RunUntil(() =>
         {
-            if (read == null && System.IO.File.Exists(sheet))
+            string sheet = System.IO.Directory.GetFiles(folder, "Pump * List.xlsx").FirstOrDefault();
+            if (read == null && sheet != null)
             {
                 PartsListExcelHandler.ImportParts(sheet, rows => read = rows);
             }
@@ -269,5 +295,44 @@ public class Part037TwinRuntimeTests
         }, 5000));
         Assert.Equal(5, read.Count);
         Assert.Contains(read, row => row.Contains("Seal"));
+    }
+
+    private static InteractableObjectHolder Holder(Transform part) => part.GetComponent<InteractableObject>().HolderRef;
+
+    [Fact]
+    public void APartHiddenFromTheMenuIsUndoneAndRedone_TheCommandsAreExported_AndAnImportStartsFromAResetScene()
+    {
+        using var host = new Part037Host(false, TwinGlobals());
+        Twin twin = NewTwin();
+        Row(twin, "Pump").CloseIcon.GetComponent<FrontlineButton>().Click();
+        Row(twin, "Housing").CloseIcon.GetComponent<FrontlineButton>().Click();
+        Row(twin, "Impeller").SetSelected(true);
+        Player.RunFrames(3);
+        Assert.Equal(new[] { Holder(twin.Impeller) }, twin.Parts.clickedItems);
+
+        var menu = Part037Host.Get<ShowInPartsListUIController>(twin.Parts, "rightClickMenu");
+        Part037Host.Get<FrontlineButton>(menu, "hideButton").Click();
+        Assert.True(Player.RunUntil(() => !Holder(twin.Impeller).IsVisible, 60));
+        Assert.Equal(29, twin.Impeller.gameObject.layer);
+        Assert.True(Holder(twin.Seal).IsVisible);
+        UndoRedoManager.Instance.Undo();
+        Assert.True(Holder(twin.Impeller).IsVisible);
+        Assert.Equal(0, twin.Impeller.gameObject.layer);
+        UndoRedoManager.Instance.Redo();
+        Assert.False(Holder(twin.Impeller).IsVisible);
+
+        string buffer = System.IO.Path.Combine(host.DataFolder, "commands.json");
+        SFB.StandaloneFileBrowser.SavePath = buffer;
+        var controller = twin.Runtime.GetComponent<DigitalTwinUndoRedoController>();
+        controller.ExportURStackAsJson();
+        Assert.Contains("PartClickedCommand", System.IO.File.ReadAllText(buffer));
+
+        Assert.Contains("HidePartsCommand", System.IO.File.ReadAllText(buffer));
+
+        // Outside a room the import resets the scene and replays the clicks the room can resolve.
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { buffer };
+        controller.ImportURStackAsJson();
+        Player.RunFrames(3);
+        Assert.True(Holder(twin.Impeller).IsVisible);
     }
 }
