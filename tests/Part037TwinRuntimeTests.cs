@@ -27,7 +27,7 @@ public class Part037TwinRuntimeTests
         var score = ScriptableObject.CreateInstance<Frontline.ScriptableData.Variables.ScriptableIntVariable>();
         score.name = "Active Procedure Score";
         return new ScriptableObject[] { block, procedureOpen, score, Part037Host.NamedVariable("Main Model Start Position", Vector3.zero),
-            Part037Host.NamedVariable("Active Digital Twin Id", "dt-pump") };
+            Part037Host.NamedVariable("Active Digital Twin Id", "dt-pump"), Part037Host.NamedVariable("Is XRay On Variable", false), Part037Host.NamedVariable("Is XRay Device", false) };
     }
 
     /// <summary>The orbit rig: its pivot at the origin with the view camera ten units behind it.</summary>
@@ -334,5 +334,46 @@ public class Part037TwinRuntimeTests
         controller.ImportURStackAsJson();
         Player.RunFrames(3);
         Assert.True(Holder(twin.Impeller).IsVisible);
+    }
+
+    /// <summary>A device's location: its camera target and distance.</summary>
+    private static Device.Location Location(string name, Vector3 target, float distance)
+    {
+        return new Device.Location { Name = name, Position = new GameObject(name + " Target") { transform = { position = target } }, ZDistance = distance, CameraSpeedTime = 0.2f,
+            OnMoveToLocation = new UnityEngine.Events.UnityEvent(), OnMoveFromLocation = new UnityEngine.Events.UnityEvent() };
+    }
+
+    [Fact]
+    public void EnteringASubsystemFliesToItAndIsolatesItsParts_AndLeavingItShowsTheWholeModelAgain()
+    {
+        using var host = new Part037Host(false, TwinGlobals());
+        Twin twin = NewTwin();
+        var main = twin.Model.gameObject.AddComponent<Device>();
+        main.MainLocation = Location("Overview", Vector3.zero, 10);
+        var cartridge = Part037Host.Add<Device>("Seal Cartridge", ("DeviceElements", new List<GameObject> { twin.Seal.gameObject }), ("IsolateOnEnter", true),
+            ("MainLocation", Location("Seal", new Vector3(0, 1, 0), 2)));
+        UIData.Instance.SceneData.MainDevice = main;
+        main.SubDevices = new List<Device> { cartridge };
+        var entered = new List<string>();
+        cartridge.OnDeviceEnter.AddListener(() => entered.Add("entered"));
+        var subsystems = Part037Host.Scene<SubSystemsManager>("Sub Systems Manager");
+        Player.RunFrames(2);
+        var active = Part037Host.Asset<ScriptableVariable<Device>>(subsystems, "activeDevice");
+        Assert.Same(main, active.Value);
+        Assert.True(Part037Host.Asset<ScriptableVariable<bool>>(subsystems, "supportSubSystems").Value);
+
+        Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent<Device, bool>>(subsystems, "onSubSystemStateChanged").Event.Invoke(cartridge, true);
+        Assert.Same(cartridge, active.Value);
+        // The camera flies to the subsystem and frames the parts isolated there.
+        Assert.True(Player.RunUntil(() => entered.Count == 1 && twin.Rig.canmove, 300));
+        Assert.Equal(twin.Seal.position, twin.Rig.transform.position);
+        Assert.InRange(twin.Rig.MainCamera.transform.localPosition.z, -3f, -1f);
+        Assert.True(Holder(twin.Seal).IsVisible);
+        Assert.False(Holder(twin.Impeller).IsVisible);
+
+        Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>(subsystems, "exitSubsystemEvent").Event.Invoke(true);
+        Assert.Same(main, active.Value);
+        Assert.True(Holder(twin.Impeller).IsVisible);
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == Vector3.zero, 120));
     }
 }
