@@ -52,7 +52,9 @@ public class Part037DataConfigTests
 
         profile.SetProjectToken("p-pumps");
         Part037Host.Await(() => profile.procedures != null);
-        Assert.Equal(new[] { (string)fusion["ProcedureName"] }, profile.procedures.Keys);
+        var fusionNames = host.Backend.Store.All("items").Where(i => (string)i["ProjectRef"] == "p-pumps" && (int)i["ProcedureType"] == (int)ProcedureTypeEnum.Fusion).Select(i => (string)i["ProcedureName"]);
+        Assert.Contains((string)fusion["ProcedureName"], profile.procedures.Keys);
+        Assert.Equal(fusionNames.OrderBy(n => n), profile.procedures.Keys.OrderBy(n => n));
 
         bool disconnected = false;
         profile.OnDisconnected += () => disconnected = true;

@@ -28,7 +28,6 @@ namespace Backend
             host.Map("POST", "users/get-online-users", GetOnlineUsers);
             host.Map("PUT", "users/update-user-allow-performance-data", AllowPerformanceData);
             host.Map("GET", "users/{ws}/GetCurrentUser", call => Reply.Json(call.Store.Public(call.User, call["ws"])));
-            host.Map("GET", "users/{ws}/GetUserById/{id}", GetUserById);
             host.Map("GET", "users/{ws}/GetAllDomainUsers", call => Reply.Json(new JArray(call.Store.Members(call["ws"]))));
             host.Map("GET", "users/{ws}/get-users/{max}/{page}", GetUsersPage);
             host.Map("POST", "users/{ws}/get-users-with-search", SearchUsersPage);
@@ -257,13 +256,6 @@ namespace Backend
         {
             JObject user = call.Store.UserByEmail((string)call.Object["Email"]);
             return user == null || !call.Store.IsMember(user, call["ws"]) ? Reply.Error(532, "User does not exist") : Reply.Json(Store.Public(user));
-        }
-
-        /// <summary>A member of the workspace by the id the server gave it (collaborators, chat senders).</summary>
-        private static Reply GetUserById(Call call)
-        {
-            JObject user = call.Store.UserById(call["id"]);
-            return user == null || !call.Store.IsMember(user, call["ws"]) ? Reply.Error(532, "User does not exist") : Reply.Json(call.Store.Public(user, call["ws"]));
         }
 
         private static Reply Touch(Call call, string field)
