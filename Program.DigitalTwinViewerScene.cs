@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Reflection;
 using Frontline.ScriptableData.Events;
+using SELVEVIK.Managers;
 using SELVEVIK.RuntimeManagment.Managers;
 using UnityEngine;
 
@@ -38,5 +41,51 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the twin scene, beside the frame above.</summary>
     private static void AddDigitalTwinViewerObjects(Canvas canvas)
     {
+        // Part 037: the twin's settings and undo history, the XR and subsystem managers, the parts
+        // selection with its right-click menu, and the parts tree its loader fills from the model.
+        HighlightManager.Instance.name = "Highlight Manager";
+        Assets(HighlightManager.Instance);
+        new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
+        Add<SELVEVIK.UIData>(canvas.gameObject, "UI Data").SceneData = new SELVEVIK.UIData.SceneDataContainer { CameraDummy = Child("Camera Dummy", canvas.transform).AddComponent<Camera>().gameObject };
+        Add<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>(canvas.gameObject, "XR Manager");
+        Add<SubSystemsManager>(canvas.gameObject, "Sub Systems Manager");
+        var parts = Add<ShowInPartsListManager>(canvas.gameObject, "Show In Parts List");
+        Wire(parts, "rightClickMenu", Add<ShowInPartsListUIController>(canvas.gameObject, "Right Click Menu"));
+        Wire(parts, "HighlightMaterial", new Material(Shader.Find("Standard")) { name = "Highlight" });
+        GameObject treeObject = Child("Parts Tree", canvas.transform, false);
+        var tree = treeObject.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        tree.Parameters.Content = Child("Content", treeObject.transform).GetComponent<RectTransform>();
+        tree.Parameters.ItemPrefab = Child("Part Row", treeObject.transform, false).GetComponent<RectTransform>();
+        var row = tree.Parameters.ItemPrefab.gameObject.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+        row.SceneObjectsListManagerRef = tree;
+        row.OpenIcon = Add<FrontlineButton>(row.gameObject, "Open").gameObject;
+        row.CloseIcon = Add<FrontlineButton>(row.gameObject, "Close").gameObject;
+        row.visibilityToggle = Add<FrontlineButton>(row.gameObject, "Visible");
+        row.visibilityToggle.isToggle = true;
+        row.visibilityToggle.isOn = true;
+        Wire(tree, "clearSearchButton", Add<FrontlineButton>(treeObject, "Clear Search"));
+        ((FrontlineButton)tree.GetType().GetField("clearSearchButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree)).iconRef = Add<FrontlineIcon>(treeObject, "Clear Search Icon");
+        treeObject.SetActive(true);
+        SceneRefs refs = SceneRefs.instance ?? Object.FindObjectOfType<SceneRefs>(true);
+        refs.PartsCatalogPanel = Add<SELVEVIK.Managers.Panelmanager.Panel>(treeObject);
+        refs.customInteractionEditor = Child("Custom Interaction Editor", canvas.transform, false).AddComponent<CustomInteractionEditor>();
+        GameObject menuObject = Child("Parts And Subsystems", canvas.transform);
+        menuObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        menuObject.AddComponent<FrontlineImage>();
+        refs.partsListAndSubsystems = menuObject.AddComponent<PartsListAndSubsystemsMenu>();
+        Wire(refs.partsListAndSubsystems, "partsListPanel", refs.PartsCatalogPanel);
+        Wire(refs.partsListAndSubsystems, "subSystemsPanel", Add<SELVEVIK.Managers.Panelmanager.Panel>(canvas.gameObject, "Subsystems Panel"));
+        Wire(refs.partsListAndSubsystems, "dragElement", Child("Drag", menuObject.transform, false).AddComponent<MinimizerByDrag>());
+        foreach (SELVEVIK.Managers.Panelmanager.Panel panel in Object.FindObjectsOfType<SELVEVIK.Managers.Panelmanager.Panel>(true).Where(panel => panel.OnOpen == null))
+        {
+            panel.OnOpen = new UnityEngine.Events.UnityEvent();
+            panel.OnClose = new UnityEngine.Events.UnityEvent();
+            panel.OnCancelEvent = new UnityEngine.Events.UnityEvent();
+            panel.OnFocusEvent = new UnityEngine.Events.UnityEvent();
+        }
+        Add<SELVEVIK.SceneObjectsLoader>(canvas.gameObject, "Scene Objects Loader").SceneObjectsListManager = new System.Collections.Generic.List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { tree };
+        var greyOut = ScriptableObject.CreateInstance<InteractableObjectMaterialImplementation>();
+        Wire(greyOut, "grayedOutMaterial", new Material(Shader.Find("Standard")) { name = "Grayed Out" });
+        Wire(Add<SELVEVIK.Runtime.SearchSettings.ContextualFilteringController>(canvas.gameObject, "Contextual Filtering"), "interactableObjectMaterialService", greyOut);
     }
 }

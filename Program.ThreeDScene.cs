@@ -33,5 +33,17 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the 3D scene, beside the frame above.</summary>
     private static void AddThreeDObjects(Canvas canvas)
     {
+        // Part 037: the step's media panel (pictures, videos, PDFs of the active node), its
+        // full-screen video page, and the cache of spoken steps.
+        GameObject media = Child("Node Media Viewer", canvas.transform, false);
+        media.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+        var viewer = media.AddComponent<NodeMediaViewer>();
+        viewer.VideoControlsViewer = Child("Video Controls", media.transform, false).AddComponent<VideoControlsViewer>();
+        viewer.nextMediaButtons = new System.Collections.Generic.List<FrontlineButton> { Add<FrontlineButton>(media, "Next") };
+        viewer.backMediaButtons = new System.Collections.Generic.List<FrontlineButton> { Add<FrontlineButton>(media, "Back") };
+        viewer.OnLoadAttachment = new UnityEngine.Events.UnityEvent();
+        media.AddComponent<VideoPlayPage>().newParent = canvas.transform;
+        media.SetActive(true);
+        new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
     }
 }

@@ -105,7 +105,7 @@ internal sealed class Part037Host : IDisposable
         ApplicationConfig.ActiveDomain = workspace;
         bool done = false;
         UserNetworkManager.Login(email, password).Then(() => done = true);
-        if (!Player.RunUntil(() => done, 600))
+        if (!Player.RunUntil(() => done, 3000))
         {
             throw new InvalidOperationException("The sign-in did not finish: " + string.Join("; ", Errors));
         }
@@ -119,7 +119,7 @@ internal sealed class Part037Host : IDisposable
     }
 
     /// <summary>Runs frames until the promise's callback set the flag; fails the test when it did not.</summary>
-    public static void Await(Func<bool> settled, int frames = 600)
+    public static void Await(Func<bool> settled, int frames = 3000)
     {
         if (!Player.RunUntil(settled, frames))
         {

@@ -374,4 +374,27 @@ public class Part037ProcedureEditorTests
         Assert.Equal(new Vector2(0.1f, 0.2f), rect.anchorMin);
         Assert.False(exit.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void TheEditorSceneTheStartBuildsOpensANewProcedureWithItsStartNode_AddsSteps_AndUndoesTheLast()
+    {
+        Player.Reset();
+        var errors = TestHost.CollectErrors();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.EditorSceneName);
+        Player.RunFrames(3);
+        ProcedureIOSceneManager editor = ProcedureIOSceneManager.Instance;
+        Assert.Equal("New Procedure", editor.ActiveProcedure.ProcedureName);
+        Assert.Single(editor.AllSceneNodes);
+
+        editor.AddNewNode(1);
+        Player.RunFrames(2);
+        editor.AddNewNode(1);
+        Player.RunFrames(2);
+        Assert.Equal(3, editor.AllSceneNodes.Count);
+        RedoUndoManager.Instance.SetHistoryEnabledState(true);
+        PressWithControl(KeyCode.Z);
+        Assert.Equal(2, editor.AllSceneNodes.Count);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
 }

@@ -8,6 +8,7 @@ using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
@@ -375,5 +376,33 @@ public class Part037TwinRuntimeTests
         Assert.Same(main, active.Value);
         Assert.True(Holder(twin.Impeller).IsVisible);
         Assert.True(Player.RunUntil(() => twin.Rig.transform.position == Vector3.zero, 120));
+    }
+
+    [Fact]
+    public void TheTwinSceneTheStartBuildsListsTheLoadedModelsParts_AndHidesOneByItsToggle()
+    {
+        Player.Reset();
+        Player.PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Part037", System.Guid.NewGuid().ToString("N"));
+        Program.RegisterScenes();
+        // The twin scene is loaded over the main menu, whose managers (the theme among them) it uses.
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Player.RunFrames(2);
+
+        // The twin's loading puts the model in the scene with its zero state, as the importer does.
+        var zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
+        Part("Housing", zero.transform, Vector3.zero);
+        Transform seal = Part("Seal", zero.transform, new Vector3(0, 1, 0)).transform;
+        zero.RuntimeSetup();
+        Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
+        Player.RunFrames(3);
+        var tree = Object.FindObjectOfType<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>().Single().CloseIcon.GetComponent<FrontlineButton>().Click();
+        var rows = tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+        Assert.Equal(new[] { "Pump", "Housing", "Seal" }, rows.Select(row => row.ItemName.text));
+
+        rows.Single(row => row.ItemName.text == "Seal").visibilityToggle.Click();
+        Assert.False(Holder(seal).IsVisible);
     }
 }
