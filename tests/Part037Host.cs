@@ -33,7 +33,8 @@ internal sealed class Part037Host : IDisposable
 
     private static Part037Host current;
 
-    public Part037Host(bool withBackend = true, params ScriptableObject[] globals)
+    /// <param name="globals">Makes the further global variables the scene's scripts look up, once the player is new.</param>
+    public Part037Host(bool withBackend = true, Func<ScriptableObject[]> globals = null)
     {
         current = this;
         Player.Reset();
@@ -55,7 +56,7 @@ internal sealed class Part037Host : IDisposable
         procedure.name = "Active Procedure";
         var global = ScriptableObject.CreateInstance<GlobalScriptableData>();
         var all = new List<ScriptableObject> { workspace, project, session, language, procedure };
-        all.AddRange(globals);
+        all.AddRange(globals?.Invoke() ?? new ScriptableObject[0]);
         Set(global, "globalScriptableData", all);
         Player.AddResource("Settings/Global Scriptable Data", Object.Instantiate(global));
         var permissions = ScriptableObject.CreateInstance<PermissionsManager>();
@@ -69,6 +70,9 @@ internal sealed class Part037Host : IDisposable
         Set(permissions, "activeUser", ScriptableObject.CreateInstance<ActiveUserVariable>());
         Player.AddResource("Settings/Permissions Manager", permissions);
 
+        // A new session: no token or workspace left by an earlier run.
+        ApplicationConfig.RuntimeApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
         new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
         if (withBackend)
         {
@@ -219,6 +223,10 @@ internal sealed class Part037Host : IDisposable
         {
             foreach (FieldInfo field in type.GetFields(Fields | BindingFlags.DeclaredOnly))
             {
+                if (field.IsStatic || field.IsNotSerialized || !field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
+                {
+                    continue;
+                }
                 Type fieldType = field.FieldType;
                 object value = field.GetValue(target);
                 FieldInfo wrapped = fieldType.Namespace == "Frontline.ScriptableData.Events" && !typeof(ScriptableObject).IsAssignableFrom(fieldType)

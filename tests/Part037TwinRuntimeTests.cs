@@ -58,7 +58,7 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void TheCameraZoomsWithTheWheel_OrbitsWithTheLeftButton_PansWithTheRight_AndFliesToALocation()
     {
-        using var host = new Part037Host(false, TwinGlobals());
+        using var host = new Part037Host(false, TwinGlobals);
         var rig = NewCameraRig();
         Transform view = rig.MainCamera.transform;
         Player.SetMouse(new Vector2(400, 300));
@@ -109,7 +109,7 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void TheModelsZeroStateIsCaptured_AndAResetPutsMovedHiddenRepaintedPartsBack()
     {
-        using var host = new Part037Host(false, TwinGlobals());
+        using var host = new Part037Host(false, TwinGlobals);
         var model = new GameObject("Pump");
         Transform housing = Part("Housing", model.transform, Vector3.zero).transform;
         Transform seal = Part("Seal", housing, new Vector3(0, 1, 0)).transform;
@@ -255,7 +255,7 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void ThePartsTreeOpensLevelByLevel_FindsAPartBySearch_HidesItByItsToggle_AndExportsTheListToASpreadsheet()
     {
-        using var host = new Part037Host(false, TwinGlobals());
+        using var host = new Part037Host(false, TwinGlobals);
         Twin twin = NewTwin();
         Assert.Equal(new[] { "Pump" }, Rows(twin));
         Row(twin, "Pump").CloseIcon.GetComponent<FrontlineButton>().Click();
@@ -303,12 +303,12 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void APartHiddenFromTheMenuIsUndoneAndRedone_TheCommandsAreExported_AndAnImportStartsFromAResetScene()
     {
-        using var host = new Part037Host(false, TwinGlobals());
+        using var host = new Part037Host(false, TwinGlobals);
         Twin twin = NewTwin();
         Row(twin, "Pump").CloseIcon.GetComponent<FrontlineButton>().Click();
         Row(twin, "Housing").CloseIcon.GetComponent<FrontlineButton>().Click();
         Row(twin, "Impeller").SetSelected(true);
-        Player.RunFrames(3);
+        Assert.True(Player.RunUntil(() => twin.Parts.clickedItems.Count == 1, 120));
         Assert.Equal(new[] { Holder(twin.Impeller) }, twin.Parts.clickedItems);
 
         var menu = Part037Host.Get<ShowInPartsListUIController>(twin.Parts, "rightClickMenu");
@@ -347,7 +347,7 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void EnteringASubsystemFliesToItAndIsolatesItsParts_AndLeavingItShowsTheWholeModelAgain()
     {
-        using var host = new Part037Host(false, TwinGlobals());
+        using var host = new Part037Host(false, TwinGlobals);
         Twin twin = NewTwin();
         var main = twin.Model.gameObject.AddComponent<Device>();
         main.MainLocation = Location("Overview", Vector3.zero, 10);
