@@ -19,7 +19,7 @@ using Xunit;
 public class Part037TwinRuntimeTests
 {
     /// <summary>The global variables the twin scene's scripts look up by name.</summary>
-    private static ScriptableObject[] TwinGlobals()
+    internal static ScriptableObject[] TwinGlobals()
     {
         var block = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         block.name = "Block Camera Movement";
@@ -141,7 +141,7 @@ public class Part037TwinRuntimeTests
     }
 
     /// <summary>The twin scene with a pump model: its parts, zero state, managers and parts tree.</summary>
-    private sealed class Twin
+    internal sealed class Twin
     {
         public SELVEVIK.RuntimeManagment.camera Rig;
         public RuntimeSceneManager Runtime;
@@ -179,7 +179,7 @@ public class Part037TwinRuntimeTests
         return row.GetComponent<RectTransform>();
     }
 
-    private static Twin NewTwin()
+    internal static Twin NewTwin()
     {
         Part037Host.NewThemeManager();
         var highlights = ScriptableObject.CreateInstance<HighlightManager>();
@@ -298,7 +298,7 @@ public class Part037TwinRuntimeTests
         Assert.Contains(read, row => row.Contains("Seal"));
     }
 
-    private static InteractableObjectHolder Holder(Transform part) => part.GetComponent<InteractableObject>().HolderRef;
+    internal static InteractableObjectHolder Holder(Transform part) => part.GetComponent<InteractableObject>().HolderRef;
 
     [Fact]
     public void APartHiddenFromTheMenuIsUndoneAndRedone_TheCommandsAreExported_AndAnImportStartsFromAResetScene()
