@@ -405,4 +405,32 @@ public class Part037TwinRuntimeTests
         rows.Single(row => row.ItemName.text == "Seal").visibilityToggle.Click();
         Assert.False(Holder(seal).IsVisible);
     }
+
+    [Fact]
+    public void TheDevicesXRayButtonMakesItsCoverAndWhatItHoldsSeeThroughAndTheCoverUnclickable_AndAgainPutsThemBack()
+    {
+        using var host = new Part037Host(false, TwinGlobals);
+        Twin twin = NewTwin();
+        twin.Parts.XrayMat = new Material(Shader.Find("Standard")) { name = "X-Ray" };
+        Material housing = twin.Housing.GetComponent<MeshRenderer>().sharedMaterial;
+        var materials = Part037Host.Add<SELVEVIK.Generic.MaterialManager>("Cover X-Ray", ("GameObjectsFilter", new List<GameObject> { twin.Housing.gameObject }),
+            ("Materials", new List<Material>()), ("turnCollidersOff", true));
+        Player.Step();
+
+        materials.ToggleXray();
+        Player.RunFrames(2);
+        Assert.True(materials.IsXrayOn());
+        Material seeThrough = twin.Housing.GetComponent<MeshRenderer>().sharedMaterial;
+        Assert.NotSame(housing, seeThrough);
+        Assert.Equal(materials.Alpha, seeThrough.color.a, 3);
+        Assert.False(twin.Housing.GetComponent<Collider>().enabled);
+        Assert.Equal(materials.Alpha, twin.Seal.GetComponent<MeshRenderer>().sharedMaterial.color.a, 3);
+
+        materials.ToggleXray();
+        Player.RunFrames(2);
+        Assert.False(materials.IsXrayOn());
+        Assert.Same(housing, twin.Housing.GetComponent<MeshRenderer>().sharedMaterial);
+        Assert.True(twin.Housing.GetComponent<Collider>().enabled);
+        Assert.Equal("Seal", twin.Seal.GetComponent<MeshRenderer>().sharedMaterial.name);
+    }
 }
