@@ -87,5 +87,8 @@ public static partial class Program
         var greyOut = ScriptableObject.CreateInstance<InteractableObjectMaterialImplementation>();
         Wire(greyOut, "grayedOutMaterial", new Material(Shader.Find("Standard")) { name = "Grayed Out" });
         Wire(Add<SELVEVIK.Runtime.SearchSettings.ContextualFilteringController>(canvas.gameObject, "Contextual Filtering"), "interactableObjectMaterialService", greyOut);
+
+        // Part 029 A-D: the twin's devices.
+        new GameObject("Device Manager").AddComponent<DeviceManager>();
     }
 }

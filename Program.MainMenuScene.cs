@@ -73,13 +73,91 @@ public static partial class Program
         {
             item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
             item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
-        }));
+        }), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
         Complete(scene);
     }
 
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        // Part 029 A-D: the consent popup, the chat page, the create-task form, the picture notes,
+        // the twin's loading page and culling, the call's camera and video, its captions,
+        // call-a-device popup and split screen, the step popup.
+        GameObject part029 = new GameObject("Part 029 A-D");
+        Add<AllowGatherDataPopup>(canvas.gameObject, "Allow Gather Data Popup");
+        GameObject chat = Child("Chat", canvas.transform);
+        chat.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Wire(Add<ChatManager>(chat), "ChatSocketManager", Add<ChatSocketManager>(chat));
+        Part<MessagesManager>(chat.GetComponent<ChatManager>(), "MessagesManager");
+        Add<ContactsManager>(canvas.gameObject, "Contacts").Chat = chat.GetComponent<ChatManager>();
+        Add<SocketIONetworkManager>(part029);
+        GameObject createTask = Child("Create Task", canvas.transform);
+        createTask.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Part<TaskProceduresList>(Add<CreateTaskController>(createTask), "TaskProceduresList");
+        var notes = Add<AddPicNoteMgr>(canvas.gameObject, "Picture Notes");
+        foreach (MonoBehaviour panel in new MonoBehaviour[] { Part<AddPicNote>(notes, "AddNotePanel"), Part<ApproveNote>(notes, "NoteApprovePanel"), Part<ViewNotes>(notes, "MediaGalleryPanel") })
+        {
+            panel.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+            Wire(panel, "noteMgr", notes);
+        }
+        Add<DigitalTwinLoadingPageViewer>(canvas.gameObject, "Digital Twin Loading Page");
+        Add<DCCManager>(part029);
+        Add<ConferenceApp>(part029);
+        Add<XRCameraService>(part029);
+        Wire(Add<VirtualCamera>(part029), "_Camera", Camera.main);
+        Add<CaptionsPanelViewer>(canvas.gameObject, "Captions Panel");
+        Add<CallDevicePopupViewer>(canvas.gameObject, "Call Device Popup");
+        Add<DualScreenManager>(part029);
+        Add<ProcedureNodePopupViewer>(canvas.gameObject, "Procedure Node Popup");
+
+        AddTasksAndShell(canvas);
+    }
+
+    /// <summary>
+    /// Part 029 T-Z: the tasks page (the list under its adapter, the task panel with its parts, the
+    /// picture attachment and the delete dialog), the user icon's dropdown and the version overlay
+    /// beside the top bar, the captions controller, and the virtual-room page with the remote
+    /// connection interface.
+    /// </summary>
+    private static void AddTasksAndShell(Canvas canvas)
+    {
+        GameObject tasksPage = Child("Tasks", canvas.transform);
+        tasksPage.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var tasks = tasksPage.AddComponent<TaskListController>();
+        var adapter = Part<TaskListAdapter>(tasks, "TaskListAdapter");
+        tasks.ListContent = adapter.Parameters.Content = (RectTransform)Child("Content", adapter.transform).transform;
+        adapter.Parameters.ItemPrefab = (RectTransform)Prefab<TaskListObjectController>("Task Row").transform;
+
+        GameObject taskPanel = Child("Task", canvas.transform);
+        var task = taskPanel.AddComponent<TaskController>();
+        task.panel = taskPanel.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Part<TaskDueDateController>(task, "TaskDueDateController").gameObject.AddComponent<Button>();
+        Wire(Part<TaskProceduresList>(task, "TaskProceduresList"), "ProcedureListObjectPrefab", Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject);
+        Wire(Part<TaskCommentsController>(task, "TaskCommentsController"), "CommentListObjectPrefab", Prefab<TaskCommentListObjectController>("Comment").gameObject);
+        Wire(Part<TaskAssignTo>(task, "TaskAssignTo"), "ResultPrefab", Prefab<AssigneeController>("Assignee").gameObject);
+        Part<CheckboxToggle>(task, "CheckboxToggle");
+        Wire(Part<TaskChecklist>(task, "checklist"), "checklistItemPrefab", Prefab<TaskChecklistItem>("Checklist Item", item =>
+        {
+            Part<TaskDueDateController>(item, "DueDate").gameObject.AddComponent<Button>();
+            Part<TaskProceduresList>(item, "procedureList");
+        }));
+        Wire(Part<TaskSubtasksList>(task, "subTasks"), "linePrefab", Prefab<TaskSubtaskLine>("Sub Task Line"));
+        Part<UserIconUi>(task, "UserIconPrefab").gameObject.SetActive(false);
+        task.lockBtn = Add<Button>(taskPanel, "Lock");
+        task.lockBtn.gameObject.AddComponent<Image>();
+        Add<TaskAttachImage>(taskPanel, "Attach Image");
+        Wire(Add<TaskDelete>(taskPanel, "Delete"), "Task", task);
+
+        GameObject topBar = GameObject.Find("Top Bar");
+        Add<UserIconUi>(topBar, "User Icon Dropdown");
+        var version = Add<VersoinUi>(topBar, "Version");
+        version.AllVerHolders = new[] { Add<TMPro.TextMeshProUGUI>(topBar, "Version Text") };
+        Add<TranslationController>(canvas.gameObject, "Captions");
+
+        var roomsPage = Add<VirtualRoomPageViewer>(canvas.gameObject, "Virtual Room Page");
+        Part<DigitalTwinsSelectionViewer>(roomsPage, "selectionList");
+        Add<VirtualRoomPageController>(roomsPage.gameObject);
+        new GameObject("Remote Connection Interface").AddComponent<RemoteConnectionInterface>();
     }
 
     #region Scene helpers

@@ -60,6 +60,7 @@ namespace Backend
             RoomRoutes.Map(this);
             ChatRoutes.Map(this);
             BookmarkRoutes.Map(this);
+            UserRoutes.MapLast(this);
         }
 
         public Store Store { get; }

@@ -1,9 +1,12 @@
 // Stand-in for the company backend's users routes: sign-in (get-domains, login, the guest login),
-// sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
+// sign-up (create-pending-user, verify, Register, the e-mail validation link), and the user lists
+// and presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
 // NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer (the user search), ContactsManager,
-// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById).
+// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById), the too-many-devices
+// panel (DisconnectDevice; a user's optional DeviceLimit makes the login refuse one more device),
+// DeepLinkManager (the e-mail validation link).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -36,6 +39,14 @@ namespace Backend
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+            host.Map("POST", "users/DisconnectDevice", DisconnectDevice, true);
+        }
+
+        /// <summary>The e-mail validation link's route, mapped after every other group's: its path
+        /// (users/{ws}/{id}) would take any other POST of that shape.</summary>
+        public static void MapLast(BackendHost host)
+        {
+            host.Map("POST", "users/{ws}/{validationId}", ValidateEmail, true);
         }
 
         /// <summary>The user whose e-mail and password the body holds; else the session's user when
@@ -126,7 +137,23 @@ namespace Backend
             }
             else
             {
+                // A user with a DeviceLimit signs in on no more devices than that: the login answers
+                // 429 with the devices' sessions, one of which DisconnectDevice ends.
+                var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+                if (user["DeviceLimit"] != null && devices.Count >= (int)user["DeviceLimit"])
+                {
+                    var list = new JArray(devices.Select(session => new JObject
+                    {
+                        ["DeviceIdentifier"] = session["DeviceId"], ["LastLoginDate"] = session["Started"], ["IP"] = "127.0.0.1", ["DeviceType"] = session["DeviceType"]
+                    }));
+                    Reply tooMany = Reply.Json(new JObject { ["connectionsList"] = list });
+                    tooMany.Status = 429;
+                    return tooMany;
+                }
                 token = call.Store.NewSession(user, domain);
+                JObject started = call.Store.Session(token);
+                started["DeviceId"] = call.Request.Headers["deviceId"];
+                started["DeviceType"] = body["deviceType"];
             }
             if (body["deviceType"] != null)
             {
@@ -279,6 +306,19 @@ namespace Backend
             return Reply.Json(answer);
         }
 
+        /// <summary>The e-mail validation the server mailed ("validations": _id, Workspace, Email)
+        /// is marked done; 532 for an unknown one.</summary>
+        private static Reply ValidateEmail(Call call)
+        {
+            JObject validation = call.Store.Find("validations", record => Store.Is(record, "_id", call["validationId"]) && Store.Is(record, "Workspace", call["ws"]));
+            if (validation == null)
+            {
+                return Reply.Error(532, "No validation " + call["validationId"]);
+            }
+            validation["Validated"] = true;
+            return Reply.Ok();
+        }
+
         private static Reply AllowPerformanceData(Call call)
         {
             call.User["AllowPerformanceData"] = call.Object["allowPerformanceData"];
@@ -334,6 +374,25 @@ namespace Backend
         private static Reply DataPoll(Call call)
         {
             return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+        }
+
+        /// <summary>Ends the user's device session at deviceIndex of the list a refused login answered.</summary>
+        private static Reply DisconnectDevice(Call call)
+        {
+            JObject user;
+            Reply refused = Authenticate(call, out user);
+            if (refused != null)
+            {
+                return refused;
+            }
+            var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+            int index = (int?)call.Object["deviceIndex"] ?? -1;
+            if (index < 0 || index >= devices.Count)
+            {
+                return Reply.Error(532, "No device " + index);
+            }
+            devices[index].Remove();
+            return Reply.Ok();
         }
 
         private static Reply DisconnectMyDevice(Call call)
