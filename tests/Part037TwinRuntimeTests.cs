@@ -433,4 +433,25 @@ public class Part037TwinRuntimeTests
         Assert.True(twin.Housing.GetComponent<Collider>().enabled);
         Assert.Equal("Seal", twin.Seal.GetComponent<MeshRenderer>().sharedMaterial.name);
     }
+
+    [Fact]
+    public void ResettingTheScenePutsMovedAndHiddenPartsAndTheCameraBack_AndClearsTheUndoHistory()
+    {
+        using var host = new Part037Host(false, TwinGlobals);
+        Twin twin = NewTwin();
+        twin.Seal.localPosition = new Vector3(4, 0, 0);
+        twin.Runtime.SetObjectVisibility(twin.Impeller.GetComponent<InteractableObject>(), false);
+        twin.Rig.MoveToLocation(new Vector3(3, 0, 0), new Vector3(0, 90, 0), 2, 0);
+        UndoRedoManager.Instance.Do(new HideUnselectedCommand(new List<InteractableObjectHolder> { Holder(twin.Seal) }));
+        Assert.False(Holder(twin.Impeller).IsVisible);
+
+        var requestReset = Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.ResetSceneConfig>>(twin.Runtime, "requestResetSceneEvent");
+        requestReset.Event.Invoke(new SELVEVIK.Data.ResetSceneConfig());
+        Player.RunFrames(2);
+        Assert.Equal(new Vector3(0, 1, 0), twin.Seal.localPosition);
+        Assert.True(Holder(twin.Impeller).IsVisible);
+        Assert.Equal(Vector3.zero, twin.Rig.transform.position);
+        Assert.Equal(-10f, twin.Rig.MainCamera.transform.localPosition.z, 3);
+        Assert.False(UndoRedoManager.Instance.CanUndo);
+    }
 }
