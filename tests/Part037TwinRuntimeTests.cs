@@ -454,4 +454,33 @@ public class Part037TwinRuntimeTests
         Assert.Equal(-10f, twin.Rig.MainCamera.transform.localPosition.z, 3);
         Assert.False(UndoRedoManager.Instance.CanUndo);
     }
+
+    [Fact]
+    public void TheHotspotTourFliesTheCameraFromLocationToLocationOnItsTimer_TellingEachLocationWhenItIsReachedAndLeft()
+    {
+        using var host = new Part037Host(false, TwinGlobals);
+        Twin twin = NewTwin();
+        var visits = new List<string>();
+        Device.Location inlet = Location("Inlet", new Vector3(1, 0, 0), 3), outlet = Location("Outlet", new Vector3(-1, 0, 0), 4);
+        inlet.OnMoveToLocation.AddListener(() => visits.Add("to inlet"));
+        inlet.OnMoveFromLocation.AddListener(() => visits.Add("from inlet"));
+        outlet.OnMoveToLocation.AddListener(() => visits.Add("to outlet"));
+        var device = Part037Host.Add<Device>("Pump Device", ("DeviceLocations", new[] { inlet, outlet }));
+        GameObject hotspot = TestHost.Child("Hotspot", twin.Model, false);
+        var tour = Part037Host.SceneWithViews<SELVEVIK.UI.LocationsManager>("Hotspots", ("Prefab", hotspot.AddComponent<PointerToObject>()),
+            ("AllPointerToObject", new List<PointerToObject>()), ("Locations", new List<GameObject>()));
+        Part037Host.Asset<ScriptableVariable<Device>>(tour, "ActiveDevice").Value = device;
+        Part037Host.Set(tour, "cycleTime", 0.5f);
+
+        tour.CycleThroughHotspots(true);
+        Assert.True(Player.RunUntil(() => visits.Count == 1, 60));
+        Assert.Equal("to outlet", visits[0]);
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 60));
+        Assert.True(Player.RunUntil(() => visits.Count == 2, 120));
+        Assert.Equal("to inlet", visits[1]);
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 60));
+        tour.CycleThroughHotspots(false);
+        Player.RunFrames(60);
+        Assert.Equal(2, visits.Count);
+    }
 }
