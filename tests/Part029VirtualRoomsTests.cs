@@ -17,8 +17,11 @@ using static TestHost;
 /// loaded), a wrong id, creating one for a digital twin, leaving, and the digital-twin dropdown of
 /// the page, as the signed-in scene's virtual-room page holds them.
 /// </summary>
-public class Part029VirtualRoomsTests
+public class Part029VirtualRoomsTests : System.IDisposable
 {
+    /// <summary>The rooms' media server named for these tests is theirs alone.</summary>
+    public void Dispose() => ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = null;
+
     private sealed class RoomsScene
     {
         public VirtualRoomPageController Page;
