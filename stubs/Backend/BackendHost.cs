@@ -51,6 +51,7 @@ namespace Backend
             storePath = storePath ?? Environment.GetEnvironmentVariable("FRONTLINE_BACKEND_STORE");
             Store = Store.Load(seedPath, string.IsNullOrEmpty(storePath) ? null : storePath);
             UserRoutes.Map(this);
+            DeviceLoginRoutes.Map(this);
             WorkspaceRoutes.Map(this);
             ProjectRoutes.Map(this);
             ProcedureRoutes.Map(this);

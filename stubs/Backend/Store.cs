@@ -128,11 +128,12 @@ namespace Backend
             return Find("users", user => Is(user, "Email", email?.Trim()));
         }
 
-        /// <summary>The user as the clients get it: the stored record without its password.</summary>
+        /// <summary>The user as the clients get it: the stored record without its password and PIN.</summary>
         public static JObject Public(JObject user)
         {
             var copy = (JObject)user.DeepClone();
             copy.Remove("Password");
+            copy.Remove("Pin");
             return copy;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the company backend's workspace (domain) and config routes: the app config, a
-// workspace's config, display name and permissions, the new-workspace check and the update check.
+// workspace's config, display name and permissions, the new-workspace check, the update check and
+// the installers' addresses.
 // Callers: LoginNetworkManager (LoginManager, NewDomainScreen), WorkspaceDataNetworkManager.
 // The config names this server as the Default endpoint and the socket stand-in
 // (FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
@@ -18,6 +19,9 @@ namespace Backend
             host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
             host.Map("POST", "users/check-domain", CheckDomain, true);
             host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
+            host.Map("GET", "downloads/frontline-ar/getLatestAsMsi", call => GetLatest(call, "msi"), true);
+            host.Map("GET", "downloads/frontline-ar/getLatestAsZip", call => GetLatest(call, "zip"), true);
+            host.Map("GET", "downloads/frontline-ar/getLatestAsDmg", call => GetLatest(call, "dmg"), true);
         }
 
         /// <summary>Makes the workspace with the user as its owner; the refusal when it exists.</summary>
@@ -95,6 +99,14 @@ namespace Backend
         private static Reply GetVersionForUpdate(Call call)
         {
             return Reply.Json(call.Store.Data["config"]?["versionUpdate"] ?? new JObject());
+        }
+
+        /// <summary>The address of the newest installer of the kind, from the seed config's
+        /// versionUpdate; 532 when it names none.</summary>
+        private static Reply GetLatest(Call call, string kind)
+        {
+            string url = (string)call.Store.Data["config"]?["versionUpdate"]?[kind];
+            return string.IsNullOrEmpty(url) ? Reply.Error(532, "No " + kind + " installer") : Reply.Text(url);
         }
     }
 }

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Net;
+using System.Net.Sockets;
+using Backend;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data.Users;
+using SELVEVIK.NetworkManagement.Core;
+using SELVEVIK.Static;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using TMPro;
+
+/// <summary>
+/// What the scenes and the company's servers give the jobs of part 029's files E to L: the backend
+/// and socket stand-ins on this machine with the app pointed at them, a signed-in session, the
+/// scene's viewers and controllers managers, and the user's clicks.
+/// </summary>
+internal static class Part029Host
+{
+    private sealed class AppUserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// The backend stand-in from its seed, with the app's server choice set to it (the Custom
+    /// entry) and GenericNetwork handed what the start hands it; signed out.
+    /// </summary>
+    public static BackendHost StartBackend()
+    {
+        var backend = new BackendHost(null, "");
+        backend.Start(FreePort());
+        ApplicationConfig.ServerEndPoint = backend.Address;
+        ApplicationConfig.ApplicationToken = "";
+        ApplicationConfig.ActiveDomain = "";
+        ApplicationConfig.IsLoggedAsGuest = false;
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
+        GenericNetwork.GetApplicationToken = () => ApplicationConfig.ApplicationToken;
+        GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceId;
+        GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveDomain;
+        GenericNetwork.GetActiveProjectIdentifier = () => ApplicationConfig.ActiveProject?.ProjectIdentifier;
+        // The permissions settings asset holds the active user and the feature flags it sets.
+        PermissionsManager permissions = ScriptableSettings<PermissionsManager>.LoadSettings();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(permissions, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+        }
+        Region029tzHost.Set(permissions, "activeUser", ScriptableObject.CreateInstance<AppUserVariable>());
+        return backend;
+    }
+
+    /// <summary>
+    /// The seed user signed in to the workspace, as a saved session gives it: the app holds the
+    /// session's token, the user and the workspace.
+    /// </summary>
+    public static AppUser SignIn(BackendHost backend, string email, string workspace)
+    {
+        JObject user = backend.Store.UserByEmail(email);
+        ApplicationConfig.ApplicationToken = backend.Store.NewSession(user, workspace);
+        ApplicationConfig.ActiveDomain = workspace;
+        ApplicationConfig.ActiveUser = JsonConvert.DeserializeObject<AppUser>(backend.Store.Public(user, workspace).ToString());
+        return ApplicationConfig.ActiveUser;
+    }
+
+    /// <summary>The scene's viewers manager, with the prefabs and scene viewers it is given.</summary>
+    public static ViewersManager NewViewersManager(IEnumerable<Viewer> prefabs = null, IEnumerable<Viewer> sceneViewers = null)
+    {
+        var managerObject = new GameObject("Viewers Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<ViewersManager>();
+        Region029tzHost.Set(manager, "prefabs", new List<Viewer>(prefabs ?? new Viewer[0]));
+        Region029tzHost.Set(manager, "sceneViewers", new List<Viewer>(sceneViewers ?? new Viewer[0]));
+        managerObject.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>The scene's UI manager holding the controllers, over the main canvas.</summary>
+    public static SceneUIManager NewSceneUIManager(Canvas mainCanvas, params FrontlineUIController[] controllers)
+    {
+        var managerObject = new GameObject("Scene UI Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<SceneUIManager>();
+        Region029tzHost.Set(manager, "mainCanvas", mainCanvas);
+        Region029tzHost.Set(manager, "controllers", new List<FrontlineUIController>(controllers));
+        Region029tzHost.WireEvents(manager);
+        managerObject.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>A UI child of the parent, as the scene's hierarchy holds it.</summary>
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent, false);
+        child.SetActive(active);
+        return child;
+    }
+
+    /// <summary>A component on a new inactive object, to be wired before it wakes.</summary>
+    public static T Inactive<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        gameObject.transform.SetParent(parent, false);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static ItemColor State(Color color, ContentColor content) =>
+        new ItemColor { Color = color, contentColor = content, EnableBorder = true, BorderColor = color * 0.5f };
+
+    /// <summary>
+    /// The scene's theme manager with one light theme, every palette role, text style and the icons
+    /// named filled, as the themed widgets read them.
+    /// </summary>
+    public static void NewTheme(params AppIcons.Type[] icons)
+    {
+        var theme = ScriptableObject.CreateInstance<Theme>();
+        theme.name = "Light";
+        theme.ApplicationName = "Frontline";
+        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
+        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black, LinkColor = Color.blue };
+        theme.ColorPalette = new ColorPalette();
+        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.ColorPalette, new ColorPaletteItem
+            {
+                Normal = State(Color.white, ContentColor.Dark),
+                Hovered = State(Color.white, ContentColor.Dark),
+                Pressed = State(Color.white, ContentColor.Dark),
+                Selected = State(Color.white, ContentColor.Dark),
+                Disabled = State(Color.gray, ContentColor.Disabled)
+            });
+        }
+        theme.TextStyles = new TextStyles();
+        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
+        }
+        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
+        theme.AppIcons = new AppIcons();
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        var manager = managerObject.AddComponent<UIThemeManager>();
+        Region029tzHost.Set(manager, "themes", new List<Theme> { theme });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
+    /// <summary>
+    /// The general popup prefab: title, message, device id, input field and its three buttons, as
+    /// the popups canvas spawns it.
+    /// </summary>
+    public static GeneralMessagePopupViewer NewMessagePopupPrefab()
+    {
+        var popup = Inactive<GeneralMessagePopupViewer>("General Message Popup");
+        Transform root = popup.transform;
+        GameObject holder = Child("Device ID Holder", root);
+        Region029tzHost.Set(popup, "deviceIDHolder", holder);
+        Region029tzHost.Set(popup, "deviceID", Child("Device ID", holder.transform).AddComponent<FrontlineText>());
+        Region029tzHost.Set(popup, "title", Child("Title", root).AddComponent<FrontlineText>());
+        Region029tzHost.Set(popup, "message", Child("Message", root).AddComponent<FrontlineText>());
+        foreach (string name in new[] { "confirmationButton", "declineButton", "closeButton" })
+        {
+            var button = Inactive<FrontlineButton>(name, root);
+            button.textRef = Child("Text", button.transform).AddComponent<FrontlineText>();
+            button.gameObject.SetActive(true);
+            Region029tzHost.Set(popup, name, button);
+        }
+        var field = Inactive<FrontlineInputField>("Input Field", Child("Input Holder", root).transform);
+        field.textComponent = Child("Text", field.transform).AddComponent<FrontlineText>();
+        field.placeholder = Child("Placeholder", field.transform).AddComponent<FrontlineText>();
+        field.gameObject.SetActive(true);
+        Region029tzHost.Set(popup, "inputfield", field);
+        return Prefab(popup);
+    }
+
+    /// <summary>The popups canvas and its manager: a content child and a background button.</summary>
+    public static PopupWindowsManager NewPopupWindows()
+    {
+        var canvas = new GameObject("Popups Canvas", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<Canvas>();
+        Child("Content", canvas.transform);
+        var manager = Inactive<PopupWindowsManager>("Popup Windows Manager");
+        Region029tzHost.Set(manager, "popupsCanvas", canvas);
+        Region029tzHost.Set(manager, "backgroundButton", Child("Background", canvas.transform).AddComponent<UnityEngine.UI.Button>());
+        Region029tzHost.WireEvents(manager);
+        manager.gameObject.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>The component's object made a prefab, active as prefabs are kept.</summary>
+    public static T Prefab<T>(T component) where T : Component
+    {
+        UnityEngine.StandIn.Player.AsPrefab(component.gameObject);
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
+    /// <summary>A left click on the object, as the event system gives it.</summary>
+    public static void Click(GameObject target)
+    {
+        var pointer = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+    }
+}

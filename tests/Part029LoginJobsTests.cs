@@ -1,0 +1,388 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Backend;
+using BestHTTP;
+using MaterialUI;
+using Microsoft.MixedReality.Toolkit.Experimental.UI;
+using Microsoft.MixedReality.Toolkit.UI;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Static;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// The login side's jobs other than the sign-in run from the login scene: sign-up, the headset's
+/// PIN sign-in, the remote device login, the app config, the update check, the workspace config, SSO
+/// and the guest session through LoginNetworkManager against the backend stand-in; the login pages'
+/// navigation and the small login-scene pieces.
+/// </summary>
+public class Part029LoginJobsTests
+{
+    private static T Settle<T>(uPromise.Promise<T> promise, out object failure)
+    {
+        T result = default;
+        object failed = null;
+        bool done = false;
+        promise.Then(value => { result = value; done = true; }).Fail(error => { failed = error ?? "rejected"; done = true; });
+        Assert.True(Player.RunUntil(() => done, 3000));
+        failure = failed;
+        return result;
+    }
+
+    [Fact]
+    public void SignUp_TheMailedCodeVerifiesTheEmail_AndRegisteringSignsTheNewUserIn()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        var mailed = new List<string>();
+        backend.Log = line => { lock (mailed) { mailed.Add(line); } };
+
+        Settle(LoginNetworkManager.CreatePendingUser(new LoginNetworkManager.PendingUserData { email = "cam@acme.test", password = "cam-pass-1", firstName = "Cam", lastName = "Diaz" }), out object failure);
+        Assert.Null(failure);
+        string code;
+        lock (mailed)
+        {
+            code = mailed.Select(line => Regex.Match(line, "Verification code for cam@acme.test: (\\d+)")).First(m => m.Success).Groups[1].Value;
+        }
+
+        Settle(LoginNetworkManager.VerifyEmail(new LoginNetworkManager.VerifyData { email = "cam@acme.test", verificationCode = "000000" }), out failure);
+        Assert.NotNull(failure);
+        Settle(LoginNetworkManager.VerifyEmail(new LoginNetworkManager.VerifyData { email = "cam@acme.test", verificationCode = code }), out failure);
+        Assert.Null(failure);
+
+        Settle(LoginNetworkManager.Register(new LoginNetworkManager.RegisterData
+        {
+            email = "cam@acme.test", password = "cam-pass-1", firstName = "Cam", lastName = "Diaz", domain = "acme", deviceType = "PC"
+        }), out failure);
+
+        Assert.Null(failure);
+        Assert.Equal("cam@acme.test", ApplicationConfig.ActiveUser.Email);
+        JObject session = backend.Store.Session(ApplicationConfig.ApplicationToken);
+        Assert.Equal(((string)backend.Store.UserByEmail("cam@acme.test")["_id"], "acme"), ((string)session["UserId"], (string)session["Workspace"]));
+    }
+
+    /// <summary>The headset's PIN page as the login scene (build index 0) holds it.</summary>
+    private static LoginQrPinController NewPinPage()
+    {
+        LoginQrPinController page = null;
+        Player.RegisterScene("Login", () =>
+        {
+            Part029Host.NewTheme();
+            page = Part029Host.Inactive<LoginQrPinController>("Pin Login");
+            Transform root = page.transform;
+            page.ErrorText = Part029Host.Inactive<TextMeshProUGUI>("Error", root);
+            page.PinInput = Part029Host.Inactive<TMP_InputField>("Pin", root);
+            page.PinInputMRTK = Part029Host.Inactive<MRTKTMPInputField>("Pin MRTK", root);
+            page.LoginButton = Part029Host.Inactive<FrontlineButton>("Login", root);
+            page.RemoteLoginButton = Part029Host.Inactive<FrontlineButton>("Remote Login", root);
+            foreach (Transform child in root)
+            {
+                child.gameObject.SetActive(true);
+            }
+            Region029tzHost.Set(page, "isXrMainUiLocked", ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>());
+            page.gameObject.SetActive(true);
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
+        Player.Step();
+        return page;
+    }
+
+    private static void EnterPin(LoginQrPinController page, string pin)
+    {
+        page.PinInput.text = pin;
+        page.LoginButton.Click();
+        Assert.True(Player.RunUntil(() => page.LoginButton.interactable, 3000));
+    }
+
+    [Fact]
+    public void PinSignIn_AfterTheScannedQr_AWrongPinCountsDown_AndTheUsersPinGivesTheAppASessionOfThatUser()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        JObject ben = backend.Store.UserByEmail("ben@acme.test");
+        ben["Pin"] = "4321";
+        backend.Store.Add("qrLogins", new JObject { ["Token"] = "qr-77", ["UserId"] = ben["_id"] });
+        LoginQrPinController page = NewPinPage();
+        page.SetData("qr-77");
+
+        EnterPin(page, "1111");
+        Assert.Equal("login failed, please try again (4 attempts left)", page.ErrorText.text);
+        Assert.Equal("", ApplicationConfig.ApplicationToken);
+
+        page.PinInput.text = "4321";
+        page.LoginButton.Click();
+        Assert.True(Player.RunUntil(() => ApplicationConfig.ApplicationToken != "", 3000));
+
+        Assert.Equal("u-ben", (string)backend.Store.Session(ApplicationConfig.ApplicationToken)["UserId"]);
+        Assert.Equal("qr-77", LoginQrPinController.CurrentLoginQRToken);
+        Assert.Equal(0, page.LoginAttempts);
+    }
+
+    [Fact]
+    public void PinSignIn_APinOfOtherThanFourDigitsIsNotSent_AndTheFifthFailureLocksTheInputWithTheServersMessage()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        LoginQrPinController page = NewPinPage();
+        page.SetData("qr-unknown");
+
+        page.PinInput.text = "12";
+        page.LoginButton.Click();
+        Assert.Equal("Please enter a valid pin (pin.Length != 4)", page.ErrorText.text);
+        Assert.Equal(0, page.LoginAttempts);
+
+        for (int i = 0; i < 5; i++)
+        {
+            EnterPin(page, "1234");
+        }
+
+        Assert.Equal("This QR code is not valid any more", page.ErrorText.text);
+        Assert.False(page.PinInput.interactable);
+        page.LoginButton.Click();
+        Player.RunFrames(30);
+        Assert.Equal(5, page.LoginAttempts);
+    }
+
+    [Fact]
+    public void RemoteDeviceLogin_PollsWithoutATokenUntilAUserConfirmsTheCode_ThenGetsThatUsersSessionOnce()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+
+        string code = Settle(LoginNetworkManager.CreateDeviceLogin(), out _);
+        Assert.Matches("^\\d{6}$", code);
+        LoginNetworkManager.PollDeviceLoginRes waiting = Settle(LoginNetworkManager.PollDeviceLogin(code), out object failure);
+        Assert.Null(failure);
+        Assert.Null(waiting.token);
+
+        // The web portal's user confirms the code shown on the device.
+        JObject login = backend.Store.Find("deviceLogins", record => (string)record["Code"] == code);
+        login["UserId"] = "u-ana";
+        login["Workspace"] = "demo";
+
+        LoginNetworkManager.PollDeviceLoginRes confirmed = Settle(LoginNetworkManager.PollDeviceLogin(code), out failure);
+        Assert.Equal(("demo", "Demo", "ana@acme.test"), (confirmed.workspace, confirmed.workspaceDisplayName, confirmed.user.Email));
+        Assert.Equal("u-ana", (string)backend.Store.Session(confirmed.token)["UserId"]);
+        Assert.Null(Settle(LoginNetworkManager.PollDeviceLogin(code), out _).token);
+    }
+
+    [Fact]
+    public void AppConfig_NamesThisMachinesServers_AndCarriesNoLicence()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+
+        LoginNetworkManager.AppConfig config = Settle(LoginNetworkManager.GetAppConfig(), out object failure);
+
+        Assert.Null(failure);
+        Assert.Equal(backend.Address, config.endpoints["Default"].Url);
+        Assert.StartsWith("http://127.0.0.1:", config.SocketServerEndPoint);
+        Assert.Equal("demo", config.guestWorkspace);
+        Assert.Null(config.modelConverterLicense);
+        Assert.Null(config.ARLicenseAsString);
+    }
+
+    [Fact]
+    public void UpdateCheck_GivesTheOfferedVersionsNotes_AndTheInstallerAddressOfEachKind()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        backend.Store.Data["config"]["versionUpdate"] = new JObject
+        {
+            ["msi"] = "http://127.0.0.1/setup-9.msi",
+            ["releaseNotes"] = new JObject { ["notes"] = new JArray("Faster sign-in"), ["isCritical"] = true }
+        };
+
+        LoginNetworkManager.VersionUpdateData update = Settle(LoginNetworkManager.CheckShouldUpdatePC("8.1.0"), out _);
+        string msi = Settle(LoginNetworkManager.GetDownloadUrl(NewVersionUpdateScreen.InstallationType.PC_MSI), out _);
+        Settle(LoginNetworkManager.GetDownloadUrl(NewVersionUpdateScreen.InstallationType.MAC_DMG), out object noDmg);
+
+        Assert.Equal(("http://127.0.0.1/setup-9.msi", true), (update.msi, update.releaseNotes.isCritical));
+        Assert.Equal(new[] { "Faster sign-in" }, update.releaseNotes.notes);
+        Assert.Equal("http://127.0.0.1/setup-9.msi", msi);
+        Assert.NotNull(noDmg);
+    }
+
+    [Fact]
+    public void WorkspaceConfig_GivesTheWorkspacesFlags_AndTheSignInDateIsRecorded()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        backend.Store.Workspace("acme")["DomainConfig"]["isRemoteSupportOff"] = true;
+        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+
+        LoginNetworkManager.DomainConfig config = Settle(LoginNetworkManager.GetDomainConfig("acme"), out _);
+        Settle(LoginNetworkManager.UpdateUserActivityDate(), out object failure);
+
+        Assert.Equal(("Acme Field Service", "active", true, false), (config.userSpecifiedName, config.status, config.isRemoteSupportOff, config.isPartsCatalogOff));
+        Assert.Null(failure);
+        Assert.NotNull(backend.Store.UserByEmail("ben@acme.test")["LastLoginDate"]);
+    }
+
+    [Fact]
+    public void SingleSignOn_AnEmailWithoutSsoResolvesWithNoAddress_AndTheGuestSessionIsOfTheGuestWorkspace()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+
+        LoginNetworkManager.GetSSOResponse sso = Settle(LoginNetworkManager.GetSSOLogin("ben@acme.test"), out object failure);
+        LoginNetworkManager.LoginAsGuestResult guest = Settle(LoginNetworkManager.LoginAsGuest(), out failure);
+
+        Assert.Null(sso.url);
+        Assert.Null(failure);
+        Assert.Equal("demo", guest.Workspace);
+        JObject session = backend.Store.Session(guest.Token);
+        Assert.Equal((guest.GuestUser.id, "demo"), ((string)session["UserId"], (string)session["Workspace"]));
+    }
+
+    [Fact]
+    public void LoginPages_ShowOneScreenAtATime_AndBackReturnsThroughThePagesLeft_ButNotFromTheUpdatePage()
+    {
+        Player.Reset();
+        var canvas = new GameObject("Main UI Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        canvas.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>();
+        var pages = Part029Host.Inactive<LoginPagesManager>("Pages", canvas.transform);
+        var screens = pages.gameObject.AddComponent<ScreenView>();
+        foreach (LoginPagesManager.PAGE page in System.Enum.GetValues(typeof(LoginPagesManager.PAGE)))
+        {
+            new GameObject(page.ToString(), typeof(RectTransform)).transform.SetParent(pages.transform, false);
+        }
+        pages.gameObject.SetActive(true);
+        Player.Step();
+
+        GameObject Shown() => Enumerable.Range(0, pages.transform.childCount).Select(i => pages.transform.GetChild(i).gameObject).Single(g => g.activeSelf);
+        Assert.Equal("LOGIN", Shown().name);
+
+        pages.LoadRegisterPage();
+        LoginPagesManager.instance.LoadPage(LoginPagesManager.PAGE.EMAIL_VERIFY);
+        LoginPagesManager.instance.LoadPage(LoginPagesManager.PAGE.EMAIL_VERIFY);
+        Assert.Equal("EMAIL_VERIFY", Shown().name);
+        pages.LoadBack();
+        Assert.Equal("REGISTER", Shown().name);
+        pages.LoadBack();
+        Assert.Equal("LOGIN", Shown().name);
+        pages.LoadBack();
+        Assert.Equal("LOGIN", Shown().name);
+
+        pages.LoadPage(LoginPagesManager.PAGE.NEW_VERSION_UPDATE);
+        pages.LoadBack();
+        Assert.Equal("NEW_VERSION_UPDATE", Shown().name);
+        Assert.Equal(UnityEngine.UI.CanvasScaler.ScaleMode.ConstantPhysicalSize, canvas.GetComponent<UnityEngine.UI.CanvasScaler>().uiScaleMode);
+    }
+
+    [Fact]
+    public void GuestPage_ShowsTheDeviceIdInThreeGroups_AndJoiningRemoteSupportAsksForTheMeetingIdBesideIt()
+    {
+        Player.Reset();
+        Part029Host.NewTheme();
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        var page = Part029Host.Inactive<GuestPageViewer>("Guest Page", canvas.transform);
+        var buttons = new Dictionary<string, FrontlineButton>();
+        foreach (string name in new[] { "deviceIdButton", "joinRemoteSupportButton", "joinVirtualRoomButton" })
+        {
+            buttons[name] = Part029Host.Inactive<FrontlineButton>(name, page.transform);
+            buttons[name].textRef = Part029Host.Child("Text", buttons[name].transform).AddComponent<FrontlineText>();
+            buttons[name].gameObject.SetActive(true);
+            Region029tzHost.Set(page, name, buttons[name]);
+        }
+        Part029Host.NewViewersManager(new Viewer[] { Part029Host.NewMessagePopupPrefab() }, new Viewer[] { page });
+        PopupWindowsManager popups = Part029Host.NewPopupWindows();
+        var guest = Part029Host.Inactive<GuestPageController>("Guest Page Controller");
+        // The remote support page is closed while the guest page shows.
+        var remoteSupport = Part029Host.Inactive<RemoteSupportPageController>("Remote Support Page");
+        Part029Host.NewSceneUIManager(canvas, guest, remoteSupport);
+        page.gameObject.SetActive(true);
+        guest.gameObject.SetActive(true);
+        Player.Step();
+
+        string deviceId = SELVEVIK.Tools.Functions.StringToInt(SystemInfo.deviceUniqueIdentifier, true);
+        Assert.Equal($"{deviceId.Substring(0, 3)} {deviceId.Substring(3, 3)} {deviceId.Substring(6, 3)}", buttons["deviceIdButton"].textRef.text);
+
+        buttons["joinRemoteSupportButton"].Click();
+
+        var popup = Object.FindObjectOfType<GeneralMessagePopupViewer>();
+        Assert.Equal("Enter meeting ID", Region029tzHost.Get<FrontlineText>(popup, "title").text);
+        Assert.Equal("MY DEVICE ID: " + deviceId, Region029tzHost.Get<FrontlineText>(popup, "deviceID").text);
+        Assert.Equal(1f, Region029tzHost.Get<Canvas>(popups, "popupsCanvas").GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void Helpdesk_TheButtonHidesWhileAProcedureOpens_ComesBackWhenAskedFor_AndOpensTheHelpdesk()
+    {
+        Player.Reset();
+        var procedureOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
+        var remoteSupportOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
+        var helpdesk = Part029Host.Inactive<HelpdeskManager>("Helpdesk");
+        var big = Part029Host.Child("Big", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
+        var small = Part029Host.Child("Small", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
+        small.onClick.AddListener(helpdesk.OnHelpdeskClicked);
+        Region029tzHost.Set(helpdesk, "isProcedureOpen", procedureOpen);
+        Region029tzHost.Set(helpdesk, "isRemoteSupportOpen", remoteSupportOpen);
+        Region029tzHost.Set(helpdesk, "bigBtn", big);
+        Region029tzHost.Set(helpdesk, "smallBtn", small);
+        helpdesk.gameObject.SetActive(true);
+        Player.OpenedURLs.Clear();
+
+        Assert.Equal((false, true), (big.gameObject.activeSelf, small.gameObject.activeSelf));
+        procedureOpen.Value = true;
+        Assert.False(small.gameObject.activeSelf);
+        procedureOpen.Value = false;
+        Assert.False(small.gameObject.activeSelf);
+        helpdesk.ShowBtn(true);
+        Assert.True(small.gameObject.activeSelf);
+
+        Part029Host.Click(small.gameObject);
+        Assert.Equal(new[] { "https://helpdesk.example" }, Player.OpenedURLs);
+    }
+
+    [Fact]
+    public void XrLoginPanel_IsSeenAndClickableOnlyWhileVisible_AndFollowsTheUserUntilLocked()
+    {
+        Player.Reset();
+        var locked = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
+        var visible = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
+        locked.Value = true;
+        var panel = Part029Host.Inactive<LoginUIController>("XR Login Panel");
+        var follow = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.Utilities.Solvers.Follow>();
+        var billboard = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.Billboard>();
+        Region029tzHost.Set(panel, "isXrMainUiLocked", locked);
+        Region029tzHost.Set(panel, "isXrLoginUiVisible", visible);
+        panel.gameObject.SetActive(true);
+        Player.Step();
+
+        var group = panel.GetComponent<CanvasGroup>();
+        Assert.Equal((0f, false), (group.alpha, group.blocksRaycasts));
+        Assert.Equal((true, false), (follow.enabled, billboard.enabled));
+        visible.Value = true;
+        locked.Value = true;
+        Assert.Equal((1f, true), (group.alpha, group.interactable));
+        Assert.Equal((false, true), (follow.enabled, billboard.enabled));
+    }
+
+    [Fact]
+    public void LoaderDialog_ShowsTheProgressOfALoad_AndAnErrorInPlaceOfTheBar()
+    {
+        Player.Reset();
+        var dialog = Part029Host.Inactive<LoaderDialogController>("Loader Dialog");
+        var bar = dialog.gameObject.AddComponent<ProgressIndicatorLoadingBar>();
+        dialog.TitleText = Part029Host.Child("Title", dialog.transform).AddComponent<TextMeshPro>();
+        dialog.DescriptionErrorText = Part029Host.Child("Description", dialog.transform).AddComponent<TextMeshPro>();
+        dialog.ProgressIndicatorLoadingBar = bar;
+        dialog.gameObject.SetActive(true);
+        Assert.False(dialog.DescriptionErrorText.gameObject.activeSelf);
+
+        dialog.SetProgressBarData(0.4f, "Downloading the room", true);
+        Assert.Equal((ProgressIndicatorState.Open, 0.4f, "Downloading the room"), (bar.State, bar.Progress, bar.Message));
+        dialog.SetProgressBarData(false);
+        Assert.Equal((ProgressIndicatorState.Closed, 0f, "Loading..."), (bar.State, bar.Progress, bar.Message));
+        Assert.False(dialog.gameObject.activeSelf);
+
+        dialog.ShowDialog();
+        dialog.PopErrorMessage("Failed", "No connection");
+        Assert.Equal((ProgressIndicatorState.Closed, true, "No connection"), (bar.State, dialog.DescriptionErrorText.gameObject.activeSelf, dialog.DescriptionErrorText.text));
+    }
+}
