@@ -23,7 +23,8 @@ using TMPro;
 /// </summary>
 internal static class Part029Host
 {
-    private sealed class AppUserVariable : ScriptableVariable<AppUser>
+    /// <summary>The active user variable asset's kind.</summary>
+    internal sealed class AppUserVariable : ScriptableVariable<AppUser>
     {
     }
 

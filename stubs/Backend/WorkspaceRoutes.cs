@@ -1,7 +1,7 @@
 // Stand-in for the company backend's workspace (domain) and config routes: the app config, a
 // workspace's config, display name and permissions, the new-workspace check, the update check and
-// the installers' addresses.
-// Callers: LoginNetworkManager (LoginManager, NewDomainScreen), WorkspaceDataNetworkManager.
+// the installers' addresses, and the usage events.
+// Callers: LoginNetworkManager (LoginManager, NewDomainScreen), WorkspaceDataNetworkManager, GAmanager.
 // The config names this server as the Default endpoint and the socket stand-in
 // (FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
 using System;
@@ -19,6 +19,7 @@ namespace Backend
             host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
             host.Map("POST", "users/check-domain", CheckDomain, true);
             host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
+            host.Map("POST", "global-management/send-analytics-event", SendAnalyticsEvent);
             host.Map("GET", "downloads/frontline-ar/getLatestAsMsi", call => GetLatest(call, "msi"), true);
             host.Map("GET", "downloads/frontline-ar/getLatestAsZip", call => GetLatest(call, "zip"), true);
             host.Map("GET", "downloads/frontline-ar/getLatestAsDmg", call => GetLatest(call, "dmg"), true);
@@ -99,6 +100,16 @@ namespace Backend
         private static Reply GetVersionForUpdate(Call call)
         {
             return Reply.Json(call.Store.Data["config"]?["versionUpdate"] ?? new JObject());
+        }
+
+        /// <summary>Keeps a usage event as it came, with the user who sent it.</summary>
+        private static Reply SendAnalyticsEvent(Call call)
+        {
+            JObject record = call.Object;
+            record["UserId"] = call.User["_id"];
+            record["Date"] = Store.Now();
+            call.Store.Add("analytics", record);
+            return Reply.Json(new JValue("ok"));
         }
 
         /// <summary>The address of the newest installer of the kind, from the seed config's
