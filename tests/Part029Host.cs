@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Net;
 using System.Net.Sockets;
 using Backend;
@@ -23,6 +25,95 @@ using TMPro;
 /// </summary>
 internal static class Part029Host
 {
+    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+    /// <summary>The scene's assets by name and kind: one file each, shared by every reference.</summary>
+    private static readonly Dictionary<string, ScriptableObject> assets = new Dictionary<string, ScriptableObject>();
+    private static readonly Dictionary<Type, Type> kinds = new Dictionary<Type, Type>();
+    private static ModuleBuilder assetModule;
+
+    static Part029Host()
+    {
+        UnityEngine.StandIn.Player.Resetting += assets.Clear;
+    }
+
+    /// <summary>
+    /// The asset the scene names <paramref name="name"/> (a field's name) of the kind: made the
+    /// first time, with its own references set the same way, and shared after.
+    /// </summary>
+    public static T Asset<T>(string name) where T : ScriptableObject => (T)Asset(typeof(T), name);
+
+    private static ScriptableObject Asset(Type type, string name)
+    {
+        string key = name.Replace(" ", "").ToLowerInvariant() + "|" + type.FullName;
+        if (!assets.TryGetValue(key, out ScriptableObject asset) || asset == null)
+        {
+            asset = ScriptableObject.CreateInstance(Kind(type));
+            asset.name = name;
+            assets[key] = asset;
+            WireAssets(asset);
+        }
+        return asset;
+    }
+
+    /// <summary>A kind an asset can be of: the type, else a class of the project's deriving from it, else one made here.</summary>
+    private static Type Kind(Type type)
+    {
+        if (!type.IsAbstract)
+        {
+            return type;
+        }
+        if (!kinds.TryGetValue(type, out Type kind))
+        {
+            kind = typeof(PermissionsManager).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && !t.ContainsGenericParameters && type.IsAssignableFrom(t));
+            if (kind == null)
+            {
+                assetModule ??= AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("Part029Assets"), AssemblyBuilderAccess.Run).DefineDynamicModule("Part029Assets");
+                kind = assetModule.DefineType("Asset" + kinds.Count, TypeAttributes.Public | TypeAttributes.Sealed, type).CreateType();
+            }
+            kinds[type] = kind;
+        }
+        return kind;
+    }
+
+    /// <summary>
+    /// Sets every asset reference the target leaves empty (variables, services, event listeners and
+    /// invokers) to the scene's asset of the field's name, as the scene file references them.
+    /// </summary>
+    public static void WireAssets(object target)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(Fields))
+            {
+                Type fieldType = field.FieldType;
+                FieldInfo inner = fieldType.Namespace == "Frontline.ScriptableData.Events" && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
+                    ? fieldType.GetField("_event", Fields) : null;
+                if (inner != null)
+                {
+                    object wrapper = field.GetValue(target);
+                    if (wrapper == null || inner.GetValue(wrapper) as UnityEngine.Object == null)
+                    {
+                        field.SetValue(target, Activator.CreateInstance(fieldType, new object[] { Asset(inner.FieldType, field.Name) }));
+                    }
+                }
+                else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && field.GetValue(target) as UnityEngine.Object == null)
+                {
+                    field.SetValue(target, Asset(fieldType, field.Name));
+                }
+            }
+        }
+    }
+
+    /// <summary>A scene object with the component, its asset references set, awake.</summary>
+    public static T Scene<T>(string name, Transform parent = null) where T : Component
+    {
+        T component = Inactive<T>(name, parent);
+        WireAssets(component);
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
     /// <summary>The active user variable asset's kind.</summary>
     internal sealed class AppUserVariable : ScriptableVariable<AppUser>
     {

@@ -65,6 +65,8 @@ public class H264EncoderWrapper : Encoderbase
         }
 
         string statusMessage = Marshal.PtrToStringAnsi(result);
+        // The encoder has taken the key frame request with this frame.
+        ForceKeyFrame = false;
 
         if (statusMessage == "OK")
         {
@@ -72,7 +74,6 @@ public class H264EncoderWrapper : Encoderbase
             return "OK";
         }
 
-        ForceKeyFrame = false;
         return null;
     }
 
