@@ -48,6 +48,13 @@ internal static class Part029Host
         string key = name.Replace(" ", "").ToLowerInvariant() + "|" + type.FullName;
         if (!assets.TryGetValue(key, out ScriptableObject asset) || asset == null)
         {
+            // An asset that ships (the global ones) is the one the scene references.
+            asset = Resources.LoadAll<ScriptableObject>("Scriptable Data").FirstOrDefault(shipped => type.IsInstanceOfType(shipped)
+                && shipped.name.Replace(" ", "").ToLowerInvariant() == name.ToLowerInvariant());
+            if (asset != null)
+            {
+                return assets[key] = asset;
+            }
             asset = ScriptableObject.CreateInstance(Kind(type));
             asset.name = name;
             assets[key] = asset;
@@ -155,19 +162,30 @@ internal static class Part029Host
                 field.SetValue(permissions, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
             }
         }
-        Region029tzHost.Set(permissions, "activeUser", ScriptableObject.CreateInstance<AppUserVariable>());
+        Region029tzHost.Set(permissions, "activeUser", Asset<ScriptableVariable<AppUser>>("activeUser"));
         return backend;
+    }
+
+    /// <summary>The socket server stand-in on this machine, with the app's socket address set to it.</summary>
+    public static SocketServer.SocketServerHost StartSocketServer()
+    {
+        var server = new SocketServer.SocketServerHost();
+        server.Start(FreePort());
+        ApplicationConfig.SocketServerEndPoint = server.Address + "socket.io/";
+        return server;
     }
 
     /// <summary>
     /// The seed user signed in to the workspace, as a saved session gives it: the app holds the
-    /// session's token, the user and the workspace.
+    /// session's token, the user and the workspace (the active workspace asset too).
     /// </summary>
     public static AppUser SignIn(BackendHost backend, string email, string workspace)
     {
         JObject user = backend.Store.UserByEmail(email);
         ApplicationConfig.ApplicationToken = backend.Store.NewSession(user, workspace);
         ApplicationConfig.ActiveDomain = workspace;
+        Asset<ScriptableVariable<SELVEVIK.Data.Workspace>>("activeWorkspace").Value =
+            new SELVEVIK.Data.Workspace(workspace, (string)backend.Store.Workspace(workspace)["WorkspaceDisplayedName"]);
         ApplicationConfig.ActiveUser = JsonConvert.DeserializeObject<AppUser>(backend.Store.Public(user, workspace).ToString());
         return ApplicationConfig.ActiveUser;
     }

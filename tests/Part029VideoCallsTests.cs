@@ -119,4 +119,163 @@ public class Part029VideoCallsTests
             EncoderBridge.ForceVP8 = true;
         }
     }
+
+    /// <summary>The call scene's virtual camera: its background shows what the camera sees.</summary>
+    private static VirtualCamera NewVirtualCamera(Texture picture)
+    {
+        var camera = Part029Host.Inactive<VirtualCamera>("Virtual Camera");
+        camera._Camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
+        camera._Camera.tag = "MainCamera";
+        GameObject background = Part029Host.Child("Background Holder", camera.transform);
+        camera.VirtualCameraBackgroundParent = background.GetComponent<RectTransform>();
+        camera.VirtualCameraBackground = Part029Host.Child("Background", background.transform).AddComponent<UnityEngine.UI.RawImage>();
+        camera.VirtualCameraBackground.texture = picture;
+        Part029Host.WireAssets(camera);
+        camera.gameObject.SetActive(true);
+        return camera;
+    }
+
+    [Fact]
+    public void HighResolutionStill_TheCamerasPictureGoesToTheAskingPeerAsAJpegWithItsSize()
+    {
+        using BackendHost backend = NewCall();
+        var picture = new RenderTexture(40, 30, 24);
+        var pixels = new Texture2D(40, 30, TextureFormat.RGBA32, false);
+        pixels.SetPixels32(Enumerable.Repeat(new Color32(200, 30, 30, 255), 40 * 30).ToArray());
+        pixels.Apply();
+        Graphics.Blit(pixels, picture);
+        NewVirtualCamera(picture);
+        var conference = Part029Host.Inactive<ConferenceApp>("Conference App");
+        conference.RemoteSupportManagerRef = Part029Host.Scene<RemoteSupportManager>("Remote Support Manager");
+        Part029Host.WireAssets(conference);
+        conference.gameObject.SetActive(true);
+        var evidence = Part029Host.Scene<EvidenceManager>("Evidence Manager");
+        Player.Step();
+        lock (RemoteSupportManager.MessageQueue)
+        {
+            RemoteSupportManager.MessageQueue.Clear();
+        }
+
+        evidence.OnHighResRequest(new ConnectionId("peer-socket", 2));
+        Player.Step();
+
+        RemoteSupportManager.MsgItem sent;
+        lock (RemoteSupportManager.MessageQueue)
+        {
+            sent = RemoteSupportManager.MessageQueue.Single();
+        }
+        Assert.Equal("DataMessage-peer-socket", sent.EventName);
+        var packet = (byte[])sent.args[0];
+        byte[] still = packet.Skip(4 + BitConverter.ToInt32(packet, 0)).ToArray();
+        Assert.Equal(4, still[0]);
+        int headerLength = BitConverter.ToInt32(still, 1);
+        var frame = JsonConvert.DeserializeObject<SupportARFrameInformation>(System.Text.Encoding.UTF8.GetString(still, 5, headerLength));
+        Assert.Equal(new Vector2Int(40, 30), frame.Resolution);
+        var jpeg = new Texture2D(2, 2);
+        Assert.True(jpeg.LoadImage(still.Skip(5 + headerLength).ToArray()));
+        Assert.Equal((40, 30), (jpeg.width, jpeg.height));
+        Assert.InRange(jpeg.GetPixel(20, 15).r, 0.7f, 0.85f);
+        Assert.False(evidence.IsInTransmissionRoutine);
+    }
+
+    [Fact]
+    public void HeadsetCapture_CopiesTheMainCameraOnlyWhileTheCallProcessesTheCamera_WithAntiAliasingOffMeanwhile()
+    {
+        Player.Reset();
+        QualitySettings.antiAliasing = 4;
+        VirtualCamera camera = NewVirtualCamera(new RenderTexture(16, 16, 24));
+        Part029Host.Scene<XRCameraService>("XR Camera Service");
+        Player.RunFrames(70);
+        var copy = Camera.main.GetComponent<PostRenderToRenderTexture>();
+        Assert.NotNull(copy);
+        Assert.False(copy.enabled);
+
+        camera.SetProcessCamera(true);
+        Player.Step();
+        Assert.Equal((true, 0), (copy.enabled, QualitySettings.antiAliasing));
+
+        camera.SetProcessCamera(false);
+        Player.Step();
+        Assert.Equal((false, 4), (copy.enabled, QualitySettings.antiAliasing));
+    }
+
+    /// <summary>
+    /// The main scene's call side: the socket manager (connected to the socket stand-in), the call
+    /// manager with the conference app and its media socket manager, and the incoming-call panel.
+    /// </summary>
+    private static (RemoteConnectionManager Calls, IncomingCallPanel Panel) NewCallSide()
+    {
+        var socket = Part029Host.Inactive<SocketNetworkManager>("Socket Network Manager");
+        socket.InitiateSocketOnStart = true;
+        Part029Host.WireAssets(socket);
+        socket.gameObject.SetActive(true);
+        var conference = Part029Host.Inactive<ConferenceApp>("Conference App");
+        conference.RemoteSupportManagerRef = Part029Host.Scene<RemoteSupportManager>("Remote Support Manager");
+        Part029Host.WireAssets(conference);
+        conference.gameObject.SetActive(true);
+        Part029Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SupportRoomData>>("activeSupportRoomData").Value = new SupportRoomData();
+        var calls = Part029Host.Scene<RemoteConnectionManager>("Remote Connection Manager");
+
+        var panel = Part029Host.Inactive<IncomingCallPanel>("Incoming Call Panel");
+        panel.CallingUserName = Part029Host.Child("Caller", panel.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        panel.ConfirmBtnText = Part029Host.Child("Answer", panel.transform).AddComponent<UnityEngine.UI.Text>();
+        panel.IncomingCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
+        panel.IncomingCallAudioSource.clip = AudioClip.Create("Ring", 44100, 1, 44100, false);
+        panel.IncomingCallWhileInCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
+        panel.UserIconUiRef = Part029Host.Inactive<UserIconUi>("Caller Icon", panel.transform);
+        Region029tzHost.Set(panel.UserIconUiRef, "userInitials", Part029Host.Child("Initials", panel.UserIconUiRef.transform).AddComponent<FrontlineText>());
+        Region029tzHost.Set(panel.UserIconUiRef, "userImage", Part029Host.Child("Image", panel.UserIconUiRef.transform).AddComponent<FrontlineCustomImage>());
+        Region029tzHost.Set(panel.UserIconUiRef, "guestIcon", Part029Host.Child("Guest", panel.UserIconUiRef.transform));
+        Part029Host.WireAssets(panel.UserIconUiRef);
+        panel.UserIconUiRef.gameObject.SetActive(true);
+        Part029Host.WireAssets(panel);
+        panel.gameObject.SetActive(true);
+        Assert.True(Player.RunUntil(() => socket.isConnected, 3000));
+        return (calls, panel);
+    }
+
+    [Fact]
+    public void IncomingCall_RingsWithTheCallersName_DeclineTellsTheCallersDevice_AndItsRecallsAreIgnoredAWhile()
+    {
+        using BackendHost backend = NewCall();
+        using SocketServer.SocketServerHost sockets = Part029Host.StartSocketServer();
+        Part029Host.NewTheme();
+        var (calls, panel) = NewCallSide();
+        var told = new List<SocketMessage>();
+        sockets.EventReceived += (client, name, args) =>
+        {
+            if (name == "RoomMessage")
+            {
+                lock (told)
+                {
+                    told.Add(JsonConvert.DeserializeObject<SocketMessage>((string)args[0]));
+                }
+            }
+        };
+        Assert.True(Player.RunUntil(() => sockets.MembersOf(calls.DeviceGUID).Count == 1, 3000));
+        var ana = JsonConvert.DeserializeObject<SELVEVIK.Data.Users.AppUserShort>(Store.Public(backend.Store.UserByEmail("ana@acme.test")).ToString());
+        ana.DeviceGuid = "111222333";
+        string ring = JsonConvert.SerializeObject(new SocketMessage
+        {
+            roomId = calls.DeviceGUID,
+            MessageIdRef = MessageId.CallRequested,
+            Sender = ana,
+            SenderSocketId = "ana-socket",
+            data = JsonConvert.SerializeObject(new SupportRoomData { RoomIdentifier = "987654321" })
+        });
+
+        sockets.Emit(calls.DeviceGUID, "RoomMessage", ring);
+        Assert.True(Player.RunUntil(() => panel.IsPanelOpen, 3000));
+        Assert.Equal(("Ana Lopez", "Answer"), (panel.CallingUserName.text, panel.ConfirmBtnText.text));
+        Assert.True(panel.IncomingCallAudioSource.isPlaying);
+
+        panel.OnDecline();
+        Assert.True(Player.RunUntil(() => { lock (told) { return told.Count == 1; } }, 3000));
+        Assert.Equal((MessageId.CallRejected, "111222333", "ben@acme.test"), (told[0].MessageIdRef, told[0].roomId, told[0].Sender.Email));
+        Assert.False(panel.IsPanelOpen);
+
+        sockets.Emit(calls.DeviceGUID, "RoomMessage", ring);
+        Player.RunFrames(60);
+        Assert.False(panel.IsPanelOpen);
+    }
 }
