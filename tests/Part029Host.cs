@@ -162,7 +162,7 @@ internal static class Part029Host
                 field.SetValue(permissions, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
             }
         }
-        Region029tzHost.Set(permissions, "activeUser", Asset<ScriptableVariable<AppUser>>("activeUser"));
+        TestHost.SetField(permissions, "activeUser", Asset<ScriptableVariable<AppUser>>("activeUser"));
         return backend;
     }
 
@@ -196,8 +196,8 @@ internal static class Part029Host
         var managerObject = new GameObject("Viewers Manager");
         managerObject.SetActive(false);
         var manager = managerObject.AddComponent<ViewersManager>();
-        Region029tzHost.Set(manager, "prefabs", new List<Viewer>(prefabs ?? new Viewer[0]));
-        Region029tzHost.Set(manager, "sceneViewers", new List<Viewer>(sceneViewers ?? new Viewer[0]));
+        TestHost.SetField(manager, "prefabs", new List<Viewer>(prefabs ?? new Viewer[0]));
+        TestHost.SetField(manager, "sceneViewers", new List<Viewer>(sceneViewers ?? new Viewer[0]));
         managerObject.SetActive(true);
         return manager;
     }
@@ -208,20 +208,11 @@ internal static class Part029Host
         var managerObject = new GameObject("Scene UI Manager");
         managerObject.SetActive(false);
         var manager = managerObject.AddComponent<SceneUIManager>();
-        Region029tzHost.Set(manager, "mainCanvas", mainCanvas);
-        Region029tzHost.Set(manager, "controllers", new List<FrontlineUIController>(controllers));
-        Region029tzHost.WireEvents(manager);
+        TestHost.SetField(manager, "mainCanvas", mainCanvas);
+        TestHost.SetField(manager, "controllers", new List<FrontlineUIController>(controllers));
+        TestHost.WireEvents(manager);
         managerObject.SetActive(true);
         return manager;
-    }
-
-    /// <summary>A UI child of the parent, as the scene's hierarchy holds it.</summary>
-    public static GameObject Child(string name, Transform parent, bool active = true)
-    {
-        var child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent, false);
-        child.SetActive(active);
-        return child;
     }
 
     /// <summary>A component on a new inactive object, to be wired before it wakes.</summary>
@@ -269,7 +260,7 @@ internal static class Part029Host
         var managerObject = new GameObject("UI Theme Manager");
         managerObject.SetActive(false);
         var manager = managerObject.AddComponent<UIThemeManager>();
-        Region029tzHost.Set(manager, "themes", new List<Theme> { theme });
+        TestHost.SetField(manager, "themes", new List<Theme> { theme });
         managerObject.SetActive(true);
         UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
     }
@@ -282,23 +273,23 @@ internal static class Part029Host
     {
         var popup = Inactive<GeneralMessagePopupViewer>("General Message Popup");
         Transform root = popup.transform;
-        GameObject holder = Child("Device ID Holder", root);
-        Region029tzHost.Set(popup, "deviceIDHolder", holder);
-        Region029tzHost.Set(popup, "deviceID", Child("Device ID", holder.transform).AddComponent<FrontlineText>());
-        Region029tzHost.Set(popup, "title", Child("Title", root).AddComponent<FrontlineText>());
-        Region029tzHost.Set(popup, "message", Child("Message", root).AddComponent<FrontlineText>());
+        GameObject holder = TestHost.Child("Device ID Holder", root);
+        TestHost.SetField(popup, "deviceIDHolder", holder);
+        TestHost.SetField(popup, "deviceID", TestHost.Child("Device ID", holder.transform).AddComponent<FrontlineText>());
+        TestHost.SetField(popup, "title", TestHost.Child("Title", root).AddComponent<FrontlineText>());
+        TestHost.SetField(popup, "message", TestHost.Child("Message", root).AddComponent<FrontlineText>());
         foreach (string name in new[] { "confirmationButton", "declineButton", "closeButton" })
         {
             var button = Inactive<FrontlineButton>(name, root);
-            button.textRef = Child("Text", button.transform).AddComponent<FrontlineText>();
+            button.textRef = TestHost.Child("Text", button.transform).AddComponent<FrontlineText>();
             button.gameObject.SetActive(true);
-            Region029tzHost.Set(popup, name, button);
+            TestHost.SetField(popup, name, button);
         }
-        var field = Inactive<FrontlineInputField>("Input Field", Child("Input Holder", root).transform);
-        field.textComponent = Child("Text", field.transform).AddComponent<FrontlineText>();
-        field.placeholder = Child("Placeholder", field.transform).AddComponent<FrontlineText>();
+        var field = Inactive<FrontlineInputField>("Input Field", TestHost.Child("Input Holder", root).transform);
+        field.textComponent = TestHost.Child("Text", field.transform).AddComponent<FrontlineText>();
+        field.placeholder = TestHost.Child("Placeholder", field.transform).AddComponent<FrontlineText>();
         field.gameObject.SetActive(true);
-        Region029tzHost.Set(popup, "inputfield", field);
+        TestHost.SetField(popup, "inputfield", field);
         return Prefab(popup);
     }
 
@@ -306,11 +297,11 @@ internal static class Part029Host
     public static PopupWindowsManager NewPopupWindows()
     {
         var canvas = new GameObject("Popups Canvas", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<Canvas>();
-        Child("Content", canvas.transform);
+        TestHost.Child("Content", canvas.transform);
         var manager = Inactive<PopupWindowsManager>("Popup Windows Manager");
-        Region029tzHost.Set(manager, "popupsCanvas", canvas);
-        Region029tzHost.Set(manager, "backgroundButton", Child("Background", canvas.transform).AddComponent<UnityEngine.UI.Button>());
-        Region029tzHost.WireEvents(manager);
+        TestHost.SetField(manager, "popupsCanvas", canvas);
+        TestHost.SetField(manager, "backgroundButton", TestHost.Child("Background", canvas.transform).AddComponent<UnityEngine.UI.Button>());
+        TestHost.WireEvents(manager);
         manager.gameObject.SetActive(true);
         return manager;
     }

@@ -82,7 +82,7 @@ public class Part029LoginJobsTests
             {
                 child.gameObject.SetActive(true);
             }
-            Region029tzHost.Set(page, "isXrMainUiLocked", ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>());
+            TestHost.SetField(page, "isXrMainUiLocked", ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>());
             page.gameObject.SetActive(true);
         });
         UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
@@ -285,9 +285,9 @@ public class Part029LoginJobsTests
         foreach (string name in new[] { "deviceIdButton", "joinRemoteSupportButton", "joinVirtualRoomButton" })
         {
             buttons[name] = Part029Host.Inactive<FrontlineButton>(name, page.transform);
-            buttons[name].textRef = Part029Host.Child("Text", buttons[name].transform).AddComponent<FrontlineText>();
+            buttons[name].textRef = TestHost.Child("Text", buttons[name].transform).AddComponent<FrontlineText>();
             buttons[name].gameObject.SetActive(true);
-            Region029tzHost.Set(page, name, buttons[name]);
+            TestHost.SetField(page, name, buttons[name]);
         }
         Part029Host.NewViewersManager(new Viewer[] { Part029Host.NewMessagePopupPrefab() }, new Viewer[] { page });
         PopupWindowsManager popups = Part029Host.NewPopupWindows();
@@ -305,9 +305,9 @@ public class Part029LoginJobsTests
         buttons["joinRemoteSupportButton"].Click();
 
         var popup = Object.FindObjectOfType<GeneralMessagePopupViewer>();
-        Assert.Equal("Enter meeting ID", Region029tzHost.Get<FrontlineText>(popup, "title").text);
-        Assert.Equal("MY DEVICE ID: " + deviceId, Region029tzHost.Get<FrontlineText>(popup, "deviceID").text);
-        Assert.Equal(1f, Region029tzHost.Get<Canvas>(popups, "popupsCanvas").GetComponent<CanvasGroup>().alpha);
+        Assert.Equal("Enter meeting ID", TestHost.Get<FrontlineText>(popup, "title").text);
+        Assert.Equal("MY DEVICE ID: " + deviceId, TestHost.Get<FrontlineText>(popup, "deviceID").text);
+        Assert.Equal(1f, TestHost.Get<Canvas>(popups, "popupsCanvas").GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
@@ -317,13 +317,13 @@ public class Part029LoginJobsTests
         var procedureOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         var remoteSupportOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         var helpdesk = Part029Host.Inactive<HelpdeskManager>("Helpdesk");
-        var big = Part029Host.Child("Big", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
-        var small = Part029Host.Child("Small", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
+        var big = TestHost.Child("Big", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
+        var small = TestHost.Child("Small", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
         small.onClick.AddListener(helpdesk.OnHelpdeskClicked);
-        Region029tzHost.Set(helpdesk, "isProcedureOpen", procedureOpen);
-        Region029tzHost.Set(helpdesk, "isRemoteSupportOpen", remoteSupportOpen);
-        Region029tzHost.Set(helpdesk, "bigBtn", big);
-        Region029tzHost.Set(helpdesk, "smallBtn", small);
+        TestHost.SetField(helpdesk, "isProcedureOpen", procedureOpen);
+        TestHost.SetField(helpdesk, "isRemoteSupportOpen", remoteSupportOpen);
+        TestHost.SetField(helpdesk, "bigBtn", big);
+        TestHost.SetField(helpdesk, "smallBtn", small);
         helpdesk.gameObject.SetActive(true);
         Player.OpenedURLs.Clear();
 
@@ -349,8 +349,8 @@ public class Part029LoginJobsTests
         var panel = Part029Host.Inactive<LoginUIController>("XR Login Panel");
         var follow = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.Utilities.Solvers.Follow>();
         var billboard = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.Billboard>();
-        Region029tzHost.Set(panel, "isXrMainUiLocked", locked);
-        Region029tzHost.Set(panel, "isXrLoginUiVisible", visible);
+        TestHost.SetField(panel, "isXrMainUiLocked", locked);
+        TestHost.SetField(panel, "isXrLoginUiVisible", visible);
         panel.gameObject.SetActive(true);
         Player.Step();
 
@@ -369,8 +369,8 @@ public class Part029LoginJobsTests
         Player.Reset();
         var dialog = Part029Host.Inactive<LoaderDialogController>("Loader Dialog");
         var bar = dialog.gameObject.AddComponent<ProgressIndicatorLoadingBar>();
-        dialog.TitleText = Part029Host.Child("Title", dialog.transform).AddComponent<TextMeshPro>();
-        dialog.DescriptionErrorText = Part029Host.Child("Description", dialog.transform).AddComponent<TextMeshPro>();
+        dialog.TitleText = TestHost.Child("Title", dialog.transform).AddComponent<TextMeshPro>();
+        dialog.DescriptionErrorText = TestHost.Child("Description", dialog.transform).AddComponent<TextMeshPro>();
         dialog.ProgressIndicatorLoadingBar = bar;
         dialog.gameObject.SetActive(true);
         Assert.False(dialog.DescriptionErrorText.gameObject.activeSelf);

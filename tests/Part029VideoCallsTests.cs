@@ -126,9 +126,9 @@ public class Part029VideoCallsTests
         var camera = Part029Host.Inactive<VirtualCamera>("Virtual Camera");
         camera._Camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
         camera._Camera.tag = "MainCamera";
-        GameObject background = Part029Host.Child("Background Holder", camera.transform);
+        GameObject background = TestHost.Child("Background Holder", camera.transform);
         camera.VirtualCameraBackgroundParent = background.GetComponent<RectTransform>();
-        camera.VirtualCameraBackground = Part029Host.Child("Background", background.transform).AddComponent<UnityEngine.UI.RawImage>();
+        camera.VirtualCameraBackground = TestHost.Child("Background", background.transform).AddComponent<UnityEngine.UI.RawImage>();
         camera.VirtualCameraBackground.texture = picture;
         Part029Host.WireAssets(camera);
         camera.gameObject.SetActive(true);
@@ -217,15 +217,15 @@ public class Part029VideoCallsTests
         var calls = Part029Host.Scene<RemoteConnectionManager>("Remote Connection Manager");
 
         var panel = Part029Host.Inactive<IncomingCallPanel>("Incoming Call Panel");
-        panel.CallingUserName = Part029Host.Child("Caller", panel.transform).AddComponent<TMPro.TextMeshProUGUI>();
-        panel.ConfirmBtnText = Part029Host.Child("Answer", panel.transform).AddComponent<UnityEngine.UI.Text>();
+        panel.CallingUserName = TestHost.Child("Caller", panel.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        panel.ConfirmBtnText = TestHost.Child("Answer", panel.transform).AddComponent<UnityEngine.UI.Text>();
         panel.IncomingCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
         panel.IncomingCallAudioSource.clip = AudioClip.Create("Ring", 44100, 1, 44100, false);
         panel.IncomingCallWhileInCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
         panel.UserIconUiRef = Part029Host.Inactive<UserIconUi>("Caller Icon", panel.transform);
-        Region029tzHost.Set(panel.UserIconUiRef, "userInitials", Part029Host.Child("Initials", panel.UserIconUiRef.transform).AddComponent<FrontlineText>());
-        Region029tzHost.Set(panel.UserIconUiRef, "userImage", Part029Host.Child("Image", panel.UserIconUiRef.transform).AddComponent<FrontlineCustomImage>());
-        Region029tzHost.Set(panel.UserIconUiRef, "guestIcon", Part029Host.Child("Guest", panel.UserIconUiRef.transform));
+        TestHost.SetField(panel.UserIconUiRef, "userInitials", TestHost.Child("Initials", panel.UserIconUiRef.transform).AddComponent<FrontlineText>());
+        TestHost.SetField(panel.UserIconUiRef, "userImage", TestHost.Child("Image", panel.UserIconUiRef.transform).AddComponent<FrontlineCustomImage>());
+        TestHost.SetField(panel.UserIconUiRef, "guestIcon", TestHost.Child("Guest", panel.UserIconUiRef.transform));
         Part029Host.WireAssets(panel.UserIconUiRef);
         panel.UserIconUiRef.gameObject.SetActive(true);
         Part029Host.WireAssets(panel);
