@@ -52,6 +52,7 @@ namespace Backend
             Store = Store.Load(seedPath, string.IsNullOrEmpty(storePath) ? null : storePath);
             UserRoutes.Map(this);
             DeviceLoginRoutes.Map(this);
+            InteractiveIoRoutes.Map(this);
             WorkspaceRoutes.Map(this);
             ProjectRoutes.Map(this);
             ProcedureRoutes.Map(this);
