@@ -85,7 +85,8 @@ internal static class Part029Host
 
     /// <summary>
     /// Sets every asset reference the target leaves empty (variables, services, event listeners and
-    /// invokers) to the scene's asset of the field's name, as the scene file references them.
+    /// invokers) to the scene's asset of the field's name, as the scene file references them, and
+    /// gives each UnityEvent field its (empty) event.
     /// </summary>
     public static void WireAssets(object target)
     {
@@ -107,6 +108,11 @@ internal static class Part029Host
                 else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && field.GetValue(target) as UnityEngine.Object == null)
                 {
                     field.SetValue(target, Asset(fieldType, field.Name));
+                }
+                else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && field.GetValue(target) == null)
+                {
+                    // The serializer never leaves a UnityEvent empty.
+                    field.SetValue(target, Activator.CreateInstance(fieldType));
                 }
             }
         }

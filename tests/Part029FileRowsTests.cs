@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using Backend;
+using SELVEVIK.Data;
+using SELVEVIK.Static;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The project browser's rows (part 029's files E to L) under the project file manager: selecting
+/// with clicks and Ctrl, dragging the selection onto a folder (moved on the backend stand-in),
+/// opening a folder with a double click and its breadcrumb path.
+/// </summary>
+public class Part029FileRowsTests
+{
+    private static readonly Folder[] Folders =
+    {
+        new Folder { FolderIdentifier = "f-checks", FolderName = "Daily checks", ParentFolder = "root", NumberOfItems = 1 },
+        new Folder { FolderIdentifier = "f-manuals", FolderName = "Manuals", ParentFolder = "root", NumberOfItems = 1 },
+        new Folder { FolderIdentifier = "f-seals", FolderName = "Seals", ParentFolder = "f-checks", NumberOfItems = 1 }
+    };
+
+    /// <summary>The browser as its scene holds it: the row template under the list, the breadcrumbs with their root.</summary>
+    private static (ProjectFileManager Files, FolderPathListManager Path) NewBrowser()
+    {
+        new GameObject("EventSystem", typeof(EventSystem));
+        new GameObject("Global Audio Player").AddComponent<GlobalAudioPlayer>();
+        var files = Part029Host.Inactive<ProjectFileManager>("Project File Manager");
+        Transform list = TestHost.Child("Folders", files.transform).transform;
+        var row = Part029Host.Inactive<FolderListItem>("Folder Row", list);
+        row.gameObject.AddComponent<Image>();
+        row.Filename = TestHost.Child("Name", row.transform).AddComponent<TextMeshProUGUI>();
+        TestHost.Child("ID", row.transform).AddComponent<Text>();
+        row.ItemTexts = new Text[0];
+        row.Interactible = true;
+        row.SelectedColor = Color.blue;
+        row.DeslectedColor = Color.white;
+        Part029Host.WireAssets(row);
+        files.FolderPrefabItem = files.FolderPrefabItemGrid = row;
+        files.FolderUpGO = new GameObject[0];
+        files.FolderUpGridGO = TestHost.Child("Folder Up", files.transform);
+        files.SearchInputField = TestHost.Child("Search", files.transform).AddComponent<InputField>();
+        files.AllFolders = Folders.Select(f => new Folder { FolderIdentifier = f.FolderIdentifier, FolderName = f.FolderName, ParentFolder = f.ParentFolder, NumberOfItems = f.NumberOfItems }).ToList();
+        files.AllProcedures = new List<Procedure>();
+        Part029Host.WireAssets(files);
+
+        var path = Part029Host.Inactive<FolderPathListManager>("Folder Path", files.transform);
+        var root = Part029Host.Inactive<FolderPathListItem>("Project", path.transform);
+        root.IsRoot = true;
+        root.FolderName = TestHost.Child("Name", root.transform).AddComponent<Text>();
+        root.gameObject.SetActive(true);
+        var entry = Part029Host.Inactive<FolderPathListItem>("Folder Entry", path.transform);
+        entry.FolderName = TestHost.Child("Name", entry.transform).AddComponent<Text>();
+        path.FolderPathListItem = entry;
+        path.FolderPathGameObjects = new List<GameObject>();
+        path.gameObject.SetActive(true);
+        files.OnFolderChange.AddListener(path.OnFolderChange);
+        files.gameObject.SetActive(true);
+        Player.Step();
+        files.OpenFolder("root");
+        Player.Step();
+        return (files, path);
+    }
+
+    private static FolderListItem Row(ProjectFileManager files, string name) => files.FolderList.Single(row => row.Filename.text == name);
+
+    private static void Click(ListItemBase row, int clicks = 1) =>
+        ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { clickCount = clicks }, ExecuteEvents.pointerClickHandler);
+
+    [Fact]
+    public void Rows_AClickSelectsOne_CtrlAddsAndRemoves_AndDraggingTheSelectionOntoAFolderMovesIt()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        backend.Store.Add("folders", new Newtonsoft.Json.Linq.JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-manuals", ["FolderName"] = "Manuals", ["ParentFolder"] = "root", ["ProjectRef"] = "p-pumps" });
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
+        var (files, _) = NewBrowser();
+        FolderListItem checks = Row(files, "Daily checks"), manuals = Row(files, "Manuals");
+
+        Click(checks);
+        Player.PressKey(KeyCode.LeftControl);
+        Click(manuals);
+        Assert.Equal(new ListItemBase[] { checks, manuals }, files.SelectedItems);
+        Click(checks);
+        Player.ReleaseKey(KeyCode.LeftControl);
+        Assert.Equal(new ListItemBase[] { manuals }, files.SelectedItems);
+        Assert.Equal((Color.white, Color.blue), (checks.GetComponent<Image>().color, manuals.GetComponent<Image>().color));
+
+        manuals.OnDrag(new PointerEventData(EventSystem.current));
+        ExecuteEvents.Execute(checks.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        manuals.OnDrop(new PointerEventData(EventSystem.current));
+
+        Assert.True(Player.RunUntil(() => manuals == null, 3000));
+        Assert.Equal("f-checks", (string)backend.Store.Find("folders", f => (string)f["FolderIdentifier"] == "f-manuals")["ParentFolder"]);
+        Assert.False(files.IsDraggingListItem);
+    }
+
+    [Fact]
+    public void Folders_ADoubleClickOpensOne_ItsRowsAreItsSubfolders_AndTheBreadcrumbsReadFromTheProjectDown()
+    {
+        Player.Reset();
+        using BackendHost backend = Part029Host.StartBackend();
+        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
+        var (files, path) = NewBrowser();
+
+        Click(Row(files, "Daily checks"));
+        Assert.Equal("root", ApplicationConfig.ActiveFolder);
+        Click(Row(files, "Daily checks"), 2);
+        Player.Step();
+
+        Assert.Equal("f-checks", ApplicationConfig.ActiveFolder);
+        Assert.Equal(new[] { "Seals" }, files.FolderList.Select(row => row.Filename.text));
+        Assert.Equal(new[] { "Pump maintenance", "Daily checks" }, path.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.GetComponent<FolderPathListItem>().FolderName.text));
+
+        files.OpenFolder("root");
+        Player.Step();
+        Assert.Equal(new[] { "Pump maintenance" }, path.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.GetComponent<FolderPathListItem>().FolderName.text));
+    }
+}
