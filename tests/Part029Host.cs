@@ -181,6 +181,17 @@ internal static class Part029Host
         return server;
     }
 
+    /// <summary>The scene's socket manager, connected to the socket stand-in (the signed-in user's room joined).</summary>
+    public static SocketNetworkManager NewSocketManager()
+    {
+        var socket = Inactive<SocketNetworkManager>("Socket Network Manager");
+        socket.InitiateSocketOnStart = true;
+        WireAssets(socket);
+        socket.gameObject.SetActive(true);
+        Xunit.Assert.True(UnityEngine.StandIn.Player.RunUntil(() => socket.isConnected, 3000));
+        return socket;
+    }
+
     /// <summary>
     /// The seed user signed in to the workspace, as a saved session gives it: the app holds the
     /// session's token, the user and the workspace (the active workspace asset too).

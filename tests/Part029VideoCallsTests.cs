@@ -205,10 +205,7 @@ public class Part029VideoCallsTests
     /// </summary>
     private static (RemoteConnectionManager Calls, IncomingCallPanel Panel) NewCallSide()
     {
-        var socket = Part029Host.Inactive<SocketNetworkManager>("Socket Network Manager");
-        socket.InitiateSocketOnStart = true;
-        Part029Host.WireAssets(socket);
-        socket.gameObject.SetActive(true);
+        SocketNetworkManager socket = Part029Host.NewSocketManager();
         var conference = Part029Host.Inactive<ConferenceApp>("Conference App");
         conference.RemoteSupportManagerRef = Part029Host.Scene<RemoteSupportManager>("Remote Support Manager");
         Part029Host.WireAssets(conference);
@@ -230,7 +227,6 @@ public class Part029VideoCallsTests
         panel.UserIconUiRef.gameObject.SetActive(true);
         Part029Host.WireAssets(panel);
         panel.gameObject.SetActive(true);
-        Assert.True(Player.RunUntil(() => socket.isConnected, 3000));
         return (calls, panel);
     }
 
