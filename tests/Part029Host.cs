@@ -49,8 +49,7 @@ internal static class Part029Host
         if (!assets.TryGetValue(key, out ScriptableObject asset) || asset == null)
         {
             // An asset that ships (the global ones) is the one the scene references.
-            asset = Resources.LoadAll<ScriptableObject>("Scriptable Data").FirstOrDefault(shipped => type.IsInstanceOfType(shipped)
-                && shipped.name.Replace(" ", "").ToLowerInvariant() == name.ToLowerInvariant());
+            asset = Resources.LoadAll<ScriptableObject>("Scriptable Data").FirstOrDefault(shipped => type.IsInstanceOfType(shipped) && Key(shipped.name) == Key(name));
             if (asset != null)
             {
                 return assets[key] = asset;
@@ -61,6 +60,13 @@ internal static class Part029Host
             WireAssets(asset);
         }
         return asset;
+    }
+
+    /// <summary>"activeUser" and "Active User Variable" name one asset.</summary>
+    private static string Key(string name)
+    {
+        string key = name.Replace(" ", "").ToLowerInvariant();
+        return key.EndsWith("variable") ? key.Substring(0, key.Length - "variable".Length) : key;
     }
 
     /// <summary>A kind an asset can be of: the type, else a class of the project's deriving from it, else one made here.</summary>
@@ -127,11 +133,6 @@ internal static class Part029Host
         return component;
     }
 
-    /// <summary>The active user variable asset's kind.</summary>
-    internal sealed class AppUserVariable : ScriptableVariable<AppUser>
-    {
-    }
-
     public static int FreePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -159,16 +160,6 @@ internal static class Part029Host
         GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceId;
         GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveDomain;
         GenericNetwork.GetActiveProjectIdentifier = () => ApplicationConfig.ActiveProject?.ProjectIdentifier;
-        // The permissions settings asset holds the active user and the feature flags it sets.
-        PermissionsManager permissions = ScriptableSettings<PermissionsManager>.LoadSettings();
-        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            if (field.FieldType == typeof(ScriptableVariable<bool>))
-            {
-                field.SetValue(permissions, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
-            }
-        }
-        TestHost.SetField(permissions, "activeUser", Asset<ScriptableVariable<AppUser>>("activeUser"));
         return backend;
     }
 

@@ -87,13 +87,13 @@ public class Part029LoggerTests
         logger.WarningToggle = Toggle("Warnings", canvas.transform);
         logger.ErrorToggle = Toggle("Errors", canvas.transform);
         SetField(logger.Manager, "isDeveloperMode", logger.DeveloperMode);
-        SetField(logger.Manager, "activeUser", ScriptableObject.CreateInstance<Part029Host.AppUserVariable>());
         SetField(logger.Manager, "canvas", canvas);
         SetField(logger.Manager, "searchLogs", logger.Search);
         SetField(logger.Manager, "logTypesButton", logger.LogToggle);
         SetField(logger.Manager, "warningTypesButton", logger.WarningToggle);
         SetField(logger.Manager, "errorTypesButton", logger.ErrorToggle);
         logger.IssueReported = WireEvents(logger.Manager)["onIssueReported"];
+        Part029Host.WireAssets(logger.Manager);
         logger.Manager.gameObject.SetActive(true);
         Player.Step();
         return logger;
