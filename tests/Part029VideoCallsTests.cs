@@ -274,4 +274,60 @@ public class Part029VideoCallsTests
         Player.RunFrames(60);
         Assert.False(panel.IsPanelOpen);
     }
+
+    [Fact]
+    public void JoinMeeting_NineDigitsJoinAtOnce_APasswordRoomAsksForIt_AndTheRightOneJoinsItsMediaServer()
+    {
+        using BackendHost backend = NewCall();
+        using SocketServer.SocketServerHost sockets = Part029Host.StartSocketServer();
+        Part029Host.NewTheme();
+        var (calls, _) = NewCallSide();
+        backend.Store.Add("rooms", new Newtonsoft.Json.Linq.JObject
+        {
+            ["Kind"] = "support-room", ["Workspace"] = "acme", ["RoomIdentifier"] = "123456789", ["RoomName"] = "Pump line",
+            ["PasswordRequired"] = true, ["Password"] = "4455", ["RoomServerId"] = sockets.Address + "socket.io/"
+        });
+        var join = Part029Host.Inactive<JoinMeetingPanel>("Join Meeting Panel");
+        var fields = new Dictionary<string, Component>();
+        foreach (string name in new[] { "JoinMeetingButton", "JoinMeetingWithPasswordButton", "closePopupButton" })
+        {
+            fields[name] = Part029Host.Inactive<FrontlineButton>(name, join.transform);
+            fields[name].gameObject.SetActive(true);
+        }
+        foreach (string name in new[] { "meetingIdInputField", "meetingPasswordInputField" })
+        {
+            var field = Part029Host.Inactive<FrontlineInputField>(name, join.transform);
+            field.textComponent = TestHost.Child("Text", field.transform).AddComponent<FrontlineText>();
+            field.gameObject.SetActive(true);
+            fields[name] = field;
+        }
+        foreach (KeyValuePair<string, Component> field in fields)
+        {
+            TestHost.SetField(join, field.Key, field.Value);
+        }
+        TestHost.SetField(join, "panelHolder", TestHost.Child("Panel", join.transform));
+        TestHost.SetField(join, "closerHolder", TestHost.Child("Closer", join.transform));
+        Part029Host.WireAssets(join);
+        join.gameObject.SetActive(true);
+        join.OpenPanel();
+        var idField = (FrontlineInputField)fields["meetingIdInputField"];
+        var passwordField = (FrontlineInputField)fields["meetingPasswordInputField"];
+
+        idField.text = "123456789";
+        Assert.True(Player.RunUntil(() => passwordField.gameObject.activeSelf, 3000));
+        Assert.False(idField.gameObject.activeSelf);
+
+        passwordField.text = "1111";
+        ((FrontlineButton)fields["JoinMeetingWithPasswordButton"]).Click();
+        Assert.True(Player.RunUntil(() => MaterialUI.ToastManager.Instance != null && MaterialUI.ToastManager.Instance.m_IsActive, 3000));
+        Assert.Null(ApplicationConfig.activeSupportRoom);
+
+        passwordField.text = "4455";
+        ((FrontlineButton)fields["JoinMeetingWithPasswordButton"]).Click();
+        Assert.True(Player.RunUntil(() => ApplicationConfig.activeSupportRoom != null, 3000));
+        Assert.Equal(("123456789", "4455"), (calls.ActiveCallRoom.RoomIdentifier, calls.ActiveCallRoom.Password));
+        Assert.False(((GameObject)TestHost.Get<GameObject>(join, "panelHolder")).activeSelf);
+        // The call's media socket joins the room's media server.
+        Assert.True(Player.RunUntil(() => sockets.ClientIds.Count == 2, 3000));
+    }
 }
