@@ -146,4 +146,88 @@ public class Part029ImmersiveRoomJobsTests
         Player.RunFrames(6 * 60);
         Assert.Equal(2, room.Sent().Count);
     }
+
+    private static JObject StoredRoom(BackendHost backend, string id, string name, string ownerEmail, bool isPublic) =>
+        backend.Store.Add("immersiveRooms", new JObject
+        {
+            ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = isPublic,
+            ["Owner"] = Store.Public(backend.Store.UserByEmail(ownerEmail)), ["MeetingStartDate"] = "2024-01-01T00:00:00Z"
+        });
+
+    /// <summary>The rooms page as the main menu holds it: the page's controller and the rooms' creation controller.</summary>
+    private static (ImmersiveRoomPageController Page, List<List<ImmersiveRoomPropertiesShortData>> Grids) NewRoomsPage()
+    {
+        var grids = new List<List<ImmersiveRoomPropertiesShortData>>();
+        Part029Host.Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("changeImmersiveRoomPageGridDataEvent").Event += grids.Add;
+        Part029Host.Scene<ImmersiveRoomCreationController>("Immersive Room Creation");
+        var page = Part029Host.Scene<ImmersiveRoomPageController>("Immersive Rooms Page");
+        return (page, grids);
+    }
+
+    [Fact]
+    public void RoomsPage_ListsTheWorkspacesPublicRoomsOrTheUsersPrivateOnes_KeepsThemOnTheDevice_AndOpensAChosenRoomsLobby()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        using BackendHost backend = Part029Host.StartBackend();
+        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        StoredRoom(backend, "r-hall", "Training hall", "ben@acme.test", true);
+        StoredRoom(backend, "r-mine", "Ana's bench", "ana@acme.test", false);
+        StoredRoom(backend, "r-bens", "Ben's bench", "ben@acme.test", false);
+        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        var (_, grids) = NewRoomsPage();
+
+        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
+        Assert.Equal(new[] { "Training hall" }, grids.Last().Select(room => room.RoomName));
+        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = false;
+        Assert.Equal(new[] { "Ana's bench" }, grids.Last().Select(room => room.RoomName));
+        Assert.Equal(new[] { "r-hall", "r-mine" }, ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).OrderBy(id => id));
+
+        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("onImmersiveRoomThumbnailClickedEvent").Event.Invoke(grids.Last()[0]);
+        Assert.True(Player.RunUntil(() => Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen").Value, 3000));
+        Assert.Equal("r-mine", Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.RoomId);
+    }
+
+    [Fact]
+    public void Rooms_ACreatedRoomIsSavedAndKept_ADuplicateIsTheUsersNewRoom_AndOnlyTheOwnerDeletesOne()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        using BackendHost backend = Part029Host.StartBackend();
+        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        StoredRoom(backend, "r-hall", "Training hall", "ana@acme.test", true);
+        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        var (_, grids) = NewRoomsPage();
+        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
+        var current = Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
+        var settingsOpen = Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomSettingsPanelOpen");
+        settingsOpen.Value = true;
+
+        current.Value = new ImmersiveRoomProperties { RoomId = "r-new", RoomName = "Seal workshop", IsPublic = true };
+        Part029Host.Asset<ScriptableEvent>("createImmersiveRoomEvent").Event.Invoke();
+        Assert.True(Player.RunUntil(() => !settingsOpen.Value, 3000));
+        Assert.Equal("u-ben", (string)backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-new")["Owner"]["_id"]);
+
+        ImmersiveRoomPropertiesShortData hall = grids.Last().Single(room => room.RoomId == "r-hall");
+        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("duplicateImmersiveRoomEvent").Event.Invoke(hall);
+        Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Count() == 3, 3000));
+        JObject copy = backend.Store.All("immersiveRooms").Single(r => (string)r["RoomName"] == "Training hall" && (string)r["RoomId"] != "r-hall");
+        Assert.Equal("u-ben", (string)copy["Owner"]["_id"]);
+
+        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(hall);
+        Player.RunFrames(30);
+        Assert.NotNull(backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-hall"));
+
+        Assert.True(Player.RunUntil(() => grids.Last().Any(room => room.RoomId == (string)copy["RoomId"]), 3000));
+        ImmersiveRoomPropertiesShortData mine = grids.Last().Single(room => room.RoomId == (string)copy["RoomId"]);
+        // What the device keeps when the page is asked to refresh after the delete.
+        List<string> kept = null;
+        Part029Host.Asset<ScriptableEvent>("refreshImmersiveRoomPageEvent").Event += () =>
+            kept = ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).ToList();
+        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(mine);
+        Assert.True(Player.RunUntil(() => kept != null, 3000));
+        Assert.Equal(2, backend.Store.All("immersiveRooms").Count());
+        Assert.DoesNotContain(mine.RoomId, kept);
+        Assert.Contains("r-hall", kept);
+    }
 }

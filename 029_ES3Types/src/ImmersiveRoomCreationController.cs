@@ -196,9 +196,8 @@ public class ImmersiveRoomCreationController : MonoBehaviour
 
     private void RemoveRoomFromList((ImmersiveRoomPropertiesShortData a, List<ImmersiveRoomPropertiesShortData> list) pair)
     {
-        // List.Remove relies on the room object found by GetLocalRoom matching an element of the
-        // list that was just loaded.
-        pair.list.Remove(pair.a);
+        // The room found by GetLocalRoom comes from a load of its own, so it is matched by id.
+        pair.list.RemoveAll(room => room.RoomId == pair.a.RoomId);
         
         ImmersiveRoomUtils.SaveRoomsLocally(pair.list);
     }
