@@ -45,7 +45,11 @@ public static partial class Program
 
         Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
         Wire(Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs"), "breadcrumbsItemPrefab", Prefab<BreadcrumbsItem>("Breadcrumbs Item"));
-        Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        var knowledgeBasePage = Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        // The twins' row starts with its leader element, which the page keeps first.
+        GameObject twinsRow = Child("digitalTwinsLayout", knowledgeBasePage.transform);
+        Child("Leader", twinsRow.transform);
+        Wire(knowledgeBasePage, "digitalTwinsLayout", twinsRow.transform);
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
         Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
@@ -73,13 +77,14 @@ public static partial class Program
         {
             item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
             item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
-        }));
+        }), Prefab<QuickAccessPanelItemViewer>("Quick Access Item"));
         Complete(scene);
     }
 
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        AddPart029ELMainMenuObjects(canvas);
     }
 
     #region Scene helpers

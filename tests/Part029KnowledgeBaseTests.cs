@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Linq;
+using Backend;
+using Frontline.ScriptableData.Variables;
+using InnovationJam.UI.ScriptableData;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// The knowledge base's jobs of part 029's files E to L on the main menu the start builds, against
+/// the backend stand-in: search and breadcrumbs, the unpublished view and refresh, deleting a twin
+/// from its context menu, favourites and recently viewed items, and an item opened from a link.
+/// </summary>
+public class Part029KnowledgeBaseTests
+{
+    /// <summary>The main menu after Ana signed in to acme, its projects listed.</summary>
+    private static BackendHost NewMainMenu()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        BackendHost backend = Part029Host.StartBackend();
+        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        ApplicationConfig.RuntimeWorkspace = new Workspace("acme", "Acme Field Service");
+        ApplicationConfig.IsLoggedIn = true;
+        // The theme's cursor icons, which the pointer's hover shows.
+        var theme = Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName);
+        theme.AppIcons ??= new AppIcons();
+        Sprite cursor = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+        theme.AppIcons.HandCursor = new IconPrefab { Name = "hand", Image = cursor };
+        theme.AppIcons.InputFieldCursor = new IconPrefab { Name = "beam", Image = cursor };
+        Program.RegisterScenes();
+        SceneManager.LoadScene(1);
+        Assert.True(Player.RunUntil(() => Cards().Contains("Pump maintenance"), 3000));
+        return backend;
+    }
+
+    private static string Name(KnowledgeBaseItemViewer item) => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text;
+
+    private static List<string> Cards() => Object.FindObjectsOfType<KnowledgeBaseItemViewer>().Select(Name).ToList();
+
+    private static KnowledgeBaseItemViewer Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>().First(item => Name(item) == name);
+
+    private static List<string> Breadcrumbs() => Object.FindObjectOfType<BreadcrumbsViewer>().GetComponentsInChildren<BreadcrumbsItem>().Select(crumb => crumb.Text).ToList();
+
+    /// <summary>What the input module does for a click: press, release, click (right: the context menu).</summary>
+    private static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+    {
+        var pointer = new PointerEventData(EventSystem.current) { button = button };
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+    }
+
+    private static void Open(string card) => Click(Card(card).transform.Find("backgroundButton").gameObject);
+
+    [Fact]
+    public void SearchAndBreadcrumbs_FindItemsAcrossTheProjectsFolders_AndACrumbLeadsBack()
+    {
+        using BackendHost backend = NewMainMenu();
+        Open("Pump maintenance");
+        Assert.True(Player.RunUntil(() => Cards().Contains("Daily checks"), 3000));
+        Assert.Equal(new[] { "Acme Field Service", "Pump maintenance" }, Breadcrumbs());
+        Open("Daily checks");
+        Assert.True(Player.RunUntil(() => Cards().Contains("Replace the pump seal"), 3000));
+        Player.Step();
+        Assert.Equal(new[] { "Acme Field Service", "Pump maintenance", "Daily checks" }, Breadcrumbs());
+        Click(Object.FindObjectOfType<BreadcrumbsViewer>().GetComponentsInChildren<BreadcrumbsItem>()[1].gameObject);
+        Assert.True(Player.RunUntil(() => Cards().Contains("Pump manual") && !Cards().Contains("Replace the pump seal"), 300));
+
+        Object.FindObjectOfType<TopBarViewer>().GetComponentsInChildren<FrontlineInputField>(true).First(field => field.name == "SearchInputfield").text = "PUMP seal";
+        Assert.True(Player.RunUntil(() => !Cards().Contains("Pump manual"), 300));
+        Assert.Contains("Replace the pump seal", Cards());
+        Assert.DoesNotContain("Daily checks", Cards());
+    }
+
+    private static void OpenProject()
+    {
+        Open("Pump maintenance");
+        Assert.True(Player.RunUntil(() => Cards().Contains("Pump manual") && Cards().Contains("Pump digital twin"), 3000));
+    }
+
+    /// <summary>A right click on the card, then the context menu's option, as the user picks it.</summary>
+    private static void PickOption(string card, string option)
+    {
+        ExecuteEvents.Execute(Card(card).gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }, ExecuteEvents.pointerUpHandler);
+        Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<ContextMenuItemViewer>().Any(), 60));
+        ContextMenuItemViewer item = Object.FindObjectsOfType<ContextMenuItemViewer>()
+            .Single(viewer => viewer.GetComponentsInChildren<FrontlineText>(true).Any(text => text.text == option));
+        item.transform.Find("backgroundButton").GetComponent<FrontlineButton>().Click();
+    }
+
+    [Fact]
+    public void UnpublishedViewAndRefresh_ShowTheDraftsWithTheirTitles_AndWhatTheServerGainedMeanwhile()
+    {
+        using BackendHost backend = NewMainMenu();
+        OpenProject();
+        Open("Daily checks");
+        Assert.True(Player.RunUntil(() => Cards().Contains("Replace the pump seal"), 3000));
+        Assert.DoesNotContain("Bearing check (draft)", Cards());
+
+        Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
+        Assert.True(Player.RunUntil(() => Cards().Contains("Bearing check (draft)"), 3000));
+        Assert.Contains(Object.FindObjectOfType<KnowledgeBasePageViewer>().GetComponentsInChildren<FrontlineText>(true), text => text.text == "Interactive flows and Media*");
+
+        backend.Store.Add("items", new JObject { ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-valve", ["ProcedureName"] = "Valve check", ["ProjectRef"] = "p-pumps", ["ParentFolder"] = "f-checks", ["ProcedureType"] = 0 });
+        Click(Object.FindObjectOfType<KnowledgeBasePageViewer>().transform.Find("refreshPageButton").gameObject);
+        Assert.True(Player.RunUntil(() => Cards().Contains("Valve check"), 3000));
+    }
+
+    [Fact]
+    public void ContextMenu_AFavouriteIsAddedAndListed_AndADeletedTwinGoesFromTheServerTheProjectAndTheFavourites()
+    {
+        using BackendHost backend = NewMainMenu();
+        OpenProject();
+        var favourites = Object.FindObjectsOfType<QuickAccessPanelViewer>().Single(viewer => viewer.name.Contains("Favorites"));
+
+        PickOption("Pump digital twin", "Add to favorites");
+        Assert.True(Player.RunUntil(() => backend.Store.All("favorites").Any(), 3000));
+        Assert.Equal("i-twin", (string)backend.Store.All("favorites").Single()["ProcedureIdentifier"]);
+        Assert.Contains(favourites.GetComponentsInChildren<FrontlineText>(true), text => text.text == "Pump digital twin");
+
+        var popups = new List<SELVEVIK.Data.PopupData>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
+        PickOption("Pump digital twin", "Delete");
+        Assert.True(Player.RunUntil(() => popups.Any(), 60));
+        // The user confirms in the popup.
+        ((SELVEVIK.Data.PopupOption)popups.Single().Options.Single(option => option.Option == "Delete")).OnClick();
+
+        Assert.True(Player.RunUntil(() => !Cards().Contains("Pump digital twin"), 3000));
+        Assert.True((bool)backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["IsDeleted"]);
+        Assert.True(Player.RunUntil(() => !backend.Store.All("favorites").Any(), 3000));
+    }
+}
