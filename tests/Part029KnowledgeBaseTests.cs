@@ -137,4 +137,75 @@ public class Part029KnowledgeBaseTests
         Assert.True((bool)backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["IsDeleted"]);
         Assert.True(Player.RunUntil(() => !backend.Store.All("favorites").Any(), 3000));
     }
+
+    [Fact]
+    public void ItemFromALink_OpensInItsProject_AsMedia_AndIsRecentlyViewed_WhileASecondLinkWaits()
+    {
+        using BackendHost backend = NewMainMenu();
+        var opened = new List<Procedure>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<Procedure>>("openProcedureEvent").Event += opened.Add;
+        var items = SceneUIManager.GetController<KnowledgeBaseItemsController>();
+
+        // As the deep link manager hands it on.
+        Procedure given = null;
+        items.OpenRemoteItem("i-manual", "acme", procedure => given = procedure);
+        items.OpenRemoteItem("i-seal", "acme");
+
+        Assert.True(Player.RunUntil(() => opened.Any(), 3000));
+        Player.RunFrames(30);
+        Assert.Equal(new[] { "Pump manual" }, opened.Select(procedure => procedure.ProcedureName));
+        Assert.Equal("i-manual", given.ProcedureIdentifier);
+        Assert.Equal("Pump maintenance", ApplicationConfig.ActiveProject.ProjectName);
+        var recent = Object.FindObjectsOfType<QuickAccessPanelViewer>().Single(viewer => !viewer.name.Contains("Favorites"));
+        Assert.Contains(recent.GetComponentsInChildren<FrontlineText>(true), text => text.text == "Pump manual");
+    }
+
+    [Fact]
+    public void ProcedureWithAWebModel_RunsInTheBrowsersViewer_WithTheSessionsToken()
+    {
+        using BackendHost backend = NewMainMenu();
+        backend.Store.Add("items", new JObject
+        {
+            ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-web", ["ProcedureName"] = "Impeller swap", ["ProjectRef"] = "p-pumps",
+            ["ParentFolder"] = "root", ["ProcedureType"] = 0, ["AllowRun"] = "both", ["ThreeDModelsConnected"] = new JArray("i-twin"),
+            ["ThreeDFilesWebgl"] = new JObject { ["FileId"] = "webgl-7" }
+        });
+        Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
+        OpenProject();
+        Assert.True(Player.RunUntil(() => Cards().Contains("Impeller swap"), 3000));
+        Player.OpenedURLs.Clear();
+
+        Open("Impeller swap");
+        Player.RunFrames(10);
+        var start3D = Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start3DProcedureButton");
+        Assert.Equal("Run in Web", start3D.GetComponent<FrontlineButton>().textRef.text);
+        Click(start3D.gameObject);
+        Player.RunFrames(5);
+
+        Assert.Equal(new[] { $"https://acme.dev.viewer.example/deep/view/acme/i-web?token={ApplicationConfig.ApplicationToken}" }, Player.OpenedURLs);
+    }
+
+    [Fact]
+    public void TwinMaps_ADownloadedTwinsFileIsMappedAndKept_AndAMapWhoseFileIsGoneIsDroppedOnTheProjectsNextOpening()
+    {
+        using BackendHost backend = NewMainMenu();
+        OpenProject();
+        var items = SceneUIManager.GetController<KnowledgeBaseItemsController>();
+        var twin = new Procedure { ProcedureIdentifier = "i-twin", LastUpdate = "2024-03-01T10:00:00Z" };
+        var gone = new Procedure { ProcedureIdentifier = "i-old-twin", LastUpdate = "2024-02-01T10:00:00Z" };
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "file-twin-2"), "bundle");
+
+        // As the loader reports each finished download.
+        items.SaveFile(twin, new FileData { _id = "file-twin-2", FileName = "pump.bundle" });
+        items.SaveFile(gone, new FileData { _id = "file-deleted", FileName = "old.bundle" });
+        string mapsFile = System.IO.Path.Combine(Application.persistentDataPath, "p-pumpsu-anaFrontlineDigitalTwinMap");
+        Assert.Equal(new[] { "i-old-twin", "i-twin" }, ProjectFileManager.AllFrontlineDigitalTwinMap.Select(map => map.ProcedureId).OrderBy(id => id));
+        Assert.Contains("file-twin-2", System.IO.File.ReadAllText(mapsFile));
+
+        Program.Asset<ScriptableVariable<Project>>("activeProject").Value = ApplicationConfig.ActiveProject;
+
+        Assert.Equal(new[] { "i-twin" }, items.GetDigitalTwinMap().Keys);
+        Assert.Equal(new[] { "i-twin" }, ProjectFileManager.AllFrontlineDigitalTwinMap.Select(map => map.ProcedureId));
+        Assert.DoesNotContain("file-deleted", System.IO.File.ReadAllText(mapsFile));
+    }
 }

@@ -8,18 +8,19 @@ using static MultiLanguage;
 public partial class KnowledgeBaseItemsController
 {
     /// <summary>
-    /// Opens the item once nothing else is open: a digital twin loads, a procedure shows its
-    /// preparation page (2D or 3D run, language, model), anything else opens as media.
+    /// Opens the item once nothing else is open: a procedure shows its preparation page (2D or 3D
+    /// run, language, model; a procedure with a web model runs in the browser from there), a digital
+    /// twin loads, anything else opens as media.
     /// </summary>
     private void OpenItemAfterConfirmation(string identifier, Procedure item, Dictionary<string, Procedure> allProjectItems)
     {
-        if (item.IsDigitalTwin)
-        {
-            OpenDigitalTwinItem(identifier, item, isSaveProcedureLocallyEnabled.Value);
-        }
-        else if (item.ProcedureType == ProcedureTypeEnum.REGULAR)
+        if (item.ProcedureType == ProcedureTypeEnum.REGULAR)
         {
             OpenProcedurePreparationPage(item, allProjectItems);
+        }
+        else if (item.IsDigitalTwin)
+        {
+            OpenDigitalTwinItem(identifier, item, isSaveProcedureLocallyEnabled.Value);
         }
         else
         {

@@ -333,9 +333,8 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
     {
 	    bool isChanged = false;
         // Collects the ids before removing so the dictionary is not modified while it is being
-        // enumerated. The filter keeps maps whose file does exist, so those are the entries
-        // removed here.
-        foreach (string id in activeProjectDigitalTwinMaps.Value.Values.Where(map => File.Exists(map.LastFileId._id)).Select(map => map.ProcedureId).ToList())
+        // enumerated. Maps whose file no longer exists are the entries removed here.
+        foreach (string id in activeProjectDigitalTwinMaps.Value.Values.Where(map => !File.Exists(map.LastFileId._id)).Select(map => map.ProcedureId).ToList())
         {
             activeProjectDigitalTwinMaps.Value.Remove(id);
             isChanged = true;
@@ -413,13 +412,13 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
     /// </summary>
     private void SaveDigitalTwinMaps()
     {
-        // Must match the path built in TryToLoadDigitalTwinMaps, or saved maps would not be found
-        // on the next load.
+        // Must match the path and the list form that TryToLoadDigitalTwinMaps (and the project file
+        // manager) read, or saved maps would not be found on the next load.
         string localMapPath = ApplicationConfig.ActiveProject.ProjectIdentifier + ApplicationConfig.ActiveUser.id + "FrontlineDigitalTwinMap";
         string jsonString = "";
         try
         {
-            jsonString = JsonConvert.SerializeObject(activeProjectDigitalTwinMaps.Value);
+            jsonString = JsonConvert.SerializeObject(activeProjectDigitalTwinMaps.Value.Values);
         }
         catch (Exception)
         {
