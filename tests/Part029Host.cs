@@ -62,11 +62,18 @@ internal static class Part029Host
         return asset;
     }
 
-    /// <summary>"activeUser" and "Active User Variable" name one asset.</summary>
+    /// <summary>"activeUser" and "Active User Variable" name one asset, as do "onUserJoinEvent" and "On User Join".</summary>
     private static string Key(string name)
     {
         string key = name.Replace(" ", "").ToLowerInvariant();
-        return key.EndsWith("variable") ? key.Substring(0, key.Length - "variable".Length) : key;
+        foreach (string kind in new[] { "variable", "event" })
+        {
+            if (key.EndsWith(kind) && key.Length > kind.Length)
+            {
+                key = key.Substring(0, key.Length - kind.Length);
+            }
+        }
+        return key;
     }
 
     /// <summary>A kind an asset can be of: the type, else a class of the project's deriving from it, else one made here.</summary>
@@ -181,6 +188,25 @@ internal static class Part029Host
         socket.gameObject.SetActive(true);
         Xunit.Assert.True(UnityEngine.StandIn.Player.RunUntil(() => socket.isConnected, 3000));
         return socket;
+    }
+
+    /// <summary>
+    /// The main scene's call managers: the socket manager (connected), the conference app with its
+    /// media socket manager, the call manager (no call on) and the remote connection interface.
+    /// </summary>
+    public static RemoteConnectionManager NewCallManagers()
+    {
+        if (UnityEngine.Object.FindObjectOfType<SocketNetworkManager>() == null)
+        {
+            NewSocketManager();
+        }
+        var conference = Inactive<ConferenceApp>("Conference App");
+        conference.RemoteSupportManagerRef = Scene<RemoteSupportManager>("Remote Support Manager");
+        WireAssets(conference);
+        conference.gameObject.SetActive(true);
+        Asset<ScriptableVariable<SupportRoomData>>("activeSupportRoomData").Value = new SupportRoomData();
+        new GameObject("Remote Connection Interface").AddComponent<RemoteConnectionInterface>();
+        return Scene<RemoteConnectionManager>("Remote Connection Manager");
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Data.Users;
 using SELVEVIK.Modules.Popups;
+using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -229,5 +230,48 @@ public class Part029ImmersiveRoomJobsTests
         Assert.Equal(2, backend.Store.All("immersiveRooms").Count());
         Assert.DoesNotContain(mine.RoomId, kept);
         Assert.Contains("r-hall", kept);
+    }
+
+    /// <summary>What the socket server stand-in relays on the room's event, as the peers get it.</summary>
+    private static List<SocketMessage> RoomEvents(Room room, List<SocketMessage> into)
+    {
+        room.Sockets.EventReceived += (client, name, args) =>
+        {
+            if (name == "VirtualRoomEvent")
+            {
+                lock (into)
+                {
+                    into.Add(JsonConvert.DeserializeObject<SocketMessage>((string)args[0]));
+                }
+            }
+        };
+        return into;
+    }
+
+    private static string Peer(ISyncData data) => JsonConvert.SerializeObject(new SocketMessage { roomId = "room-1", SenderSocketId = "peer-socket", data = data.ToJson() });
+
+    [Fact]
+    public void RoomSocket_JoinsTheRoomAndAnnouncesTheUser_BeatsEveryFifteenSeconds_AndPeersJoiningAndLeavingAreListed()
+    {
+        using Room room = NewRoom("ben@acme.test", isHost: false);
+        ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = room.Sockets.Address + "socket.io/";
+        Part029Host.NewCallManagers();
+        var events = RoomEvents(room, new List<SocketMessage>());
+        Part029Host.Scene<ImmersiveRoomParticipantsListController>("Participants");
+        Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Part029Host.Scene<ImmersiveRoomSocketNetworkController>("Immersive Room Socket");
+
+        Assert.True(Player.RunUntil(() => room.Sockets.MembersOf("room-1").Any() && events.Count == 1, 3000));
+        Assert.Equal("ben@acme.test", JObject.Parse(events[0].data)["user"]["Email"].ToString());
+        Assert.True(Player.RunUntil(() => events.Count == 2, 16 * 60));
+        Assert.Contains("ImmersiveRoomHeartBeat", JObject.Parse(events[1].data)["$type"].ToString());
+        Assert.True(Time.time >= 15);
+
+        var ana = new AppUserShort { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" };
+        var participants = Part029Host.Asset<ScriptableVariable<List<Participant>>>("participantsList");
+        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new JoinImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
+        Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == "ana@acme.test"), 3000));
+        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new LeaveImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
+        Assert.True(Player.RunUntil(() => participants.Value.All(p => p.Email != "ana@acme.test"), 3000));
     }
 }

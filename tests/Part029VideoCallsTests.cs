@@ -24,6 +24,7 @@ public class Part029VideoCallsTests
         BackendHost backend = Part029Host.StartBackend();
         Part029Host.SignIn(backend, "ben@acme.test", "acme");
         ApplicationConfig.SessionId = "session-5";
+        ApplicationConfig.activeSupportRoom = null;
         Part029Host.Scene<SupportARManager>("Support AR Manager");
         Player.Step();
         lock (RemoteSupportManager.VideoMessageQueue)
@@ -205,13 +206,7 @@ public class Part029VideoCallsTests
     /// </summary>
     private static (RemoteConnectionManager Calls, IncomingCallPanel Panel) NewCallSide()
     {
-        SocketNetworkManager socket = Part029Host.NewSocketManager();
-        var conference = Part029Host.Inactive<ConferenceApp>("Conference App");
-        conference.RemoteSupportManagerRef = Part029Host.Scene<RemoteSupportManager>("Remote Support Manager");
-        Part029Host.WireAssets(conference);
-        conference.gameObject.SetActive(true);
-        Part029Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SupportRoomData>>("activeSupportRoomData").Value = new SupportRoomData();
-        var calls = Part029Host.Scene<RemoteConnectionManager>("Remote Connection Manager");
+        RemoteConnectionManager calls = Part029Host.NewCallManagers();
 
         var panel = Part029Host.Inactive<IncomingCallPanel>("Incoming Call Panel");
         panel.CallingUserName = TestHost.Child("Caller", panel.transform).AddComponent<TMPro.TextMeshProUGUI>();
