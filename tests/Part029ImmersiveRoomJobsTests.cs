@@ -1,4 +1,5 @@
 using System;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.Linq;
 using Backend;
@@ -273,5 +274,54 @@ public class Part029ImmersiveRoomJobsTests
         Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == "ana@acme.test"), 3000));
         room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new LeaveImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
         Assert.True(Player.RunUntil(() => participants.Value.All(p => p.Email != "ana@acme.test"), 3000));
+    }
+
+    [Fact]
+    public void Permissions_TheHostsToggleIsSavedWithTheRoom_AndSentToThePeers()
+    {
+        using Room room = NewRoom("ana@acme.test", isHost: true);
+        StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
+        var sent = new List<ISyncData>();
+        Part029Host.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += sent.Add;
+        Part029Host.Scene<ImmersiveRoomPermissionsController>("Permissions");
+        Player.Step();
+
+        Part029Host.Asset<ScriptableVariable<bool>>("isChatAllowed").Value = true;
+
+        Assert.True(Player.RunUntil(() => (bool?)room.Backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "room-1")["IsChatAllowed"] == true, 3000));
+        var message = (ImmersiveRoomPermissionsController.UpdateImmersiveRoomPropertiesMessage)sent.Single();
+        Assert.True(message.properties.IsChatAllowed);
+    }
+
+    [Fact]
+    public void Persistence_TheRoomsObjectsLoadOnOpening_ChangesAreSavedOncePerSecond_AndThisDevicesLocksAreReleasedOnLeaving()
+    {
+        using Room room = NewRoom("ana@acme.test", isHost: true);
+        StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
+        Part029Host.Asset<ScriptableVariable<string>>("deviceGUID").Value = "111222333";
+        int loaded = 0;
+        Part029Host.Asset<ScriptableEvent>("doneSyncAllSceneObjectsEvent").Event += () => loaded++;
+        var persistence = Part029Host.Scene<ImmersiveRoomPersistenceController>("Persistence");
+        Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Assert.True(Player.RunUntil(() => loaded == 1, 3000));
+
+        var sync = Part029Host.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent");
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-1", Text = "Check the seal" };
+        var locked = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = "111222333" };
+        sync.Event.Invoke(note);
+        note.Text = "Check the seal twice";
+        sync.Event.Invoke(note);
+        sync.Event.Invoke(locked);
+
+        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 2, 3000));
+        JObject saved = room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-1");
+        Assert.Equal(("Check the seal twice", "room-1"), ((string)saved["Text"], (string)saved["ImmersiveRoomId"]));
+
+        note.IsDeleted = true;
+        sync.Event.Invoke(note);
+        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 1, 3000));
+
+        Object.Destroy(persistence.gameObject);
+        Assert.True(Player.RunUntil(() => room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
     }
 }
