@@ -324,4 +324,35 @@ public class Part029ImmersiveRoomJobsTests
         Object.Destroy(persistence.gameObject);
         Assert.True(Player.RunUntil(() => room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
     }
+
+    private static ISyncData Lobby(string kind, params object[] args) =>
+        (ISyncData)Activator.CreateInstance(typeof(ImmersiveRoomLobbyController).GetNestedType(kind, System.Reflection.BindingFlags.NonPublic), args);
+
+    [Fact]
+    public void Lobby_AsksTheOwnerEverySecondForTheRoom_ShowsTheCountTheHostAnswers_AndTheOwnerAloneIsTheHost()
+    {
+        using Room room = NewRoom("ben@acme.test", isHost: false);
+        Part029Host.Asset<ScriptableVariable<string>>("deviceGUID").Value = "444555666";
+        Part029Host.Asset<ScriptableVariable<List<Participant>>>("participantsList").Value = new List<Participant>();
+        Part029Host.Scene<ImmersiveRoomLobbyController>("Lobby");
+        var lobbyOpen = Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
+        var isHost = Part029Host.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
+
+        lobbyOpen.Value = true;
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3 * 60));
+        Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
+        Assert.Equal(("444555666", "room-1"), ((string)JObject.Parse(room.Sent()[0].data)["DeviceId"], (string)JObject.Parse(room.Sent()[0].data)["RoomId"]));
+
+        room.Sockets.Emit("444555666", "RoomMessage", SyncMessage("444555666", Lobby("RoomDataMessage", 3, "host-socket")));
+        var count = Part029Host.Asset<ScriptableVariable<int>>("immersiveRoomUsersCount");
+        Assert.True(Player.RunUntil(() => count.Value == 3, 3000));
+        Player.RunFrames(70);
+        Assert.False(isHost.Value);
+        lobbyOpen.Value = false;
+
+        // The owner's device, with no host answering, takes the room.
+        Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.Owner = new AppUserShort { id = "u-ben" };
+        lobbyOpen.Value = true;
+        Assert.True(Player.RunUntil(() => isHost.Value, 2 * 60));
+    }
 }
