@@ -119,6 +119,7 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(loginManager.OnUserLogin, loginManager.ChangeScene);
 
         BuildLoginPages(loginUI.transform, loginManager, activeWorkspace);
+        AddPart029ELLoginObjects(canvas);
     }
 
     /// <summary>
@@ -338,8 +339,9 @@ public static partial class Program
 
     /// <summary>
     /// An asset the scenes refer to, one for the whole run: the one shipped under Resources'
-    /// "Scriptable Data" when there is one, else one made here (of the named type, or the project's
-    /// variable class for an abstract variable type).
+    /// "Scriptable Data" when there is one, else the one the other scenes' fields of that name are
+    /// given (<see cref="Asset{T}"/>), so that a variable set in the login scene (developer mode, the
+    /// open procedure...) is the one the main menu reads and sets.
     /// </summary>
     private static T SceneAsset<T>(string name) where T : ScriptableObject
     {
@@ -349,8 +351,7 @@ public static partial class Program
             asset = Resources.Load<T>("Scriptable Data/" + name);
             if (asset == null)
             {
-                asset = ScriptableObject.CreateInstance(typeof(T).IsAbstract ? ConcreteType(typeof(T)) : typeof(T));
-                asset.name = name;
+                asset = Asset<T>(name);
             }
             sceneAssets[name] = asset;
         }
@@ -367,18 +368,6 @@ public static partial class Program
             serverPreset = false;
         };
         return assets;
-    }
-
-    private static Type ConcreteType(Type abstractType)
-    {
-        foreach (Type type in typeof(Program).Assembly.GetTypes())
-        {
-            if (!type.IsAbstract && abstractType.IsAssignableFrom(type))
-            {
-                return type;
-            }
-        }
-        throw new TypeLoadException("No class of " + abstractType);
     }
 
     private static FrontlineText NewText(string name, Transform parent)

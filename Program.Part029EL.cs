@@ -1,6 +1,13 @@
+using System.Collections.Generic;
+using Frontline.Data;
+using Frontline.ScriptableData;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 using InnovationJam.UI.ScriptableData;
 using SELVEVIK.ContextMenu;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The objects the jobs of part 029's files E to L run on, in the scenes the start builds: each
@@ -10,11 +17,37 @@ public static partial class Program
 {
     /// <summary>
     /// The main menu's: the context menu (the knowledge base's and the quick access lists' item
-    /// options) and the favourites' quick access list beside the recently viewed one.
+    /// options), the favourites' quick access list beside the recently viewed one; the immersive
+    /// rooms' page, their creation, lobby, admission, participants and loader; the join meeting
+    /// and incoming call panels, the high-resolution still for call peers; the guest page (shown
+    /// to guests only).
     /// </summary>
     private static void AddPart029ELMainMenuObjects(Canvas canvas)
     {
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Favorites Quick Access Panel");
+
+        // The participants asset holds a list, empty until someone joins.
+        Asset<ScriptableVariable<List<Participant>>>("participantsList").Value = new List<Participant>();
+        GameObject rooms = Child("Immersive Rooms Page", canvas.transform);
+        Add<ImmersiveRoomsPageViewer>(rooms);
+        Add<ImmersiveRoomPageController>(rooms);
+        GameObject roomManagers = new GameObject("Immersive Rooms");
+        Add<ImmersiveRoomCreationController>(roomManagers);
+        Add<ImmersiveRoomLobbyController>(roomManagers);
+        Add<ImmersiveRoomAdmissionController>(roomManagers);
+        Add<ImmersiveRoomParticipantsListController>(roomManagers);
+        Add<ImmersiveRoomLoader>(roomManagers);
+
+        Add<JoinMeetingPanel>(canvas.gameObject, "Join Meeting Panel");
+        var incomingCall = Add<IncomingCallPanel>(canvas.gameObject, "Incoming Call Panel");
+        incomingCall.IncomingCallAudioSource = incomingCall.gameObject.AddComponent<AudioSource>();
+        incomingCall.IncomingCallWhileInCallAudioSource = incomingCall.gameObject.AddComponent<AudioSource>();
+        Part<UserIconUi>(incomingCall, "UserIconUiRef");
+        new GameObject("Evidence Manager").AddComponent<EvidenceManager>();
+
+        GameObject guest = Child("Guest Page", canvas.transform, false);
+        Add<GuestPageViewer>(guest);
+        Add<GuestPageController>(guest);
 
         GameObject menuCanvas = Child("Context Menu Canvas", canvas.transform);
         Child("Content", menuCanvas.transform);
@@ -26,5 +59,59 @@ public static partial class Program
         var item = Prefab<ContextMenuItemViewer>("Context Menu Item");
         Wire(manager, "contextMenuItemPrefab", Prefab<ContextMenuViewer>("Context Menu", menu => Wire(menu, "contextMenuItemPrefab", item)));
         menus.SetActive(true);
+    }
+
+    /// <summary>
+    /// The login scene's: the logger's console with its debug menu (it stays across the scenes) and
+    /// the helpdesk button (it stays too).
+    /// </summary>
+    private static void AddPart029ELLoginObjects(Canvas canvas)
+    {
+        GameObject loggerObject = new GameObject("Logger");
+        loggerObject.SetActive(false);
+        var logger = loggerObject.AddComponent<LoggerMgr>();
+        var console = Child("Console Canvas", loggerObject.transform).AddComponent<Canvas>();
+        logger.logPanel = Child("Log Panel", console.transform);
+        logger.logLinesCont = Child("Lines", logger.logPanel.transform).transform;
+        logger.stackText = Child("Stack", console.transform).AddComponent<TextMeshProUGUI>();
+        logger.toggleLogButton = Child("Log Button", console.transform).AddComponent<FrontlineButton>();
+        logger.LogsContainer = Child("Logs", console.transform);
+        logger.InspectorContainer = Child("Inspector", console.transform);
+        logger.boolVariablesContainer = Child("Variables", console.transform);
+        logger.arDebugContainer = Child("AR Debug", console.transform);
+        logger.logLinePrefab = Prefab<LogLine>("Log Line");
+        var debug = Child("Debug Menu", console.transform, false).AddComponent<LoggerDbgMgr>();
+        Wire(debug, "contentContainer", Child("Options", debug.transform).transform);
+        Wire(debug, "btnPrefab", Prefab<LoggerDbgBtn>("Debug Button"));
+        Wire(debug, "togglePrefab", Prefab<LoggerDbgToggle>("Debug Toggle"));
+        Wire(debug, "inputPrefab", Prefab<TMP_InputField>("Debug Input", input => input.placeholder = Child("Placeholder", input.transform).AddComponent<TextMeshProUGUI>()));
+        Wire(debug, "resDropdown", Child("Resolutions", debug.transform).AddComponent<TMP_Dropdown>());
+        logger.dbgMgr = debug;
+        Wire(logger, "isDeveloperMode", SceneAsset<ScriptableBoolVariable>("Is Developer Mode"));
+        Wire(logger, "canvas", console);
+        Wire(logger, "searchLogs", Child("Search", console.transform).AddComponent<TMP_InputField>());
+        Wire(logger, "activeUser", SceneAsset<ScriptableVariable<SELVEVIK.Data.Users.AppUser>>("Active User Variable"));
+        Wire(logger, "onIssueReported", new ScriptableEventListener<SELVEVIK.Data.IssueData>(SceneAsset<ScriptableEvent<SELVEVIK.Data.IssueData>>("On Issue Reported")));
+        foreach (string name in new[] { "logTypesButton", "warningTypesButton", "errorTypesButton" })
+        {
+            GameObject toggle = Child(name, console.transform, false);
+            toggle.AddComponent<FrontlineButton>().isToggle = true;
+            toggle.SetActive(true);
+            Wire(logger, name, toggle.GetComponent<FrontlineButton>());
+        }
+        loggerObject.SetActive(true);
+
+        GameObject helpdeskObject = Child("Helpdesk", canvas.transform, false);
+        var helpdesk = helpdeskObject.AddComponent<HelpdeskManager>();
+        Wire(helpdesk, "isProcedureOpen", SceneAsset<ScriptableVariable<bool>>("Is Procedure Open Variable"));
+        Wire(helpdesk, "isRemoteSupportOpen", SceneAsset<ScriptableVariable<bool>>("Is Remote Support Open"));
+        foreach (string name in new[] { "bigBtn", "smallBtn" })
+        {
+            var button = Child(name, helpdeskObject.transform).AddComponent<Button>();
+            button.onClick.AddListener(helpdesk.OnHelpdeskClicked);
+            Wire(helpdesk, name, button);
+        }
+        helpdeskObject.transform.SetParent(null);
+        helpdeskObject.SetActive(true);
     }
 }
