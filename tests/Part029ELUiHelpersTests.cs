@@ -70,7 +70,7 @@ public class Part029ELUiHelpersTests
     public void Keyboard3D_OpensFollowingTheFieldItTypesInto_AndStopsFollowingWhenHidden()
     {
         Player.Reset();
-        var keyboard = Part029Host.Inactive<Keyboard3DManager>("3D Keyboard");
+        var keyboard = Part029ELHost.Inactive<Keyboard3DManager>("3D Keyboard");
         keyboard.OnOpen = new UnityEvent();
         keyboard.OnClose = new UnityEvent();
         keyboard.AttachToObjectObj = keyboard.gameObject.AddComponent<SELVEVIK.AttachToObject>();

@@ -29,9 +29,9 @@ public class Part029FileRowsTests
     {
         new GameObject("EventSystem", typeof(EventSystem));
         new GameObject("Global Audio Player").AddComponent<GlobalAudioPlayer>();
-        var files = Part029Host.Inactive<ProjectFileManager>("Project File Manager");
+        var files = Part029ELHost.Inactive<ProjectFileManager>("Project File Manager");
         Transform list = TestHost.Child("Folders", files.transform).transform;
-        var row = Part029Host.Inactive<FolderListItem>("Folder Row", list);
+        var row = Part029ELHost.Inactive<FolderListItem>("Folder Row", list);
         row.gameObject.AddComponent<Image>();
         row.Filename = TestHost.Child("Name", row.transform).AddComponent<TextMeshProUGUI>();
         TestHost.Child("ID", row.transform).AddComponent<Text>();
@@ -39,21 +39,21 @@ public class Part029FileRowsTests
         row.Interactible = true;
         row.SelectedColor = Color.blue;
         row.DeslectedColor = Color.white;
-        Part029Host.WireAssets(row);
+        Part029ELHost.WireAssets(row);
         files.FolderPrefabItem = files.FolderPrefabItemGrid = row;
         files.FolderUpGO = new GameObject[0];
         files.FolderUpGridGO = TestHost.Child("Folder Up", files.transform);
         files.SearchInputField = TestHost.Child("Search", files.transform).AddComponent<InputField>();
         files.AllFolders = Folders.Select(f => new Folder { FolderIdentifier = f.FolderIdentifier, FolderName = f.FolderName, ParentFolder = f.ParentFolder, NumberOfItems = f.NumberOfItems }).ToList();
         files.AllProcedures = new List<Procedure>();
-        Part029Host.WireAssets(files);
+        Part029ELHost.WireAssets(files);
 
-        var path = Part029Host.Inactive<FolderPathListManager>("Folder Path", files.transform);
-        var root = Part029Host.Inactive<FolderPathListItem>("Project", path.transform);
+        var path = Part029ELHost.Inactive<FolderPathListManager>("Folder Path", files.transform);
+        var root = Part029ELHost.Inactive<FolderPathListItem>("Project", path.transform);
         root.IsRoot = true;
         root.FolderName = TestHost.Child("Name", root.transform).AddComponent<Text>();
         root.gameObject.SetActive(true);
-        var entry = Part029Host.Inactive<FolderPathListItem>("Folder Entry", path.transform);
+        var entry = Part029ELHost.Inactive<FolderPathListItem>("Folder Entry", path.transform);
         entry.FolderName = TestHost.Child("Name", entry.transform).AddComponent<Text>();
         path.FolderPathListItem = entry;
         path.FolderPathGameObjects = new List<GameObject>();
@@ -75,8 +75,8 @@ public class Part029FileRowsTests
     public void Rows_AClickSelectsOne_CtrlAddsAndRemoves_AndDraggingTheSelectionOntoAFolderMovesIt()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         backend.Store.Add("folders", new Newtonsoft.Json.Linq.JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-manuals", ["FolderName"] = "Manuals", ["ParentFolder"] = "root", ["ProjectRef"] = "p-pumps" });
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
         var (files, _) = NewBrowser();
@@ -104,8 +104,8 @@ public class Part029FileRowsTests
     public void Folders_ADoubleClickOpensOne_ItsRowsAreItsSubfolders_AndTheBreadcrumbsReadFromTheProjectDown()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
         var (files, path) = NewBrowser();
 

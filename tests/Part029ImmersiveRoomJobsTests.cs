@@ -38,6 +38,9 @@ public class Part029ImmersiveRoomJobsTests
 
         public void Dispose()
         {
+            // The media server's address a room call takes stays in a static: the next tests' calls
+            // would try this room's server, gone with it.
+            ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = null;
             Sockets.Dispose();
             Backend.Dispose();
         }
@@ -50,8 +53,8 @@ public class Part029ImmersiveRoomJobsTests
     private static Room NewRoom(string email, bool isHost)
     {
         Player.Reset();
-        var room = new Room { Backend = Part029Host.StartBackend(), Sockets = Part029Host.StartSocketServer() };
-        AppUser user = Part029Host.SignIn(room.Backend, email, "acme");
+        var room = new Room { Backend = Part029ELHost.StartBackend(), Sockets = Part029ELHost.StartSocketServer() };
+        AppUser user = Part029ELHost.SignIn(room.Backend, email, "acme");
         user.DeviceGuid = isHost ? "111222333" : "444555666";
         room.Sockets.EventReceived += (client, name, args) =>
         {
@@ -63,15 +66,15 @@ public class Part029ImmersiveRoomJobsTests
                 }
             }
         };
-        SocketNetworkManager socket = Part029Host.NewSocketManager();
+        SocketNetworkManager socket = Part029ELHost.NewSocketManager();
         socket.JoinRoom(user.DeviceGuid);
-        Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value = new ImmersiveRoomProperties
+        Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value = new ImmersiveRoomProperties
         {
             RoomId = "room-1",
             RoomName = "Pump line walk-through",
             Owner = JsonConvert.DeserializeObject<AppUserShort>(Store.Public(room.Backend.Store.UserByEmail("ana@acme.test")).ToString())
         };
-        Part029Host.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom").Value = isHost;
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom").Value = isHost;
         Assert.True(Player.RunUntil(() => room.Sockets.MembersOf(user.DeviceGuid).Count == 1, 3000));
         return room;
     }
@@ -98,10 +101,10 @@ public class Part029ImmersiveRoomJobsTests
     public void Admission_TheHostIsAskedOnceForAGuest_AndTheApprovalGoesToTheGuestsDevice()
     {
         using Room room = NewRoom("ana@acme.test", isHost: true);
-        Part029Host.Scene<ImmersiveRoomAdmissionController>("Admission");
+        Part029ELHost.Scene<ImmersiveRoomAdmissionController>("Admission");
         Player.Step();
         var asked = new List<AppUserShort>();
-        Part029Host.Asset<ScriptableEvent<AppUserShort>>("admissionRequestedEvent").Event += asked.Add;
+        Part029ELHost.Asset<ScriptableEvent<AppUserShort>>("admissionRequestedEvent").Event += asked.Add;
         string request = SyncMessage("u-ana", Admission("RequestAdmissionMessage", "room-1", Guest()));
         string otherRoom = SyncMessage("u-ana", Admission("RequestAdmissionMessage", "room-9", Guest()));
 
@@ -110,7 +113,7 @@ public class Part029ImmersiveRoomJobsTests
         Assert.True(Player.RunUntil(() => asked.Count == 1, 3000));
         Assert.Equal("ben@acme.test", asked[0].Email);
 
-        Part029Host.Asset<ScriptableEvent<AppUserShort>>("approvedAdmissionRequestEvent").Event.Invoke(asked[0]);
+        Part029ELHost.Asset<ScriptableEvent<AppUserShort>>("approvedAdmissionRequestEvent").Event.Invoke(asked[0]);
         Assert.True(Player.RunUntil(() => room.Sent().Count == 1, 3000));
         SocketMessage answer = room.Sent()[0];
         Assert.Equal(("444555666", MessageId.SyncData), (answer.roomId, answer.MessageIdRef));
@@ -127,14 +130,14 @@ public class Part029ImmersiveRoomJobsTests
     public void Admission_TheGuestAsksTheOwnerEveryFiveSecondsUntilAnswered_AndADenialLeavesWithAMessage()
     {
         using Room room = NewRoom("ben@acme.test", isHost: false);
-        Part029Host.Scene<ImmersiveRoomAdmissionController>("Admission");
+        Part029ELHost.Scene<ImmersiveRoomAdmissionController>("Admission");
         Player.Step();
         var popups = new List<PopupData>();
-        Part029Host.Asset<ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
+        Part029ELHost.Asset<ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
         int cancelled = 0;
-        Part029Host.Asset<ScriptableEvent>("cancelImmersiveRoomLoadingEvent").Event += () => cancelled++;
+        Part029ELHost.Asset<ScriptableEvent>("cancelImmersiveRoomLoadingEvent").Event += () => cancelled++;
 
-        Part029Host.Asset<ScriptableEvent>("sendAdmissionRequestEvent").Event.Invoke();
+        Part029ELHost.Asset<ScriptableEvent>("sendAdmissionRequestEvent").Event.Invoke();
         Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 6 * 60));
         Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
         Assert.Equal(("room-1", "ben@acme.test"), ((string)JObject.Parse(room.Sent()[0].data)["RoomId"], (string)JObject.Parse(room.Sent()[0].data)["User"]["Email"]));
@@ -142,7 +145,7 @@ public class Part029ImmersiveRoomJobsTests
         room.Sockets.Emit("444555666", "RoomMessage", SyncMessage("444555666", Admission("AdmissionResponseMessage", "room-1", Guest(), false)));
         Assert.True(Player.RunUntil(() => popups.Count == 1, 3000));
 
-        Assert.Equal(2, Part029Host.Asset<ScriptableVariable<int>>("immersiveRoomWaitingState").Value);
+        Assert.Equal(2, Part029ELHost.Asset<ScriptableVariable<int>>("immersiveRoomWaitingState").Value);
         Assert.Equal("Access Denied", popups[0].Title);
         Assert.Equal(1, cancelled);
         Player.RunFrames(6 * 60);
@@ -160,9 +163,9 @@ public class Part029ImmersiveRoomJobsTests
     private static (ImmersiveRoomPageController Page, List<List<ImmersiveRoomPropertiesShortData>> Grids) NewRoomsPage()
     {
         var grids = new List<List<ImmersiveRoomPropertiesShortData>>();
-        Part029Host.Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("changeImmersiveRoomPageGridDataEvent").Event += grids.Add;
-        Part029Host.Scene<ImmersiveRoomCreationController>("Immersive Room Creation");
-        var page = Part029Host.Scene<ImmersiveRoomPageController>("Immersive Rooms Page");
+        Part029ELHost.Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("changeImmersiveRoomPageGridDataEvent").Event += grids.Add;
+        Part029ELHost.Scene<ImmersiveRoomCreationController>("Immersive Room Creation");
+        var page = Part029ELHost.Scene<ImmersiveRoomPageController>("Immersive Rooms Page");
         return (page, grids);
     }
 
@@ -171,23 +174,23 @@ public class Part029ImmersiveRoomJobsTests
     {
         Player.Reset();
         TestHost.FreshDataFolder();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         StoredRoom(backend, "r-hall", "Training hall", "ben@acme.test", true);
         StoredRoom(backend, "r-mine", "Ana's bench", "ana@acme.test", false);
         StoredRoom(backend, "r-bens", "Ben's bench", "ben@acme.test", false);
-        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
         var (_, grids) = NewRoomsPage();
 
         Assert.True(Player.RunUntil(() => grids.Any(), 3000));
         Assert.Equal(new[] { "Training hall" }, grids.Last().Select(room => room.RoomName));
-        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = false;
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = false;
         Assert.Equal(new[] { "Ana's bench" }, grids.Last().Select(room => room.RoomName));
         Assert.Equal(new[] { "r-hall", "r-mine" }, ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).OrderBy(id => id));
 
-        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("onImmersiveRoomThumbnailClickedEvent").Event.Invoke(grids.Last()[0]);
-        Assert.True(Player.RunUntil(() => Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen").Value, 3000));
-        Assert.Equal("r-mine", Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.RoomId);
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("onImmersiveRoomThumbnailClickedEvent").Event.Invoke(grids.Last()[0]);
+        Assert.True(Player.RunUntil(() => Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen").Value, 3000));
+        Assert.Equal("r-mine", Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.RoomId);
     }
 
     [Fact]
@@ -195,28 +198,28 @@ public class Part029ImmersiveRoomJobsTests
     {
         Player.Reset();
         TestHost.FreshDataFolder();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
         StoredRoom(backend, "r-hall", "Training hall", "ana@acme.test", true);
-        Part029Host.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
         var (_, grids) = NewRoomsPage();
         Assert.True(Player.RunUntil(() => grids.Any(), 3000));
-        var current = Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
-        var settingsOpen = Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomSettingsPanelOpen");
+        var current = Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
+        var settingsOpen = Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomSettingsPanelOpen");
         settingsOpen.Value = true;
 
         current.Value = new ImmersiveRoomProperties { RoomId = "r-new", RoomName = "Seal workshop", IsPublic = true };
-        Part029Host.Asset<ScriptableEvent>("createImmersiveRoomEvent").Event.Invoke();
+        Part029ELHost.Asset<ScriptableEvent>("createImmersiveRoomEvent").Event.Invoke();
         Assert.True(Player.RunUntil(() => !settingsOpen.Value, 3000));
         Assert.Equal("u-ben", (string)backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-new")["Owner"]["_id"]);
 
         ImmersiveRoomPropertiesShortData hall = grids.Last().Single(room => room.RoomId == "r-hall");
-        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("duplicateImmersiveRoomEvent").Event.Invoke(hall);
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("duplicateImmersiveRoomEvent").Event.Invoke(hall);
         Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Count() == 3, 3000));
         JObject copy = backend.Store.All("immersiveRooms").Single(r => (string)r["RoomName"] == "Training hall" && (string)r["RoomId"] != "r-hall");
         Assert.Equal("u-ben", (string)copy["Owner"]["_id"]);
 
-        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(hall);
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(hall);
         Player.RunFrames(30);
         Assert.NotNull(backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-hall"));
 
@@ -224,9 +227,9 @@ public class Part029ImmersiveRoomJobsTests
         ImmersiveRoomPropertiesShortData mine = grids.Last().Single(room => room.RoomId == (string)copy["RoomId"]);
         // What the device keeps when the page is asked to refresh after the delete.
         List<string> kept = null;
-        Part029Host.Asset<ScriptableEvent>("refreshImmersiveRoomPageEvent").Event += () =>
+        Part029ELHost.Asset<ScriptableEvent>("refreshImmersiveRoomPageEvent").Event += () =>
             kept = ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).ToList();
-        Part029Host.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(mine);
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(mine);
         Assert.True(Player.RunUntil(() => kept != null, 3000));
         Assert.Equal(2, backend.Store.All("immersiveRooms").Count());
         Assert.DoesNotContain(mine.RoomId, kept);
@@ -256,11 +259,11 @@ public class Part029ImmersiveRoomJobsTests
     {
         using Room room = NewRoom("ben@acme.test", isHost: false);
         ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = room.Sockets.Address + "socket.io/";
-        Part029Host.NewCallManagers();
+        Part029ELHost.NewCallManagers();
         var events = RoomEvents(room, new List<SocketMessage>());
-        Part029Host.Scene<ImmersiveRoomParticipantsListController>("Participants");
-        Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
-        Part029Host.Scene<ImmersiveRoomSocketNetworkController>("Immersive Room Socket");
+        Part029ELHost.Scene<ImmersiveRoomParticipantsListController>("Participants");
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Part029ELHost.Scene<ImmersiveRoomSocketNetworkController>("Immersive Room Socket");
 
         Assert.True(Player.RunUntil(() => room.Sockets.MembersOf("room-1").Any() && events.Count == 1, 3000));
         Assert.Equal("ben@acme.test", JObject.Parse(events[0].data)["user"]["Email"].ToString());
@@ -269,7 +272,7 @@ public class Part029ImmersiveRoomJobsTests
         Assert.True(Time.time >= 15);
 
         var ana = new AppUserShort { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" };
-        var participants = Part029Host.Asset<ScriptableVariable<List<Participant>>>("participantsList");
+        var participants = Part029ELHost.Asset<ScriptableVariable<List<Participant>>>("participantsList");
         room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new JoinImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
         Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == "ana@acme.test"), 3000));
         room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new LeaveImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
@@ -282,11 +285,11 @@ public class Part029ImmersiveRoomJobsTests
         using Room room = NewRoom("ana@acme.test", isHost: true);
         StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
         var sent = new List<ISyncData>();
-        Part029Host.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += sent.Add;
-        Part029Host.Scene<ImmersiveRoomPermissionsController>("Permissions");
+        Part029ELHost.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += sent.Add;
+        Part029ELHost.Scene<ImmersiveRoomPermissionsController>("Permissions");
         Player.Step();
 
-        Part029Host.Asset<ScriptableVariable<bool>>("isChatAllowed").Value = true;
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isChatAllowed").Value = true;
 
         Assert.True(Player.RunUntil(() => (bool?)room.Backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "room-1")["IsChatAllowed"] == true, 3000));
         var message = (ImmersiveRoomPermissionsController.UpdateImmersiveRoomPropertiesMessage)sent.Single();
@@ -298,14 +301,14 @@ public class Part029ImmersiveRoomJobsTests
     {
         using Room room = NewRoom("ana@acme.test", isHost: true);
         StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
-        Part029Host.Asset<ScriptableVariable<string>>("deviceGUID").Value = "111222333";
+        Part029ELHost.Asset<ScriptableVariable<string>>("deviceGUID").Value = "111222333";
         int loaded = 0;
-        Part029Host.Asset<ScriptableEvent>("doneSyncAllSceneObjectsEvent").Event += () => loaded++;
-        var persistence = Part029Host.Scene<ImmersiveRoomPersistenceController>("Persistence");
-        Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Part029ELHost.Asset<ScriptableEvent>("doneSyncAllSceneObjectsEvent").Event += () => loaded++;
+        var persistence = Part029ELHost.Scene<ImmersiveRoomPersistenceController>("Persistence");
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
         Assert.True(Player.RunUntil(() => loaded == 1, 3000));
 
-        var sync = Part029Host.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent");
+        var sync = Part029ELHost.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent");
         var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-1", Text = "Check the seal" };
         var locked = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = "111222333" };
         sync.Event.Invoke(note);
@@ -332,11 +335,11 @@ public class Part029ImmersiveRoomJobsTests
     public void Lobby_AsksTheOwnerEverySecondForTheRoom_ShowsTheCountTheHostAnswers_AndTheOwnerAloneIsTheHost()
     {
         using Room room = NewRoom("ben@acme.test", isHost: false);
-        Part029Host.Asset<ScriptableVariable<string>>("deviceGUID").Value = "444555666";
-        Part029Host.Asset<ScriptableVariable<List<Participant>>>("participantsList").Value = new List<Participant>();
-        Part029Host.Scene<ImmersiveRoomLobbyController>("Lobby");
-        var lobbyOpen = Part029Host.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
-        var isHost = Part029Host.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
+        Part029ELHost.Asset<ScriptableVariable<string>>("deviceGUID").Value = "444555666";
+        Part029ELHost.Asset<ScriptableVariable<List<Participant>>>("participantsList").Value = new List<Participant>();
+        Part029ELHost.Scene<ImmersiveRoomLobbyController>("Lobby");
+        var lobbyOpen = Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
+        var isHost = Part029ELHost.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
 
         lobbyOpen.Value = true;
         Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3 * 60));
@@ -344,14 +347,14 @@ public class Part029ImmersiveRoomJobsTests
         Assert.Equal(("444555666", "room-1"), ((string)JObject.Parse(room.Sent()[0].data)["DeviceId"], (string)JObject.Parse(room.Sent()[0].data)["RoomId"]));
 
         room.Sockets.Emit("444555666", "RoomMessage", SyncMessage("444555666", Lobby("RoomDataMessage", 3, "host-socket")));
-        var count = Part029Host.Asset<ScriptableVariable<int>>("immersiveRoomUsersCount");
+        var count = Part029ELHost.Asset<ScriptableVariable<int>>("immersiveRoomUsersCount");
         Assert.True(Player.RunUntil(() => count.Value == 3, 3000));
         Player.RunFrames(70);
         Assert.False(isHost.Value);
         lobbyOpen.Value = false;
 
         // The owner's device, with no host answering, takes the room.
-        Part029Host.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.Owner = new AppUserShort { id = "u-ben" };
+        Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.Owner = new AppUserShort { id = "u-ben" };
         lobbyOpen.Value = true;
         Assert.True(Player.RunUntil(() => isHost.Value, 2 * 60));
     }

@@ -115,24 +115,24 @@ public class Part029InteractionHelpersTests
     public void InteractiveIoList_GroupsTheProjectsActionsUnderTheirPathsHeaders_SearchesThem_AndGivesTheChosenOne()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         foreach (var (path, name) in new[] { ("Pump/Valves", "Open inlet"), ("Pump/Valves", "Close inlet"), ("Pump", "Start motor") })
         {
             backend.Store.Add("interactiveIOs", new JObject { ["Workspace"] = "acme", ["ProjectRef"] = "p-pumps", ["InteractiveStepID"] = name, ["InteractiveIOPath"] = path, ["ActionName"] = name });
         }
-        var list = Part029Host.Inactive<InteractiveIoListManager>("Interactive IO List");
+        var list = Part029ELHost.Inactive<InteractiveIoListManager>("Interactive IO List");
         list.ListContentBase = TestHost.Child("Content", list.transform).transform;
         list.SearchInput = TestHost.Child("Search", list.transform).AddComponent<InputField>();
-        var header = Part029Host.Inactive<ListItemHeader>("Header");
+        var header = Part029ELHost.Inactive<ListItemHeader>("Header");
         header.HeaderText = TestHost.Child("Title", header.transform).AddComponent<Text>();
         header.OnEmptyHide = new UnityEvent();
         header.OnShow = new UnityEvent();
         header.OnOpen = new UnityEvent();
         header.OnClose = new UnityEvent();
-        list.GroupHeaderItemPrefab = Part029Host.Prefab(header).gameObject;
-        var item = Part029Host.Inactive<InteractiveIoListItem>("Item", list.transform);
+        list.GroupHeaderItemPrefab = Part029ELHost.Prefab(header).gameObject;
+        var item = Part029ELHost.Inactive<InteractiveIoListItem>("Item", list.transform);
         item.StepNameText = TestHost.Child("Name", item.transform).AddComponent<Text>();
         item.ManagerRef = list;
         list.ListItemPrefab = item;
@@ -177,14 +177,14 @@ public class Part029InteractionHelpersTests
     public void EndSummary_ShowsTheRunsStatistics_AndStartOverRestartsOnceUntilShownAgain()
     {
         Player.Reset();
-        Part029Host.NewTheme();
-        var summary = Part029Host.Inactive<EndNodePnl>("End Node Panel");
+        Part029ELHost.NewTheme();
+        var summary = Part029ELHost.Inactive<EndNodePnl>("End Node Panel");
         summary.gameObject.AddComponent<CanvasGroup>();
         summary.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
         summary.durationTxt = TestHost.Child("Duration", summary.transform).AddComponent<TextMeshProUGUI>();
         summary.stepsTxt = TestHost.Child("Steps", summary.transform).AddComponent<TextMeshProUGUI>();
         summary.mediaTxt = TestHost.Child("Media", summary.transform).AddComponent<TextMeshProUGUI>();
-        var startOver = Part029Host.Inactive<FrontlineButton>("Start Over", summary.transform);
+        var startOver = Part029ELHost.Inactive<FrontlineButton>("Start Over", summary.transform);
         startOver.gameObject.SetActive(true);
         SetField(summary, "startOverButton", startOver);
         ScriptableObject restart = WireEvents(summary)["restartProcedureEvent"];
@@ -211,7 +211,7 @@ public class Part029InteractionHelpersTests
     {
         Player.Reset();
         new GameObject("FL Code Engine").AddComponent<FLCodeEngineManager>();
-        var script = Part029Host.Inactive<FLCodeScript>("Door Script");
+        var script = Part029ELHost.Inactive<FLCodeScript>("Door Script");
         var opened = new List<string>();
         script.OnStringEvent.AddListener(opened.Add);
         script.OnScriptStart = "var frames = 0;";

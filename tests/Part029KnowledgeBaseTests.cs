@@ -24,8 +24,8 @@ public class Part029KnowledgeBaseTests
     {
         Player.Reset();
         TestHost.FreshDataFolder();
-        BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         ApplicationConfig.RuntimeWorkspace = new Workspace("acme", "Acme Field Service");
         ApplicationConfig.IsLoggedIn = true;
         // The theme's cursor icons, which the pointer's hover shows.

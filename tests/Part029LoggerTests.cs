@@ -37,7 +37,7 @@ public class Part029LoggerTests
 
     private static FrontlineButton Toggle(string name, Transform parent)
     {
-        var button = Part029Host.Inactive<FrontlineButton>(name, parent);
+        var button = Part029ELHost.Inactive<FrontlineButton>(name, parent);
         button.isToggle = true;
         button.gameObject.SetActive(true);
         return button;
@@ -46,16 +46,16 @@ public class Part029LoggerTests
     /// <summary>The logger's prefab as the login scene holds it: console, filters, search and debug menu.</summary>
     private static Logger NewLogger()
     {
-        Part029Host.NewTheme();
+        Part029ELHost.NewTheme();
         var logger = new Logger();
-        logger.Manager = Part029Host.Inactive<LoggerMgr>("Logger");
+        logger.Manager = Part029ELHost.Inactive<LoggerMgr>("Logger");
         Transform root = logger.Manager.transform;
         var canvas = TestHost.Child("Console Canvas", root).AddComponent<Canvas>();
         logger.Manager.logPanel = TestHost.Child("Log Panel", canvas.transform);
         logger.Lines = logger.Manager.logLinesCont = TestHost.Child("Lines", logger.Manager.logPanel.transform).transform;
-        var line = Part029Host.Inactive<LogLine>("Log Line");
+        var line = Part029ELHost.Inactive<LogLine>("Log Line");
         line.text = TestHost.Child("Text", line.transform).AddComponent<TextMeshProUGUI>();
-        logger.Manager.logLinePrefab = Part029Host.Prefab(line);
+        logger.Manager.logLinePrefab = Part029ELHost.Prefab(line);
         logger.Manager.stackText = TestHost.Child("Stack", canvas.transform).AddComponent<TextMeshProUGUI>();
         logger.Manager.toggleLogButton = Toggle("Log Button", canvas.transform);
         logger.Manager.LogsContainer = TestHost.Child("Logs", canvas.transform);
@@ -63,20 +63,20 @@ public class Part029LoggerTests
         logger.Manager.boolVariablesContainer = TestHost.Child("Variables", canvas.transform);
         logger.Manager.arDebugContainer = TestHost.Child("AR Debug", canvas.transform);
 
-        var debug = Part029Host.Inactive<LoggerDbgMgr>("Debug", canvas.transform);
+        var debug = Part029ELHost.Inactive<LoggerDbgMgr>("Debug", canvas.transform);
         logger.DebugOptions = TestHost.Child("Options", debug.transform).transform;
-        var debugButton = Part029Host.Inactive<LoggerDbgBtn>("Debug Button");
+        var debugButton = Part029ELHost.Inactive<LoggerDbgBtn>("Debug Button");
         SetField(debugButton, "text", TestHost.Child("Text", debugButton.transform).AddComponent<TextMeshProUGUI>());
         SetField(debugButton, "button", debugButton.gameObject.AddComponent<Button>());
-        var debugToggle = Part029Host.Inactive<LoggerDbgToggle>("Debug Toggle");
+        var debugToggle = Part029ELHost.Inactive<LoggerDbgToggle>("Debug Toggle");
         SetField(debugToggle, "toggleText", TestHost.Child("Text", debugToggle.transform).AddComponent<FrontlineText>());
         SetField(debugToggle, "toggle", debugToggle.gameObject.AddComponent<Toggle>());
-        var debugInput = Part029Host.Inactive<TMP_InputField>("Debug Input");
+        var debugInput = Part029ELHost.Inactive<TMP_InputField>("Debug Input");
         debugInput.placeholder = TestHost.Child("Placeholder", debugInput.transform).AddComponent<TextMeshProUGUI>();
         SetField(debug, "contentContainer", logger.DebugOptions);
-        SetField(debug, "btnPrefab", Part029Host.Prefab(debugButton));
-        SetField(debug, "togglePrefab", Part029Host.Prefab(debugToggle));
-        SetField(debug, "inputPrefab", Part029Host.Prefab(debugInput));
+        SetField(debug, "btnPrefab", Part029ELHost.Prefab(debugButton));
+        SetField(debug, "togglePrefab", Part029ELHost.Prefab(debugToggle));
+        SetField(debug, "inputPrefab", Part029ELHost.Prefab(debugInput));
         SetField(debug, "resDropdown", TestHost.Child("Resolutions", debug.transform).AddComponent<TMP_Dropdown>());
         debug.gameObject.SetActive(true);
         logger.Manager.dbgMgr = debug;
@@ -93,7 +93,7 @@ public class Part029LoggerTests
         SetField(logger.Manager, "warningTypesButton", logger.WarningToggle);
         SetField(logger.Manager, "errorTypesButton", logger.ErrorToggle);
         logger.IssueReported = WireEvents(logger.Manager)["onIssueReported"];
-        Part029Host.WireAssets(logger.Manager);
+        Part029ELHost.WireAssets(logger.Manager);
         logger.Manager.gameObject.SetActive(true);
         Player.Step();
         return logger;
@@ -137,8 +137,8 @@ public class Part029LoggerTests
     {
         Player.Reset();
         string data = FreshDataFolder();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
         string logs = Directory.CreateDirectory(Path.Combine(data, "logs")).FullName;
         File.WriteAllText(Path.Combine(logs, "logs_00_01_01_00_00_00_000.txt"), "Error | last words");
         PlayerPrefs.SetInt("SELVEVIK_APP_CRASH_CHECK", 1);
@@ -174,8 +174,8 @@ public class Part029LoggerTests
     {
         Player.Reset();
         string data = FreshDataFolder();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
         Logger logger = NewLogger();
         string screenshot = Path.Combine(data, "screen.png");
         File.WriteAllBytes(screenshot, new byte[] { 137, 80, 78, 71 });
@@ -195,8 +195,8 @@ public class Part029LoggerTests
     {
         Player.Reset();
         FreshDataFolder();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         Logger logger = NewLogger();
         logger.DeveloperMode.Value = true;
         Assert.True(PermissionsManager.CanEditProcedure());
@@ -204,12 +204,12 @@ public class Part029LoggerTests
         GameObject Option(string text) => logger.DebugOptions.Cast<Transform>().Select(t => t.gameObject)
             .Single(o => o.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == text) || o.GetComponent<TMP_InputField>()?.placeholder.GetComponent<TMP_Text>().text == text);
 
-        Part029Host.Click(Option("No Roles"));
+        Part029ELHost.Click(Option("No Roles"));
         Assert.Empty(ApplicationConfig.ActiveUser.permissionsKeys);
         Assert.False(PermissionsManager.CanEditProcedure());
 
         Option("new target fps").GetComponent<TMP_InputField>().onEndEdit.Invoke("24");
-        Part029Host.Click(Option("set target fps"));
+        Part029ELHost.Click(Option("set target fps"));
         Assert.Equal(24, Application.targetFrameRate);
         Assert.Equal("current target fps = 24", logger.Manager.TargetFpsInput.text);
     }
@@ -218,13 +218,13 @@ public class Part029LoggerTests
     public void Analytics_EachUseIsReportedWithTheWorkspaceAndPlatform()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
 
         GAmanager.SendLogEvent("General", "App Use", "acme");
 
-        Assert.True(Player.RunUntil(() => backend.Store.All("analytics").Any(), 3000));
-        JObject reported = backend.Store.All("analytics").Single();
+        Assert.True(Player.RunUntil(() => backend.Store.All("analyticsEvents").Any(), 3000));
+        JObject reported = backend.Store.All("analyticsEvents").Single();
         Assert.Equal(("App Use", "acme", SELVEVIK.NetworkManager.NetworkManager.GetOperationSystem()), ((string)reported["eventName"], (string)reported["workspace"], (string)reported["platform"]));
     }
 }

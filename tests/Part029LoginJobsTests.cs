@@ -36,7 +36,7 @@ public class Part029LoginJobsTests
     public void SignUp_TheMailedCodeVerifiesTheEmail_AndRegisteringSignsTheNewUserIn()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
         var mailed = new List<string>();
         backend.Log = line => { lock (mailed) { mailed.Add(line); } };
 
@@ -70,14 +70,14 @@ public class Part029LoginJobsTests
         LoginQrPinController page = null;
         Player.RegisterScene("Login", () =>
         {
-            Part029Host.NewTheme();
-            page = Part029Host.Inactive<LoginQrPinController>("Pin Login");
+            Part029ELHost.NewTheme();
+            page = Part029ELHost.Inactive<LoginQrPinController>("Pin Login");
             Transform root = page.transform;
-            page.ErrorText = Part029Host.Inactive<TextMeshProUGUI>("Error", root);
-            page.PinInput = Part029Host.Inactive<TMP_InputField>("Pin", root);
-            page.PinInputMRTK = Part029Host.Inactive<MRTKTMPInputField>("Pin MRTK", root);
-            page.LoginButton = Part029Host.Inactive<FrontlineButton>("Login", root);
-            page.RemoteLoginButton = Part029Host.Inactive<FrontlineButton>("Remote Login", root);
+            page.ErrorText = Part029ELHost.Inactive<TextMeshProUGUI>("Error", root);
+            page.PinInput = Part029ELHost.Inactive<TMP_InputField>("Pin", root);
+            page.PinInputMRTK = Part029ELHost.Inactive<MRTKTMPInputField>("Pin MRTK", root);
+            page.LoginButton = Part029ELHost.Inactive<FrontlineButton>("Login", root);
+            page.RemoteLoginButton = Part029ELHost.Inactive<FrontlineButton>("Remote Login", root);
             foreach (Transform child in root)
             {
                 child.gameObject.SetActive(true);
@@ -101,7 +101,7 @@ public class Part029LoginJobsTests
     public void PinSignIn_AfterTheScannedQr_AWrongPinCountsDown_AndTheUsersPinGivesTheAppASessionOfThatUser()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
         JObject ben = backend.Store.UserByEmail("ben@acme.test");
         ben["Pin"] = "4321";
         backend.Store.Add("qrLogins", new JObject { ["Token"] = "qr-77", ["UserId"] = ben["_id"] });
@@ -125,7 +125,7 @@ public class Part029LoginJobsTests
     public void PinSignIn_APinOfOtherThanFourDigitsIsNotSent_AndTheFifthFailureLocksTheInputWithTheServersMessage()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
         LoginQrPinController page = NewPinPage();
         page.SetData("qr-unknown");
 
@@ -150,7 +150,7 @@ public class Part029LoginJobsTests
     public void RemoteDeviceLogin_PollsWithoutATokenUntilAUserConfirmsTheCode_ThenGetsThatUsersSessionOnce()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
 
         string code = Settle(LoginNetworkManager.CreateDeviceLogin(), out _);
         Assert.Matches("^\\d{6}$", code);
@@ -159,21 +159,21 @@ public class Part029LoginJobsTests
         Assert.Null(waiting.token);
 
         // The web portal's user confirms the code shown on the device.
-        JObject login = backend.Store.Find("deviceLogins", record => (string)record["Code"] == code);
+        JObject login = backend.Store.Find("deviceLogins", record => (string)record["code"] == code);
         login["UserId"] = "u-ana";
         login["Workspace"] = "demo";
 
         LoginNetworkManager.PollDeviceLoginRes confirmed = Settle(LoginNetworkManager.PollDeviceLogin(code), out failure);
         Assert.Equal(("demo", "Demo", "ana@acme.test"), (confirmed.workspace, confirmed.workspaceDisplayName, confirmed.user.Email));
         Assert.Equal("u-ana", (string)backend.Store.Session(confirmed.token)["UserId"]);
-        Assert.Null(Settle(LoginNetworkManager.PollDeviceLogin(code), out _).token);
+        Assert.Null(Settle(LoginNetworkManager.PollDeviceLogin(code), out _)?.token);
     }
 
     [Fact]
     public void AppConfig_NamesThisMachinesServers_AndCarriesNoLicence()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
 
         LoginNetworkManager.AppConfig config = Settle(LoginNetworkManager.GetAppConfig(), out object failure);
 
@@ -189,12 +189,14 @@ public class Part029LoginJobsTests
     public void UpdateCheck_GivesTheOfferedVersionsNotes_AndTheInstallerAddressOfEachKind()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
         backend.Store.Data["config"]["versionUpdate"] = new JObject
         {
             ["msi"] = "http://127.0.0.1/setup-9.msi",
             ["releaseNotes"] = new JObject { ["notes"] = new JArray("Faster sign-in"), ["isCritical"] = true }
         };
+        backend.Store.Add("files", new JObject { ["_id"] = "f-msi", ["FileName"] = "Frontline 9.msi", ["Data"] = "" });
+        backend.Store.Data["config"]["installers"] = new JObject { ["getLatestAsMsi"] = "f-msi" };
 
         LoginNetworkManager.VersionUpdateData update = Settle(LoginNetworkManager.CheckShouldUpdatePC("8.1.0"), out _);
         string msi = Settle(LoginNetworkManager.GetDownloadUrl(NewVersionUpdateScreen.InstallationType.PC_MSI), out _);
@@ -202,7 +204,7 @@ public class Part029LoginJobsTests
 
         Assert.Equal(("http://127.0.0.1/setup-9.msi", true), (update.msi, update.releaseNotes.isCritical));
         Assert.Equal(new[] { "Faster sign-in" }, update.releaseNotes.notes);
-        Assert.Equal("http://127.0.0.1/setup-9.msi", msi);
+        Assert.Equal(backend.Address + "/FileIO/files/f-msi/Frontline%209.msi", msi);
         Assert.NotNull(noDmg);
     }
 
@@ -210,9 +212,9 @@ public class Part029LoginJobsTests
     public void WorkspaceConfig_GivesTheWorkspacesFlags_AndTheSignInDateIsRecorded()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
         backend.Store.Workspace("acme")["DomainConfig"]["isRemoteSupportOff"] = true;
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
 
         LoginNetworkManager.DomainConfig config = Settle(LoginNetworkManager.GetDomainConfig("acme"), out _);
         Settle(LoginNetworkManager.UpdateUserActivityDate(), out object failure);
@@ -226,7 +228,7 @@ public class Part029LoginJobsTests
     public void SingleSignOn_AnEmailWithoutSsoResolvesWithNoAddress_AndTheGuestSessionIsOfTheGuestWorkspace()
     {
         Player.Reset();
-        using BackendHost backend = Part029Host.StartBackend();
+        using BackendHost backend = Part029ELHost.StartBackend();
 
         LoginNetworkManager.GetSSOResponse sso = Settle(LoginNetworkManager.GetSSOLogin("ben@acme.test"), out object failure);
         LoginNetworkManager.LoginAsGuestResult guest = Settle(LoginNetworkManager.LoginAsGuest(), out failure);
@@ -244,7 +246,7 @@ public class Part029LoginJobsTests
         Player.Reset();
         var canvas = new GameObject("Main UI Canvas", typeof(RectTransform)).AddComponent<Canvas>();
         canvas.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>();
-        var pages = Part029Host.Inactive<LoginPagesManager>("Pages", canvas.transform);
+        var pages = Part029ELHost.Inactive<LoginPagesManager>("Pages", canvas.transform);
         var screens = pages.gameObject.AddComponent<ScreenView>();
         foreach (LoginPagesManager.PAGE page in System.Enum.GetValues(typeof(LoginPagesManager.PAGE)))
         {
@@ -277,24 +279,24 @@ public class Part029LoginJobsTests
     public void GuestPage_ShowsTheDeviceIdInThreeGroups_AndJoiningRemoteSupportAsksForTheMeetingIdBesideIt()
     {
         Player.Reset();
-        Part029Host.NewTheme();
+        Part029ELHost.NewTheme();
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
-        var page = Part029Host.Inactive<GuestPageViewer>("Guest Page", canvas.transform);
+        var page = Part029ELHost.Inactive<GuestPageViewer>("Guest Page", canvas.transform);
         var buttons = new Dictionary<string, FrontlineButton>();
         foreach (string name in new[] { "deviceIdButton", "joinRemoteSupportButton", "joinVirtualRoomButton" })
         {
-            buttons[name] = Part029Host.Inactive<FrontlineButton>(name, page.transform);
+            buttons[name] = Part029ELHost.Inactive<FrontlineButton>(name, page.transform);
             buttons[name].textRef = TestHost.Child("Text", buttons[name].transform).AddComponent<FrontlineText>();
             buttons[name].gameObject.SetActive(true);
             TestHost.SetField(page, name, buttons[name]);
         }
-        Part029Host.NewViewersManager(new Viewer[] { Part029Host.NewMessagePopupPrefab() }, new Viewer[] { page });
-        PopupWindowsManager popups = Part029Host.NewPopupWindows();
-        var guest = Part029Host.Inactive<GuestPageController>("Guest Page Controller");
+        Part029ELHost.NewViewersManager(new Viewer[] { Part029ELHost.NewMessagePopupPrefab() }, new Viewer[] { page });
+        PopupWindowsManager popups = Part029ELHost.NewPopupWindows();
+        var guest = Part029ELHost.Inactive<GuestPageController>("Guest Page Controller");
         // The remote support page is closed while the guest page shows.
-        var remoteSupport = Part029Host.Inactive<RemoteSupportPageController>("Remote Support Page");
-        Part029Host.NewSceneUIManager(canvas, guest, remoteSupport);
+        var remoteSupport = Part029ELHost.Inactive<RemoteSupportPageController>("Remote Support Page");
+        Part029ELHost.NewSceneUIManager(canvas, guest, remoteSupport);
         page.gameObject.SetActive(true);
         guest.gameObject.SetActive(true);
         Player.Step();
@@ -316,7 +318,7 @@ public class Part029LoginJobsTests
         Player.Reset();
         var procedureOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         var remoteSupportOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
-        var helpdesk = Part029Host.Inactive<HelpdeskManager>("Helpdesk");
+        var helpdesk = Part029ELHost.Inactive<HelpdeskManager>("Helpdesk");
         var big = TestHost.Child("Big", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
         var small = TestHost.Child("Small", helpdesk.transform).AddComponent<UnityEngine.UI.Button>();
         small.onClick.AddListener(helpdesk.OnHelpdeskClicked);
@@ -335,7 +337,7 @@ public class Part029LoginJobsTests
         helpdesk.ShowBtn(true);
         Assert.True(small.gameObject.activeSelf);
 
-        Part029Host.Click(small.gameObject);
+        Part029ELHost.Click(small.gameObject);
         Assert.Equal(new[] { "https://helpdesk.example" }, Player.OpenedURLs);
     }
 
@@ -346,7 +348,7 @@ public class Part029LoginJobsTests
         var locked = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         var visible = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
         locked.Value = true;
-        var panel = Part029Host.Inactive<LoginUIController>("XR Login Panel");
+        var panel = Part029ELHost.Inactive<LoginUIController>("XR Login Panel");
         var follow = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.Utilities.Solvers.Follow>();
         var billboard = panel.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.Billboard>();
         TestHost.SetField(panel, "isXrMainUiLocked", locked);
@@ -367,7 +369,7 @@ public class Part029LoginJobsTests
     public void LoaderDialog_ShowsTheProgressOfALoad_AndAnErrorInPlaceOfTheBar()
     {
         Player.Reset();
-        var dialog = Part029Host.Inactive<LoaderDialogController>("Loader Dialog");
+        var dialog = Part029ELHost.Inactive<LoaderDialogController>("Loader Dialog");
         var bar = dialog.gameObject.AddComponent<ProgressIndicatorLoadingBar>();
         dialog.TitleText = TestHost.Child("Title", dialog.transform).AddComponent<TextMeshPro>();
         dialog.DescriptionErrorText = TestHost.Child("Description", dialog.transform).AddComponent<TextMeshPro>();

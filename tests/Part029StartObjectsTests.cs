@@ -28,7 +28,7 @@ public class Part029StartObjectsTests : System.IDisposable
     {
         Player.Reset();
         FreshDataFolder();
-        backend = Part029Host.StartBackend();
+        backend = Part029ELHost.StartBackend();
         System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
         Program.RegisterScenes();
         SceneManager.LoadScene(Program.LoginSceneName);
@@ -59,10 +59,10 @@ public class Part029StartObjectsTests : System.IDisposable
         var small = helpdesk.transform.Find("smallBtn").gameObject;
         Assert.True(small.activeSelf);
         Player.OpenedURLs.Clear();
-        Part029Host.Click(small);
+        Part029ELHost.Click(small);
         Assert.Equal(new[] { "https://helpdesk.example" }, Player.OpenedURLs);
 
-        Part029Host.SignIn(backend, "ana@acme.test", "acme");
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
         SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(5);
 

@@ -21,11 +21,11 @@ public class Part029VideoCallsTests
     private static BackendHost NewCall()
     {
         Player.Reset();
-        BackendHost backend = Part029Host.StartBackend();
-        Part029Host.SignIn(backend, "ben@acme.test", "acme");
+        BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
         ApplicationConfig.SessionId = "session-5";
         ApplicationConfig.activeSupportRoom = null;
-        Part029Host.Scene<SupportARManager>("Support AR Manager");
+        Part029ELHost.Scene<SupportARManager>("Support AR Manager");
         Player.Step();
         lock (RemoteSupportManager.VideoMessageQueue)
         {
@@ -124,14 +124,14 @@ public class Part029VideoCallsTests
     /// <summary>The call scene's virtual camera: its background shows what the camera sees.</summary>
     private static VirtualCamera NewVirtualCamera(Texture picture)
     {
-        var camera = Part029Host.Inactive<VirtualCamera>("Virtual Camera");
+        var camera = Part029ELHost.Inactive<VirtualCamera>("Virtual Camera");
         camera._Camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
         camera._Camera.tag = "MainCamera";
         GameObject background = TestHost.Child("Background Holder", camera.transform);
         camera.VirtualCameraBackgroundParent = background.GetComponent<RectTransform>();
         camera.VirtualCameraBackground = TestHost.Child("Background", background.transform).AddComponent<UnityEngine.UI.RawImage>();
         camera.VirtualCameraBackground.texture = picture;
-        Part029Host.WireAssets(camera);
+        Part029ELHost.WireAssets(camera);
         camera.gameObject.SetActive(true);
         return camera;
     }
@@ -146,11 +146,11 @@ public class Part029VideoCallsTests
         pixels.Apply();
         Graphics.Blit(pixels, picture);
         NewVirtualCamera(picture);
-        var conference = Part029Host.Inactive<ConferenceApp>("Conference App");
-        conference.RemoteSupportManagerRef = Part029Host.Scene<RemoteSupportManager>("Remote Support Manager");
-        Part029Host.WireAssets(conference);
+        var conference = Part029ELHost.Inactive<ConferenceApp>("Conference App");
+        conference.RemoteSupportManagerRef = Part029ELHost.Scene<RemoteSupportManager>("Remote Support Manager");
+        Part029ELHost.WireAssets(conference);
         conference.gameObject.SetActive(true);
-        var evidence = Part029Host.Scene<EvidenceManager>("Evidence Manager");
+        var evidence = Part029ELHost.Scene<EvidenceManager>("Evidence Manager");
         Player.Step();
         lock (RemoteSupportManager.MessageQueue)
         {
@@ -185,7 +185,7 @@ public class Part029VideoCallsTests
         Player.Reset();
         QualitySettings.antiAliasing = 4;
         VirtualCamera camera = NewVirtualCamera(new RenderTexture(16, 16, 24));
-        Part029Host.Scene<XRCameraService>("XR Camera Service");
+        Part029ELHost.Scene<XRCameraService>("XR Camera Service");
         Player.RunFrames(70);
         var copy = Camera.main.GetComponent<PostRenderToRenderTexture>();
         Assert.NotNull(copy);
@@ -206,21 +206,21 @@ public class Part029VideoCallsTests
     /// </summary>
     private static (RemoteConnectionManager Calls, IncomingCallPanel Panel) NewCallSide()
     {
-        RemoteConnectionManager calls = Part029Host.NewCallManagers();
+        RemoteConnectionManager calls = Part029ELHost.NewCallManagers();
 
-        var panel = Part029Host.Inactive<IncomingCallPanel>("Incoming Call Panel");
+        var panel = Part029ELHost.Inactive<IncomingCallPanel>("Incoming Call Panel");
         panel.CallingUserName = TestHost.Child("Caller", panel.transform).AddComponent<TMPro.TextMeshProUGUI>();
         panel.ConfirmBtnText = TestHost.Child("Answer", panel.transform).AddComponent<UnityEngine.UI.Text>();
         panel.IncomingCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
         panel.IncomingCallAudioSource.clip = AudioClip.Create("Ring", 44100, 1, 44100, false);
         panel.IncomingCallWhileInCallAudioSource = panel.gameObject.AddComponent<AudioSource>();
-        panel.UserIconUiRef = Part029Host.Inactive<UserIconUi>("Caller Icon", panel.transform);
+        panel.UserIconUiRef = Part029ELHost.Inactive<UserIconUi>("Caller Icon", panel.transform);
         TestHost.SetField(panel.UserIconUiRef, "userInitials", TestHost.Child("Initials", panel.UserIconUiRef.transform).AddComponent<FrontlineText>());
         TestHost.SetField(panel.UserIconUiRef, "userImage", TestHost.Child("Image", panel.UserIconUiRef.transform).AddComponent<FrontlineCustomImage>());
         TestHost.SetField(panel.UserIconUiRef, "guestIcon", TestHost.Child("Guest", panel.UserIconUiRef.transform));
-        Part029Host.WireAssets(panel.UserIconUiRef);
+        Part029ELHost.WireAssets(panel.UserIconUiRef);
         panel.UserIconUiRef.gameObject.SetActive(true);
-        Part029Host.WireAssets(panel);
+        Part029ELHost.WireAssets(panel);
         panel.gameObject.SetActive(true);
         return (calls, panel);
     }
@@ -229,8 +229,8 @@ public class Part029VideoCallsTests
     public void IncomingCall_RingsWithTheCallersName_DeclineTellsTheCallersDevice_AndItsRecallsAreIgnoredAWhile()
     {
         using BackendHost backend = NewCall();
-        using SocketServer.SocketServerHost sockets = Part029Host.StartSocketServer();
-        Part029Host.NewTheme();
+        using SocketServer.SocketServerHost sockets = Part029ELHost.StartSocketServer();
+        Part029ELHost.NewTheme();
         var (calls, panel) = NewCallSide();
         var told = new List<SocketMessage>();
         sockets.EventReceived += (client, name, args) =>
@@ -274,24 +274,24 @@ public class Part029VideoCallsTests
     public void JoinMeeting_NineDigitsJoinAtOnce_APasswordRoomAsksForIt_AndTheRightOneJoinsItsMediaServer()
     {
         using BackendHost backend = NewCall();
-        using SocketServer.SocketServerHost sockets = Part029Host.StartSocketServer();
-        Part029Host.NewTheme();
+        using SocketServer.SocketServerHost sockets = Part029ELHost.StartSocketServer();
+        Part029ELHost.NewTheme();
         var (calls, _) = NewCallSide();
         backend.Store.Add("rooms", new Newtonsoft.Json.Linq.JObject
         {
             ["Kind"] = "support-room", ["Workspace"] = "acme", ["RoomIdentifier"] = "123456789", ["RoomName"] = "Pump line",
             ["PasswordRequired"] = true, ["Password"] = "4455", ["RoomServerId"] = sockets.Address + "socket.io/"
         });
-        var join = Part029Host.Inactive<JoinMeetingPanel>("Join Meeting Panel");
+        var join = Part029ELHost.Inactive<JoinMeetingPanel>("Join Meeting Panel");
         var fields = new Dictionary<string, Component>();
         foreach (string name in new[] { "JoinMeetingButton", "JoinMeetingWithPasswordButton", "closePopupButton" })
         {
-            fields[name] = Part029Host.Inactive<FrontlineButton>(name, join.transform);
+            fields[name] = Part029ELHost.Inactive<FrontlineButton>(name, join.transform);
             fields[name].gameObject.SetActive(true);
         }
         foreach (string name in new[] { "meetingIdInputField", "meetingPasswordInputField" })
         {
-            var field = Part029Host.Inactive<FrontlineInputField>(name, join.transform);
+            var field = Part029ELHost.Inactive<FrontlineInputField>(name, join.transform);
             field.textComponent = TestHost.Child("Text", field.transform).AddComponent<FrontlineText>();
             field.gameObject.SetActive(true);
             fields[name] = field;
@@ -302,7 +302,7 @@ public class Part029VideoCallsTests
         }
         TestHost.SetField(join, "panelHolder", TestHost.Child("Panel", join.transform));
         TestHost.SetField(join, "closerHolder", TestHost.Child("Closer", join.transform));
-        Part029Host.WireAssets(join);
+        Part029ELHost.WireAssets(join);
         join.gameObject.SetActive(true);
         join.OpenPanel();
         var idField = (FrontlineInputField)fields["meetingIdInputField"];

@@ -43,6 +43,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     [SerializeField] private ScriptableVariable<ImmersiveRoomProperties> currentImmersiveRoomProperties;
 
     [Header("Scriptable Events")]
+    [SerializeField] private ScriptableEventInvoker startRemoteSupportCallEvent;
     [SerializeField] private ScriptableEventInvoker endRemoteSupportCallEvent;
     [SerializeField] private ScriptableEventListener createMeetingEvent;
     [SerializeField] private ScriptableEventInvoker failRemoteSupportCallEvent;
@@ -633,7 +634,13 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     {
         OnCallStarted?.Invoke();
         OnCallState?.Invoke(true);
-        IsInMeeting = true;
+        // The meeting starts once: an answer to a call made from it starts the call again, not
+        // the meeting.
+        if (!IsInMeeting)
+        {
+            IsInMeeting = true;
+            startRemoteSupportCallEvent.Invoke();
+        }
     }
 
     void SocketNetworkManagerOnOnMessage(Socket s, string msg)
@@ -813,7 +820,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 ApplicationConfig.activeSupportRoom = meet;
                 UpdateSDK(ActiveCallRoom);
                 MainCallAppUi.Join(newRoomId, false, true);
-                IsInMeeting = true;
+                CallStarted();
             });
         }).Fail(error =>
         {
@@ -863,7 +870,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
                 ActiveCallRoom = meet;
                 UpdateSDK(ActiveCallRoom);
                 MainCallAppUi.Join(meetingId, false, true);
-                IsInMeeting = true;
+                CallStarted();
                 // This parameterless overload has no IsCall parameter, so this line assigns the
                 // field to itself.
                 IsCall = IsCall;
