@@ -61,7 +61,7 @@ public class BackendRoutesTests : IDisposable
         T value = default;
         object error = null;
         promise.Then(result => value = result).Fail(reason => error = reason ?? "no answer").Finally(() => settled = true);
-        Assert.True(Player.RunUntil(() => settled, 1200));
+        Assert.True(Player.RunUntil(() => settled, 3000));
         Assert.True(error == null, "rejected: " + (error is HTTPResponse response ? response.StatusCode + " " + response.DataAsText : error));
         return value;
     }

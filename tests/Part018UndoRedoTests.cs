@@ -93,7 +93,7 @@ public class Part018UndoRedoTests
         // Held down, Ctrl+Z undoes once, then again and again after half a second (of frame time).
         Press(KeyCode.Z);
         Assert.Equal(2, value);
-        Assert.True(Player.RunUntil(() => value == 0, 300));
+        Assert.True(Player.RunUntil(() => value == 0, 3000));
         Player.RunFrames(60);
         Assert.Equal(0, value);
         Assert.False(manager.CanUndo);

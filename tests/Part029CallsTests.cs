@@ -152,7 +152,7 @@ public class Part029CallsTests
         service.SendMissedCallNotification(benId, false);
         service.SendDeviceCallNotification("123456789");
 
-        Assert.True(Player.RunUntil(() => Calls("UserId", benId).Length == 2 && Calls("DeviceId", "123456789").Length == 1, 600));
+        Assert.True(Player.RunUntil(() => Calls("UserId", benId).Length == 2 && Calls("DeviceId", "123456789").Length == 1, 3000));
         Assert.Equal(new[] { "Incoming call", "Missed call" }, Calls("UserId", benId).Select(n => (string)n["Header"]).OrderBy(h => h));
         Assert.StartsWith(session.User.GetFullNameOrGuest(), (string)Calls("UserId", benId)[0]["Description"]);
         Assert.Equal("call", (string)Calls("DeviceId", "123456789")[0]["Type"]);

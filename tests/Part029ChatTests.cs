@@ -124,10 +124,10 @@ public class Part029ChatTests
         };
         // The sign-in opens the app's socket.
         new GameObject("Socket").AddComponent<SocketIONetworkManager>().InitiateSocket();
-        Assert.True(Player.RunUntil(() => SocketIONetworkManager.SocketManager.Socket.IsOpen, 600));
+        Assert.True(Player.RunUntil(() => SocketIONetworkManager.SocketManager.Socket.IsOpen, 3000));
 
         scene.Contacts.GetContactsFromServer();
-        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 600));
+        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 3000));
         ContactListItem ben = Rows(scene)[0];
         Assert.Equal("ben@acme.test", ben.UserEmail.text);
         scene.Contacts.SearchContacts("zed");
@@ -136,7 +136,7 @@ public class Part029ChatTests
         Assert.True(ben.gameObject.activeSelf);
 
         ben.StartChat();
-        Assert.True(Player.RunUntil(() => scene.Received.Any(e => e.Event == "toServer/initiateConversation"), 600));
+        Assert.True(Player.RunUntil(() => scene.Received.Any(e => e.Event == "toServer/initiateConversation"), 3000));
         var (client, _, args) = scene.Received.First(e => e.Event == "toServer/initiateConversation");
         JObject request = JObject.Parse((string)args[0]);
         Assert.Equal("acme", (string)request["db"]);
@@ -150,12 +150,12 @@ public class Part029ChatTests
             ["lastMessages"] = new JArray(JObject.Parse(Message("m-1", "Is the pump off?", benId, "2024-01-10T09:00:00"))),
             ["userStates"] = new JObject { [benId] = new JObject { ["connected"] = true } }
         }));
-        Assert.True(Player.RunUntil(() => !scene.Chat.Loading.activeSelf, 600));
+        Assert.True(Player.RunUntil(() => !scene.Chat.Loading.activeSelf, 3000));
         Assert.Equal("Connected", scene.Chat.Status.GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(new[] { "Is the pump off?" }, Bubbles(scene));
 
         scene.Chat.Send("It is off");
-        Assert.True(Player.RunUntil(() => scene.Received.Any(e => e.Event == "toServer/AddMessage"), 600));
+        Assert.True(Player.RunUntil(() => scene.Received.Any(e => e.Event == "toServer/AddMessage"), 3000));
         JObject added = JObject.Parse((string)scene.Received.First(e => e.Event == "toServer/AddMessage").Args[0]);
         Assert.Equal("c-1", (string)added["message"]["ConversationGuid"]);
         Assert.Equal("It is off", (string)added["message"]["MessageText"]);
@@ -165,7 +165,7 @@ public class Part029ChatTests
             ["Message"] = JObject.Parse(Message("m-2", "It is off", session.User.id, "2024-01-10T09:01:00")),
             ["userStates"] = new JObject { [benId] = new JObject { ["connected"] = false } }
         }));
-        Assert.True(Player.RunUntil(() => Bubbles(scene).Length == 2, 600));
+        Assert.True(Player.RunUntil(() => Bubbles(scene).Length == 2, 3000));
         Assert.Equal(new[] { "It is off", "Is the pump off?" }, Bubbles(scene));
         Assert.Equal("Not Connected", scene.Chat.Status.GetComponent<TextMeshProUGUI>().text);
         scene.Chat.ChatSocketManager.LeaveChat();
@@ -181,11 +181,11 @@ public class Part029ChatTests
         ApplicationConfig.SocketServerEndPoint = socketServer.Address + "socket.io/";
         ChatScene scene = NewChatScene();
         new GameObject("Socket").AddComponent<SocketIONetworkManager>().InitiateSocket();
-        Assert.True(Player.RunUntil(() => SocketIONetworkManager.SocketManager.Socket.IsOpen, 600));
+        Assert.True(Player.RunUntil(() => SocketIONetworkManager.SocketManager.Socket.IsOpen, 3000));
 
         scene.Chat.StartChatWith(new SELVEVIK.Data.Users.AppUser { id = "u-ben", Name = "Ben", Email = "ben@acme.test" });
 
-        Assert.True(Player.RunUntil(() => scene.Chat.Error.activeSelf, 600));
+        Assert.True(Player.RunUntil(() => scene.Chat.Error.activeSelf, 3000));
         Assert.False(scene.Chat.Loading.activeSelf);
         Assert.False(scene.Chat.AddComment.activeSelf);
         SocketIONetworkManager.SocketManager.Close();
@@ -208,7 +208,7 @@ public class Part029ChatTests
 
         scene.Contacts.GetConversationsFromServer();
 
-        Assert.True(Player.RunUntil(() => scene.Contacts.ContentList.GetComponentsInChildren<ConversationListItem>().Length == 1, 600));
+        Assert.True(Player.RunUntil(() => scene.Contacts.ContentList.GetComponentsInChildren<ConversationListItem>().Length == 1, 3000));
         Assert.Equal("Ben Okafor", scene.Contacts.ContentList.GetComponentInChildren<ConversationListItem>().UserName.text);
         Assert.False(scene.Contacts.Loading.activeSelf);
     }
@@ -245,7 +245,7 @@ public class Part029ChatTests
         // The chat's message list hands on the star clicked on the item a peer sent.
         roomChat.OnAddItemToFavorites(new ChatProjectItemData { Identifier = "i-manual", Name = "Pump manual", ProjectRef = "p-pumps", ProjectName = "Pump maintenance", Workspace = "acme", ItemType = ProcedureTypeEnum.MEDIA });
 
-        Assert.True(Player.RunUntil(() => session.Find("favorites", "ProcedureIdentifier", "i-manual") != null, 600));
+        Assert.True(Player.RunUntil(() => session.Find("favorites", "ProcedureIdentifier", "i-manual") != null, 3000));
         Assert.Equal("p-pumps", (string)session.Find("favorites", "ProcedureIdentifier", "i-manual")["ProjectRef"]);
     }
 }

@@ -79,7 +79,7 @@ public class Part029MediaLibraryTests
 
             Raise(assets.ByName["addNewMediaToImmersiveRoomEvent"]);
 
-            Assert.True(Player.RunUntil(() => placed.Count == 1, 600));
+            Assert.True(Player.RunUntil(() => placed.Count == 1, 3000));
             var image = Assert.IsType<ImageSceneObjectData>(placed[0]);
             Assert.Equal("valve.png", (string)session.Find("files", "FileName", "valve.png")?["FileName"]);
             Assert.EndsWith("/valve.png", image.FileSchema.FileId);

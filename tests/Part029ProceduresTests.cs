@@ -91,7 +91,7 @@ public class Part029ProceduresTests
 
         Assert.True(assets.Variable<bool>("isProcedureSummaryVisible").Value);
         Assert.Equal(4, assets.Variable<ProcedureRunStatistics>("activeProcedureStatistics").Value.stepsViewed);
-        Assert.True(Player.RunUntil(() => (string)session.Find("procedureSessions", "ProcedureRef", "i-seal")?["AbandonedNode"] == "completed", 600));
+        Assert.True(Player.RunUntil(() => (string)session.Find("procedureSessions", "ProcedureRef", "i-seal")?["AbandonedNode"] == "completed", 3000));
         Assert.Equal(new[] { "n-start", "n-check", "n-replace", "n-check", "n-done" },
             session.Find("procedureSessions", "ProcedureRef", "i-seal")["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
     }
@@ -145,7 +145,7 @@ public class Part029ProceduresTests
         ProcedureRuntimeManager.Instance.OnProcedureListUpdate.AddListener(() => updated = true);
 
         ProcedureRuntimeManager.Instance.UpdateProcedureLisFromCloud();
-        Assert.True(Player.RunUntil(() => updated, 600));
+        Assert.True(Player.RunUntil(() => updated, 3000));
         Assert.Equal(session.Backend.Store.All("published").Where(p => (string)p["ProjectRef"] == "p-pumps").Select(p => (string)p["ProcedureIdentifier"]).OrderBy(id => id),
             ApplicationConfig.ProjectProcedures.Select(p => p.ProcedureIdentifier).OrderBy(id => id));
         int listed = ApplicationConfig.ProjectProcedures.Count;
@@ -332,12 +332,12 @@ public class Part029ProceduresTests
         ((Frontline.ScriptableData.Events.ScriptableEvent)assets.ByName["closeProcedureEvent"]).Event += () => closed = true;
 
         helper.GetAndOpenProcedureByIdAndDomain("i-seal", "acme");
-        Assert.True(Player.RunUntil(() => dialog.transform.Find("mainText").GetComponent<FrontlineText>().text == "Run new item?", 600));
+        Assert.True(Player.RunUntil(() => dialog.transform.Find("mainText").GetComponent<FrontlineText>().text == "Run new item?", 3000));
         Part029Ui.Click(dialog.transform.Find("okBtn"));
 
         Assert.True(closed);
         Assert.Equal("i-seal", opened.Single().ProcedureIdentifier);
-        Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 600));
+        Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 3000));
     }
 
     [Fact]

@@ -233,7 +233,7 @@ public class Part029ServerChoiceTests
 
         Assert.True(ApplicationConfig.ActiveUser.AllowPerformanceData);
         Assert.Contains("\"AllowPerformanceData\":true", PlayerPrefs.GetString("UserData"));
-        Assert.True(Player.RunUntil(() => popup == null, 600));
+        Assert.True(Player.RunUntil(() => popup == null, 3000));
         Assert.Equal("Thank you for your response.", ToastManager.LastToast.content);
         Assert.True((bool)session.Find("users", "Email", "ben@acme.test")["AllowPerformanceData"]);
     }

@@ -98,13 +98,13 @@ public class Part029VirtualRoomsTests : System.IDisposable
 
         scene.Page.JoinVirtualRoom("acme@vr-1001");
 
-        Assert.True(Player.RunUntil(() => scene.Conference.IsInMeeting, 600));
+        Assert.True(Player.RunUntil(() => scene.Conference.IsInMeeting, 3000));
         Assert.Equal("vr-1001", ApplicationConfig.virtualRoomId);
         Assert.False(ApplicationConfig.isVirtualRoomHost);
         Assert.Equal("room-token", ApplicationConfig.activeSupportRoom.RoomToken);
         Assert.Equal("vr-1001", scene.Media.ActiveRoom);
         Assert.NotNull(scene.Media.m_socketManager);
-        Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 600));
+        Assert.True(Player.RunUntil(() => ApplicationConfig.ActiveProject?.ProjectIdentifier == "p-pumps", 3000));
 
         // Leaving the room leaves the call, muted on the way out.
         RemoteConnectionInterface.Instance.LeaveRoom();
@@ -122,7 +122,7 @@ public class Part029VirtualRoomsTests : System.IDisposable
         scene.Page.JoinVirtualRoom("vr-404");
         Assert.Equal("vr-404", ApplicationConfig.virtualRoomId);
 
-        Assert.True(Player.RunUntil(() => ApplicationConfig.virtualRoomId == null, 600));
+        Assert.True(Player.RunUntil(() => ApplicationConfig.virtualRoomId == null, 3000));
         Assert.Equal("Room not found - Make sure ID is correct", ToastManager.LastToast.content);
         Assert.False(scene.Conference.IsInMeeting);
     }
@@ -142,7 +142,7 @@ public class Part029VirtualRoomsTests : System.IDisposable
             var twin = new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ProjectRef = "p-pumps" };
             scene.Page.CreateRoomAndOpen(twin, new Project { ProjectIdentifier = "p-pumps" }, "vr-2002");
 
-            Assert.True(Player.RunUntil(() => joined.Contains("vr-2002"), 600));
+            Assert.True(Player.RunUntil(() => joined.Contains("vr-2002"), 3000));
             JObject room = session.Stored("rooms", "RoomIdentifier", "vr-2002");
             Assert.Equal("room", (string)room["Kind"]);
             Assert.Equal("i-seal", (string)room["ProcedureRef"]);

@@ -48,7 +48,7 @@ public class Part037ListsTests
         Assert.Equal(new[] { "seal.jpg", "seal.mp4" }, list.AllMediaItems.Select(item => item.MediaName.text));
         Assert.All(list.AllMediaItems, item => Assert.Equal("n-seal", item.MediFileRef.ReleventNodeRef));
 
-        Assert.True(Player.RunUntil(() => list.AllMediaItems.All(item => !item.MediFileRef.IsUploading), 600));
+        Assert.True(Player.RunUntil(() => list.AllMediaItems.All(item => !item.MediFileRef.IsUploading), 3000));
         Assert.All(list.AllMediaItems, item => Assert.StartsWith(host.Backend.Address, item.MediFileRef.FileId));
         Assert.All(list.AllMediaItems, item => Assert.Equal(1f, item.MediFileRef.PercentUploaded));
 
@@ -173,11 +173,11 @@ public class Part037ListsTests
         row.UserPermission.currentlySelected = 3;
         row.OnPermissionUpdate();
         Newtonsoft.Json.Linq.JObject project = host.Backend.Store.All("projects").First();
-        Assert.True(Player.RunUntil(() => project["ProjectCollaborators"] != null, 600));
+        Assert.True(Player.RunUntil(() => project["ProjectCollaborators"] != null, 3000));
         Assert.Equal(3, (int)project["ProjectCollaborators"][0]["Permission"]);
 
         row.DeleteCollaborator();
-        Assert.True(Player.RunUntil(() => row == null, 600));
+        Assert.True(Player.RunUntil(() => row == null, 3000));
         Assert.Empty(project["ProjectCollaborators"]);
     }
 

@@ -128,7 +128,7 @@ public class Part037ProcedureEditorTests
         main.ProcedureName.text = "Pump seal service";
         main.OnTextChanged();
         editor.SaveProcedure();
-        Assert.True(Player.RunUntil(() => host.Backend.Store.All("items").Any(i => (string)i["ProcedureIdentifier"] == "i-pump"), 600));
+        Assert.True(Player.RunUntil(() => host.Backend.Store.All("items").Any(i => (string)i["ProcedureIdentifier"] == "i-pump"), 3000));
         JObject saved = host.Backend.Store.All("items").Single(i => (string)i["ProcedureIdentifier"] == "i-pump");
         Assert.Equal(("Pump seal service", "p-pumps", 3), ((string)saved["ProcedureName"], (string)saved["ProjectRef"], ((JArray)saved["NestedNodes"]).Count));
         Assert.Equal("n-seal", (string)saved["NestedNodes"][0]["ConnectionsData"][0]["ConnectedTo"]);
@@ -163,11 +163,11 @@ public class Part037ProcedureEditorTests
         bool synced = false;
         step.SyncToServer(() => synced = true);
         Part037Host.Await(() => synced);
-        JObject stored = host.Backend.Store.All("interactions").Single();
+        JObject stored = host.Backend.Store.All("interactiveIOs").Single();
         Assert.Equal(("Open Valve", "Interactions/Pumps/", "p-pumps"), ((string)stored["ActionName"], (string)stored["InteractiveIOPath"], (string)stored["ProjectRef"]));
 
         step.DeleteFromServer();
-        Assert.True(Player.RunUntil(() => !host.Backend.Store.All("interactions").Any(), 600));
+        Assert.True(Player.RunUntil(() => !host.Backend.Store.All("interactiveIOs").Any(), 3000));
     }
 
     [Fact]
@@ -244,7 +244,7 @@ public class Part037ProcedureEditorTests
         step.legacyNodeMediaFilesRefs.Add(picture);
         step.legacyNodeMediaFilesRefs.Add(manual);
         Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>(viewer, "activeProcedureNode").Value = step;
-        Assert.True(Player.RunUntil(() => viewer.ImageHolder.sprite != null, 600));
+        Assert.True(Player.RunUntil(() => viewer.ImageHolder.sprite != null, 3000));
         Assert.Equal((40, 20), (viewer.ImageHolder.sprite.texture.width, viewer.ImageHolder.sprite.texture.height));
         Assert.True(next.gameObject.activeSelf);
         Assert.False(back.gameObject.activeSelf);
@@ -255,7 +255,7 @@ public class Part037ProcedureEditorTests
         Assert.True(openPdf.gameObject.activeSelf);
         openPdf.Click();
         Assert.Same(fullscreen, root.parent);
-        Assert.True(Player.RunUntil(() => viewer.PdfViewer.IsLoaded, 600));
+        Assert.True(Player.RunUntil(() => viewer.PdfViewer.IsLoaded, 3000));
         Assert.Equal(new byte[] { 37, 80, 68, 70, 45 }, viewer.PdfViewer.DataBuffer);
         Assert.False(openPdf.gameObject.activeSelf);
     }

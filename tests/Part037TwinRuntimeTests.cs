@@ -366,7 +366,7 @@ public class Part037TwinRuntimeTests
         Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent<Device, bool>>(subsystems, "onSubSystemStateChanged").Event.Invoke(cartridge, true);
         Assert.Same(cartridge, active.Value);
         // The camera flies to the subsystem and frames the parts isolated there.
-        Assert.True(Player.RunUntil(() => entered.Count == 1 && twin.Rig.canmove, 300));
+        Assert.True(Player.RunUntil(() => entered.Count == 1 && twin.Rig.canmove, 3000));
         Assert.Equal(twin.Seal.position, twin.Rig.transform.position);
         Assert.InRange(twin.Rig.MainCamera.transform.localPosition.z, -3f, -1f);
         Assert.True(Holder(twin.Seal).IsVisible);

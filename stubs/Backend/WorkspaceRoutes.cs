@@ -21,6 +21,7 @@ namespace Backend
             host.Map("POST", "users/check-domain", CheckDomain, true);
             host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
             host.Map("GET", "downloads/frontline-ar/{kind}", GetInstallerLink, true);
+            // Open: a panel's use is reported before a sign-in too (then with no UserId).
             host.Map("POST", "global-management/send-analytics-event", call =>
             {
                 JObject analyticsEvent = call.Object;

@@ -1,0 +1,361 @@
+using System;
+using Object = UnityEngine.Object;
+using System.Collections.Generic;
+using System.Linq;
+using Backend;
+using Frontline.Data;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Data.Users;
+using SELVEVIK.Modules.Popups;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// Immersive rooms (part 029's files E to L): the admission of guests by the host, over the socket
+/// stand-in, run as the room scene holds its controllers.
+/// </summary>
+public class Part029ImmersiveRoomJobsTests
+{
+    private sealed class Room : IDisposable
+    {
+        public BackendHost Backend;
+        public SocketServer.SocketServerHost Sockets;
+        public readonly List<SocketMessage> Told = new List<SocketMessage>();
+
+        public List<SocketMessage> Sent(string eventName = "RoomMessage")
+        {
+            lock (Told)
+            {
+                return Told.ToList();
+            }
+        }
+
+        public void Dispose()
+        {
+            // The media server's address a room call takes stays in a static: the next tests' calls
+            // would try this room's server, gone with it.
+            ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = null;
+            Sockets.Dispose();
+            Backend.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The room scene for the signed-in user: the socket manager connected, the room's properties
+    /// (owned by Ana), the room socket service, and what the socket server stand-in is told.
+    /// </summary>
+    private static Room NewRoom(string email, bool isHost)
+    {
+        Player.Reset();
+        var room = new Room { Backend = Part029ELHost.StartBackend(), Sockets = Part029ELHost.StartSocketServer() };
+        AppUser user = Part029ELHost.SignIn(room.Backend, email, "acme");
+        user.DeviceGuid = isHost ? "111222333" : "444555666";
+        room.Sockets.EventReceived += (client, name, args) =>
+        {
+            if (name == "RoomMessage")
+            {
+                lock (room.Told)
+                {
+                    room.Told.Add(JsonConvert.DeserializeObject<SocketMessage>((string)args[0]));
+                }
+            }
+        };
+        SocketNetworkManager socket = Part029ELHost.NewSocketManager();
+        socket.JoinRoom(user.DeviceGuid);
+        Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value = new ImmersiveRoomProperties
+        {
+            RoomId = "room-1",
+            RoomName = "Pump line walk-through",
+            Owner = JsonConvert.DeserializeObject<AppUserShort>(Store.Public(room.Backend.Store.UserByEmail("ana@acme.test")).ToString())
+        };
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom").Value = isHost;
+        Assert.True(Player.RunUntil(() => room.Sockets.MembersOf(user.DeviceGuid).Count == 1, 3000));
+        return room;
+    }
+
+    /// <summary>What a peer's device sends in the room: a sync message on the socket.</summary>
+    private static string SyncMessage(string to, ISyncData data) => JsonConvert.SerializeObject(new SocketMessage
+    {
+        roomId = to,
+        MessageIdRef = MessageId.SyncData,
+        SenderSocketId = "peer-socket",
+        data = data.ToJson()
+    });
+
+    private static ISyncData Admission(string kind, params object[] args) =>
+        (ISyncData)Activator.CreateInstance(typeof(ImmersiveRoomAdmissionController).GetNestedType(kind, System.Reflection.BindingFlags.NonPublic), args);
+
+    private static AppUserShort Guest()
+    {
+        var guest = new AppUserShort { id = "u-ben", Email = "ben@acme.test", Name = "Ben", DeviceGuid = "444555666" };
+        return guest;
+    }
+
+    [Fact]
+    public void Admission_TheHostIsAskedOnceForAGuest_AndTheApprovalGoesToTheGuestsDevice()
+    {
+        using Room room = NewRoom("ana@acme.test", isHost: true);
+        Part029ELHost.Scene<ImmersiveRoomAdmissionController>("Admission");
+        Player.Step();
+        var asked = new List<AppUserShort>();
+        Part029ELHost.Asset<ScriptableEvent<AppUserShort>>("admissionRequestedEvent").Event += asked.Add;
+        string request = SyncMessage("u-ana", Admission("RequestAdmissionMessage", "room-1", Guest()));
+        string otherRoom = SyncMessage("u-ana", Admission("RequestAdmissionMessage", "room-9", Guest()));
+
+        room.Sockets.Emit("u-ana", "RoomMessage", otherRoom);
+        room.Sockets.Emit("u-ana", "RoomMessage", request);
+        Assert.True(Player.RunUntil(() => asked.Count == 1, 3000));
+        Assert.Equal("ben@acme.test", asked[0].Email);
+
+        Part029ELHost.Asset<ScriptableEvent<AppUserShort>>("approvedAdmissionRequestEvent").Event.Invoke(asked[0]);
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 1, 3000));
+        SocketMessage answer = room.Sent()[0];
+        Assert.Equal(("444555666", MessageId.SyncData), (answer.roomId, answer.MessageIdRef));
+        JObject response = JObject.Parse(answer.data);
+        Assert.Equal(("room-1", true), ((string)response["RoomId"], (bool)response["IsApproved"]));
+
+        // The guest's retries meanwhile are already answered.
+        room.Sockets.Emit("u-ana", "RoomMessage", request);
+        Player.RunFrames(30);
+        Assert.Single(asked);
+    }
+
+    [Fact]
+    public void Admission_TheGuestAsksTheOwnerEveryFiveSecondsUntilAnswered_AndADenialLeavesWithAMessage()
+    {
+        using Room room = NewRoom("ben@acme.test", isHost: false);
+        Part029ELHost.Scene<ImmersiveRoomAdmissionController>("Admission");
+        Player.Step();
+        var popups = new List<PopupData>();
+        Part029ELHost.Asset<ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
+        int cancelled = 0;
+        Part029ELHost.Asset<ScriptableEvent>("cancelImmersiveRoomLoadingEvent").Event += () => cancelled++;
+
+        Part029ELHost.Asset<ScriptableEvent>("sendAdmissionRequestEvent").Event.Invoke();
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 6 * 60));
+        Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
+        Assert.Equal(("room-1", "ben@acme.test"), ((string)JObject.Parse(room.Sent()[0].data)["RoomId"], (string)JObject.Parse(room.Sent()[0].data)["User"]["Email"]));
+
+        room.Sockets.Emit("444555666", "RoomMessage", SyncMessage("444555666", Admission("AdmissionResponseMessage", "room-1", Guest(), false)));
+        Assert.True(Player.RunUntil(() => popups.Count == 1, 3000));
+
+        Assert.Equal(2, Part029ELHost.Asset<ScriptableVariable<int>>("immersiveRoomWaitingState").Value);
+        Assert.Equal("Access Denied", popups[0].Title);
+        Assert.Equal(1, cancelled);
+        Player.RunFrames(6 * 60);
+        Assert.Equal(2, room.Sent().Count);
+    }
+
+    private static JObject StoredRoom(BackendHost backend, string id, string name, string ownerEmail, bool isPublic) =>
+        backend.Store.Add("immersiveRooms", new JObject
+        {
+            ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = isPublic,
+            ["Owner"] = Store.Public(backend.Store.UserByEmail(ownerEmail)), ["MeetingStartDate"] = "2024-01-01T00:00:00Z"
+        });
+
+    /// <summary>The rooms page as the main menu holds it: the page's controller and the rooms' creation controller.</summary>
+    private static (ImmersiveRoomPageController Page, List<List<ImmersiveRoomPropertiesShortData>> Grids) NewRoomsPage()
+    {
+        var grids = new List<List<ImmersiveRoomPropertiesShortData>>();
+        Part029ELHost.Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("changeImmersiveRoomPageGridDataEvent").Event += grids.Add;
+        Part029ELHost.Scene<ImmersiveRoomCreationController>("Immersive Room Creation");
+        var page = Part029ELHost.Scene<ImmersiveRoomPageController>("Immersive Rooms Page");
+        return (page, grids);
+    }
+
+    [Fact]
+    public void RoomsPage_ListsTheWorkspacesPublicRoomsOrTheUsersPrivateOnes_KeepsThemOnTheDevice_AndOpensAChosenRoomsLobby()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
+        StoredRoom(backend, "r-hall", "Training hall", "ben@acme.test", true);
+        StoredRoom(backend, "r-mine", "Ana's bench", "ana@acme.test", false);
+        StoredRoom(backend, "r-bens", "Ben's bench", "ben@acme.test", false);
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        var (_, grids) = NewRoomsPage();
+
+        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
+        Assert.Equal(new[] { "Training hall" }, grids.Last().Select(room => room.RoomName));
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = false;
+        Assert.Equal(new[] { "Ana's bench" }, grids.Last().Select(room => room.RoomName));
+        Assert.Equal(new[] { "r-hall", "r-mine" }, ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).OrderBy(id => id));
+
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("onImmersiveRoomThumbnailClickedEvent").Event.Invoke(grids.Last()[0]);
+        Assert.True(Player.RunUntil(() => Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen").Value, 3000));
+        Assert.Equal("r-mine", Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.RoomId);
+    }
+
+    [Fact]
+    public void Rooms_ACreatedRoomIsSavedAndKept_ADuplicateIsTheUsersNewRoom_AndOnlyTheOwnerDeletesOne()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        using BackendHost backend = Part029ELHost.StartBackend();
+        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
+        StoredRoom(backend, "r-hall", "Training hall", "ana@acme.test", true);
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
+        var (_, grids) = NewRoomsPage();
+        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
+        var current = Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
+        var settingsOpen = Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomSettingsPanelOpen");
+        settingsOpen.Value = true;
+
+        current.Value = new ImmersiveRoomProperties { RoomId = "r-new", RoomName = "Seal workshop", IsPublic = true };
+        Part029ELHost.Asset<ScriptableEvent>("createImmersiveRoomEvent").Event.Invoke();
+        Assert.True(Player.RunUntil(() => !settingsOpen.Value, 3000));
+        Assert.Equal("u-ben", (string)backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-new")["Owner"]["_id"]);
+
+        ImmersiveRoomPropertiesShortData hall = grids.Last().Single(room => room.RoomId == "r-hall");
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("duplicateImmersiveRoomEvent").Event.Invoke(hall);
+        Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Count() == 3, 3000));
+        JObject copy = backend.Store.All("immersiveRooms").Single(r => (string)r["RoomName"] == "Training hall" && (string)r["RoomId"] != "r-hall");
+        Assert.Equal("u-ben", (string)copy["Owner"]["_id"]);
+
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(hall);
+        Player.RunFrames(30);
+        Assert.NotNull(backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-hall"));
+
+        Assert.True(Player.RunUntil(() => grids.Last().Any(room => room.RoomId == (string)copy["RoomId"]), 3000));
+        ImmersiveRoomPropertiesShortData mine = grids.Last().Single(room => room.RoomId == (string)copy["RoomId"]);
+        // What the device keeps when the page is asked to refresh after the delete.
+        List<string> kept = null;
+        Part029ELHost.Asset<ScriptableEvent>("refreshImmersiveRoomPageEvent").Event += () =>
+            kept = ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).ToList();
+        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(mine);
+        Assert.True(Player.RunUntil(() => kept != null, 3000));
+        Assert.Equal(2, backend.Store.All("immersiveRooms").Count());
+        Assert.DoesNotContain(mine.RoomId, kept);
+        Assert.Contains("r-hall", kept);
+    }
+
+    /// <summary>What the socket server stand-in relays on the room's event, as the peers get it.</summary>
+    private static List<SocketMessage> RoomEvents(Room room, List<SocketMessage> into)
+    {
+        room.Sockets.EventReceived += (client, name, args) =>
+        {
+            if (name == "VirtualRoomEvent")
+            {
+                lock (into)
+                {
+                    into.Add(JsonConvert.DeserializeObject<SocketMessage>((string)args[0]));
+                }
+            }
+        };
+        return into;
+    }
+
+    private static string Peer(ISyncData data) => JsonConvert.SerializeObject(new SocketMessage { roomId = "room-1", SenderSocketId = "peer-socket", data = data.ToJson() });
+
+    [Fact]
+    public void RoomSocket_JoinsTheRoomAndAnnouncesTheUser_BeatsEveryFifteenSeconds_AndPeersJoiningAndLeavingAreListed()
+    {
+        using Room room = NewRoom("ben@acme.test", isHost: false);
+        ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = room.Sockets.Address + "socket.io/";
+        Part029ELHost.NewCallManagers();
+        var events = RoomEvents(room, new List<SocketMessage>());
+        Part029ELHost.Scene<ImmersiveRoomParticipantsListController>("Participants");
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Part029ELHost.Scene<ImmersiveRoomSocketNetworkController>("Immersive Room Socket");
+
+        Assert.True(Player.RunUntil(() => room.Sockets.MembersOf("room-1").Any() && events.Count == 1, 3000));
+        Assert.Equal("ben@acme.test", JObject.Parse(events[0].data)["user"]["Email"].ToString());
+        Assert.True(Player.RunUntil(() => events.Count == 2, 16 * 60));
+        Assert.Contains("ImmersiveRoomHeartBeat", JObject.Parse(events[1].data)["$type"].ToString());
+        Assert.True(Time.time >= 15);
+
+        var ana = new AppUserShort { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" };
+        var participants = Part029ELHost.Asset<ScriptableVariable<List<Participant>>>("participantsList");
+        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new JoinImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
+        Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == "ana@acme.test"), 3000));
+        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new LeaveImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
+        Assert.True(Player.RunUntil(() => participants.Value.All(p => p.Email != "ana@acme.test"), 3000));
+    }
+
+    [Fact]
+    public void Permissions_TheHostsToggleIsSavedWithTheRoom_AndSentToThePeers()
+    {
+        using Room room = NewRoom("ana@acme.test", isHost: true);
+        StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
+        var sent = new List<ISyncData>();
+        Part029ELHost.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += sent.Add;
+        Part029ELHost.Scene<ImmersiveRoomPermissionsController>("Permissions");
+        Player.Step();
+
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isChatAllowed").Value = true;
+
+        Assert.True(Player.RunUntil(() => (bool?)room.Backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "room-1")["IsChatAllowed"] == true, 3000));
+        var message = (ImmersiveRoomPermissionsController.UpdateImmersiveRoomPropertiesMessage)sent.Single();
+        Assert.True(message.properties.IsChatAllowed);
+    }
+
+    [Fact]
+    public void Persistence_TheRoomsObjectsLoadOnOpening_ChangesAreSavedOncePerSecond_AndThisDevicesLocksAreReleasedOnLeaving()
+    {
+        using Room room = NewRoom("ana@acme.test", isHost: true);
+        StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
+        Part029ELHost.Asset<ScriptableVariable<string>>("deviceGUID").Value = "111222333";
+        int loaded = 0;
+        Part029ELHost.Asset<ScriptableEvent>("doneSyncAllSceneObjectsEvent").Event += () => loaded++;
+        var persistence = Part029ELHost.Scene<ImmersiveRoomPersistenceController>("Persistence");
+        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
+        Assert.True(Player.RunUntil(() => loaded == 1, 3000));
+
+        var sync = Part029ELHost.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent");
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-1", Text = "Check the seal" };
+        var locked = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = "111222333" };
+        sync.Event.Invoke(note);
+        note.Text = "Check the seal twice";
+        sync.Event.Invoke(note);
+        sync.Event.Invoke(locked);
+
+        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 2, 3000));
+        JObject saved = room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-1");
+        Assert.Equal(("Check the seal twice", "room-1"), ((string)saved["Text"], (string)saved["ImmersiveRoomId"]));
+
+        note.IsDeleted = true;
+        sync.Event.Invoke(note);
+        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 1, 3000));
+
+        Object.Destroy(persistence.gameObject);
+        Assert.True(Player.RunUntil(() => room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
+    }
+
+    private static ISyncData Lobby(string kind, params object[] args) =>
+        (ISyncData)Activator.CreateInstance(typeof(ImmersiveRoomLobbyController).GetNestedType(kind, System.Reflection.BindingFlags.NonPublic), args);
+
+    [Fact]
+    public void Lobby_AsksTheOwnerEverySecondForTheRoom_ShowsTheCountTheHostAnswers_AndTheOwnerAloneIsTheHost()
+    {
+        using Room room = NewRoom("ben@acme.test", isHost: false);
+        Part029ELHost.Asset<ScriptableVariable<string>>("deviceGUID").Value = "444555666";
+        Part029ELHost.Asset<ScriptableVariable<List<Participant>>>("participantsList").Value = new List<Participant>();
+        Part029ELHost.Scene<ImmersiveRoomLobbyController>("Lobby");
+        var lobbyOpen = Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
+        var isHost = Part029ELHost.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
+
+        lobbyOpen.Value = true;
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3 * 60));
+        Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
+        Assert.Equal(("444555666", "room-1"), ((string)JObject.Parse(room.Sent()[0].data)["DeviceId"], (string)JObject.Parse(room.Sent()[0].data)["RoomId"]));
+
+        room.Sockets.Emit("444555666", "RoomMessage", SyncMessage("444555666", Lobby("RoomDataMessage", 3, "host-socket")));
+        var count = Part029ELHost.Asset<ScriptableVariable<int>>("immersiveRoomUsersCount");
+        Assert.True(Player.RunUntil(() => count.Value == 3, 3000));
+        Player.RunFrames(70);
+        Assert.False(isHost.Value);
+        lobbyOpen.Value = false;
+
+        // The owner's device, with no host answering, takes the room.
+        Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.Owner = new AppUserShort { id = "u-ben" };
+        lobbyOpen.Value = true;
+        Assert.True(Player.RunUntil(() => isHost.Value, 2 * 60));
+    }
+}
