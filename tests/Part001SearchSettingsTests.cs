@@ -14,7 +14,7 @@ using static TestHost;
 
 /// <summary>
 /// Part 001: the parts search's settings panel (separator, multi-word and filter toggles) over the
-/// settings the controller seeds, and the part material service the filtering and the model editors
+/// search settings asset, and the part material service the filtering and the model editors
 /// call (grey out, reverse, highlight, the material editor's record of each part's materials).
 /// </summary>
 public class Part001SearchSettingsTests

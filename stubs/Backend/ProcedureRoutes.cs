@@ -9,6 +9,8 @@
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
+// A digital twin's object targets (ObjectTargetManagment/*, ObjectTargetNetworkDataManager) are kept
+// the same way: the list as last saved ("un_publish"), copied to "publish" when the twin is published.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +46,8 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
             host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
+            host.Map("GET", "ObjectTargetManagment/{ws}/{model}/{state}", GetObjectTargets);
+            host.Map("POST", "ObjectTargetManagment/{ws}/{model}", SaveObjectTargets);
             host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
             host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
         }
@@ -139,12 +143,42 @@ namespace Backend
             var published = (JObject)item.DeepClone();
             published["ChangeNotes"] = call.Object["VersionObject"]?["ChangeNotes"];
             call.Store.Add("published", published);
+            JObject targets = ObjectTargets(call, "objectTargets", call["id"]);
+            call.Store.Remove("publishedObjectTargets", t => Store.Is(t, "Workspace", call["ws"]) && Store.Is(t, "Model", call["id"]));
+            if (targets != null)
+            {
+                call.Store.Add("publishedObjectTargets", (JObject)targets.DeepClone());
+            }
             foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
             {
                 NotificationRoutes.Notify(call.Store, (string)member["_id"], call["ws"], "knowledge_base", "procedure_published",
                     "New item published", item["ProcedureName"] + " was published", (string)item["ProcedureIdentifier"]);
             }
             return Reply.Ok();
+        }
+
+        private static JObject ObjectTargets(Call call, string list, string model)
+        {
+            return call.Store.Find(list, t => Store.Is(t, "Workspace", call["ws"]) && Store.Is(t, "Model", model));
+        }
+
+        /// <summary>The twin's object targets as last saved ("un_publish") or as last published ("publish").</summary>
+        private static Reply GetObjectTargets(Call call)
+        {
+            string list = call["state"] == "publish" ? "publishedObjectTargets" : call["state"] == "un_publish" ? "objectTargets" : null;
+            if (list == null)
+            {
+                return Reply.Error(532, "No publish state " + call["state"]);
+            }
+            return Reply.Json(ObjectTargets(call, list, call["model"])?["Items"] ?? new JArray());
+        }
+
+        /// <summary>The sent list takes the place of the twin's saved object targets.</summary>
+        private static Reply SaveObjectTargets(Call call)
+        {
+            call.Store.Remove("objectTargets", t => Store.Is(t, "Workspace", call["ws"]) && Store.Is(t, "Model", call["model"]));
+            call.Store.Add("objectTargets", new JObject { ["Workspace"] = call["ws"], ["Model"] = call["model"], ["Items"] = call.Json as JArray ?? new JArray() });
+            return Reply.Text("saved");
         }
 
         private static Reply GetMany(Call call)
