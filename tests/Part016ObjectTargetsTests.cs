@@ -81,4 +81,129 @@ public class Part016ObjectTargetsTests
         Assert.Equal(Color.red, back.TargetPreviewImage.GetPixel(0, 0));
         Assert.Equal(Color.blue, back.AffectedPartsPreviewImage.GetPixel(1, 1));
     }
+
+    /// <summary>The twin scene's object target player: its objects and the assets they share, by name.</summary>
+    private sealed class TargetsScene
+    {
+        public Part037TwinRuntimeTests.Twin Twin;
+        public PlayerObjectTargetController Controller;
+        public readonly Dictionary<string, ScriptableObject> Assets = new Dictionary<string, ScriptableObject>();
+
+        public T Asset<T>(string name) where T : ScriptableObject => (T)Assets[name];
+    }
+
+    /// <summary>
+    /// Sets the named asset fields of the component to the scene's shared assets (a listener or
+    /// invoker to its event), "field=asset" where the scene's reference has another name than the
+    /// field; the other asset fields get assets of their own.
+    /// </summary>
+    private static void Share(Component component, TargetsScene scene, params string[] links)
+    {
+        foreach (string link in links)
+        {
+            string field = link.Split('=')[0], name = link.Split('=').Last();
+            System.Type type = Get<object>(component, field)?.GetType() ?? component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType;
+            System.Reflection.FieldInfo inner = type.GetField("_event", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            System.Type assetType = inner?.FieldType ?? type;
+            // The project's own asset class of an abstract event or variable type.
+            assetType = assetType.IsAbstract ? assetType.Assembly.GetTypes().Concat(typeof(PlayerObjectTargetController).Assembly.GetTypes()).First(t => !t.IsAbstract && assetType.IsAssignableFrom(t)) : assetType;
+            if (!scene.Assets.TryGetValue(name, out ScriptableObject asset))
+            {
+                object current = Get<object>(component, field);
+                asset = (inner != null && current != null ? inner.GetValue(current) : current) as ScriptableObject ?? ScriptableObject.CreateInstance(assetType);
+                scene.Assets[name] = asset;
+            }
+            SetField(component, field, inner == null ? asset : System.Activator.CreateInstance(type, new object[] { asset }));
+        }
+        Part037Host.WireAssets(component);
+    }
+
+    /// <summary>
+    /// The pump twin with its object targets published on the server: "Pump" (the default) tracking
+    /// the seal for the housing, "Valve" tracking the impeller; the player's controller with the
+    /// network and local data, the parts' integrator and the tracker prefab, as the twin scene holds them.
+    /// </summary>
+    private static TargetsScene OpenTwinWithTargets(Part037Host host)
+    {
+        host.SignIn();
+        var scene = new TargetsScene { Twin = Part037TwinRuntimeTests.NewTwin() };
+        string Id(Transform part) => part.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier;
+        host.Backend.Store.Add("publishedObjectTargets", new JObject
+        {
+            ["Workspace"] = "acme", ["Model"] = "dt-pump",
+            ["Items"] = new JArray(
+                new JObject { ["ObjectTargetItemId"] = "t-valve", ["ObjectTargetName"] = "Valve", ["AffectedPartsId"] = new JArray(Id(scene.Twin.Impeller)), ["TargetPartsId"] = new JArray(Id(scene.Twin.Impeller)), ["ViewDistance"] = 2 },
+                new JObject { ["ObjectTargetItemId"] = "t-pump", ["ObjectTargetName"] = "Pump", ["AffectedPartsId"] = new JArray(Id(scene.Twin.Housing)), ["TargetPartsId"] = new JArray(Id(scene.Twin.Seal)), ["DefaultTracker"] = true })
+        });
+        var twinId = ScriptableObject.CreateInstance<ScriptableStringVariable>();
+        twinId.Value = "dt-pump";
+        scene.Assets["activeDigitalTwinId"] = twinId;
+        Assert.True(GlobalScriptableData.TryToGetScriptableVariable("All Object Tracking Managers", out ScriptableVariable<List<ObjectTrackingManager>> trackers));
+        scene.Assets["allObjectTrackingManagers"] = trackers;
+        var parts = ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
+        scene.Assets["parts"] = parts;
+
+        var tracker = Player.AsPrefab(new GameObject("ObjectTrackingManager"));
+        tracker.SetActive(false);
+        var manager = tracker.AddComponent<ObjectTrackingManager>();
+        manager.BoundsTransform = new GameObject("Bounds");
+        manager.BoundsTransform.transform.SetParent(tracker.transform, false);
+        manager.BoundsOverride = manager.BoundsTransform.AddComponent<BoxCollider>();
+        var integrator = tracker.AddComponent<ObjectTrackingManagerLegacyIntegrator>();
+        SetField(integrator, "myObjectTrackingManager", manager);
+        var targetParts = new GameObject("Target Parts");
+        targetParts.transform.SetParent(tracker.transform, false);
+        SetField(integrator, "targetPartsParent", targetParts);
+        Share(integrator, scene, "allObjectTargetLegacyIntegrators", "isProcedureOpen", "isTargetSelectionEnabled", "isAROpen", "requestTargetPartsIdCreationEvent", "requestAffectedPartsGetEvent");
+        scene.Asset<ScriptableVariable<Dictionary<string, ObjectTrackingManagerLegacyIntegrator>>>("allObjectTargetLegacyIntegrators").Value = new Dictionary<string, ObjectTrackingManagerLegacyIntegrator>();
+        tracker.SetActive(true);
+        var library = ScriptableObject.CreateInstance<ScriptablePrefabLibraryVariable>();
+        library.Value = new Dictionary<string, SELVEVIK.Data.AssetManagement.PrefabLibraryItem> { ["ObjectTrackingManager"] = new SELVEVIK.Data.AssetManagement.PrefabLibraryItem { name = "ObjectTrackingManager", prefab = tracker } };
+
+        var objects = new GameObject("Object Targets");
+        objects.SetActive(false);
+        Share(objects.AddComponent<ObjectTargetInteractableObjectIntegrator>(), scene, "interactableObjectsIntegrationService=parts", "requestTargetPartsIdCreationEvent", "requestAffectedPartsGetEvent");
+        var network = objects.AddComponent<ObjectTargetNetworkDataManager>();
+        Share(network, scene, "activeDigitalTwinId", "requestDataByObjectTargetItemEvent=requestObjectTargetItemsByIDEvent", "receiveNetworkDataEvent");
+        Share(objects.AddComponent<ObjectTargetLocalDataManager>(), scene, "activeDigitalTwinId", "requestObjectTargetItemsByIDEvent", "sendLocalDataEvent", "receiveLocalDataEvent", "isEditorMode");
+        var history = ScriptableObject.CreateInstance<ObjectTargetHistoryImplementation>();
+        SetField(history, "interactableObjectsIntegrationService", parts);
+        scene.Controller = objects.AddComponent<PlayerObjectTargetController>();
+        SetField(scene.Controller, "objectTargetsPrefabLibrary", library);
+        SetField(scene.Controller, "objectTargetHistoryService", history);
+        Share(scene.Controller, scene, "activeDigitalTwinId", "interactableObjectIntegrationService=parts", "requestObjectTargetItemsByIDEvent", "sendLocalDataEvent", "receiveLocalDataEvent", "receiveNetworkDataEvent",
+            "allObjectTargetLegacyIntegrators", "isProcedureOpen", "isTargetSelectionEnabled", "isAROpen", "isEditorMode", "ObjectTargetNodeActivatedEvent", "requestResetSceneEvent", "activeObjectTargetItem", "activeProcedureNode", "requiresPlacementTutorial",
+            "allObjectTrackingManagers", "objectTargetItemList", "isMainModelPlacedInAR");
+        objects.SetActive(true);
+        return scene;
+    }
+
+    private static ScriptableObject[] Globals() =>
+        Part037TwinRuntimeTests.TwinGlobals().Append(Part037Host.NamedVariable("All Object Tracking Managers", new List<ObjectTrackingManager>())).ToArray();
+
+    private static ObjectTrackingManagerLegacyIntegrator Tracker(TargetsScene scene, string id) =>
+        scene.Asset<ScriptableVariable<Dictionary<string, ObjectTrackingManagerLegacyIntegrator>>>("allObjectTargetLegacyIntegrators").Value[id];
+
+    [Fact]
+    public void AtStartTheTwinsTargetsAreFetched_AndEachGetsATrackerOnThePartsItTracks()
+    {
+        using var host = new Part037Host(true, Globals);
+        TargetsScene scene = OpenTwinWithTargets(host);
+        Part037Host.Await(() => scene.Asset<ScriptableVariable<Dictionary<string, ObjectTrackingManagerLegacyIntegrator>>>("allObjectTargetLegacyIntegrators").Value.Count == 2);
+
+        ObjectTrackingManagerLegacyIntegrator pump = Tracker(scene, "t-pump");
+        Assert.Equal("Pump", pump.name);
+        Assert.True(pump.MyObjectTrackingManager.IsMainTracker);
+        Assert.False(Tracker(scene, "t-valve").MyObjectTrackingManager.IsMainTracker);
+        Assert.Same(scene.Twin.Housing, pump.MyObjectTrackingManager.RootTransform);
+        Assert.Equal(-2f, Tracker(scene, "t-valve").MyObjectTrackingManager.TrackingCameraDistance);
+        // The tracked parts are hidden copies under the tracker, the model's own parts untouched.
+        MeshFilter copy = pump.MyObjectTrackingManager.SubMeshes.Single();
+        Assert.Equal("Seal", copy.name.Replace("(Clone)", ""));
+        Assert.False(copy.GetComponent<MeshRenderer>().enabled);
+        Assert.True(copy.transform.IsChildOf(pump.transform));
+        Assert.True(scene.Twin.Seal.GetComponent<MeshRenderer>().enabled);
+        // The targets are kept on the device for the next time, the default one first.
+        Assert.Equal(new[] { "t-pump", "t-valve" }, scene.Asset<ScriptableVariable<List<ObjectTargetItem>>>("objectTargetItemList").Value.Select(item => item.ObjectTargetItemId));
+    }
 }
