@@ -206,4 +206,50 @@ public class Part016ObjectTargetsTests
         // The targets are kept on the device for the next time, the default one first.
         Assert.Equal(new[] { "t-pump", "t-valve" }, scene.Asset<ScriptableVariable<List<ObjectTargetItem>>>("objectTargetItemList").Value.Select(item => item.ObjectTargetItemId));
     }
+
+    private static T Of<T>(TargetsScene scene, string field) where T : ScriptableObject => Part037Host.Asset<T>(scene.Controller, field);
+
+    [Fact]
+    public void AnObjectTargetStepSwitchesTheTracker_AndGoingBackPutsTheTrackedPartsWhereTheyWere()
+    {
+        using var host = new Part037Host(true, Globals);
+        TargetsScene scene = OpenTwinWithTargets(host);
+        var active = Of<ScriptableVariable<ObjectTargetItem>>(scene, "activeObjectTargetItem");
+        Part037Host.Await(() => scene.Asset<ScriptableVariable<Dictionary<string, ObjectTrackingManagerLegacyIntegrator>>>("allObjectTargetLegacyIntegrators").Value.Count == 2);
+        scene.Asset<ScriptableVariable<bool>>("isAROpen").Value = true;
+        scene.Asset<ScriptableVariable<bool>>("isProcedureOpen").Value = true;
+        Of<ScriptableVariable<SELVEVIK.Data.Node>>(scene, "activeProcedureNode").Value = new SELVEVIK.Data.Node { NodeType = (int)SELVEVIK.Data.Node.Type.ObjectTarget };
+        Vector3 start = scene.Twin.Impeller.localPosition;
+
+        Raise(scene.Assets["ObjectTargetNodeActivatedEvent"], "t-valve");
+        Assert.Equal("t-valve", active.Value.ObjectTargetItemId);
+        Assert.True(Tracker(scene, "t-valve").MyObjectTrackingManager.IsActive);
+        Assert.True(scene.Asset<ScriptableVariable<bool>>("requiresPlacementTutorial").Value);
+        Assert.False(scene.Asset<ScriptableVariable<bool>>("isTargetSelectionEnabled").Value);
+        // A step naming no target of the twin leaves the tracker as it is.
+        Raise(scene.Assets["ObjectTargetNodeActivatedEvent"], "t-none");
+        Assert.Equal("t-valve", active.Value.ObjectTargetItemId);
+
+        scene.Twin.Impeller.localPosition = start + new Vector3(0, 3, 0);
+        Raise(Of<ScriptableEvent>(scene, "revertLastObjectTargetNodeEvent"));
+        Assert.Equal(start, scene.Twin.Impeller.localPosition);
+    }
+
+    [Fact]
+    public void ClosingARResetsTheScene()
+    {
+        using var host = new Part037Host(true, Globals);
+        TargetsScene scene = OpenTwinWithTargets(host);
+        var resets = new List<SELVEVIK.Data.ResetSceneConfig>();
+        scene.Asset<ScriptableEvent<SELVEVIK.Data.ResetSceneConfig>>("requestResetSceneEvent").Event += resets.Add;
+        var isAROpen = scene.Asset<ScriptableVariable<bool>>("isAROpen");
+        isAROpen.Value = true;
+        scene.Asset<ScriptableVariable<bool>>("isMainModelPlacedInAR").Value = true;
+        Assert.Empty(resets);
+
+        isAROpen.Value = false;
+        SELVEVIK.Data.ResetSceneConfig reset = resets.Single();
+        Assert.True(reset.ResetAR && reset.ResetCamera && reset.CloseAllPanels);
+        Assert.False(scene.Asset<ScriptableVariable<bool>>("isMainModelPlacedInAR").Value);
+    }
 }
