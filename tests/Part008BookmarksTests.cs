@@ -23,7 +23,7 @@ public class Part008BookmarksTests
     {
     }
 
-    private sealed class TwinScene
+    internal sealed class TwinScene
     {
         public BookmarksController Controller;
         public BookmarksLocalDataService LocalService;
@@ -40,7 +40,7 @@ public class Part008BookmarksTests
     /// The twin scene's bookmarks objects: the controller's variables, events and services, the
     /// camera under its pivot, the signed-in user in workspace "acme". The twin opens afterwards.
     /// </summary>
-    private static TwinScene BuildScene()
+    internal static TwinScene BuildScene()
     {
         var activeUser = ScriptableObject.CreateInstance<AppUserVariable>();
         activeUser.Value = new AppUser { id = "u-ana", Name = "Ana", LastName = "Lopez", Email = "ana@acme.test" };
@@ -99,7 +99,7 @@ public class Part008BookmarksTests
     }
 
     /// <summary>The twin opens: its id is set and the bookmarks are asked for, and come.</summary>
-    private static void OpenTwin(TwinScene scene)
+    internal static void OpenTwin(TwinScene scene)
     {
         int notified = 0;
         scene.MyBookmarks.OnValueChanged += _ => notified++;

@@ -1,7 +1,7 @@
 // Stand-in for the company backend's bookmark routes (BookmarksManagment/*): the saved viewpoints
 // of a digital twin, kept as the client sends them (with their "$type" names), each answer holding
 // the list the user may see (their own and the public ones) and, where one is named, the bookmark.
-// Favourites are each user's own. Caller: BookmarksNetworkService (BookmarksController).
+// Favourites are each user's own. Each listed bookmark carries the field the list's search looks in. Caller: BookmarksNetworkService (BookmarksController).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -65,7 +65,9 @@ namespace Backend
                     ["IsFavorite"] = IsFavorite(call, seen),
                     ["CanEdit"] = owner,
                     ["CanDelete"] = owner,
-                    ["CanMakePublic"] = owner
+                    ["CanMakePublic"] = owner,
+                    // What the list's search looks in: the name in lower case without spaces, as the search text is.
+                    ["SearchField"] = ((string)seen["BookmarkName"] ?? "").ToLowerInvariant().Replace(" ", "")
                 });
             }
             var answer = new JObject { ["ShortBookmarkData"] = list };
