@@ -15,7 +15,9 @@ using static TestHost;
 /// <summary>
 /// Part 037: the knowledge base's server half (KnowledgeBaseNetworkService) against the backend's
 /// stand-in run in this process (its seed's project "p-pumps" with a folder, two published items and
-/// a draft), signed in as the seed's user ana@acme.test.
+/// a draft), signed in as the seed's user ana@acme.test; a project loaded from the device's cache and
+/// the server, its folder tree with counts, an item opened by the service of its kind, and the twin's
+/// background colour through the integration service.
 /// </summary>
 public class Part037KnowledgeBaseTests
 {
@@ -157,4 +159,162 @@ public class Part037KnowledgeBaseTests
             UnwireGenericNetwork();
         }
     }
+
+    #region Loading a project, opening an item
+
+    /// <summary>The session's assets as the start's scenes share them: workspace "acme", the signed-in ana.</summary>
+    private static void SignedInAssets()
+    {
+        Program.Asset<ScriptableWorkspaceDataVariable>("Active Workspace").Value = new Workspace("acme");
+        Program.Asset<ScriptableVariable<AppUser>>("Active User Variable").Value = new AppUser { id = "u-ana" };
+    }
+
+    [Fact]
+    public void LoadingAProject_TakesTheServersItemsAndFolders_KeepsThemOnTheDevice_AndTheDeviceCopyServesWhenTheServerIsGone()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            SignedInAssets();
+            // The deep link's pipeline, its services and variables the assets of their names.
+            var pipeline = Program.Asset<KnowledgeBaseProjectLoadingPipeline>("projectLoadingPipeline");
+            var items = Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems");
+            var folders = Program.Asset<ScriptableVariable<Dictionary<string, Folder>>>("activeProjectFolders");
+            int succeeded = 0, failed = 0;
+            Program.Asset<ScriptableEvent>("fetchingProjectItemsSuccessEvent").Event += () => succeeded++;
+            Program.Asset<ScriptableEvent>("fetchingProjectItemsFailEvent").Event += () => failed++;
+            var pumps = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
+
+            pipeline.LoadProject(pumps);
+            Assert.True(Player.RunUntil(() => succeeded == 1, 2000));
+            Assert.Same(pumps, Program.Asset<ScriptableVariable<Project>>("activeProject").Value);
+            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "f-checks" }, folders.Value.Keys);
+
+            backend.Dispose();
+            items.Value = null;
+            pipeline.LoadProject(pumps);
+            Assert.True(Player.RunUntil(() => failed == 1 && items.Value != null, 2000));
+            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
+            Assert.Equal(1, succeeded);
+        }
+        finally
+        {
+            backend.Dispose();
+            UnwireGenericNetwork();
+        }
+    }
+
+    [Fact]
+    public void TheFolderTree_CountsEachFoldersItemsWithItsSubfolders_DropsEmptyFolders_AndGoesUpToTheParent()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            // A plant folder holding only a subfolder with two items, and an empty folder.
+            backend.Store.Add("folders", new JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-plant", ["FolderName"] = "Plant", ["ParentFolder"] = "root", ["ProjectRef"] = "p-pumps" });
+            backend.Store.Add("folders", new JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-pump-a", ["FolderName"] = "Pump A", ["ParentFolder"] = "f-plant", ["ProjectRef"] = "p-pumps" });
+            backend.Store.Add("folders", new JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-empty", ["FolderName"] = "Empty", ["ParentFolder"] = "", ["ProjectRef"] = "p-pumps" });
+            foreach (string id in new[] { "i-a1", "i-a2" })
+            {
+                backend.Store.Add("published", new JObject { ["Workspace"] = "acme", ["ProcedureIdentifier"] = id, ["ProcedureName"] = id, ["ProjectRef"] = "p-pumps", ["ParentFolder"] = "f-pump-a", ["ProcedureType"] = 0 });
+            }
+            SignedInAssets();
+            var pipeline = Program.Asset<KnowledgeBaseProjectLoadingPipeline>("projectLoadingPipeline");
+            var folders = Program.Asset<ScriptableVariable<Dictionary<string, Folder>>>("activeProjectFolders");
+            int succeeded = 0;
+            Program.Asset<ScriptableEvent>("fetchingProjectItemsSuccessEvent").Event += () => succeeded++;
+
+            pipeline.LoadProject(new Project { ProjectIdentifier = "p-pumps" });
+            Assert.True(Player.RunUntil(() => succeeded == 1, 2000));
+
+            Assert.Equal(new[] { ("f-checks", 1), ("f-plant", 2), ("f-pump-a", 2) }, folders.Value.Values.Select(f => (f.FolderIdentifier, f.NumberOfItems)).OrderBy(f => f.Item1));
+
+            // The breadcrumbs' back: from Pump A to Plant, then to the project's root.
+            var currentFolder = Program.Asset<ScriptableVariable<Folder>>("currentFolder");
+            currentFolder.Value = folders.Value["f-pump-a"];
+            Program.Asset<ScriptableEvent>("goToParentFolderEvent").Event.Invoke();
+            Assert.Equal("f-plant", currentFolder.Value.FolderIdentifier);
+            Program.Asset<ScriptableEvent>("goToParentFolderEvent").Event.Invoke();
+            Assert.Null(currentFolder.Value);
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+        }
+    }
+
+    [Fact]
+    public void OpeningAMediaItem_LoadsIt_AndTheMediaServiceOpensItAsTheActiveItem()
+    {
+        Player.Reset();
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            SignedInAssets();
+            var loading = new GameObject("Knowledge Base Items Loading Controller");
+            loading.SetActive(false);
+            var opening = new GameObject("Knowledge Base Items Opening Controller");
+            opening.SetActive(false);
+            SetField(loading.AddComponent<KnowledgeBaseItemsLoadingController>(), "itemsLoadingPipeline", Program.Asset<ItemsLoadingPipeline>("itemsLoadingPipeline"));
+            var controller = opening.AddComponent<KnowledgeBaseItemsOpeningController>();
+            SetField(controller, "mediaOpeningService", Program.Asset<MediaOpeningService>("mediaOpeningService"));
+            SetField(controller, "procedureOpeningService", Program.Asset<ProcedureOpeningService>("procedureOpeningService"));
+            SetField(controller, "digitalTwinOpeningService", Program.Asset<DigitalTwinOpeningService>("digitalTwinOpeningService"));
+            foreach (var (target, field) in new (Component, string)[] { (loading.GetComponent<KnowledgeBaseItemsLoadingController>(), "openKnowledgeBaseItemEvent"), (controller, "procedureLoadedEvent"), (controller, "mediaLoadedEvent"), (controller, "digitalTwinLoadedEvent") })
+            {
+                SetField(target, field, new ScriptableEventListener<Procedure>(Program.Asset<ScriptableEvent<Procedure>>(field)));
+            }
+            loading.SetActive(true);
+            opening.SetActive(true);
+            var opened = new List<Procedure>();
+            Program.Asset<ScriptableEvent<Procedure>>("openMediaEvent").Event += opened.Add;
+
+            // The knowledge base's list raises the item the user picked.
+            Program.Asset<ScriptableEvent<Procedure>>("openKnowledgeBaseItemEvent").Event.Invoke(new Procedure { ProcedureIdentifier = "i-manual" });
+
+            Assert.True(Player.RunUntil(() => opened.Count > 0, 2000));
+            Assert.Equal("Pump manual", opened.Single().ProcedureName);
+            Assert.Same(opened[0], Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value);
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+        }
+    }
+
+    [Fact]
+    public void AnOpenedTwin_TintsTheSceneWithItsBackgroundColour_AndAColourPickedIsKeptInTheTwinsSettings()
+    {
+        Player.Reset();
+        var twin = new Procedure { ProcedureIdentifier = "i-twin" };
+        twin.ThreeDSettings.BackgroundColor = new Vector3(0.2f, 0.4f, 0.6f);
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = twin;
+        var controller = new GameObject("Digital Twin Background");
+        controller.SetActive(false);
+        var background = controller.AddComponent<SELVEVIK.Module.DigitalTwinEditor.DigitalTwinBackgroundController>();
+        SetField(background, "knowledgeBaseIntegrationService", Program.Asset<KnowledgeBaseIntegrationService>("knowledgeBaseIntegrationService"));
+        var colour = Program.Asset<ScriptableVariable<Color>>("activeDigitalTwinBackgroundColor");
+        var isOpen = Program.Asset<ScriptableVariable<bool>>("isDigitalTwinOpen");
+        SetField(background, "activeDigitalTwinBackgroundColor", colour);
+        SetField(background, "isDigitalTwinOpen", isOpen);
+        controller.SetActive(true);
+
+        isOpen.Value = true;
+        Assert.Equal(new Color(0.2f, 0.4f, 0.6f), RenderSettings.skybox.GetColor("_Color"));
+        Assert.Equal(new Color(0.2f, 0.4f, 0.6f), RenderSettings.fogColor);
+
+        colour.Value = Color.red;
+        Assert.Equal(new Vector3(1, 0, 0), twin.ThreeDSettings.BackgroundColor);
+        Assert.Equal(Color.red, RenderSettings.skybox.GetColor("_Color"));
+    }
+
+    #endregion
 }

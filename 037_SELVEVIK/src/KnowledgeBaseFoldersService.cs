@@ -79,9 +79,8 @@ public partial class KnowledgeBaseFoldersService : ScriptableObject
     }
     
     /// <summary>
-    /// Adds the subtree totals to each folder and returns only the child total, not the folder's
-    /// own items. Example: A has 2 items and child B has 3; B returns 0 as a folder with no
-    /// children but keeps 3, so A becomes 2.
+    /// Adds the subtree totals to each folder and returns the child total. Example: A has 2 items
+    /// and child B has 3; B keeps 3, so A becomes 5.
     /// </summary>
     private int CalculateNumberOfChildrenRecursive(string currentFolder, Dictionary<string, List<Folder>> hierarchy)
     {
@@ -101,7 +100,8 @@ public partial class KnowledgeBaseFoldersService : ScriptableObject
         foreach (var childFolder in childFolders)
         {
             // A cycle in ParentFolder links would recurse without end.
-            totalChildCount += CalculateNumberOfChildrenRecursive(childFolder.FolderIdentifier, hierarchy);
+            CalculateNumberOfChildrenRecursive(childFolder.FolderIdentifier, hierarchy);
+            totalChildCount += childFolder.NumberOfItems;
         }
 
         // "root" is not a stored folder, so its total is returned without being written anywhere.
