@@ -128,6 +128,7 @@ namespace Backend
             var published = (JObject)item.DeepClone();
             published["ChangeNotes"] = call.Object["VersionObject"]?["ChangeNotes"];
             call.Store.Add("published", published);
+            MaterialEditorRoutes.Publish(call.Store, call["ws"], call["id"]);
             foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
             {
                 NotificationRoutes.Notify(call.Store, (string)member["_id"], call["ws"], "knowledge_base", "procedure_published",
