@@ -179,4 +179,22 @@ internal static class TestHost
         UnityEngine.StandIn.Player.PersistentDataPath = path;
         return path;
     }
+
+    /// <summary>
+    /// A scene's object as the start's builders make one: the component on a new object, the
+    /// test's settings first, then its empty asset fields given the program's shared assets of their
+    /// names and its empty UI elements blank children (the builders' own completion), then woken.
+    /// </summary>
+    public static T SceneObject<T>(string name, Action<T> configure = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        T component = gameObject.AddComponent<T>();
+        configure?.Invoke(component);
+        const BindingFlags builder = BindingFlags.Static | BindingFlags.NonPublic;
+        typeof(Program).GetMethod("Assets", builder).Invoke(null, new object[] { component });
+        typeof(Program).GetMethod("Blank", builder).Invoke(null, new object[] { component, 0 });
+        gameObject.SetActive(true);
+        return component;
+    }
 }

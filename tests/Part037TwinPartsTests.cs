@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Frontline.Modules.WELSANIA;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK;
+using SELVEVIK.Managers;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+
+/// <summary>
+/// Part 037: the twin's parts as the model editors change them (delete, duplicate, copy and paste,
+/// export a part to a file) and as part 022's selection tools find them (by similar mesh, by
+/// volume), through the parts service of this part.
+/// </summary>
+public class Part037TwinPartsTests
+{
+    #region Host
+
+    /// <summary>The twin scene with a pump: its parts, the parts list's selection and the scene's references.</summary>
+    private sealed class Twin
+    {
+        public Transform Pump, Housing, Impeller, Seal;
+        public ShowInPartsListManager Parts;
+        public List<string> Errors;
+    }
+
+    private static Transform Part(string name, Transform parent, Vector3 position, Vector3 size)
+    {
+        var part = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        part.name = name;
+        part.transform.SetParent(parent, false);
+        part.transform.localPosition = position;
+        part.transform.localScale = size;
+        return part.transform;
+    }
+
+    private static Twin NewTwin()
+    {
+        Player.Reset();
+        var twin = new Twin { Errors = CollectErrors() };
+        // The theme the UI controls draw with, as every scene after the login holds it.
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        Player.SetScreen(800, 600);
+        var rig = SceneObject<SELVEVIK.RuntimeManagment.camera>("Camera Rig", cameraRig =>
+        {
+            var view = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            view.transform.SetParent(cameraRig.transform, false);
+            view.transform.localPosition = new Vector3(0, 0, -10);
+            cameraRig.MainCamera = view.GetComponent<Camera>();
+            cameraRig.ZoomGraph = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+        });
+        SceneObject<SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager>("Runtime Scene Manager", runtime => runtime.MainCamera = runtime.ActiveCamera = rig);
+        SceneObject<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>("XR Manager");
+        new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
+        twin.Pump = new GameObject("Pump").transform;
+        twin.Housing = Part("Housing", twin.Pump, Vector3.zero, new Vector3(2, 2, 2));
+        twin.Impeller = Part("Impeller", twin.Housing, new Vector3(0, 0, 1), new Vector3(0.5f, 0.5f, 0.5f));
+        twin.Seal = Part("Seal", twin.Housing, new Vector3(0, 1, 0), new Vector3(0.5f, 0.5f, 0.5f));
+        SceneObject<UIData>("UI Data", data => data.SceneData = new UIData.SceneDataContainer { MainModel = twin.Pump.gameObject, CameraDummy = new GameObject("Camera Dummy", typeof(Camera)) });
+        // The twin's import sets its parts up.
+        Program.Asset<Frontline.ScriptableData.UIDataIntegrationService>("uiDataIntegrationService").SetUpMainModel();
+
+        var menu = SceneObject<PartsListAndSubsystemsMenu>("Parts And Subsystems", parts =>
+        {
+            parts.gameObject.AddComponent<Panel>();
+            SetField(parts, "partsListPanel", SceneObject<Panel>("Parts List Panel"));
+            SetField(parts, "subSystemsPanel", SceneObject<Panel>("Subsystems Panel"));
+        });
+        SceneObject<SceneRefs>("Scene Refs", refs =>
+        {
+            refs.partsListAndSubsystems = menu;
+            refs.PartsCatalogPanel = SceneObject<Panel>("Parts Catalog Panel");
+            refs.camerasHolder = rig.gameObject;
+        });
+        twin.Parts = SceneObject<ShowInPartsListManager>("Show In Parts List", parts =>
+        {
+            SetField(parts, "rightClickMenu", SceneObject<ShowInPartsListUIController>("Right Click Menu"));
+            SetField(parts, "HighlightMaterial", new Material(Shader.Find("Standard")) { name = "Highlight" });
+        });
+        SceneObject<DigitalTwinSelectionIntegrator>("Digital Twin Selection Integrator");
+        SceneObject<ModelEditingController>("Model Editing Controller");
+        // The parts tree and its loader, which gives the twin's parts their holders.
+        var tree = SceneObject<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>("Parts Tree", partsTree =>
+        {
+            partsTree.Parameters.Content = Child("Content", partsTree.transform).GetComponent<RectTransform>();
+            var row = SceneObject<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>("Part Row", item => item.SceneObjectsListManagerRef = partsTree);
+            row.gameObject.SetActive(false);
+            row.transform.SetParent(partsTree.transform, false);
+            partsTree.Parameters.ItemPrefab = row.GetComponent<RectTransform>();
+        });
+        SceneObject<SceneObjectsLoader>("Scene Objects Loader", loader => loader.SceneObjectsListManager = new List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { tree });
+        Player.RunFrames(3);
+        twin.Errors.Clear();
+        return twin;
+    }
+
+    private static void Select(params Transform[] parts)
+    {
+        Program.Asset<ScriptableEvent<List<string>>>("selectPartsEvent").Event.Invoke(parts.Select(part => part.GetComponent<InteractableObject>().Identifier).ToList());
+        Player.RunFrames(2);
+    }
+
+    private static Dictionary<string, GameObject> Selected() => Program.Asset<ScriptableVariable<Dictionary<string, GameObject>>>("selectedPartsGameObject").Value;
+
+    private static void Raise(string eventName)
+    {
+        Program.Asset<ScriptableEvent>(eventName).Event.Invoke();
+        Player.RunFrames(3);
+    }
+
+    #endregion
+
+    [Fact]
+    public void DeletingTheSelectedPart_TakesItOutOfTheModel_AndUndoPutsItBack()
+    {
+        Twin twin = NewTwin();
+        Select(twin.Impeller);
+        Assert.Equal(new[] { twin.Impeller.gameObject }, Selected().Values);
+
+        Raise("deletePartsEvent");
+
+        Assert.True(Player.RunUntil(() => twin.Impeller.parent != twin.Housing, 500), string.Join("\n", twin.Errors));
+        Assert.False(twin.Impeller.gameObject.activeInHierarchy);
+        Assert.Empty(Selected());
+        Assert.True(Program.Asset<ScriptableVariable<bool>>("wasDigitalTwinModified").Value);
+
+        UndoRedoManager.Instance.Undo();
+        Assert.True(Player.RunUntil(() => twin.Impeller.parent == twin.Housing && Selected().Count == 1, 500));
+        Assert.Equal(new[] { twin.Impeller.gameObject }, Selected().Values);
+        Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
+    }
+
+    private static string Id(Transform part) => part.GetComponent<InteractableObject>().Identifier;
+
+    [Fact]
+    public void DuplicatingTheSelectedPart_AddsACopyWithAnIdOfItsOwnBesideIt_SelectsIt_AndUndoTakesItAway()
+    {
+        Twin twin = NewTwin();
+        string impellerId = Id(twin.Impeller);
+        Select(twin.Impeller);
+
+        Raise("duplicatePartsEvent");
+
+        Assert.True(Player.RunUntil(() => Selected().Values.Any(part => part.name == "Impeller_Copy"), 500));
+        Transform copy = Selected().Values.Single().transform;
+        Assert.Same(twin.Housing, copy.parent);
+        Assert.Equal(impellerId, Id(twin.Impeller));
+        Assert.False(string.IsNullOrEmpty(Id(copy)) || Id(copy) == impellerId);
+        Assert.Same(copy.GetComponent<InteractableObject>(), InteractableObject.Get(Id(copy)));
+
+        UndoRedoManager.Instance.Undo();
+        Assert.True(Player.RunUntil(() => copy.parent != twin.Housing && Selected().Keys.SequenceEqual(new[] { impellerId }), 500));
+        Assert.False(copy.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ACopiedPart_IsPastedUnderTheSelectedPart_AndACutPartMovesThere_OnlyOnce()
+    {
+        Twin twin = NewTwin();
+        Select(twin.Seal);
+        Raise("copySelectionEvent");
+        Assert.Empty(Selected());
+        Select(twin.Impeller);
+
+        Raise("pasteCopiedPartsEvent");
+
+        Assert.True(Player.RunUntil(() => twin.Impeller.Find("Seal_Copy") != null, 500));
+        Assert.Same(twin.Housing, twin.Seal.parent);
+        Assert.True(Player.RunUntil(() => Selected().Values.Single().name == "Seal_Copy", 500));
+
+        Select(twin.Seal);
+        Raise("cutSelectionEvent");
+        Select(twin.Impeller);
+        Raise("pasteCopiedPartsEvent");
+        Assert.True(Player.RunUntil(() => twin.Seal.parent == twin.Impeller, 500));
+        Select(twin.Housing);
+        Raise("pasteCopiedPartsEvent");
+        Player.RunFrames(5);
+        Assert.Same(twin.Impeller, twin.Seal.parent);
+        Assert.Equal(2, twin.Impeller.childCount);
+    }
+
+    [Fact]
+    public void ExportingTheSelectedPart_WritesAFileThatLoadsBackAsThePartUnderTheFilesName()
+    {
+        Twin twin = NewTwin();
+        string path = System.IO.Path.Combine(FreshDataFolder(), "impeller.welsania");
+        SFB.StandaloneFileBrowser.SavePath = path;
+        try
+        {
+            Select(twin.Impeller);
+
+            Raise("exportPartsEvent");
+
+            Assert.True(Player.RunUntil(() => System.IO.File.Exists(path) && GameObject.Find("impeller") == null, 500));
+            GameObject loaded = null;
+            Program.Asset<Frontline.ScriptableData.WELSANIAFileService>("welsaniaFileService").LoadFromLocalCache(path, false).Then(root => loaded = root);
+            Assert.True(Player.RunUntil(() => loaded != null, 500));
+            Assert.Equal("impeller", loaded.name);
+            Assert.Equal(new[] { "Impeller" }, loaded.transform.Cast<Transform>().Select(child => child.name));
+            Assert.Same(twin.Housing, twin.Impeller.parent);
+        }
+        finally
+        {
+            SFB.StandaloneFileBrowser.SavePath = null;
+        }
+    }
+
+    #region Part 022: finding parts
+
+    [Fact]
+    public void FindingPartsBySimilarity_SelectsTheOtherPartsOfTheSelectedPartsMesh()
+    {
+        Twin twin = NewTwin();
+        SceneObject<SELVEVIK.Runtime.SelectionTools.FindPartsBySimilarityController>("Find Parts By Similarity");
+        Player.RunFrames(1);
+        // The seal is made of the impeller's mesh; the housing of another one.
+        twin.Seal.GetComponent<MeshFilter>().sharedMesh = twin.Impeller.GetComponent<MeshFilter>().sharedMesh;
+        twin.Housing.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "Housing" };
+        Select(twin.Impeller);
+
+        Raise("findPartsBySimilarityEvent");
+
+        Assert.True(Player.RunUntil(() => Selected().Count == 2, 500));
+        Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
+    }
+
+    [Fact]
+    public void FindingPartsByVolume_SelectsThePartsWhoseBoxFitsTheRange()
+    {
+        Twin twin = NewTwin();
+        SceneObject<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumeController>("Find Parts By Volume");
+        // Edges of 0.9 to 1.1 units: the impeller and seal (half the two-unit housing's size inside it), not the housing.
+        Program.Asset<ScriptableEvent<Vector2>>("selectPartsByVolumeEvent").Event.Invoke(new Vector2(90, 110));
+
+        Assert.True(Player.RunUntil(() => Selected()?.Count == 2, 500), string.Join("\n", twin.Errors));
+        Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
+    }
+
+    #endregion
+}
