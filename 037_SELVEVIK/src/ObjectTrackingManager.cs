@@ -438,6 +438,7 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
             return;
         }
 
+        IsTracking = state;
         SetMeshState(state);
 
         ResetTrackerTransform();
@@ -656,6 +657,8 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
     }
     private void Start()
     {
+        InitializeGlobalVariables();
+        VerifyBounds().Forget();
         RuntimeXrManager.OnHardReset += OnReset;
     }
 

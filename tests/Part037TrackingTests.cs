@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using Microsoft.MixedReality.Toolkit.UI;
+using Microsoft.MixedReality.Toolkit.UI.BoundsControl;
+using SELVEVIK.FunctionalPatterns;
+using SELVEVIK.RuntimeManagment.VR;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+
+/// <summary>
+/// Part 037: placing the model in AR: a tracker's manual placement and its end, and content kept on
+/// an image target as the device reports the image's pose (the test gives the poses the AR device
+/// would).
+/// </summary>
+public class Part037TrackingTests
+{
+    [Fact]
+    public void ManualPlacement_ShowsTheTrackersShellToMove_AndEndingThePlacementKeepsThisTrackerAsPlacedAndHidesIt()
+    {
+        Player.Reset();
+        List<string> errors = CollectErrors();
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        var xr = SceneObject<RuntimeXrManager>("XR Manager");
+        // The twin's main model.
+        var pump = new GameObject("Pump");
+        pump.AddComponent<SELVEVIK.Tools.InteractableObject>();
+        Frontline.ScriptableData.GlobalScriptableData.GetScriptableVariable<Transform>("Main Model Transform").Do(model => model.Value = pump.transform);
+        var shell = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        shell.name = "Tracking Shell";
+        shell.transform.SetParent(pump.transform, false);
+        shell.SetActive(false);
+        var bounds = new GameObject("Bounds").AddComponent<BoxCollider>();
+        bounds.transform.SetParent(pump.transform, false);
+        var tracker = SceneObject<ObjectTrackingManager>("Pump Tracker", t =>
+        {
+            t.BoundsTransform = pump;
+            t.RootTransform = t.ObjectPlacer = pump.transform;
+            t.BoundsOverride = bounds;
+            t.SubMeshes = new[] { shell.GetComponent<MeshFilter>() };
+        });
+        Player.RunFrames(2);
+        Assert.Contains(tracker, SELVEVIK.Static.ApplicationConfig.AllObjectTrackingManagers);
+        Assert.NotNull(pump.GetComponent<BoundsControl>());
+
+        // The placement menu's manual placement.
+        tracker.SetThisAsActiveTracker();
+        tracker.SetManualSate(true);
+        Assert.True(tracker.IsTracking);
+        Assert.True(shell.activeSelf);
+        Assert.NotNull(pump.GetComponent<ObjectManipulator>());
+
+        // The user places the model.
+        xr.SetARPlacment(false);
+
+        Assert.True(ObjectTrackingManager.LastManuallyPlacedTracker.Match(placed => placed == tracker, () => false));
+        Assert.False(tracker.IsTracking);
+        Assert.False(shell.activeSelf);
+        Player.RunFrames(1);
+        Assert.Null(pump.GetComponent<ObjectManipulator>());
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
+    [Fact]
+    public void ImageTarget_PutsItsContentAtTheFoundImageWithItsOffset_AndFollowsTheImageOnlyWhilePlacing()
+    {
+        Player.Reset();
+        var xr = SceneObject<RuntimeXrManager>("XR Manager");
+        var content = new GameObject("Valve Panel").transform;
+        var target = SceneObject<ImageTargetManager>("Valve Image", image => image.AttachedTransform = content);
+        // The panel stands a metre in front of the printed image.
+        content.position = new Vector3(0, 0, 1);
+
+        // The device finds the image five metres to the right, turned a quarter to the right.
+        target.OnTargetFound(new Vector3(5, 0, 0), new Vector3(0, 90, 0));
+        Assert.True(content.position == new Vector3(6, 0, 0), content.position.ToString());
+
+        xr.IsPlacingArContent = true;
+        target.OnPoseUpdated(new Vector3(0, 0, 5), Vector3.zero);
+        Assert.True(content.position == new Vector3(0, 0, 6), content.position.ToString());
+
+        xr.IsPlacingArContent = false;
+        target.OnPoseUpdated(new Vector3(9, 9, 9), Vector3.zero);
+        Assert.True(content.position == new Vector3(0, 0, 6), content.position.ToString());
+    }
+}
