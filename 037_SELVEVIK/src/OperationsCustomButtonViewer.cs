@@ -23,13 +23,13 @@ public class OperationsCustomButtonViewer : Viewer<CustomButton, OperationsCusto
         // per change.
         button.onValueChanged += _ => SetButtonName(data);
         AssignToToggleGroup(data, button);
-        SetButtonName(data);
         if (data.IsToggle)
         {
-            // Without notify, setting the default does not fire onValueChanged and so does not
-            // re-trigger toggle actions or network sync.
-            button.SetIsOnWithoutNotify(data.DefaultOn);
+            // Without notify, showing the button's state does not fire onValueChanged and so does
+            // not re-trigger toggle actions or network sync.
+            button.SetIsOnWithoutNotify(data.IsOn);
         }
+        SetButtonName(data);
 
         button.onStyle.BackgroundColor = data.IsToggle ? ColorPalette.Type.BrandBlue : ColorPalette.Type.MediumGray;
     }

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Data;
+using SELVEVIK.RuntimeManagment;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.StandIn;
+using Xunit;
+using static SELVEVIK.RuntimeManagment.InteractionModule;
+using static TestHost;
+
+/// <summary>
+/// Part 037: pieces of a running procedure: the device's operations panel (its custom buttons, a
+/// press sent to the room and a press from the room), and the step's media counts.
+/// </summary>
+public class Part037ProcedurePiecesTests
+{
+    [Fact]
+    public void OperationsPanel_ListsTheDevicesButtons_APressRunsItsActionAndGoesToTheRoom_AndARoomsPressSwitchesIt()
+    {
+        Player.Reset();
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        var prefab = SceneObject<OperationsCustomButtonViewer>("Custom Button", viewer =>
+        {
+            var button = Child("button", viewer.transform).AddComponent<FrontlineButton>();
+            button.textRef = Child("text", button.transform).AddComponent<FrontlineText>();
+            SetField(viewer, "button", button);
+        });
+        Player.AsPrefab(prefab.gameObject);
+        var pumpOn = new List<bool>();
+        var pump = new CustomButton { Name = "Pump", NameForOn = "Pump on", IsToggle = true, ToggleEvents = new ToggleEvents { OnToggleOn = new UnityEvent(), OnToggleOff = new UnityEvent() } };
+        pump.ToggleEvents.OnToggleOn.AddListener(() => pumpOn.Add(true));
+        pump.ToggleEvents.OnToggleOff.AddListener(() => pumpOn.Add(false));
+        int flushed = 0;
+        var flush = new CustomButton { Name = "Flush", IsToggle = false, ButtonEvent = new ButtonEvent { OnPressed = new UnityEvent() } };
+        flush.ButtonEvent.OnPressed.AddListener(() => flushed++);
+        var device = new GameObject("Pump Station").AddComponent<SELVEVIK.RuntimeManagment.Device>();
+        device.CustomButtons = new[] { pump, flush };
+        Program.Asset<ScriptableVariable<List<SELVEVIK.RuntimeManagment.Device>>>("allDevices").Value = new List<SELVEVIK.RuntimeManagment.Device> { device };
+        var panel = SceneObject<OperationsPanelViewer>("Operations Panel", viewer => SetField(viewer, "customButtonPrefab", prefab));
+        var pressed = new List<(int, int, bool)>();
+        Program.Asset<ScriptableEvent<int, int, bool>>("onCustomButtonPressedEvent").Event += (device, button, on) => pressed.Add((device, button, on));
+
+        Program.Asset<ScriptableVariable<SELVEVIK.RuntimeManagment.Device>>("activeDevice").Value = device;
+        Program.Asset<ScriptableVariable<bool>>("isOperationsPanelOpen").Value = true;
+        Player.RunFrames(3);
+        FrontlineButton[] buttons = panel.GetComponentsInChildren<FrontlineButton>();
+        Assert.Equal(new[] { "Pump", "Flush" }, System.Array.ConvertAll(buttons, b => b.textRef.text));
+
+        buttons[0].isOn = true;
+        buttons[1].Click();
+
+        Assert.Equal("Pump on", buttons[0].textRef.text);
+        Assert.Equal(new[] { true }, pumpOn);
+        Assert.Equal(1, flushed);
+        Assert.Equal(new[] { (0, 0, true) }, pressed);
+        Assert.True(Program.Asset<ScriptableVariable<bool>>("isOperationOn").Value);
+
+        // The room's host turned the pump off.
+        Program.Asset<ScriptableEvent<int, bool>>("onCustomButtonPressedServerEvent").Event.Invoke(0, false);
+        Assert.Equal(("Pump", false), (buttons[0].textRef.text, buttons[0].isOn));
+        Assert.Equal(new[] { true, false }, pumpOn);
+        Program.Asset<ScriptableEvent<int, bool>>("onCustomButtonPressedServerEvent").Event.Invoke(0, true);
+        Assert.Equal(("Pump on", true), (buttons[0].textRef.text, buttons[0].isOn));
+    }
+}
