@@ -40,6 +40,13 @@ public static partial class Program
             Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
         }
 
+        // The cloud speech service's stand-in is the backend's (TextToSpeechRoutes).
+        if (Environment.GetEnvironmentVariable("FRONTLINE_TTS_URL") == null)
+        {
+            Environment.SetEnvironmentVariable("FRONTLINE_TTS_URL", Environment.GetEnvironmentVariable(BackendUrlSetting)
+                ?? "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("FRONTLINE_BACKEND_PORT") ?? "5200"));
+        }
+
         Player.Reset();
         RegisterScenes();
         SceneManager.LoadScene(LoginSceneName);

@@ -104,7 +104,10 @@ public class GoogleCloudNetworkManager : MonoBehaviour {
 	/// callers waiting on the promise get no callback.
 	/// </summary>
 	public IEnumerator ProcessVoice(Deferred<AudioClip> pro, string req, string identifier) {
-		var _webRequest = new UnityWebRequest("https://texttospeech.googleapis.com/v1/text:synthesize?key=YOUR_GOOGLE_CLOUD_API_KEY", UnityWebRequest.kHttpVerbPOST);
+		// The setting FRONTLINE_TTS_URL points the service at another host (this machine, for the
+		// runs and tests here).
+		string service = System.Environment.GetEnvironmentVariable("FRONTLINE_TTS_URL") ?? "https://texttospeech.googleapis.com";
+		var _webRequest = new UnityWebRequest(service + "/v1/text:synthesize?key=YOUR_GOOGLE_CLOUD_API_KEY", UnityWebRequest.kHttpVerbPOST);
 		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(req);
 
 		// An empty body leaves no upload handler attached.

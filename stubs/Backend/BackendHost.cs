@@ -1,7 +1,8 @@
 // Stand-in for the company's REST backend (ApplicationConfig.ServerEndPoint). Plain HTTP on
 // 127.0.0.1; the routes the project's network classes call, one file per group (UserRoutes,
 // WorkspaceRoutes, ProjectRoutes, ProcedureRoutes, FileRoutes, NotificationRoutes, TaskRoutes,
-// RoomRoutes, ChatRoutes, BookmarkRoutes, MaterialEditorRoutes), answered from the Store (Store.cs), which seed.json fills.
+// RoomRoutes, ChatRoutes, BookmarkRoutes, MaterialEditorRoutes; and TextToSpeechRoutes, the cloud speech
+// service's stand-in), answered from the Store (Store.cs), which seed.json fills.
 // Paths match without regard to case, as the server's do. A login answers a session token in the
 // "token" header; the other routes want it back in theirs (else 401), and a route of a workspace
 // wants the session's user to belong to it (else 533). Errors answer the server's codes: 531
@@ -61,6 +62,7 @@ namespace Backend
             ChatRoutes.Map(this);
             BookmarkRoutes.Map(this);
             MaterialEditorRoutes.Map(this);
+            TextToSpeechRoutes.Map(this);
         }
 
         public Store Store { get; }
