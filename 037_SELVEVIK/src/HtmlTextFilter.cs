@@ -91,7 +91,7 @@ public class HtmlTextFilter : MonoBehaviour
     {
         string myCutedString = inputString;
         int needToCut = Mathf.Min(myCutedString.Length, numOfChars * MaxLine);          
-        if (MyText.text.Length > numOfChars * MaxLine)
+        if (myCutedString.Length > numOfChars * MaxLine)
         {
             myCutedString = myCutedString.Substring(0, needToCut) + "...";
             return myCutedString;
