@@ -15,8 +15,8 @@ using static TestHost;
 
 /// <summary>
 /// Part 037: the twin's parts as the model editors change them (delete, duplicate, copy and paste,
-/// export a part to a file) and as part 022's selection tools find them (by similar mesh, by
-/// volume), through the parts service of this part.
+/// export a part to a file), as part 022's selection tools find them (by similar mesh, by volume)
+/// through the parts service of this part, and as a step's interactions play on them.
 /// </summary>
 public class Part037TwinPartsTests
 {
@@ -77,6 +77,7 @@ public class Part037TwinPartsTests
             refs.partsListAndSubsystems = menu;
             refs.PartsCatalogPanel = SceneObject<Panel>("Parts Catalog Panel");
             refs.camerasHolder = rig.gameObject;
+            refs.pivotsManager = SceneObject<PivotsManager>("Pivots Manager", pivots => pivots.pivotPrefab = PivotPrefab());
         });
         twin.Parts = SceneObject<ShowInPartsListManager>("Show In Parts List", parts =>
         {
@@ -98,6 +99,20 @@ public class Part037TwinPartsTests
         Player.RunFrames(3);
         twin.Errors.Clear();
         return twin;
+    }
+
+    /// <summary>The pivot a moved part turns about: its handle's mesh and its click sphere.</summary>
+    private static MoveablePivot PivotPrefab()
+    {
+        var pivot = new GameObject("Pivot");
+        pivot.SetActive(false);
+        pivot.AddComponent<SphereCollider>();
+        var handle = GameObject.CreatePrimitive(PrimitiveType.Sphere).transform;
+        handle.SetParent(pivot.transform, false);
+        SetField(pivot.AddComponent<MoveablePivot>(), "meshHolder", handle);
+        Player.AsPrefab(pivot);
+        pivot.SetActive(true);
+        return pivot.GetComponent<MoveablePivot>();
     }
 
     private static void Select(params Transform[] parts)
@@ -241,6 +256,46 @@ public class Part037TwinPartsTests
 
         Assert.True(Player.RunUntil(() => Selected()?.Count == 2, 500), string.Join("\n", twin.Errors));
         Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
+    }
+
+    #endregion
+
+    #region Interactions
+
+    [Fact]
+    public void AStepsInteractions_MoveThePartAlongItsSegments_AndHighlightItWhileTheyRun_AsTheStepsSavedDataSays()
+    {
+        Twin twin = NewTwin();
+        var move = new InteractionMoveData { target = new SerializedGameobject() };
+        move.target.SetGameobject(twin.Impeller.gameObject);
+        var start = new SerializedTransform { isLocal = true };
+        start.position.setVector(new Vector3(0, 0, 1));
+        var end = new SerializedTransform { isLocal = true };
+        end.position.setVector(new Vector3(0, 0, 3));
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = start, animationTime = 0 });
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = end, animationTime = 2 });
+        var highlight = new InteractionHighlightData { type = InteractionHighlightData.HighlightType.CONSTANT, startTime = 0, endTime = 2, highlightColorOverride = Color.red, target = move.target };
+        // Saved with the step as the animation builder saves it, and read back as the step's player does.
+        string saved = new InteractionCompoundData { interactionsData = { move, highlight } }.Serialize();
+        var step = new InteractionCompoundSeqData { interactionName = "n-seal" };
+        step.interactionsData.Add(new CustomInteractionData { InteractiveStepID = "n-seal", InteractionData = saved }.GetData());
+        SELVEVIK.Interactions.InteractionBase interaction = step.GetInteraction();
+
+        interaction.StartInteraction();
+        interaction.ProcessTime(0);
+        interaction.ProcessTime(1);
+        Player.RunFrames(1);
+
+        Assert.Equal(2f, interaction.GetInteractionTime());
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 2), twin.Impeller.localPosition) < 1e-4f, twin.Impeller.localPosition.ToString());
+        Assert.Contains(twin.Impeller.gameObject, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
+
+        interaction.ProcessTime(2);
+        Player.RunFrames(1);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 3), twin.Impeller.localPosition) < 1e-4f, twin.Impeller.localPosition.ToString());
+        Assert.DoesNotContain(twin.Impeller.gameObject, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
+        Assert.True(twin.Impeller.gameObject.activeSelf);
+        Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
     }
 
     #endregion
