@@ -63,6 +63,7 @@ namespace Backend
             BookmarkRoutes.Map(this);
             MaterialEditorRoutes.Map(this);
             TextToSpeechRoutes.Map(this);
+            UserRoutes.MapLast(this);
         }
 
         public Store Store { get; }
