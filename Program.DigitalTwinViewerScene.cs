@@ -45,5 +45,41 @@ public static partial class Program
         new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
         Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
         new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
+        AddTwinEditingAndMaterials(canvas);
+    }
+
+    /// <summary>
+    /// Part 037 G-O: the twin's model editors (delete, duplicate, copy and paste, export) and part
+    /// 022's selection tools through this part's parts service; the material editor's loader (its
+    /// "loaded" event the one the twin's material controller applies every material on), that
+    /// controller and the saver (started by the twin's Save Changes); the pivots a step's moving
+    /// interactions turn parts about; the device's operations panel.
+    /// </summary>
+    private static void AddTwinEditingAndMaterials(Canvas canvas)
+    {
+        GameObject editing = new GameObject("Twin Editing");
+        editing.AddComponent<Frontline.Modules.WELSANIA.ModelEditingController>();
+        editing.AddComponent<SELVEVIK.Runtime.SelectionTools.FindPartsBySimilarityController>();
+        editing.AddComponent<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumeController>();
+
+        GameObject materials = new GameObject("Material Editor");
+        Wire(materials.AddComponent<MaterialOverrideLoader>(), "onMaterialDataLoaded", new ScriptableEventInvoker(Asset<ScriptableEvent>("onMaterialDataLoaded")));
+        var twinMaterials = materials.AddComponent<MaterialEditorDigitalTwinController>();
+        Wire(twinMaterials, "onAppleAllMaterials", new ScriptableEventListener(Asset<ScriptableEvent>("onMaterialDataLoaded")));
+        Wire(twinMaterials, "onChangeMultipleParts", new ScriptableEventListener<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>(
+            Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("addMultiplePartsToMaterialEventInvoker")));
+        Wire(twinMaterials, "onRemoveMultipleParts", new ScriptableEventListener<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>(
+            Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("removeMultiplePartsFromMaterialEventInvoker")));
+        Wire(materials.AddComponent<MaterialEditorSaveController>(), "materialEditorSaveChangesEvent", new ScriptableEventListener(Asset<ScriptableEvent>("digitalTwinSaveChangesEvent")));
+
+        var pivots = new GameObject("Pivots Manager").AddComponent<PivotsManager>();
+        pivots.pivotPrefab = Prefab<MoveablePivot>("Pivot", pivot =>
+        {
+            pivot.gameObject.AddComponent<SphereCollider>();
+            pivot.transform.Find("meshHolder").gameObject.AddComponent<MeshRenderer>();
+        });
+        UnityEngine.Object.FindObjectOfType<SceneRefs>().pivotsManager = pivots;
+
+        OperationsPanel(canvas);
     }
 }

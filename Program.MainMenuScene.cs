@@ -112,6 +112,21 @@ public static partial class Program
 
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
+        AddKnowledgeBaseOpeningSpeechAndDebug();
+    }
+
+    /// <summary>
+    /// Part 037 G-O: the knowledge base's item loading and opening controllers (an item asked for
+    /// by the lists or a deep link is loaded and opened by the service of its kind), the cloud
+    /// speech service the step's text-to-speech asks, and the debug screens (a custom server address).
+    /// </summary>
+    private static void AddKnowledgeBaseOpeningSpeechAndDebug()
+    {
+        GameObject knowledgeBase = new GameObject("Knowledge Base Items");
+        knowledgeBase.AddComponent<KnowledgeBaseItemsLoadingController>();
+        knowledgeBase.AddComponent<KnowledgeBaseItemsOpeningController>();
+        new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
+        new GameObject("Logs Man").AddComponent<LogsMan>();
     }
 
     /// <summary>

@@ -33,5 +33,19 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the 3D scene, beside the frame above.</summary>
     private static void AddThreeDObjects(Canvas canvas)
     {
+        // Part 037 G-O: the cloud speech service the step's text-to-speech asks, and the device's
+        // operations panel (its custom buttons).
+        new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
+        OperationsPanel(canvas);
+    }
+
+    /// <summary>Part 037 G-O: the operations panel with its custom button's prefab.</summary>
+    private static void OperationsPanel(Canvas canvas)
+    {
+        Wire(Add<OperationsPanelViewer>(canvas.gameObject, "Operations Panel"), "customButtonPrefab", Prefab<OperationsCustomButtonViewer>("Custom Button", viewer =>
+        {
+            var button = viewer.transform.Find("button").GetComponent<FrontlineButton>();
+            button.textRef = Child("Text", button.transform).AddComponent<FrontlineText>();
+        }));
     }
 }
