@@ -11,7 +11,7 @@ using static TestHost;
 /// <summary>
 /// Part 037: placing the model in AR: a tracker's manual placement and its end, and content kept on
 /// an image target as the device reports the image's pose (the test gives the poses the AR device
-/// would).
+/// would); and measuring a distance on the model with two clicks.
 /// </summary>
 public class Part037TrackingTests
 {
@@ -83,5 +83,51 @@ public class Part037TrackingTests
         xr.IsPlacingArContent = false;
         target.OnPoseUpdated(new Vector3(9, 9, 9), Vector3.zero);
         Assert.True(content.position == new Vector3(0, 0, 6), content.position.ToString());
+    }
+
+    [Fact]
+    public void MeasureTool_TheFirstClickFixesTheStart_TheSecondTheEnd_AndTheDistanceIsShown()
+    {
+        Player.Reset();
+        Player.SetScreen(800, 600);
+        var camera = new GameObject("Main Camera", typeof(Camera));
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, -10);
+        // A wall of the model, two units in front of the origin.
+        var wall = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        wall.transform.position = new Vector3(0, 0, 2);
+        wall.transform.localScale = new Vector3(20, 20, 1);
+        var marker = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+        marker.layer = (int)LayersManager.Layer.SpatialPoint;
+        Player.AsPrefab(marker);
+        var label = new GameObject("Label").transform;
+        var tool = SceneObject<MeasureTool>("Measure Tool", measure =>
+        {
+            measure.pointPrefab = marker;
+            measure.sizeText = Child("Size", label).AddComponent<TMPro.TextMeshPro>();
+            measure.OnChange = new UnityEngine.Events.UnityEvent();
+        });
+
+        // The toolbar's measure toggle, then the pointer moves over the wall and clicks twice.
+        tool.ToggleMeasure(true);
+        Player.SetMouse(new Vector2(400, 300));
+        Player.PressMouseButton(0);
+        Player.Step();
+        Player.ReleaseMouseButton(0);
+        Player.Step();
+        Player.SetMouse(new Vector2(600, 300));
+        Player.Step();
+        Player.PressMouseButton(0);
+        Player.Step();
+        Player.ReleaseMouseButton(0);
+        // The pointer leaves; the ended measure stays.
+        Player.SetMouse(new Vector2(100, 100));
+        Player.RunFrames(2);
+
+        Assert.True(tool.startPoint.transform.position == new Vector3(0, 0, 1.5f), tool.startPoint.transform.position.ToString());
+        float distance = tool.endPoint.transform.position.x;
+        Assert.True(distance > 0 && tool.endPoint.transform.position.z == 1.5f);
+        Assert.Equal(distance.ToString("0.000"), tool.sizeText.text);
+        Assert.True(tool.measureLine.activeSelf);
     }
 }
