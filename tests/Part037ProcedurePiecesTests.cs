@@ -64,4 +64,29 @@ public class Part037ProcedurePiecesTests
         Program.Asset<ScriptableEvent<int, bool>>("onCustomButtonPressedServerEvent").Event.Invoke(0, true);
         Assert.Equal(("Pump on", true), (buttons[0].textRef.text, buttons[0].isOn));
     }
+
+    [Fact]
+    public void StepMediaInfo_CountsTheStepsImagesVideosAndDocuments_AndShowsTheMediaOnlyForAStepThatHasSome()
+    {
+        Player.Reset();
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        var viewer = SceneObject<SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer>("Node Media Viewer");
+        var info = SceneObject<NodeMediaInfo>("Node Media Info", media => SetField(media, "nodeMediaViewer", viewer));
+        Player.RunFrames(1);
+        var step = new Node { Identifier = "n-seal" };
+        step.NodeMediaFilesRefs.Add(new FileSchema { FileType = fileTypeEnum.image });
+        step.NodeMediaFilesRefs.Add(new FileSchema { FileType = fileTypeEnum.image });
+        step.NodeMediaFilesRefs.Add(new FileSchema { FileType = fileTypeEnum.pdf });
+
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = step;
+
+        Assert.Equal(("2", true), (info.imageAmount.text, info.ImageIcon.activeSelf));
+        Assert.Equal(("1", true), (info.pdfAmount.text, info.PDFIcon.activeSelf));
+        Assert.False(info.VideoIcon.activeSelf || info.videoAmount.gameObject.activeSelf);
+        Assert.True(viewer.gameObject.activeSelf);
+
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-off" };
+        Assert.False(viewer.gameObject.activeSelf);
+        Assert.False(info.ImageIcon.activeSelf);
+    }
 }
