@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data;
@@ -12,7 +13,8 @@ using static TestHost;
 
 /// <summary>
 /// Part 037: pieces of a running procedure: the device's operations panel (its custom buttons, a
-/// press sent to the room and a press from the room), and the step's media counts.
+/// press sent to the room and a press from the room), the step's media counts, and the choice of
+/// the mode a 3D procedure runs in.
 /// </summary>
 public class Part037ProcedurePiecesTests
 {
@@ -88,5 +90,42 @@ public class Part037ProcedurePiecesTests
         Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-off" };
         Assert.False(viewer.gameObject.activeSelf);
         Assert.False(info.ImageIcon.activeSelf);
+    }
+
+    [Fact]
+    public void ModeSelection_ListsTheModes_APickedModeIsReportedAndClosesThePanel_AndClosingCancels()
+    {
+        Player.Reset();
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        var training = new ThreeDProceduresMod { Name = "Training" };
+        var exam = new ThreeDProceduresMod { Name = "Exam" };
+        SceneObject<ProcedureModsManager>("Procedure Mods Manager", mods => mods.CustomProceduresMods = new[] { training, exam });
+        var item = SceneObject<ProcedureModeItemViewer>("Mode Item", viewer =>
+        {
+            var button = Child("button", viewer.transform).AddComponent<FrontlineButton>();
+            button.textRef = Child("text", button.transform).AddComponent<FrontlineText>();
+            SetField(viewer, "button", button);
+        });
+        Player.AsPrefab(item.gameObject);
+        var panel = SceneObject<ModeSelectionPanelViewer>("Mode Selection Panel", viewer => SetField(viewer, "modeItemViewerPrefab", item));
+        Player.RunFrames(1);
+        var picked = new List<ThreeDProceduresMod>();
+        Program.Asset<ScriptableEvent<ThreeDProceduresMod>>("onModeSelectedEvent").Event += picked.Add;
+        int canceled = 0;
+        Program.Asset<ScriptableEvent>("onModeSelectionCanceledEvent").Event += () => canceled++;
+        var isOpen = Program.Asset<ScriptableVariable<bool>>("isModesPanelOpen");
+
+        isOpen.Value = true;
+        var content = Get<RectTransform>(panel, "content");
+        Assert.True(Get<GameObject>(panel, "contentHolder").activeSelf);
+        FrontlineButton examButton = content.GetComponentsInChildren<FrontlineButton>().Single(button => button.textRef.text == "Exam");
+        examButton.Click();
+
+        Assert.Same(exam, picked.Single());
+        Assert.False(isOpen.Value || Get<GameObject>(panel, "contentHolder").activeSelf);
+
+        isOpen.Value = true;
+        Get<FrontlineButton>(panel, "closeButton").Click();
+        Assert.Equal((1, 1, false), (picked.Count, canceled, isOpen.Value));
     }
 }
