@@ -149,4 +149,43 @@ public class Part037RoomSocketTests
         SELVEVIK.Data.ISyncDataExt.LoadSyncData(message.Replace("g-impeller", "g-other"));
         Assert.Equal(new Vector3(1, 2, 3), part.transform.localPosition);
     }
+
+    private sealed class PartsCommand
+    {
+        [JsonConverter(typeof(InteractableObjectHolderListConverter))] public List<SELVEVIK.InteractableObjectHolder> Hidden;
+        [JsonConverter(typeof(InteractableObjectHolderDictionaryConverter<bool>))] public Dictionary<SELVEVIK.InteractableObjectHolder, bool> Visible;
+        [JsonConverter(typeof(InteractableObjectDictionaryConverter<SerializedTransform>))] public Dictionary<InteractableObject, SerializedTransform> Moved;
+    }
+
+    [Fact]
+    public void ARoomsCommand_NamesItsPartsByGuid_AndOnTheOtherSideFindsThePartsOfThoseGuids_LeavingOutOnesItLacks()
+    {
+        Player.Reset();
+        InteractableObject Part(string guid)
+        {
+            var part = new GameObject(guid).AddComponent<InteractableObject>();
+            part.ObjectData.GameobjectGUID = guid;
+            InteractableObject.Set(part);
+            SELVEVIK.InteractableObjectHolder.CreateHolderFromInteractableObject(part.transform);
+            return part;
+        }
+        InteractableObject seal = Part("g-seal"), cover = Part("g-cover"), gone = Part("g-gone");
+        var moved = new SerializedTransform();
+        moved.position.setVector(new Vector3(1, 2, 3));
+        string json = JsonConvert.SerializeObject(new PartsCommand
+        {
+            Hidden = new List<SELVEVIK.InteractableObjectHolder> { seal.HolderRef, gone.HolderRef },
+            Visible = new Dictionary<SELVEVIK.InteractableObjectHolder, bool> { [cover.HolderRef] = true, [gone.HolderRef] = false },
+            Moved = new Dictionary<InteractableObject, SerializedTransform> { [seal] = moved }
+        });
+        Assert.Contains("\"g-seal\"", json);
+        // The other user has no such part.
+        InteractableObject.RemoveGuidFromInteractableObjectDictionary("g-gone");
+
+        var received = JsonConvert.DeserializeObject<PartsCommand>(json);
+
+        Assert.Equal(new[] { seal.HolderRef }, received.Hidden);
+        Assert.Equal(new[] { (cover.HolderRef, true) }, received.Visible.Select(pair => (pair.Key, pair.Value)));
+        Assert.Equal(new Vector3(1, 2, 3), received.Moved[seal].position.getVector());
+    }
 }
