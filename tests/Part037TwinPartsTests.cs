@@ -16,7 +16,8 @@ using static TestHost;
 /// <summary>
 /// Part 037: the twin's parts as the model editors change them (delete, duplicate, copy and paste,
 /// export a part to a file), as part 022's selection tools find them (by similar mesh, by volume)
-/// through the parts service of this part, and as a step's interactions play on them.
+/// through the parts service of this part, as a step's interactions play on them, and as a
+/// spreadsheet imported into the parts catalog describes them (undoable).
 /// </summary>
 public class Part037TwinPartsTests
 {
@@ -296,6 +297,47 @@ public class Part037TwinPartsTests
         Assert.DoesNotContain(twin.Impeller.gameObject, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
         Assert.True(twin.Impeller.gameObject.activeSelf);
         Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
+    }
+
+    #endregion
+
+    #region Parts list import
+
+    [Fact]
+    public void ImportingAPartsSpreadsheet_UpdatesThePartsCatalogEntries_ReportsTheRowsItCouldNotUse_AndUndoPutsThemBack()
+    {
+        Twin twin = NewTwin();
+        string folder = FreshDataFolder();
+        PartsCatalogEditor.ImportCommandsFilesPath = folder;
+        PartsCatalogLists.DataCollection = new Dictionary<string, PartsCatalogItemData>();
+        PartsCatalogLists.AddDataToCollection(Id(twin.Impeller), twin.Impeller.GetComponent<InteractableObject>());
+        string sheet = System.IO.Path.Combine(folder, "parts.xlsx");
+        PartsListExcelHandler.ExportParts(new List<string[]>
+        {
+            SELVEVIK.Lists.SceneObjects.SceneObjectsListManager.PartListExcelHeader,
+            new[] { "1", "Impeller assembly", "IMP-220", "True", "Balanced", "False", "Displayed", Id(twin.Impeller) },
+            new[] { "1", "Bad row", "X", "maybe", "", "False", "Displayed", Id(twin.Seal) },
+        }, sheet);
+        var messages = new List<(string, string)>();
+        var popup = ScriptableObject.CreateInstance<ScriptableEvent<string, string, Action>>();
+        popup.Event += (title, message, _) => messages.Add((title, message));
+        var done = new List<bool>();
+
+        // The catalog editor's import, the spreadsheet picked.
+        var import = new ImportPartsListCommand(sheet, new ScriptableEventInvoker<Frontline.ScriptableData.LoadingToastRequestData>(ScriptableObject.CreateInstance<ScriptableEvent<Frontline.ScriptableData.LoadingToastRequestData>>()),
+            new ScriptableEventInvoker<string, string, Action>(popup), done.Add);
+        import.Execute();
+
+        Assert.True(Player.RunUntil(() => done.Count == 1, 1000));
+        PartsCatalogItemData impeller = PartsCatalogLists.DataCollection[Id(twin.Impeller)];
+        Assert.Equal(("IMP-220", "Impeller assembly", true, "Balanced"), (impeller.MetaData.CatalogID, impeller.MetaData.AssemblyName, impeller.MetaData.IsItSparePart, impeller.MetaData.AdditionalInformation));
+        Assert.Equal("Import finished successfully", messages.Single().Item1);
+        Assert.StartsWith("1 out of 2 parts where updated successfully.\nFailed to import rows:\n2", messages.Single().Item2);
+
+        UndoRedoManager.Instance.Undo();
+        Assert.True(Player.RunUntil(() => done.Count == 2, 1000));
+        Assert.NotEqual("IMP-220", PartsCatalogLists.DataCollection[Id(twin.Impeller)].MetaData.CatalogID);
+        PartsCatalogLists.ClearListsFromMemory();
     }
 
     #endregion
