@@ -112,6 +112,7 @@ public static partial class Program
 
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
+        RemoteSupportObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
     }
 
@@ -289,7 +290,8 @@ public static partial class Program
         Wire(sceneUI, "controllers", Object.FindObjectsOfType<FrontlineUIController>(true).Where(found => found.gameObject.scene.name == scene).ToList());
 
         var viewers = new GameObject("Viewers Manager").AddComponent<ViewersManager>();
-        Wire(viewers, "prefabs", prefabs.ToList());
+        Wire(viewers, "prefabs", prefabs.Concat(partPrefabs).ToList());
+        partPrefabs.Clear();
         Wire(viewers, "sceneViewers", Object.FindObjectsOfType<Viewer>(true).Where(found => found.gameObject.scene.name == scene).ToList());
     }
 
