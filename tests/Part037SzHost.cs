@@ -23,20 +23,27 @@ internal static class Part037SzHost
         return component;
     }
 
-    /// <summary>Gives the empty serialized references of the component their assets and blank UI elements.</summary>
-    public static void Complete(Component component)
+    /// <summary>Gives the empty serialized references of a script or asset their assets, and a script's its blank UI elements.</summary>
+    public static void Complete(object target)
     {
-        typeof(Program).GetMethod("Assets", Builder).Invoke(null, new object[] { component });
-        typeof(Program).GetMethod("Blank", Builder).Invoke(null, new object[] { component, 0 });
+        typeof(Program).GetMethod("Assets", Builder).Invoke(null, new object[] { target });
+        if (target is Component component)
+        {
+            typeof(Program).GetMethod("Blank", Builder).Invoke(null, new object[] { component, 0 });
+        }
     }
 
     /// <summary>
-    /// The managers every scene after the login holds, as the start's builders make them (the
-    /// integration layer, Functions, the theme manager, the deep link manager).
+    /// The managers every scene after the login holds that the UI needs: Functions and the theme
+    /// manager with the built-in themes, as the start's builders make them.
     /// </summary>
     public static void AppManagers()
     {
-        typeof(Program).GetMethod("AppManagers", Builder).Invoke(null, null);
+        new GameObject("Functions").AddComponent<SELVEVIK.Tools.Functions>();
+        var themes = new GameObject("UI Theme Manager");
+        themes.SetActive(false);
+        TestHost.SetField(themes.AddComponent<UIThemeManager>(), "themes", new System.Collections.Generic.List<Theme> { Asset<Theme>(UIThemeManager.LightThemeName), Asset<Theme>(UIThemeManager.DarkThemeName) });
+        themes.SetActive(true);
     }
 
     /// <summary>A toggle button child, as the scene's toggles are set up before they wake.</summary>
