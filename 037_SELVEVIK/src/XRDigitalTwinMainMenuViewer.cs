@@ -82,6 +82,9 @@ public class XRDigitalTwinMainMenuViewer : MonoBehaviour
     #region Init
     private void Awake()
     {
+        InitEvents();
+        InitButtons();
+        ResetVariables();
     }
 
     /// <summary>
