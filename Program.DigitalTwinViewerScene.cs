@@ -45,5 +45,7 @@ public static partial class Program
         new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
         Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
         new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
+        // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
+        AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
     }
 }

@@ -22,5 +22,7 @@ public static partial class Program
     {
         // Part 029 M-Q: the room's media library.
         new GameObject("Media Library").AddComponent<MediaLibraryController>();
+        // Part 037 S-Z: the device switches' sync, the headset's room panel.
+        AddPart037SZImmersiveRoomObjects(canvas);
     }
 }

@@ -33,5 +33,7 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the 3D scene, beside the frame above.</summary>
     private static void AddThreeDObjects(Canvas canvas)
     {
+        // Part 037 S-Z: the static interactions.
+        AddPart037SZThreeDObjects();
     }
 }

@@ -8,6 +8,8 @@ using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment.VR;
 using TMPro;
 using UnityEngine;
+using SELVEVIK.RuntimeManagment.Managers;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityEngine.XR.Management;
@@ -26,40 +28,25 @@ public class Part037HeadsetTests
     }
 
     [Fact]
-    public void SwitchingToVR_StartsTheLoaderTheRigTheToolkitAndTheMenus_AndSwitchingBackRestoresTheDesktop()
+    public void SwitchingToVRInTheTwin_StartsTheLoaderTheRigTheToolkitAndTheHeadsetsMenus_AndSwitchingBackRestoresTheDesktop()
     {
         Player.Reset();
-        AppManagers();
-        var desktopCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        var cameras = new GameObject("Cameras");
-        desktopCamera.transform.SetParent(cameras.transform);
-        var rigPrefab = new GameObject("MRTK Camera Rig");
-        TestHost.Child("VR Camera", rigPrefab.transform).AddComponent<Camera>();
-        Player.AsPrefab(rigPrefab);
-        var toolkitPrefab = new GameObject("MRTK Toolkit");
-        toolkitPrefab.SetActive(false);
-        toolkitPrefab.AddComponent<MixedRealityToolkit>().enabled = false;
-        Player.AsPrefab(toolkitPrefab).SetActive(true);
+        Player.PersistentDataPath = TestHost.FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureName = "Pump" };
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
         XRGeneralSettings.Instance.Manager.activeLoaders.Add(ScriptableObject.CreateInstance<HeadsetLoader>());
+        VRManager vr = VRManager.Instance;
+        GameObject cameras = GameObject.Find("Cameras");
+        GameObject xrUI = TestHost.Get<GameObject>(vr, "XrUI");
+        Assert.Same(cameras, vr.CamerasParent);
+        Assert.False(xrUI.activeSelf);
+        List<string> errors = TestHost.CollectErrors();
 
-        var vr = SceneObject<VRManager>("VR Manager", manager =>
-        {
-            manager.MrtkCameraPrefab = rigPrefab;
-            manager.MrtkToolkitPrefab = toolkitPrefab;
-            manager.CamerasParent = cameras;
-            manager.ProcedureUICanvas = TestHost.Child("ProcedureUI", manager.transform).AddComponent<Canvas>();
-            TestHost.SetField(manager, "ProcedureUI", manager.ProcedureUICanvas.gameObject);
-        });
-        vr.MrtkCameraGameObject = vr.MrtkToolkitGameObject = null;
-        var xr = SceneObject<RuntimeXrManager>("Runtime Xr Manager");
-        GameObject menu = TestHost.Get<GameObject>(vr, "VRMainMenuUI");
-        Player.Step();
-        Assert.False(VRManager.IsVRSystemActiveLoader() && XRGeneralSettings.Instance.Manager.isInitializationComplete);
-
-        // The desktop's MRTK pointers have looked up the main camera, as they do while the app runs.
-        Assert.Same(desktopCamera.GetComponent<Camera>(), Microsoft.MixedReality.Toolkit.Utilities.CameraCache.Main);
-
-        xr.SetVrState(true);
+        RuntimeXrManager.Instance.SetVrState(true);
         Player.Step();
         Assert.True(VRManager.IsVRSystemInitialing);
         Assert.True(Player.RunUntil(() => !VRManager.IsVRSystemInitialing, 300));
@@ -68,17 +55,22 @@ public class Part037HeadsetTests
         Assert.False(cameras.activeSelf);
         Camera vrCamera = vr.MrtkCameraGameObject.GetComponentInChildren<Camera>();
         Assert.Same(vrCamera, Microsoft.MixedReality.Toolkit.Utilities.CameraCache.Main);
+        Assert.Equal((int)RuntimeSceneManager.Instance.ActiveCameraLayerMask, vrCamera.cullingMask);
         Assert.True(MixedRealityToolkit.Instance.isActiveAndEnabled);
-        Assert.True(menu.activeSelf && TestHost.Get<GameObject>(vr, "XrUI").activeSelf);
+        Assert.True(xrUI.activeSelf && TestHost.Get<GameObject>(vr, "VRMainMenuUI").activeSelf);
         Assert.Equal(vr.CanvasUISortingOrder, vr.ProcedureUICanvas.sortingOrder);
         Assert.Same(CoreServices.InputSystem.FocusProvider.UIRaycastCamera, vr.ProcedureUICanvas.worldCamera);
+        // The headset's twin menu is up, its parts catalog toggle opening the catalog panel.
+        xrUI.transform.Find("XR Twin Main Menu/partsCatalogToggle").GetComponent<FrontlineButton>().Click();
+        Assert.True(xrUI.transform.Find("XR Parts Catalog/contentHolder").gameObject.activeSelf);
+        Assert.Empty(errors);
 
-        xr.SetVrState(false);
+        RuntimeXrManager.Instance.SetVrState(false);
         Player.RunFrames(20);
         Assert.True(cameras.activeSelf);
         Assert.True(vr.MrtkCameraGameObject == null);
         Assert.Null(MixedRealityToolkit.Instance);
-        Assert.False(menu.activeSelf);
+        Assert.False(xrUI.activeSelf);
         Assert.Null(vr.ProcedureUICanvas.worldCamera);
         Assert.Equal(0, vr.ProcedureUICanvas.sortingOrder);
     }

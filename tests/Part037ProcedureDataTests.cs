@@ -130,16 +130,18 @@ public class Part037ProcedureDataTests
     public void TheScenesStaticInteractions_AreHandedToTheProcedureAsStepsOfTheirIds()
     {
         Player.Reset();
+        TestHost.FreshDataFolder();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.ThreeDSceneName);
+        Player.RunFrames(3);
         ApplicationConfig.RuntimeProjectRef = "p-pump";
         int opened = 0;
         var openValve = new UnityEvent();
         openValve.AddListener(() => opened++);
-        var statics = SceneObject<StaticInteractions>("Static Interactions", scene => scene.StaticInteractionsList = new List<StaticInteraction>
-        {
-            new StaticInteraction { name = "Open valve", ID = "open-valve", OnActivate = openValve, OnDeactivate = new UnityEvent() },
-            new StaticInteraction { name = "Close valve", ID = "close-valve", OnActivate = new UnityEvent(), OnDeactivate = new UnityEvent() },
-        });
-        Assert.Same(statics, StaticInteractions.Instance);
+        // The scene's list, as its author filled it in.
+        StaticInteractions statics = StaticInteractions.Instance;
+        statics.StaticInteractionsList.Add(new StaticInteraction { name = "Open valve", ID = "open-valve", OnActivate = openValve, OnDeactivate = new UnityEvent() });
+        statics.StaticInteractionsList.Add(new StaticInteraction { name = "Close valve", ID = "close-valve", OnActivate = new UnityEvent(), OnDeactivate = new UnityEvent() });
 
         List<InteractiveIOUI> steps = StaticInteractions.Instance.AddStaticInteractions();
 

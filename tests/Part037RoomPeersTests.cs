@@ -22,12 +22,24 @@ using static Part037SzHost;
 /// </summary>
 public class Part037RoomPeersTests
 {
+    /// <summary>The immersive room scene as the start builds it, after the main menu.</summary>
+    private static void LoadImmersiveRoom()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
+        Player.RunFrames(3);
+    }
+
     [Fact]
     public void TheHostsDeviceSwitch_IsOneRoomRecordRemovedWhenSwitchedOff_AndAReceivedOneSwitchesTheDeviceHere()
     {
-        Player.Reset();
+        LoadImmersiveRoom();
         var isHost = Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
-        SceneObject<SubsystemsSynchronizer>("Subsystems Synchronizer");
+        Assert.NotNull(Object.FindObjectOfType<SubsystemsSynchronizer>());
         var sent = new List<(IPersistentSyncData Record, bool Deleted)>();
         var sync = new ScriptableEventListener<ISyncData>(Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent"));
         sync += data => sent.Add(((IPersistentSyncData)data, ((IPersistentSyncData)data).IsDeleted));
@@ -122,18 +134,12 @@ public class Part037RoomPeersTests
     [Fact]
     public void TheHeadsetsRoomPanel_ShowsTheRoomsButtonsWhileInARoom_MutesTheMic_AndLocksActionsForAGuest()
     {
-        Player.Reset();
-        AppManagers();
+        LoadImmersiveRoom();
         var inRoom = Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen");
         var isHost = Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
-        var panel = SceneObject<XRImmersiveRoomSidePanel>("Room Side Panel", side =>
-        {
-            foreach (string button in new[] { "ShowParticipentsPanel", "ToggleMic", "ShowRoomInfoButton", "PointerButton" })
-            {
-                TestHost.SetField(side, button, Toggle(button, side.transform));
-            }
-        });
-        var locker = SceneObject<XRImmersiveRoomActionLocker>("Actions");
+        var panel = Object.FindObjectOfType<XRImmersiveRoomSidePanel>();
+        var locker = Object.FindObjectOfType<XRImmersiveRoomActionLocker>();
+        inRoom.Value = false;
         Player.Step();
         FrontlineButton mic = TestHost.Get<FrontlineButton>(panel, "ToggleMic");
         Assert.False(mic.gameObject.activeSelf);

@@ -1,0 +1,71 @@
+using Microsoft.MixedReality.Toolkit;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>The objects the jobs of part 037's src root files S to Z run on, in the scenes that hold them.</summary>
+public static partial class Program
+{
+    /// <summary>
+    /// Part 037 S-Z in the twin scene: the VR manager (the desktop's cameras it swaps for MRTK's
+    /// rig, the toolkit's and rig's prefabs, the VR menus and the procedure canvas), with the
+    /// headset's twin menus under its XR UI (the main menu, the parts catalog, extract and side
+    /// panels), and the selection of an assembly's parts for the material editor.
+    /// </summary>
+    private static void AddPart037SZTwinObjects(Canvas canvas, GameObject cameras)
+    {
+        var vr = new GameObject("VR Manager").AddComponent<VRManager>();
+        vr.CamerasParent = cameras;
+        GameObject rig = new GameObject("MRTK Camera Rig");
+        Child("VR Camera", rig.transform).AddComponent<Camera>();
+        vr.MrtkCameraPrefab = Player.AsPrefab(rig);
+        GameObject toolkit = new GameObject("MRTK Toolkit");
+        toolkit.SetActive(false);
+        toolkit.AddComponent<MixedRealityToolkit>().enabled = false;
+        vr.MrtkToolkitPrefab = Player.AsPrefab(toolkit);
+        toolkit.SetActive(true);
+        Wire(vr, "VRMainMenuUI", Child("VR Main Menu", canvas.transform, false));
+        vr.ProcedureUICanvas = Child("VR Procedure UI", canvas.transform, false).AddComponent<Canvas>();
+        Wire(vr, "ProcedureUI", vr.ProcedureUICanvas.gameObject);
+        GameObject xrUI = Child("XR UI", canvas.transform, false);
+        Wire(vr, "XrUI", xrUI);
+        var menu = Add<XRDigitalTwinMainMenuViewer>(xrUI, "XR Twin Main Menu");
+        foreach (string toggle in new[] { "partsCatalogToggle", "subsystemsToggle", "hotSpotsToggle", "operationsToggle", "proceduresToggle", "bookmarksToggle", "xRayToggle", "extractToggle" })
+        {
+            Add<FrontlineButton>(menu.gameObject, toggle).isToggle = true;
+            Wire(menu, toggle, menu.transform.Find(toggle).GetComponent<FrontlineButton>());
+        }
+        Add<XRPartsCatalogViewer>(xrUI, "XR Parts Catalog");
+        Add<FrontlineButton>(Add<XRExtractPanelViewer>(xrUI, "XR Extract Panel").gameObject, "toggleExtractButton").isToggle = true;
+        Add<FrontlineButton>(Add<XRSideButtonsViewer>(xrUI, "XR Side Buttons").gameObject, "showModelButton").isToggle = true;
+        foreach (var toggled in new (MonoBehaviour Panel, string Field)[] { (Object.FindObjectOfType<XRExtractPanelViewer>(true), "toggleExtractButton"), (Object.FindObjectOfType<XRSideButtonsViewer>(true), "showModelButton") })
+        {
+            Wire(toggled.Panel, toggled.Field, toggled.Panel.transform.Find(toggled.Field).GetComponent<FrontlineButton>());
+        }
+        // The scene holds no rig or toolkit instance until VR starts (the completion below would give them blank ones).
+        Player.Post(() => vr.MrtkCameraGameObject = vr.MrtkToolkitGameObject = null);
+
+        new GameObject("Select All Parts In Assembly").AddComponent<SelectAllPartsInAssemblyController>();
+    }
+
+    /// <summary>Part 037 S-Z in the 3D scene: the scene's static interactions a procedure's steps name by id.</summary>
+    private static void AddPart037SZThreeDObjects()
+    {
+        new GameObject("Static Interactions").AddComponent<StaticInteractions>().StaticInteractionsList = new System.Collections.Generic.List<StaticInteraction>();
+    }
+
+    /// <summary>
+    /// Part 037 S-Z in the immersive room: the host's device switches relayed to the room, the
+    /// headset's room panel and its action locker.
+    /// </summary>
+    private static void AddPart037SZImmersiveRoomObjects(Canvas canvas)
+    {
+        new GameObject("Subsystems Synchronizer").AddComponent<SubsystemsSynchronizer>();
+        var panel = Add<XRImmersiveRoomSidePanel>(canvas.gameObject, "XR Room Side Panel");
+        foreach (string toggle in new[] { "ShowParticipentsPanel", "ToggleMic", "ShowRoomInfoButton", "PointerButton" })
+        {
+            Add<FrontlineButton>(panel.gameObject, toggle).isToggle = true;
+            Wire(panel, toggle, panel.transform.Find(toggle).GetComponent<FrontlineButton>());
+        }
+        Add<XRImmersiveRoomActionLocker>(canvas.gameObject, "XR Room Actions");
+    }
+}
