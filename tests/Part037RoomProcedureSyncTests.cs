@@ -16,7 +16,7 @@ using static Part037SzHost;
 /// Part 037: a room's procedure kept in step (VirtualRoomProcedureSynchronizer) through the room's
 /// socket against the socket server stand-in, with another participant in the same room: a guest
 /// takes the host's project and follows its pause and play; a host's play and camera lock reach
-/// the room.
+/// the room; a guest's step controls locked by the room's polling (VirtualRoomUIPermissions).
 /// </summary>
 public class Part037RoomProcedureSyncTests : IDisposable
 {
@@ -142,5 +142,91 @@ public class Part037RoomProcedureSyncTests : IDisposable
         Player.RunFrames(30);
         Assert.Null(Sent("CHANGE_PAUSE_STATE"));
         Assert.Null(Sent("PROCEDURE_CAMERA_STATE"));
+    }
+
+    /// <summary>
+    /// The room's UI locking as the twin's procedure UI wires it: each permission group's buttons,
+    /// panels and canvas groups (the media info button opening its panel), the step's video
+    /// controls, and the room's synchronizer.
+    /// </summary>
+    private static VirtualRoomUIPermissions NewUIPermissions(VirtualRoomProcedureSynchronizer sync)
+    {
+        new GameObject("Scene Refs").AddComponent<SceneRefs>();
+        var video = SceneObject<VideoControlsViewer>("Video Controls", viewer =>
+        {
+            foreach (string toggle in new[] { "playButton", "videoScreenPlayButton", "muteToggle" })
+            {
+                TestHost.SetField(viewer, toggle, Toggle(toggle, viewer.transform));
+            }
+        });
+        return SceneObject<VirtualRoomUIPermissions>("Virtual Room UI Permissions", permissions =>
+        {
+            foreach (string name in new[] { "generalMedia", "video", "PDF", "proceduresUI", "proceduresVRUI" })
+            {
+                object group = TestHost.Get<object>(permissions, name);
+                Complete(group);
+                foreach (System.Reflection.FieldInfo field in group.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    Type type = field.FieldType;
+                    if (field.GetValue(group) != null && !(field.GetValue(group) is UnityEngine.Object o && o == null))
+                    {
+                        continue;
+                    }
+                    GameObject child = TestHost.Child(name + " " + field.Name, permissions.transform);
+                    if (type == typeof(FrontlineButton))
+                    {
+                        field.SetValue(group, child.AddComponent<FrontlineButton>());
+                        if (field.Name == "procedureMediaInfo")
+                        {
+                            child.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+                        }
+                    }
+                    else if (type == typeof(Transform))
+                    {
+                        child.AddComponent<CanvasGroup>();
+                        field.SetValue(group, child.transform);
+                    }
+                    else if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly)
+                    {
+                        field.SetValue(group, child.AddComponent(type));
+                    }
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        field.SetValue(group, Activator.CreateInstance(type));
+                    }
+                }
+            }
+            TestHost.Get<VTRVideoPermissions>(permissions, "video").videoViewer = video;
+            TestHost.SetField(TestHost.Get<VTRVideoPermissions>(permissions, "video"), "synchronizer", sync);
+        });
+    }
+
+    [Fact]
+    public void AGuestsStepControlsAreLockedUntilTheHostEnablesThem_AndFreedForTheHost()
+    {
+        var (room, sync, _) = NewRoom(isHost: false);
+        VirtualRoomUIPermissions permissions = NewUIPermissions(sync);
+        var video = TestHost.Get<VTRVideoPermissions>(permissions, "video").videoViewer;
+        FrontlineButton play = TestHost.Get<FrontlineButton>(video, "playButton");
+        Asset<ScriptableVariable<bool>>("isProcedureOpen").Value = true;
+
+        Assert.True(Player.RunUntil(() => !play.interactable, 120));
+        Assert.False(TestHost.Get<FrontlineButton>(video, "muteToggle").interactable);
+        var media = TestHost.Get<VTRPGeneralMediaPermissions>(permissions, "generalMedia");
+        Assert.False(TestHost.Get<FrontlineButton>(media, "nextProcedureAttachmentButton").interactable);
+        Assert.False(TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable);
+
+        // The host lets the guests use the step's buttons.
+        sync.MediaState.IsButtonsEnabled = true;
+        Assert.True(Player.RunUntil(() => play.interactable, 60));
+        Assert.True(TestHost.Get<FrontlineButton>(media, "maximizeProcedureMedia").interactable);
+        Assert.False(TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable);
+
+        // Becoming the host frees everything; the host's playing video is what the room is told.
+        sync.MediaState.IsButtonsEnabled = false;
+        room.isHost = true;
+        Asset<ScriptableVariable<bool>>("isVideoPlaying").Value = true;
+        Assert.True(Player.RunUntil(() => TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable && sync.MediaState.IsVideoPlaying, 60));
+        Assert.True(play.interactable);
     }
 }
