@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using SELVEVIK;
 using SELVEVIK.Managers;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.RuntimeManagment.VR;
@@ -115,5 +116,135 @@ public class Part037PartsSelectionTests
 
         Assert.Equal(new[] { "Pump housing" }, updates);
         Assert.Equal(new[] { "Pump housing" }, ends);
+    }
+
+    /// <summary>
+    /// The twin scene the start builds, over the main menu, with the parts' selection and the parts
+    /// tree its loader fills (added here as the scene holds them when it does not yet), and a
+    /// loaded model: a pump whose housing holds an impeller and a seal, each a part with its data.
+    /// </summary>
+    private static (ShowInPartsListManager Parts, Transform Impeller, Transform Seal) TwinWithPump()
+    {
+        Player.Reset();
+        TestHost.FreshDataFolder();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Player.RunFrames(2);
+        if (ShowInPartsListManager.Instance == null)
+        {
+            AddPartsSelection();
+        }
+
+        var zero = SceneObject<ZeroStateManager>("Pump", pump => pump.ResetOnStart = false);
+        Transform housing = Part("Housing", zero.transform).transform;
+        Transform impeller = Part("Impeller", housing).transform;
+        impeller.localPosition = new Vector3(0, 0, 1);
+        Transform seal = Part("Seal", housing).transform;
+        seal.localPosition = new Vector3(0, 1, 0);
+        zero.RuntimeSetup();
+        Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
+        Player.RunFrames(3);
+        return (ShowInPartsListManager.Instance, impeller, seal);
+    }
+
+    /// <summary>The parts' selection with its right-click menu, and the parts tree with its loader and panels, as the twin scene holds them.</summary>
+    private static void AddPartsSelection()
+    {
+        var refs = SceneRefs.instance;
+        Transform canvas = refs.mainCanvas.transform;
+        Complete(HighlightManager.Instance);
+        new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
+        SceneObject<SELVEVIK.UIData>("UI Data", data => data.SceneData = new SELVEVIK.UIData.SceneDataContainer());
+        SceneObject<ShowInPartsListManager>("Show In Parts List", parts =>
+        {
+            TestHost.SetField(parts, "rightClickMenu", SceneObject<ShowInPartsListUIController>("Right Click Menu", null, canvas));
+            TestHost.SetField(parts, "HighlightMaterial", new Material(Shader.Find("Standard")) { name = "Highlight" });
+        }, canvas);
+        var tree = SceneObject<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>("Parts Tree", list =>
+        {
+            list.Parameters.Content = (RectTransform)TestHost.Child("Content", list.transform).transform;
+            GameObject row = TestHost.Child("Part Row", list.transform, false);
+            var item = row.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+            item.SceneObjectsListManagerRef = list;
+            Complete(item);
+            list.Parameters.ItemPrefab = (RectTransform)row.transform;
+            TestHost.SetField(list, "SearchField", TestHost.Child("Search", list.transform).AddComponent<TMPro.TMP_InputField>());
+            var clear = TestHost.Child("Clear Search", list.transform).AddComponent<FrontlineButton>();
+            clear.iconRef = TestHost.Child("Icon", clear.transform).AddComponent<FrontlineIcon>();
+            TestHost.SetField(list, "clearSearchButton", clear);
+            list.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        }, canvas);
+        refs.PartsCatalogPanel = tree.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        refs.customInteractionEditor = TestHost.Child("Custom Interaction Editor", canvas, false).AddComponent<CustomInteractionEditor>();
+        refs.partsListAndSubsystems = SceneObject<PartsListAndSubsystemsMenu>("Parts And Subsystems", menu =>
+        {
+            menu.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+            menu.gameObject.AddComponent<FrontlineImage>();
+            TestHost.SetField(menu, "partsListPanel", refs.PartsCatalogPanel);
+            TestHost.SetField(menu, "dragElement", TestHost.Child("Drag", menu.transform, false).AddComponent<MinimizerByDrag>());
+        }, canvas);
+        foreach (var panel in Object.FindObjectsOfType<SELVEVIK.Managers.Panelmanager.Panel>(true))
+        {
+            panel.OnOpen ??= new UnityEngine.Events.UnityEvent();
+            panel.OnClose ??= new UnityEngine.Events.UnityEvent();
+            panel.OnCancelEvent ??= new UnityEngine.Events.UnityEvent();
+            panel.OnFocusEvent ??= new UnityEngine.Events.UnityEvent();
+        }
+        SceneObject<SceneObjectsLoader>("Scene Objects Loader", loader => loader.SceneObjectsListManager = new List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { tree });
+        Player.RunFrames(3);
+    }
+
+    /// <summary>The cursor over a part: the engine tells the part under it (its mouse raycast), as each frame does.</summary>
+    private static void Hover(Transform part)
+    {
+        part.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+    }
+
+    private static void Click(bool withCtrl = false)
+    {
+        if (withCtrl)
+        {
+            Player.PressKey(KeyCode.LeftControl);
+        }
+        Player.PressMouseButton(0);
+        Player.Step();
+        Player.ReleaseMouseButton(0);
+        Player.Step();
+        if (withCtrl)
+        {
+            Player.ReleaseKey(KeyCode.LeftControl);
+        }
+        Player.RunFrames(3);
+    }
+
+    [Fact]
+    public void AClickOnAPartSelectsIt_ACtrlClickAddsAnother_AndAClickOnTheSelectedPartAloneLetsItGo()
+    {
+        var (parts, impeller, seal) = TwinWithPump();
+        InteractableObjectHolder Holder(Transform part) => part.GetComponent<InteractableObject>().HolderRef;
+        HotkeyManager.EnableHotkeys();
+        Player.SetMouse(new Vector2(400, 300));
+        Player.Step();
+
+        Hover(impeller);
+        Click();
+        Assert.Equal(new[] { Holder(impeller) }, parts.clickedItems);
+        Assert.NotNull(impeller.GetComponent<XRHighlight>());
+        Assert.True(impeller.GetComponent<XRHighlight>().Highlighted);
+        Assert.Equal("Impeller", TestHost.Get<TMPro.TextMeshProUGUI>(TestHost.Get<ShowInPartsListUIController>(parts, "rightClickMenu"), "titleText").text);
+
+        Hover(seal);
+        Click(withCtrl: true);
+        Assert.Equal(new[] { Holder(impeller), Holder(seal) }, parts.clickedItems);
+        Assert.Equal("2 parts selected", TestHost.Get<TMPro.TextMeshProUGUI>(TestHost.Get<ShowInPartsListUIController>(parts, "rightClickMenu"), "titleText").text);
+
+        // A plain click picks the seal alone; a second one lets it go.
+        Click();
+        Assert.Equal(new[] { Holder(seal) }, parts.clickedItems);
+        Assert.Equal("Impeller", impeller.GetComponent<MeshRenderer>().sharedMaterial.name);
+        Click();
+        Assert.Empty(parts.clickedItems);
     }
 }

@@ -16,6 +16,8 @@ public static class HotkeyManager
     {
         public readonly bool Control;
         public readonly KeyCode[] Keys;
+        /// <summary>Not while Control is held (the key with Control is another hotkey).</summary>
+        public bool WithoutControl;
 
         public KeyBinding(bool control, params KeyCode[] keys)
         {
@@ -57,9 +59,10 @@ public static class HotkeyManager
         { HotKey.SaveAnimation, new KeyBinding(true, KeyCode.S) },
         { HotKey.PlayPauseAnimationPreview, new KeyBinding(false, KeyCode.Space) },
         // The parts list's clicks (037's ShowInPartsListManager): a part is selected by a left
-        // click, added to the selection by a Ctrl click (its "CTRL click"); the camera turns on
-        // the left button and pans on the right (037's camera), so those hold the view still.
-        { HotKey.SelectPartSingle, new KeyBinding(false, KeyCode.Mouse0) },
+        // click, added to the selection by a Ctrl click (its "CTRL click", which is then no plain
+        // click); the camera turns on the left button and pans on the right (037's camera), so
+        // those hold the view still.
+        { HotKey.SelectPartSingle, new KeyBinding(false, KeyCode.Mouse0) { WithoutControl = true } },
         { HotKey.SelectPartAdditive, new KeyBinding(false, controlKeys) },
         { HotKey.RotateCamera, new KeyBinding(false, KeyCode.Mouse0) },
         { HotKey.Pan, new KeyBinding(false, KeyCode.Mouse1) },
@@ -151,7 +154,7 @@ public static class HotkeyManager
             return false;
         }
 
-        if (binding.Control && !controlKeys.Any(Input.GetKey))
+        if (binding.Control && !controlKeys.Any(Input.GetKey) || binding.WithoutControl && controlKeys.Any(Input.GetKey))
         {
             return false;
         }
