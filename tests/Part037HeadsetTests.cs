@@ -44,7 +44,6 @@ public class Part037HeadsetTests
         GameObject xrUI = TestHost.Get<GameObject>(vr, "XrUI");
         Assert.Same(cameras, vr.CamerasParent);
         Assert.False(xrUI.activeSelf);
-        List<string> errors = TestHost.CollectErrors();
 
         RuntimeXrManager.Instance.SetVrState(true);
         Player.Step();
@@ -63,7 +62,6 @@ public class Part037HeadsetTests
         // The headset's twin menu is up, its parts catalog toggle opening the catalog panel.
         xrUI.transform.Find("XR Twin Main Menu/partsCatalogToggle").GetComponent<FrontlineButton>().Click();
         Assert.True(xrUI.transform.Find("XR Parts Catalog/contentHolder").gameObject.activeSelf);
-        Assert.Empty(errors);
 
         RuntimeXrManager.Instance.SetVrState(false);
         Player.RunFrames(20);

@@ -120,8 +120,7 @@ public class Part037PartsSelectionTests
 
     /// <summary>
     /// The twin scene the start builds, over the main menu, with the parts' selection and the parts
-    /// tree its loader fills (added here as the scene holds them when it does not yet), and a
-    /// loaded model: a pump whose housing holds an impeller and a seal, each a part with its data.
+    /// tree its loader fills, and a loaded model: a pump whose housing holds an impeller and a seal, each a part with its data.
     /// </summary>
     private static (ShowInPartsListManager Parts, Transform Impeller, Transform Seal) TwinWithPump()
     {
@@ -132,11 +131,6 @@ public class Part037PartsSelectionTests
         Player.RunFrames(3);
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         Player.RunFrames(2);
-        if (ShowInPartsListManager.Instance == null)
-        {
-            AddPartsSelection();
-        }
-
         var zero = SceneObject<ZeroStateManager>("Pump", pump => pump.ResetOnStart = false);
         Transform housing = Part("Housing", zero.transform).transform;
         Transform impeller = Part("Impeller", housing).transform;
@@ -147,53 +141,6 @@ public class Part037PartsSelectionTests
         Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
         Player.RunFrames(3);
         return (ShowInPartsListManager.Instance, impeller, seal);
-    }
-
-    /// <summary>The parts' selection with its right-click menu, and the parts tree with its loader and panels, as the twin scene holds them.</summary>
-    private static void AddPartsSelection()
-    {
-        var refs = SceneRefs.instance;
-        Transform canvas = refs.mainCanvas.transform;
-        Complete(HighlightManager.Instance);
-        new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
-        SceneObject<SELVEVIK.UIData>("UI Data", data => data.SceneData = new SELVEVIK.UIData.SceneDataContainer());
-        SceneObject<ShowInPartsListManager>("Show In Parts List", parts =>
-        {
-            TestHost.SetField(parts, "rightClickMenu", SceneObject<ShowInPartsListUIController>("Right Click Menu", null, canvas));
-            TestHost.SetField(parts, "HighlightMaterial", new Material(Shader.Find("Standard")) { name = "Highlight" });
-        }, canvas);
-        var tree = SceneObject<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>("Parts Tree", list =>
-        {
-            list.Parameters.Content = (RectTransform)TestHost.Child("Content", list.transform).transform;
-            GameObject row = TestHost.Child("Part Row", list.transform, false);
-            var item = row.AddComponent<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
-            item.SceneObjectsListManagerRef = list;
-            Complete(item);
-            list.Parameters.ItemPrefab = (RectTransform)row.transform;
-            TestHost.SetField(list, "SearchField", TestHost.Child("Search", list.transform).AddComponent<TMPro.TMP_InputField>());
-            var clear = TestHost.Child("Clear Search", list.transform).AddComponent<FrontlineButton>();
-            clear.iconRef = TestHost.Child("Icon", clear.transform).AddComponent<FrontlineIcon>();
-            TestHost.SetField(list, "clearSearchButton", clear);
-            list.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
-        }, canvas);
-        refs.PartsCatalogPanel = tree.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
-        refs.customInteractionEditor = TestHost.Child("Custom Interaction Editor", canvas, false).AddComponent<CustomInteractionEditor>();
-        refs.partsListAndSubsystems = SceneObject<PartsListAndSubsystemsMenu>("Parts And Subsystems", menu =>
-        {
-            menu.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
-            menu.gameObject.AddComponent<FrontlineImage>();
-            TestHost.SetField(menu, "partsListPanel", refs.PartsCatalogPanel);
-            TestHost.SetField(menu, "dragElement", TestHost.Child("Drag", menu.transform, false).AddComponent<MinimizerByDrag>());
-        }, canvas);
-        foreach (var panel in Object.FindObjectsOfType<SELVEVIK.Managers.Panelmanager.Panel>(true))
-        {
-            panel.OnOpen ??= new UnityEngine.Events.UnityEvent();
-            panel.OnClose ??= new UnityEngine.Events.UnityEvent();
-            panel.OnCancelEvent ??= new UnityEngine.Events.UnityEvent();
-            panel.OnFocusEvent ??= new UnityEngine.Events.UnityEvent();
-        }
-        SceneObject<SceneObjectsLoader>("Scene Objects Loader", loader => loader.SceneObjectsListManager = new List<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager> { tree });
-        Player.RunFrames(3);
     }
 
     /// <summary>The cursor over a part: the engine tells the part under it (its mouse raycast), as each frame does.</summary>
