@@ -194,4 +194,32 @@ public class Part037PartsSelectionTests
         Click();
         Assert.Empty(parts.clickedItems);
     }
+
+    [Fact]
+    public void XRayingTheActiveSubsystemFromTheMenu_IsAnUndoableCommandThatGivesBackTheStateItFound()
+    {
+        var (parts, impeller, seal) = TwinWithPump();
+        parts.XrayMat = new Material(Shader.Find("Standard")) { name = "X-Ray" };
+        Transform housing = impeller.parent;
+        Device pump = SceneObject<Device>("Pump Device", device =>
+        {
+            var xray = device.gameObject.AddComponent<SELVEVIK.Generic.MaterialManager>();
+            Complete(xray);
+            xray.GameObjectsFilter = new List<GameObject> { housing.gameObject };
+            xray.Materials = new List<Material>();
+            device.DeviceMaterialManager = xray;
+        });
+        Player.Step();
+        // The twin's subsystems manager has made the pump the active device.
+        Asset<ScriptableVariable<Device>>("activeDevice").Value = pump;
+        var xrayToggle = new ScriptableEventInvoker<bool>(Asset<ScriptableEvent<bool>>("subsystemsXRayChangedEvent"));
+
+        xrayToggle.Invoke(true);
+        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 30));
+
+        UndoRedoManager.Instance.Undo();
+        Assert.True(Player.RunUntil(() => !pump.DeviceMaterialManager.IsXrayOn(), 30));
+        UndoRedoManager.Instance.Redo();
+        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 30));
+    }
 }
