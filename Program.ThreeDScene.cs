@@ -45,6 +45,8 @@ public static partial class Program
         media.AddComponent<VideoPlayPage>().newParent = canvas.transform;
         media.SetActive(true);
         new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
+        // Part 037 S-Z: the static interactions.
+        AddPart037SZThreeDObjects();
         // Part 037 G-O: the cloud speech service the step's text-to-speech asks, and the device's
         // operations panel (its custom buttons).
         new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
