@@ -149,6 +149,7 @@ namespace Backend
             {
                 call.Store.Add("publishedObjectTargets", (JObject)targets.DeepClone());
             }
+            MaterialEditorRoutes.Publish(call.Store, call["ws"], call["id"]);
             foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
             {
                 NotificationRoutes.Notify(call.Store, (string)member["_id"], call["ws"], "knowledge_base", "procedure_published",
