@@ -95,6 +95,10 @@ public static partial class Program
         new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
         Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
         new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
+
+        // Parts 001, 008, 010, 016 (issue 16): the search settings panel, the bookmarks panels, the
+        // object target player with its AR HUD and placement tutorial.
+        AddRegion16TwinObjects(canvas);
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
         AddTwinEditingAndMaterials(canvas);

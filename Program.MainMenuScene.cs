@@ -118,6 +118,9 @@ public static partial class Program
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
         AddPart029ELMainMenuObjects(canvas);
+
+        // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
+        AddRegion16MainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
     }
 

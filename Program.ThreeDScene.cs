@@ -45,6 +45,9 @@ public static partial class Program
         media.AddComponent<VideoPlayPage>().newParent = canvas.transform;
         media.SetActive(true);
         new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
+
+        // Part 032 (issue 16): the procedures' script engine.
+        FLCodeObjects();
         // Part 037 S-Z: the static interactions.
         AddPart037SZThreeDObjects();
         // Part 037 G-O: the cloud speech service the step's text-to-speech asks, and the device's
