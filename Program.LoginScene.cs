@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
@@ -47,7 +49,9 @@ public static partial class Program
 
         GameObject themeObject = new GameObject("UI Theme Manager");
         themeObject.SetActive(false);
-        Wire(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
+        Theme light = Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName);
+        BlankIcons(light);
+        Wire(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { light });
         themeObject.SetActive(true);
 
         new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
@@ -404,5 +408,18 @@ public static partial class Program
         showPassword.isToggle = true;
         Wire(password, "ShowPasswordToggle", showPassword);
         register.gameObject.AddComponent<PopupController>().popupPanal = Child("Contact Popup", register, false);
+    }
+
+    /// <summary>
+    /// The theme's icons are art the program does not hold: each slot without an image gets a blank
+    /// placeholder (the hand and text cursors are set from them on hover).
+    /// </summary>
+    private static void BlankIcons(Theme theme)
+    {
+        theme.AppIcons ??= new AppIcons();
+        foreach (FieldInfo field in typeof(AppIcons).GetFields().Where(field => field.FieldType == typeof(IconPrefab) && (field.GetValue(theme.AppIcons) as IconPrefab)?.Image == null))
+        {
+            field.SetValue(theme.AppIcons, new IconPrefab { Name = field.Name, Image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+        }
     }
 }

@@ -51,6 +51,22 @@ public class StartScenesTests
     }
 
     [Fact]
+    public void TheLoginScenesButtonsAndFieldsSetTheirCursorsFromTheShippedTheme()
+    {
+        NewPlayer();
+        Load("Login");
+        var pointer = new PointerEventData(EventSystem.current);
+
+        // The shipped theme holds no art: its cursors are blank placeholders, not missing.
+        foreach (var button in UnityEngine.Object.FindObjectsOfType<FrontlineButton>().Where(button => button.interactable).Take(3))
+        {
+            button.OnPointerEnter(pointer);
+        }
+        UnityEngine.Object.FindObjectOfType<FrontlineInputField>().OnPointerEnter(pointer);
+        Assert.NotNull(UIThemeManager.GetIcon(AppIcons.Type.InputFieldCursor).texture);
+    }
+
+    [Fact]
     public void TheScenesStandAtTheBuildIndicesTheCodeLoadsThemBy()
     {
         NewPlayer();
