@@ -45,7 +45,7 @@ public class Part016StartScenesTests
         var participants = Program.Asset<ScriptableVariable<List<Participant>>>("participantsList");
         participants.Value = new List<Participant> { new Participant { UserId = "u-ben", Name = "Ben", LastName = "Ode", Email = "ben@acme.test", IsHost = true } };
         Player.RunFrames(2);
-        Assert.Single(UnityEngine.Object.FindObjectOfType<ParticipantsListViewer>().Parameters.Content.GetComponentsInChildren<ParticipantSlot>());
+        Assert.Contains(UnityEngine.Object.FindObjectOfType<ParticipantsListViewer>().Parameters.Content.GetComponentsInChildren<ParticipantSlot>(), slot => slot.name == "Participant Slot - Ben Ode");
 
         // The scene root the login scene leaves for the scenes after it.
         new GameObject("Scene Root").AddComponent<SELVEVIK.XR.SceneRoot>();

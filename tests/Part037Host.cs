@@ -300,7 +300,8 @@ internal sealed class Part037Host : IDisposable
         Application.logMessageReceived -= OnLog;
         Player.DataPath = dataPath;
         Backend?.Dispose();
-        ApplicationConfig.ActiveUser = null;
+        // Signed out as the program starts: an empty user, which the tests after this one may read.
+        ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser();
         ApplicationConfig.RuntimeApplicationToken = "";
         ApplicationConfig.ActiveProject = null;
         ApplicationConfig.RuntimeProjectRef = "";
