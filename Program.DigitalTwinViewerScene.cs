@@ -98,7 +98,7 @@ public static partial class Program
 
         // Parts 001, 008, 010, 016 (issue 16): the search settings panel, the bookmarks panels, the
         // object target player with its AR HUD and placement tutorial.
-        AddRegion16TwinObjects(canvas);
+        AddSmallPartsTwinObjects(canvas);
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
         AddTwinEditingAndMaterials(canvas);

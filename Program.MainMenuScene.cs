@@ -120,7 +120,7 @@ public static partial class Program
         AddPart029ELMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
-        AddRegion16MainMenuObjects(canvas);
+        AddSmallPartsMainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
     }
 

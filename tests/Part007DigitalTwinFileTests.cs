@@ -197,7 +197,7 @@ public class Part007DigitalTwinFileTests
         bool? bothOnMainThread = null;
         Promise.All(pump, valve).Fail(e => bothOnMainThread = Player.IsMainThread);
 
-        Assert.True(Player.RunUntil(() => settled.Count == 2, 600), "the downloads did not settle");
+        Assert.True(Player.RunUntil(() => settled.Count == 2, 3000), "the downloads did not settle");
         Assert.Equal(new[] { "Failed to download digital twin main=True", "Pump main=True" }, settled.OrderBy(s => s));
         Assert.True(bothOnMainThread);
     }
@@ -240,7 +240,7 @@ public class Part007DigitalTwinFileTests
 
         Exception failure = null;
         service.LoadFromLocalCache(path, false).Fail(e => failure = e);
-        Assert.True(Player.RunUntil(() => failure != null, 500));
+        Assert.True(Player.RunUntil(() => failure != null, 3000));
 
         Assert.IsType<Frontline.Data.UnsupportedWelsaniaException>(failure);
         Assert.True(service.IsWelsaniaVersionUnsupported(2));

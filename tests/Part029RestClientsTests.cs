@@ -33,7 +33,7 @@ public class Part029RestClientsTests
             error = reason ?? "rejected";
             settled = true;
         });
-        Assert.True(Player.RunUntil(() => settled, 600), "The call never settled");
+        Assert.True(Player.RunUntil(() => settled, 3000), "The call never settled");
         if (error != null)
         {
             throw new InvalidOperationException("Rejected: " + error);

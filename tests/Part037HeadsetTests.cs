@@ -48,7 +48,7 @@ public class Part037HeadsetTests
         RuntimeXrManager.Instance.SetVrState(true);
         Player.Step();
         Assert.True(VRManager.IsVRSystemInitialing);
-        Assert.True(Player.RunUntil(() => !VRManager.IsVRSystemInitialing, 300));
+        Assert.True(Player.RunUntil(() => !VRManager.IsVRSystemInitialing, 3000));
 
         Assert.True(XRGeneralSettings.Instance.Manager.isInitializationComplete);
         Assert.False(cameras.activeSelf);

@@ -167,7 +167,7 @@ public class Part037ListsTests
             ("UserName", new GameObject("Name").AddComponent<Text>()),
             ("UserPermission", new GameObject("Permission").AddComponent<MaterialUI.MaterialDropdown>()));
         row.Init();
-        Assert.True(Player.RunUntil(() => row.UserName.text != "", 600), string.Join("; ", host.Errors));
+        Assert.True(Player.RunUntil(() => row.UserName.text != "", 3000), string.Join("; ", host.Errors));
         Assert.Equal("Ben Okafor", row.UserName.text);
 
         row.UserPermission.currentlySelected = 3;

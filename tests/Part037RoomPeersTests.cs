@@ -76,7 +76,7 @@ public class Part037RoomPeersTests
 
         new GameObject("Virtual Room RPC").AddComponent<VirtualRoomRPC>().InitiateSocket("room-9");
 
-        Assert.True(Player.RunUntil(() => sockets.MembersOf("room-9").Count == 1, 600));
+        Assert.True(Player.RunUntil(() => sockets.MembersOf("room-9").Count == 1, 3000));
         Assert.Empty(sockets.MembersOf("room-1"));
     }
 

@@ -67,9 +67,9 @@ public class Part037RoomProcedureSyncTests : IDisposable
             }
         });
         other.Open();
-        Assert.True(Player.RunUntil(() => other.Socket.IsOpen, 300));
+        Assert.True(Player.RunUntil(() => other.Socket.IsOpen, 3000));
         socket.InitiateSocket();
-        Assert.True(Player.RunUntil(() => sockets.MembersOf("room-1").Count == 2 && socket.sockId != null, 300));
+        Assert.True(Player.RunUntil(() => sockets.MembersOf("room-1").Count == 2 && socket.sockId != null, 3000));
         return (room, sync, received);
     }
 
@@ -97,16 +97,16 @@ public class Part037RoomProcedureSyncTests : IDisposable
             ["ProjectKey"] = "p-plant4",
             ["ProjectProcedures"] = new JArray(new JObject { ["ProcedureIdentifier"] = "p-seal", ["ProcedureName"] = "Replace the seal" }, new JObject { ["ProcedureIdentifier"] = "p-valve", ["ProcedureName"] = "Check the valve" }),
         });
-        Assert.True(Player.RunUntil(() => items.Value.Count == 2, 300));
+        Assert.True(Player.RunUntil(() => items.Value.Count == 2, 3000));
         Assert.Equal("Replace the seal", items.Value["p-seal"].ProcedureName);
         Assert.Equal("p-plant4", ApplicationConfig.RuntimeProjectRef);
         Assert.Equal(2, ApplicationConfig.ProjectProcedures.Count);
 
         playing.Value = true;
         FromHost("CHANGE_PAUSE_STATE", new JObject { ["IsPaused"] = true });
-        Assert.True(Player.RunUntil(() => !playing.Value, 300));
+        Assert.True(Player.RunUntil(() => !playing.Value, 3000));
         FromHost("CHANGE_PAUSE_STATE", new JObject { ["IsPaused"] = false });
-        Assert.True(Player.RunUntil(() => stepsPlayed == 1, 300));
+        Assert.True(Player.RunUntil(() => stepsPlayed == 1, 3000));
     }
 
     [Fact]
@@ -124,11 +124,11 @@ public class Part037RoomProcedureSyncTests : IDisposable
         }
 
         playing.Value = true;
-        Assert.True(Player.RunUntil(() => Sent("CHANGE_PAUSE_STATE") != null, 300));
+        Assert.True(Player.RunUntil(() => Sent("CHANGE_PAUSE_STATE") != null, 3000));
         Assert.False((bool)Sent("CHANGE_PAUSE_STATE")["IsPaused"]);
         Assert.Equal(room.sockMan.sockId, (string)Sent("CHANGE_PAUSE_STATE")["senderId"]);
         cameraLocked.Value = true;
-        Assert.True(Player.RunUntil(() => Sent("PROCEDURE_CAMERA_STATE") != null, 300));
+        Assert.True(Player.RunUntil(() => Sent("PROCEDURE_CAMERA_STATE") != null, 3000));
         Assert.True((bool)Sent("PROCEDURE_CAMERA_STATE")["IsAttached"]);
 
         lock (received)

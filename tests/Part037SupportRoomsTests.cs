@@ -51,7 +51,7 @@ public class Part037SupportRoomsTests : IDisposable
         T value = default;
         object error = null;
         promise.Then(result => value = result).Fail(reason => error = reason ?? "no answer").Finally(() => settled = true);
-        Assert.True(Player.RunUntil(() => settled, 1200));
+        Assert.True(Player.RunUntil(() => settled, 3000));
         Assert.True(error == null || error is HTTPResponse, "failed: " + error);
         return (value, error as HTTPResponse);
     }

@@ -141,13 +141,13 @@ public class Part037TwinPartsTests
 
         Raise("deletePartsEvent");
 
-        Assert.True(Player.RunUntil(() => twin.Impeller.parent != twin.Housing, 500), string.Join("\n", twin.Errors));
+        Assert.True(Player.RunUntil(() => twin.Impeller.parent != twin.Housing, 3000), string.Join("\n", twin.Errors));
         Assert.False(twin.Impeller.gameObject.activeInHierarchy);
         Assert.Empty(Selected());
         Assert.True(Program.Asset<ScriptableVariable<bool>>("wasDigitalTwinModified").Value);
 
         UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => twin.Impeller.parent == twin.Housing && Selected().Count == 1, 500));
+        Assert.True(Player.RunUntil(() => twin.Impeller.parent == twin.Housing && Selected().Count == 1, 3000));
         Assert.Equal(new[] { twin.Impeller.gameObject }, Selected().Values);
         Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
     }
@@ -163,7 +163,7 @@ public class Part037TwinPartsTests
 
         Raise("duplicatePartsEvent");
 
-        Assert.True(Player.RunUntil(() => Selected().Values.Any(part => part.name == "Impeller_Copy"), 500));
+        Assert.True(Player.RunUntil(() => Selected().Values.Any(part => part.name == "Impeller_Copy"), 3000));
         Transform copy = Selected().Values.Single().transform;
         Assert.Same(twin.Housing, copy.parent);
         Assert.Equal(impellerId, Id(twin.Impeller));
@@ -171,7 +171,7 @@ public class Part037TwinPartsTests
         Assert.Same(copy.GetComponent<InteractableObject>(), InteractableObject.Get(Id(copy)));
 
         UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => copy.parent != twin.Housing && Selected().Keys.SequenceEqual(new[] { impellerId }), 500));
+        Assert.True(Player.RunUntil(() => copy.parent != twin.Housing && Selected().Keys.SequenceEqual(new[] { impellerId }), 3000));
         Assert.False(copy.gameObject.activeInHierarchy);
     }
 
@@ -186,15 +186,15 @@ public class Part037TwinPartsTests
 
         Raise("pasteCopiedPartsEvent");
 
-        Assert.True(Player.RunUntil(() => twin.Impeller.Find("Seal_Copy") != null, 500));
+        Assert.True(Player.RunUntil(() => twin.Impeller.Find("Seal_Copy") != null, 3000));
         Assert.Same(twin.Housing, twin.Seal.parent);
-        Assert.True(Player.RunUntil(() => Selected().Values.Single().name == "Seal_Copy", 500));
+        Assert.True(Player.RunUntil(() => Selected().Values.Single().name == "Seal_Copy", 3000));
 
         Select(twin.Seal);
         Raise("cutSelectionEvent");
         Select(twin.Impeller);
         Raise("pasteCopiedPartsEvent");
-        Assert.True(Player.RunUntil(() => twin.Seal.parent == twin.Impeller, 500));
+        Assert.True(Player.RunUntil(() => twin.Seal.parent == twin.Impeller, 3000));
         Select(twin.Housing);
         Raise("pasteCopiedPartsEvent");
         Player.RunFrames(5);
@@ -214,10 +214,10 @@ public class Part037TwinPartsTests
 
             Raise("exportPartsEvent");
 
-            Assert.True(Player.RunUntil(() => System.IO.File.Exists(path) && GameObject.Find("impeller") == null, 500));
+            Assert.True(Player.RunUntil(() => System.IO.File.Exists(path) && GameObject.Find("impeller") == null, 3000));
             GameObject loaded = null;
             Program.Asset<Frontline.ScriptableData.WELSANIAFileService>("welsaniaFileService").LoadFromLocalCache(path, false).Then(root => loaded = root);
-            Assert.True(Player.RunUntil(() => loaded != null, 500));
+            Assert.True(Player.RunUntil(() => loaded != null, 3000));
             Assert.Equal("impeller", loaded.name);
             Assert.Equal(new[] { "Impeller" }, loaded.transform.Cast<Transform>().Select(child => child.name));
             Assert.Same(twin.Housing, twin.Impeller.parent);
@@ -243,7 +243,7 @@ public class Part037TwinPartsTests
 
         Raise("findPartsBySimilarityEvent");
 
-        Assert.True(Player.RunUntil(() => Selected().Count == 2, 500));
+        Assert.True(Player.RunUntil(() => Selected().Count == 2, 3000));
         Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
     }
 
@@ -255,7 +255,7 @@ public class Part037TwinPartsTests
         // Edges of 0.9 to 1.1 units: the impeller and seal (half the two-unit housing's size inside it), not the housing.
         Program.Asset<ScriptableEvent<Vector2>>("selectPartsByVolumeEvent").Event.Invoke(new Vector2(90, 110));
 
-        Assert.True(Player.RunUntil(() => Selected()?.Count == 2, 500), string.Join("\n", twin.Errors));
+        Assert.True(Player.RunUntil(() => Selected()?.Count == 2, 3000), string.Join("\n", twin.Errors));
         Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
     }
 

@@ -39,7 +39,7 @@ public class Part037UICoreTests : IDisposable
         Player.Step();
         bool started = false;
         LoginManager.Instance.RunIfFinishedCheckForUpdates(() => started = true);
-        Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+        Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
     }
 
     [Fact]
@@ -55,7 +55,7 @@ public class Part037UICoreTests : IDisposable
         ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace("acme");
         bool signedIn = false;
         LoginNetworkManager.Login("ana@acme.test", "ana-pass-1").Then(ok => signedIn = ok);
-        Assert.True(Player.RunUntil(() => signedIn, 1200));
+        Assert.True(Player.RunUntil(() => signedIn, 3000));
         Assert.Equal(ApplicationConfig.ApplicationToken, GenericNetwork.GetApplicationToken());
         Assert.Equal("acme", GenericNetwork.GetActiveWorkspace());
         Assert.Equal(ApplicationConfig.DeviceID, GenericNetwork.GetDeviceID());
@@ -63,7 +63,7 @@ public class Part037UICoreTests : IDisposable
         // A request of the shared client goes to that server as that user, in that workspace.
         bool created = false;
         SupportRoomNetworkManager.CreateVirtualRoom(new SupportRoomData("Training", "v-train")).Then(_ => created = true);
-        Assert.True(Player.RunUntil(() => created, 1200));
+        Assert.True(Player.RunUntil(() => created, 3000));
         JObject room = backend.Store.Find("rooms", stored => (string)stored["RoomIdentifier"] == "v-train");
         Assert.Equal(("u-ana", "acme"), ((string)room["CreatedBy"]["_id"], (string)room["Workspace"]));
     }

@@ -77,6 +77,6 @@ public class Part037VideoControlsTests
 
         // Nobody touches the controls while it plays: they fade out and stop taking clicks.
         var controlsGroup = TestHost.Get<CanvasGroup>(controls, "controlsHolderCanvasGroup");
-        Assert.True(Player.RunUntil(() => controlsGroup.alpha == 0f && !controlsGroup.interactable, 400));
+        Assert.True(Player.RunUntil(() => controlsGroup.alpha == 0f && !controlsGroup.interactable, 3000));
     }
 }

@@ -31,7 +31,7 @@ public static partial class Program
     /// <summary>A themed image of the owner's, in the owner's field typed by the images' base.</summary>
     private static void Image(Component owner, string field) => Wire(owner, field, Add<FrontlineImage>(owner.gameObject, field));
 
-    private static void AddRegion16TwinObjects(Canvas canvas)
+    private static void AddSmallPartsTwinObjects(Canvas canvas)
     {
         // Part 001: the search settings and their panel.
         new GameObject("Search Settings").AddComponent<SearchSettingsController>();
@@ -89,7 +89,7 @@ public static partial class Program
         Part<FrontlineDropdown>(tutorial, "objectTargetDropdown").itemText = Add<FrontlineText>(tutorial.gameObject, "Target Label");
     }
 
-    private static void AddRegion16MainMenuObjects(Canvas canvas)
+    private static void AddSmallPartsMainMenuObjects(Canvas canvas)
     {
         // Part 025: the participants of a call or room, a row each.
         var participants = Add<ParticipantsListViewer>(canvas.gameObject, "Participants List");
