@@ -118,6 +118,8 @@ public static partial class Program
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
         AddPart029ELMainMenuObjects(canvas);
+        // Part 037 twin authoring: the create button and controller, the twin editor it opens.
+        AddPart037TwinAuthoringMainMenuObjects(canvas);
     }
 
     /// <summary>

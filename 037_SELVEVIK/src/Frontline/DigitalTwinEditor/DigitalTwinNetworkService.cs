@@ -33,8 +33,8 @@ namespace Frontline.DigitalTwinEditor
         {
             Debug.Log("Updating digital twin");
             var deferred = new Deferred<Procedure>();
-            // The workspace is inserted into the URL through its string form.
-            string url = $"ProcedureManagment/{activeWorkspace.Value}/UpdateProcedure";
+            // The workspace is inserted into the URL by its name.
+            string url = $"ProcedureManagment/{activeWorkspace.Value.Name}/UpdateProcedure";
             GenericNetwork<Procedure>.Put
             (
                 onSubmitResults: deferred.Resolve,
@@ -48,7 +48,7 @@ namespace Frontline.DigitalTwinEditor
         {
             Debug.Log("Deleting digital twin");
             var deferred = new Deferred<string>();
-            string url = $"ProcedureManagment/{activeWorkspace.Value}/{data.ProcedureIdentifier}/delete-procedure";
+            string url = $"ProcedureManagment/{activeWorkspace.Value.Name}/{data.ProcedureIdentifier}/delete-procedure";
             // Deletion is sent as a GET request with a 20000 timeout.
             GenericNetwork<string>.Get
             (

@@ -61,8 +61,7 @@ namespace Frontline.Modules.WELSANIA
             activeDigitalTwin.Value = procedure;
             activeDigitalTwinId.Value = procedure.ProcedureIdentifier;
             var waitingForCad = true;
-            // The callback only clears the flag, so loading stalls here for good if GetAllLists
-            // never calls back.
+            // Goes on once the parts catalog is fetched, or read from the local cache.
             PartsCatalogLists.GetAllLists(activeDigitalTwin.Value.ProcedureIdentifier, () => waitingForCad = false);
             await UniTask.WaitUntil(() => !waitingForCad);
             

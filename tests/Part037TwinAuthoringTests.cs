@@ -1,0 +1,349 @@
+using System;
+using System.IO;
+using System.Linq;
+using Backend;
+using Frontline.DigitalTwinEditor;
+using Frontline.Modules.WELSANIA;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK;
+using SELVEVIK.Data;
+using SELVEVIK.FunctionalPatterns;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Part 037, twin authoring (Frontline/): a new twin created from the knowledge base's button in
+/// the main menu the start builds, its models imported into the editor opened on the twin scene;
+/// the edited twin saved to its file, uploaded and stored on the backend's stand-in; a saved twin
+/// opened into the twin scene; the editor's toolbar, publish form, import progress and editing.
+/// </summary>
+public class Part037TwinAuthoringTests
+{
+    private static T Asset<T>(object target, string name) where T : ScriptableObject => Part037Host.Asset<T>(target, name);
+
+    private static Mesh Quad(float size)
+    {
+        var mesh = new Mesh { name = "Quad " + size };
+        mesh.vertices = new[] { Vector3.zero, new Vector3(size, 0, 0), new Vector3(0, size, 0), new Vector3(size, size, 0) };
+        mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
+        mesh.RecalculateBounds();
+        return mesh;
+    }
+
+    /// <summary>A pump model: its housing and seal, each with a mesh.</summary>
+    private static GameObject Pump()
+    {
+        var root = new GameObject("Pump");
+        foreach (var (name, size) in new[] { ("Housing", 2f), ("Seal", 0.5f) })
+        {
+            var part = new GameObject(name);
+            part.transform.SetParent(root.transform, false);
+            part.AddComponent<MeshFilter>().sharedMesh = Quad(size);
+            part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Steel" };
+        }
+        return root;
+    }
+
+    /// <summary>A ".welsania" file of the pump, as an export from the editor leaves it.</summary>
+    private static string PumpFile(string folder)
+    {
+        ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
+        GameObject pump = Pump();
+        string path = Path.Combine(folder, "Exports", "Pump.welsania");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        bool saved = false;
+        ScriptableObject.CreateInstance<WELSANIAFileService>().Save(path, pump).Then(() => saved = true);
+        Part037Host.Await(() => saved);
+        Object.Destroy(pump);
+        Player.Step();
+        return path;
+    }
+
+    /// <summary>The network service asset as the editor holds it, in workspace "acme".</summary>
+    private static DigitalTwinNetworkService NetworkService()
+    {
+        var network = ScriptableObject.CreateInstance<DigitalTwinNetworkService>();
+        Part037Host.WireAssets(network);
+        Asset<ScriptableVariable<Workspace>>(network, "activeWorkspace").Value = new Workspace("acme");
+        return network;
+    }
+
+    private static T Settle<T>(Promise<T> promise)
+    {
+        T value = default;
+        Exception failure = null;
+        bool done = false;
+        promise.Then(result => { value = result; done = true; }).Fail(e => { failure = e; done = true; });
+        Part037Host.Await(() => done);
+        Assert.Null(failure);
+        return value;
+    }
+
+    [Fact]
+    public void TheCreateButtonOpensTheEditorOnTheTwinScene_AndTheImportedModelBecomesTheProjectsNewTwin()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        string model = PumpFile(host.DataFolder);
+        Program.RegisterScenes();
+        // The login scene leaves its scene connector running.
+        Part037Host.Add<SceneConnector>("Scene Connector", ("changeSceneEvent", new ScriptableEventListener<ChangeSceneData>(Program.Asset<ScriptableEvent<ChangeSceneData>>("changeSceneEvent"))));
+        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+
+        var creation = Object.FindObjectOfType<DigitalTwinCreationViewer>(true);
+        var button = Part037Host.Get<FrontlineButton>(creation, "createDigitalTwinButton");
+        Asset<ScriptableVariable<bool>>(creation, "supportDigitalTwinCreation").Value = true;
+        Asset<ScriptableVariable<Project>>(creation, "activeProject").Value = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
+        Assert.True(button.gameObject.activeSelf);
+        button.Click();
+
+        Part037Host.Await(() => Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>() != null);
+        var editor = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
+        Assert.Equal("Digital Twin Canvas", editor.transform.parent.name);
+        Assert.Equal(Program.DigitalTwinViewerSceneName, editor.gameObject.scene.name);
+        Assert.True(Part037Host.Get<GameObject>(editor, "contentHolder").activeSelf);
+
+        var controller = Object.FindObjectOfType<DigitalTwinCreationController>();
+        bool imported = false;
+        Asset<ScriptableEvent>(Object.FindObjectOfType<ModelImportProcessViewer>(), "doneLoadingDigitalTwinSceneEvent").Event += () => imported = true;
+        Raise(Asset<ScriptableEvent<DigitalTwinCreationData>>(controller, "createDigitalTwinEvent"), new DigitalTwinCreationData
+        {
+            DigitalTwinIdentifier = "dt-new",
+            ModelsToImport = new[] { new ModelToImportData { ModelName = "Pump.welsania", ModelPath = model } }
+        });
+
+        Procedure twin = Asset<ScriptableVariable<Procedure>>(controller, "activeDigitalTwin").Value;
+        Assert.Equal(("dt-new", "Pump", "p-pumps", ProcedureTypeEnum.Fusion, true), (twin.ProcedureIdentifier, twin.ProcedureName, twin.ProjectRef, twin.ProcedureType, twin.IsNewDigitalTwin));
+        Assert.Equal("dt-new", Asset<ScriptableVariable<string>>(controller, "activeDigitalTwinId").Value);
+        Part037Host.Await(() => imported);
+        Assert.Contains(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).GetRootGameObjects(), root => root.transform.Find("Seal") != null);
+        Assert.True(Asset<ScriptableVariable<bool>>(Object.FindObjectOfType<DigitalTwinSavingController>(), "wasDigitalTwinModified").Value);
+    }
+
+    [Fact]
+    public void SavingTheEditedTwin_WritesItsFile_UploadsIt_AndStoresTheTwinWithTheUploadedFile()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
+        // The editor's holder: the model and the scene data beside it.
+        var holder = new GameObject("Digital Twin Holder");
+        GameObject model = Pump();
+        model.transform.SetParent(holder.transform);
+        Part037Host.Add<UIData>("UI Data", ("SceneData", new UIData.SceneDataContainer { MainModel = model })).transform.SetParent(holder.transform);
+        var saving = Part037Host.Scene<DigitalTwinSavingController>("Digital Twin Saving",
+            ("digitalTwinNetworkService", NetworkService()),
+            ("uiDataIntegrationService", ScriptableObject.CreateInstance<UIDataIntegrationServiceImplementation>()),
+            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()));
+        var activeTwin = Asset<ScriptableVariable<Procedure>>(saving, "activeDigitalTwin");
+        activeTwin.Value = new Procedure { ProcedureIdentifier = "dt-pump", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData(), IsNewDigitalTwin = true };
+        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
+        bool saved = false, failed = false;
+        Asset<ScriptableEvent>(saving, "digitalTwinComponentSaveFinishedEvent").Event += () => saved = true;
+        Asset<ScriptableEvent>(saving, "digitalTwinSaveFailedEvent").Event += () => failed = true;
+
+        Raise(Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent"));
+        Part037Host.Await(() => saved || failed);
+
+        Assert.True(saved);
+        string file = Path.Combine(host.DataFolder, "DigitalTwins", "dt-pump.welsania");
+        Assert.True(File.Exists(file));
+        JObject stored = host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-pump"));
+        Assert.Equal("Pump twin", (string)stored["ProcedureName"]);
+        string fileId = (string)stored["WELSANIA"]["FileId"];
+        Assert.Equal(fileId, activeTwin.Value.WELSANIA.FileId);
+        JObject upload = host.Backend.Store.Find("files", uploaded => fileId.Contains("/" + (string)uploaded["_id"] + "/"));
+        Assert.Equal(File.ReadAllBytes(file), Convert.FromBase64String((string)upload["Data"]));
+        // The reply keeps the twin's local flag.
+        Assert.True(activeTwin.Value.IsNewDigitalTwin);
+    }
+
+    [Fact]
+    public void OpeningASavedTwin_LoadsItsFileIntoTheTwinSceneMadeActive_WithItsFilesVersion()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        Player.RegisterScene(Program.DigitalTwinViewerSceneName, () => new GameObject("Twin Scene Root"));
+        DigitalTwinNetworkService network = NetworkService();
+        FileData file = Settle(network.UploadDigitalTwinModel(PumpFile(host.DataFolder)));
+        // Saved but not published: the parts catalog comes from the local cache.
+        Procedure twin = Settle(network.UpdateOrCreateDigitalTwin(new Procedure { ProcedureIdentifier = "dt-saved", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = file }));
+        var loading = Part037Host.Scene<DigitalTwinLoadingController>("Digital Twin Loading",
+            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()),
+            ("digitalTwinLoadingPage", ScriptableObject.CreateInstance<Page>()));
+        bool done = false;
+        Asset<ScriptableEvent>(loading, "doneLoadingDigitalTwinSceneEvent").Event += () => done = true;
+
+        Raise(Asset<ScriptableEvent<Procedure>>(loading, "openFrontlineDigitalTwinEvent"), twin);
+        Part037Host.Await(() => done);
+
+        Scene twinScene = SceneManager.GetActiveScene();
+        Assert.Equal(Program.DigitalTwinViewerSceneName, twinScene.name);
+        Assert.Contains(twinScene.GetRootGameObjects(), root => root.transform.Find("Seal") != null);
+        Assert.Equal(WELSANIAExportingConstants.VERSION, Asset<ScriptableVariable<Procedure>>(loading, "activeDigitalTwin").Value.welsaniaVersion);
+        Assert.Equal("dt-saved", Asset<ScriptableVariable<string>>(loading, "activeDigitalTwinId").Value);
+    }
+
+    [Fact]
+    public void TheToolbarsButtonsRaiseTheirEventsAndFlags_AndItShowsOnlyWhileTheEditorIsOpen()
+    {
+        using var host = new Part037Host(false);
+        var toolbar = Part037Host.SceneWithViews<DigitalTwinEditorActionsPanelViewer>("Digital Twin Toolbar",
+            ("digitalTwinEditorUndoRedoService", ScriptableObject.CreateInstance<DigitalTwinEditorUndoRedoService>()));
+        GameObject content = Part037Host.Get<GameObject>(toolbar, "contentHolder");
+        Assert.False(content.activeSelf);
+        Asset<ScriptableVariable<bool>>(toolbar, "isDigitalTwinEditorOpen").Value = true;
+        Assert.True(content.activeSelf);
+
+        int saves = 0, imports = 0;
+        RectTransform moreAt = null;
+        ResetSceneConfig reset = null;
+        Asset<ScriptableEvent>(toolbar, "digitalTwinSaveChangesPress").Event += () => saves++;
+        Asset<ScriptableEvent>(toolbar, "selectModelToImportEvent").Event += () => imports++;
+        Asset<ScriptableEvent<RectTransform>>(toolbar, "openMoreOptionsPanelEvent").Event += rect => moreAt = rect;
+        Asset<ScriptableEvent<ResetSceneConfig>>(toolbar, "requestResetSceneEvent").Event += config => reset = config;
+        FrontlineButton Button(string name) => Part037Host.Get<FrontlineButton>(toolbar, name);
+
+        Button("addItemButton").Click();
+        Button("saveButton").Click();
+        Button("settingsButton").Click();
+        Button("publishButton").Click();
+        Button("moreOptionsButton").Click();
+        Button("showGridButton").Click();
+        Assert.Equal((1, 1), (imports, saves));
+        Assert.Same(Button("moreOptionsButton").transform, moreAt);
+        Assert.True(Asset<ScriptableVariable<bool>>(toolbar, "isSettingsPanelOpen").Value);
+        Assert.True(Asset<ScriptableVariable<bool>>(toolbar, "isPublishFormVisible").Value);
+        Assert.True(Asset<ScriptableVariable<bool>>(toolbar, "isDigitalTwinGridEnabled").Value);
+        Button("showGridButton").Click();
+        Assert.False(Asset<ScriptableVariable<bool>>(toolbar, "isDigitalTwinGridEnabled").Value);
+
+        // The preview leaves the editor for the twin's own view, keeping the camera.
+        Button("previewButton").Click();
+        Assert.False(content.activeSelf);
+        Assert.True(Asset<ScriptableVariable<bool>>(toolbar, "isDigitalTwinOpen").Value && Asset<ScriptableVariable<bool>>(toolbar, "isDigitalTwinPreviewModeActive").Value);
+        Assert.Equal((false, true, true), (reset.ResetCamera, reset.ResetAR, reset.ResetUndoRedo));
+
+        Asset<ScriptableVariable<bool>>(toolbar, "supportDigitalTwinCreation").Value = false;
+        Assert.False(Button("addItemButton").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ThePublishFormSuggestsTheNextVersion_RefusesOneNotGreater_AndSendsTheTypedVersionAndNotes()
+    {
+        using var host = new Part037Host(false);
+        var form = Part037Host.SceneWithViews<DigitalTwinItemPublishFormViewer>("Publish Form");
+        var twin = new Procedure { ProcedureIdentifier = "dt-pump", CurrentVersion = "1.9", IsPublished = true };
+        Asset<ScriptableVariable<Procedure>>(form, "activeDigitalTwin").Value = twin;
+        (string Version, string Notes) published = default;
+        Asset<ScriptableEvent<string, string>>(form, "requestItemPublishEvent").Event += (version, notes) => published = (version, notes);
+        var version = Part037Host.Get<FrontlineInputField>(form, "versionNumberInputField");
+        var notes = Part037Host.Get<FrontlineInputField>(form, "changeNotesInputField");
+        foreach (FrontlineInputField field in new[] { version, notes })
+        {
+            field.textComponent = TestHost.Child("Text", field.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        }
+        void Type(FrontlineInputField field, string text)
+        {
+            field.ActivateInputField();
+            field.TypeKeys(text);
+            field.DeactivateInputField();
+            Player.RunFrames(2);
+        }
+
+        Asset<ScriptableVariable<bool>>(form, "isPublishFormVisible").Value = true;
+        Assert.True(Part037Host.Get<GameObject>(form, "contentHolder").activeSelf);
+        Assert.Equal("1.9", Part037Host.Get<FrontlineText>(form, "currentVersionText").text);
+        Assert.Equal("1.10", version.text);
+
+        Type(version, "1.8.5");
+        Assert.Equal(("1.10", "1.10"), (version.text, twin.CurrentVersion));
+        Type(version, "2.0");
+        Type(notes, "New seal");
+        Assert.Equal(("2.0", "New seal"), (twin.CurrentVersion, twin.ProcedureDescription));
+
+        Part037Host.Get<FrontlineButton>(form, "publishButton").Click();
+        Assert.Equal(("2.0", "New seal"), published);
+        Assert.False(Part037Host.Get<GameObject>(form, "contentHolder").activeSelf);
+
+        // A new twin starts at 1.0.
+        twin.IsNewDigitalTwin = true;
+        Asset<ScriptableVariable<bool>>(form, "isPublishFormVisible").Value = true;
+        Assert.Equal("1.0", version.text);
+    }
+
+    [Fact]
+    public void TheImportProgressPopupOpensWithTheFirstProgress_CountsTheTimePassed_AndClosesWhenTheImportEnds()
+    {
+        using var host = new Part037Host(false);
+        var popup = Part037Host.SceneWithViews<ModelImportProcessViewer>("Model Import Progress");
+        GameObject content = Part037Host.Get<GameObject>(popup, "contentHolder");
+        Player.RunFrames(30);
+        Assert.False(content.activeSelf);
+
+        Raise(Asset<ScriptableEvent<string, float>>(popup, "modelImportProgressEvent"), "Reading Pump.step", 0.25f);
+        Assert.True(content.activeSelf);
+        Assert.Equal("Reading Pump.step", Part037Host.Get<FrontlineText>(popup, "progressText").text);
+        Assert.Equal(0.25f, Part037Host.Get<UnityEngine.UI.Slider>(popup, "progressSlider").value);
+        float opened = Time.time;
+        Player.RunUntil(() => Time.time - opened > 1.2f, 600);
+        Assert.Equal("00:01", Part037Host.Get<FrontlineText>(popup, "timePassedText").text);
+
+        Raise(Asset<ScriptableEvent>(popup, "doneLoadingDigitalTwinSceneEvent"));
+        Player.RunFrames(60);
+        Assert.False(content.activeSelf);
+    }
+
+    [Fact]
+    public void DeletingTheSelectedPartsMovesThemIntoTheHiddenHolder_AndDeletingTheTwinRemovesItFromTheBackend()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        // The twin scene the start builds, over the main menu, with its parts selection.
+        Program.RegisterScenes();
+        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(2);
+        host.Errors.Clear();
+        var editing = Part037Host.Scene<ModelEditingController>("Model Editing",
+            ("modelDeletionEditor", ScriptableObject.CreateInstance<ModelDeletionEditor>()),
+            ("modelDuplicationEditor", ScriptableObject.CreateInstance<ModelDuplicationEditor>()),
+            ("modelPartialExportEditor", ScriptableObject.CreateInstance<ModelPartialExportEditor>()),
+            ("modelCopyPasteEditor", ScriptableObject.CreateInstance<ModelCopyPasteEditor>()));
+        var deletion = Part037Host.Get<ModelDeletionEditor>(editing, "modelDeletionEditor");
+        Part037Host.WireAssets(deletion);
+        Part037Host.Set(deletion, "deletedObjectsHolder", Asset<ScriptableObject>(editing, "deletedObjectsHolder"));
+        Part037Host.Set(deletion, "interactableObjectMaterialService", ScriptableObject.CreateInstance<InteractableObjectMaterialImplementation>());
+        GameObject pump = Pump();
+        Transform seal = pump.transform.Find("Seal");
+        Asset<ScriptableVariable<System.Collections.Generic.Dictionary<string, GameObject>>>(deletion, "selectedPartsGameObject").Value =
+            new System.Collections.Generic.Dictionary<string, GameObject> { ["seal"] = seal.gameObject };
+
+        Raise(Asset<ScriptableEvent>(editing, "deletePartsEvent"));
+        Player.RunFrames(2);
+        Assert.True(host.Errors.Count == 0, string.Join("\n----\n", host.Errors));
+
+        Transform hidden = Asset<ScriptableVariable<Transform>>(editing, "deletedObjectsHolder").Value;
+        Assert.Same(hidden, seal.parent);
+        Assert.False(hidden.gameObject.activeSelf);
+        Assert.True(Asset<ScriptableVariable<bool>>(deletion, "wasDigitalTwinModified").Value);
+
+        DigitalTwinNetworkService network = NetworkService();
+        Settle(network.UpdateOrCreateDigitalTwin(new Procedure { ProcedureIdentifier = "dt-old", ProcedureName = "Old twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion }));
+        Settle(network.DeleteItem(new Procedure { ProcedureIdentifier = "dt-old" }));
+        Assert.Null(host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-old") && item["IsDeleted"]?.Value<bool>() != true));
+    }
+
+    private static void Raise(ScriptableObject asset) => TestHost.Raise(asset);
+
+    private static void Raise<T>(ScriptableObject asset, T value) => TestHost.Raise(asset, value);
+
+    private static void Raise<T1, T2>(ScriptableObject asset, T1 first, T2 second) => ((ScriptableEvent<T1, T2>)asset).Event?.Invoke(first, second);
+}
