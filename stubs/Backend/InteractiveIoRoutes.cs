@@ -1,6 +1,7 @@
 // Stand-in for the company backend's interactive IO routes (InteractiveIOManagment/*): the
 // interactive actions of a project's digital twins (an animation, a value, a texture by file id).
-// Callers: InteractiveIONetworkManager (InteractiveIoListManager), InteractiveIOUI, InteractionNetworkManager.
+// Callers: InteractiveIONetworkManager (InteractiveIoListManager), InteractiveIOUI, InteractionNetworkManager;
+// CustomInteractionsNetworkManager (a procedure's animation-builder interactions, "userInteractions").
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -14,6 +15,10 @@ namespace Backend
             host.Map("GET", "InteractiveIOManagment/{ws}/{project}/GetAllInteractiveIOs", call =>
                 Reply.Json(new JArray(call.Store.All("interactiveIOs")
                     .Where(io => Store.Is(io, "Workspace", call["ws"]) && Store.Is(io, "ProjectRef", call["project"]))
+                    .Select(Answer))));
+            host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{procedure}", call =>
+                Reply.Json(new JArray(call.Store.All("userInteractions")
+                    .Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["procedure"]))
                     .Select(Answer))));
             host.Map("GET", "InteractiveIOManagment/{ws}/{id}/Delete", call =>
                 call.Store.Remove("interactiveIOs", io => Store.Is(io, "Workspace", call["ws"]) && Store.Is(io, "InteractiveStepID", call["id"])) == 0

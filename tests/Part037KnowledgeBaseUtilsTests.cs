@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using Frontline.ScriptableData.Variables;
+using Frontline.Utils.KnowledgeBase;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Static;
+using Xunit;
+
+/// <summary>
+/// Part 037, the knowledge base's statics (Frontline/Utils/KnowledgeBase) as the twin's procedures
+/// panel runs them against the backend's stand-in, signed in as the seed's ana@acme.test: the open
+/// project's folders and items with each folder's item count, and the animation-builder
+/// interactions of the twin chosen.
+/// </summary>
+public class Part037KnowledgeBaseUtilsTests
+{
+    private static T Asset<T>(object target, string name) where T : UnityEngine.ScriptableObject => Part037Host.Asset<T>(target, name);
+
+    /// <summary>The procedures panel as the twin scene holds it: its lists empty, the network up.</summary>
+    private static DigitalTwinProceduresPanelController Panel()
+    {
+        var panel = Part037Host.Scene<DigitalTwinProceduresPanelController>("Procedures Panel",
+            ("proceduresAndFoldersFilter", UnityEngine.ScriptableObject.CreateInstance<ProceduresAndFoldersFilter>()));
+        Asset<ScriptableVariable<Dictionary<string, Procedure>>>(panel, "projectItems").Value = new Dictionary<string, Procedure>();
+        Asset<ScriptableVariable<Dictionary<string, Folder>>>(panel, "projectFolders").Value = new Dictionary<string, Folder>();
+        Asset<ScriptableVariable<NetworkSignalConnectionStatus>>(panel, "currentNetworkSignalConnectionStatus").Value = new NetworkSignalConnectionStatus { IsConnected = () => true };
+        UnityEngine.StandIn.Player.RunFrames(2);
+        return panel;
+    }
+
+    [Fact]
+    public void OpeningAProjectLoadsItsFoldersAndItemsFromTheBackend_EachFolderCountingTheItemsOfItsSubfoldersToo()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        // "Daily checks" holds a subfolder with one item of its own.
+        host.Backend.Store.Add("folders", new JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-seals", ["FolderName"] = "Seals", ["ParentFolder"] = "f-checks", ["ProjectRef"] = "p-pumps" });
+        host.Backend.Store.Add("items", new JObject { ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-oring", ["ProcedureName"] = "Change the O-ring", ["ProjectRef"] = "p-pumps", ["ParentFolder"] = "f-seals", ["ProcedureType"] = 0 });
+        var panel = Panel();
+        Asset<ScriptableVariable<bool>>(panel, "viewUnpublishedData").Value = true;
+        var fetching = Asset<ScriptableVariable<bool>>(panel, "isFetchingProcedures");
+
+        Asset<ScriptableVariable<Project>>(panel, "activeProject").Value = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
+        Assert.True(fetching.Value);
+        Part037Host.Await(() => !fetching.Value);
+
+        var folders = Asset<ScriptableVariable<Dictionary<string, Folder>>>(panel, "projectFolders").Value;
+        var items = Asset<ScriptableVariable<Dictionary<string, Procedure>>>(panel, "projectItems").Value;
+        Assert.Equal(new[] { "i-draft", "i-manual", "i-oring", "i-seal", "i-twin" }, items.Keys.OrderBy(id => id));
+        Assert.Equal((3, 1), (folders["f-checks"].NumberOfItems, folders["f-seals"].NumberOfItems));
+        Assert.Equal(5, ApplicationConfig.ProjectProcedures.Count);
+    }
+
+    [Fact]
+    public void ChoosingATwinFetchesItsAnimationBuilderInteractions_KeyedByStep_AndKeepsThemInTheLocalCache()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        host.OpenProject("p-pumps");
+        ApplicationConfig.ActiveProjectVariable = new Project { ProjectIdentifier = "p-pumps" };
+        foreach (var (step, action) in new[] { ("step-open", "Open cover"), ("step-seal", "Pull seal") })
+        {
+            host.Backend.Store.Add("userInteractions", new JObject { ["Workspace"] = "acme", ["ProjectRef"] = "p-pumps", ["ProcedureRef"] = "i-twin", ["InteractiveStepID"] = step, ["ActionName"] = action });
+        }
+        var panel = Panel();
+        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
+
+        Asset<ScriptableVariable<Procedure>>(panel, "activeModel").Value = twin;
+        Assert.False(KnowledgebaseUtils.DoneSettingCustomInteractionData);
+        Part037Host.Await(() => KnowledgebaseUtils.DoneSettingCustomInteractionData);
+
+        Assert.Equal("Pull seal", twin.customInteractionsData["step-seal"].ActionName);
+        Assert.Equal(new[] { "step-open", "step-seal" }, twin.customInteractionsData.Keys.OrderBy(step => step));
+        Assert.Equal(2, LocalCache.Load<List<CustomInteractionData>>(LocalCache.customInteractionsFile).Reduce(() => null).Count);
+    }
+}
