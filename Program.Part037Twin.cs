@@ -10,7 +10,8 @@ public static partial class Program
     /// <summary>
     /// The main menu's: the knowledge base's create button and the creation controller, with the
     /// twin editor it opens on the twin scene's canvas (the toolbar, the publish form, the import
-    /// progress popup, the saving and model editing controllers and the model import).
+    /// progress popup, the saving controller and the model import; the twin scene holds the model
+    /// editing).
     /// </summary>
     private static void AddPart037TwinAuthoringMainMenuObjects(Canvas canvas)
     {
@@ -23,7 +24,6 @@ public static partial class Program
                 Add<DigitalTwinItemPublishFormViewer>(editor.gameObject, "Publish Form"),
                 Add<ModelImportProcessViewer>(editor.gameObject, "Model Import Progress"),
                 Add<DigitalTwinSavingController>(editor.gameObject, "Digital Twin Saving"),
-                Add<ModelEditingController>(editor.gameObject, "Model Editing"),
                 Add<ModelImportController>(editor.gameObject, "Model Import")
             })
             {

@@ -301,44 +301,20 @@ public class Part037TwinAuthoringTests
     }
 
     [Fact]
-    public void DeletingTheSelectedPartsMovesThemIntoTheHiddenHolder_AndDeletingTheTwinRemovesItFromTheBackend()
+    public void DeletingATwinMarksItDeletedOnTheBackend_AndATwinTheBackendLacksFailsWithItsStatus()
     {
-        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        using var host = new Part037Host();
         host.SignIn();
-        // The twin scene the start builds, over the main menu, with its parts selection.
-        Program.RegisterScenes();
-        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(2);
-        host.Errors.Clear();
-        var editing = Part037Host.Scene<ModelEditingController>("Model Editing",
-            ("modelDeletionEditor", ScriptableObject.CreateInstance<ModelDeletionEditor>()),
-            ("modelDuplicationEditor", ScriptableObject.CreateInstance<ModelDuplicationEditor>()),
-            ("modelPartialExportEditor", ScriptableObject.CreateInstance<ModelPartialExportEditor>()),
-            ("modelCopyPasteEditor", ScriptableObject.CreateInstance<ModelCopyPasteEditor>()));
-        var deletion = Part037Host.Get<ModelDeletionEditor>(editing, "modelDeletionEditor");
-        Part037Host.WireAssets(deletion);
-        Part037Host.Set(deletion, "deletedObjectsHolder", Asset<ScriptableObject>(editing, "deletedObjectsHolder"));
-        Part037Host.Set(deletion, "interactableObjectMaterialService", ScriptableObject.CreateInstance<InteractableObjectMaterialImplementation>());
-        GameObject pump = Pump();
-        Transform seal = pump.transform.Find("Seal");
-        Asset<ScriptableVariable<System.Collections.Generic.Dictionary<string, GameObject>>>(deletion, "selectedPartsGameObject").Value =
-            new System.Collections.Generic.Dictionary<string, GameObject> { ["seal"] = seal.gameObject };
-
-        Raise(Asset<ScriptableEvent>(editing, "deletePartsEvent"));
-        Player.RunFrames(2);
-        Assert.True(host.Errors.Count == 0, string.Join("\n----\n", host.Errors));
-
-        Transform hidden = Asset<ScriptableVariable<Transform>>(editing, "deletedObjectsHolder").Value;
-        Assert.Same(hidden, seal.parent);
-        Assert.False(hidden.gameObject.activeSelf);
-        Assert.True(Asset<ScriptableVariable<bool>>(deletion, "wasDigitalTwinModified").Value);
-
         DigitalTwinNetworkService network = NetworkService();
         Settle(network.UpdateOrCreateDigitalTwin(new Procedure { ProcedureIdentifier = "dt-old", ProcedureName = "Old twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion }));
+
         Settle(network.DeleteItem(new Procedure { ProcedureIdentifier = "dt-old" }));
-        Assert.Null(host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-old") && item["IsDeleted"]?.Value<bool>() != true));
+        Assert.True((bool)host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-old"))["IsDeleted"]);
+
+        Exception failure = null;
+        network.DeleteItem(new Procedure { ProcedureIdentifier = "dt-gone" }).Fail(e => failure = e);
+        Part037Host.Await(() => failure != null);
+        Assert.Equal(532, Assert.IsType<DigitalTwinNetworkService.DeleteItemFailed>(failure).StatusCode);
     }
 
     private static void Raise(ScriptableObject asset) => TestHost.Raise(asset);

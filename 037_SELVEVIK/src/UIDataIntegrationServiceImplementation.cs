@@ -1,22 +1,29 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frontline.ScriptableData;
 using SELVEVIK;
 using SELVEVIK.FunctionalPatterns;
 using SELVEVIK.Managers;
 using UnityEngine;
 
 /// <summary>
-/// ScriptableObject service that reaches the twin scene's UIData: its main model, the object it
-/// stands on, and the zero state that makes a model's parts interactable; with no UIData in the
-/// scene every lookup yields None and every setup does nothing.
+/// Scriptable service over the scene's UIData: its main model, and setting up a model's parts (an
+/// InteractableObject on each, ids for new ones, colliders and start materials) through the main
+/// model's ZeroStateManager.
 /// </summary>
-[CreateAssetMenu(menuName = "Scriptable Services/UIDataIntegrationService")]
-public class UIDataIntegrationServiceImplementation : UIDataIntegrationService
+[CreateAssetMenu(menuName = "Scriptable Services/UIData Integration Service")]
+public class UIDataIntegrationServiceImplementation : Frontline.ScriptableData.UIDataIntegrationService
 {
+    /// <summary>
+    /// The component of the UIData's object, None when there is no UIData or no such component.
+    /// </summary>
     public override Option<T> ValidateComponent<T>()
     {
-        return GetTransform().Select(uiData => uiData.gameObject.GetOrAddComponent<T>());
+        T component = UIData.HasInstance ? UIData.Instance.GetComponent<T>() : null;
+        if (component == null)
+        {
+            return Option.None;
+        }
+        return component;
     }
 
     public override void SetMainModel(GameObject model)
@@ -32,28 +39,26 @@ public class UIDataIntegrationServiceImplementation : UIDataIntegrationService
         return UIData.GetMainModel();
     }
 
-    /// <summary>
-    /// The main model's zero state (added when it has none) takes in every part of the model.
-    /// </summary>
     public override void SetUpMainModel()
     {
-        GetMainModel().Do(model => model.GetOrAddComponent<ZeroStateManager>().RuntimeSetup());
-    }
-
-    public override void SetUpSpecificModel(GameObject model)
-    {
-        SetupSpecificModels(new[] { model });
+        GetMainModel().Do(SetUpSpecificModel);
     }
 
     /// <summary>
-    /// The active zero state, else the main model's, takes in the parts of the given models.
+    /// Sets the model's parts up with the main model's ZeroStateManager, so they reset with the rest
+    /// of the twin; parts whose id was cleared get new ones.
     /// </summary>
+    public override void SetUpSpecificModel(GameObject model)
+    {
+        GetMainModel().Do(mainModel => mainModel.AddOrGetComponent<ZeroStateManager>().RuntimeSetup(model));
+    }
+
     public override void SetupSpecificModels(IEnumerable<GameObject> models)
     {
-        Option<ZeroStateManager> zeroState = ZeroStateManager.ActiveZeroStateManager != null
-            ? ZeroStateManager.ActiveZeroStateManager
-            : GetMainModel().Select(model => model.GetOrAddComponent<ZeroStateManager>());
-        zeroState.Do(manager => manager.RuntimeSetup(models.Where(model => model != null).ToList()));
+        foreach (GameObject model in models)
+        {
+            SetUpSpecificModel(model);
+        }
     }
 
     public override void SetWaitingForModelState(bool state)
@@ -63,21 +68,22 @@ public class UIDataIntegrationServiceImplementation : UIDataIntegrationService
 
     public override Option<Transform> GetTransform()
     {
-        return UIData.HasInstance ? UIData.Instance.transform : Option.None;
+        if (!UIData.HasInstance)
+        {
+            return Option.None;
+        }
+        return UIData.Instance.transform;
     }
 
     /// <summary>
-    /// Moves the model's parts under the main model and drops the emptied root; the parts moved
-    /// are returned (the model itself when there is no main model).
+    /// The model's objects that lie under the main model.
     /// </summary>
     public override IEnumerable<GameObject> ReduceToMainModel(GameObject model)
     {
-        return GetMainModel().Match(main =>
-        {
-            List<GameObject> parts = model.transform.Cast<Transform>().Select(part => part.gameObject).ToList();
-            parts.ForEach(part => part.transform.SetParent(main.transform, true));
-            Destroy(model);
-            return parts;
-        }, () => new List<GameObject> { model });
+        return GetMainModel()
+            .Select(mainModel => model.GetComponentsInChildren<Transform>(true)
+                .Where(part => part.IsChildOf(mainModel.transform))
+                .Select(part => part.gameObject))
+            .Reduce(() => Enumerable.Empty<GameObject>());
     }
 }
