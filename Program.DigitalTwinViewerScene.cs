@@ -98,6 +98,8 @@ public static partial class Program
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
         AddTwinEditingAndMaterials(canvas);
+        // Part 037 knowledge base statics: the twin's procedures panel loading the project's lists.
+        AddPart037TwinProceduresObjects();
     }
 
     /// <summary>

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using Frontline.Modules.WELSANIA;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Data;
 using UnityEngine;
 
 /// <summary>
@@ -31,5 +34,17 @@ public static partial class Program
                 Blank(part, 0);
             }
         }).gameObject);
+    }
+
+    /// <summary>
+    /// The twin scene's: the procedures panel's controller, which loads the open project's folders
+    /// and items into the knowledge base's lists and the chosen twin's animation-builder
+    /// interactions.
+    /// </summary>
+    private static void AddPart037TwinProceduresObjects()
+    {
+        var procedures = new GameObject("Digital Twin Procedures Panel").AddComponent<DigitalTwinProceduresPanelController>();
+        Wire(procedures, "projectItems", Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems"));
+        Wire(procedures, "projectFolders", Asset<ScriptableVariable<Dictionary<string, Folder>>>("activeProjectFolders"));
     }
 }
