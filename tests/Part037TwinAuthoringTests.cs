@@ -96,6 +96,10 @@ public class Part037TwinAuthoringTests
         SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(3);
 
+        // The user opens the project once the knowledge base has listed the projects.
+        var knowledgeBase = Object.FindObjectOfType<KnowledgeBaseController>();
+        Part037Host.Await(() => Part037Host.Get<Coroutine>(knowledgeBase, "fetchingCoroutine") == null);
+        host.OpenProject("p-pumps");
         var creation = Object.FindObjectOfType<DigitalTwinCreationViewer>(true);
         var button = Part037Host.Get<FrontlineButton>(creation, "createDigitalTwinButton");
         Asset<ScriptableVariable<bool>>(creation, "supportDigitalTwinCreation").Value = true;
@@ -126,27 +130,40 @@ public class Part037TwinAuthoringTests
         Assert.True(Asset<ScriptableVariable<bool>>(Object.FindObjectOfType<DigitalTwinSavingController>(), "wasDigitalTwinModified").Value);
     }
 
+    /// <summary>
+    /// The twin editor's saving controller, with the pump in the editor's holder beside the scene
+    /// data, and the twin given active; counts its finished and failed saves.
+    /// </summary>
+    private static DigitalTwinSavingController Saving(Procedure twin, Action saved, Action failed)
+    {
+        ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
+        var holder = new GameObject("Digital Twin Holder");
+        GameObject model = Pump();
+        model.transform.SetParent(holder.transform);
+        Part037Host.Add<UIData>("UI Data", ("SceneData", new UIData.SceneDataContainer { MainModel = model })).transform.SetParent(holder.transform);
+        var popups = ScriptableObject.CreateInstance<SELVEVIK.Modules.Popups.PopupsService>();
+        Part037Host.WireAssets(popups);
+        var saving = Part037Host.Scene<DigitalTwinSavingController>("Digital Twin Saving",
+            ("digitalTwinNetworkService", NetworkService()),
+            ("uiDataIntegrationService", ScriptableObject.CreateInstance<UIDataIntegrationServiceImplementation>()),
+            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()),
+            ("popupsService", popups));
+        Asset<ScriptableVariable<Procedure>>(saving, "activeDigitalTwin").Value = twin;
+        Asset<ScriptableEvent>(saving, "digitalTwinComponentSaveFinishedEvent").Event += saved;
+        Asset<ScriptableEvent>(saving, "digitalTwinSaveFailedEvent").Event += failed;
+        return saving;
+    }
+
     [Fact]
     public void SavingTheEditedTwin_WritesItsFile_UploadsIt_AndStoresTheTwinWithTheUploadedFile()
     {
         using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
         host.SignIn();
-        ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
-        // The editor's holder: the model and the scene data beside it.
-        var holder = new GameObject("Digital Twin Holder");
-        GameObject model = Pump();
-        model.transform.SetParent(holder.transform);
-        Part037Host.Add<UIData>("UI Data", ("SceneData", new UIData.SceneDataContainer { MainModel = model })).transform.SetParent(holder.transform);
-        var saving = Part037Host.Scene<DigitalTwinSavingController>("Digital Twin Saving",
-            ("digitalTwinNetworkService", NetworkService()),
-            ("uiDataIntegrationService", ScriptableObject.CreateInstance<UIDataIntegrationServiceImplementation>()),
-            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()));
-        var activeTwin = Asset<ScriptableVariable<Procedure>>(saving, "activeDigitalTwin");
-        activeTwin.Value = new Procedure { ProcedureIdentifier = "dt-pump", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData(), IsNewDigitalTwin = true };
-        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
         bool saved = false, failed = false;
-        Asset<ScriptableEvent>(saving, "digitalTwinComponentSaveFinishedEvent").Event += () => saved = true;
-        Asset<ScriptableEvent>(saving, "digitalTwinSaveFailedEvent").Event += () => failed = true;
+        var saving = Saving(new Procedure { ProcedureIdentifier = "dt-pump", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData(), IsNewDigitalTwin = true },
+            () => saved = true, () => failed = true);
+        var activeTwin = Asset<ScriptableVariable<Procedure>>(saving, "activeDigitalTwin");
+        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
 
         Raise(Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent"));
         Part037Host.Await(() => saved || failed);
@@ -162,6 +179,32 @@ public class Part037TwinAuthoringTests
         Assert.Equal(File.ReadAllBytes(file), Convert.FromBase64String((string)upload["Data"]));
         // The reply keeps the twin's local flag.
         Assert.True(activeTwin.Value.IsNewDigitalTwin);
+    }
+
+    [Fact]
+    public void AnUnmodifiedTwinCountsAsSavedWithNothingSent_AndOneTheBackendRefusesFailsOnceItsPopupIsClosed()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        int saved = 0, failed = 0;
+        var twin = new Procedure { ProcedureIdentifier = "dt-lost", ProcedureName = "Lost twin", ProjectRef = "p-gone", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData() };
+        var saving = Saving(twin, () => saved++, () => failed++);
+        PopupData popup = null;
+        Asset<ScriptableEvent<PopupData>>(Part037Host.Get<SELVEVIK.Modules.Popups.PopupsService>(saving, "popupsService"), "showChoiceMessagePopupEvent").Event += data => popup = data;
+        var save = Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent");
+
+        Raise(save);
+        Assert.Equal((1, 0), (saved, failed));
+        Assert.Empty(host.Backend.Store.All("files"));
+
+        // Modified, in a project the backend does not know.
+        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
+        Raise(save);
+        Part037Host.Await(() => popup != null);
+        Assert.Equal(("Wrong name", 0), (popup.Title, failed));
+        ((PopupOption)popup.Options.Single()).OnClick();
+        Assert.Equal((1, 1), (saved, failed));
+        Assert.Null(host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-lost")));
     }
 
     [Fact]
