@@ -207,19 +207,34 @@ public class Part037TwinAuthoringTests
         Assert.Null(host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-lost")));
     }
 
+    /// <summary>
+    /// A twin saved from the pump's file (its bytes first changed by <paramref name="edit"/>) on the
+    /// backend, and the loading controller of the main menu with the twin scene registered.
+    /// </summary>
+    private static (DigitalTwinLoadingController Loading, Procedure Twin) SavedTwin(Part037Host host, string id, Action<string> edit = null)
+    {
+        Player.RegisterScene(Program.DigitalTwinViewerSceneName, () => new GameObject("Twin Scene Root"));
+        DigitalTwinNetworkService network = NetworkService();
+        string path = PumpFile(host.DataFolder);
+        edit?.Invoke(path);
+        FileData file = Settle(network.UploadDigitalTwinModel(path));
+        // Saved but not published: the parts catalog comes from the local cache.
+        Procedure twin = Settle(network.UpdateOrCreateDigitalTwin(new Procedure { ProcedureIdentifier = id, ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = file }));
+        var popups = ScriptableObject.CreateInstance<SELVEVIK.Modules.Popups.PopupsService>();
+        Part037Host.WireAssets(popups);
+        var loading = Part037Host.Scene<DigitalTwinLoadingController>("Digital Twin Loading",
+            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()),
+            ("digitalTwinLoadingPage", ScriptableObject.CreateInstance<Page>()),
+            ("popupsService", popups));
+        return (loading, twin);
+    }
+
     [Fact]
     public void OpeningASavedTwin_LoadsItsFileIntoTheTwinSceneMadeActive_WithItsFilesVersion()
     {
         using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
         host.SignIn();
-        Player.RegisterScene(Program.DigitalTwinViewerSceneName, () => new GameObject("Twin Scene Root"));
-        DigitalTwinNetworkService network = NetworkService();
-        FileData file = Settle(network.UploadDigitalTwinModel(PumpFile(host.DataFolder)));
-        // Saved but not published: the parts catalog comes from the local cache.
-        Procedure twin = Settle(network.UpdateOrCreateDigitalTwin(new Procedure { ProcedureIdentifier = "dt-saved", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = file }));
-        var loading = Part037Host.Scene<DigitalTwinLoadingController>("Digital Twin Loading",
-            ("welsaniaFileService", ScriptableObject.CreateInstance<WELSANIAFileService>()),
-            ("digitalTwinLoadingPage", ScriptableObject.CreateInstance<Page>()));
+        var (loading, twin) = SavedTwin(host, "dt-saved");
         bool done = false;
         Asset<ScriptableEvent>(loading, "doneLoadingDigitalTwinSceneEvent").Event += () => done = true;
 
@@ -231,6 +246,30 @@ public class Part037TwinAuthoringTests
         Assert.Contains(twinScene.GetRootGameObjects(), root => root.transform.Find("Seal") != null);
         Assert.Equal(WELSANIAExportingConstants.VERSION, Asset<ScriptableVariable<Procedure>>(loading, "activeDigitalTwin").Value.welsaniaVersion);
         Assert.Equal("dt-saved", Asset<ScriptableVariable<string>>(loading, "activeDigitalTwinId").Value);
+    }
+
+    [Fact]
+    public void ATwinSavedByANewerApp_AsksForTheUpdate_AndClosesTheTwinScene()
+    {
+        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
+        host.SignIn();
+        // A newer exporter writes a higher version as the file's last four bytes.
+        var (loading, twin) = SavedTwin(host, "dt-newer", path =>
+        {
+            using var file = new FileStream(path, FileMode.Open);
+            file.Seek(-4, SeekOrigin.End);
+            file.Write(BitConverter.GetBytes(WELSANIAExportingConstants.VERSION + 1));
+        });
+        PopupData popup = null;
+        bool closed = false;
+        Asset<ScriptableEvent<PopupData>>(Part037Host.Get<SELVEVIK.Modules.Popups.PopupsService>(loading, "popupsService"), "showChoiceMessagePopupEvent").Event += data => popup = data;
+        Asset<ScriptableEvent>(loading, "closeLoadingScreenEvent").Event += () => closed = true;
+
+        Raise(Asset<ScriptableEvent<Procedure>>(loading, "openFrontlineDigitalTwinEvent"), twin);
+        Part037Host.Await(() => closed);
+
+        Assert.Contains("newer app version", popup.Description);
+        Assert.False(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded);
     }
 
     [Fact]

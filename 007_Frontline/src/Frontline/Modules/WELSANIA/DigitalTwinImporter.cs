@@ -119,9 +119,8 @@ namespace Frontline.Modules.WELSANIA
             return () =>
             {
                 var subDeferred = new Deferred<GameObject>();
-                // Only the sub-promise's success is handled, so if building fails, the outer
-                // deferred is not settled here.
-                subDeferred.Promise.Then(() => OnCacheCreatedSuccess(deferred, path).Forget());
+                // A failed build (a newer file's version among others) fails the outer load too.
+                subDeferred.Promise.Then(() => OnCacheCreatedSuccess(deferred, path).Forget()).Fail(deferred.Reject);
 
                 LoadDigitalTwinFromLocalStorage(subDeferred, path, true).Forget();
             };
