@@ -1,7 +1,4 @@
-using System.Collections.Generic;
 using Frontline.Modules.WELSANIA;
-using Frontline.ScriptableData.Variables;
-using SELVEVIK.Data;
 using UnityEngine;
 
 /// <summary>
@@ -37,14 +34,15 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The twin scene's: the procedures panel's controller, which loads the open project's folders
-    /// and items into the knowledge base's lists and the chosen twin's animation-builder
-    /// interactions.
+    /// The twin scene's: a new twin's model root, the scene data's main model that the twin
+    /// editor frames and sets up its imports with.
     /// </summary>
-    private static void AddPart037TwinProceduresObjects()
+    private static void AddPart037TwinAuthoringTwinObjects()
     {
-        var procedures = new GameObject("Digital Twin Procedures Panel").AddComponent<DigitalTwinProceduresPanelController>();
-        Wire(procedures, "projectItems", Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems"));
-        Wire(procedures, "projectFolders", Asset<ScriptableVariable<Dictionary<string, Folder>>>("activeProjectFolders"));
+        SELVEVIK.UIData uiData = Object.FindObjectOfType<SELVEVIK.UIData>(true);
+        if (uiData.SceneData.MainModel == null)
+        {
+            uiData.SceneData.MainModel = new GameObject("Main Model");
+        }
     }
 }

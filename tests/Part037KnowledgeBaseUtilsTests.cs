@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// Part 037, the knowledge base's statics (Frontline/Utils/KnowledgeBase) as the twin's procedures
-/// panel runs them (in the twin scene the start builds, for the interactions) against the backend's stand-in, signed in as the seed's ana@acme.test: the open
+/// panel runs them against the backend's stand-in, signed in as the seed's ana@acme.test: the open
 /// project's folders and items with each folder's item count, and the animation-builder
 /// interactions of the twin chosen.
 /// </summary>
@@ -61,13 +61,7 @@ public class Part037KnowledgeBaseUtilsTests
         {
             host.Backend.Store.Add("userInteractions", new JObject { ["Workspace"] = "acme", ["ProjectRef"] = "p-pumps", ["ProcedureRef"] = "i-twin", ["InteractiveStepID"] = step, ["ActionName"] = action });
         }
-        // The twin scene the start builds, over the main menu.
-        Program.RegisterScenes();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        UnityEngine.StandIn.Player.RunFrames(3);
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
-        UnityEngine.StandIn.Player.RunFrames(3);
-        var panel = UnityEngine.Object.FindObjectOfType<DigitalTwinProceduresPanelController>();
+        var panel = Panel();
         host.OpenProject("p-pumps");
         ApplicationConfig.ActiveProjectVariable = new Project { ProjectIdentifier = "p-pumps" };
         var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };

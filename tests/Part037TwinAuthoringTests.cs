@@ -114,8 +114,9 @@ public class Part037TwinAuthoringTests
         Assert.True(Part037Host.Get<GameObject>(editor, "contentHolder").activeSelf);
 
         var controller = Object.FindObjectOfType<DigitalTwinCreationController>();
-        bool imported = false;
+        bool imported = false, viewTaken = false;
         Asset<ScriptableEvent>(Object.FindObjectOfType<ModelImportProcessViewer>(), "doneLoadingDigitalTwinSceneEvent").Event += () => imported = true;
+        Asset<ScriptableEvent>(controller, "digitalTwinDefaultViewEvent").Event += () => viewTaken = true;
         Raise(Asset<ScriptableEvent<DigitalTwinCreationData>>(controller, "createDigitalTwinEvent"), new DigitalTwinCreationData
         {
             DigitalTwinIdentifier = "dt-new",
@@ -128,6 +129,8 @@ public class Part037TwinAuthoringTests
         Part037Host.Await(() => imported);
         Assert.Contains(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).GetRootGameObjects(), root => root.transform.Find("Seal") != null);
         Assert.True(Asset<ScriptableVariable<bool>>(Object.FindObjectOfType<DigitalTwinSavingController>(), "wasDigitalTwinModified").Value);
+        // Once the parts list has the model, the twin's default view and thumbnail are taken.
+        Part037Host.Await(() => viewTaken);
     }
 
     /// <summary>
