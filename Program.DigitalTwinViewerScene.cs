@@ -102,8 +102,6 @@ public static partial class Program
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
         AddTwinEditingAndMaterials(canvas);
-        // Part 037 twin authoring: the main model a new twin's imports are set up with.
-        AddPart037TwinAuthoringTwinObjects();
     }
 
     /// <summary>

@@ -32,17 +32,4 @@ public static partial class Program
             }
         }).gameObject);
     }
-
-    /// <summary>
-    /// The twin scene's: a new twin's model root, the scene data's main model that the twin
-    /// editor frames and sets up its imports with.
-    /// </summary>
-    private static void AddPart037TwinAuthoringTwinObjects()
-    {
-        SELVEVIK.UIData uiData = Object.FindObjectOfType<SELVEVIK.UIData>(true);
-        if (uiData.SceneData.MainModel == null)
-        {
-            uiData.SceneData.MainModel = new GameObject("Main Model");
-        }
-    }
 }

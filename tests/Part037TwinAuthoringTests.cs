@@ -113,6 +113,8 @@ public class Part037TwinAuthoringTests
         Assert.Equal(Program.DigitalTwinViewerSceneName, editor.gameObject.scene.name);
         Assert.True(Part037Host.Get<GameObject>(editor, "contentHolder").activeSelf);
 
+        // A new twin's model root, which the scene data names as its main model (the twin scene's art).
+        UIData.Instance.SceneData.MainModel = new GameObject("Main Model");
         var controller = Object.FindObjectOfType<DigitalTwinCreationController>();
         bool imported = false, viewTaken = false;
         Asset<ScriptableEvent>(Object.FindObjectOfType<ModelImportProcessViewer>(), "doneLoadingDigitalTwinSceneEvent").Event += () => imported = true;
