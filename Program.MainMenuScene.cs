@@ -122,6 +122,8 @@ public static partial class Program
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
+        // Part 037 twin authoring: the create button and controller, the twin editor it opens.
+        AddPart037TwinAuthoringMainMenuObjects(canvas);
     }
 
     /// <summary>
