@@ -127,6 +127,9 @@ public class Part037PartsSelectionTests
         Player.Reset();
         TestHost.FreshDataFolder();
         Program.RegisterScenes();
+        // The start's login scene, whose theme manager stays for the scenes after it.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
+        Player.RunFrames(2);
         UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(3);
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
