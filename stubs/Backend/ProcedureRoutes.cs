@@ -3,7 +3,8 @@
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
-// DigitalTwinsSelectionViewer, DigitalTwinNetworkService.
+// DigitalTwinsSelectionViewer, DigitalTwinNetworkService; a run's session
+// (ProcedureSessionSessionNetworkManager.UpdateProcedureSession, kept by its ProcedureSessionId).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -35,6 +36,7 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
+            host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
@@ -174,6 +176,14 @@ namespace Backend
                 item["LastUpdate"] = Store.Now();
             }
             return Reply.Ok();
+        }
+
+        /// <summary>Keeps the run's session as sent, in place of its earlier copy.</summary>
+        private static Reply UpdateSession(Call call)
+        {
+            JObject session = call.Object;
+            session["Workspace"] = call["ws"];
+            return Reply.Json(call.Store.Put("procedureSessions", "ProcedureSessionId", session));
         }
 
         private static Reply Delete(Call call)
