@@ -81,6 +81,28 @@ public static partial class Program
     private static void AddMainMenuObjects(Canvas canvas)
     {
         AddTasksAndShell(canvas);
+        AddProcedurePlayerEnds(canvas);
+    }
+
+    /// <summary>
+    /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
+    /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
+    /// controller beside the flow controller.
+    /// </summary>
+    private static void AddProcedurePlayerEnds(Canvas canvas)
+    {
+        Part<LanguageDropdownFlagController>(Add<ProcedureWelcomePanelViewer>(canvas.gameObject, "Procedure Welcome Panel"), "languageDropdown");
+        Add<ProcedureSummaryViewer>(canvas.gameObject, "Procedure Summary");
+        var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Procedure Survey");
+        Wire(survey, "questionPrefab", Prefab<DigitalTwinSurveyQuestionViewer>("Survey Question", question =>
+        {
+            // Five stars.
+            question.slider.minValue = 1;
+            question.slider.maxValue = 5;
+        }));
+        Child("contentHolder", survey.transform).AddComponent<FrontlineImage>();
+        Wire(survey, "contentHolder", survey.transform.Find("contentHolder").gameObject);
+        Add<ProcedureSurveyController>(GameObject.Find("Procedure Runtime"));
     }
 
     /// <summary>

@@ -20,8 +20,8 @@ using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
 /// </summary>
 public class Part037ProcedurePlayerTests
 {
-    /// <summary>Signs in as ana, loads the main menu and starts "Replace the pump seal" in 2D, as the user clicks there.</summary>
-    private static Backend.BackendHost OpenTheSealProcedure()
+    /// <summary>Signs in as ana (as LoginManager does) and loads the main menu, as the login's scene change does.</summary>
+    private static Backend.BackendHost SignIn(bool? allowPerformanceData = null)
     {
         Player.Reset();
         FreshDataFolder();
@@ -29,6 +29,8 @@ public class Part037ProcedurePlayerTests
         var backend = StartBackend();
         ApplicationConfig.ServerEndPoint = backend.Address;
         ApplicationConfig.ActiveDomain = "acme";
+        // The user's earlier answer to the data-gathering question, as the server keeps it.
+        backend.Store.UserById("u-ana")["AllowPerformanceData"] = allowPerformanceData;
         bool? signedIn = null;
         LoginNetworkManager.Login("ana@acme.test", "ana-pass-1").Then(ok => signedIn = ok).Fail(_ => signedIn = false);
         Assert.True(Player.RunUntil(() => signedIn != null, 3000) && signedIn == true);
@@ -36,8 +38,15 @@ public class Part037ProcedurePlayerTests
         ApplicationConfig.RuntimeWorkspace = workspace;
         Program.Asset<Frontline.ScriptableData.ScriptableWorkspaceDataVariable>("Active Workspace").Value = workspace;
         ApplicationConfig.IsLoggedIn = true;
-
         SceneManager.LoadScene(1);
+        return backend;
+    }
+
+    /// <summary>Starts "Replace the pump seal" in 2D from the main menu, as the user clicks there.</summary>
+    private static Backend.BackendHost OpenTheSealProcedure(bool withSurvey = false)
+    {
+        var backend = SignIn();
+        backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == "i-seal")["Settings"] = new Newtonsoft.Json.Linq.JObject { ["ShowProcedureSummary"] = withSurvey };
         foreach (string card in new[] { "Pump maintenance", "Daily checks", "Replace the pump seal" })
         {
             Assert.True(Player.RunUntil(() => Card(card) != null, 3000));
@@ -84,6 +93,40 @@ public class Part037ProcedurePlayerTests
         Assert.True(Program.Asset<ScriptableBoolVariable>("Is Procedure Summary Visible").Value);
     }
 
+    /// <summary>
+    /// At the end the summary shows the steps seen; the survey, which the procedure asks for, puts the
+    /// user's ratings on the session with a survey step; the summary's End closes the run.
+    /// </summary>
+    [Fact]
+    public void AtTheEnd_TheSummaryCountsTheSteps_AndTheSurveyRatesTheRun()
+    {
+        using var backend = OpenTheSealProcedure(withSurvey: true);
+        Press("nextStepButton");
+        Press("nextStepButton");
+
+        var summary = Object.FindObjectOfType<ProcedureSummaryViewer>();
+        Assert.True(summary.transform.Find("contentHolder").gameObject.activeSelf);
+        Assert.Equal("2", summary.transform.Find("stepsViewedCountText").GetComponent<FrontlineText>().text);
+        var survey = Object.FindObjectOfType<DigitalTwinSurveryPanelViewer>();
+        Assert.True(survey.transform.Find("contentHolder").gameObject.activeSelf);
+        var questions = survey.GetComponentsInChildren<DigitalTwinSurveyQuestionViewer>();
+        Assert.Equal(2, questions.Length);
+        questions[0].slider.value = 5;
+        questions[1].slider.value = 2;
+        Click(survey.transform.Find("submitButton").gameObject);
+        Player.RunFrames(10);
+        Click(summary.transform.Find("endProcedure").gameObject);
+        Player.RunFrames(20);
+
+        var session = backend.Store.All("procedureSessions").Single(found => (string)found["AbandonedNode"] == "completed");
+        Assert.Equal(5, (int)session["AppFeedbackScore"]);
+        Assert.Equal(2, (int)session["InstructionsFeedbackScore"]);
+        Assert.Equal("Quality Survey", (string)session["DebrifNodeEntries"].Last["NodeRef"]["StepHeader"]);
+        Assert.False(survey.transform.Find("contentHolder").gameObject.activeSelf);
+        Assert.False(summary.transform.Find("contentHolder").gameObject.activeSelf);
+        Assert.False(Program.Asset<ScriptableBoolVariable>("Is Procedure Open").Value);
+    }
+
     [Fact]
     public void ARunIsRecordedStepByStep_AndItsClosedSessionIsUploadedAndKeptOnTheDevice()
     {
@@ -99,5 +142,41 @@ public class Part037ProcedurePlayerTests
         Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, stored[0]["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
         string local = File.ReadAllText(Path.Combine(Player.PersistentDataPath, "LocalSessions"));
         Assert.Contains((string)stored[0]["ProcedureSessionId"], local);
+    }
+
+    /// <summary>
+    /// The twin loader's load timer (started before the bundle loads, stopped with its data once it
+    /// has) posts its report when the user allowed performance data, and only then.
+    /// </summary>
+    [Fact]
+    public void ALoadTimerReportsItsTime_OnlyWhenTheUserAllowsPerformanceData()
+    {
+        Player.Reset();
+        using var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        ApplicationConfig.RuntimeWorkspace = new Workspace("acme", "Acme Field Service");
+        ApplicationConfig.LoadedProcedure = new Procedure { ProcedureIdentifier = "i-twin" };
+        try
+        {
+            foreach (bool? allowed in new bool?[] { null, false, true })
+            {
+                ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { AllowPerformanceData = allowed };
+                var timer = new Timer<ProcedureLoadTimeData>();
+                timer.Start();
+                Player.RunFrames(5);
+                timer.Stop(new ProcedureLoadTimeData());
+                Player.RunUntil(() => backend.Store.All("performanceSessions").Any(), 200);
+            }
+
+            var report = Assert.Single(backend.Store.All("performanceSessions"));
+            Assert.Equal("acme/i-twin", (string)report["ProcedureRef"]);
+            Assert.Equal(ApplicationConfig.PreformaceSessionIdentifier, (string)report["Identifier"]);
+            Assert.True((float)report["ProcedureLoadingTime"] > 0);
+        }
+        finally
+        {
+            UnwireGenericNetwork();
+            ApplicationConfig.LoadedProcedure = null;
+        }
     }
 }

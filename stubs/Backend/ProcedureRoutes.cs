@@ -4,7 +4,8 @@
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
 // DigitalTwinsSelectionViewer, DigitalTwinNetworkService; a run's session
-// (ProcedureSessionSessionNetworkManager.UpdateProcedureSession, kept by its ProcedureSessionId).
+// (ProcedureSessionSessionNetworkManager.UpdateProcedureSession, kept by its ProcedureSessionId)
+// and the performance reports a run's timers post (PerformanceReport's Timer).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -37,6 +38,13 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
             host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
+            host.Map("POST", "ProcedureSessions/update-performance-session/{ws}", call =>
+            {
+                JObject report = call.Object;
+                report["Workspace"] = call["ws"];
+                call.Store.Add("performanceSessions", report);
+                return Reply.Ok();
+            });
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
