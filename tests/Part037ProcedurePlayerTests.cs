@@ -3,6 +3,7 @@ using System.Linq;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.RuntimeManagment;
 using UnityEngine;
@@ -74,6 +75,9 @@ public class Part037ProcedurePlayerTests
         Click(Object.FindObjectOfType<ProcedurePlayerViewer>(true).GetComponentsInChildren<FrontlineButton>(true).First(found => found.name == button).gameObject);
         Player.RunFrames(20);
     }
+
+    /// <summary>The event asset a component's listener or invoker field names.</summary>
+    private static ScriptableEvent<T> Event<T>(Component owner, string field) => Get<ScriptableEvent<T>>(Get<object>(owner, field), "_event");
 
     private static string Step() => Object.FindObjectOfType<ProcedureNodeViewer>().transform.Find("headerText").GetComponent<FrontlineText>().text;
 
