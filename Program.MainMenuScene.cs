@@ -80,8 +80,71 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        // Part 029 A-D: the consent popup, the chat page, the create-task form, the picture notes,
+        // the twin's loading page and culling, the call's camera and video, its captions,
+        // call-a-device popup and split screen, the step popup.
+        GameObject part029 = new GameObject("Part 029 A-D");
+        Add<AllowGatherDataPopup>(canvas.gameObject, "Allow Gather Data Popup");
+        GameObject chat = Child("Chat", canvas.transform);
+        chat.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Wire(Add<ChatManager>(chat), "ChatSocketManager", Add<ChatSocketManager>(chat));
+        Part<MessagesManager>(chat.GetComponent<ChatManager>(), "MessagesManager");
+        Add<ContactsManager>(canvas.gameObject, "Contacts").Chat = chat.GetComponent<ChatManager>();
+        Add<SocketIONetworkManager>(part029);
+        GameObject createTask = Child("Create Task", canvas.transform);
+        createTask.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        Part<TaskProceduresList>(Add<CreateTaskController>(createTask), "TaskProceduresList");
+        var notes = Add<AddPicNoteMgr>(canvas.gameObject, "Picture Notes");
+        foreach (MonoBehaviour panel in new MonoBehaviour[] { Part<AddPicNote>(notes, "AddNotePanel"), Part<ApproveNote>(notes, "NoteApprovePanel"), Part<ViewNotes>(notes, "MediaGalleryPanel") })
+        {
+            panel.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+            Wire(panel, "noteMgr", notes);
+        }
+        Add<DigitalTwinLoadingPageViewer>(canvas.gameObject, "Digital Twin Loading Page");
+        Add<DCCManager>(part029);
+        Add<ConferenceApp>(part029);
+        Add<XRCameraService>(part029);
+        Wire(Add<VirtualCamera>(part029), "_Camera", Camera.main);
+        Add<CaptionsPanelViewer>(canvas.gameObject, "Captions Panel");
+        Add<CallDevicePopupViewer>(canvas.gameObject, "Call Device Popup");
+        Add<DualScreenManager>(part029);
+        Add<ProcedureNodePopupViewer>(canvas.gameObject, "Procedure Node Popup");
+
         AddTasksAndShell(canvas);
+        AddProjectsChatAndProcedurePage(canvas);
+        RemoteSupportObjects(canvas);
         AddProcedurePlayerEnds(canvas);
+    }
+
+    /// <summary>
+    /// Part 029 M-Q: the project list and the project browser the post-login manager names (a panel
+    /// closed until opened), the
+    /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
+    /// the 2D procedure page around the step panel (its name, options, warning popup, continue
+    /// button and closing), the procedure helper, the online indicator on the top bar and the
+    /// notifications' options (delete all, mark all as read).
+    /// </summary>
+    private static void AddProjectsChatAndProcedurePage(Canvas canvas)
+    {
+        GameObject projectBrowser = Child("Project Browser", canvas.transform, false);
+        Add<ProjectUIManager>(projectBrowser, "Projects");
+        Wire(GameObject.Find("Post Login Manager").GetComponent<PostLoginManager>(), "projectFileManager", projectBrowser.AddComponent<ProjectFileManager>());
+        Add<MobileKnowledgeBasePageViewer>(canvas.gameObject, "Mobile Knowledge Base Page");
+        var chat = Add<ChatManager>(canvas.gameObject, "Chat");
+        chat.MessagesManager = chat.gameObject.AddComponent<MessagesManager>();
+        Add<MeetingInfoPanelViewer>(canvas.gameObject, "Meeting Info Panel");
+        GameObject procedurePage = Child("Procedure Page", canvas.transform);
+        procedurePage.AddComponent<ProcedurePageViewer>();
+        Add<ProcedureNodeOptionsViewer>(procedurePage, "Options").areOptionsVertical = true;
+        Add<ProcedureNodePopupViewer>(procedurePage, "Warning Popup");
+        Add<ProcedureNodeCustomButtonViewer>(procedurePage, "Continue");
+        procedurePage.AddComponent<ProcedureClosingController>();
+        new GameObject("Procedure Helper").AddComponent<ProcedureHelper>();
+        Add<OnlineIndicator>(GameObject.Find("Top Bar"), "Online Indicator");
+        var notificationOptions = Add<MaterialUI.MaterialDropdown>(GameObject.Find("Notifications"), "Options");
+        notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });
+        notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
+        GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
     }
 
     /// <summary>
@@ -234,7 +297,8 @@ public static partial class Program
         Wire(sceneUI, "controllers", Object.FindObjectsOfType<FrontlineUIController>(true).Where(found => found.gameObject.scene.name == scene).ToList());
 
         var viewers = new GameObject("Viewers Manager").AddComponent<ViewersManager>();
-        Wire(viewers, "prefabs", prefabs.ToList());
+        Wire(viewers, "prefabs", prefabs.Concat(partPrefabs).ToList());
+        partPrefabs.Clear();
         Wire(viewers, "sceneViewers", Object.FindObjectsOfType<Viewer>(true).Where(found => found.gameObject.scene.name == scene).ToList());
     }
 

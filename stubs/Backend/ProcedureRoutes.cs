@@ -3,8 +3,9 @@
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
-// DigitalTwinsSelectionViewer, DigitalTwinNetworkService; a run's session
-// (ProcedureSessionSessionNetworkManager.UpdateProcedureSession, kept by its ProcedureSessionId)
+// DigitalTwinsSelectionViewer, DigitalTwinNetworkService; DeepLinkManager (a short link's target,
+// from "shortUrls": token, baseUrl, url, as the web portal stores them);
+// ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the record of each run of a procedure)
 // and the performance reports a run's timers post (PerformanceReport's Timer).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
@@ -20,6 +21,12 @@ namespace Backend
     {
         public static void Map(BackendHost host)
         {
+            host.Map("GET", "ProcedureManagment/short-url/get/{token}", call =>
+            {
+                JObject link = call.Store.Find("shortUrls", record => Store.Is(record, "token", call["token"]));
+                return link == null ? Reply.Error(532, "No short link " + call["token"])
+                    : Reply.Json(new JObject { ["baseUrl"] = link["baseUrl"], ["url"] = link["url"] });
+            }, true);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
             host.Map("GET", "ProcedureManagment/{ws}/get-published-cad-data/{id}", GetPublishedCadData);
@@ -38,6 +45,8 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
             host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
+            host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
+            host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
             host.Map("POST", "ProcedureSessions/update-performance-session/{ws}", call =>
             {
                 JObject report = call.Object;
@@ -186,12 +195,28 @@ namespace Backend
             return Reply.Ok();
         }
 
-        /// <summary>Keeps the run's session as sent, in place of its earlier copy.</summary>
+        private static IEnumerable<JObject> Sessions(Call call)
+        {
+            return call.Store.All("procedureSessions").Where(s => Store.Is(s, "Workspace", call["ws"]));
+        }
+
+        private static bool IsSession(Call call, JObject session, string id)
+        {
+            return Store.Is(session, "Workspace", call["ws"]) && Store.Is(session, "ProcedureSessionId", id);
+        }
+
+        /// <summary>Stores the session as sent, over the one with its id; a new one gets its id.</summary>
         private static Reply UpdateSession(Call call)
         {
             JObject session = call.Object;
+            if (string.IsNullOrEmpty((string)session["ProcedureSessionId"]))
+            {
+                session["ProcedureSessionId"] = Guid.NewGuid().ToString();
+            }
             session["Workspace"] = call["ws"];
-            return Reply.Json(call.Store.Put("procedureSessions", "ProcedureSessionId", session));
+            call.Store.Remove("procedureSessions", s => IsSession(call, s, (string)session["ProcedureSessionId"]));
+            call.Store.Add("procedureSessions", session);
+            return Reply.Json(session);
         }
 
         private static Reply Delete(Call call)
