@@ -150,10 +150,12 @@ public static partial class Program
     /// <summary>
     /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
     /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
-    /// controller beside the flow controller.
+    /// controller beside the flow controller; and the popup dialog's canvas, which the dialogs load
+    /// by name when first shown.
     /// </summary>
     private static void AddProcedurePlayerEnds(Canvas canvas)
     {
+        Player.AddResource("PopupDialogCanvas", Prefab<PopupDialog>("Popup Dialog Canvas", dialog => dialog.gameObject.AddComponent<Canvas>()).gameObject);
         Part<LanguageDropdownFlagController>(Add<ProcedureWelcomePanelViewer>(canvas.gameObject, "Procedure Welcome Panel"), "languageDropdown");
         Add<ProcedureSummaryViewer>(canvas.gameObject, "Procedure Summary");
         var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Procedure Survey");

@@ -160,6 +160,7 @@ public class PopupDialog : MonoBehaviour
 
     private void Open()
     {
+        PopupDialogManager.IsPopupOpen = true;
         gameObject.SetActive(true);
         transform.localScale = Vector3.one;
 
@@ -176,6 +177,23 @@ public class PopupDialog : MonoBehaviour
     private void OnCloseAnimFinished()
     {
         gameObject.SetActive(false);
+        // The next request that waited while this one was open is shown now.
+        PopupDialogManager.IsPopupOpen = false;
+        if (PopupDialogManager.QeueItems.Count > 0)
+        {
+            PopupDialogQeueItem next = PopupDialogManager.QeueItems[0];
+            PopupDialogManager.QeueItems.RemoveAt(0);
+            PopupDialogManager.Show(next.text, next.okBtnText, next.onOkClickedCb, next.cancelBtnText, next.onCancelClickedCb, next.checkboxText, next.inputText, next.isBlocking, next.onlyAlphabet);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        // A dialog that is gone is no longer open, so later requests are not held back by it.
+        if (instance == this)
+        {
+            PopupDialogManager.IsPopupOpen = false;
+        }
     }
 }
 

@@ -341,9 +341,8 @@ public class RichTextParser : MonoBehaviour
                 idx = currentItem.EndIdx;
             }
 
-            // A single trailing character after the last span is dropped, and for text with no
-            // spans at all, text of one character or less is lost.
-            if(idx < text.Length-1)
+            // The text after the last span, down to its last character.
+            if(idx < text.Length)
             {
                 string w = text.Substring(idx, text.Length-idx);
                 allItems.Add(new SpanInfo { startIdx = idx, str = w, isClosing = false, isText = true });
