@@ -150,8 +150,8 @@ public static partial class Program
     /// <summary>
     /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
     /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
-    /// controller beside the flow controller; and the popup dialog's canvas, which the dialogs load
-    /// by name when first shown.
+    /// controller beside the flow controller; the popup dialog's canvas, which the dialogs load by
+    /// name when first shown; and the report-an-issue panel.
     /// </summary>
     private static void AddProcedurePlayerEnds(Canvas canvas)
     {
@@ -168,6 +168,7 @@ public static partial class Program
         Child("contentHolder", survey.transform).AddComponent<FrontlineImage>();
         Wire(survey, "contentHolder", survey.transform.Find("contentHolder").gameObject);
         Add<ProcedureSurveyController>(GameObject.Find("Procedure Runtime"));
+        Add<ReportAnIssueController>(canvas.gameObject, "Report An Issue");
     }
 
     /// <summary>

@@ -14,17 +14,26 @@ using static TestHost;
 /// </summary>
 public class Part037PopupsAndTextTests
 {
+    /// <summary>The main menu as the start loads it, its server the backend's stand-in.</summary>
+    private static Backend.BackendHost LoadMainMenu()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        var backend = StartBackend();
+        SELVEVIK.Static.ApplicationConfig.ServerEndPoint = backend.Address;
+        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        return backend;
+    }
+
     private static T Part<T>(string name) where T : Component => PopupDialog.instance.GetComponentsInChildren<T>(true).First(part => part.name == name);
 
     [Fact]
     public void ADialogShownWhileAnotherIsOpen_WaitsForItToClose_ThenTakesItsAnswer()
     {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
         PopupDialogManager.QeueItems.Clear();
-        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
+        using var backend = LoadMainMenu();
         var answers = new List<string>();
 
         PopupDialogManager.Show("Test failed", "Close Digital Twin", (isOn, text) => answers.Add("close"), "Close procedure", isOn => answers.Add("cancel"));
@@ -69,5 +78,56 @@ public class Part037PopupsAndTextTests
         Player.RunFrames(2);
 
         Assert.Equal(new[] { "Then <size=20px>wait</size>:<ol><li>1. Open</li><li>2. Close</li></ol><ul><li>\u2022 Gloves</li></ul>", "5" }, parsed);
+    }
+
+    /// <summary>
+    /// The main menu's report panel: a subject and a description allow sending; a media file up to
+    /// 10 MB is attached, a larger one refused; sending reports the issue and locks the form for
+    /// 30 seconds.
+    /// </summary>
+    [Fact]
+    public void AnIssueIsReportedWithItsMedia_ThenTheFormWaitsThirtySeconds()
+    {
+        using var backend = LoadMainMenu();
+        string folder = Player.PersistentDataPath;
+        var reported = new List<SELVEVIK.Data.IssueData>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.IssueData>>("On Issue Reported").Event += reported.Add;
+        var panel = Object.FindObjectOfType<ReportAnIssueController>();
+        T Control<T>(string name) where T : Component => panel.GetComponentsInChildren<T>(true).First(part => part.name == name);
+        string small = System.IO.Path.Combine(folder, "seal.png");
+        System.IO.File.WriteAllBytes(small, new byte[2048]);
+        string large = System.IO.Path.Combine(folder, "walkthrough.mp4");
+        using (var file = System.IO.File.Create(large))
+        {
+            file.SetLength(10 * 1024 * 1024 + 1);
+        }
+
+        Program.Asset<Frontline.ScriptableData.ScriptableBoolVariable>("Is Report An Issue Panel Open").Value = true;
+        Assert.True(Control<Transform>("contentHolder").gameObject.activeSelf);
+        Control<FrontlineInputField>("subjectInputField").text = "Seal kit missing";
+        Player.Step();
+        Assert.False(Control<FrontlineButton>("sendReportButton").interactable);
+        Control<FrontlineInputField>("descriptionInputField").text = "Step 2 names a kit that is not in the box.";
+        Player.Step();
+        Assert.True(Control<FrontlineButton>("sendReportButton").interactable);
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { large };
+        Control<FrontlineButton>("attachMediaButton").Click();
+        Assert.False(Control<FrontlineButton>("removeAttachedMediaButton").gameObject.activeSelf);
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { small };
+        Control<FrontlineButton>("attachMediaButton").Click();
+        Assert.Equal("Media attached: seal.png", Control<FrontlineButton>("attachMediaButton").textRef.text);
+
+        Control<FrontlineButton>("sendReportButton").Click();
+        var issue = Assert.Single(reported);
+        Assert.Equal(("Seal kit missing", "Step 2 names a kit that is not in the box.", small), (issue.Subject, issue.Description, issue.Media));
+        Assert.False(Control<Transform>("contentHolder").gameObject.activeSelf);
+        Player.RunFrames(2);
+        Assert.StartsWith("Send feedback (", Control<FrontlineButton>("sendReportButton").textRef.text);
+        Assert.False(Control<FrontlineInputField>("subjectInputField").interactable);
+        Player.RunFrames(60 * 29);
+        Assert.False(Control<FrontlineInputField>("subjectInputField").interactable);
+        Player.RunFrames(60 * 2);
+        Assert.Equal("Send feedback", Control<FrontlineButton>("sendReportButton").textRef.text);
+        Assert.True(Control<FrontlineInputField>("subjectInputField").interactable);
     }
 }
