@@ -577,7 +577,7 @@ public static class PartsCatalogLists
 
     /// <summary>
     /// isLoading stays true until the request returns; SetAllLists waits on it. On failure the
-    /// local cache is loaded and onFinished is not called.
+    /// local cache is loaded; onFinished is called either way.
     /// </summary>
     public static void GetAllLists(string modelId, Action onFinished = null)
     {
@@ -592,6 +592,7 @@ public static class PartsCatalogLists
             {
                 isLoading = false;
                 LoadListsLocally();
+                onFinished?.Invoke();
             }
         );
     }
