@@ -45,5 +45,10 @@ public static partial class Program
         new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
         Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
         new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
+        // Part 037 P-R, a procedure's 3D run: the camera rig found by its start-up script (the main
+        // camera the procedure's camera moves) and the camera dummy those moves attach to.
+        GameObject.Find("Cameras").GetComponentInChildren<SELVEVIK.RuntimeManagment.camera>().gameObject.AddComponent<SetCameraOnStart>();
+        var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
+        Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
     }
 }

@@ -168,6 +168,7 @@ public static partial class Program
         Child("contentHolder", survey.transform).AddComponent<FrontlineImage>();
         Wire(survey, "contentHolder", survey.transform.Find("contentHolder").gameObject);
         Add<ProcedureSurveyController>(GameObject.Find("Procedure Runtime"));
+        Add<CloudTTSManager>(GameObject.Find("Procedure Runtime"));
         Add<ReportAnIssueController>(canvas.gameObject, "Report An Issue");
     }
 

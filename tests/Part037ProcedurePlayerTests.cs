@@ -183,4 +183,53 @@ public class Part037ProcedurePlayerTests
             ApplicationConfig.LoadedProcedure = null;
         }
     }
+
+    /// <summary>
+    /// Inside the open twin, a procedure picked from the twin's list opens in 3D: the welcome panel
+    /// shows its description and the modes, the chosen mode becomes the active one, and the steps
+    /// go on to the end.
+    /// </summary>
+    [Fact]
+    public void AProcedurePickedInsideTheTwin_OpensWithItsWelcomePanel_AndStepsIn3D()
+    {
+        using var backend = SignIn();
+        Assert.True(Player.RunUntil(() => Card("Pump maintenance") != null, 3000));
+        // The modes the scene's mode manager offers.
+        ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
+        var modes = new GameObject("Procedure Modes").AddComponent<ProcedureModsManager>();
+        modes.CustomProceduresMods = new[] { ThreeDProceduresMod.Default, new ThreeDProceduresMod { Name = "Test", Features = new FeaturesData { IS_TEST = true } } };
+        Click(Card("Pump maintenance"));
+        Assert.True(Player.RunUntil(() => Card("Pump digital twin") != null, 3000));
+        // The twin's scene, as the twin loader opens it.
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
+        Program.Asset<ScriptableBoolVariable>("Is Digital Twin Open").Value = true;
+        JObject item = backend.Store.Find("published", found => (string)found["ProcedureIdentifier"] == "i-seal");
+        item["ProcedureDescription"] = "Seal kit 4 needed.";
+        var procedure = item.ToObject<Procedure>();
+
+        var flow = Object.FindObjectOfType<ProcedureFlowController>();
+        Event<Procedure>(flow, "procedureSelectedEvent").Event.Invoke(procedure);
+        Player.RunFrames(10);
+        var welcome = Object.FindObjectOfType<ProcedureWelcomePanelViewer>();
+        Assert.True(welcome.transform.Find("contentHolder").gameObject.activeSelf);
+        Assert.Equal("Seal kit 4 needed.", welcome.transform.Find("procedureDescriptionText").GetComponent<FrontlineText>().text);
+        var dropdown = welcome.transform.Find("modesDropdown").GetComponent<FrontlineDropdown>();
+        Assert.Equal(new[] { "Default", "Test" }, dropdown.options.Select(option => option.text));
+        dropdown.value = 1;
+        Click(welcome.transform.Find("startProcedureButton").gameObject);
+        var node = Program.Asset<ScriptableNodeVariable>("Active Procedure Node");
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 600));
+
+        Assert.Equal("Test", ProcedureModsManager.ActiveMod.Name);
+        Assert.Equal("n-off", node.Value.Identifier);
+        Press("nextStepButton");
+        Assert.Equal("n-seal", node.Value.Identifier);
+        Press("nextStepButton");
+        Assert.True(Program.Asset<ScriptableBoolVariable>("Is Procedure Summary Visible").Value);
+        // The run's session, recorded in the mode the user chose.
+        var session = backend.Store.All("procedureSessions").Single(found => (string)found["ProcedureRef"] == "i-seal");
+        Assert.Equal(("Test", true), ((string)session["ModeName"], (bool)session["IsTest"]));
+        Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, session["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
+    }
 }
