@@ -45,7 +45,11 @@ public static partial class Program
 
         Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
         Wire(Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs"), "breadcrumbsItemPrefab", Prefab<BreadcrumbsItem>("Breadcrumbs Item"));
-        Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        var knowledgeBasePage = Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        // The twins' row starts with its leader element, which the page keeps first.
+        GameObject twinsRow = Child("digitalTwinsLayout", knowledgeBasePage.transform);
+        Child("Leader", twinsRow.transform);
+        Wire(knowledgeBasePage, "digitalTwinsLayout", twinsRow.transform);
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
         Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
@@ -73,7 +77,7 @@ public static partial class Program
         {
             item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
             item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
-        }), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
+        }), Prefab<QuickAccessPanelItemViewer>("Quick Access Item"), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
         Complete(scene);
     }
 
@@ -114,6 +118,7 @@ public static partial class Program
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
         AddProcedurePlayerEnds(canvas);
+        AddPart029ELMainMenuObjects(canvas);
     }
 
     /// <summary>

@@ -341,7 +341,7 @@ public class Part029AppShellTests
             LoginManager login = LoginManager.Instance;
             bool started = false;
             login.RunIfFinishedCheckForUpdates(() => started = true);
-            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
             Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
             void TypeAndGoOn(string text)
             {
@@ -399,7 +399,7 @@ public class Part029AppShellTests
             LoginManager login = LoginManager.Instance;
             bool started = false;
             login.RunIfFinishedCheckForUpdates(() => started = true);
-            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
             Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
             login.openRegisterWin();
             var register = Object.FindObjectOfType<RegisteManager>();

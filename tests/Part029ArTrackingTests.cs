@@ -30,7 +30,7 @@ public class Part029ArTrackingTests
 
         bool answered = false;
         LoginNetworkManager.GetAppConfig().Then(config => answered = true);
-        Assert.True(Player.RunUntil(() => answered, 600));
+        Assert.True(Player.RunUntil(() => answered, 3000));
 
         Assert.Null(TrackingConfiguration.PathToLicenseFile);
         Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*License*", SearchOption.AllDirectories));

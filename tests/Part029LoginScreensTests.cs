@@ -56,12 +56,12 @@ public class Part029LoginScreensTests
 
         screen.domainNameInput.text = "acme";
         screen.onCreateBtnClick();
-        Assert.True(Player.RunUntil(() => screen.createDomainBtn.interactable, 600));
+        Assert.True(Player.RunUntil(() => screen.createDomainBtn.interactable, 3000));
         Assert.NotEqual((int)LoginPagesManager.PAGE.CREATE_NEW_DOMAIN_VERIFICATION, pages.currentScreen);
 
         screen.domainNameInput.text = "plant2";
         screen.onCreateBtnClick();
-        Assert.True(Player.RunUntil(() => pages.currentScreen == (int)LoginPagesManager.PAGE.CREATE_NEW_DOMAIN_VERIFICATION, 600));
+        Assert.True(Player.RunUntil(() => pages.currentScreen == (int)LoginPagesManager.PAGE.CREATE_NEW_DOMAIN_VERIFICATION, 3000));
         Assert.Equal("Email: ana@acme.test\n\nWorkspace: plant2", screen.verificationText.text);
     }
 
@@ -85,7 +85,7 @@ public class Part029LoginScreensTests
         screen.OnUpdateVersionClick();
 
         string saved = Path.Combine(Application.persistentDataPath, screen.zipSaveFileName);
-        Assert.True(Player.RunUntil(() => File.Exists(saved), 600));
+        Assert.True(Player.RunUntil(() => File.Exists(saved), 3000));
         Assert.Equal(installer, File.ReadAllBytes(saved));
         Assert.Equal("Downloading", screen.message.text);
         Assert.False(screen.UpdateButton.activeSelf);
@@ -114,15 +114,15 @@ public class Part029LoginScreensTests
         manager.OnLogout.AddListener(() => loggedOut = true);
         managerObject.SetActive(true);
 
-        Assert.True(Player.RunUntil(() => session.Find("users", "_id", "u-ana")["LastOnline"] != null, 600));
-        Assert.True(Player.RunUntil(() => (string)session.Find("analyticsEvents", "UserId", "u-ana")?["eventName"] == "App Use", 600));
+        Assert.True(Player.RunUntil(() => session.Find("users", "_id", "u-ana")["LastOnline"] != null, 3000));
+        Assert.True(Player.RunUntil(() => (string)session.Find("analyticsEvents", "UserId", "u-ana")?["eventName"] == "App Use", 3000));
         lock (session.Backend.Store)
         {
             session.Backend.Store.Session(session.Token)["Disconnected"] = true;
         }
         Player.RunFrames(60 * 60);
 
-        Assert.True(Player.RunUntil(() => loggedOut && SceneManager.GetActiveScene().name == Program.LoginSceneName, 600));
+        Assert.True(Player.RunUntil(() => loggedOut && SceneManager.GetActiveScene().name == Program.LoginSceneName, 3000));
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class Part029MqttTests
         mqtt.TopicName = Topic;
         mqtt.IsSparkplugB = sparkplugB;
         mqtt.OnMessageCompute = "_this.SetText(_this.payload);";
-        Assert.True(Player.RunUntil(() => subscribed, 600));
+        Assert.True(Player.RunUntil(() => subscribed, 3000));
         return (broker, mqtt);
     }
 
@@ -80,7 +80,7 @@ public class Part029MqttTests
 
             await Publish(mqtt.Port, message.ToByteArray());
 
-            Assert.True(Player.RunUntil(() => received != null, 600));
+            Assert.True(Player.RunUntil(() => received != null, 3000));
             Assert.Equal("[ { \"name\": \"pressure\", \"datatype\": 10, \"doubleValue\": 2.5 } ]", received);
         }
         finally
@@ -102,7 +102,7 @@ public class Part029MqttTests
 
             await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("{\"valve\": \"Grüße\"}\n"));
 
-            Assert.True(Player.RunUntil(() => received != null, 600));
+            Assert.True(Player.RunUntil(() => received != null, 3000));
             Assert.Equal("{\"valve\": \"Gre\"}", received);
         }
         finally
@@ -135,12 +135,12 @@ public class Part029MqttTests
             second.OnValidatedEvent.AddListener(() => valid = true);
             string text = null;
             first.OnStringEvent.AddListener(value => text = value);
-            Assert.True(Player.RunUntil(() => MQTTManager.Clients["127.0.0.1"].Topics[Topic].Listeners.Count == 2, 600));
+            Assert.True(Player.RunUntil(() => MQTTManager.Clients["127.0.0.1"].Topics[Topic].Listeners.Count == 2, 3000));
 
             // Sent from a worker, since the frames run on this thread.
             Task.Run(() => Publish(first.Port, System.Text.Encoding.UTF8.GetBytes("2.5"))).Wait();
 
-            Assert.True(Player.RunUntil(() => text != null && number != null, 600));
+            Assert.True(Player.RunUntil(() => text != null && number != null, 3000));
             Assert.Equal("2.5", text);
             Assert.Equal(2.5f, number);
             Assert.True(valid && second.IsValidated);

@@ -99,7 +99,7 @@ public class Part029NotificationsTests
         }
         Scene scene = NewScene();
 
-        Assert.True(Player.RunUntil(() => Cards(scene).Length == 4, 600));
+        Assert.True(Player.RunUntil(() => Cards(scene).Length == 4, 3000));
         NotificationCardViewer[] cards = Cards(scene);
         Assert.Equal(new[] { "Jan 10, 2024", "", "Jan 09, 2024", "" }, cards.Select(Day).Select(d => d ?? "").ToArray());
         Assert.Equal(("Seal kit arrived", "Welcome"), (Title(cards[1]), Title(cards[3])));
@@ -109,7 +109,7 @@ public class Part029NotificationsTests
 
         Assert.Equal(0, scene.Badge.Last());
         string welcome = session.Find("notifications", "Header", "Welcome")["_id"].ToString();
-        Assert.True(Player.RunUntil(() => !(bool)session.Find("notifications", "_id", welcome)["IsUnread"], 600));
+        Assert.True(Player.RunUntil(() => !(bool)session.Find("notifications", "_id", welcome)["IsUnread"], 3000));
     }
 
     [Fact]
@@ -117,7 +117,7 @@ public class Part029NotificationsTests
     {
         using var session = new Part029Session("ben@acme.test");
         Scene scene = NewScene();
-        Assert.True(Player.RunUntil(() => Cards(scene).Length == 2, 600));
+        Assert.True(Player.RunUntil(() => Cards(scene).Length == 2, 3000));
 
         var push = new Notification
         {

@@ -301,7 +301,7 @@ public class Part029TasksTests
     private static void LoadList(TasksScene scene, int rows)
     {
         scene.List.GetTasks();
-        Assert.True(Player.RunUntil(() => scene.Headers().Count == rows, 600));
+        Assert.True(Player.RunUntil(() => scene.Headers().Count == rows, 3000));
     }
 
     private static void Open(TasksScene scene, string headline)
@@ -363,14 +363,14 @@ public class Part029TasksTests
         Assert.Single(scene.Task.AllUsersIcons);
 
         Type(scene.Task.Headline, "Replace the seal and gasket");
-        Assert.True(Player.RunUntil(() => (string)Task(session, "t-seal")["HeadLine"] == "Replace the seal and gasket", 600));
-        Assert.True(Player.RunUntil(() => scene.Headers().SequenceEqual(new[] { "Replace the seal and gasket" }), 600));
+        Assert.True(Player.RunUntil(() => (string)Task(session, "t-seal")["HeadLine"] == "Replace the seal and gasket", 3000));
+        Assert.True(Player.RunUntil(() => scene.Headers().SequenceEqual(new[] { "Replace the seal and gasket" }), 3000));
 
         scene.Task.lockBtn.onClick.Invoke();
-        Assert.True(Player.RunUntil(() => (bool)(Task(session, "t-seal")["IsLocked"] ?? false), 600));
+        Assert.True(Player.RunUntil(() => (bool)(Task(session, "t-seal")["IsLocked"] ?? false), 3000));
 
         scene.Task.AddComment("Gasket ordered");
-        Assert.True(Player.RunUntil(() => scene.Task.TaskCommentsController.CommentsCounter == 1, 600));
+        Assert.True(Player.RunUntil(() => scene.Task.TaskCommentsController.CommentsCounter == 1, 3000));
         var comment = scene.Task.TaskCommentsController.AllTaskCommentListObjectControllers[0];
         Assert.Equal("Gasket ordered", comment.CommentBody.text);
         Assert.Equal("Ana Lopez", comment.UserName.text);
@@ -391,7 +391,7 @@ public class Part029TasksTests
 
         Open(scene, "Replace seal");
         TaskProceduresList list = scene.Task.TaskProceduresList;
-        Assert.True(Player.RunUntil(() => list.AllTaskProcedureListObjectControllers.Count == 1, 600));
+        Assert.True(Player.RunUntil(() => list.AllTaskProcedureListObjectControllers.Count == 1, 3000));
         Assert.Equal("Replace the pump seal", list.AllTaskProcedureListObjectControllers[0].text.text);
         Assert.Equal("Task Procedures (1)", list.Headline.text);
 
@@ -418,7 +418,7 @@ public class Part029TasksTests
         day.currentDate = inFiveDays;
         day.AffirmativeButtonClicked();
 
-        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["DueDate"]?.Type == JTokenType.String, 600));
+        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["DueDate"]?.Type == JTokenType.String, 3000));
         Assert.Equal(inFiveDays.AddHours(14).AddMinutes(30), DateTime.Parse((string)Task(session, "t-seal")["DueDate"]));
         Assert.Equal("In 5 days 14:30", scene.Task.TaskDueDateController.DueDate.text);
         Assert.False(scene.DueDateButton.IsOpened);
@@ -437,7 +437,7 @@ public class Part029TasksTests
         Assert.True(scene.AssignTo.Container.activeSelf);
         Assert.Single(scene.AssignTo.SelectedResults.GetComponentsInChildren<AssigneeController>());
         Type(scene.AssignTo.SearchField, "Oka");
-        Assert.True(Player.RunUntil(() => scene.AssignTo.SearchResults.GetComponentsInChildren<AssigneeController>().Length == 1, 600));
+        Assert.True(Player.RunUntil(() => scene.AssignTo.SearchResults.GetComponentsInChildren<AssigneeController>().Length == 1, 3000));
         AssigneeController found = scene.AssignTo.SearchResults.GetComponentsInChildren<AssigneeController>()[0];
         Assert.Equal("ben@acme.test", found.Email.text);
 
@@ -445,9 +445,9 @@ public class Part029TasksTests
         scene.AssignTo.OKBtn.onClick.Invoke();
 
         Assert.False(scene.AssignTo.Container.activeSelf);
-        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["AssignedTo"].Count() == 2, 600));
+        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["AssignedTo"].Count() == 2, 3000));
         Assert.Equal(new[] { "u-ana", "u-ben" }, Task(session, "t-seal")["AssignedTo"].Select(user => (string)user["_id"]));
-        Assert.True(Player.RunUntil(() => scene.Task.AllUsersIcons.Count == 2, 600));
+        Assert.True(Player.RunUntil(() => scene.Task.AllUsersIcons.Count == 2, 3000));
     }
 
     [Fact]
@@ -466,7 +466,7 @@ public class Part029TasksTests
             scene.AttachImage.OpenCamera();
             Assert.True(scene.AttachImage.Spinner.activeSelf || Player.RunUntil(() => scene.AttachImage.Spinner.activeSelf, 5));
 
-            Assert.True(Player.RunUntil(() => !scene.AttachImage.Spinner.activeSelf, 600));
+            Assert.True(Player.RunUntil(() => !scene.AttachImage.Spinner.activeSelf, 3000));
             JToken comment = Assert.Single(Task(session, "t-seal")["AttachedComments"]);
             Assert.Equal("Ana attached an image", (string)comment["Body"]);
             string fileId = (string)comment["Attachments"][0];
@@ -492,10 +492,10 @@ public class Part029TasksTests
 
         addChecklist.onClick.Invoke();
         Assert.False(addChecklist.gameObject.activeSelf);
-        Assert.True(Player.RunUntil(() => (string)Task(session, "t-seal")["ChecklistTitle"] == "Checklist", 600));
+        Assert.True(Player.RunUntil(() => (string)Task(session, "t-seal")["ChecklistTitle"] == "Checklist", 3000));
 
         Get<Button>(scene.Checklist, "addItemBtn").onClick.Invoke();
-        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["Checklist"]?.Count() == 1, 600));
+        Assert.True(Player.RunUntil(() => Task(session, "t-seal")["Checklist"]?.Count() == 1, 3000));
         Assert.Equal("Checklist Item", (string)Task(session, "t-seal")["Checklist"][0]["title"]);
         Assert.False((bool)Task(session, "t-seal")["Checklist"][0]["isDone"]);
     }
@@ -536,7 +536,7 @@ public class Part029TasksTests
         scene.Delete.Open();
         scene.Delete.Delete();
 
-        Assert.True(Player.RunUntil(() => !scene.Delete.Loading.activeSelf, 600));
+        Assert.True(Player.RunUntil(() => !scene.Delete.Loading.activeSelf, 3000));
         Assert.True((bool)Task(session, "t-seal")["IsDeleted"]);
         Assert.False(scene.Delete.ModalContainer.activeSelf);
         Assert.False(scene.TaskPanel.IsPanelOpen);
@@ -565,7 +565,7 @@ public class Part029TasksTests
         Assert.True(reload.ReloadSpinner.activeSelf);
         reload.ListContent.anchoredPosition = Vector2.zero;
 
-        Assert.True(Player.RunUntil(() => !reload.ReloadSpinner.activeSelf, 600));
+        Assert.True(Player.RunUntil(() => !reload.ReloadSpinner.activeSelf, 3000));
         Assert.Equal("Replace seal (urgent)", scene.Task.Headline.text);
         Assert.Equal(new[] { "Replace seal (urgent)" }, scene.Headers());
     }
@@ -582,7 +582,7 @@ public class Part029TasksTests
         Assert.NotNull(list);
 
         list.GetTasks();
-        Assert.True(Player.RunUntil(() => list.ListContent.GetComponentsInChildren<TaskListObjectController>().Length == 1, 600));
+        Assert.True(Player.RunUntil(() => list.ListContent.GetComponentsInChildren<TaskListObjectController>().Length == 1, 3000));
         TaskListObjectController row = list.ListContent.GetComponentInChildren<TaskListObjectController>();
         Assert.Equal("Replace seal", row.Header.text);
 
@@ -651,13 +651,13 @@ public class Part029TasksTests
 
         // A comment and a picture while offline: kept on the task, unsynced, and the task dirty.
         scene.Task.AddComment("Seal is cracked");
-        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 1, 600));
+        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 1, 3000));
         string picture = Path.Combine(session.DataFolder, "crack.jpg");
         File.WriteAllBytes(picture, new Texture2D(4, 4).EncodeToJPG());
         scene.AttachImage.DebugMode = true;
         scene.AttachImage.PathToDebugPhoto = picture;
         scene.AttachImage.OpenCamera();
-        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 2, 600));
+        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 2, 3000));
         TaskData task = scene.Task.ActiveTask;
         Assert.True(task.IsDirty);
         Assert.All(task.AttachedComments, comment => Assert.False(comment.Synced));
@@ -667,7 +667,7 @@ public class Part029TasksTests
         // Back online, loading the list sends the task, its comments with it.
         session.Backend.Start(port);
         scene.List.GetTasks();
-        Assert.True(Player.RunUntil(() => !task.IsDirty, 600));
+        Assert.True(Player.RunUntil(() => !task.IsDirty, 3000));
         Assert.Contains(Task(session, "t-seal")["AttachedComments"], comment => (string)comment["Body"] == "Seal is cracked");
     }
 

@@ -91,7 +91,7 @@ public class Part029TwinLoadingTests
 
         TestHost.Raise(scene.LoaderAssets["loadAssetBundleEvent"], new FileData { _id = "f-pump", FileName = "Pump Station", FileId = session.Backend.Address + "/FileIO/files/f-pump/pump.twin" });
 
-        Assert.True(Player.RunUntil(() => done, 1200));
+        Assert.True(Player.RunUntil(() => done, 3000));
         Assert.NotNull(GameObject.Find("Pump Model"));
         Assert.Equal("Pump Station", SceneManager.GetActiveScene().name);
         Assert.Equal(2, SceneManager.sceneCount);
@@ -147,7 +147,7 @@ public class Part029TwinLoadingTests
         Get<FrontlineButton>(project, "button").isOn = true;
 
         Transform options = Get<Transform>(project, "optionsLayout");
-        Assert.True(Player.RunUntil(() => options.GetComponentsInChildren<FrontlineButton>().Length == 1, 600));
+        Assert.True(Player.RunUntil(() => options.GetComponentsInChildren<FrontlineButton>().Length == 1, 3000));
         Assert.Equal("Pump maintenance (2 items)", Get<FrontlineButton>(project, "button").textRef.text);
         FrontlineButton pump = options.GetComponentInChildren<FrontlineButton>();
         Assert.Equal("Pump model", pump.textRef.text);

@@ -76,9 +76,13 @@ namespace Backend
             return list;
         }
 
+        /// <summary>The records of a list as they are now (the requests change the lists under the store's lock).</summary>
         public IEnumerable<JObject> All(string name)
         {
-            return List(name).OfType<JObject>();
+            lock (this)
+            {
+                return List(name).OfType<JObject>().ToArray();
+            }
         }
 
         public JObject Find(string name, Func<JObject, bool> match)
@@ -128,11 +132,12 @@ namespace Backend
             return Find("users", user => Is(user, "Email", email?.Trim()));
         }
 
-        /// <summary>The user as the clients get it: the stored record without its password.</summary>
+        /// <summary>The user as the clients get it: the stored record without its password and PIN.</summary>
         public static JObject Public(JObject user)
         {
             var copy = (JObject)user.DeepClone();
             copy.Remove("Password");
+            copy.Remove("Pin");
             return copy;
         }
 

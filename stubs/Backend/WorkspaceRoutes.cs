@@ -15,21 +15,21 @@ namespace Backend
         public static void Map(BackendHost host)
         {
             host.Map("POST", "get-config", GetConfig, true);
-            host.Map("POST", "global-management/send-analytics-event", call => { call.Store.Add("analytics", call.Object); return Reply.Ok(); }, true);
             host.Map("GET", "domains/{ws}/get-domain-config", GetDomainConfig);
             host.Map("POST", "domains/{ws}/get-workspace-displayed-name", GetDisplayedName, true);
             host.Map("POST", "users/get-domain-permissions/{ws}", GetPermissions);
             host.Map("POST", "users/check-domain", CheckDomain, true);
             host.Map("GET", "downloads/frontline-ar/{version}/getVersionForUpdate", GetVersionForUpdate, true);
             host.Map("GET", "downloads/frontline-ar/{kind}", GetInstallerLink, true);
+            // Open: a panel's use is reported before a sign-in too (then with no UserId).
             host.Map("POST", "global-management/send-analytics-event", call =>
             {
                 JObject analyticsEvent = call.Object;
-                analyticsEvent["UserId"] = call.User["_id"];
+                analyticsEvent["UserId"] = call.User?["_id"];
                 analyticsEvent["Time"] = Store.Now();
                 call.Store.Add("analyticsEvents", analyticsEvent);
                 return Reply.Ok();
-            });
+            }, true);
         }
 
         /// <summary>Makes the workspace with the user as its owner; the refusal when it exists.</summary>
