@@ -100,5 +100,33 @@ public static partial class Program
         GameObject.Find("Cameras").GetComponentInChildren<SELVEVIK.RuntimeManagment.camera>().gameObject.AddComponent<SetCameraOnStart>();
         var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
         Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
+        // Part 037 P-R, the parts catalog editor: the prefab the more-options menu opens over the twin
+        // (its info panel with a viewer per catalog field), the panels the editor's scene reset and
+        // window hide.
+        refs.SubsystemsPanel = GameObject.Find("Subsystems Panel").GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        refs.mainProcedurePanel = Child("Main Procedure Panel", canvas.transform).GetComponent<RectTransform>();
+        refs.partsListAndSubsystems.PartsListManager = refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        refs.partsListAndSubsystems.gameObject.AddComponent<CanvasGroup>();
+        refs.PartsCatalogEditorPrefab = Prefab<PartsCatalogEditor>("Parts Catalog Editor", editor =>
+        {
+            var info = Part<PartsCatalogInfoPanelViewer>(editor, "infoPanelViewer");
+            Wire(info, "assembliesCount", Add<TMPro.TextMeshProUGUI>(info.gameObject, "Assemblies Count"));
+            foreach (string field in new[] { "assemblyNameViewer", "catalogNumberViewer", "isItSparePartViewer", "additionalInfoViewer" })
+            {
+                Component viewer = field == "isItSparePartViewer" ? Part<BoolPropertyViewer>(info, field)
+                    : field == "additionalInfoViewer" ? Part<MultilinePropertyViewer>(info, field) : Part<StringPropertyViewer>(info, field);
+                Wire(viewer, "propertyName", Add<TMPro.TextMeshProUGUI>(viewer.gameObject, "Name"));
+                foreach (TMPro.TMP_InputField input in viewer.GetComponentsInChildren<TMPro.TMP_InputField>(true))
+                {
+                    input.textComponent = Add<FrontlineText>(input.gameObject, "Text");
+                    input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
+                    input.verticalScrollbar = Add<UnityEngine.UI.Scrollbar>(input.gameObject, "Scrollbar");
+                }
+            }
+            Part<PartsCatalogWarningBeforeClosingViewer>(editor, "warningBeforeClosingViewer");
+            var saved = Part<PartsCatalogSaveConfirmationViewer>(editor, "saveConfirmationViewer");
+            Wire(saved, "title", Add<TMPro.TextMeshProUGUI>(saved.gameObject, "Title"));
+            Add<UnityEngine.UI.VerticalLayoutGroup>(saved.gameObject, "Content");
+        }).gameObject;
     }
 }

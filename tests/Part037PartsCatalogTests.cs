@@ -86,4 +86,120 @@ public class Part037PartsCatalogTests
             PartsCatalogLists.ClearListsFromMemory();
         }
     }
+
+    /// <summary>
+    /// The twin scene with its model (a pump holding a seal), and the editor the more-options menu
+    /// opens over the twin's canvas, ready once it has its catalog.
+    /// </summary>
+    private static PartsCatalogEditor OpenEditor(out InteractableObject pump, out InteractableObject seal)
+    {
+        ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace("acme", "Acme Field Service");
+        ApplicationConfig.DigitalTwinIdentifier = "i-twin";
+        Part037Host.NewThemeManager();
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
+        Player.RunFrames(2);
+        var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
+        pump = model.gameObject.AddComponent<InteractableObject>();
+        pump.ObjectData.GameobjectGUID = "g-pump";
+        seal = Part("g-seal", "SEAL_01", pump.transform);
+        seal.ObjectData.Number = "S-7";
+        seal.ObjectData.AdditionalInformation = "";
+        pump.ObjectData.AdditionalInformation = "";
+        model.RuntimeSetup();
+        SELVEVIK.UIData.Instance.SceneData.MainModel = pump.gameObject;
+        SELVEVIK.UIData.Instance.SceneData.MainDevice = pump.gameObject.AddComponent<SELVEVIK.RuntimeManagment.Device>();
+        var editor = Object.Instantiate(SceneRefs.instance.PartsCatalogEditorPrefab, SceneRefs.instance.mainCanvas.transform).GetComponent<PartsCatalogEditor>();
+        Assert.True(Player.RunUntil(() => PartsCatalogLists.AreGroupsInteractable, 600));
+        Player.RunFrames(3);
+        return editor;
+    }
+
+    /// <summary>
+    /// The editor the more-options menu opens on the twin: a part picked in the parts list shows its
+    /// catalog number; the number typed over it is an undoable command on the part and its catalog
+    /// entry; saved, the catalog reaches the backend as the twin's edited catalog, and the saved
+    /// panel opens the twin's publish form.
+    /// </summary>
+    [Fact]
+    public void InTheEditorATypedCatalogNumberIsUndoneAndRedone_ThenSavedToTheTwinAndOffersPublishing()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            PartsCatalogEditor editor = OpenEditor(out _, out InteractableObject seal);
+            ShowInPartsListManager.instance.OnPartClicked(seal.HolderRef);
+            Player.RunFrames(5);
+            var number = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true).transform.Find("catalogNumberViewer");
+            var field = number.GetComponentInChildren<FrontlineInputField>(true);
+            field.ActivateInputField();
+            // Typed over a frame (the field passes its text on once a frame), then Enter.
+            field.TypeKeys("S-8");
+            Player.Step();
+            field.TypeKeys("\n");
+            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            Assert.Equal(("S-8", "S-8"), (seal.ObjectData.Number, PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID));
+
+            UndoRedoManager.Instance.Undo();
+            Assert.Equal("S-7", seal.ObjectData.Number);
+            Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-seal"));
+            Player.RunFrames(3);
+            UndoRedoManager.Instance.Redo();
+            Assert.Equal("S-8", PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID);
+
+            Raise(Part037Host.Asset<ScriptableObject>(editor, "savePartsCatalogComponentEvent"), false);
+            Assert.True(Player.RunUntil(() => backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"] != null, 600));
+            Assert.Equal("S-8", (string)backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"]["g-seal"]["MetaData"]["CatalogID"]);
+            // Saved, the panel offers to publish: the twin's publish form opens.
+            var saved = editor.GetComponentInChildren<PartsCatalogSaveConfirmationViewer>(true);
+            Assert.True(Player.RunUntil(() => Get<FrontlineButton>(saved, "publishButton").gameObject.activeInHierarchy, 60));
+            Get<FrontlineButton>(saved, "publishButton").Click();
+            Assert.True(Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(saved, "isPublishFormVisible").Value);
+        }
+        finally
+        {
+            backend.Dispose();
+            UnwireGenericNetwork();
+            PartsCatalogLists.ClearListsFromMemory();
+        }
+    }
+
+    /// <summary>
+    /// The group button groups the picked assembly in one undoable step (the panel's button was
+    /// wired twice, so one press made two steps and one undo left it grouped).
+    /// </summary>
+    [Fact]
+    public void TheGroupButtonGroupsTheAssemblyInOneUndoableStep()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            PartsCatalogEditor editor = OpenEditor(out InteractableObject pump, out _);
+            ShowInPartsListManager.instance.OnPartClicked(pump.HolderRef);
+            Player.RunFrames(5);
+            var info = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true);
+            Get<FrontlineButton>(info, "groupsAssemblyButton").Click();
+            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            Assert.True(PartsCatalogLists.IsPartGrouped("g-pump", true));
+
+            // One undo takes the press back: the assembly has no catalog entry again.
+            Player.RunFrames(3);
+            UndoRedoManager.Instance.Undo();
+            Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-pump"));
+            Assert.False(UndoRedoManager.Instance.CanUndo);
+        }
+        finally
+        {
+            backend.Dispose();
+            UnwireGenericNetwork();
+            PartsCatalogLists.ClearListsFromMemory();
+        }
+    }
 }

@@ -113,7 +113,6 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
     {
         base.Start();
         groupsAssemblyButton.clicked += () => OnGroupAssemblyButtonPressed?.Invoke();
-        groupsAssemblyButton.clicked += () => OnGroupAssemblyButtonPressed?.Invoke();
         OnNoPartsSelected();
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
-// items (procedures, media, 3D models...) of a project, as edited and as published.
+// items (procedures, media, 3D models...) of a project, as edited and as published (a twin's parts
+// catalog, "CadData", with it: PartsCatalogLists edits the edited one, publishing copies it over).
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
@@ -30,6 +31,21 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
             host.Map("GET", "ProcedureManagment/{ws}/get-published-cad-data/{id}", GetPublishedCadData);
+            host.Map("GET", "ProcedureManagment/{ws}/get-cad-data/{id}", call =>
+            {
+                JObject item = Item(call, "items", call["id"]);
+                return item == null ? Found(null, call["id"]) : Reply.Json(item["CadData"] ?? new JObject());
+            });
+            host.Map("POST", "ProcedureManagment/{ws}/edit-cad-data", call =>
+            {
+                JObject item = Item(call, "items", (string)call.Object["procedureId"]);
+                if (item == null)
+                {
+                    return Reply.Error(532, "No item " + call.Object["procedureId"]);
+                }
+                item["CadData"] = call.Object["cadData"];
+                return Reply.Ok();
+            });
             host.Map("PUT", "ProcedureManagment/publish/{ws}/{id}", Publish);
             host.Map("PUT", "ProcedureManagment/{ws}/UpdateProcedure", UpdateProcedure);
             host.Map("POST", "ProcedureManagment/{ws}/GetManyPublishedProcedures", GetMany);
