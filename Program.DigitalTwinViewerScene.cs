@@ -100,9 +100,10 @@ public static partial class Program
         GameObject.Find("Cameras").GetComponentInChildren<SELVEVIK.RuntimeManagment.camera>().gameObject.AddComponent<SetCameraOnStart>();
         var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
         Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
-        // Part 037 P-R, the parts catalog editor: the prefab the more-options menu opens over the twin
-        // (its info panel with a viewer per catalog field), the panels the editor's scene reset and
-        // window hide.
+        // Part 037 P-R, the parts catalog: the parts list's switch between the catalog and the CAD
+        // list; the editor: the prefab the more-options menu opens over the twin (its info panel
+        // with a viewer per catalog field), the panels the editor's scene reset and window hide.
+        Add<PartsCatalogListsSwitch>(refs.partsListAndSubsystems.gameObject, "Parts Lists Switch");
         refs.SubsystemsPanel = GameObject.Find("Subsystems Panel").GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
         refs.mainProcedurePanel = Child("Main Procedure Panel", canvas.transform).GetComponent<RectTransform>();
         refs.partsListAndSubsystems.PartsListManager = refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();

@@ -202,4 +202,54 @@ public class Part037PartsCatalogTests
             PartsCatalogLists.ClearListsFromMemory();
         }
     }
+
+    /// <summary>
+    /// The parts list's switch over the twin's published catalog: the CAD list undoes the catalog's
+    /// groups, the catalog list brings them back.
+    /// </summary>
+    [Fact]
+    public void TheListsSwitchShowsTheCadAssemblyOrTheCatalogsGroups()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace("acme", "Acme Field Service");
+        backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"] = new JObject
+        {
+            ["g-pump"] = Entry("Pump assembly", "P-100", false, true)
+        };
+        try
+        {
+            bool fetched = false;
+            PartsCatalogLists.GetAllLists("i-twin", () => fetched = true);
+            Assert.True(Player.RunUntil(() => fetched, 600));
+            Part037Host.NewThemeManager();
+            SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
+            Player.RunFrames(2);
+            var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
+            InteractableObject pump = model.gameObject.AddComponent<InteractableObject>();
+            pump.ObjectData.GameobjectGUID = "g-pump";
+            InteractableObject seal = Part("g-seal", "SEAL_01", pump.transform);
+            model.RuntimeSetup();
+            SELVEVIK.UIData.Instance.SceneData.MainModel = pump.gameObject;
+            var lists = Object.FindObjectOfType<PartsCatalogListsSwitch>(true);
+
+            Get<FrontlineButton>(lists, "cadListButton").Click();
+            Assert.True(PartsCatalogLists.IsCADList);
+            Assert.Null(seal.groupParent);
+            Assert.Equal("CAD Assembly", Get<FrontlineText>(lists, "selectedListText").text);
+
+            Get<FrontlineButton>(lists, "partsCatalogButton").Click();
+            Assert.False(PartsCatalogLists.IsCADList);
+            Assert.Same(pump, seal.groupParent);
+        }
+        finally
+        {
+            backend.Dispose();
+            UnwireGenericNetwork();
+            PartsCatalogLists.ClearListsFromMemory();
+        }
+    }
 }
