@@ -104,6 +104,15 @@ public static partial class Program
         // list; the editor: the prefab the more-options menu opens over the twin (its info panel
         // with a viewer per catalog field), the panels the editor's scene reset and window hide.
         Add<PartsCatalogListsSwitch>(refs.partsListAndSubsystems.gameObject, "Parts Lists Switch");
+        // Part 037 P-R, a procedure step's moves and indication arrows: the pivots manager whose
+        // pivot prefab each moved part gets, and the manager that points an arrow at each of the
+        // step's objects.
+        refs.pivotsManager = Add<PivotsManager>(canvas.gameObject, "Pivots Manager");
+        refs.pivotsManager.pivotPrefab = Prefab<MoveablePivot>("Pivot", pivot => pivot.gameObject.AddComponent<FullRotationTracker>());
+        var pointers = Add<PointerToObjectManager>(canvas.gameObject, "Pointers To Objects");
+        pointers.PointersHolder = Child("Pointers", canvas.transform).transform;
+        pointers.ActivePointers = new System.Collections.Generic.List<SELVEVIK.Tools.PointerToObject>();
+        pointers.PrefabGO = Prefab<SELVEVIK.Tools.PointerToObject>("Pointer To Object");
         refs.SubsystemsPanel = GameObject.Find("Subsystems Panel").GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
         refs.mainProcedurePanel = Child("Main Procedure Panel", canvas.transform).GetComponent<RectTransform>();
         refs.partsListAndSubsystems.PartsListManager = refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();

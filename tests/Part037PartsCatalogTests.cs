@@ -225,6 +225,8 @@ public class Part037PartsCatalogTests
             bool fetched = false;
             PartsCatalogLists.GetAllLists("i-twin", () => fetched = true);
             Assert.True(Player.RunUntil(() => fetched, 600));
+            // A user who may see the CAD assembly keeps the switch.
+            ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { canSeeCad = true };
             Part037Host.NewThemeManager();
             SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
             Player.RunFrames(2);
@@ -249,6 +251,7 @@ public class Part037PartsCatalogTests
         {
             backend.Dispose();
             UnwireGenericNetwork();
+            ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser();
             PartsCatalogLists.ClearListsFromMemory();
         }
     }

@@ -8,7 +8,8 @@ using static TestHost;
 
 /// <summary>
 /// Part 037's scene tools: the step panel's picture taker (the gallery through the file picker's
-/// stand-in; a shot through the camera is tested with the picture notes, 029).
+/// stand-in; a shot through the camera is tested with the picture notes, 029); a step's moved part
+/// with its pivot and indication arrow in the twin.
 /// </summary>
 public class Part037SceneToolsTests
 {
@@ -51,5 +52,39 @@ public class Part037SceneToolsTests
         Player.RunFrames(2);
         NativeCamera.PicturePath = null;
         Assert.Single(pictures);
+    }
+
+    /// <summary>
+    /// A procedure step's interaction in the twin, the procedure showing indication arrows: an arrow
+    /// points at the part the step moves, and goes when the step does.
+    /// </summary>
+    [Fact]
+    public void AStepsInteractionPointsAnArrowAtItsPart_AndTheArrowGoesWithTheStep()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        Part037Host.NewThemeManager();
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
+        Player.RunFrames(2);
+        // The twin's part, its id set before it wakes, as the model's loading does.
+        var part = new GameObject("SEAL_01");
+        part.SetActive(false);
+        var seal = part.AddComponent<SELVEVIK.Tools.InteractableObject>();
+        seal.ObjectData.GameobjectGUID = "g-arrowed-seal";
+        part.SetActive(true);
+        Player.Step();
+        var move = new InteractionMoveData { target = new SELVEVIK.Tools.SerializedGameobject(seal.gameObject) }.GetInteraction();
+
+        move.SetMrObjectsState(true, true);
+        Player.RunFrames(2);
+        var pointers = PointerToObjectManager.Instance;
+        Assert.Same(seal.transform, Assert.Single(pointers.ActivePointers).LookAtObject);
+        Assert.Same(pointers.PointersHolder, pointers.ActivePointers[0].transform.parent);
+
+        move.SetMrObjectsState(false, true);
+        Player.Step();
+        Assert.Empty(pointers.ActivePointers);
+        Assert.Equal(0, pointers.PointersHolder.childCount);
     }
 }
