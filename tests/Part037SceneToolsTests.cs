@@ -9,7 +9,7 @@ using static TestHost;
 /// <summary>
 /// Part 037's scene tools: the step panel's picture taker (the gallery through the file picker's
 /// stand-in; a shot through the camera is tested with the picture notes, 029); a step's moved part
-/// with its pivot and indication arrow in the twin.
+/// with its pivot and indication arrow in the twin; the render queue manager of a scene's art.
 /// </summary>
 public class Part037SceneToolsTests
 {
@@ -86,5 +86,27 @@ public class Part037SceneToolsTests
         Player.Step();
         Assert.Empty(pointers.ActivePointers);
         Assert.Equal(0, pointers.PointersHolder.childCount);
+    }
+
+    /// <summary>
+    /// The render queue manager, as a scene holds it over a see-through cover: on start every
+    /// renderer under its objects draws in its queue, in a copy of its material (the shared one
+    /// stays as it was).
+    /// </summary>
+    [Fact]
+    public void TheRenderQueueManagerPutsTheRenderersUnderItsObjectsInItsQueue()
+    {
+        Player.Reset();
+        var glass = new Material(Shader.Find("Standard")) { name = "Glass" };
+        var cover = new GameObject("Cover");
+        var pane = new GameObject("Pane");
+        pane.transform.SetParent(cover.transform, false);
+        pane.AddComponent<MeshRenderer>().sharedMaterial = glass;
+        Part037Host.Add<RenderQueueManager>("Render Queue",
+            ("renderQueueItems", new List<RenderQueueManager.RenderQueueItem> { new RenderQueueManager.RenderQueueItem { renderQueue = 3100, objects = new List<GameObject> { cover, null } } }));
+        Player.Step();
+
+        Assert.Equal(3100, pane.GetComponent<MeshRenderer>().sharedMaterial.renderQueue);
+        Assert.NotEqual(3100, glass.renderQueue);
     }
 }
