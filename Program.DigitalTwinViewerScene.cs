@@ -101,9 +101,10 @@ public static partial class Program
         var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
         Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
         // Part 037 P-R, the parts catalog: the parts list's switch between the catalog and the CAD
-        // list; the editor: the prefab the more-options menu opens over the twin (its info panel
+        // list, its rows' pointer listener (hover and pick); the editor: the prefab the more-options menu opens over the twin (its info panel
         // with a viewer per catalog field), the panels the editor's scene reset and window hide.
         Add<PartsCatalogListsSwitch>(refs.partsListAndSubsystems.gameObject, "Parts Lists Switch");
+        refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>().Parameters.ItemPrefab.gameObject.AddComponent<PartListHoverListner>();
         // Part 037 P-R, a procedure step's moves and indication arrows: the pivots manager whose
         // pivot prefab each moved part gets, and the manager that points an arrow at each of the
         // step's objects.

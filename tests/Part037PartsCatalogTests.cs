@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Tools;
@@ -254,5 +255,43 @@ public class Part037PartsCatalogTests
             ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser();
             PartsCatalogLists.ClearListsFromMemory();
         }
+    }
+
+    /// <summary>
+    /// The pointer over a row of the twin's parts list hovers the row (the list is then the one
+    /// hovered), a click there picks its part, and leaving the row ends the hover.
+    /// </summary>
+    [Fact]
+    public void APartsListRowHoveredHoversItsPart_AndClickedPicksIt()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        Part037Host.NewThemeManager();
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
+        Player.RunFrames(2);
+        var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
+        InteractableObject seal = Part("g-row-seal", "SEAL_01", model.transform);
+        model.RuntimeSetup();
+        Object.FindObjectOfType<SELVEVIK.SceneObjectsLoader>().GetAllSceneManagers();
+        Player.RunFrames(3);
+        var tree = Object.FindObjectOfType<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>().Single().CloseIcon.GetComponent<FrontlineButton>().Click();
+        Player.Step();
+        GameObject row = tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>().Single(item => item.ItemName.text == "SEAL 01").gameObject;
+        var item = row.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+
+        var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left };
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+        Assert.Same(item, SELVEVIK.Lists.SceneObjects.SceneObjectListItem.CurrentHoveredItem);
+        Assert.True(ShowInPartsListManager.instance.isItHoverOnPartsCatalog && item.isHovered);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+        Player.RunFrames(3);
+        Assert.Same(seal, Assert.Single(ShowInPartsListManager.instance.clickedItems).interactable);
+
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerExitHandler);
+        Assert.Null(SELVEVIK.Lists.SceneObjects.SceneObjectListItem.CurrentHoveredItem);
+        Assert.False(ShowInPartsListManager.instance.isItHoverOnPartsCatalog || item.isHovered);
     }
 }
