@@ -101,15 +101,13 @@ public static partial class Program
         var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
         Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
         // Part 037 P-R, the parts catalog: the parts list's switch between the catalog and the CAD
-        // list, its rows' pointer listener (hover and pick); the editor: the prefab the more-options menu opens over the twin (its info panel
-        // with a viewer per catalog field), the panels the editor's scene reset and window hide.
+        // list, its rows' pointer listener (hover and pick); the editor: the prefab the more-options
+        // menu opens over the twin (its info panel with a viewer per catalog field), the panels the
+        // editor's scene reset and window hide.
         Add<PartsCatalogListsSwitch>(refs.partsListAndSubsystems.gameObject, "Parts Lists Switch");
         refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>().Parameters.ItemPrefab.gameObject.AddComponent<PartListHoverListner>();
-        // Part 037 P-R, a procedure step's moves and indication arrows: the pivots manager whose
-        // pivot prefab each moved part gets, and the manager that points an arrow at each of the
-        // step's objects.
-        refs.pivotsManager = Add<PivotsManager>(canvas.gameObject, "Pivots Manager");
-        refs.pivotsManager.pivotPrefab = Prefab<MoveablePivot>("Pivot", pivot => pivot.gameObject.AddComponent<FullRotationTracker>());
+        // Part 037 P-R, a procedure step's indication arrows: the manager that points an arrow at
+        // each of the step's objects.
         var pointers = Add<PointerToObjectManager>(canvas.gameObject, "Pointers To Objects");
         pointers.PointersHolder = Child("Pointers", canvas.transform).transform;
         pointers.ActivePointers = new System.Collections.Generic.List<SELVEVIK.Tools.PointerToObject>();
@@ -139,5 +137,47 @@ public static partial class Program
             Wire(saved, "title", Add<TMPro.TextMeshProUGUI>(saved.gameObject, "Title"));
             Add<UnityEngine.UI.VerticalLayoutGroup>(saved.gameObject, "Content");
         }).gameObject;
+
+        // Parts 001, 008, 010, 016 (issue 16): the search settings panel, the bookmarks panels, the
+        // object target player with its AR HUD and placement tutorial.
+        AddRegion16TwinObjects(canvas);
+        // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
+        AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
+        AddTwinEditingAndMaterials(canvas);
+    }
+
+    /// <summary>
+    /// Part 037 G-O: the twin's model editors (delete, duplicate, copy and paste, export) and part
+    /// 022's selection tools through this part's parts service; the material editor's loader (its
+    /// "loaded" event the one the twin's material controller applies every material on), that
+    /// controller and the saver (started by the twin's Save Changes); the pivots a step's moving
+    /// interactions turn parts about; the device's operations panel.
+    /// </summary>
+    private static void AddTwinEditingAndMaterials(Canvas canvas)
+    {
+        GameObject editing = new GameObject("Twin Editing");
+        editing.AddComponent<Frontline.Modules.WELSANIA.ModelEditingController>();
+        editing.AddComponent<SELVEVIK.Runtime.SelectionTools.FindPartsBySimilarityController>();
+        editing.AddComponent<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumeController>();
+
+        GameObject materials = new GameObject("Material Editor");
+        Wire(materials.AddComponent<MaterialOverrideLoader>(), "onMaterialDataLoaded", new ScriptableEventInvoker(Asset<ScriptableEvent>("onMaterialDataLoaded")));
+        var twinMaterials = materials.AddComponent<MaterialEditorDigitalTwinController>();
+        Wire(twinMaterials, "onAppleAllMaterials", new ScriptableEventListener(Asset<ScriptableEvent>("onMaterialDataLoaded")));
+        Wire(twinMaterials, "onChangeMultipleParts", new ScriptableEventListener<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>(
+            Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("addMultiplePartsToMaterialEventInvoker")));
+        Wire(twinMaterials, "onRemoveMultipleParts", new ScriptableEventListener<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>(
+            Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("removeMultiplePartsFromMaterialEventInvoker")));
+        Wire(materials.AddComponent<MaterialEditorSaveController>(), "materialEditorSaveChangesEvent", new ScriptableEventListener(Asset<ScriptableEvent>("digitalTwinSaveChangesEvent")));
+
+        var pivots = new GameObject("Pivots Manager").AddComponent<PivotsManager>();
+        pivots.pivotPrefab = Prefab<MoveablePivot>("Pivot", pivot =>
+        {
+            pivot.gameObject.AddComponent<SphereCollider>();
+            pivot.transform.Find("meshHolder").gameObject.AddComponent<MeshRenderer>();
+        });
+        UnityEngine.Object.FindObjectOfType<SceneRefs>().pivotsManager = pivots;
+
+        OperationsPanel(canvas);
     }
 }

@@ -45,5 +45,24 @@ public static partial class Program
         media.AddComponent<VideoPlayPage>().newParent = canvas.transform;
         media.SetActive(true);
         new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
+
+        // Part 032 (issue 16): the procedures' script engine.
+        FLCodeObjects();
+        // Part 037 S-Z: the static interactions.
+        AddPart037SZThreeDObjects();
+        // Part 037 G-O: the cloud speech service the step's text-to-speech asks, and the device's
+        // operations panel (its custom buttons).
+        new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
+        OperationsPanel(canvas);
+    }
+
+    /// <summary>Part 037 G-O: the operations panel with its custom button's prefab.</summary>
+    private static void OperationsPanel(Canvas canvas)
+    {
+        Wire(Add<OperationsPanelViewer>(canvas.gameObject, "Operations Panel"), "customButtonPrefab", Prefab<OperationsCustomButtonViewer>("Custom Button", viewer =>
+        {
+            var button = viewer.transform.Find("button").GetComponent<FrontlineButton>();
+            button.textRef = Child("Text", button.transform).AddComponent<FrontlineText>();
+        }));
     }
 }
