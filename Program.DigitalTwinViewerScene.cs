@@ -113,7 +113,12 @@ public static partial class Program
         pointers.ActivePointers = new System.Collections.Generic.List<SELVEVIK.Tools.PointerToObject>();
         pointers.PrefabGO = Prefab<SELVEVIK.Tools.PointerToObject>("Pointer To Object");
         refs.SubsystemsPanel = GameObject.Find("Subsystems Panel").GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
-        refs.mainProcedurePanel = Child("Main Procedure Panel", canvas.transform).GetComponent<RectTransform>();
+        // The procedure's side panel, its opener sliding it away and back.
+        var procedurePanel = Add<ProcedurePanelFrontlineUIController>(canvas.gameObject, "Main Procedure Panel");
+        refs.mainProcedurePanel = (RectTransform)procedurePanel.transform;
+        var panelOpener = Add<FrontlineButton>(procedurePanel.gameObject, "Panel Opener");
+        panelOpener.isToggle = true;
+        Wire(procedurePanel, "panelOpenerToggle", panelOpener);
         refs.partsListAndSubsystems.PartsListManager = refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
         refs.partsListAndSubsystems.gameObject.AddComponent<CanvasGroup>();
         refs.PartsCatalogEditorPrefab = Prefab<PartsCatalogEditor>("Parts Catalog Editor", editor =>

@@ -9,7 +9,7 @@ using static TestHost;
 
 /// <summary>
 /// Part 037's small UI widgets as a scene holds them: the side panel's opener, the pointer
-/// listener and the rect sized from another.
+/// listener, the rect sized from another, and the twin's procedure panel.
 /// </summary>
 public class Part037UiWidgetsTests
 {
@@ -95,5 +95,33 @@ public class Part037UiWidgetsTests
 
         Assert.Equal(170, ((RectTransform)background.transform).sizeDelta.y);
         Assert.Equal(450, ((RectTransform)body.transform).sizeDelta.y);
+    }
+
+    /// <summary>
+    /// The twin's procedure panel: shown open with its opener when a procedure opens; the opener
+    /// slides it away by its width and back.
+    /// </summary>
+    [Fact]
+    public void TheProcedurePanelOpensWithTheProcedure_AndItsOpenerSlidesItAwayAndBack()
+    {
+        Player.Reset();
+        Program.RegisterScenes();
+        Part037Host.NewThemeManager();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
+        Player.RunFrames(2);
+        var panel = SceneRefs.instance.mainProcedurePanel;
+        var opener = Get<FrontlineButton>(panel.GetComponent<ProcedurePanelFrontlineUIController>(), "panelOpenerToggle");
+        Assert.False(opener.gameObject.activeSelf);
+
+        Program.Asset<Frontline.ScriptableData.ScriptableBoolVariable>("isProcedureOpen").Value = true;
+        Assert.True(opener.gameObject.activeSelf && opener.isOn);
+        Assert.Equal(0, panel.anchoredPosition.x, 3);
+
+        opener.Click();
+        Player.RunFrames(60);
+        Assert.Equal(-panel.sizeDelta.x, panel.anchoredPosition.x, 3);
+        opener.Click();
+        Player.RunFrames(60);
+        Assert.Equal(0, panel.anchoredPosition.x, 3);
     }
 }
