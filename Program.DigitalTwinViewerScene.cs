@@ -95,6 +95,53 @@ public static partial class Program
         new GameObject("Object Tracking Helper").AddComponent<ObjectTrackingHelper>();
         Add<ObjectTrackingHelperRefHolder>(canvas.gameObject, "Placement Tutorial");
         new GameObject("Procedure Tools").AddComponent<ProcedureToolInteractionController>();
+        // Part 037 P-R, a procedure's 3D run: the camera rig found by its start-up script (the main
+        // camera the procedure's camera moves) and the camera dummy those moves attach to.
+        GameObject.Find("Cameras").GetComponentInChildren<SELVEVIK.RuntimeManagment.camera>().gameObject.AddComponent<SetCameraOnStart>();
+        var cameraDummy = new GameObject("Procedure Camera Dummy", typeof(Camera)).AddComponent<ShareMyTransform>();
+        Wire(cameraDummy, "sharedTransform", Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("procedureCameraAttachTransform"));
+        // Part 037 P-R, the parts catalog: the parts list's switch between the catalog and the CAD
+        // list, its rows' pointer listener (hover and pick); the editor: the prefab the more-options
+        // menu opens over the twin (its info panel with a viewer per catalog field), the panels the
+        // editor's scene reset and window hide.
+        Add<PartsCatalogListsSwitch>(refs.partsListAndSubsystems.gameObject, "Parts Lists Switch");
+        refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>().Parameters.ItemPrefab.gameObject.AddComponent<PartListHoverListner>();
+        // Part 037 P-R, a procedure step's indication arrows: the manager that points an arrow at
+        // each of the step's objects.
+        var pointers = Add<PointerToObjectManager>(canvas.gameObject, "Pointers To Objects");
+        pointers.PointersHolder = Child("Pointers", canvas.transform).transform;
+        pointers.ActivePointers = new System.Collections.Generic.List<SELVEVIK.Tools.PointerToObject>();
+        pointers.PrefabGO = Prefab<SELVEVIK.Tools.PointerToObject>("Pointer To Object");
+        refs.SubsystemsPanel = GameObject.Find("Subsystems Panel").GetComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        // The procedure's side panel, its opener sliding it away and back.
+        var procedurePanel = Add<ProcedurePanelFrontlineUIController>(canvas.gameObject, "Main Procedure Panel");
+        refs.mainProcedurePanel = (RectTransform)procedurePanel.transform;
+        var panelOpener = Add<FrontlineButton>(procedurePanel.gameObject, "Panel Opener");
+        panelOpener.isToggle = true;
+        Wire(procedurePanel, "panelOpenerToggle", panelOpener);
+        refs.partsListAndSubsystems.PartsListManager = refs.PartsCatalogPanel.GetComponent<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        refs.partsListAndSubsystems.gameObject.AddComponent<CanvasGroup>();
+        refs.PartsCatalogEditorPrefab = Prefab<PartsCatalogEditor>("Parts Catalog Editor", editor =>
+        {
+            var info = Part<PartsCatalogInfoPanelViewer>(editor, "infoPanelViewer");
+            Wire(info, "assembliesCount", Add<TMPro.TextMeshProUGUI>(info.gameObject, "Assemblies Count"));
+            foreach (string field in new[] { "assemblyNameViewer", "catalogNumberViewer", "isItSparePartViewer", "additionalInfoViewer" })
+            {
+                Component viewer = field == "isItSparePartViewer" ? Part<BoolPropertyViewer>(info, field)
+                    : field == "additionalInfoViewer" ? Part<MultilinePropertyViewer>(info, field) : Part<StringPropertyViewer>(info, field);
+                Wire(viewer, "propertyName", Add<TMPro.TextMeshProUGUI>(viewer.gameObject, "Name"));
+                foreach (TMPro.TMP_InputField input in viewer.GetComponentsInChildren<TMPro.TMP_InputField>(true))
+                {
+                    input.textComponent = Add<FrontlineText>(input.gameObject, "Text");
+                    input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
+                    input.verticalScrollbar = Add<UnityEngine.UI.Scrollbar>(input.gameObject, "Scrollbar");
+                }
+            }
+            Part<PartsCatalogWarningBeforeClosingViewer>(editor, "warningBeforeClosingViewer");
+            var saved = Part<PartsCatalogSaveConfirmationViewer>(editor, "saveConfirmationViewer");
+            Wire(saved, "title", Add<TMPro.TextMeshProUGUI>(saved.gameObject, "Title"));
+            Add<UnityEngine.UI.VerticalLayoutGroup>(saved.gameObject, "Content");
+        }).gameObject;
 
         // Parts 001, 008, 010, 016 (issue 16): the search settings panel, the bookmarks panels, the
         // object target player with its AR HUD and placement tutorial.

@@ -1,11 +1,13 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
-// items (procedures, media, 3D models...) of a project, as edited and as published.
+// items (procedures, media, 3D models...) of a project, as edited and as published (a twin's parts
+// catalog, "CadData", with it: PartsCatalogLists edits the edited one, publishing copies it over).
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
 // DigitalTwinsSelectionViewer, DigitalTwinNetworkService; DeepLinkManager (a short link's target,
 // from "shortUrls": token, baseUrl, url, as the web portal stores them);
-// ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the record of each run of a procedure).
+// ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the record of each run of a procedure)
+// and the performance reports a run's timers post (PerformanceReport's Timer).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
@@ -31,6 +33,21 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
             host.Map("GET", "ProcedureManagment/{ws}/get-published-cad-data/{id}", GetPublishedCadData);
+            host.Map("GET", "ProcedureManagment/{ws}/get-cad-data/{id}", call =>
+            {
+                JObject item = Item(call, "items", call["id"]);
+                return item == null ? Found(null, call["id"]) : Reply.Json(item["CadData"] ?? new JObject());
+            });
+            host.Map("POST", "ProcedureManagment/{ws}/edit-cad-data", call =>
+            {
+                JObject item = Item(call, "items", (string)call.Object["procedureId"]);
+                if (item == null)
+                {
+                    return Reply.Error(532, "No item " + call.Object["procedureId"]);
+                }
+                item["CadData"] = call.Object["cadData"];
+                return Reply.Ok();
+            });
             host.Map("PUT", "ProcedureManagment/publish/{ws}/{id}", Publish);
             host.Map("PUT", "ProcedureManagment/{ws}/UpdateProcedure", UpdateProcedure);
             host.Map("POST", "ProcedureManagment/{ws}/GetManyPublishedProcedures", GetMany);
@@ -50,6 +67,13 @@ namespace Backend
             host.Map("POST", "ObjectTargetManagment/{ws}/{model}", SaveObjectTargets);
             host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
             host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
+            host.Map("POST", "ProcedureSessions/update-performance-session/{ws}", call =>
+            {
+                JObject report = call.Object;
+                report["Workspace"] = call["ws"];
+                call.Store.Add("performanceSessions", report);
+                return Reply.Ok();
+            });
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
