@@ -118,6 +118,8 @@ public static partial class Program
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
         AddPart029ELMainMenuObjects(canvas);
+        // Part 029 subfolders: the immersive room settings form.
+        AddPart029SubMainMenuObjects(canvas);
     }
 
     /// <summary>

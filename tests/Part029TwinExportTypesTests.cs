@@ -1,0 +1,55 @@
+using Cysharp.Threading.Tasks;
+using SELVEVIK.RuntimeManagment;
+using SELVEVIK.Tools;
+using Teldazo.Modules.WELSANIA;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Part 029: the project's own types in a twin's export file, written and read back through their
+/// Easy Save types with the twin file's settings, as the exporter and importer call them.
+/// </summary>
+public class Part029TwinExportTypesTests
+{
+    [Fact]
+    public void ATwinsDeviceAndItsInteractableParts_ComeBackFromTheExportFile()
+    {
+        Player.Reset();
+        FreshDataFolder();
+
+        var root = new GameObject("Pump");
+        var view = new GameObject("Front View");
+        view.transform.SetParent(root.transform);
+        var seal = new GameObject("Seal");
+        seal.transform.SetParent(root.transform);
+        var part = seal.AddComponent<InteractableObject>();
+        part.ObjectData = new InteractableObject.InteractibleObjectData { GameobjectGUID = "g-seal", Name = "Seal", Number = "SP-204", IsSparePart = true };
+        part.ForwardEventTo = root;
+        part.InitialLocalPosition = new Vector3(0f, 1.5f, 0f);
+        var device = root.AddComponent<Device>();
+        device.DeviceName = "Pump P-12";
+        device.MainLocation = new Device.Location { Name = "Front", Position = view, ZDistance = 3f };
+        device.DeviceLocations = new[] { device.MainLocation };
+
+        string path = "pump.welsania";
+        ES3.Save("Scene", root, path, DigitalTwinUtils.DigitalTwinES3Settings);
+        Object.DestroyImmediate(root);
+
+        UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings(path, DigitalTwinUtils.DigitalTwinES3Settings));
+        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 300));
+        GameObject loaded = load.GetAwaiter().GetResult();
+
+        Device loadedDevice = loaded.GetComponent<Device>();
+        Assert.Equal("Pump P-12", loadedDevice.DeviceName);
+        Assert.Equal(("Front", 3f), (loadedDevice.MainLocation.Name, loadedDevice.MainLocation.ZDistance));
+        Assert.Same(loaded.transform.Find("Front View").gameObject, loadedDevice.MainLocation.Position);
+        Assert.Equal("Front", Assert.Single(loadedDevice.DeviceLocations).Name);
+        InteractableObject loadedPart = loaded.transform.Find("Seal").GetComponent<InteractableObject>();
+        Assert.Equal(("g-seal", "Seal", "SP-204", true), (loadedPart.ObjectData.GameobjectGUID, loadedPart.ObjectData.Name, loadedPart.ObjectData.Number, loadedPart.ObjectData.IsSparePart));
+        Assert.Same(loaded, loadedPart.ForwardEventTo);
+        Assert.Equal(new Vector3(0f, 1.5f, 0f), loadedPart.InitialLocalPosition);
+    }
+}
