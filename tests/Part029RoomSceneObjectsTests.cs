@@ -63,6 +63,14 @@ public class Part029RoomSceneObjectsTests
         var camera = new GameObject("Immersive Room Main Camera", typeof(Camera)).transform;
         var root = new GameObject("Immersive Room").transform;
         List<JObject> sent = RoomAssets(camera, root);
+        var highlights = ScriptableObject.CreateInstance<SELVEVIK.Managers.HighlightManager>();
+        Part037Host.WireAssets(highlights);
+        Player.AddResource("Settings/Highlight Manager", highlights);
+        var xr = new GameObject("Runtime Xr Manager");
+        xr.SetActive(false);
+        xr.AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>().XRHighlightMaterial = new Material(Shader.Find("Standard"));
+        xr.SetActive(true);
+        List<string> errors = CollectErrors();
         var prefab = Player.AsPrefab(new GameObject("3D Scene Object"));
         prefab.AddComponent<Lean.Touch.LeanSelectable>();
         prefab.AddComponent<SceneObject3D>();
@@ -85,5 +93,6 @@ public class Part029RoomSceneObjectsTests
         Player.RunFrames(20);
         Assert.Equal(placed.transform.localPosition, data.LocalPosition);
         Assert.Equal(0.5f, (float)sent[sent.Count - 1]["LocalPosition"]["x"], 3);
+        Assert.Empty(errors);
     }
 }
