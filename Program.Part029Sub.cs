@@ -1,5 +1,8 @@
+using Frontline.Modules.ImmersiveRoom.SceneObjects;
+using SELVEVIK.Managers;
 using SELVEVIK.Modules.ImmersiveRoom;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 
 /// <summary>
 /// The objects the jobs of part 029's subfolders run on, in the scenes the start builds: each
@@ -20,5 +23,21 @@ public static partial class Program
         Part<DropdownInputField>(viewer, "endTimeDropdown");
         Part<FrontlineDropdown>(viewer, "requireAdmissionDropdown").captionText = Child("Caption", form.transform).AddComponent<TMPro.TextMeshProUGUI>();
         form.SetActive(true);
+    }
+
+    /// <summary>
+    /// The immersive room's: the root its objects stand under, the 3D object's prefab by its
+    /// addressable name, and the highlight (its settings' references, the XR highlight material)
+    /// that marks the object selected.
+    /// </summary>
+    private static void AddPart029SubImmersiveRoomObjects()
+    {
+        Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value = new GameObject("Immersive Room Root").transform;
+        Addressables.Register("3D Scene Object", Prefab<SceneObject3D>("3D Scene Object", sceneObject => sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>()).gameObject);
+        Assets(HighlightManager.Instance);
+        if (!XRHighlight.HighlighMaterial)
+        {
+            XRHighlight.HighlighMaterial = new Material(Shader.Find("Standard")) { name = "XR Highlight" };
+        }
     }
 }

@@ -1,80 +1,38 @@
 using System.Collections.Generic;
 using Frontline.Modules.ImmersiveRoom.SceneObjects;
 using Frontline.ScriptableData;
-using Frontline.ScriptableData.Events;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Part 029 (subfolders): the immersive room's 3D objects, made from their data as the room scene
-/// makes them (the room's prefab and the model by their addressable names), locked by this device
-/// while selected and synced to the room while moved.
+/// Part 029 (subfolders): the immersive room's 3D objects in the room scene the start builds, made
+/// from their data (the room's prefab and the model by their addressable names), locked by this
+/// device while selected and synced to the room while moved.
 /// </summary>
 public class Part029RoomSceneObjectsTests
 {
-    /// <summary>The global assets a room object looks up by name, as the room's settings list them.</summary>
-    private static List<JObject> RoomAssets(Transform camera, Transform root)
-    {
-        var sent = new List<JObject>();
-        var sync = ScriptableObject.CreateInstance<ScriptableSyncDataEvent>();
-        sync.Event += data => sent.Add(JObject.Parse(data.ToJson()));
-        var device = ScriptableObject.CreateInstance<ScriptableStringVariable>();
-        device.Value = "device-A";
-        var host = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
-        host.Value = true;
-        var cameraVariable = ScriptableObject.CreateInstance<ScriptableTransformVariable>();
-        cameraVariable.Value = camera;
-        var rootVariable = ScriptableObject.CreateInstance<ScriptableTransformVariable>();
-        rootVariable.Value = root;
-        var named = new Dictionary<string, ScriptableObject>
-        {
-            ["Sync Local Data Event"] = sync,
-            ["Selected Scene Object"] = ScriptableObject.CreateInstance<Frontline.ScriptableData.Variables.ScriptableISceneObjectVariable>(),
-            ["Device GUID"] = device,
-            ["Is Host In Immersive Room"] = host,
-            ["Block Camera Movement"] = ScriptableObject.CreateInstance<ScriptableBoolVariable>(),
-            ["Is Animation Builder Open Variable"] = ScriptableObject.CreateInstance<ScriptableBoolVariable>(),
-            ["Digital Twin Selection Color"] = ScriptableObject.CreateInstance<ScriptableColorVariable>(),
-            ["Exit Digital Twin Event"] = ScriptableObject.CreateInstance<ScriptableEvent>(),
-            ["Scene Object 3D Created Event"] = ScriptableObject.CreateInstance<ScriptableAddressableSceneObjectDataEvent>(),
-            ["Immersive Room Main Camera"] = cameraVariable,
-            ["Immersive Room Root Transform"] = rootVariable,
-        };
-        foreach (var pair in named)
-        {
-            pair.Value.name = pair.Key;
-        }
-        var global = ScriptableObject.CreateInstance<GlobalScriptableData>();
-        SetField(global, "globalScriptableData", new List<ScriptableObject>(named.Values));
-        Player.AddResource("Settings/Global Scriptable Data", Object.Instantiate(global));
-        return sent;
-    }
-
     [Fact]
     public void AModelPlacedHere_LoadsInTheRoom_IsLockedByThisDevice_AndItsMovesAreSynced()
     {
         Player.Reset();
         Teldazo.Data.ImmersiveRoom.SceneObjectData.ClearDictionaries();
-        var camera = new GameObject("Immersive Room Main Camera", typeof(Camera)).transform;
-        var root = new GameObject("Immersive Room").transform;
-        List<JObject> sent = RoomAssets(camera, root);
-        var highlights = ScriptableObject.CreateInstance<SELVEVIK.Managers.HighlightManager>();
-        Part037Host.WireAssets(highlights);
-        Player.AddResource("Settings/Highlight Manager", highlights);
-        var xr = new GameObject("Runtime Xr Manager");
-        xr.SetActive(false);
-        xr.AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>().XRHighlightMaterial = new Material(Shader.Find("Standard"));
-        xr.SetActive(true);
+        Program.RegisterScenes();
+        // The XR manager the login scene made stays on into the room.
+        Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
+        SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
+        Player.RunFrames(3);
         List<string> errors = CollectErrors();
-        var prefab = Player.AsPrefab(new GameObject("3D Scene Object"));
-        prefab.AddComponent<Lean.Touch.LeanSelectable>();
-        prefab.AddComponent<SceneObject3D>();
-        Addressables.Register("3D Scene Object", prefab);
+        var sent = new List<JObject>();
+        Program.Asset<ScriptableSyncDataEvent>("Sync Local Data Event").Event += data => sent.Add(JObject.Parse(data.ToJson()));
+        Program.Asset<ScriptableStringVariable>("Device GUID").Value = "device-A";
+        Program.Asset<ScriptableBoolVariable>("Is Host In Immersive Room").Value = true;
+        Transform root = Program.Asset<ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         var pump = Player.AsPrefab(new GameObject("Pump Model"));
         Addressables.Register("models/pump", pump);
 
