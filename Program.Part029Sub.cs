@@ -40,4 +40,25 @@ public static partial class Program
             XRHighlight.HighlighMaterial = new Material(Shader.Find("Standard")) { name = "XR Highlight" };
         }
     }
+
+    /// <summary>
+    /// The remote support call's: the marking manager the drawing tools set, and the drawing menu
+    /// over the peer's video (its tools and pause are toggles; the pause, high-resolution and scan
+    /// overlay buttons share a back panel).
+    /// </summary>
+    private static void AddPart029SubCallObjects(GameObject root, GameObject canvas)
+    {
+        Child("Marking Manager", root.transform).AddComponent<MarkingManager>();
+        var menu = Child("Remote Support Draw Menu", canvas.transform).AddComponent<InnovationJam.UI.ScriptableData.RemoteSupportDrawMenuViewer>();
+        GameObject content = Child("Content", menu.transform);
+        Wire(menu, "contentHolder", content);
+        GameObject backPanel = Child("Back Panel", content.transform);
+        foreach (string name in new[] { "drawButton", "beaconButton", "markerButton", "clearLastButton", "clearAllButton", "highResRequestButton", "pauseButton", "scanOverlayButton" })
+        {
+            bool onBackPanel = name == "highResRequestButton" || name == "pauseButton" || name == "scanOverlayButton";
+            var button = Child(name, onBackPanel ? backPanel.transform : content.transform).AddComponent<FrontlineButton>();
+            button.isToggle = name != "clearLastButton" && name != "clearAllButton" && name != "highResRequestButton";
+            Wire(menu, name, button);
+        }
+    }
 }

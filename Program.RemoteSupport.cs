@@ -139,6 +139,8 @@ public static partial class Program
         Wire(integrator, "supportSessionsManager", sessions);
         Wire(integrator, "callSoundsController", sounds);
         Wire(integrator, "supportARManager", supportAR);
+        // Part 029 subfolders: the call's drawing menu and marking manager.
+        AddPart029SubCallObjects(root, canvas);
 
         foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
         {
