@@ -24,7 +24,8 @@ public static partial class Program
         new GameObject("Media Library").AddComponent<MediaLibraryController>();
         // Part 037 S-Z: the device switches' sync, the headset's room panel.
         AddPart037SZImmersiveRoomObjects(canvas);
-        // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight).
-        AddPart029SubImmersiveRoomObjects();
+        // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
+        // and the selected object's controls.
+        AddPart029SubImmersiveRoomObjects(canvas);
     }
 }

@@ -26,12 +26,16 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The immersive room's: the root its objects stand under, the 3D object's prefab by its
+    /// The immersive room's: the selected object's controls (delete, reset size, edit),
+    /// the root its objects stand under, the 3D object's prefab by its
     /// addressable name, and the highlight (its settings' references, the XR highlight material)
     /// that marks the object selected.
     /// </summary>
-    private static void AddPart029SubImmersiveRoomObjects()
+    private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
     {
+        GameObject controls = Child("Object Controls", canvas.transform);
+        controls.AddComponent<CanvasGroup>();
+        controls.AddComponent<ObjectControlsManager>();
         Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value = new GameObject("Immersive Room Root").transform;
         Addressables.Register("3D Scene Object", Prefab<SceneObject3D>("3D Scene Object", sceneObject => sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>()).gameObject);
         Assets(HighlightManager.Instance);

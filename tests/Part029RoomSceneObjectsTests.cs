@@ -17,13 +17,14 @@ using static TestHost;
 /// </summary>
 public class Part029RoomSceneObjectsTests
 {
-    [Fact]
-    public void AModelPlacedHere_LoadsInTheRoom_IsLockedByThisDevice_AndItsMovesAreSynced()
+    /// <summary>The room scene the start builds, with a pump model placed here by this device; what the room is sent.</summary>
+    private static (SceneObject3DData Data, List<JObject> Sent, List<string> Errors) PlaceModel()
     {
         Player.Reset();
         Teldazo.Data.ImmersiveRoom.SceneObjectData.ClearDictionaries();
         Program.RegisterScenes();
-        // The XR manager the login scene made stays on into the room.
+        // The XR manager the login scene made and the main menu's theme stay on into the room.
+        Part029ELHost.NewTheme();
         Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
         SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
         Player.RunFrames(3);
@@ -32,7 +33,6 @@ public class Part029RoomSceneObjectsTests
         Program.Asset<ScriptableSyncDataEvent>("Sync Local Data Event").Event += data => sent.Add(JObject.Parse(data.ToJson()));
         Program.Asset<ScriptableStringVariable>("Device GUID").Value = "device-A";
         Program.Asset<ScriptableBoolVariable>("Is Host In Immersive Room").Value = true;
-        Transform root = Program.Asset<ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         var pump = Player.AsPrefab(new GameObject("Pump Model"));
         Addressables.Register("models/pump", pump);
 
@@ -41,6 +41,14 @@ public class Part029RoomSceneObjectsTests
         Assert.True(Player.RunUntil(() => Object.FindObjectOfType<SceneObject3D>() != null, 100));
         Player.RunFrames(3);
 
+        return (data, sent, errors);
+    }
+
+    [Fact]
+    public void AModelPlacedHere_LoadsInTheRoom_IsLockedByThisDevice_AndItsMovesAreSynced()
+    {
+        var (data, sent, errors) = PlaceModel();
+        Transform root = Program.Asset<ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         SceneObject3D placed = Object.FindObjectOfType<SceneObject3D>();
         Assert.Same(root, placed.transform.parent);
         Assert.NotNull(placed.transform.Find("Pump Model"));
@@ -51,6 +59,23 @@ public class Part029RoomSceneObjectsTests
         Player.RunFrames(20);
         Assert.Equal(placed.transform.localPosition, data.LocalPosition);
         Assert.Equal(0.5f, (float)sent[sent.Count - 1]["LocalPosition"]["x"], 3);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheSelectedObjectsControls_DeleteItForTheRoom()
+    {
+        var (_, sent, errors) = PlaceModel();
+        var controls = Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ObjectControlsManager>();
+        Assert.Equal(1f, controls.GetComponent<CanvasGroup>().alpha);
+
+        Part029ELHost.Click(controls.deleteButton.gameObject);
+        Player.RunFrames(3);
+
+        Assert.Null(Program.Asset<Frontline.ScriptableData.Variables.ScriptableISceneObjectVariable>("Selected Scene Object").Value);
+        Assert.True((bool)sent[sent.Count - 1]["IsDeleted"]);
+        Assert.Null(Object.FindObjectOfType<SceneObject3D>());
+        Assert.Equal(0f, controls.GetComponent<CanvasGroup>().alpha);
         Assert.Empty(errors);
     }
 }
