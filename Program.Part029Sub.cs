@@ -26,9 +26,9 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The immersive room's: the selected object's controls (delete, reset size, edit),
-    /// the root its objects stand under, the 3D object's prefab by its
-    /// addressable name, and the highlight (its settings' references, the XR highlight material)
+    /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
+    /// text note's editor, the root its objects stand under, the 3D object's and the text note's
+    /// prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
     /// that marks the object selected.
     /// </summary>
     private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
@@ -36,8 +36,20 @@ public static partial class Program
         GameObject controls = Child("Object Controls", canvas.transform);
         controls.AddComponent<CanvasGroup>();
         controls.AddComponent<ObjectControlsManager>();
+        GameObject editorObject = Child("Text And Draw Editor", canvas.transform);
+        editorObject.AddComponent<CanvasGroup>();
+        var editor = editorObject.AddComponent<TextAndDrawEditor>();
+        var text = Add<TMPro.TMP_InputField>(editorObject, "textInputField");
+        text.textComponent = Child("Text", text.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        Wire(editor, "textInputField", text);
         Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value = new GameObject("Immersive Room Root").transform;
         Addressables.Register("3D Scene Object", Prefab<SceneObject3D>("3D Scene Object", sceneObject => sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>()).gameObject);
+        Addressables.Register("Text Scene Object", Prefab<TextNodeSceneObject>("Text Scene Object", note =>
+        {
+            note.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+        }).gameObject);
         Assets(HighlightManager.Instance);
         if (!XRHighlight.HighlighMaterial)
         {

@@ -17,8 +17,8 @@ using static TestHost;
 /// </summary>
 public class Part029RoomSceneObjectsTests
 {
-    /// <summary>The room scene the start builds, with a pump model placed here by this device; what the room is sent.</summary>
-    private static (SceneObject3DData Data, List<JObject> Sent, List<string> Errors) PlaceModel()
+    /// <summary>The room scene the start builds, this device its host; what the room is sent.</summary>
+    private static (List<JObject> Sent, List<string> Errors) RoomScene()
     {
         Player.Reset();
         Teldazo.Data.ImmersiveRoom.SceneObjectData.ClearDictionaries();
@@ -33,6 +33,13 @@ public class Part029RoomSceneObjectsTests
         Program.Asset<ScriptableSyncDataEvent>("Sync Local Data Event").Event += data => sent.Add(JObject.Parse(data.ToJson()));
         Program.Asset<ScriptableStringVariable>("Device GUID").Value = "device-A";
         Program.Asset<ScriptableBoolVariable>("Is Host In Immersive Room").Value = true;
+        return (sent, errors);
+    }
+
+    /// <summary>The room scene with a pump model placed here by this device.</summary>
+    private static (SceneObject3DData Data, List<JObject> Sent, List<string> Errors) PlaceModel()
+    {
+        var (sent, errors) = RoomScene();
         var pump = Player.AsPrefab(new GameObject("Pump Model"));
         Addressables.Register("models/pump", pump);
 
@@ -76,6 +83,29 @@ public class Part029RoomSceneObjectsTests
         Assert.True((bool)sent[sent.Count - 1]["IsDeleted"]);
         Assert.Null(Object.FindObjectOfType<SceneObject3D>());
         Assert.Equal(0f, controls.GetComponent<CanvasGroup>().alpha);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ANoteEditedFromTheSelectedObjectsControls_ShowsAndSendsItsNewText()
+    {
+        var (sent, errors) = RoomScene();
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Check the seal", ImmersiveRoomId = "room-1" };
+        note.Sync();
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<TextNodeSceneObject>() != null, 100));
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableISceneObjectVariable>("Selected Scene Object").Value = note;
+
+        Part029ELHost.Click(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ObjectControlsManager>().editTextButton.gameObject);
+        var editor = Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.TextAndDrawEditor>();
+        Assert.Equal(1f, editor.GetComponent<CanvasGroup>().alpha);
+        var text = Get<TMPro.TMP_InputField>(editor, "textInputField");
+        Assert.Equal("Check the seal", text.text);
+        text.text = "Check the seal twice";
+        Part029ELHost.Click(Get<FrontlineButton>(editor, "doneButton").gameObject);
+
+        Assert.Equal("Check the seal twice", (string)sent[sent.Count - 1]["Text"]);
+        Assert.Equal("Check the seal twice", Object.FindObjectOfType<TextNodeSceneObject>().TextHolder.text);
+        Assert.Equal(0f, editor.GetComponent<CanvasGroup>().alpha);
         Assert.Empty(errors);
     }
 }
