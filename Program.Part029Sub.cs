@@ -11,8 +11,9 @@ using UnityEngine.AddressableAssets;
 public static partial class Program
 {
     /// <summary>
-    /// The main menu's: the immersive room settings form (its viewer with the time fields, and the
-    /// controller that fills it from the room and writes the room back).
+    /// The main menu's: the immersive room settings form (its viewer with the time fields and
+    /// toggles, and the controller that fills it from the room and writes the room back), and the
+    /// environments it offers (loaded by their addressable label) in their panel.
     /// </summary>
     private static void AddPart029SubMainMenuObjects(Canvas canvas)
     {
@@ -22,7 +23,14 @@ public static partial class Program
         Part<DropdownInputField>(viewer, "startTimeDropdown");
         Part<DropdownInputField>(viewer, "endTimeDropdown");
         Part<FrontlineDropdown>(viewer, "requireAdmissionDropdown").captionText = Child("Caption", form.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        foreach (string toggle in new[] { "selectInvitedUsersButton", "selectEnvironmentButton", "selectDigitalTwinButton", "restrictedAccessButton", "publicRoomButton", "requirePasswordButton",
+            "hasEndDateButton", "allowAddMediaButton", "allowEditMediaButton", "allowChatButton", "allowShowPointer", "allowInvitations", "disableParticipantsMicrophonesButton", "forceParticipantsViewButton" })
+        {
+            Part<FrontlineButton>(viewer, toggle).isToggle = true;
+        }
         form.SetActive(true);
+        new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
+        Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
     }
 
     /// <summary>
