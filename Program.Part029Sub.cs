@@ -68,7 +68,7 @@ public static partial class Program
     /// <summary>
     /// The remote support call's: the marking manager the drawing tools set, and the drawing menu
     /// over the peer's video (its tools and pause are toggles; the pause, high-resolution and scan
-    /// overlay buttons share a back panel).
+    /// overlay buttons share a back panel) with its colours.
     /// </summary>
     private static void AddPart029SubCallObjects(GameObject root, GameObject canvas)
     {
@@ -83,6 +83,16 @@ public static partial class Program
             var button = Child(name, onBackPanel ? backPanel.transform : content.transform).AddComponent<FrontlineButton>();
             button.isToggle = name != "clearLastButton" && name != "clearAllButton" && name != "highResRequestButton";
             Wire(menu, name, button);
+        }
+        foreach (Color colour in new[] { Color.red, Color.yellow, Color.blue })
+        {
+            var picker = Child("Colour", content.transform).AddComponent<InnovationJam.UI.ScriptableData.RemoteSupportDrawColorViewer>();
+            var select = Child("Select", picker.transform).AddComponent<FrontlineButton>();
+            select.isToggle = true;
+            Wire(picker, "colorSelectButton", select);
+            var image = Child("Image", picker.transform).AddComponent<FrontlineCustomImage>();
+            image.color = colour;
+            Wire(picker, "colorImage", image);
         }
     }
 }

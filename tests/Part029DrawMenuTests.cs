@@ -63,4 +63,27 @@ public class Part029DrawMenuTests
         Assert.Equal(1, requests);
         Assert.True(Get<FrontlineButton>(menu, "pauseButton").isOn);
     }
+
+    [Fact]
+    public void AColourPickedInTheMenu_IsTheColourTheMarkingsAreDrawnIn()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        GameObject markingObject = new GameObject("Marking Manager");
+        markingObject.SetActive(false);
+        Dictionary<string, ScriptableObject> markingAssets = WireAssets(markingObject.AddComponent<MarkingManager>());
+        markingObject.SetActive(true);
+        GameObject colourObject = Child("Red", canvas, false);
+        var colour = colourObject.AddComponent<RemoteSupportDrawColorViewer>();
+        SetField(colour, "activeDrawColor", markingAssets["activeDrawColor"]);
+        Fill(colour);
+        Get<FrontlineCustomImage>(colour, "colorImage").color = Color.red;
+        Get<FrontlineButton>(colour, "colorSelectButton").SetToggle();
+        colourObject.SetActive(true);
+        Player.Step();
+
+        Click(Get<FrontlineButton>(colour, "colorSelectButton"));
+
+        Assert.Equal(Color.red, ((Variable<Color>)markingAssets["activeDrawColor"]).Value);
+    }
 }
