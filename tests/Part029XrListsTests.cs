@@ -10,8 +10,8 @@ using static Part029AdUi;
 using static TestHost;
 
 /// <summary>
-/// Part 029 (subfolders): the headset's project list: one toggle a project, the active one on, and
-/// a click on another selecting it.
+/// Part 029 (subfolders): the headset's project list (one toggle a project, the active one on, and
+/// a click on another selecting it) and its settings panel (the captions' language).
 /// </summary>
 public class Part029XrListsTests
 {
@@ -51,5 +51,29 @@ public class Part029XrListsTests
 
         Click(Get<FrontlineButton>(items[1], "projectButton"));
         Assert.Same(valves, Assert.Single(selected));
+    }
+
+    [Fact]
+    public void TheSettingsPanel_ListsTheLanguagesWithTheirFlags_SetsTheCaptionsOne_AndClosesForTheChat()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        GameObject panelObject = Child("XR Settings", canvas, false);
+        var panel = panelObject.AddComponent<XRSettingsPanelViewer>();
+        Dictionary<string, ScriptableObject> assets = Fill(panel);
+        var french = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        french.name = MultiLanguage.LanguageToKey[MultiLanguage.Language.FRENCH];
+        SetField(panel, "flags", new List<Sprite> { french });
+        ((Variable<bool>)assets["isSettingsPanelOpen"]).Value = true;
+        panelObject.SetActive(true);
+        var languages = Get<FrontlineDropdown>(panel, "languageButton");
+        Assert.Equal("French", languages.options[(int)MultiLanguage.Language.FRENCH].text);
+        Assert.Same(french, languages.options[(int)MultiLanguage.Language.FRENCH].image);
+        Assert.True(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
+
+        languages.value = (int)MultiLanguage.Language.GERMAN;
+        Assert.Equal((int)MultiLanguage.Language.GERMAN, ((Variable<int>)assets["selectedLanguage"]).Value);
+        ((Variable<bool>)assets["isChatOpen"]).Value = true;
+        Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
     }
 }
