@@ -35,8 +35,8 @@ public static partial class Program
 
     /// <summary>
     /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
-    /// text note's editor, the root its objects stand under, the 3D object's and the text note's
-    /// prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
+    /// text note's editor, the root its objects stand under, the 3D object's, the text note's and
+    /// the image's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
     /// that marks the object selected.
     /// </summary>
     private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
@@ -57,6 +57,13 @@ public static partial class Program
             note.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
             note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
             note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+        }).gameObject);
+        Addressables.Register("Image Scene Object", Prefab<ImageSceneObject>("Image Scene Object", image =>
+        {
+            image.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
         }).gameObject);
         Assets(HighlightManager.Instance);
         if (!XRHighlight.HighlighMaterial)

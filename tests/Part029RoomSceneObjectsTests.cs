@@ -108,4 +108,20 @@ public class Part029RoomSceneObjectsTests
         Assert.Equal(0f, editor.GetComponent<CanvasGroup>().alpha);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void AnImageAddedToTheRoom_ShowsTheFileFromTheBackend_InItsProportions()
+    {
+        using Backend.BackendHost backend = Part029ELHost.StartBackend();
+        var (_, errors) = RoomScene();
+        backend.Store.Add("files", new JObject { ["_id"] = "f-photo", ["Data"] = System.Convert.ToBase64String(new Texture2D(8, 4).EncodeToPNG()) });
+        var photo = new ImageSceneObjectData { ImmersiveRoomId = "room-1", FileSchema = new FileSchema { FileId = backend.Address + "/FileIO/files/f-photo/seal.png" } };
+        photo.Sync();
+
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<ImageSceneObject>()?.GetComponentInChildren<UnityEngine.UI.Image>()?.sprite != null, 3000));
+        var image = Object.FindObjectOfType<ImageSceneObject>().GetComponentInChildren<UnityEngine.UI.Image>();
+        Assert.Equal((8, 4), (image.sprite.texture.width, image.sprite.texture.height));
+        Assert.Equal(2f, image.GetComponent<UnityEngine.UI.AspectRatioFitter>().aspectRatio);
+        Assert.Empty(errors);
+    }
 }
