@@ -35,8 +35,8 @@ public static partial class Program
 
     /// <summary>
     /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
-    /// text note's editor, the root its objects stand under, the 3D object's, the text note's and
-    /// the image's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
+    /// text note's editor, the root its objects stand under, the 3D object's, the text note's, the
+    /// image's and the internal model's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
     /// that marks the object selected.
     /// </summary>
     private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
@@ -65,6 +65,7 @@ public static partial class Program
             image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
             image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
         }).gameObject);
+        Addressables.Register("Internal Model Scene Object", Prefab<InternalModelSceneObject>("Internal Model Scene Object").gameObject);
         Assets(HighlightManager.Instance);
         if (!XRHighlight.HighlighMaterial)
         {

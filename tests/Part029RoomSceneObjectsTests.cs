@@ -124,4 +124,21 @@ public class Part029RoomSceneObjectsTests
         Assert.Equal(2f, image.GetComponent<UnityEngine.UI.AspectRatioFitter>().aspectRatio);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void AnInternalModelAPeerAdded_StandsInTheRoomWithItsModel()
+    {
+        var (_, errors) = RoomScene();
+        Addressables.Register("models/valve", Player.AsPrefab(new GameObject("Valve Model")));
+        var peers = new InternalModelSceneObjectData { ImmersiveRoomId = "room-1", InternalModelIdentifier = "models/valve", LocalPosition = new Vector3(1f, 0f, 3f), Scale = Vector3.one };
+
+        peers.OnDataReceived();
+
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<InternalModelSceneObject>()?.transform.childCount > 0, 100));
+        var valve = Object.FindObjectOfType<InternalModelSceneObject>();
+        Assert.Same(Program.Asset<ScriptableTransformVariable>("Immersive Room Root Transform").Value, valve.transform.parent);
+        Assert.Equal(new Vector3(1f, 0f, 3f), valve.transform.localPosition);
+        Assert.Equal(Vector3.zero, valve.transform.GetChild(0).localPosition);
+        Assert.Empty(errors);
+    }
 }
