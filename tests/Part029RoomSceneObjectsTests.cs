@@ -141,4 +141,24 @@ public class Part029RoomSceneObjectsTests
         Assert.Equal(Vector3.zero, valve.transform.GetChild(0).localPosition);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void AMeasurementAPeerMade_ShowsEachSegmentsLength_AndFollowsItsNewPoints()
+    {
+        var (_, errors) = RoomScene();
+        var measure = new MeasureSceneObjectData { ImmersiveRoomId = "room-1", Points = new List<Vector3> { Vector3.zero, new Vector3(2f, 0f, 0f) } };
+        measure.OnDataReceived();
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<MeasureSceneObject>() != null, 100));
+        Player.Step();
+        var shown = Object.FindObjectOfType<MeasureSceneObject>();
+        string[] Lengths() => System.Array.ConvertAll(shown.GetComponentsInChildren<FrontlineText>(), label => label.text);
+        Assert.Equal(new[] { "2.00 m" }, Lengths());
+
+        var moved = new MeasureSceneObjectData { SceneObjectIdentifier = measure.SceneObjectIdentifier, ImmersiveRoomId = "room-1", Points = new List<Vector3> { Vector3.zero, new Vector3(2f, 0f, 0f), new Vector3(2f, 1f, 0f) } };
+        moved.OnDataReceived();
+        Player.Step();
+        Assert.Equal(new[] { "2.00 m", "1.00 m" }, Lengths());
+        Assert.Equal(3, shown.GetComponentInChildren<LineRenderer>().positionCount);
+        Assert.Empty(errors);
+    }
 }
