@@ -36,7 +36,7 @@ public static partial class Program
     /// <summary>
     /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
     /// text note's editor, the root its objects stand under, the 3D object's, the text note's, the
-    /// image's, the internal model's and the measurement's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
+    /// image's, the PDF's, the internal model's and the measurement's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
     /// that marks the object selected.
     /// </summary>
     private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
@@ -64,6 +64,12 @@ public static partial class Program
             image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
             image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
             image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
+        }).gameObject);
+        Addressables.Register("PDF Scene Object", Prefab<PDFSceneObject>("PDF Scene Object", pdf =>
+        {
+            pdf.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
         }).gameObject);
         Addressables.Register("Internal Model Scene Object", Prefab<InternalModelSceneObject>("Internal Model Scene Object").gameObject);
         Addressables.Register("Measure Scene Object", Prefab<MeasureSceneObject>("Measure Scene Object", measure =>

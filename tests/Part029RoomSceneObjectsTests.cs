@@ -161,4 +161,18 @@ public class Part029RoomSceneObjectsTests
         Assert.Equal(3, shown.GetComponentInChildren<LineRenderer>().positionCount);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void APdfAddedToTheRoom_OpensTheBackendsDocument()
+    {
+        using Backend.BackendHost backend = Part029ELHost.StartBackend();
+        var (_, errors) = RoomScene();
+        byte[] manual = System.Text.Encoding.Latin1.GetBytes("%PDF-1.4\n1 0 obj << /Type /Page >>\n2 0 obj << /Type /Page >>\n%%EOF");
+        backend.Store.Add("files", new JObject { ["_id"] = "f-manual", ["Data"] = System.Convert.ToBase64String(manual) });
+        new PDFSceneObjectData { ImmersiveRoomId = "room-1", FileSchema = new FileSchema { FileId = backend.Address + "/FileIO/files/f-manual/manual.pdf" } }.OnDataReceived();
+
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<Paroxe.PdfRenderer.PDFViewer>()?.IsLoaded == true, 3000));
+        Assert.Equal(2, Object.FindObjectOfType<Paroxe.PdfRenderer.PDFViewer>().PageCount);
+        Assert.Empty(errors);
+    }
 }
