@@ -120,6 +120,9 @@ public static partial class Program
         AddPart029ELMainMenuObjects(canvas);
         // Part 029 subfolders: the immersive room settings form.
         AddPart029SubMainMenuObjects(canvas);
+
+        // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
+        AddRegion16MainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
     }
 
