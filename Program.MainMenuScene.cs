@@ -122,8 +122,10 @@ public static partial class Program
         AddPart029SubMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
-        AddRegion16MainMenuObjects(canvas);
+        AddSmallPartsMainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
+        // Part 037 twin authoring: the create button and controller, the twin editor it opens.
+        AddPart037TwinAuthoringMainMenuObjects(canvas);
     }
 
     /// <summary>
