@@ -119,6 +119,8 @@ public static partial class Program
         RemoteSupportObjects(canvas);
         AddProcedurePlayerEnds(canvas);
         AddPart029ELMainMenuObjects(canvas);
+        // Part 029 subfolders: the immersive room settings form.
+        AddPart029SubMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);
