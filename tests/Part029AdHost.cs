@@ -24,16 +24,12 @@ using UnityEngine.StandIn;
 /// </summary>
 internal sealed class Part029AdSession : IDisposable
 {
-    public sealed class UserVariable : ScriptableVariable<AppUser>
-    {
-    }
-
     public Part029AdSession(string email = "ana@acme.test", string workspace = "acme")
     {
         Player.Reset();
         TestHost.FreshDataFolder();
         Backend = new BackendHost();
-        Backend.Start(FreePort());
+        Backend.Start(TestHost.FreePort());
         JObject user = Backend.Store.UserByEmail(email);
         lock (Backend.Store)
         {
@@ -45,7 +41,7 @@ internal sealed class Part029AdSession : IDisposable
         ApplicationConfig.ActiveDomain = workspace;
         ApplicationConfig.IsLoggedAsGuest = false;
         ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
-        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
         ApplicationConfig.ActiveUser = User;
         GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
         GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
@@ -55,23 +51,6 @@ internal sealed class Part029AdSession : IDisposable
         GenericNetwork.GetActiveProjectIdentifier = () => null;
     }
 
-    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
-    private static PermissionsManager NewPermissionsManager()
-    {
-        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
-        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            if (field.FieldType == typeof(ScriptableVariable<bool>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
-            }
-            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
-            }
-        }
-        return manager;
-    }
 
     public BackendHost Backend { get; }
 
@@ -88,14 +67,6 @@ internal sealed class Part029AdSession : IDisposable
         }
     }
 
-    public static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     public void Dispose()
     {

@@ -112,7 +112,7 @@ public class Part029ChatTests
     {
         using var session = new Part029AdSession();
         using var socketServer = new SocketServerHost();
-        socketServer.Start(Part029AdSession.FreePort());
+        socketServer.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = socketServer.Address + "socket.io/";
         ChatScene scene = NewChatScene();
         socketServer.EventReceived += (client, name, args) =>
@@ -177,7 +177,7 @@ public class Part029ChatTests
     {
         using var session = new Part029AdSession();
         using var socketServer = new SocketServerHost();
-        socketServer.Start(Part029AdSession.FreePort());
+        socketServer.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = socketServer.Address + "socket.io/";
         ChatScene scene = NewChatScene();
         new GameObject("Socket").AddComponent<SocketIONetworkManager>().InitiateSocket();

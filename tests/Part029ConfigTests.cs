@@ -37,7 +37,7 @@ public class Part029ConfigTests
     private static (ApplicationSettingsData settings, ScriptableFloatVariable uiScale, ScriptableIntVariable language) NewSettings(string userId)
     {
         var settings = Asset<ApplicationSettingsData>("Application Settings Data");
-        var user = Asset<Part029AdSession.UserVariable>();
+        var user = Asset<TestHost.UserVariable>();
         user.Value = new AppUser { id = userId };
         SetField(settings, "folderPath", "Settings");
         SetField(settings, "activeUser", user);

@@ -140,14 +140,6 @@ internal static class Part029ELHost
         return component;
     }
 
-    public static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     /// <summary>
     /// The backend stand-in from its seed, with the app's server choice set to it (the Custom
@@ -156,7 +148,7 @@ internal static class Part029ELHost
     public static BackendHost StartBackend()
     {
         var backend = new BackendHost(null, "");
-        backend.Start(FreePort());
+        backend.Start(TestHost.FreePort());
         ApplicationConfig.ServerEndPoint = backend.Address;
         ApplicationConfig.ApplicationToken = "";
         ApplicationConfig.ActiveDomain = "";
@@ -174,7 +166,7 @@ internal static class Part029ELHost
     public static SocketServer.SocketServerHost StartSocketServer()
     {
         var server = new SocketServer.SocketServerHost();
-        server.Start(FreePort());
+        server.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = server.Address + "socket.io/";
         return server;
     }

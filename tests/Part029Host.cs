@@ -53,9 +53,9 @@ internal sealed class Part029Host : IDisposable
         }
         Backend = new BackendHost();
         Backend.Log = line => { lock (Requests) Requests.Add(line); };
-        Backend.Start(FreePort());
+        Backend.Start(TestHost.FreePort());
         Sockets = new SocketServerHost();
-        Sockets.Start(FreePort());
+        Sockets.Start(TestHost.FreePort());
         Environment.SetEnvironmentVariable("FRONTLINE_SOCKET_PORT", Sockets.Port.ToString());
         ApplicationConfig.ServerEndPoint = Backend.Address;
         ApplicationConfig.SocketServerEndPoint = Sockets.Address + "socket.io/";
@@ -85,14 +85,6 @@ internal sealed class Part029Host : IDisposable
         Xunit.Assert.True(errors.Count == 0, string.Join("\n----\n", errors));
     }
 
-    public static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     /// <summary>
     /// What the login leaves behind: the user's session token, the user and the workspace.

@@ -19,14 +19,6 @@ public class Part029MqttTests
 
     private const string Topic = "spBv1.0/plant/DDATA/edge/pump";
 
-    private static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     /// <summary>
     /// Runs a broker on this machine, and a scene with the code engine and an MQTT component on the
@@ -36,7 +28,7 @@ public class Part029MqttTests
     {
         Player.Reset();
         MQTTManager.Clients.Clear();
-        int port = FreePort();
+        int port = TestHost.FreePort();
         BestMQTT.MQTTClient.BrokerPort = port;
         var broker = new MqttServerFactory().CreateMqttServer(
             new MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(port).Build());

@@ -20,11 +20,6 @@ using UnityEngine.StandIn;
 /// </summary>
 internal sealed class Part029TzSession : IDisposable
 {
-    /// <summary>The asset type of the project's "Active User" variable.</summary>
-    public sealed class UserVariable : ScriptableVariable<AppUser>
-    {
-    }
-
     /// <summary>A value asset of any type, as the project's variable assets are.</summary>
     public sealed class Variable<T> : ScriptableVariable<T>
     {
@@ -86,7 +81,7 @@ internal sealed class Part029TzSession : IDisposable
         ApplicationConfig.ActiveDomain = workspace;
         ApplicationConfig.IsLoggedAsGuest = false;
         Global<ScriptableWorkspaceDataVariable>("Active Workspace").Value = new SELVEVIK.Data.Workspace(workspace, workspace);
-        Player.AddResource("Settings/Permissions Manager", NewPermissionsManager());
+        Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
         ApplicationConfig.ActiveUser = User;
 
         GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
@@ -105,23 +100,6 @@ internal sealed class Part029TzSession : IDisposable
 
     public string DataFolder { get; }
 
-    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
-    private static PermissionsManager NewPermissionsManager()
-    {
-        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
-        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            if (field.FieldType == typeof(ScriptableVariable<bool>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
-            }
-            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
-            {
-                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
-            }
-        }
-        return manager;
-    }
 
     /// <summary>
     /// Lists an asset in the Global Scriptable Data settings under its name, as the project's

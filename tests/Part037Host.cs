@@ -77,7 +77,7 @@ internal sealed class Part037Host : IDisposable
         if (withBackend)
         {
             Backend = new BackendHost();
-            Backend.Start(FreePort());
+            Backend.Start(TestHost.FreePort());
             ApplicationConfig.ServerEndPoint = Backend.Address;
         }
     }
@@ -93,14 +93,6 @@ internal sealed class Part037Host : IDisposable
         }
     }
 
-    public static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     /// <summary>Signs in as the login page does: the workspace chosen, then the app's own login call.</summary>
     public void SignIn(string email = "ana@acme.test", string password = "ana-pass-1", string workspace = "acme")

@@ -81,7 +81,7 @@ public class Part037RestClientsTests
         NetworkManager.GetFileFromServer(sent.FileId, bytes => second = bytes);
         Assert.Equal(picture, second);
 
-        host.Backend.Start(Part037Host.FreePort());
+        host.Backend.Start(TestHost.FreePort());
         ApplicationConfig.ServerEndPoint = host.Backend.Address;
         string manual = Path.Combine(host.DataFolder, "manual.pdf");
         File.WriteAllBytes(manual, new byte[] { 37, 80, 68, 70 });

@@ -71,7 +71,7 @@ public class Part037RoomPeersTests
     {
         Player.Reset();
         using var sockets = new SocketServerHost();
-        sockets.Start(FreePort());
+        sockets.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = sockets.Address + "socket.io/";
 
         new GameObject("Virtual Room RPC").AddComponent<VirtualRoomRPC>().InitiateSocket("room-9");

@@ -39,7 +39,7 @@ public class Part037RoomProcedureSyncTests : IDisposable
     {
         Player.Reset();
         AppManagers();
-        sockets.Start(FreePort());
+        sockets.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = sockets.Address + "socket.io/";
         ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { Email = "ana@acme.test", Name = "Ana" };
         ApplicationConfig.virtualRoomId = "room-1";

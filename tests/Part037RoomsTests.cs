@@ -19,7 +19,7 @@ public class Part037RoomsTests
     {
         using var host = new Part037Host(false, Part037TwinRuntimeTests.TwinGlobals);
         using var sockets = new SocketServerHost();
-        sockets.Start(Part037Host.FreePort());
+        sockets.Start(TestHost.FreePort());
         ApplicationConfig.SocketServerEndPoint = sockets.Address + "socket.io/";
         ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { Email = "ana@acme.test", Name = "Ana" };
         Part037TwinRuntimeTests.Twin twin = Part037TwinRuntimeTests.NewTwin();

@@ -56,15 +56,6 @@ internal static class Part037SzHost
         return button;
     }
 
-    /// <summary>A free port of this machine for a server stand-in.</summary>
-    public static int FreePort()
-    {
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     /// <summary>The program's shared asset of that name (the one every scene's reference names).</summary>
     public static T Asset<T>(string name) where T : ScriptableObject => Program.Asset<T>(name);

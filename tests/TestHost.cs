@@ -5,7 +5,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Tools;
 using UnityEngine;
@@ -176,12 +179,18 @@ internal static class TestHost
     public static Backend.BackendHost StartBackend()
     {
         var backend = new Backend.BackendHost();
+        backend.Start(FreePort());
+        return backend;
+    }
+
+    /// <summary>A port of this machine that no one listens on now.</summary>
+    public static int FreePort()
+    {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        backend.Start(port);
-        return backend;
+        return port;
     }
 
     /// <summary>
@@ -211,5 +220,28 @@ internal static class TestHost
         typeof(Program).GetMethod("Blank", builder).Invoke(null, new object[] { component, 0 });
         gameObject.SetActive(true);
         return component;
+    }
+
+    /// <summary>The asset type of the project's "Active User" variable.</summary>
+    public sealed class UserVariable : ScriptableVariable<AppUser>
+    {
+    }
+
+    /// <summary>The permissions settings asset with its variables, as the project's asset holds them.</summary>
+    public static PermissionsManager NewPermissionsManager()
+    {
+        var manager = ScriptableObject.CreateInstance<PermissionsManager>();
+        foreach (FieldInfo field in typeof(PermissionsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(ScriptableVariable<bool>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<ScriptableBoolVariable>());
+            }
+            else if (field.FieldType == typeof(ScriptableVariable<AppUser>))
+            {
+                field.SetValue(manager, ScriptableObject.CreateInstance<UserVariable>());
+            }
+        }
+        return manager;
     }
 }
