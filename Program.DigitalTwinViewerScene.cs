@@ -38,5 +38,6 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the twin scene, beside the frame above.</summary>
     private static void AddDigitalTwinViewerObjects(Canvas canvas)
     {
+        AddPart037TwinObjects(canvas);
     }
 }

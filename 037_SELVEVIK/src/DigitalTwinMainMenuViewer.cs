@@ -153,6 +153,7 @@ public class DigitalTwinMainMenuViewer : MonoBehaviour
       DrawInitState();
       isProceduresPanelOpen.OnValueChanged += SetProceduresPanelToggleActiveState;
       isOperationsPanelOpen.OnValueChanged += ToggleOperationsToggleActiveState;
+      onResetScene += DrawInitState;
       // Registers the menu as a UI element to ignore for head-locked mode raycasts.
       SceneRefs.AddUIElementToIgnore(gameObject, true);//HandleAroundMenu on head-locked mode (raycastMesh)    
       HandleXrayEvents();

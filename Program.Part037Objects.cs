@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.RuntimeManagment.Managers;
+using SELVEVIK.RuntimeManagment.VR;
+using UnityEngine;
+
+/// <summary>The objects the jobs of part 037's src root files A to F run on, in the scenes that hold them.</summary>
+public static partial class Program
+{
+    /// <summary>
+    /// The twin's own UI: the XR manager, the twin's model (its scene data: the model's root and the
+    /// camera dummy), the parts list manager, the handles' mode and the runtime editor its tools go
+    /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
+    /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
+    /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
+    /// survey (its question a prefab) and the help panel with its tabs. The scene's reset is one event
+    /// asset, raised by the runtime scene manager.
+    /// </summary>
+    private static void AddPart037TwinObjects(Canvas canvas)
+    {
+        ScriptableEvent resetScene = Asset<ScriptableEvent>("onResetScene");
+        Wire(Object.FindObjectOfType<RuntimeSceneManager>(true), "OnResetSceneInvoker", new ScriptableEventInvoker(resetScene));
+        new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
+        var model = new GameObject("Digital Twin Model").AddComponent<SELVEVIK.UIData>();
+        model.SceneData = new SELVEVIK.UIData.SceneDataContainer { MainModel = Child("Model", model.transform), CameraDummy = Child("Camera Dummy", model.transform) };
+        model.SceneData.CameraDummy.AddComponent<Camera>();
+        Part<ShowInPartsListUIController>(new GameObject("Show In Parts List Manager").AddComponent<ShowInPartsListManager>(), "rightClickMenu");
+        new GameObject("Set Handles Mode").AddComponent<SetHandlesMode>();
+        new GameObject("Runtime Editor").AddComponent<SELVEVIK_Battlehub.RTCommon.RTEBase>();
+        var partsList = Add<PartsListAndSubsystemsMenu>(canvas.gameObject, "Parts List And Subsystems");
+        partsList.gameObject.AddComponent<Panel>();
+        partsList.gameObject.AddComponent<CanvasGroup>();
+        partsList.gameObject.AddComponent<FrontlineImage>();
+        Part<Panel>(partsList, "subSystemsPanel");
+        var refs = Object.FindObjectOfType<SceneRefs>(true);
+        refs.partsListAndSubsystems = partsList;
+        refs.PartsCatalogPanel = Part<Panel>(partsList, "partsListPanel");
+
+        var menu = Add<DigitalTwinMainMenuViewer>(canvas.gameObject, "Digital Twin Main Menu");
+        menu.gameObject.AddComponent<MenuScaler>();
+        Toggles(menu, "partsCatalogToggle", "subsystemsToggle", "hotSpotsToggle", "operationsToggle", "proceduresToggle", "bookmarksToggle", "xRayToggle", "slicerToggle");
+        Add<DigitalTwinMainButtonsViewer>(canvas.gameObject, "Main Buttons");
+        Add<DigitalTwinOptionsViewer>(canvas.gameObject, "More Options");
+        Toggles(Add<DigitalTwinToolsPanelViewer>(canvas.gameObject, "Tools Panel"), "noToolToggle", "moveToolToggle", "rotateToolToggle", "extractModeToggle", "persistentPanelToggle");
+        Add<DigitalTwinExtractController>(new GameObject("Extract Controller"));
+        Add<DigitalTwinEditorViewer>(canvas.gameObject, "Digital Twin Editor");
+        Add<DigitalTwinSelectionIntegrator>(new GameObject("Selection Integrator"));
+        Add<DigitalTwinGeneralUIViewer>(canvas.gameObject, "General UI");
+        Add<DigitalTwinARVRController>(new GameObject("AR VR Controller"));
+        Add<ExitSubsytemsController>(canvas.gameObject, "Exit Subsystem");
+        Part<TransformRecorder>(Add<FullscreenMediaViewer>(canvas.gameObject, "Fullscreen Media"), "transformRecorder");
+
+        var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Survey Panel");
+        Wire(survey, "contentHolder", Child("contentHolder", survey.transform));
+        survey.transform.Find("contentHolder").gameObject.AddComponent<FrontlineImage>();
+        Wire(survey, "questionPrefab", Prefab<DigitalTwinSurveyQuestionViewer>("Survey Question", question =>
+        {
+            question.slider.minValue = 1;
+            question.slider.maxValue = 5;
+        }));
+
+        // The help's tabs: navigation always, the editor's while the twin's editor is open.
+        var help = Add<DigitalTwinHelpPanelViewer>(canvas.gameObject, "Help Panel");
+        help.gameObject.AddComponent<FrontlineImage>();
+        Wire(help, "otherButtonPanelPairs", new List<DigitalTwinHelpPanelViewer.ButtonPanelPair>
+        {
+            HelpTab(help, "Navigation"),
+            HelpTab(help, "Editor", Asset<ScriptableVariable<bool>>("isDigitalTwinEditorOpen"))
+        });
+    }
+
+    private static DigitalTwinHelpPanelViewer.ButtonPanelPair HelpTab(Component help, string name, params ScriptableVariable<bool>[] conditions)
+    {
+        var tab = Add<FrontlineButton>(help.gameObject, name + " Tab");
+        tab.isToggle = true;
+        return new DigitalTwinHelpPanelViewer.ButtonPanelPair { button = tab, panel = Child(name + " Panel", help.transform, false), conditions = conditions.ToList() };
+    }
+
+    /// <summary>The owner's controls of those names, as toggles.</summary>
+    private static void Toggles(Component owner, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            Part<FrontlineButton>(owner, field).isToggle = true;
+        }
+    }
+}
