@@ -80,6 +80,7 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the main menu, beside the frame above.</summary>
     private static void AddMainMenuObjects(Canvas canvas)
     {
+        AddPart037MainMenuObjects(canvas);
     }
 
     #region Scene helpers

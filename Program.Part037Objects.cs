@@ -16,7 +16,9 @@ public static partial class Program
     /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
     /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
-    /// survey (its question a prefab) and the help panel with its tabs. The scene's reset is one event
+    /// survey (its question a prefab), the twin's settings controller that saves and publishes it
+    /// through the editor's network service, the procedures on the open twin (their list's rows and items
+    /// prefabs) and the help panel with its tabs. The scene's reset is one event
     /// asset, raised by the runtime scene manager.
     /// </summary>
     private static void AddPart037TwinObjects(Canvas canvas)
@@ -62,6 +64,31 @@ public static partial class Program
             question.slider.maxValue = 5;
         }));
 
+        // The twin's settings (its thumbnail, saving and publishing through the editor's network service).
+        Add<SELVEVIK.Module.DigitalTwinEditor.DigitalTwinSettingsController>(new GameObject("Digital Twin Settings"));
+
+        // The procedures on the twin's model (the open twin), listed under their folders.
+        // They are the knowledge base's project items and folders.
+        var items = Asset<ScriptableVariable<Dictionary<string, SELVEVIK.Data.Procedure>>>("activeProjectItems");
+        var folders = Asset<ScriptableVariable<Dictionary<string, SELVEVIK.Data.Folder>>>("allProjectFolders");
+        var filter = Asset<SELVEVIK.Data.ProceduresAndFoldersFilter>("proceduresAndFoldersFilter");
+        Wire(filter, "projectItems", items);
+        Wire(filter, "projectFolders", folders);
+        var twin = Asset<ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin");
+        var procedures = Add<DigitalTwinProceduresPanelController>(new GameObject("Digital Twin Procedures"));
+        Wire(procedures, "activeModel", twin);
+        Wire(procedures, "projectItems", items);
+        Wire(procedures, "projectFolders", folders);
+        var proceduresPanel = Add<DigitalTwinProcedurePanelViewer>(canvas.gameObject, "Procedures Panel");
+        Wire(proceduresPanel, "activeModel", twin);
+        Wire(proceduresPanel, "projectItems", items);
+        Part<MinimizerByDrag>(proceduresPanel, "dragElement");
+        Toggles(proceduresPanel, "viewUnpublishedToggle");
+        var list = Part<DigitalTwinProceduresList>(proceduresPanel, "proceduresList");
+        list.Parameters.Content = Child("Content", list.transform).GetComponent<RectTransform>();
+        list.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Procedure Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(list, "viewerPrefab", Prefab<DigitalTwinProcedureItemViewer>("Procedure Item"));
+
         // The help's tabs: navigation always, the editor's while the twin's editor is open.
         var help = Add<DigitalTwinHelpPanelViewer>(canvas.gameObject, "Help Panel");
         help.gameObject.AddComponent<FrontlineImage>();
@@ -77,6 +104,26 @@ public static partial class Program
         var tab = Add<FrontlineButton>(help.gameObject, name + " Tab");
         tab.isToggle = true;
         return new DigitalTwinHelpPanelViewer.ButtonPanelPair { button = tab, panel = Child(name + " Panel", help.transform, false), conditions = conditions.ToList() };
+    }
+
+    /// <summary>The knowledge base's item opening: a loaded twin opens through the twin opening service.</summary>
+    private static void AddPart037MainMenuObjects(Canvas canvas)
+    {
+        Add<KnowledgeBaseItemsOpeningController>(new GameObject("Knowledge Base Items Opening"));
+    }
+
+    /// <summary>The element the field of the owner holds.</summary>
+    private static T Get<T>(Component owner, string field) where T : Object
+    {
+        for (System.Type type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            var found = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (found != null)
+            {
+                return (T)found.GetValue(owner);
+            }
+        }
+        return null;
     }
 
     /// <summary>The owner's controls of those names, as toggles.</summary>

@@ -1,8 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using Backend;
+using Object = UnityEngine.Object;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
 using SELVEVIK;
+using SELVEVIK.Data;
 using SELVEVIK.Static;
 using SELVEVIK.Tools;
 using UnityEngine;
@@ -17,8 +22,32 @@ using static TestHost;
 /// twin's editor buttons, the help and survey panels, the AR/VR switch and the subsystem exit. The
 /// test loads the scenes as the program does, then clicks and presses keys as the user.
 /// </summary>
-public class Part037DigitalTwinViewerTests
+public class Part037DigitalTwinViewerTests : IDisposable
 {
+    private BackendHost backend;
+
+    public void Dispose()
+    {
+        backend?.Dispose();
+        Player.Reset();
+    }
+
+    /// <summary>The twin scene over the main menu, signed in to the backend's stand-in as Ana of acme.</summary>
+    private void LoadTwinSignedIn()
+    {
+        LoadTwin();
+        backend = StartBackend();
+        ApplicationConfig.ServerEndPoint = backend.Address;
+        ApplicationConfig.ActiveDomain = "acme";
+        ApplicationConfig.RuntimeWorkspace = new Workspace("acme");
+        bool? signedIn = null;
+        LoginNetworkManager.Login("ana@acme.test", "ana-pass-1").Then(ok => signedIn = ok).Fail(_ => signedIn = false);
+        Assert.True(Player.RunUntil(() => signedIn != null, 1200) && signedIn == true);
+    }
+
+    private JObject Stored(string list, string id) =>
+        backend.Store.Find(list, item => Store.Is(item, "ProcedureIdentifier", id));
+
     private static ScriptableVariable<bool> Flag(string name) => Program.Asset<ScriptableVariable<bool>>(name);
 
     private static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
@@ -271,5 +300,124 @@ public class Part037DigitalTwinViewerTests
         viewer.OnPointerClick(click);
         Assert.False(fullscreen.Value);
         Assert.False(Get<GameObject>(viewer, "contentHolder").activeSelf);
+    }
+
+    [Fact]
+    public void Procedures_TheTwinsProceduresAreListedUnderTheirFolders_AndPickingOneSelectsItAndClosesThePanel()
+    {
+        LoadTwinSignedIn();
+        var selected = new List<Procedure>();
+        Program.Asset<ScriptableEvent<Procedure>>("procedureSelectedEvent").Event += selected.Add;
+        var list = Find<DigitalTwinProceduresList>();
+
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
+        Program.Asset<ScriptableVariable<Project>>("activeProject").Value = new Project { ProjectIdentifier = "p-pumps" };
+        Assert.True(Player.RunUntil(() => list.GetItems().Length > 0 && !Flag("isFetchingProcedures").Value, 1200));
+        Flag("isProceduresPanelOpen").Value = true;
+        Player.RunFrames(3);
+        Assert.Equal(new[] { "Daily checks" }, list.GetItems().Select(item => item.Name));
+
+        DigitalTwinProcedureItemViewer folder = list.GetComponentsInChildren<DigitalTwinProcedureItemViewer>().Single();
+        Get<FrontlineButton>(folder.GetComponentInParent<RecyclableItemHolderViewer>(), "backgroundButton").Click();
+        Player.RunFrames(3);
+        Assert.Equal(new[] { "Daily checks", "Replace the pump seal" }, list.GetItems().Select(item => item.Name));
+
+        DigitalTwinProcedureItemViewer seal = list.GetComponentsInChildren<DigitalTwinProcedureItemViewer>().Single(item => item.name == "Replace the pump seal");
+        Get<FrontlineButton>(seal.GetComponentInParent<RecyclableItemHolderViewer>(), "backgroundButton").Click();
+        Assert.Equal("i-seal", selected.Single().ProcedureIdentifier);
+        Assert.False(Flag("isProceduresPanelOpen").Value);
+    }
+
+    [Fact]
+    public void Editor_SavingUploadsTheThumbnailThenTheTwinWithIt_AndPublishingReloadsTheTwinAsPublished()
+    {
+        LoadTwinSignedIn();
+        int saved = 0, published = 0;
+        Program.Asset<ScriptableEvent>("digitalTwinComponentSaveFinishedEvent").Event += () => saved++;
+        Program.Asset<ScriptableEvent>("digitalTwinPublishSuccessEvent").Event += () => published++;
+        var twin = Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin");
+        twin.Value = new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump digital twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, IsNewDigitalTwin = true };
+        Program.Asset<ScriptableVariable<ThreeDSettingsData>>("activeDigitalTwinThreeDSettings").Value = new ThreeDSettingsData();
+
+        // The editor's thumbnail is a snapshot of the view; saving is the settings' step of the save.
+        Program.Asset<ScriptableEvent>("digitalTwinChangeThumbnailEvent").Event.Invoke();
+        Program.Asset<ScriptableEvent>("digitalTwinEditorSaveComponentEvent").Event.Invoke();
+        Assert.True(Player.RunUntil(() => saved == 1, 1200));
+        string cover = (string)Stored("items", "i-twin")["coverImg"];
+        Assert.False(string.IsNullOrEmpty(cover));
+        Assert.NotNull(backend.Store.Find("files", file => Store.Is(file, "FileId", cover)));
+
+        Program.Asset<ScriptableEvent<string, string>>("requestItemPublishEvent").Event.Invoke("2", "New thumbnail");
+        Assert.True(Player.RunUntil(() => published == 1, 1200));
+        Assert.Equal(cover, (string)Stored("published", "i-twin")["coverImg"]);
+        Assert.False(twin.Value.IsNewDigitalTwin);
+        Assert.Equal("2", twin.Value.CurrentVersion);
+    }
+
+    [Fact]
+    public void EditorHistory_TheUndoAndRedoStepsComeBackWhenTheEditorIsOpenedAgain()
+    {
+        LoadTwin();
+        var service = Program.Asset<DigitalTwinEditorUndoRedoService>("digitalTwinEditorUndoRedoService");
+        UndoRedoManager history = UndoRedoManager.Instance;
+        var done = new List<string>();
+        void Edit(string name) => new GenericActionCommand().OnDo(() => done.Add(name)).OnUndo(() => done.Remove(name)).Execute();
+        Edit("move pump");
+        Assert.True(Player.RunUntil(() => history.CanUndo, 60));
+        Edit("hide valve");
+        Assert.True(Player.RunUntil(() => done.Count == 2, 60));
+        history.Undo();
+
+        // Closing the editor keeps its history; the scene's history is cleared meanwhile.
+        service.StoreCommands();
+        UndoRedoManager.TryToClear();
+        done.Clear();
+        service.RestoreCommands();
+
+        Assert.True(Player.RunUntil(() => done.Count == 1, 120));
+        Assert.Equal(new[] { "move pump" }, done);
+        Assert.True(Player.RunUntil(() => history.CanRedo, 60));
+        history.Redo();
+        Assert.Equal(new[] { "move pump", "hide valve" }, done);
+    }
+
+    [Fact]
+    public void Opening_ATwinLoadedFromTheKnowledgeBaseBecomesTheActiveTwinAndOpens()
+    {
+        LoadTwin();
+        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump digital twin", ProcedureType = ProcedureTypeEnum.Fusion };
+        var opened = new List<Procedure>();
+        Program.Asset<ScriptableEvent<Procedure>>("openDigitalTwinEvent").Event += opened.Add;
+
+        Program.Asset<ScriptableEvent<Procedure>>("digitalTwinLoadedEvent").Event.Invoke(twin);
+
+        Assert.Same(twin, Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
+        Assert.Same(twin, opened.Single());
+    }
+
+    [Fact]
+    public void Exit_ClosesTheTwinScene_ClearsTheSessionsTwin_AndGivesAGuestBackTheGuestWorkspace()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        var guest = new Workspace("demo");
+        Program.Asset<ScriptableVariable<Workspace>>("guestWorkspace").Value = guest;
+        Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value = new Workspace("acme");
+        Flag("wasLoggedInAsAGuest").Value = true;
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
+        ApplicationConfig.Is3DActive = true;
+
+        Find<DigitalTwinMainMenuViewer>().GetComponentsInChildren<FrontlineButton>(true).Single(button => button.name == "exitButton").Click();
+
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 600));
+        Assert.Null(Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
+        Assert.False(Flag("isDigitalTwinOpen").Value);
+        Assert.False(ApplicationConfig.Is3DActive);
+        Assert.Equal("demo", Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value.Name);
     }
 }

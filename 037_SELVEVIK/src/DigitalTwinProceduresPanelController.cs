@@ -127,8 +127,9 @@ public class DigitalTwinProceduresPanelController : MonoBehaviour
             return;
         }
 
-        // Set to true only when the network reports a connection. onFinal always resets it.
-        isFetchingProcedures.Value = currentNetworkSignalConnectionStatus.Value.IsConnected();
+        // Set to true only when the network reports a connection (a status nothing has handed its
+        // check counts as none). onFinal always resets it.
+        isFetchingProcedures.Value = currentNetworkSignalConnectionStatus.Value?.IsConnected?.Invoke() == true;
 
         KnowledgebaseUtils.LoadAllItemsAndFolderRemotely(
             new KnowledgebaseUtils.LoadItemsAndFoldersConfig

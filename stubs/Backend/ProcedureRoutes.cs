@@ -1,11 +1,13 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
 // items (procedures, media, 3D models...) of a project, as edited and as published.
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
+// CustomInteractionsNetworkManager (the animation builder's animations, InteractiveIOManagment/*),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
 // DigitalTwinsSelectionViewer, DigitalTwinNetworkService.
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
-// publish copies the edited one over). Opening a published item puts it in the user's recent items;
+// publish copies the edited one over). An animation made in the animation builder is kept by its
+// step id with the procedure it belongs to; its name is unique within that procedure. Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
 using System;
 using System.Collections.Generic;
@@ -35,6 +37,33 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
+            host.Map("POST", "InteractiveIOManagment/{ws}/update-user-defined-interaction", UpdateInteraction);
+            host.Map("GET", "InteractiveIOManagment/{ws}/{id}/user-defined-interaction", call =>
+                Found(call.Store.Find("interactions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])), call["id"]));
+            host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{id}", call => Reply.Json(new JArray(
+                call.Store.All("interactions").Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["id"])))));
+        }
+
+        /// <summary>Stores the animation by its step id; another animation of the procedure with its name is a duplicate (531).</summary>
+        private static Reply UpdateInteraction(Call call)
+        {
+            JObject interaction = call.Object;
+            string id = (string)interaction["InteractiveStepID"];
+            bool sameName(JObject other) => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "ProcedureRef", (string)interaction["ProcedureRef"])
+                && Store.Is(other, "ActionName", (string)interaction["ActionName"]) && !Store.Is(other, "InteractiveStepID", id);
+            if (string.IsNullOrEmpty(id))
+            {
+                return Reply.Error(534, "An animation needs its step id");
+            }
+            if (call.Store.Find("interactions", sameName) != null)
+            {
+                return Reply.Error(531, "An animation named " + interaction["ActionName"] + " already exists");
+            }
+            call.Store.Remove("interactions", other => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "InteractiveStepID", id));
+            interaction["Workspace"] = call["ws"];
+            interaction["LastUpdate"] = Store.Now();
+            call.Store.Add("interactions", interaction);
+            return Reply.Ok();
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
@@ -110,7 +139,7 @@ namespace Backend
             return Reply.Ok();
         }
 
-        /// <summary>Copies the item as edited over its published copy, with the body's version.</summary>
+        /// <summary>Copies the item as edited over its published copy, with the body's version (versionObj: versionNumber, releaseNotes).</summary>
         private static Reply Publish(Call call)
         {
             JObject item = Item(call, "items", call["id"]);
@@ -119,14 +148,14 @@ namespace Backend
                 return Reply.Error(532, "No item " + call["id"]);
             }
             item["IsPublished"] = true;
-            JToken version = call.Object["VersionObject"]?["VersionNumber"];
+            JToken version = call.Object["versionObj"]?["versionNumber"];
             if (version != null && version.Type != JTokenType.Null)
             {
                 item["CurrentVersion"] = version;
             }
             call.Store.Remove("published", p => Store.Is(p, "Workspace", call["ws"]) && Store.Is(p, "ProcedureIdentifier", call["id"]));
             var published = (JObject)item.DeepClone();
-            published["ChangeNotes"] = call.Object["VersionObject"]?["ChangeNotes"];
+            published["ChangeNotes"] = call.Object["versionObj"]?["releaseNotes"];
             call.Store.Add("published", published);
             foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
             {
