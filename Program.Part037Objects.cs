@@ -11,12 +11,13 @@ using UnityEngine;
 public static partial class Program
 {
     /// <summary>
-    /// The twin's own UI: the XR manager, the twin's model (its scene data: the model's root and the
+    /// The twin's own UI: the XR manager, the context menu, the twin's model (its scene data: the model's root and the
     /// camera dummy), the parts list manager, the handles' mode and the runtime editor its tools go
     /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
     /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
-    /// survey (its question a prefab), the twin's settings controller that saves and publishes it
+    /// survey (its question a prefab), exploding the selected parts (the panel, the parts' mover, the
+    /// room's messages), the twin's settings controller that saves and publishes it
     /// through the editor's network service, the procedures on the open twin (their list's rows and items
     /// prefabs) and the help panel with its tabs. The scene's reset is one event
     /// asset, raised by the runtime scene manager.
@@ -40,6 +41,8 @@ public static partial class Program
         var refs = Object.FindObjectOfType<SceneRefs>(true);
         refs.partsListAndSubsystems = partsList;
         refs.PartsCatalogPanel = Part<Panel>(partsList, "partsListPanel");
+
+        ContextMenu();
 
         var menu = Add<DigitalTwinMainMenuViewer>(canvas.gameObject, "Digital Twin Main Menu");
         menu.gameObject.AddComponent<MenuScaler>();
@@ -89,6 +92,18 @@ public static partial class Program
         list.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Procedure Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
         Wire(list, "viewerPrefab", Prefab<DigitalTwinProcedureItemViewer>("Procedure Item"));
 
+        // Exploding the selected parts: the parts list's explode starts it, the panel's close ends
+        // it, the room hears it from its host.
+        ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>> explodeStart = Asset<ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>>>("onExplodePartsStart");
+        Wire(Object.FindObjectOfType<ShowInPartsListManager>(true), "onExpandPartsStart", new ScriptableEventInvoker<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
+        Wire(Add<ExplodeSettingsController>(new GameObject("Explode Settings")), "explodeStartEvent", new ScriptableEventListener<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
+        Add<ExpandParts>(new GameObject("Expand Parts"));
+        Add<ExplodeViewSynchronizer>(new GameObject("Explode View Synchronizer"));
+        var explodePanel = Add<ExplodeSettingsPanelViewer>(canvas.gameObject, "Explode Settings Panel");
+        Wire(explodePanel, "onExplodePartsCloseInvoker", new ScriptableEventInvoker(Asset<ScriptableEvent>("onExplodePartsClose")));
+        Toggles(explodePanel, "lockButton");
+        Part<UnityEngine.UI.Slider>(explodePanel, "maxLevelSlider").maxValue = 5;
+
         // The help's tabs: navigation always, the editor's while the twin's editor is open.
         var help = Add<DigitalTwinHelpPanelViewer>(canvas.gameObject, "Help Panel");
         help.gameObject.AddComponent<FrontlineImage>();
@@ -110,6 +125,24 @@ public static partial class Program
     private static void AddPart037MainMenuObjects(Canvas canvas)
     {
         Add<KnowledgeBaseItemsOpeningController>(new GameObject("Knowledge Base Items Opening"));
+    }
+
+    /// <summary>
+    /// The context menu the twin's menus open in: its canvas (the menus go under its first child),
+    /// the raycast blocker, and the menu's prefab with its item and divider prefabs.
+    /// </summary>
+    private static void ContextMenu()
+    {
+        var item = Prefab<ContextMenuItemViewer>("Context Menu Item");
+        var menu = Prefab<ContextMenuViewer>("Context Menu");
+        Wire(menu, "contextMenuItemPrefab", item);
+        Wire(menu, "dividerPrefab", Prefab<UnityEngine.UI.LayoutElement>("Divider").gameObject);
+        var menuCanvas = new GameObject("Context Menu Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        Child("Content", menuCanvas.transform);
+        var manager = new GameObject("Context Menu Manager").AddComponent<SELVEVIK.ContextMenu.FrontlineContextMenuManager>();
+        Wire(manager, "contextMenuCanvas", menuCanvas);
+        Wire(manager, "raycastBlocker", Add<FrontlineButton>(menuCanvas.gameObject, "Raycast Blocker"));
+        Wire(manager, "contextMenuItemPrefab", menu);
     }
 
     /// <summary>The element the field of the owner holds.</summary>

@@ -62,6 +62,7 @@ public class ExpandParts : MonoBehaviour
 
     private void OnExplodeMaxLevelSyncMessageReceived(ExplodeMaxLevelSyncMessage message)
     {
+        maxExplodeLevel.SetWithoutNotify(message.MaxExplodeLevel);
         InitLevelsInternal();
     }
 
@@ -78,6 +79,7 @@ public class ExpandParts : MonoBehaviour
 
     private void OnExplodeChangeSyncMessageReceived(ExplodeViewSyncMessage message)
     {
+        explodeMultiplier.SetWithoutNotify(message.ExplodeMultiplier);
         MoveParts(message.ExplodeMultiplier);
     }
     

@@ -1,9 +1,12 @@
 using System;
+using Newtonsoft.Json;
 using SELVEVIK.Data;
+using SELVEVIK.Runtime.JsonUtils;
 using UnityEngine;
 
 public class ExplodeViewSyncMessage : IPersistentSyncData
 {
+    [JsonConverter(typeof(Vector3Converter))]
     public Vector3 ExplodeMultiplier { get; set; }
 
     public static event Action<ExplodeViewSyncMessage> OnExplodeChangedReceived;
