@@ -11,7 +11,8 @@ using UnityEngine;
 public static partial class Program
 {
     /// <summary>
-    /// The twin's own UI: the XR manager, the context menu, the twin's model (its scene data: the model's root and the
+    /// The twin's own UI: the XR manager, the context menu, the camera setup (the main camera
+    /// manager is the twin's rig), the twin's model (its scene data: the model's root and the
     /// camera dummy), the parts list manager, the handles' mode and the runtime editor its tools go
     /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
@@ -27,6 +28,9 @@ public static partial class Program
         ScriptableEvent resetScene = Asset<ScriptableEvent>("onResetScene");
         Wire(Object.FindObjectOfType<RuntimeSceneManager>(true), "OnResetSceneInvoker", new ScriptableEventInvoker(resetScene));
         new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
+        // The twin's camera list holds its rig, which the camera setup makes the main camera manager.
+        Asset<ScriptableVariable<List<SELVEVIK.RuntimeManagment.camera>>>("cameras").Value = new List<SELVEVIK.RuntimeManagment.camera> { Object.FindObjectOfType<SELVEVIK.RuntimeManagment.camera>(true) };
+        new GameObject("Set Camera On Start").AddComponent<SetCameraOnStart>();
         var model = new GameObject("Digital Twin Model").AddComponent<SELVEVIK.UIData>();
         model.SceneData = new SELVEVIK.UIData.SceneDataContainer { MainModel = Child("Model", model.transform), CameraDummy = Child("Camera Dummy", model.transform) };
         model.SceneData.CameraDummy.AddComponent<Camera>();
@@ -104,6 +108,8 @@ public static partial class Program
         Toggles(explodePanel, "lockButton");
         Part<UnityEngine.UI.Slider>(explodePanel, "maxLevelSlider").maxValue = 5;
 
+        AnimationBuilder(canvas, refs);
+
         // The help's tabs: navigation always, the editor's while the twin's editor is open.
         var help = Add<DigitalTwinHelpPanelViewer>(canvas.gameObject, "Help Panel");
         help.gameObject.AddComponent<FrontlineImage>();
@@ -125,6 +131,62 @@ public static partial class Program
     private static void AddPart037MainMenuObjects(Canvas canvas)
     {
         Add<KnowledgeBaseItemsOpeningController>(new GameObject("Knowledge Base Items Opening"));
+    }
+
+    /// <summary>
+    /// The animation builder, opened by the main UI's switch: the editor with its step editors
+    /// (camera, moves with their waypoint prefab, highlight, preview, the selected parts and their
+    /// list, the location controls, the pivots) and its dialogs; its panels (main, camera, camera
+    /// controls, highlight, movement, preview); leaving it for the procedure, its tools, its editor
+    /// state; the clip writer of its previews. The scene's references name the editor and the
+    /// transform handles it turns on.
+    /// </summary>
+    private static void AnimationBuilder(Canvas canvas, SceneRefs refs)
+    {
+        var builder = Add<CustomInteractionEditor>(canvas.gameObject, "Animation Builder");
+        builder.gameObject.AddComponent<PivotsManager>();
+        builder.cameraEditor = Part<InteractionCameraEditor>(builder, "cameraEditor");
+        builder.moveEditor = Part<InteractionMoveEditor>(builder, "moveEditor");
+        Wire(builder.moveEditor, "waypointEditorPrefab", Prefab<InteractionMoveWaypointEditor>("Waypoint Editor", waypoint =>
+        {
+            waypoint.gameObject.AddComponent<WaypointViewer>();
+            Assets(waypoint.GetComponent<WaypointViewer>());
+            Blank(waypoint.GetComponent<WaypointViewer>(), 0);
+        }));
+        builder.HighlightEditor = Part<FusionSDK.InteractionHighlightEditor>(builder, "HighlightEditor");
+        builder.preview = Part<InteractionPreview>(builder, "preview");
+        Wire(builder.preview, "interactionEditor", builder);
+        builder.partsSelectEditor = Part<InteractionPartsSelectEditor>(builder, "partsSelectEditor");
+        Wire(Part<InteractionSelectedPartsList>(builder.partsSelectEditor, "selectedPartsList"), "linePrefab", Prefab<InteractionSelectedPartsListLine>("Selected Part Line"));
+        builder.locationEditControls = Part<InteractionLocationEditControls>(builder, "locationEditControls");
+        Wire(builder.locationEditControls, "manager", builder);
+        Part<Vector3Slider>(builder.locationEditControls, "moveSlider");
+        Part<Vector3Slider>(builder.locationEditControls, "rotationSlider");
+        Part<NumberSlider>(builder.locationEditControls, "scaleSlider");
+        refs.rtePositionHandle = Child("Position Handle", refs.transform).AddComponent<SELVEVIK_Battlehub.RTHandles.PositionHandle>();
+        refs.rteRotationHandle = Child("Rotation Handle", refs.transform).AddComponent<SELVEVIK_Battlehub.RTHandles.RotationHandle>();
+        Part<InteractionCreatedDialog>(builder, "interactionCreatedDialog").gameObject.AddComponent<UnityEngine.UI.Button>();
+        Part<InteractionCreatedDialog>(builder, "interactionCancelledPanel").gameObject.AddComponent<UnityEngine.UI.Button>();
+        refs.customInteractionEditor = builder;
+        refs.TransformHandles = Child("Transform Handles", refs.transform);
+
+        Add<AnimationBuilderMainPanelViewer>(builder.gameObject, "Main Panel").gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
+        Toggles(builder.GetComponentInChildren<AnimationBuilderMainPanelViewer>(true), "hideAtEndToggle", "helpButton");
+        Add<AnimationBuilderCameraEditorViewer>(builder.gameObject, "Camera Editor Panel");
+        Add<AnimationBuilderCameraControlsViewer>(builder.gameObject, "Camera Controls");
+        Toggles(Add<AnimationBuilderHighlightPanelViewer>(builder.gameObject, "Highlight Panel"), "enableHighlightToggle", "highlightFlashingToggle");
+        var movement = Add<AnimationBuilderMovementControlsViewer>(builder.gameObject, "Movement Controls");
+        Toggles(movement, "moveToggle", "rotateToggle", "hidePartToggle", "pivotModeToggle");
+        Wire(builder.locationEditControls, "viewer", movement);
+        Toggles(Add<AnimationBuilderPreviewPanelViewer>(builder.gameObject, "Preview Panel"), "playPauseToggle", "loopToggle");
+
+        var mainUI = new GameObject("Main UI").AddComponent<SELVEVIK.UI.SetMainUI>();
+        mainUI.FusionUI = canvas.gameObject.AddComponent<CanvasGroup>();
+        mainUI.InteractionEditorUI = builder;
+        Add<AnimationBuilderToProcedureController>(new GameObject("Animation Builder To Procedure"));
+        Add<AnimationBuilderToolCeationController>(new GameObject("Animation Builder Tools"));
+        Add<AnimationBuilderMetaDataController>(new GameObject("Animation Builder Metadata"));
+        new GameObject("Interactions Webm Creator").AddComponent<RuntimeInteractionsWebmCreator>();
     }
 
     /// <summary>

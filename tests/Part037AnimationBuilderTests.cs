@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Backend;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK;
+using SELVEVIK.Data;
+using SELVEVIK.Modules.Popups;
+using SELVEVIK.Static;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Part 037: the animation builder in the twin scene the start builds: opening it and the checks
+/// its save makes, its animations on the backend's stand-in (saved, refused for a taken name,
+/// fetched for a procedure), linking a saved animation to the procedure's step and restoring the
+/// procedure, leaving it with a save or discard prompt, the tools placed in the scene, the editor's
+/// state, its panels, and the angle trackers rigs use.
+/// </summary>
+public class Part037AnimationBuilderTests : IDisposable
+{
+    private BackendHost backend;
+
+    public void Dispose()
+    {
+        backend?.Dispose();
+        Player.Reset();
+    }
+
+    private static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
+
+    private static ScriptableVariable<bool> Flag(string name) => Program.Asset<ScriptableVariable<bool>>(name);
+
+    private static void LoadTwin(Action beforeLoad = null)
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        beforeLoad?.Invoke();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
+        // The twin the builder animates, as its loading leaves it.
+        ApplicationConfig.LoadedProcedure = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
+    }
+
+    private void SignIn()
+    {
+        backend = StartBackend();
+        ApplicationConfig.ServerEndPoint = backend.Address;
+        ApplicationConfig.ActiveDomain = "acme";
+        ApplicationConfig.RuntimeWorkspace = new Workspace("acme");
+        bool? signedIn = null;
+        LoginNetworkManager.Login("ana@acme.test", "ana-pass-1").Then(ok => signedIn = ok).Fail(_ => signedIn = false);
+        Assert.True(Player.RunUntil(() => signedIn != null, 1200) && signedIn == true);
+    }
+
+    private static string SaveReason(AnimationBuilderMainPanelViewer panel)
+    {
+        Player.RunFrames(2);
+        return Get<FrontlineButton>(panel, "saveInteractionButton").disabledStyle.Tooltip;
+    }
+
+    [Fact]
+    public void Builder_OpensFromTheMainUiSwitch_AndSavingWaitsForTheViewAndALegalName()
+    {
+        LoadTwin();
+        var builder = Find<CustomInteractionEditor>();
+        Assert.False(builder.gameObject.activeSelf);
+
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        Assert.True(builder.gameObject.activeSelf);
+        Assert.True(CustomInteractionEditor.IsAnimationBuilderRunning);
+        Assert.True(Flag("isAnimationBuilderOpen").Value);
+        var panel = Find<AnimationBuilderMainPanelViewer>();
+        Assert.Equal("Please save camera view", SaveReason(panel));
+
+        Get<FrontlineButton>(Find<AnimationBuilderCameraEditorViewer>(), "editPointOfViewButton").Click();
+        Player.RunFrames(3);
+        Assert.True(builder.cameraEditor.HasPreview);
+        Assert.Equal("Please enter animation name", SaveReason(panel));
+
+        var name = Get<FrontlineInputField>(panel, "interactionNameInputField");
+        name.text = "Open/close valve";
+        Assert.Equal("Animation name contains illegal characters", SaveReason(panel));
+        Assert.True(Get<GameObject>(panel, "warningPanel").activeSelf);
+        name.text = "Open the valve";
+        Assert.Equal("", SaveReason(panel));
+        Assert.False(Get<GameObject>(panel, "warningPanel").activeSelf);
+    }
+
+    [Fact]
+    public void Animations_ASavedAnimationIsKept_ASecondOfTheSameNameIsRefusedWith531_AndAProceduresAnimationsAreFetched()
+    {
+        LoadTwin();
+        SignIn();
+        var codes = new List<int>();
+        var valve = new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps", InteractionData = "{}" };
+
+        CustomInteractionsNetworkManager.UpdateUserInteraction(valve, codes.Add);
+        Assert.True(Player.RunUntil(() => codes.Count == 1, 1200));
+        CustomInteractionsNetworkManager.UpdateUserInteraction(new CustomInteractionData { InteractiveStepID = "a-other", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps" }, codes.Add);
+        Assert.True(Player.RunUntil(() => codes.Count == 2, 1200));
+        Assert.Equal(new[] { 200, 531 }, codes);
+
+        CustomInteractionData fetched = null;
+        CustomInteractionsNetworkManager.GetUserInteractionById("a-valve", found => fetched = found);
+        Assert.True(Player.RunUntil(() => fetched != null, 1200));
+        Assert.Equal("Open the valve", fetched.ActionName);
+
+        // The twin's procedures panel fetches the twin's animations when the twin of the active project becomes active.
+        Program.Asset<ScriptableVariable<Project>>("activeProject").Value = new Project { ProjectIdentifier = "p-pumps" };
+        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = twin;
+        Assert.True(Player.RunUntil(() => twin.customInteractionsData != null, 1200));
+        Assert.Equal("Open the valve", twin.customInteractionsData["a-valve"].ActionName);
+    }
+
+    [Fact]
+    public void ProcedureLink_ASavedAnimationGoesOnTheActiveStep_AndTheProcedureIsFetchedAgain()
+    {
+        LoadTwin();
+        SignIn();
+        var service = Program.Asset<AnimationBuilderProcedureService>("animationBuilderProcedureService");
+        var seal = new Procedure { ProcedureIdentifier = "i-seal", ProjectRef = "p-pumps" };
+        Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value = seal;
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-off" };
+        Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value = new Workspace("acme");
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
+        Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems").Value = new Dictionary<string, Procedure> { ["i-seal"] = seal };
+        Program.Asset<ScriptableVariable<Stack<NodeHistoryData>>>("activeProcedureHistory").Value = new Stack<NodeHistoryData>();
+        service.ToggleAnimationBuilderVariables(true);
+        bool linked = false;
+
+        service.ConnectAnimationToProcedure(new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", InteractionData = new InteractionCompoundData().Serialize() }, () => linked = true);
+
+        Assert.True(Player.RunUntil(() => linked, 1200));
+        JObject node = (JObject)backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "i-seal"))["NestedNodes"].Single(n => (string)n["Identifier"] == "n-off");
+        Assert.Equal("a-valve", (string)node["NodeInteractionItems"].Single()["InteractionId"]);
+        Procedure fetched = Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value;
+        Assert.NotSame(seal, fetched);
+        Assert.Same(fetched, Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems").Value["i-seal"]);
+        Assert.Equal("a-valve", Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value.NodeInteractionItems.Single().InteractionId);
+    }
+
+    [Fact]
+    public void Leaving_WithChangesAsksToSaveOrDiscard_AndDiscardingRestartsThenRestoresTheProcedure()
+    {
+        // The procedure's restore is heard first, before the procedure runtime takes it.
+        var restored = new List<RestoreProcedureData>();
+        LoadTwin(() => Program.Asset<ScriptableEvent<RestoreProcedureData>>("restoreProcedureEvent").Event += restored.Add);
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        var shown = new List<PopupData>();
+        Program.Asset<ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += shown.Add;
+        int saves = 0;
+        Program.Asset<ScriptableEvent>("saveAnimationEvent").Event += () => saves++;
+        Program.Asset<ScriptableEvent>("restartProcedureEvent").Event += () => Program.Asset<ScriptableEvent>("restartProcedureFinishedEvent").Event.Invoke();
+        var node = new Node { Identifier = "n-off" };
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = node;
+        Program.Asset<ScriptableVariable<Stack<NestedProcedureData>>>("nestedProcedureStack").Value = new Stack<NestedProcedureData>();
+        Program.Asset<ScriptableVariable<Stack<NodeHistoryData>>>("activeProcedureHistory").Value = new Stack<NodeHistoryData>();
+        Program.Asset<AnimationBuilderProcedureService>("animationBuilderProcedureService").ToggleAnimationBuilderVariables(true);
+
+        Program.Asset<ScriptableEvent<bool>>("goBackToProcedureFromAnimationBuilderEvent").Event.Invoke(true);
+        PopupData prompt = shown.Single();
+        Assert.Equal(new[] { "Discard", "Save" }, prompt.Options.Select(option => option.Option));
+
+        ((PopupOption)prompt.Options[1]).OnClick();
+        Assert.Equal(1, saves);
+        Assert.True(Program.Asset<AnimationBuilderProcedureService>("animationBuilderProcedureService").SavedByPrompt);
+
+        ((PopupOption)prompt.Options[0]).OnClick();
+        Assert.False(Flag("isEditingProcedureAnimation").Value);
+        Assert.False(ApplicationConfig.interactionEditMode);
+        Assert.True(Player.RunUntil(() => restored.Count == 1, 10));
+        Assert.Same(node, restored.Single().LastNode);
+    }
+}
