@@ -184,4 +184,129 @@ public class Part037AnimationBuilderTests : IDisposable
         Assert.True(Player.RunUntil(() => restored.Count == 1, 10));
         Assert.Same(node, restored.Single().LastNode);
     }
+
+    /// <summary>A tool the media library made: its model under the scene object that holds it.</summary>
+    private static AddressableSceneObjectData Tool(string addressable, List<string> deleted)
+    {
+        var holder = new GameObject(addressable + " Scene Object");
+        var model = new GameObject(addressable);
+        model.transform.SetParent(holder.transform);
+        return new AddressableSceneObjectData { AddressableGuid = addressable, SceneObjectGuid = null, AddressableObject = model, OnDelete = () => deleted.Add(addressable) };
+    }
+
+    [Fact]
+    public void Tools_APlacedToolIsAPartUnderTheToolsRoot_InFrontOfTheCamera_AndTheTwentyFirstIsTakenAway()
+    {
+        LoadTwin();
+        var created = Program.Asset<ScriptableEvent<AddressableSceneObjectData>>("sceneObject3DCreatedEvent");
+        var edited = new List<GameObject>();
+        Program.Asset<ScriptableEvent<GameObject>>("editToolStartingLocationEvent").Event += edited.Add;
+        var deleted = new List<string>();
+        Transform camera = Camera.main.transform;
+
+        AddressableSceneObjectData wrench = Tool("wrench", deleted);
+        created.Event.Invoke(wrench);
+        Player.Step();
+        Assert.Equal("Tool", wrench.AddressableObject.tag);
+        Assert.Equal("Tools", wrench.AddressableObject.transform.parent.parent.name);
+        Assert.Equal(camera.position + camera.forward * 2, wrench.AddressableObject.transform.position);
+        InteractableObject part = wrench.AddressableObject.GetComponent<InteractableObject>();
+        Assert.Equal(new[] { part.ObjectData.GameobjectGUID }, Program.Asset<ScriptableVariable<Dictionary<string, CustomInteractionToolsData>>>("customInteractionToolsData").Value["wrench"].toolInstanceGUIDs);
+        Assert.Same(wrench.AddressableObject, edited.Single());
+
+        for (int i = 1; i < 20; i++)
+        {
+            created.Event.Invoke(Tool("tool " + i, deleted));
+        }
+        Assert.Empty(deleted);
+        created.Event.Invoke(Tool("one too many", deleted));
+        Assert.Equal(new[] { "one too many" }, deleted);
+        Assert.Contains(MaterialUI.ToastManager.Toasts, toast => toast.content == "Max amount of 20 tools reached");
+    }
+
+    [Fact]
+    public void EditorState_HiddenAndIsolatedPartsAndGroupsAreSampled_AndComeBackWhenTheEditorStarts()
+    {
+        LoadTwin();
+        InteractableObjectHolder Holder(string id, Transform parent, int layer)
+        {
+            var part = new GameObject(id) { layer = layer };
+            part.transform.SetParent(parent);
+            part.AddComponent<InteractableObject>().ObjectData.GameobjectGUID = id;
+            return InteractableObjectHolder.CreateHolderFromInteractableObject(part.transform);
+        }
+        InteractableObjectHolder pump = Holder("pump", null, 29);
+        pump.InteractableObjectChildren.Add(Holder("impeller", pump.GameObjectRef.transform, 0));
+        Player.Step();
+        var metadata = Program.Asset<ScriptableVariable<AnimationBuilderMetadata>>("animationBuilderEditorMetadata");
+        metadata.Value = new AnimationBuilderMetadata();
+        var groups = new List<AnimationGroupData> { new AnimationGroupData { GroupName = "Rotor", Parts = new List<string> { "impeller" } } };
+
+        Program.Asset<ScriptableEvent<List<InteractableObjectHolder>>>("sampleHiddenPartsEvent").Event.Invoke(new List<InteractableObjectHolder> { pump });
+        Program.Asset<ScriptableEvent<List<AnimationGroupData>>>("sampleGroupsEvent").Event.Invoke(groups);
+        Assert.Equal(new[] { "pump" }, metadata.Value.HiddenParts);
+        Assert.Equal(new[] { "impeller" }, metadata.Value.IsolatedParts);
+        Assert.Equal("Rotor", metadata.Value.AnimationGroups.Single().GroupName);
+
+        var loaded = new List<AnimationBuilderMetadata>();
+        var initGroups = new List<List<AnimationGroupData>>();
+        Program.Asset<ScriptableEvent<AnimationBuilderMetadata>>("loadAnimationBuilderStateEvent").Event += loaded.Add;
+        Program.Asset<ScriptableEvent<List<AnimationGroupData>>>("initGroupsEvent").Event += initGroups.Add;
+        Program.Asset<ScriptableVariable<CustomInteractionData>>("currentCustomInteractionData").Value = new CustomInteractionData();
+        Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
+        Assert.True(Player.RunUntil(() => initGroups.Count == 1, 10));
+        Assert.Same(metadata.Value, loaded.Single());
+        Assert.Equal("Rotor", initGroups.Single().Single().GroupName);
+    }
+
+    [Fact]
+    public void PreviewPanel_SpacePlaysTheAnimationToItsEnd_AndThePanelReturnsToTheStartPaused()
+    {
+        LoadTwin();
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        var panel = Find<AnimationBuilderPreviewPanelViewer>();
+        var processed = new List<float>();
+        panel.GetEvents().OnProcessAnimation += processed.Add;
+        int finished = 0;
+        Program.Asset<ScriptableEvent>("finishedAnimationPreviewEvent").Event += () => finished++;
+        panel.Draw(new AnimationBuilderPreviewPanelData { IsVisible = true, Duration = 0.5f, waypointsTimes = new List<float> { 0.2f, 0.8f } });
+        Assert.Equal(2, Get<RectTransform>(panel, "waypointsIndicatorsHolder").childCount);
+        Assert.Equal("0.0/0.5", Get<FrontlineText>(panel, "timeText").text);
+
+        Player.PressKey(KeyCode.Space);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Space);
+        Assert.False(Get<FrontlineButton>(panel, "playPauseToggle").isOn);
+        Assert.True(Player.RunUntil(() => finished > 0 && Get<FrontlineButton>(panel, "playPauseToggle").isOn, 120));
+        Assert.Equal(0.5f, processed.Max());
+        Assert.Equal(0f, Get<UnityEngine.UI.Slider>(panel, "progressBar").value);
+    }
+
+    [Fact]
+    public void AngleTrackers_AFullTurnAndAHalfIsCounted_TheUnwrappedAngleKeepsGoing_AndAnAttachedObjectFollows()
+    {
+        Player.Reset();
+        var wheel = new GameObject("wheel");
+        var tracker = wheel.AddComponent<FullRotationTracker>();
+        var needle = new GameObject("needle");
+        var accumulator = new GameObject("gauge").AddComponent<AccumulateValue>();
+        accumulator.Init(needle.transform);
+        var follower = new GameObject("pointer").AddComponent<AttachTo>();
+        follower.AttachedToObject = wheel.transform;
+        follower.AttachPos = follower.AttachRot = true;
+        follower.PositionOffset = new Vector3(0, 1, 0);
+        wheel.transform.position = new Vector3(2, 0, 0);
+
+        for (int step = 1; step <= 54; step++)
+        {
+            wheel.transform.localRotation = Quaternion.AngleAxis(step * 10f, Vector3.right);
+            needle.transform.localRotation = Quaternion.AngleAxis(step * 10f, Vector3.forward);
+            Player.Step();
+        }
+        Assert.Equal(540f, tracker.fullAngle, 1);
+        Assert.Equal(540f, accumulator.GetValueZ(), 1);
+        Assert.Equal(new Vector3(2, 1, 0), follower.transform.position);
+        Assert.Equal(wheel.transform.eulerAngles, follower.transform.eulerAngles);
+    }
 }
