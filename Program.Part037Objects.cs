@@ -127,10 +127,17 @@ public static partial class Program
         return new DigitalTwinHelpPanelViewer.ButtonPanelPair { button = tab, panel = Child(name + " Panel", help.transform, false), conditions = conditions.ToList() };
     }
 
-    /// <summary>The knowledge base's item opening: a loaded twin opens through the twin opening service.</summary>
+    /// <summary>
+    /// The knowledge base's item opening (a loaded twin opens through the twin opening service), the
+    /// procedure's speech (text to speech with its clip cache) and the system's announcements, and
+    /// the battery indicator that announces a low battery.
+    /// </summary>
     private static void AddPart037MainMenuObjects(Canvas canvas)
     {
         Add<KnowledgeBaseItemsOpeningController>(new GameObject("Knowledge Base Items Opening"));
+        Add<CloudTTSManager>(new GameObject("Cloud TTS Manager"));
+        Add<SystemAudioManager>(new GameObject("System Audio Manager"));
+        Add<BatteryIcon>(canvas.gameObject, "Battery Icon");
     }
 
     /// <summary>

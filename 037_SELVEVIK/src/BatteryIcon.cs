@@ -38,7 +38,7 @@ public class BatteryIcon : MonoBehaviour {
                 SystemAudioManager.Instance.SayText("Device battery is running low. You will experience reduced functionality. Kindly recharge unit for full functionality. ");
             }
             //Upgrade notification to voice for battery low
-            if (SystemInfo.batteryLevel * 100 <= 5 && Did15PercentNotice == false && Did5PercentNotice == false)
+            if (SystemInfo.batteryLevel * 100 <= 5 && Did5PercentNotice == false)
             {
                 Did5PercentNotice = true;
                 SystemAudioManager.Instance.SayText("Device battery is critically low. Kindly recharge unit for full functionality. ");
