@@ -11,7 +11,7 @@ using UnityEngine;
 public static partial class Program
 {
     /// <summary>
-    /// The twin's own UI: the XR manager, the context menu, the camera setup (the main camera
+    /// The twin's own UI: the XR manager with its AR UI's prefab and the AR panel, the context menu, the camera setup (the main camera
     /// manager is the twin's rig), the twin's model (its scene data: the model's root and the
     /// camera dummy), the parts list manager, the handles' mode and the runtime editor its tools go
     /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
@@ -27,7 +27,10 @@ public static partial class Program
     {
         ScriptableEvent resetScene = Asset<ScriptableEvent>("onResetScene");
         Wire(Object.FindObjectOfType<RuntimeSceneManager>(true), "OnResetSceneInvoker", new ScriptableEventInvoker(resetScene));
-        new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
+        var xr = new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
+        xr.arManagerUIContainer = canvas;
+        xr.arManagerPrefab = Prefab<ARManager>("AR Manager");
+        Add<ArPanelController>(new GameObject("AR Panel"));
         // The twin's camera list holds its rig, which the camera setup makes the main camera manager.
         Asset<ScriptableVariable<List<SELVEVIK.RuntimeManagment.camera>>>("cameras").Value = new List<SELVEVIK.RuntimeManagment.camera> { Object.FindObjectOfType<SELVEVIK.RuntimeManagment.camera>(true) };
         new GameObject("Set Camera On Start").AddComponent<SetCameraOnStart>();

@@ -24,9 +24,8 @@ public class AvatarModel_IKSetter : MonoBehaviour
         if(lookAtIK_component == null)
             return;
         string prefix = "Armature/Hips/Spine/";
-        // The path ends in a slash; the spine array always has two slots, and a slot stays null
-        // when its bone is not found.
-        Transform bonePos = avatar.transform.Find(prefix);
+        // The spine array always has two slots; a slot stays null when its bone is not found.
+        Transform bonePos = avatar.transform.Find(prefix.TrimEnd('/'));
         
         lookAtIK_component.solver.spine = new IKSolverLookAt.LookAtBone[2];
         if(bonePos != null)

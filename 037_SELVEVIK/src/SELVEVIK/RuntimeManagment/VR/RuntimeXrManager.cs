@@ -763,6 +763,12 @@ namespace SELVEVIK.RuntimeManagment.VR {
                 ObjectTrackingManager.InitCameraRef = VLTrackingCamera;
             }
 
+            if (arManagerPrefab)
+            {
+                arManager = Instantiate(arManagerPrefab, arManagerUIContainer.transform);
+                arManager.xrManager = this;
+            }
+
             SetInitialState();
             
             SetAutoPlaceState(DoAutoPlace);
