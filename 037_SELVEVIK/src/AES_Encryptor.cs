@@ -198,7 +198,12 @@ public class AES_Encryptor : MonoBehaviour
             {
                 var value = new byte[data.Length];
                 
-                var bytesRead = csDecrypt.Read(value, 0, data.Length);
+                // A read may return part of what is left, so reading goes on until the end.
+                var bytesRead = 0;
+                for (int read; (read = csDecrypt.Read(value, bytesRead, data.Length - bytesRead)) > 0;)
+                {
+                    bytesRead += read;
+                }
 
                 return value.Take(bytesRead).ToArray();
             }

@@ -12,7 +12,6 @@ public static class AppUserExtensions
 
     public static bool IsInList(this AppUser thisUser, List<AppUser> users)
     {
-        // Ignores thisUser and is true if the list holds the active user.
-        return users.Any((user) => user.IsActiveUser());
+        return users.Any((user) => user.id == thisUser.id);
     }
 }
