@@ -20,7 +20,8 @@ public static partial class Program
     /// survey (its question a prefab), exploding the selected parts (the panel, the parts' mover, the
     /// room's messages), the twin's settings controller that saves and publishes it
     /// through the editor's network service, the procedures on the open twin (their list's rows and items
-    /// prefabs) and the help panel with its tabs. The scene's reset is one event
+    /// prefabs), the animation builder, the slicer, the cue lines and the help
+    /// panel with its tabs. The scene's reset is one event
     /// asset, raised by the runtime scene manager.
     /// </summary>
     private static void AddPart037TwinObjects(Canvas canvas)
@@ -112,6 +113,15 @@ public static partial class Program
         Part<UnityEngine.UI.Slider>(explodePanel, "maxLevelSlider").maxValue = 5;
 
         AnimationBuilder(canvas, refs);
+
+        // The slicer over the twin's model and the guide lines to the parts a step points at.
+        var slicer = Add<CrossSectionHelper>(new GameObject("Cross Section Helper"));
+        slicer.targetModel = model.SceneData.MainModel;
+        slicer.crossSection = Child("Cross Section", slicer.transform).AddComponent<WorldSpaceTransitions.SectionSetup>();
+        var cueLines = Add<CueLineManager>(new GameObject("Cue Line Manager"));
+        cueLines.LineRendererRef = Child("Cue Line", canvas.transform).AddComponent<LineRenderer>();
+        Child("Start", cueLines.LineRendererRef.transform);
+        Child("End", cueLines.LineRendererRef.transform);
 
         // The help's tabs: navigation always, the editor's while the twin's editor is open.
         var help = Add<DigitalTwinHelpPanelViewer>(canvas.gameObject, "Help Panel");

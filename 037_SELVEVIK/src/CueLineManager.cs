@@ -106,6 +106,11 @@ public class CueLineManager : MonoBehaviour
 
     }
 
+    private void Awake()
+    {
+        Instance = this;
+    }
+
     private void Start()
     {
         gameObject.SetActive(false);
