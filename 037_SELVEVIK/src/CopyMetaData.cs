@@ -7,11 +7,7 @@ public class CopyMetaData : MonoBehaviour, IPointerDownHandler
 {
     [SerializeField] private MetaDataViewer viewer;
 
-    /// <summary>
-    /// Starting at creation time means a single click within 500 ms of load also counts as a double
-    /// click.
-    /// </summary>
-    DateTime lastClickTime = DateTime.Now;
+    DateTime lastClickTime = DateTime.MinValue;
 
     public void OnPointerDown(PointerEventData eventData)
     {
