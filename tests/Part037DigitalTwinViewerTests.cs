@@ -339,7 +339,11 @@ public class Part037DigitalTwinViewerTests : IDisposable
         twin.Value = new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump digital twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, IsNewDigitalTwin = true };
         Program.Asset<ScriptableVariable<ThreeDSettingsData>>("activeDigitalTwinThreeDSettings").Value = new ThreeDSettingsData();
 
-        // The editor's thumbnail is a snapshot of the view; saving is the settings' step of the save.
+        // The editor's save button starts the save; the settings' step of it uploads and sends the twin.
+        int pressed = 0;
+        Program.Asset<ScriptableEvent>("onSaveChangesButtonPressedEvent").Event += () => pressed++;
+        Get<FrontlineButton>(Find<DigitalTwinEditorViewer>(), "saveChangesButton").Click();
+        Assert.Equal(1, pressed);
         Program.Asset<ScriptableEvent>("digitalTwinChangeThumbnailEvent").Event.Invoke();
         Program.Asset<ScriptableEvent>("digitalTwinEditorSaveComponentEvent").Event.Invoke();
         Assert.True(Player.RunUntil(() => saved == 1, 1200));

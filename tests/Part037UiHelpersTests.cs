@@ -223,4 +223,41 @@ public class Part037UiHelpersTests
         parts.SetOrAdd(4, "shaft");
         Assert.Equal(new[] { "seal", "bearing", null, null, "shaft" }, parts);
     }
+
+    [Fact]
+    public void Tooltips_EachComponentGetsItsLabelledTooltipOnItsPart_AndTheyHideAndComeBack()
+    {
+        Player.Reset();
+        var template = new GameObject("Tooltip");
+        var holder = template.AddComponent<ToolTipHolder3D>();
+        holder.AttachToHolder = template.AddComponent<AttachTo>();
+        holder.ToolTipConnector = new GameObject("Connector").AddComponent<Microsoft.MixedReality.Toolkit.UI.ToolTipConnector>();
+        holder.ToolTipConnector.transform.SetParent(template.transform);
+        holder.ToolTipRef = template.AddComponent<Microsoft.MixedReality.Toolkit.UI.ToolTip>();
+        Player.AsPrefab(template);
+        var pump = new GameObject("pump").transform;
+        var valve = new GameObject("valve").transform;
+        var tooltips = new GameObject("Pump Tooltips").AddComponent<ComponentsToolTipHolder>();
+        tooltips.ToolTipHolder3DRef = holder;
+        tooltips.ToolTipComponentList = new List<ToolTipComponent>
+        {
+            new ToolTipComponent { Name = "Pump", AttachTo = pump },
+            new ToolTipComponent { Name = "Inlet valve", AttachTo = valve, ManualOffset = new Vector3(0, 0.5f, 0) }
+        };
+
+        tooltips.SetState(true);
+        Player.RunFrames(40);
+        ToolTipComponent inlet = tooltips.ToolTipComponentList[1];
+        Assert.Equal("Inlet valve", inlet.ToolTipHolder3DRef.ToolTipRef.ToolTipText);
+        Assert.Same(valve, inlet.ToolTipHolder3DRef.AttachToHolder.AttachedToObject);
+        Assert.Same(valve.gameObject, inlet.ToolTipHolder3DRef.ToolTipConnector.Target);
+        Assert.Equal(new Vector3(0, 0.5f, 0), inlet.ToolTipHolder3DRef.ToolTipConnector.transform.localPosition);
+
+        ToolTipHolder3D shown = inlet.ToolTipHolder3DRef;
+        tooltips.SetState(false);
+        Assert.False(shown.gameObject.activeSelf);
+        tooltips.SetState(true);
+        Assert.Same(shown, inlet.ToolTipHolder3DRef);
+        Assert.True(shown.gameObject.activeSelf);
+    }
 }
