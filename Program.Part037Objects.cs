@@ -45,8 +45,9 @@ public static partial class Program
         partsList.gameObject.AddComponent<Panel>();
         partsList.gameObject.AddComponent<CanvasGroup>();
         partsList.gameObject.AddComponent<FrontlineImage>();
-        Part<Panel>(partsList, "subSystemsPanel");
+        var subsystemsPanel = Part<Panel>(partsList, "subSystemsPanel");
         var refs = Object.FindObjectOfType<SceneRefs>(true);
+        refs.SubsystemsPanel = subsystemsPanel;
         refs.partsListAndSubsystems = partsList;
         refs.PartsCatalogPanel = Part<Panel>(partsList, "partsListPanel");
 

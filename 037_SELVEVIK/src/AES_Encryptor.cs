@@ -198,12 +198,8 @@ public class AES_Encryptor : MonoBehaviour
             {
                 var value = new byte[data.Length];
                 
-                // A read may return part of what is left, so reading goes on until the end.
-                var bytesRead = 0;
-                for (int read; (read = csDecrypt.Read(value, bytesRead, data.Length - bytesRead)) > 0;)
-                {
-                    bytesRead += read;
-                }
+                // Reads until the stream ends: a single Read may return only part of the data.
+                var bytesRead = csDecrypt.ReadAtLeast(value, data.Length, false);
 
                 return value.Take(bytesRead).ToArray();
             }

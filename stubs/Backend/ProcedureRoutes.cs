@@ -4,10 +4,13 @@
 // CustomInteractionsNetworkManager (the animation builder's animations, InteractiveIOManagment/*),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
-// DigitalTwinsSelectionViewer, DigitalTwinNetworkService.
+// DigitalTwinsSelectionViewer, DigitalTwinNetworkService; DeepLinkManager (a short link's target,
+// from "shortUrls": token, baseUrl, url, as the web portal stores them);
+// ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the record of each run of a procedure).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
 // publish copies the edited one over). An animation made in the animation builder is kept by its
-// step id with the procedure it belongs to; its name is unique within that procedure. Opening a published item puts it in the user's recent items;
+// step id with the procedure it belongs to; its name is unique within that procedure. Opening a
+// published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
 using System;
 using System.Collections.Generic;
@@ -20,6 +23,12 @@ namespace Backend
     {
         public static void Map(BackendHost host)
         {
+            host.Map("GET", "ProcedureManagment/short-url/get/{token}", call =>
+            {
+                JObject link = call.Store.Find("shortUrls", record => Store.Is(record, "token", call["token"]));
+                return link == null ? Reply.Error(532, "No short link " + call["token"])
+                    : Reply.Json(new JObject { ["baseUrl"] = link["baseUrl"], ["url"] = link["url"] });
+            }, true);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}", GetPublished);
             host.Map("GET", "ProcedureManagment/published/{ws}/{id}/ConnectedProcedure/{main}", GetPublished);
             host.Map("GET", "ProcedureManagment/{ws}/get-published-cad-data/{id}", GetPublishedCadData);
@@ -42,6 +51,9 @@ namespace Backend
                 Found(call.Store.Find("interactions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])), call["id"]));
             host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{id}", call => Reply.Json(new JArray(
                 call.Store.All("interactions").Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["id"])))));
+            host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
+            host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
+            host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
         }
 
         /// <summary>Stores the animation by its step id; another animation of the procedure with its name is a duplicate (531).</summary>
@@ -203,6 +215,30 @@ namespace Backend
                 item["LastUpdate"] = Store.Now();
             }
             return Reply.Ok();
+        }
+
+        private static IEnumerable<JObject> Sessions(Call call)
+        {
+            return call.Store.All("procedureSessions").Where(s => Store.Is(s, "Workspace", call["ws"]));
+        }
+
+        private static bool IsSession(Call call, JObject session, string id)
+        {
+            return Store.Is(session, "Workspace", call["ws"]) && Store.Is(session, "ProcedureSessionId", id);
+        }
+
+        /// <summary>Stores the session as sent, over the one with its id; a new one gets its id.</summary>
+        private static Reply UpdateSession(Call call)
+        {
+            JObject session = call.Object;
+            if (string.IsNullOrEmpty((string)session["ProcedureSessionId"]))
+            {
+                session["ProcedureSessionId"] = Guid.NewGuid().ToString();
+            }
+            session["Workspace"] = call["ws"];
+            call.Store.Remove("procedureSessions", s => IsSession(call, s, (string)session["ProcedureSessionId"]));
+            call.Store.Add("procedureSessions", session);
+            return Reply.Json(session);
         }
 
         private static Reply Delete(Call call)

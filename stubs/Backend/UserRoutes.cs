@@ -1,9 +1,13 @@
 // Stand-in for the company backend's users routes: sign-in (get-domains, login, the guest login),
-// sign-up (create-pending-user, verify, Register), and the user lists and presence the app reads.
+// sign-up (create-pending-user, verify, Register, the e-mail validation link), a device's sign-in
+// with a code another signed-in device confirms (RemoteDeviceLogin), and the user lists and
+// presence the app reads.
 // Callers: LoginNetworkManager (LoginManager, RegisteManager, VerifyMailScreen, SwitchWorkspacePanel),
 // UserNetworkManager (both copies), PostLoginManager, AllowGatherDataPopup,
 // NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer (the user search), ContactsManager,
-// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById).
+// CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById), the too-many-devices
+// panel (DisconnectDevice; a user's optional DeviceLimit makes the login refuse one more device),
+// DeepLinkManager (the e-mail validation link).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -23,6 +27,9 @@ namespace Backend
             host.Map("POST", "users/Register", Register, true);
             host.Map("POST", "users/resetPassword", ResetPassword, true);
             host.Map("POST", "users/{ws}/GetUser", GetUser, true);
+            host.Map("POST", "users/create-device-login", CreateDeviceLogin, true);
+            host.Map("POST", "users/get-device-token", GetDeviceToken, true);
+            host.Map("POST", "users/{ws}/confirm-device-login", ConfirmDeviceLogin);
             host.Map("PUT", "users/{ws}/update-login-date", call => Touch(call, "LastLoginDate"));
             host.Map("PUT", "users/update-online", call => Touch(call, "LastOnline"));
             host.Map("POST", "users/get-online-users", GetOnlineUsers);
@@ -36,6 +43,14 @@ namespace Backend
             host.Map("GET", "TaskManagement/{ws}/{name}/SearchUser", SearchUser);
             host.Map("POST", "users/{ws}/{userId}/dataPoll", DataPoll);
             host.Map("POST", "users/{ws}/DisconnectMyDevice", DisconnectMyDevice);
+            host.Map("POST", "users/DisconnectDevice", DisconnectDevice, true);
+        }
+
+        /// <summary>The e-mail validation link's route, mapped after every other group's: its path
+        /// (users/{ws}/{id}) would take any other POST of that shape.</summary>
+        public static void MapLast(BackendHost host)
+        {
+            host.Map("POST", "users/{ws}/{validationId}", ValidateEmail, true);
         }
 
         /// <summary>The user whose e-mail and password the body holds; else the session's user when
@@ -126,7 +141,23 @@ namespace Backend
             }
             else
             {
+                // A user with a DeviceLimit signs in on no more devices than that: the login answers
+                // 429 with the devices' sessions, one of which DisconnectDevice ends.
+                var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+                if (user["DeviceLimit"] != null && devices.Count >= (int)user["DeviceLimit"])
+                {
+                    var list = new JArray(devices.Select(session => new JObject
+                    {
+                        ["DeviceIdentifier"] = session["DeviceId"], ["LastLoginDate"] = session["Started"], ["IP"] = "127.0.0.1", ["DeviceType"] = session["DeviceType"]
+                    }));
+                    Reply tooMany = Reply.Json(new JObject { ["connectionsList"] = list });
+                    tooMany.Status = 429;
+                    return tooMany;
+                }
                 token = call.Store.NewSession(user, domain);
+                JObject started = call.Store.Session(token);
+                started["DeviceId"] = call.Request.Headers["deviceId"];
+                started["DeviceType"] = body["deviceType"];
             }
             if (body["deviceType"] != null)
             {
@@ -279,6 +310,19 @@ namespace Backend
             return Reply.Json(answer);
         }
 
+        /// <summary>The e-mail validation the server mailed ("validations": _id, Workspace, Email)
+        /// is marked done; 532 for an unknown one.</summary>
+        private static Reply ValidateEmail(Call call)
+        {
+            JObject validation = call.Store.Find("validations", record => Store.Is(record, "_id", call["validationId"]) && Store.Is(record, "Workspace", call["ws"]));
+            if (validation == null)
+            {
+                return Reply.Error(532, "No validation " + call["validationId"]);
+            }
+            validation["Validated"] = true;
+            return Reply.Ok();
+        }
+
         private static Reply AllowPerformanceData(Call call)
         {
             call.User["AllowPerformanceData"] = call.Object["allowPerformanceData"];
@@ -329,11 +373,75 @@ namespace Backend
             return user == null ? Reply.Error(532, "User does not exist") : Reply.Json(user);
         }
 
-        /// <summary>A session whose device was disconnected no longer answers, so the poll of a
-        /// live session asks for no disconnect.</summary>
+        /// <summary>A code for a device to sign in with: a user signed in elsewhere (the device-login
+        /// page) confirms it for a workspace, then the device's poll gets a session.</summary>
+        private static Reply CreateDeviceLogin(Call call)
+        {
+            string code = new Random().Next(100000, 1000000).ToString();
+            call.Store.Add("deviceLogins", new JObject { ["code"] = code, ["deviceType"] = call.Object["deviceType"], ["Date"] = Store.Now() });
+            return Reply.Json(new JObject { ["code"] = code });
+        }
+
+        private static Reply ConfirmDeviceLogin(Call call)
+        {
+            JObject login = call.Store.Find("deviceLogins", l => Store.Is(l, "code", (string)call.Object["code"]));
+            if (login == null)
+            {
+                return Reply.Error(532, "No device code " + call.Object["code"]);
+            }
+            login["UserId"] = call.User["_id"];
+            login["Workspace"] = call["ws"];
+            return Reply.Ok();
+        }
+
+        /// <summary>533 until the code is confirmed; then the device's session, once.</summary>
+        private static Reply GetDeviceToken(Call call)
+        {
+            JObject login = call.Store.Find("deviceLogins", l => Store.Is(l, "code", (string)call.Object["code"]));
+            if (login == null)
+            {
+                return Reply.Error(532, "No device code " + call.Object["code"]);
+            }
+            if (login["UserId"] == null)
+            {
+                return Reply.Error(533, "Not confirmed yet");
+            }
+            login.Remove();
+            JObject user = call.Store.UserById((string)login["UserId"]);
+            string workspace = (string)login["Workspace"];
+            return Reply.Json(new JObject
+            {
+                ["token"] = call.Store.NewSession(user, workspace),
+                ["workspace"] = workspace,
+                ["workspaceDisplayName"] = (string)call.Store.Workspace(workspace)?["WorkspaceDisplayedName"] ?? workspace,
+                ["user"] = call.Store.Public(user, workspace)
+            });
+        }
+
+        /// <summary>The poll asks the device to disconnect when its session was marked Disconnected
+        /// (from the workspace's device panel); a removed session no longer answers.</summary>
         private static Reply DataPoll(Call call)
         {
-            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = false });
+            return Reply.Json(new JObject { ["dataUpdateId"] = call.Session["Started"], ["forceDisconnect"] = call.Session["Disconnected"] ?? false });
+        }
+
+        /// <summary>Ends the user's device session at deviceIndex of the list a refused login answered.</summary>
+        private static Reply DisconnectDevice(Call call)
+        {
+            JObject user;
+            Reply refused = Authenticate(call, out user);
+            if (refused != null)
+            {
+                return refused;
+            }
+            var devices = call.Store.All("sessions").Where(session => Store.Is(session, "UserId", (string)user["_id"])).ToList();
+            int index = (int?)call.Object["deviceIndex"] ?? -1;
+            if (index < 0 || index >= devices.Count)
+            {
+                return Reply.Error(532, "No device " + index);
+            }
+            devices[index].Remove();
+            return Reply.Ok();
         }
 
         private static Reply DisconnectMyDevice(Call call)

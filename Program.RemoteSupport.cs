@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>The start's remote-support call: the prefab the remote-support page loads by name.</summary>
+public static partial class Program
+{
+    /// <summary>The Resources path RemoteSupportPageController loads the call from.</summary>
+    public const string RemoteSupportResource = "Remote Support";
+
+    /// <summary>Prefab viewers the scene being built adds to its viewers manager.</summary>
+    private static readonly List<Viewer> partPrefabs = new List<Viewer>();
+
+    /// <summary>
+    /// The main menu's objects of the remote-support calls, sockets, scheduling and settings (part
+    /// 029 R-S): the scene's socket manager (the login event starts the static socket), the AR and
+    /// XR managers a call wires (the screen share manager is Windows's and is not here), the
+    /// remote-support page's and the schedule's controllers, the users list, the settings and window
+    /// controllers, the recording and screenshot keys, the popups they open, and the call's prefab
+    /// in Resources.
+    /// </summary>
+    private static void RemoteSupportObjects(Canvas canvas)
+    {
+        new GameObject("Socket Network Manager").AddComponent<SocketNetworkManager>().InitiateSocketOnStart = true;
+        var socketIO = UnityEngine.Object.FindObjectOfType<SocketIONetworkManager>(true);
+        UnityEngine.Object.FindObjectOfType<PostLoginManager>().OnUserLogin.AddListener(_ => socketIO.InitiateSocket());
+
+        new GameObject("Main AR Scene Manager").AddComponent<MainARSceneManager>();
+        new GameObject("XR Integration Manager").AddComponent<XRIntegrationManager>();
+        new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>();
+        GameObject controllers = new GameObject("Remote Support Controllers");
+        controllers.AddComponent<RemoteSupportPageController>();
+        controllers.AddComponent<ScheduleController>();
+
+        // The page's device id sits on the button that copies it.
+        var page = UnityEngine.Object.FindObjectOfType<RemoteSupportPageViewer>(true);
+        Wire(page, "DeviceIdText", Child("Device Id", Child("Device Id Button", page.transform).AddComponent<FrontlineButton>().transform).AddComponent<FrontlineText>());
+        GameObject opener = Child("opener", UnityEngine.Object.FindObjectOfType<ScheduledMeetingsPanelViewer>(true).transform);
+        Child("Icon", opener.transform).AddComponent<FrontlineIcon>();
+        Wire(UnityEngine.Object.FindObjectOfType<ScheduledMeetingsPanelViewer>(true), "opener", opener.AddComponent<FrontlineButton>());
+
+        var users = Add<RemoteSupportUsersListViewer>(canvas.gameObject, "Remote Support Users");
+        var list = Part<RemoteSupportUsersRecycledList>(users, "usersList");
+        list.Parameters.Content = Child("Content", list.transform).GetComponent<RectTransform>();
+        list.Parameters.Scrollbar = Child("Scrollbar", list.transform).AddComponent<Scrollbar>();
+        list.Parameters.ItemPrefab = Prefab<CallUserItemViewer>("Call User Item", item => Part<UserIconViewer>(item, "userIcon")).GetComponent<RectTransform>();
+
+        var settings = new GameObject("Settings Controller");
+        settings.AddComponent<SettingsController>();
+        settings.AddComponent<ResolutionController>();
+        new GameObject("Recording Manager").AddComponent<RecordingManager>();
+        new GameObject("Screenshot Tool").AddComponent<ScreenshotTool>();
+
+        partPrefabs.Add(Prefab<IncomingCallPopupViewer>("Incoming Call Popup", popup => Part<UserIconViewer>(popup, "userIconViewer")));
+        partPrefabs.Add(Prefab<GeneralMessagePopupViewer>("General Message Popup"));
+        partPrefabs.Add(Prefab<ScheduledMeetingItemViewer>("Scheduled Meeting"));
+        partPrefabs.Add(Prefab<ScheduleCreationFormViewer>("Schedule Creation Form", form =>
+        {
+            // The twin picker's button has a holder of its own, which the form hides without twins.
+            Wire(form, "selectDigitalTwinButton", Child("Select", Child("Select Holder", form.transform).transform).AddComponent<FrontlineButton>());
+            Part<DigitalTwinsSelectionViewer>(form, "digitalTwinsSelectionViewer");
+        }));
+
+        BuildRemoteSupportPrefab(Assets);
+    }
+
+    /// <summary>
+    /// Builds the call's prefab and hands it to Resources as "Remote Support": its canvas, the
+    /// integrator and the managers it wires (virtual camera, feeds, connection, sessions, sounds,
+    /// AR assistance), the conference app with its media socket manager and the participant tile
+    /// it copies per peer, and the meeting manager. <paramref name="wireAssets"/> gives each
+    /// component the scriptable assets of its scene.
+    /// </summary>
+    public static RemoteSupportIntegrationManager BuildRemoteSupportPrefab(Action<object> wireAssets)
+    {
+        var root = Player.AsPrefab(new GameObject(RemoteSupportResource, typeof(RectTransform)));
+        GameObject canvas = Child("Remote Support Canvas", root.transform);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasGroup>();
+        canvas.AddComponent<CanvasScaler>();
+
+        GameObject cameraObject = Child("Virtual Camera", root.transform);
+        var virtualCamera = cameraObject.AddComponent<VirtualCamera>();
+        virtualCamera._Camera = cameraObject.AddComponent<Camera>();
+        GameObject background = Child("Virtual Camera Background", canvas.transform);
+        virtualCamera.VirtualCameraBackground = Child("Background", background.transform).AddComponent<RawImage>();
+        virtualCamera.LocalFeedRef = Child("Local Feed", background.transform).AddComponent<RawImage>();
+
+        GameObject arObject = Child("Support AR Manager", root.transform);
+        var supportAR = arObject.AddComponent<SupportARManager>();
+        supportAR.drawingsCamera = Child("Drawings Camera", arObject.transform).AddComponent<Camera>();
+        supportAR.RemoteCamera = Child("Remote Camera", arObject.transform, false).AddComponent<Camera>();
+        supportAR.CueHolder = Child("Cue Holder", arObject.transform).transform;
+
+        GameObject sessionsObject = Child("Support Sessions", canvas.transform);
+        sessionsObject.AddComponent<CanvasGroup>();
+        sessionsObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var sessions = sessionsObject.AddComponent<SupportSessionsManager>();
+
+        GameObject soundsObject = Child("Call Sounds", root.transform);
+        var sounds = soundsObject.AddComponent<RemoteSupportCallSoundsController>();
+        Wire(sounds, "audioSource", soundsObject.AddComponent<AudioSource>());
+
+        var feeds = Child("Remote Feed Manager", root.transform).AddComponent<RemoteFeedManager>();
+        var connection = Child("Remote Connection Manager", root.transform).AddComponent<RemoteConnectionManager>();
+
+        GameObject videosObject = Child("Videos Holder", canvas.transform);
+        var videos = videosObject.AddComponent<SupportARVideosHolder>();
+        foreach (string row in new[] { "row1", "row2", "row3", "row4" })
+        {
+            Wire(videos, row, Child(row, videosObject.transform).AddComponent<HorizontalLayoutGroup>());
+        }
+        GameObject smallVideos = Child("Small Videos", videosObject.transform);
+        Wire(videos, "smallVideoScrollView", smallVideos);
+        Wire(videos, "smallVideosRow", Child("Small Videos Row", smallVideos.transform).AddComponent<HorizontalLayoutGroup>());
+
+        BuildCallViewer(canvas.transform, videos);
+
+        GameObject conferenceObject = Child("Conference App", root.transform);
+        var media = conferenceObject.AddComponent<RemoteSupportManager>();
+        var conference = conferenceObject.AddComponent<ConferenceApp>();
+        conference.RemoteSupportManagerRef = media;
+        Wire(conference, "remoteViewHolderPrefab", BuildRemoteViewHolderPrefab(wireAssets));
+        Wire(conference, "videosHolder", videos);
+
+        Child("Support AR Meeting Manager", root.transform).AddComponent<SupportARMeetingManager>();
+        GameObject voice = Child("Voice", root.transform);
+        voice.AddComponent<FrostweepGames.VoicePro.Recorder>();
+        voice.AddComponent<FrostweepGames.VoicePro.Listener>();
+
+        var integrator = root.AddComponent<RemoteSupportIntegrationManager>();
+        integrator.RemoteSupportCanvas = canvas.GetComponent<Canvas>();
+        Wire(integrator, "virtualCamera", virtualCamera);
+        Wire(integrator, "remoteFeedManager", feeds);
+        Wire(integrator, "remoteConnectionManager", connection);
+        Wire(integrator, "supportSessionsManager", sessions);
+        Wire(integrator, "callSoundsController", sounds);
+        Wire(integrator, "supportARManager", supportAR);
+
+        foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            wireAssets(component);
+        }
+        Player.AddResource(RemoteSupportResource, root);
+        return integrator;
+    }
+
+    /// <summary>
+    /// The call's own view: its content with the videos, the screens to share and the bar of the
+    /// call's buttons (end call, video, microphone, chat, participants, captions...).
+    /// </summary>
+    private static void BuildCallViewer(Transform canvas, SupportARVideosHolder videos)
+    {
+        GameObject viewerObject = Child("Remote Support Call", canvas);
+        var viewer = viewerObject.AddComponent<RemoteSupportCallViewer>();
+        GameObject content = Child("Content", viewerObject.transform);
+        Wire(viewer, "contentHolder", content);
+        Wire(viewer, "videosPanel", Child("Videos Panel", content.transform));
+        Wire(viewer, "screensPanel", Child("Screens Panel", viewerObject.transform));
+        GameObject chooseScreen = Child("Choose Screen", content.transform, false);
+        Child("Label", chooseScreen.transform).AddComponent<TextMeshProUGUI>();
+        Wire(viewer, "chooseScreenButtonPrefab", chooseScreen.AddComponent<Toggle>());
+        Wire(viewer, "camerasToggleGroup", Child("Cameras", content.transform).AddComponent<ToggleGroup>());
+        GameObject bar = Child("Bottom Bar", content.transform);
+        foreach (string button in new[] { "endCallButton", "showVideoToggle", "microphoneToggle", "chatToggle", "participantsToggle", "infoPanelToggle",
+                     "captionsToggle", "callInfoButton", "drawMenuToggle", "minimizeButton", "settingsToggle", "BluetoothToggle", "moreOptionsToggle", "chooseScreenToggle" })
+        {
+            var barButton = Child(button, bar.transform).AddComponent<FrontlineButton>();
+            barButton.textRef = Child("Text", barButton.transform).AddComponent<FrontlineText>();
+            Wire(viewer, button, barButton);
+        }
+        GameObject missed = Child("Missed Messages", bar.transform, false);
+        Wire(viewer, "missedMessagesCounterHolder", missed);
+        Wire(viewer, "missedMessagesCounterText", missed.AddComponent<FrontlineText>());
+        Wire(viewer, "leftSpacer", Child("Left Spacer", bar.transform));
+        Wire(viewer, "rightSpacer", Child("Right Spacer", bar.transform));
+        Wire(viewer, "videosHolder", videos);
+    }
+
+    /// <summary>
+    /// One participant's tile: the video, the freeze frame, the name and initials, and the tile's
+    /// buttons.
+    /// </summary>
+    private static RemoteViewHolder BuildRemoteViewHolderPrefab(Action<object> wireAssets)
+    {
+        var root = Player.AsPrefab(new GameObject("Remote View Holder", typeof(RectTransform)));
+        var tile = root.AddComponent<RemoteViewHolder>();
+        GameObject video = Child("Video", root.transform);
+        tile.VideoRectTransform = video.GetComponent<RectTransform>();
+        tile.VideoHolderRef = video.AddComponent<RawImage>();
+        video.AddComponent<CanvasGroup>();
+        Wire(tile, "videoHolder", tile.VideoRectTransform);
+        Wire(tile, "aspectRatioFitter", video.AddComponent<AspectRatioFitter>());
+        GameObject freeze = Child("Freeze", root.transform);
+        tile.CameraFreezeHolderRef = Child("Freeze Frame", freeze.transform).AddComponent<RawImage>();
+        tile.UserNameRef = Child("User Name", root.transform).AddComponent<TextMeshProUGUI>();
+        tile.IsMutedGameObject = Child("Muted", root.transform, false);
+        GameObject initials = Child("Initials", root.transform);
+        Wire(tile, "userInitialsImage", initials.AddComponent<Image>());
+        Wire(tile, "userInitialsText", Child("Initials Text", initials.transform).AddComponent<TextMeshProUGUI>());
+        foreach (string button in new[] { "maximizeButton", "maximizeButtonSmallState", "toGridButton", "downloadButton", "noiseSuppressionButton", "drawButton" })
+        {
+            Wire(tile, button, Child(button, root.transform).AddComponent<FrontlineButton>());
+        }
+        tile.ChalkBoardRaycasterRef = root.AddComponent<ChalkBoardRaycaster>();
+        wireAssets(tile);
+        wireAssets(tile.ChalkBoardRaycasterRef);
+        return tile;
+    }
+}
