@@ -11,10 +11,10 @@ using UnityEngine;
 public static partial class Program
 {
     /// <summary>
-    /// The twin's own UI: the XR manager with its AR UI's prefab and the AR panel, the context menu, the camera setup (the main camera
-    /// manager is the twin's rig), the twin's model (its scene data: the model's root and the
-    /// camera dummy), the parts list manager, the handles' mode and the runtime editor its tools go
-    /// through, the parts list and subsystems menu (the scene's parts catalog panel); the main menu with its panel
+    /// The twin's own UI: the frame's XR manager gets its AR UI's prefab, beside the AR panel; the
+    /// context menu, the camera setup (the main camera manager is the twin's rig), the twin's model
+    /// root in the frame's scene data, the handles' mode and the runtime editor its tools go
+    /// through, the frame's parts and subsystems menu's subsystems panel as the scene's; the main menu with its panel
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
     /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
     /// survey (its question a prefab), exploding the selected parts (the panel, the parts' mover, the
@@ -28,28 +28,23 @@ public static partial class Program
     {
         ScriptableEvent resetScene = Asset<ScriptableEvent>("onResetScene");
         Wire(Object.FindObjectOfType<RuntimeSceneManager>(true), "OnResetSceneInvoker", new ScriptableEventInvoker(resetScene));
-        var xr = new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
+        // The scene's XR manager, model data, parts list manager and parts and subsystems menu stand
+        // in the twin scene's frame (AddDigitalTwinViewerObjects); here they get what the twin's UI
+        // needs of them.
+        var xr = canvas.GetComponentInChildren<RuntimeXrManager>(true);
         xr.arManagerUIContainer = canvas;
         xr.arManagerPrefab = Prefab<ARManager>("AR Manager");
         Add<ArPanelController>(new GameObject("AR Panel"));
         // The twin's camera list holds its rig, which the camera setup makes the main camera manager.
         Asset<ScriptableVariable<List<SELVEVIK.RuntimeManagment.camera>>>("cameras").Value = new List<SELVEVIK.RuntimeManagment.camera> { Object.FindObjectOfType<SELVEVIK.RuntimeManagment.camera>(true) };
         new GameObject("Set Camera On Start").AddComponent<SetCameraOnStart>();
-        var model = new GameObject("Digital Twin Model").AddComponent<SELVEVIK.UIData>();
-        model.SceneData = new SELVEVIK.UIData.SceneDataContainer { MainModel = Child("Model", model.transform), CameraDummy = Child("Camera Dummy", model.transform) };
-        model.SceneData.CameraDummy.AddComponent<Camera>();
-        Part<ShowInPartsListUIController>(new GameObject("Show In Parts List Manager").AddComponent<ShowInPartsListManager>(), "rightClickMenu");
+        var model = canvas.GetComponentInChildren<SELVEVIK.UIData>(true);
+        model.SceneData.MainModel = Child("Model", model.transform);
         new GameObject("Set Handles Mode").AddComponent<SetHandlesMode>();
         new GameObject("Runtime Editor").AddComponent<SELVEVIK_Battlehub.RTCommon.RTEBase>();
-        var partsList = Add<PartsListAndSubsystemsMenu>(canvas.gameObject, "Parts List And Subsystems");
-        partsList.gameObject.AddComponent<Panel>();
-        partsList.gameObject.AddComponent<CanvasGroup>();
-        partsList.gameObject.AddComponent<FrontlineImage>();
-        var subsystemsPanel = Part<Panel>(partsList, "subSystemsPanel");
         var refs = Object.FindObjectOfType<SceneRefs>(true);
-        refs.SubsystemsPanel = subsystemsPanel;
-        refs.partsListAndSubsystems = partsList;
-        refs.PartsCatalogPanel = Part<Panel>(partsList, "partsListPanel");
+        refs.partsListAndSubsystems.gameObject.AddComponent<CanvasGroup>();
+        refs.SubsystemsPanel = Get<Panel>(refs.partsListAndSubsystems, "subSystemsPanel");
 
         ContextMenu();
 
@@ -104,7 +99,7 @@ public static partial class Program
         // Exploding the selected parts: the parts list's explode starts it, the panel's close ends
         // it, the room hears it from its host.
         ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>> explodeStart = Asset<ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>>>("onExplodePartsStart");
-        Wire(Object.FindObjectOfType<ShowInPartsListManager>(true), "onExpandPartsStart", new ScriptableEventInvoker<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
+        Wire(canvas.GetComponentInChildren<ShowInPartsListManager>(true), "onExpandPartsStart", new ScriptableEventInvoker<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
         Wire(Add<ExplodeSettingsController>(new GameObject("Explode Settings")), "explodeStartEvent", new ScriptableEventListener<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
         Add<ExpandParts>(new GameObject("Expand Parts"));
         Add<ExplodeViewSynchronizer>(new GameObject("Explode View Synchronizer"));

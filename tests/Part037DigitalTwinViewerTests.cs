@@ -176,12 +176,11 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Player.SetMouse(onPump + new Vector2(40, 0));
         Player.Step();
         Player.ReleaseMouseButton(0);
-        Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+        Assert.True(Player.RunUntil(() => Flag("isPartsMoved").Value, 60));
 
         Vector3 moved = pump.GameObjectRef.transform.position;
         Assert.True(moved.x > 0.1f);
         Assert.Equal(5f, camera.WorldToScreenPoint(moved).z, 3);
-        Assert.True(Flag("isPartsMoved").Value);
         Assert.False(Flag("blockCameraMovement").Value);
 
         UndoRedoManager.Instance.Undo();

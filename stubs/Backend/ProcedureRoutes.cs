@@ -1,5 +1,6 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
 // items (procedures, media, 3D models...) of a project, as edited and as published.
+// Also the 3D scenes' interaction steps (InteractiveIOManagment/*: InteractiveIOUI, InteractionNetworkManager).
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
 // CustomInteractionsNetworkManager (the animation builder's animations, InteractiveIOManagment/*),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
@@ -46,7 +47,7 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
-            host.Map("POST", "InteractiveIOManagment/{ws}/update-user-defined-interaction", UpdateInteraction);
+            host.Map("POST", "InteractiveIOManagment/{ws}/update-user-defined-interaction", UpdateUserDefinedInteraction);
             host.Map("GET", "InteractiveIOManagment/{ws}/{id}/user-defined-interaction", call =>
                 Found(call.Store.Find("interactions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])), call["id"]));
             host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{id}", call => Reply.Json(new JArray(
@@ -54,10 +55,28 @@ namespace Backend
             host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
             host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
             host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
+            host.Map("PUT", "InteractiveIOManagment/{ws}/UpdateInteractiveIO", UpdateInteraction);
+            host.Map("GET", "InteractiveIOManagment/{ws}/{project}/GetAllInteractiveIOs", call => Reply.Json(new JArray(call.Store.All("interactions")
+                .Where(step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "ProjectRef", call["project"])))));
+            host.Map("GET", "InteractiveIOManagment/{ws}/{id}/Delete", call => Reply.Text(call.Store.Remove("interactions",
+                step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "InteractiveStepID", call["id"])).ToString()));
+        }
+
+        /// <summary>Stores a 3D scene's interaction step (InteractiveIOUI.SyncToServer) in place of the one with its step id.</summary>
+        private static Reply UpdateInteraction(Call call)
+        {
+            JObject step = call.Object;
+            if (string.IsNullOrEmpty((string)step["InteractiveStepID"]))
+            {
+                return Reply.Error(534, "No step id");
+            }
+            step["Workspace"] = call["ws"];
+            call.Store.Remove("interactions", old => Store.Is(old, "Workspace", call["ws"]) && Store.Is(old, "InteractiveStepID", (string)step["InteractiveStepID"]));
+            return Reply.Json(call.Store.Add("interactions", step));
         }
 
         /// <summary>Stores the animation by its step id; another animation of the procedure with its name is a duplicate (531).</summary>
-        private static Reply UpdateInteraction(Call call)
+        private static Reply UpdateUserDefinedInteraction(Call call)
         {
             JObject interaction = call.Object;
             string id = (string)interaction["InteractiveStepID"];

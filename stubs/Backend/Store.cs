@@ -76,9 +76,13 @@ namespace Backend
             return list;
         }
 
+        /// <summary>The records of a list as they are now (the requests change the lists under the store's lock).</summary>
         public IEnumerable<JObject> All(string name)
         {
-            return List(name).OfType<JObject>();
+            lock (this)
+            {
+                return List(name).OfType<JObject>().ToArray();
+            }
         }
 
         public JObject Find(string name, Func<JObject, bool> match)
