@@ -45,7 +45,11 @@ public static partial class Program
 
         Part<UserIconViewer>(Add<TopBarViewer>(canvas.gameObject, "Top Bar"), "UserIcon");
         Wire(Add<BreadcrumbsViewer>(canvas.gameObject, "Breadcrumbs"), "breadcrumbsItemPrefab", Prefab<BreadcrumbsItem>("Breadcrumbs Item"));
-        Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        var knowledgeBasePage = Add<KnowledgeBasePageViewer>(canvas.gameObject, "Knowledge Base Page");
+        // The twins' row starts with its leader element, which the page keeps first.
+        GameObject twinsRow = Child("digitalTwinsLayout", knowledgeBasePage.transform);
+        Child("Leader", twinsRow.transform);
+        Wire(knowledgeBasePage, "digitalTwinsLayout", twinsRow.transform);
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
         Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
@@ -73,7 +77,7 @@ public static partial class Program
         {
             item.transform.Find("lastModificationTimeHolder").gameObject.AddComponent<FrontlineImage>();
             item.transform.Find("itemTypeIconHolder").gameObject.AddComponent<FrontlineImage>();
-        }), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
+        }), Prefab<QuickAccessPanelItemViewer>("Quick Access Item"), Prefab<VirtualRoomDropdownViewer>("Virtual Room Dropdown"));
         Complete(scene);
     }
 
@@ -113,7 +117,23 @@ public static partial class Program
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
+        AddPart029ELMainMenuObjects(canvas);
+        AddKnowledgeBaseOpeningSpeechAndDebug();
         AddPart037MainMenuObjects(canvas);
+    }
+
+    /// <summary>
+    /// Part 037 G-O: the knowledge base's item loading and opening controllers (an item asked for
+    /// by the lists or a deep link is loaded and opened by the service of its kind), the cloud
+    /// speech service the step's text-to-speech asks, and the debug screens (a custom server address).
+    /// </summary>
+    private static void AddKnowledgeBaseOpeningSpeechAndDebug()
+    {
+        GameObject knowledgeBase = new GameObject("Knowledge Base Items");
+        knowledgeBase.AddComponent<KnowledgeBaseItemsLoadingController>();
+        knowledgeBase.AddComponent<KnowledgeBaseItemsOpeningController>();
+        new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
+        new GameObject("Logs Man").AddComponent<LogsMan>();
     }
 
     /// <summary>

@@ -137,13 +137,11 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The knowledge base's item opening (a loaded twin opens through the twin opening service), the
-    /// procedure's speech (text to speech with its clip cache) and the system's announcements, and
+    /// The procedure's speech (text to speech with its clip cache) and the system's announcements, and
     /// the battery indicator that announces a low battery.
     /// </summary>
     private static void AddPart037MainMenuObjects(Canvas canvas)
     {
-        Add<KnowledgeBaseItemsOpeningController>(new GameObject("Knowledge Base Items Opening"));
         Add<CloudTTSManager>(new GameObject("Cloud TTS Manager"));
         Add<SystemAudioManager>(new GameObject("System Audio Manager"));
         Add<BatteryIcon>(canvas.gameObject, "Battery Icon");
@@ -160,7 +158,12 @@ public static partial class Program
     private static void AnimationBuilder(Canvas canvas, SceneRefs refs)
     {
         var builder = Add<CustomInteractionEditor>(canvas.gameObject, "Animation Builder");
-        builder.gameObject.AddComponent<PivotsManager>();
+        // The editor's pivots manager stands on its own object; it is the scene's too (the pivot
+        // prefab taken from the one the twin's editing made).
+        var pivots = builder.gameObject.AddComponent<PivotsManager>();
+        pivots.pivotPrefab = refs.pivotsManager.pivotPrefab;
+        Object.DestroyImmediate(refs.pivotsManager.gameObject);
+        refs.pivotsManager = pivots;
         builder.cameraEditor = Part<InteractionCameraEditor>(builder, "cameraEditor");
         builder.moveEditor = Part<InteractionMoveEditor>(builder, "moveEditor");
         Wire(builder.moveEditor, "waypointEditorPrefab", Prefab<InteractionMoveWaypointEditor>("Waypoint Editor", waypoint =>

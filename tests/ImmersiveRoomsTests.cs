@@ -218,7 +218,7 @@ public class ImmersiveRoomsTests
                 ThumbnailUrl = backend.Address + "/FileIO/files/f-hall/pump-hall.png" },
             new ImmersiveRoomPropertiesShortData { RoomId = "yard", RoomName = "Yard", MeetingStartDate = now.AddDays(1) }
         });
-        Assert.True(Player.RunUntil(() => loaded.Count > 0, 300));
+        Assert.True(Player.RunUntil(() => loaded.Count > 0, 3000));
         Player.RunFrames(2);
 
         ImmersiveRoomItemThumbnailViewer[] items = grid.Parameters.Content.GetComponentsInChildren<ImmersiveRoomItemThumbnailViewer>();

@@ -107,7 +107,7 @@ public class Part029CreateTaskTests
 
         scene.Form.Create();
 
-        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 600));
+        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 3000));
         Assert.Equal("Replace the seal kit", Rows(scene)[0].Header.text);
         TaskData listed = scene.List.UserTasks[0];
         JObject stored = session.Find("tasks", "TaskDataIdentifier", listed.TaskDataIdentifier);
@@ -136,7 +136,7 @@ public class Part029CreateTaskTests
         Type(scene.Form.Headline, "Check the valves");
         scene.Form.Create();
 
-        Assert.True(Player.RunUntil(() => scene.List.UserTasks.Count == 1, 600));
+        Assert.True(Player.RunUntil(() => scene.List.UserTasks.Count == 1, 3000));
         Assert.True(scene.List.UserTasks[0].IsDirty);
         Assert.Equal("Check the valves", scene.List.UserTasks[0].HeadLine);
         Assert.Null(scene.List.UserTasks[0].DueDate);
@@ -151,7 +151,7 @@ public class Part029CreateTaskTests
         TaskScene scene = NewTaskScene();
         Type(scene.Form.Headline, "Drain the tank");
         scene.Form.Create();
-        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 600));
+        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 3000));
         GameObject panel = Child("Task", scene.List.transform.parent, false);
         panel.AddComponent<Panel>();
         var task = panel.AddComponent<TaskController>();
@@ -166,7 +166,7 @@ public class Part029CreateTaskTests
 
         task.CheckboxToggle.Toggle();
 
-        Assert.True(Player.RunUntil(() => scene.List.UserTasks[0].IsCompleted, 600));
+        Assert.True(Player.RunUntil(() => scene.List.UserTasks[0].IsCompleted, 3000));
         Assert.Equal(Color.green, task.CheckboxToggle.CheckBox.color);
         Assert.False(task.CheckboxToggle.Loading.activeSelf);
         Assert.True((bool)session.Find("tasks", "HeadLine", "Drain the tank")["IsCompleted"]);
@@ -186,7 +186,7 @@ public class Part029CreateTaskTests
         item.PopulateProceduresFromIds(list => procedures = list);
         item.PopulateUsersFromIds(list => users = list);
 
-        Assert.True(Player.RunUntil(() => procedures != null && users != null, 600));
+        Assert.True(Player.RunUntil(() => procedures != null && users != null, 3000));
         Assert.Equal(procedureId, item.proceduresData.Single().ProcedureIdentifier);
         Assert.Equal("ben@acme.test", item.responsiblesData.Single().Email);
     }

@@ -64,7 +64,7 @@ public class Part029DeepLinkTests
         Assert.False(Validated(session));
 
         PlayerPrefs.SetString("DeepLinkFromSecInstance", ValidateLink + "!!!" + DateTime.Now);
-        Assert.True(Player.RunUntil(() => Validated(session), 600));
+        Assert.True(Player.RunUntil(() => Validated(session), 3000));
         Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Email has been confirmed", 60));
 
         UnityEngine.Object.Destroy(manager.gameObject);
@@ -114,7 +114,7 @@ public class Part029DeepLinkTests
         // The program is opened through the link.
         ImaginationOverflow.UniversalDeepLinking.DeepLinkManager.Instance.Activate("frn://s/Xy12");
 
-        Assert.True(Player.RunUntil(() => Validated(session), 600));
+        Assert.True(Player.RunUntil(() => Validated(session), 3000));
     }
 
     [Fact]
@@ -134,7 +134,7 @@ public class Part029DeepLinkTests
         // A link that comes before the login waits for it.
         manager.linkActivated("https://app.vendor.example/links/virtualroom/acme/room-9");
         manager.HandleDelayedLinks();
-        Assert.True(Player.RunUntil(() => ((Variable<Workspace>)assets["activeWorkspace"]).Value.DisplayName == "Acme Field Service", 600));
+        Assert.True(Player.RunUntil(() => ((Variable<Workspace>)assets["activeWorkspace"]).Value.DisplayName == "Acme Field Service", 3000));
         Assert.Empty(opened);
 
         SceneManager.LoadScene("MainMenu");

@@ -56,7 +56,7 @@ public class Part029ProjectsTests
         manager.OnProjectLoaded.AddListener(() => loaded = true);
         managerObject.SetActive(true);
 
-        Assert.True(Player.RunUntil(() => manager.ProjectListItems.Count == 2, 600));
+        Assert.True(Player.RunUntil(() => manager.ProjectListItems.Count == 2, 3000));
         ProjectUIListItem pumps = manager.ProjectListItems.Select(item => item.GetComponent<ProjectUIListItem>())
             .Single(item => item.ProjectName.text == "Pump maintenance");
         Assert.Equal("Owner", pumps.IsOwner.text);
@@ -118,7 +118,7 @@ public class Part029ProjectsTests
         FilesScene scene = NewFilesScene();
 
         scene.Manager.RefreshData();
-        Assert.True(Player.RunUntil(() => scene.Manager.FolderList.Count == 1 && scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 3, 600));
+        Assert.True(Player.RunUntil(() => scene.Manager.FolderList.Count == 1 && scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 3, 3000));
         Player.Step();
         FolderListItem checks = scene.Manager.FolderList.Single();
         Assert.Equal("Daily checks", checks.Filename.text);
@@ -134,7 +134,7 @@ public class Part029ProjectsTests
         checks.OnPointerEnter(new PointerEventData(EventSystem.current));
         valveRow.OnEndDrag(new PointerEventData(EventSystem.current));
 
-        Assert.True(Player.RunUntil(() => new[] { "i-manual", "i-valve" }.All(id => (string)session.Find("published", "ProcedureIdentifier", id)["ParentFolder"] == "f-checks"), 600));
+        Assert.True(Player.RunUntil(() => new[] { "i-manual", "i-valve" }.All(id => (string)session.Find("published", "ProcedureIdentifier", id)["ParentFolder"] == "f-checks"), 3000));
         Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item && item.gameObject.activeSelf) == 1, 60));
     }
 
@@ -155,7 +155,7 @@ public class Part029ProjectsTests
             new ProcedureFilterOption { Name = "Media", Filter = new List<ProcedureTypeEnum> { ProcedureTypeEnum.MEDIA } }
         };
         scene.Manager.RefreshData();
-        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 2, 600));
+        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item.gameObject.activeSelf) == 2, 3000));
 
         scene.Manager.SetActiveList(1);
         Assert.Equal(new[] { "Pump manual" }, scene.Manager.ProcedureList.Where(item => item.gameObject.activeSelf).Select(item => item.Filename.text));

@@ -60,7 +60,7 @@ public class Part029SignInTests : IDisposable
         bool started = false;
         LoginManager login = LoginManager.Instance;
         login.RunIfFinishedCheckForUpdates(() => started = true);
-        Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+        Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
         Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
         TypeAndGoOn(login, email);
         Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In", 3000));

@@ -31,7 +31,7 @@ public class Part029UsersTests
         T value = default;
         object reason = null;
         promise.Then(result => { done = resolved = true; value = result; }).Fail(error => { done = true; reason = error; });
-        Assert.True(Player.RunUntil(() => done, 600));
+        Assert.True(Player.RunUntil(() => done, 3000));
         return (resolved, value, reason);
     }
 

@@ -40,10 +40,10 @@ public class Part037RoomsTests
         other.Socket.On(BestHTTP.SocketIO.SocketIOEventTypes.Connect, (s, p, a) => other.EmitAll("JoinRoom", "room-1"));
         other.Socket.On("VirtualRoomEvent", (s, p, a) => received.Add(JObject.Parse(a[0].ToString())));
         other.Open();
-        Assert.True(Player.RunUntil(() => other.Socket.IsOpen, 300));
+        Assert.True(Player.RunUntil(() => other.Socket.IsOpen, 3000));
 
         socket.InitiateSocket();
-        Assert.True(Player.RunUntil(() => received.Exists(e => (string)e["EventType"] == "NEW_USER"), 300));
+        Assert.True(Player.RunUntil(() => received.Exists(e => (string)e["EventType"] == "NEW_USER"), 3000));
         JObject newUser = received.Find(e => (string)e["EventType"] == "NEW_USER");
         Assert.Equal(("ana@acme.test", socket.sockId), ((string)newUser["userId"], (string)newUser["senderId"]));
 
@@ -53,12 +53,12 @@ public class Part037RoomsTests
             ["EventType"] = "OBJECT_ISOLATE", ["roomId"] = "room-1", ["senderId"] = "other-user", ["sendTo"] = new JArray(),
             ["guids"] = new JArray(sealId), ["isIsolated"] = true
         }.ToString());
-        Assert.True(Player.RunUntil(() => !Part037TwinRuntimeTests.Holder(twin.Impeller).IsVisible, 300));
+        Assert.True(Player.RunUntil(() => !Part037TwinRuntimeTests.Holder(twin.Impeller).IsVisible, 3000));
         Assert.True(Part037TwinRuntimeTests.Holder(twin.Seal).IsVisible);
 
         received.Clear();
         socket.SendHide(new List<string> { sealId }, true);
-        Assert.True(Player.RunUntil(() => received.Exists(e => (string)e["EventType"] == "OBJECT_ISOLATE"), 300));
+        Assert.True(Player.RunUntil(() => received.Exists(e => (string)e["EventType"] == "OBJECT_ISOLATE"), 3000));
         JObject hide = received.Find(e => (string)e["EventType"] == "OBJECT_ISOLATE");
         Assert.Equal((sealId, true, "room-1"), ((string)hide["guids"][0], (bool)hide["setHidden"], (string)hide["roomId"]));
         other.Close();

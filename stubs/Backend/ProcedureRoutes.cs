@@ -1,17 +1,13 @@
 // Stand-in for the company backend's procedure routes (ProcedureManagment/*): the knowledge-base
 // items (procedures, media, 3D models...) of a project, as edited and as published.
-// Also the 3D scenes' interaction steps (InteractiveIOManagment/*: InteractiveIOUI, InteractionNetworkManager).
 // Callers: NetworkManager (both copies; UpdateNodeInteractions for AnimationBuilderProcedureService),
-// CustomInteractionsNetworkManager (the animation builder's animations, InteractiveIOManagment/*),
 // UserNetworkManager (GetProcedureById, GetConnectedProcedureById, GetAllProcedures,
 // GetModelRelatedProceduresAndFolders), KnowledgeBaseNetworkService, TasksNetworkManager.GetProcedures,
 // DigitalTwinsSelectionViewer, DigitalTwinNetworkService; DeepLinkManager (a short link's target,
 // from "shortUrls": token, baseUrl, url, as the web portal stores them);
 // ProcedureSessionSessionNetworkManager (ProcedureSessions/*: the record of each run of a procedure).
 // An item is kept twice: as edited ("items", UpdateProcedure) and as last published ("published",
-// publish copies the edited one over). An animation made in the animation builder is kept by its
-// step id with the procedure it belongs to; its name is unique within that procedure. Opening a
-// published item puts it in the user's recent items;
+// publish copies the edited one over). Opening a published item puts it in the user's recent items;
 // publishing one tells the other members of the workspace in a notification.
 using System;
 using System.Collections.Generic;
@@ -47,54 +43,9 @@ namespace Backend
             host.Map("GET", "ProcedureManagment/{ws}/{id}/Delete", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}/delete-procedure", Delete);
             host.Map("GET", "ProcedureManagment/{ws}/{id}", call => Found(Item(call, "items", call["id"]), call["id"]));
-            host.Map("POST", "InteractiveIOManagment/{ws}/update-user-defined-interaction", UpdateUserDefinedInteraction);
-            host.Map("GET", "InteractiveIOManagment/{ws}/{id}/user-defined-interaction", call =>
-                Found(call.Store.Find("interactions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])), call["id"]));
-            host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{id}", call => Reply.Json(new JArray(
-                call.Store.All("interactions").Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["id"])))));
             host.Map("PUT", "ProcedureSessions/{ws}/UpdateProcedureSession", UpdateSession);
             host.Map("GET", "ProcedureSessions/{ws}/{project}/GetAllProcedureSessions", call => Reply.Json(new JArray(Sessions(call).Where(s => Store.Is(s, "ProjectRef", call["project"])))));
             host.Map("GET", "ProcedureSessions/{ws}/{id}/Delete", call => call.Store.Remove("procedureSessions", s => IsSession(call, s, call["id"])) == 0 ? Reply.Error(532, "No session " + call["id"]) : Reply.Ok());
-            host.Map("PUT", "InteractiveIOManagment/{ws}/UpdateInteractiveIO", UpdateInteraction);
-            host.Map("GET", "InteractiveIOManagment/{ws}/{project}/GetAllInteractiveIOs", call => Reply.Json(new JArray(call.Store.All("interactions")
-                .Where(step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "ProjectRef", call["project"])))));
-            host.Map("GET", "InteractiveIOManagment/{ws}/{id}/Delete", call => Reply.Text(call.Store.Remove("interactions",
-                step => Store.Is(step, "Workspace", call["ws"]) && Store.Is(step, "InteractiveStepID", call["id"])).ToString()));
-        }
-
-        /// <summary>Stores a 3D scene's interaction step (InteractiveIOUI.SyncToServer) in place of the one with its step id.</summary>
-        private static Reply UpdateInteraction(Call call)
-        {
-            JObject step = call.Object;
-            if (string.IsNullOrEmpty((string)step["InteractiveStepID"]))
-            {
-                return Reply.Error(534, "No step id");
-            }
-            step["Workspace"] = call["ws"];
-            call.Store.Remove("interactions", old => Store.Is(old, "Workspace", call["ws"]) && Store.Is(old, "InteractiveStepID", (string)step["InteractiveStepID"]));
-            return Reply.Json(call.Store.Add("interactions", step));
-        }
-
-        /// <summary>Stores the animation by its step id; another animation of the procedure with its name is a duplicate (531).</summary>
-        private static Reply UpdateUserDefinedInteraction(Call call)
-        {
-            JObject interaction = call.Object;
-            string id = (string)interaction["InteractiveStepID"];
-            bool sameName(JObject other) => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "ProcedureRef", (string)interaction["ProcedureRef"])
-                && Store.Is(other, "ActionName", (string)interaction["ActionName"]) && !Store.Is(other, "InteractiveStepID", id);
-            if (string.IsNullOrEmpty(id))
-            {
-                return Reply.Error(534, "An animation needs its step id");
-            }
-            if (call.Store.Find("interactions", sameName) != null)
-            {
-                return Reply.Error(531, "An animation named " + interaction["ActionName"] + " already exists");
-            }
-            call.Store.Remove("interactions", other => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "InteractiveStepID", id));
-            interaction["Workspace"] = call["ws"];
-            interaction["LastUpdate"] = Store.Now();
-            call.Store.Add("interactions", interaction);
-            return Reply.Ok();
         }
 
         /// <summary>The items of a project in the workspace from "items" or "published", deleted ones left out.</summary>
@@ -188,6 +139,7 @@ namespace Backend
             var published = (JObject)item.DeepClone();
             published["ChangeNotes"] = call.Object["versionObj"]?["releaseNotes"];
             call.Store.Add("published", published);
+            MaterialEditorRoutes.Publish(call.Store, call["ws"], call["id"]);
             foreach (JObject member in call.Store.Members(call["ws"]).Where(m => !Store.Is(m, "_id", (string)call.User["_id"])))
             {
                 NotificationRoutes.Notify(call.Store, (string)member["_id"], call["ws"], "knowledge_base", "procedure_published",
