@@ -18,7 +18,7 @@ public static partial class Program
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
     /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
     /// survey (its question a prefab), exploding the selected parts (the panel, the parts' mover, the
-    /// room's messages), the twin's settings controller that saves and publishes it
+    /// room's messages), the parts list's export and import panel, the twin's settings controller that saves and publishes it
     /// through the editor's network service, the procedures on the open twin (their list's rows and items
     /// prefabs), the animation builder, the slicer, the cue lines and the help
     /// panel with its tabs. The scene's reset is one event
@@ -45,6 +45,7 @@ public static partial class Program
         var refs = Object.FindObjectOfType<SceneRefs>(true);
         refs.partsListAndSubsystems.gameObject.AddComponent<CanvasGroup>();
         refs.SubsystemsPanel = Get<Panel>(refs.partsListAndSubsystems, "subSystemsPanel");
+        refs.partsListAndSubsystems.PartsListManager = canvas.GetComponentInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>(true);
 
         ContextMenu();
 
@@ -107,6 +108,8 @@ public static partial class Program
         Wire(explodePanel, "onExplodePartsCloseInvoker", new ScriptableEventInvoker(Asset<ScriptableEvent>("onExplodePartsClose")));
         Toggles(explodePanel, "lockButton");
         Part<UnityEngine.UI.Slider>(explodePanel, "maxLevelSlider").maxValue = 5;
+        // The parts list's data exchanger: exporting all or the selected parts, importing a list.
+        Add<ExportImportPanelViewer>(canvas.gameObject, "Export Import Panel");
 
         AnimationBuilder(canvas, refs);
 
@@ -176,7 +179,14 @@ public static partial class Program
         builder.preview = Part<InteractionPreview>(builder, "preview");
         Wire(builder.preview, "interactionEditor", builder);
         builder.partsSelectEditor = Part<InteractionPartsSelectEditor>(builder, "partsSelectEditor");
-        Wire(Part<InteractionSelectedPartsList>(builder.partsSelectEditor, "selectedPartsList"), "linePrefab", Prefab<InteractionSelectedPartsListLine>("Selected Part Line"));
+        var selectedParts = Part<InteractionSelectedPartsList>(builder.partsSelectEditor, "selectedPartsList");
+        Wire(selectedParts, "linePrefab", Prefab<InteractionSelectedPartsListLine>("Selected Part Line", line => Toggles(line, "toggleCheckbox")));
+        // A group's row: its pivot, select and collapse toggles, its title and the field that renames it.
+        Wire(selectedParts, "groupHolderPrefab", Prefab<AnimationBuilderSelectionGroup>("Selection Group", group =>
+        {
+            Toggles(group, "editPivotButton", "collapseGroupToggle", "selectGroupButton");
+            group.collapseGroupToggle.iconRef = Add<FrontlineIcon>(group.gameObject, "Collapse Icon");
+        }).gameObject);
         builder.locationEditControls = Part<InteractionLocationEditControls>(builder, "locationEditControls");
         Wire(builder.locationEditControls, "manager", builder);
         Part<Vector3Slider>(builder.locationEditControls, "moveSlider");

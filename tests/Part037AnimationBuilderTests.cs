@@ -284,6 +284,67 @@ public class Part037AnimationBuilderTests : IDisposable
     }
 
     [Fact]
+    public void Groups_TwoCheckedPartsAreGroupedUnderOnePivotAtTheirCentre_RenamedFromItsMenu_AndUngroupedAgain()
+    {
+        LoadTwin();
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        InteractableObject Part(string id, Vector3 position)
+        {
+            var part = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            part.name = id;
+            part.transform.position = position;
+            part.AddComponent<InteractableObject>().ObjectData.GameobjectGUID = id;
+            return part.GetComponent<InteractableObject>();
+        }
+        InteractableObject gear = Part("gear", new Vector3(-1, 0, 4)), shaft = Part("shaft", new Vector3(3, 0, 4)), valve = Part("valve", new Vector3(0, 2, 4));
+        Player.Step();
+        // The parts picked in the scene join the animation's parts list.
+        foreach (string part in new[] { "gear", "shaft", "valve" })
+        {
+            Program.Asset<ScriptableEvent<string>>("onPartSelectedEvent").Event.Invoke(part);
+        }
+        Player.RunFrames(2);
+        var list = Find<InteractionSelectedPartsList>();
+
+        // Grouping mode checks every part; the valve is unchecked.
+        Get<FrontlineButton>(list, "groupingModeButton").Click();
+        list.lines[valve.GetComponent<MovedByPivot>()].toggleCheckbox.Click();
+        Get<FrontlineButton>(list, "groupPartsButton").Click();
+        Player.RunFrames(2);
+        AnimationBuilderSelectionGroup group = list.selectionGroups.Value.Single();
+        Assert.Equal("Group 0", group.groupTitleText.text);
+        Assert.Equal(2, group.items.Count);
+        Assert.All(group.items, line => Assert.Same(group.transform, line.transform.parent));
+        MovedByPivot gearMover = gear.GetComponent<MovedByPivot>(), shaftMover = shaft.GetComponent<MovedByPivot>();
+        Assert.Equal(group.GroupId, gearMover.GroupId);
+        Assert.Equal(group.GroupId, shaftMover.GroupId);
+        Assert.Equal(PivotsManager.NO_GROUP_ID, valve.GetComponent<MovedByPivot>().GroupId);
+        Assert.Equal(new Vector3(1, 0, 4), gearMover.Pivot.transform.position);
+
+        Get<FrontlineButton>(group, "openContextMenuButton").Click();
+        Player.RunFrames(2);
+        Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == "Rename Option").GetComponentInChildren<FrontlineButton>().Click();
+        Player.Step();
+        var title = Get<FrontlineInputField>(group, "groupTitleInputField");
+        Assert.True(title.gameObject.activeSelf);
+        title.text = "Gear #2!";
+        title.onEndEdit.Invoke(title.text);
+        Assert.Equal("Gear 2", group.groupTitleText.text);
+        Assert.False(title.gameObject.activeSelf);
+
+        group.ungroupButton.Click();
+        Player.RunFrames(2);
+        Assert.Empty(list.selectionGroups.Value);
+        Assert.Equal(PivotsManager.NO_GROUP_ID, gearMover.GroupId);
+        Assert.All(list.lines.Values, line => Assert.Same(Get<Transform>(list, "linesHolder"), line.transform.parent));
+        // A new animation starts with an empty parts list.
+        Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
+        Player.Step();
+        Assert.Empty(list.lines);
+    }
+
+    [Fact]
     public void AngleTrackers_AFullTurnAndAHalfIsCounted_TheUnwrappedAngleKeepsGoing_AndAnAttachedObjectFollows()
     {
         Player.Reset();

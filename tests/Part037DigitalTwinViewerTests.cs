@@ -206,6 +206,36 @@ public class Part037DigitalTwinViewerTests : IDisposable
     }
 
     [Fact]
+    public void ExportPanel_OpensFromThePartsListsOptions_CountsTheSelectedParts_AndOffersTheImportWhileTheCatalogIsEdited()
+    {
+        LoadTwin();
+        Part("pump", Vector3.zero);
+        Part("valve", Vector3.right * 2);
+        Player.Step();
+        Program.Asset<ScriptableEvent<List<string>>>("requestPartsSelectedEvent").Event.Invoke(new List<string> { "pump" });
+        Player.RunFrames(2);
+        var panel = Find<ExportImportPanelViewer>();
+        Assert.False(Get<GameObject>(panel, "exportImportPanel").activeSelf);
+        Flag("isEditingPartsCatalog").Value = true;
+
+        Get<FrontlineButton>(Find<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>(), "moreOptionsButton").Click();
+        Player.RunFrames(2);
+        Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == "Open data exchanger Option").GetComponentInChildren<FrontlineButton>().Click();
+        Assert.True(Get<GameObject>(panel, "exportImportPanel").activeSelf);
+        FrontlineButton exportSelected = Get<FrontlineButton>(panel, "exportSelectedButton");
+        Assert.Equal("Export selected parts (1)", exportSelected.textRef.text);
+        Assert.True(exportSelected.interactable);
+        Assert.True(Get<GameObject>(panel, "importPanel").activeSelf);
+
+        int imports = 0;
+        Program.Asset<ScriptableEvent>("OnImportClickedEvent").Event += () => imports++;
+        Get<FrontlineButton>(panel, "importButton").Click();
+        Assert.Equal(1, imports);
+        Get<FrontlineButton>(panel, "clicksBlocker").Click();
+        Assert.False(Get<GameObject>(panel, "exportImportPanel").activeSelf);
+    }
+
+    [Fact]
     public void ArVr_AskingForVrWithoutADeviceSaysSoAndStaysOff()
     {
         LoadTwin();
