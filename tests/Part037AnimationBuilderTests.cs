@@ -345,6 +345,42 @@ public class Part037AnimationBuilderTests : IDisposable
     }
 
     [Fact]
+    public void Highlight_ThePartsAddedToTheAnimationLightUpAsThePanelSays_SteadyThenFlashing()
+    {
+        LoadTwin();
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        foreach (string id in new[] { "gear", "shaft" })
+        {
+            var part = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            part.name = id;
+            part.AddComponent<InteractableObject>().ObjectData.GameobjectGUID = id;
+            InteractableObjectHolder.CreateHolderFromInteractableObject(part.transform);
+        }
+        Player.Step();
+        var builder = Find<CustomInteractionEditor>();
+
+        // The parts picked in the scene are added to the animation.
+        Program.Asset<ScriptableEvent<List<string>>>("requestPartsSelectedEvent").Event.Invoke(new List<string> { "gear", "shaft" });
+        Get<FrontlineButton>(builder.partsSelectEditor, "selectPartButton").Click();
+        Player.RunFrames(4);
+        Assert.False(builder.HighlightEditor.IsSet());
+
+        var panel = Find<AnimationBuilderHighlightPanelViewer>();
+        Get<FrontlineButton>(panel, "enableHighlightToggle").Click();
+        var highlights = ((InteractionCompoundData)builder.HighlightEditor.GetInteractionData()).interactionsData.Cast<InteractionHighlightData>().ToList();
+        Assert.Equal(new[] { "gear", "shaft" }, highlights.Select(highlight => highlight.target.guid));
+        Assert.All(highlights, highlight => Assert.Equal(InteractionHighlightData.HighlightType.CONSTANT, highlight.type));
+        Assert.True(builder.HighlightEditor.IsSet());
+
+        Get<FrontlineButton>(panel, "highlightFlashingToggle").Click();
+        Assert.All(highlights, highlight => Assert.Equal(InteractionHighlightData.HighlightType.FLASHING, highlight.type));
+        // A new animation starts with an empty parts list (its lines gone before the scene is).
+        Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
+        Player.Step();
+    }
+
+    [Fact]
     public void AngleTrackers_AFullTurnAndAHalfIsCounted_TheUnwrappedAngleKeepsGoing_AndAnAttachedObjectFollows()
     {
         Player.Reset();
