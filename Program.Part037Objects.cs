@@ -189,8 +189,13 @@ public static partial class Program
         }).gameObject);
         builder.locationEditControls = Part<InteractionLocationEditControls>(builder, "locationEditControls");
         Wire(builder.locationEditControls, "manager", builder);
-        Part<Vector3Slider>(builder.locationEditControls, "moveSlider");
-        Part<Vector3Slider>(builder.locationEditControls, "rotationSlider");
+        foreach (string field in new[] { "moveSlider", "rotationSlider" })
+        {
+            var sliders = Part<Vector3Slider>(builder.locationEditControls, field);
+            Part<NumberSlider>(sliders, "xSlider");
+            Part<NumberSlider>(sliders, "ySlider");
+            Part<NumberSlider>(sliders, "zSlider");
+        }
         Part<NumberSlider>(builder.locationEditControls, "scaleSlider");
         refs.rtePositionHandle = Child("Position Handle", refs.transform).AddComponent<SELVEVIK_Battlehub.RTHandles.PositionHandle>();
         refs.rteRotationHandle = Child("Rotation Handle", refs.transform).AddComponent<SELVEVIK_Battlehub.RTHandles.RotationHandle>();

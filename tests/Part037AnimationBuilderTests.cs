@@ -284,7 +284,7 @@ public class Part037AnimationBuilderTests : IDisposable
     }
 
     [Fact]
-    public void Groups_TwoCheckedPartsAreGroupedUnderOnePivotAtTheirCentre_RenamedFromItsMenu_AndUngroupedAgain()
+    public void Groups_TwoCheckedPartsAreGroupedUnderOnePivotAtTheirCentre_WhichTheMovementControlsEdit_RenamedFromItsMenu_AndUngroupedAgain()
     {
         LoadTwin();
         Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
@@ -321,6 +321,17 @@ public class Part037AnimationBuilderTests : IDisposable
         Assert.Equal(group.GroupId, shaftMover.GroupId);
         Assert.Equal(PivotsManager.NO_GROUP_ID, valve.GetComponent<MovedByPivot>().GroupId);
         Assert.Equal(new Vector3(1, 0, 4), gearMover.Pivot.transform.position);
+
+        // Editing the group's pivot: the movement controls pick the handle and its pivot mode.
+        group.editPivotButton.Click();
+        Player.RunFrames(2);
+        var movement = Find<AnimationBuilderMovementControlsViewer>();
+        Get<FrontlineButton>(movement, "rotateToggle").Click();
+        Assert.Equal((int)SELVEVIK_Battlehub.RTCommon.RuntimeTool.Rotate, Program.Asset<ScriptableVariable<int>>("currentTool").Value);
+        Get<FrontlineButton>(movement, "pivotModeToggle").Click();
+        Assert.Equal(SELVEVIK_Battlehub.RTCommon.RuntimePivotMode.Object, SceneRefs.instance.RteBase.Tools.PivotMode);
+        group.editPivotButton.Click();
+        Player.RunFrames(2);
 
         Get<FrontlineButton>(group, "openContextMenuButton").Click();
         Player.RunFrames(2);
