@@ -174,6 +174,10 @@ public static partial class Program
             waypoint.gameObject.AddComponent<WaypointViewer>();
             Assets(waypoint.GetComponent<WaypointViewer>());
             Blank(waypoint.GetComponent<WaypointViewer>(), 0);
+            // The name field's placeholder shows the waypoint's number; the duration is a ticker.
+            var name = Get<FrontlineInputField>(waypoint.GetComponent<WaypointViewer>(), "nameInputField");
+            name.placeholder = Add<FrontlineText>(name.gameObject, "Placeholder");
+            Part<NumberTicker>(waypoint.GetComponent<WaypointViewer>(), "numberTicker");
         }));
         builder.HighlightEditor = Part<FusionSDK.InteractionHighlightEditor>(builder, "HighlightEditor");
         builder.preview = Part<InteractionPreview>(builder, "preview");
@@ -205,8 +209,12 @@ public static partial class Program
         refs.TransformHandles = Child("Transform Handles", refs.transform);
 
         Add<AnimationBuilderMainPanelViewer>(builder.gameObject, "Main Panel").gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
+        // The main panel scrolls; a new waypoint scrolls it down.
+        var scroll = Child("Scroll View", builder.transform.Find("Main Panel")).AddComponent<UnityEngine.UI.ScrollRect>();
+        scroll.verticalScrollbar = Child("Scrollbar", scroll.transform).AddComponent<UnityEngine.UI.Scrollbar>();
         Toggles(builder.GetComponentInChildren<AnimationBuilderMainPanelViewer>(true), "hideAtEndToggle", "helpButton");
-        Add<AnimationBuilderCameraEditorViewer>(builder.gameObject, "Camera Editor Panel");
+        // The camera editor shows each snapshot it takes as an image for a moment.
+        Wire(Add<AnimationBuilderCameraEditorViewer>(builder.gameObject, "Camera Editor Panel"), "snapshotPrefab", Prefab<UnityEngine.UI.Image>("Snapshot").gameObject);
         Add<AnimationBuilderCameraControlsViewer>(builder.gameObject, "Camera Controls");
         Toggles(Add<AnimationBuilderHighlightPanelViewer>(builder.gameObject, "Highlight Panel"), "enableHighlightToggle", "highlightFlashingToggle");
         var movement = Add<AnimationBuilderMovementControlsViewer>(builder.gameObject, "Movement Controls");

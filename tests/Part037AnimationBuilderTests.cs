@@ -392,6 +392,43 @@ public class Part037AnimationBuilderTests : IDisposable
     }
 
     [Fact]
+    public void CameraControls_TheViewIsRecordedAtALaterWaypoint_AndRemovedAgain()
+    {
+        LoadTwin();
+        Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        var part = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        part.AddComponent<InteractableObject>().ObjectData.GameobjectGUID = "gear";
+        InteractableObjectHolder.CreateHolderFromInteractableObject(part.transform);
+        Player.Step();
+        var builder = Find<CustomInteractionEditor>();
+        Get<FrontlineButton>(Find<AnimationBuilderCameraEditorViewer>(), "editPointOfViewButton").Click();
+        Program.Asset<ScriptableEvent<List<string>>>("requestPartsSelectedEvent").Event.Invoke(new List<string> { "gear" });
+        Get<FrontlineButton>(builder.partsSelectEditor, "selectPartButton").Click();
+        Player.RunFrames(4);
+
+        // The first move adds the start and a waypoint to edit.
+        Get<FrontlineButton>(builder.moveEditor, "addWaypointsButton").Click();
+        Player.RunFrames(8);
+        var controls = Find<AnimationBuilderCameraControlsViewer>();
+        FrontlineButton record = Get<FrontlineButton>(controls, "recordWayPointViewButton"), remove = Get<FrontlineButton>(controls, "removeWayPointViewButton");
+        InteractionMoveWaypointEditor waypoint = Program.Asset<ScriptableVariable<InteractionMoveWaypointEditor>>("currentWaypointEditorsVariable").Value;
+        Assert.Equal(2, Program.Asset<ScriptableVariable<List<InteractionMoveWaypointEditor>>>("waypointEditorsVariableList").Value.Count);
+        Assert.True(record.gameObject.activeSelf && record.interactable);
+        Assert.False(remove.gameObject.activeSelf);
+
+        record.Click();
+        Assert.True(waypoint.CameraDataSegment.IsCameraMove);
+        Assert.True(remove.gameObject.activeSelf);
+        remove.Click();
+        Assert.False(waypoint.CameraDataSegment.IsCameraMove);
+        Assert.False(remove.gameObject.activeSelf);
+        // A new animation starts with an empty parts list (its lines gone before the scene is).
+        Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
+        Player.Step();
+    }
+
+    [Fact]
     public void AngleTrackers_AFullTurnAndAHalfIsCounted_TheUnwrappedAngleKeepsGoing_AndAnAttachedObjectFollows()
     {
         Player.Reset();
