@@ -118,7 +118,12 @@ public static partial class Program
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
         AddPart029ELMainMenuObjects(canvas);
+
+        // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
+        AddSmallPartsMainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
+        // Part 037 twin authoring: the create button and controller, the twin editor it opens.
+        AddPart037TwinAuthoringMainMenuObjects(canvas);
         AddPart037MainMenuObjects(canvas);
     }
 

@@ -74,6 +74,8 @@ public static partial class Program
 
         // The twin's settings (its thumbnail, saving and publishing through the editor's network service).
         Add<SELVEVIK.Module.DigitalTwinEditor.DigitalTwinSettingsController>(new GameObject("Digital Twin Settings"));
+        // Its default view is the twin's camera (the rig above it holds the orbit).
+        Asset<ScriptableVariable<Transform>>("digitalTwinMainCameraTransform").Value = Object.FindObjectOfType<SELVEVIK.RuntimeManagment.camera>(true).GetComponent<Camera>().transform;
 
         // The procedures on the twin's model (the open twin), listed under their folders.
         // They are the knowledge base's project items and folders.

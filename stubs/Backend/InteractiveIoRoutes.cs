@@ -1,7 +1,7 @@
 // Stand-in for the company backend's interactive IO routes (InteractiveIOManagment/*): the
 // interactive actions of a project's digital twins (an animation, a value, a texture by file id).
 // Callers: InteractiveIONetworkManager (InteractiveIoListManager), InteractiveIOUI, InteractionNetworkManager;
-// CustomInteractionsNetworkManager (the animation builder's animations, "userDefinedInteractions": kept
+// CustomInteractionsNetworkManager (a procedure's animation-builder interactions, "userInteractions": kept
 // by step id with the procedure they belong to, a name unique within that procedure).
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -17,16 +17,18 @@ namespace Backend
                 Reply.Json(new JArray(call.Store.All("interactiveIOs")
                     .Where(io => Store.Is(io, "Workspace", call["ws"]) && Store.Is(io, "ProjectRef", call["project"]))
                     .Select(Answer))));
+            host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{procedure}", call =>
+                Reply.Json(new JArray(call.Store.All("userInteractions")
+                    .Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["procedure"]))
+                    .Select(Answer))));
             host.Map("GET", "InteractiveIOManagment/{ws}/{id}/Delete", call =>
                 call.Store.Remove("interactiveIOs", io => Store.Is(io, "Workspace", call["ws"]) && Store.Is(io, "InteractiveStepID", call["id"])) == 0
                     ? Reply.Error(532, "No interactive IO " + call["id"])
                     : Reply.Text(call["id"]));
             host.Map("POST", "InteractiveIOManagment/{ws}/update-user-defined-interaction", UpdateUserDefinedInteraction);
             host.Map("GET", "InteractiveIOManagment/{ws}/{id}/user-defined-interaction", call =>
-                call.Store.Find("userDefinedInteractions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])) is JObject found
+                call.Store.Find("userInteractions", i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "InteractiveStepID", call["id"])) is JObject found
                     ? Reply.Json(found) : Reply.Error(532, "No animation " + call["id"]));
-            host.Map("GET", "InteractiveIOManagment/{ws}/get-procedure-user-defined-interaction/{project}/{id}", call => Reply.Json(new JArray(
-                call.Store.All("userDefinedInteractions").Where(i => Store.Is(i, "Workspace", call["ws"]) && Store.Is(i, "ProjectRef", call["project"]) && Store.Is(i, "ProcedureRef", call["id"])))));
         }
 
         private static JObject Answer(JObject io)
@@ -47,14 +49,14 @@ namespace Backend
             {
                 return Reply.Error(534, "An animation needs its step id");
             }
-            if (call.Store.Find("userDefinedInteractions", sameName) != null)
+            if (call.Store.Find("userInteractions", sameName) != null)
             {
                 return Reply.Error(531, "An animation named " + interaction["ActionName"] + " already exists");
             }
-            call.Store.Remove("userDefinedInteractions", other => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "InteractiveStepID", id));
+            call.Store.Remove("userInteractions", other => Store.Is(other, "Workspace", call["ws"]) && Store.Is(other, "InteractiveStepID", id));
             interaction["Workspace"] = call["ws"];
             interaction["LastUpdate"] = Store.Now();
-            call.Store.Add("userDefinedInteractions", interaction);
+            call.Store.Add("userInteractions", interaction);
             return Reply.Ok();
         }
 
