@@ -117,7 +117,10 @@ public static partial class Program
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
+        AddProcedurePlayerEnds(canvas);
         AddPart029ELMainMenuObjects(canvas);
+        // Part 029 subfolders: the immersive room settings form.
+        AddPart029SubMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);
@@ -170,6 +173,31 @@ public static partial class Program
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
         GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
+    }
+
+    /// <summary>
+    /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
+    /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
+    /// controller beside the flow controller; the popup dialog's canvas, which the dialogs load by
+    /// name when first shown; and the report-an-issue panel.
+    /// </summary>
+    private static void AddProcedurePlayerEnds(Canvas canvas)
+    {
+        Player.AddResource("PopupDialogCanvas", Prefab<PopupDialog>("Popup Dialog Canvas", dialog => dialog.gameObject.AddComponent<Canvas>()).gameObject);
+        Part<LanguageDropdownFlagController>(Add<ProcedureWelcomePanelViewer>(canvas.gameObject, "Procedure Welcome Panel"), "languageDropdown");
+        Add<ProcedureSummaryViewer>(canvas.gameObject, "Procedure Summary");
+        var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Procedure Survey");
+        Wire(survey, "questionPrefab", Prefab<DigitalTwinSurveyQuestionViewer>("Survey Question", question =>
+        {
+            // Five stars.
+            question.slider.minValue = 1;
+            question.slider.maxValue = 5;
+        }));
+        Child("contentHolder", survey.transform).AddComponent<FrontlineImage>();
+        Wire(survey, "contentHolder", survey.transform.Find("contentHolder").gameObject);
+        Add<ProcedureSurveyController>(GameObject.Find("Procedure Runtime"));
+        Add<CloudTTSManager>(GameObject.Find("Procedure Runtime"));
+        Add<ReportAnIssueController>(canvas.gameObject, "Report An Issue");
     }
 
     /// <summary>

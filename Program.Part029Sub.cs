@@ -1,0 +1,117 @@
+using Frontline.Modules.ImmersiveRoom.SceneObjects;
+using SELVEVIK.Managers;
+using SELVEVIK.Modules.ImmersiveRoom;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+/// <summary>
+/// The objects the jobs of part 029's subfolders run on, in the scenes the start builds: each
+/// scene's builder calls its method here.
+/// </summary>
+public static partial class Program
+{
+    /// <summary>
+    /// The main menu's: the immersive room settings form (its viewer with the time fields and
+    /// toggles, and the controller that fills it from the room and writes the room back), and the
+    /// environments it offers (loaded by their addressable label) in their panel.
+    /// </summary>
+    private static void AddPart029SubMainMenuObjects(Canvas canvas)
+    {
+        Add<ImmersiveRoomSettingsPanelController>(new GameObject("Immersive Room Settings"));
+        GameObject form = Child("Immersive Room Settings Panel", canvas.transform, false);
+        var viewer = form.AddComponent<ImmersiveRoomSettingsPanelViewer>();
+        Part<DropdownInputField>(viewer, "startTimeDropdown");
+        Part<DropdownInputField>(viewer, "endTimeDropdown");
+        Part<FrontlineDropdown>(viewer, "requireAdmissionDropdown").captionText = Child("Caption", form.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        foreach (string toggle in new[] { "selectInvitedUsersButton", "selectEnvironmentButton", "selectDigitalTwinButton", "restrictedAccessButton", "publicRoomButton", "requirePasswordButton",
+            "hasEndDateButton", "allowAddMediaButton", "allowEditMediaButton", "allowChatButton", "allowShowPointer", "allowInvitations", "disableParticipantsMicrophonesButton", "forceParticipantsViewButton" })
+        {
+            Part<FrontlineButton>(viewer, toggle).isToggle = true;
+        }
+        form.SetActive(true);
+        new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
+        Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
+    }
+
+    /// <summary>
+    /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
+    /// text note's editor, the root its objects stand under, the 3D object's, the text note's, the
+    /// image's, the PDF's, the internal model's and the measurement's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
+    /// that marks the object selected.
+    /// </summary>
+    private static void AddPart029SubImmersiveRoomObjects(Canvas canvas)
+    {
+        GameObject controls = Child("Object Controls", canvas.transform);
+        controls.AddComponent<CanvasGroup>();
+        controls.AddComponent<ObjectControlsManager>();
+        GameObject editorObject = Child("Text And Draw Editor", canvas.transform);
+        editorObject.AddComponent<CanvasGroup>();
+        var editor = editorObject.AddComponent<TextAndDrawEditor>();
+        var text = Add<TMPro.TMP_InputField>(editorObject, "textInputField");
+        text.textComponent = Child("Text", text.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        Wire(editor, "textInputField", text);
+        Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value = new GameObject("Immersive Room Root").transform;
+        Addressables.Register("3D Scene Object", Prefab<SceneObject3D>("3D Scene Object", sceneObject => sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>()).gameObject);
+        Addressables.Register("Text Scene Object", Prefab<TextNodeSceneObject>("Text Scene Object", note =>
+        {
+            note.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+        }).gameObject);
+        Addressables.Register("Image Scene Object", Prefab<ImageSceneObject>("Image Scene Object", image =>
+        {
+            image.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
+        }).gameObject);
+        Addressables.Register("PDF Scene Object", Prefab<PDFSceneObject>("PDF Scene Object", pdf =>
+        {
+            pdf.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+        }).gameObject);
+        Addressables.Register("Internal Model Scene Object", Prefab<InternalModelSceneObject>("Internal Model Scene Object").gameObject);
+        Addressables.Register("Measure Scene Object", Prefab<MeasureSceneObject>("Measure Scene Object", measure =>
+        {
+            Wire(measure, "pointPrefab", Prefab<MeasurePointController>("Measure Point", point => Child("Sphere", point.transform)));
+            Wire(measure, "textPrefab", Prefab<FrontlineText>("Measure Label").gameObject);
+        }).gameObject);
+        Assets(HighlightManager.Instance);
+        if (!XRHighlight.HighlighMaterial)
+        {
+            XRHighlight.HighlighMaterial = new Material(Shader.Find("Standard")) { name = "XR Highlight" };
+        }
+    }
+
+    /// <summary>
+    /// The remote support call's: the marking manager the drawing tools set, and the drawing menu
+    /// over the peer's video (its tools and pause are toggles; the pause, high-resolution and scan
+    /// overlay buttons share a back panel) with its colours.
+    /// </summary>
+    private static void AddPart029SubCallObjects(GameObject root, GameObject canvas)
+    {
+        Child("Marking Manager", root.transform).AddComponent<MarkingManager>();
+        var menu = Child("Remote Support Draw Menu", canvas.transform).AddComponent<InnovationJam.UI.ScriptableData.RemoteSupportDrawMenuViewer>();
+        GameObject content = Child("Content", menu.transform);
+        Wire(menu, "contentHolder", content);
+        GameObject backPanel = Child("Back Panel", content.transform);
+        foreach (string name in new[] { "drawButton", "beaconButton", "markerButton", "clearLastButton", "clearAllButton", "highResRequestButton", "pauseButton", "scanOverlayButton" })
+        {
+            bool onBackPanel = name == "highResRequestButton" || name == "pauseButton" || name == "scanOverlayButton";
+            var button = Child(name, onBackPanel ? backPanel.transform : content.transform).AddComponent<FrontlineButton>();
+            button.isToggle = name != "clearLastButton" && name != "clearAllButton" && name != "highResRequestButton";
+            Wire(menu, name, button);
+        }
+        foreach (Color colour in new[] { Color.red, Color.yellow, Color.blue })
+        {
+            var picker = Child("Colour", content.transform).AddComponent<InnovationJam.UI.ScriptableData.RemoteSupportDrawColorViewer>();
+            var select = Child("Select", picker.transform).AddComponent<FrontlineButton>();
+            select.isToggle = true;
+            Wire(picker, "colorSelectButton", select);
+            var image = Child("Image", picker.transform).AddComponent<FrontlineCustomImage>();
+            image.color = colour;
+            Wire(picker, "colorImage", image);
+        }
+    }
+}
