@@ -16,8 +16,8 @@ public static partial class Program
     /// root in the frame's scene data, the handles' mode and the runtime editor its tools go
     /// through, the frame's parts and subsystems menu's subsystems panel as the scene's; the main menu with its panel
     /// toggles, the corner buttons, the options, the tools panel and extract mode, the editor's
-    /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media, the
-    /// survey (its question a prefab), exploding the selected parts (the panel, the parts' mover, the
+    /// buttons, the selection bridge, the AR/VR switch, the subsystem exit, the fullscreen media,
+    /// exploding the selected parts (the panel, the parts' mover, the
     /// room's messages), the parts list's export and import panel, the twin's settings controller that saves and publishes it
     /// through the editor's network service, the procedures on the open twin (their list's rows and items
     /// prefabs), the animation builder, the slicer, the cue lines and the help
@@ -62,15 +62,6 @@ public static partial class Program
         Add<DigitalTwinARVRController>(new GameObject("AR VR Controller"));
         Add<ExitSubsytemsController>(canvas.gameObject, "Exit Subsystem");
         Part<TransformRecorder>(Add<FullscreenMediaViewer>(canvas.gameObject, "Fullscreen Media"), "transformRecorder");
-
-        var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Survey Panel");
-        Wire(survey, "contentHolder", Child("contentHolder", survey.transform));
-        survey.transform.Find("contentHolder").gameObject.AddComponent<FrontlineImage>();
-        Wire(survey, "questionPrefab", Prefab<DigitalTwinSurveyQuestionViewer>("Survey Question", question =>
-        {
-            question.slider.minValue = 1;
-            question.slider.maxValue = 5;
-        }));
 
         // The twin's settings (its thumbnail, saving and publishing through the editor's network service).
         Add<SELVEVIK.Module.DigitalTwinEditor.DigitalTwinSettingsController>(new GameObject("Digital Twin Settings"));
@@ -142,12 +133,11 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The procedure's speech (text to speech with its clip cache) and the system's announcements, and
+    /// The system's announcements (the procedure's speech stands in the procedure runtime), and
     /// the battery indicator that announces a low battery.
     /// </summary>
     private static void AddPart037MainMenuObjects(Canvas canvas)
     {
-        Add<CloudTTSManager>(new GameObject("Cloud TTS Manager"));
         Add<SystemAudioManager>(new GameObject("System Audio Manager"));
         Add<BatteryIcon>(canvas.gameObject, "Battery Icon");
     }

@@ -19,7 +19,7 @@ using static TestHost;
 /// <summary>
 /// Part 037: the digital twin viewer's own UI, in the twin scene the start builds (loaded over the
 /// main menu): the main menu's panel toggles, the corner buttons, the tools panel, extract mode, the
-/// twin's editor buttons, the help and survey panels, the AR/VR switch and the subsystem exit. The
+/// twin's editor buttons, the help panel, the AR/VR switch and the subsystem exit. The
 /// test loads the scenes as the program does, then clicks and presses keys as the user.
 /// </summary>
 public class Part037DigitalTwinViewerTests : IDisposable
@@ -288,28 +288,6 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Flag("isHelpPanelOpen").Value = true;
         tabs[1].button.Click();
         Assert.True(tabs[1].panel.activeSelf);
-    }
-
-    [Fact]
-    public void Survey_AsksItsTwoQuestionsInPortrait_TheStarsGiveTheRating_AndSubmitSendsIt()
-    {
-        LoadTwin();
-        var survey = Find<DigitalTwinSurveryPanelViewer>();
-        var answers = Program.Asset<ScriptableVariable<Dictionary<string, int>>>("procedureSurveyAnsweredQuestions");
-        int submitted = 0;
-        Program.Asset<ScriptableEvent>("submitSurveyEvent").Event += () => submitted++;
-
-        Flag("isProcedureSurveyVisible").Value = true;
-        Assert.True(Get<GameObject>(survey, "contentHolder").activeSelf);
-        Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-        DigitalTwinSurveyQuestionViewer[] questions = survey.GetComponentsInChildren<DigitalTwinSurveyQuestionViewer>();
-        Assert.Equal(2, questions.Length);
-
-        questions[1].slider.value = 5;
-        Assert.Equal(5, answers.Value["Are the procedure instructions easy to follow?"]);
-        Get<FrontlineButton>(survey, "submitButton").Click();
-        Assert.Equal(1, submitted);
-        Assert.False(Get<GameObject>(survey, "contentHolder").activeSelf);
     }
 
     [Fact]
