@@ -68,7 +68,7 @@ public static partial class Program
         treeObject.SetActive(true);
         SceneRefs refs = SceneRefs.instance ?? Object.FindObjectOfType<SceneRefs>(true);
         refs.PartsCatalogPanel = Add<SELVEVIK.Managers.Panelmanager.Panel>(treeObject);
-        refs.customInteractionEditor = Child("Custom Interaction Editor", canvas.transform, false).AddComponent<CustomInteractionEditor>();
+        // refs.customInteractionEditor: the animation builder, below (AddPart037TwinObjects).
         GameObject menuObject = Child("Parts And Subsystems", canvas.transform);
         menuObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
         menuObject.AddComponent<FrontlineImage>();
@@ -149,6 +149,8 @@ public static partial class Program
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
         AddTwinEditingAndMaterials(canvas);
+        // Part 037 A-F: the twin's UI, explode, animation builder and tools.
+        AddPart037TwinObjects(canvas);
     }
 
     /// <summary>

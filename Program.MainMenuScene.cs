@@ -127,6 +127,7 @@ public static partial class Program
         AddKnowledgeBaseOpeningSpeechAndDebug();
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.
         AddPart037TwinAuthoringMainMenuObjects(canvas);
+        AddPart037MainMenuObjects(canvas);
     }
 
     /// <summary>

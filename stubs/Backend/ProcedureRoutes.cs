@@ -149,7 +149,7 @@ namespace Backend
             return Reply.Ok();
         }
 
-        /// <summary>Copies the item as edited over its published copy, with the body's version.</summary>
+        /// <summary>Copies the item as edited over its published copy, with the body's version (versionObj: versionNumber, releaseNotes).</summary>
         private static Reply Publish(Call call)
         {
             JObject item = Item(call, "items", call["id"]);
@@ -158,14 +158,14 @@ namespace Backend
                 return Reply.Error(532, "No item " + call["id"]);
             }
             item["IsPublished"] = true;
-            JToken version = call.Object["VersionObject"]?["VersionNumber"];
+            JToken version = call.Object["versionObj"]?["versionNumber"];
             if (version != null && version.Type != JTokenType.Null)
             {
                 item["CurrentVersion"] = version;
             }
             call.Store.Remove("published", p => Store.Is(p, "Workspace", call["ws"]) && Store.Is(p, "ProcedureIdentifier", call["id"]));
             var published = (JObject)item.DeepClone();
-            published["ChangeNotes"] = call.Object["VersionObject"]?["ChangeNotes"];
+            published["ChangeNotes"] = call.Object["versionObj"]?["releaseNotes"];
             call.Store.Add("published", published);
             JObject targets = ObjectTargets(call, "objectTargets", call["id"]);
             call.Store.Remove("publishedObjectTargets", t => Store.Is(t, "Workspace", call["ws"]) && Store.Is(t, "Model", call["id"]));
