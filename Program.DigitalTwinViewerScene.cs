@@ -137,6 +137,9 @@ public static partial class Program
                     input.verticalScrollbar = Add<UnityEngine.UI.Scrollbar>(input.gameObject, "Scrollbar");
                 }
             }
+            // The spare part and visibility switches are toggles.
+            Get<FrontlineButton>(Get<BoolPropertyViewer>(info, "isItSparePartViewer"), "sparePartToggle").isToggle = true;
+            Get<FrontlineButton>(info, "isVisibleButton").isToggle = true;
             Part<PartsCatalogWarningBeforeClosingViewer>(editor, "warningBeforeClosingViewer");
             var saved = Part<PartsCatalogSaveConfirmationViewer>(editor, "saveConfirmationViewer");
             Wire(saved, "title", Add<TMPro.TextMeshProUGUI>(saved.gameObject, "Title"));

@@ -169,6 +169,75 @@ public class Part037PartsCatalogTests
     }
 
     /// <summary>
+    /// The editor's other edits on a picked part (a typed name, the spare part toggle, typed
+    /// notes, the visibility toggle): each is an undoable command on the part and its catalog
+    /// entry, the undo bringing back the part's values and the panel's.
+    /// </summary>
+    [Fact]
+    public void InTheEditorTheNameSparePartNotesAndVisibilityEditsAreEachUndone()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        var backend = StartBackend();
+        WireGenericNetwork(backend, "u-ana");
+        try
+        {
+            PartsCatalogEditor editor = OpenEditor(out _, out InteractableObject seal);
+            ShowInPartsListManager.instance.OnPartClicked(seal.HolderRef);
+            Player.RunFrames(5);
+            var info = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true);
+            // The command runs once it is validated, off the frame that made it.
+            void Done() => Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            void Undone()
+            {
+                UndoRedoManager.Instance.Undo();
+                Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-seal"));
+                Player.RunFrames(3);
+            }
+            void Type(string viewer, string text)
+            {
+                var field = info.transform.Find(viewer).GetComponentInChildren<TMPro.TMP_InputField>(true);
+                field.ActivateInputField();
+                field.TypeKeys(text);
+                Player.Step();
+                field.DeactivateInputField();
+            }
+
+            Type("assemblyNameViewer", "Lip seal");
+            Done();
+            Assert.Equal(("Lip seal", "Lip seal"), (seal.ObjectData.Name, PartsCatalogLists.DataCollection["g-seal"].MetaData.AssemblyName));
+            Undone();
+            Assert.Equal("SEAL_01", seal.ObjectData.Name);
+
+            Get<FrontlineButton>(Get<BoolPropertyViewer>(info, "isItSparePartViewer"), "sparePartToggle").Click();
+            Done();
+            Assert.True(seal.ObjectData.IsSparePart && PartsCatalogLists.DataCollection["g-seal"].MetaData.IsItSparePart);
+            Undone();
+            Assert.False(seal.ObjectData.IsSparePart || Get<FrontlineButton>(Get<BoolPropertyViewer>(info, "isItSparePartViewer"), "sparePartToggle").isOn);
+
+            Type("additionalInfoViewer", "Viton");
+            Done();
+            Assert.Equal(("Viton", "Viton"), (seal.ObjectData.AdditionalInformation, PartsCatalogLists.DataCollection["g-seal"].MetaData.AdditionalInformation));
+            Undone();
+            Assert.Equal("", seal.ObjectData.AdditionalInformation);
+
+            var visible = Get<FrontlineButton>(info, "isVisibleButton");
+            Assert.True(visible.isOn);
+            visible.Click();
+            Done();
+            Assert.Equal(PartsCatalogViewData.VisibilityType.Hidden, PartsCatalogLists.DataCollection["g-seal"].ViewData.Visibility);
+            Undone();
+        }
+        finally
+        {
+            backend.Dispose();
+            UnwireGenericNetwork();
+            PartsCatalogLists.ClearListsFromMemory();
+        }
+    }
+
+    /// <summary>
     /// The group button groups the picked assembly in one undoable step (the panel's button was
     /// wired twice, so one press made two steps and one undo left it grouped).
     /// </summary>
