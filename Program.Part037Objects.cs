@@ -75,11 +75,8 @@ public static partial class Program
         var filter = Asset<SELVEVIK.Data.ProceduresAndFoldersFilter>("proceduresAndFoldersFilter");
         Wire(filter, "projectItems", items);
         Wire(filter, "projectFolders", folders);
+        // Their controller stands in the main menu (DigitalTwinProcedures).
         var twin = Asset<ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin");
-        var procedures = Add<DigitalTwinProceduresPanelController>(new GameObject("Digital Twin Procedures"));
-        Wire(procedures, "activeModel", twin);
-        Wire(procedures, "projectItems", items);
-        Wire(procedures, "projectFolders", folders);
         var proceduresPanel = Add<DigitalTwinProcedurePanelViewer>(canvas.gameObject, "Procedures Panel");
         Wire(proceduresPanel, "activeModel", twin);
         Wire(proceduresPanel, "projectItems", items);
@@ -140,6 +137,21 @@ public static partial class Program
     {
         Add<SystemAudioManager>(new GameObject("System Audio Manager"));
         Add<BatteryIcon>(canvas.gameObject, "Battery Icon");
+        DigitalTwinProcedures();
+    }
+
+    /// <summary>
+    /// The procedures of the twin the knowledge base opens (the twin's procedures panel lists
+    /// them, its refresh fetches them again): their controller is ready before a twin is chosen
+    /// and stays while the twin scene stands over the menu.
+    /// </summary>
+    private static void DigitalTwinProcedures()
+    {
+        var procedures = Add<DigitalTwinProceduresPanelController>(new GameObject("Digital Twin Procedures"));
+        Wire(procedures, "activeModel", Asset<ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin"));
+        Wire(procedures, "projectItems", Asset<ScriptableVariable<Dictionary<string, SELVEVIK.Data.Procedure>>>("activeProjectItems"));
+        Wire(procedures, "projectFolders", Asset<ScriptableVariable<Dictionary<string, SELVEVIK.Data.Folder>>>("allProjectFolders"));
+        Wire(procedures, "onRefreshProceduresList", new ScriptableEventListener(Asset<ScriptableEvent>("refreshProceduresListEvent")));
     }
 
     /// <summary>

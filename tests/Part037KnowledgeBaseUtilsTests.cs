@@ -5,6 +5,8 @@ using Frontline.Utils.KnowledgeBase;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
 using SELVEVIK.Static;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -25,7 +27,7 @@ public class Part037KnowledgeBaseUtilsTests
         Asset<ScriptableVariable<Dictionary<string, Procedure>>>(panel, "projectItems").Value = new Dictionary<string, Procedure>();
         Asset<ScriptableVariable<Dictionary<string, Folder>>>(panel, "projectFolders").Value = new Dictionary<string, Folder>();
         Asset<ScriptableVariable<NetworkSignalConnectionStatus>>(panel, "currentNetworkSignalConnectionStatus").Value = new NetworkSignalConnectionStatus { IsConnected = () => true };
-        UnityEngine.StandIn.Player.RunFrames(2);
+        Player.RunFrames(2);
         return panel;
     }
 
@@ -73,5 +75,34 @@ public class Part037KnowledgeBaseUtilsTests
         Assert.Equal("Pull seal", twin.customInteractionsData["step-seal"].ActionName);
         Assert.Equal(new[] { "step-open", "step-seal" }, twin.customInteractionsData.Keys.OrderBy(step => step));
         Assert.Equal(2, LocalCache.Load<List<CustomInteractionData>>(LocalCache.customInteractionsFile).Reduce(() => null).Count);
+    }
+    /// <summary>
+    /// The start's main menu holds the twin's procedures controller: the twin the knowledge base
+    /// opens stays chosen once the twin scene stands over the menu, the open project's items are
+    /// fetched, and the twin panel's refresh fetches them again.
+    /// </summary>
+    [Fact]
+    public void TheMainMenuKeepsTheOpenTwinsProcedures_AndTheTwinPanelsRefreshFetchesThemAgain()
+    {
+        using var host = new Part037Host();
+        host.SignIn();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
+        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = twin;
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
+        Assert.Same(twin, Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
+
+        var items = Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems");
+        Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
+        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
+        Assert.True(Player.RunUntil(() => items.Value?.ContainsKey("i-manual") == true, 600));
+
+        host.Backend.Store.Add("items", new JObject { ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-filter", ["ProcedureName"] = "Change the filter", ["ProjectRef"] = "p-pumps", ["ProcedureType"] = 0, ["Published"] = true });
+        var panel = UnityEngine.Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
+        Part037Host.Get<FrontlineButton>(panel, "refreshButton").Click();
+        Assert.True(Player.RunUntil(() => items.Value.ContainsKey("i-filter"), 600));
     }
 }
