@@ -356,7 +356,7 @@ public class Part037AnimationBuilderTests : IDisposable
     }
 
     [Fact]
-    public void Highlight_ThePartsAddedToTheAnimationLightUpAsThePanelSays_SteadyThenFlashing()
+    public void Highlight_ThePartsAddedToTheAnimationLightUpAsThePanelSays_SteadyThenFlashing_ForTheAnimationsLength()
     {
         LoadTwin();
         Program.Asset<ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
@@ -386,6 +386,17 @@ public class Part037AnimationBuilderTests : IDisposable
 
         Get<FrontlineButton>(panel, "highlightFlashingToggle").Click();
         Assert.All(highlights, highlight => Assert.Equal(InteractionHighlightData.HighlightType.FLASHING, highlight.type));
+        // The parts move over a waypoint given a length: their highlight lasts the whole animation.
+        Get<FrontlineButton>(builder.moveEditor, "addWaypointsButton").Click();
+        Player.RunFrames(8);
+        InteractionMoveWaypointEditor waypoint = Program.Asset<ScriptableVariable<InteractionMoveWaypointEditor>>("currentWaypointEditorsVariable").Value;
+        var ticker = Get<NumberTicker>(waypoint.GetComponent<WaypointViewer>(), "numberTicker");
+        Get<FrontlineButton>(ticker, "increaseButton").Click();
+        Get<FrontlineButton>(ticker, "increaseButton").Click();
+        float total = Program.Asset<ScriptableVariable<List<InteractionMoveWaypointEditor>>>("waypointEditorsVariableList").Value.Sum(editor => editor.GetDuration());
+        Assert.True(total > 0f);
+        highlights = ((InteractionCompoundData)builder.HighlightEditor.GetInteractionData()).interactionsData.Cast<InteractionHighlightData>().ToList();
+        Assert.All(highlights, highlight => Assert.Equal((0f, total), (highlight.startTime, highlight.endTime)));
         // A new animation starts with an empty parts list (its lines gone before the scene is).
         Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
         Player.Step();
