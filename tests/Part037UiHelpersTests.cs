@@ -6,6 +6,7 @@ using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.RuntimeManagment.Managers;
 using SELVEVIK.Static;
+using SELVEVIK.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -135,6 +136,68 @@ public class Part037UiHelpersTests
         Assert.Equal(1, source.value);
         source.value = 0;
         Assert.Equal(0, vrDropdown.value);
+    }
+
+    /// <summary>
+    /// The pointer's helpers on a panel: the scroll bars show while the pointer is over the list
+    /// and fade when it leaves; a grip's cursor shows over it and stays through a drag it keeps;
+    /// a button's extra graphics take its tint; a menu's dropdown panel puts its canvas on the UI
+    /// layer.
+    /// </summary>
+    [Fact]
+    public void PointerHelpers_BarsShowWhileHovered_TheCursorFollowsItsControl_ExtraGraphicsTakeTheTint_AndMenusCanvasIsOnTheUiLayer()
+    {
+        Player.Reset();
+        new GameObject("Functions").AddComponent<Functions>();
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        var listObject = new GameObject("List", typeof(RectTransform));
+        listObject.transform.SetParent(canvas.transform);
+        listObject.SetActive(false);
+        var scroll = listObject.AddComponent<ScrollRect>();
+        scroll.verticalScrollbar = new GameObject("Scrollbar", typeof(RectTransform)).AddComponent<Scrollbar>();
+        SetField(listObject.AddComponent<AutoHideScrollBar>(), "OnDesktopDevices", true);
+        listObject.SetActive(true);
+        Player.Step();
+        var bar = scroll.verticalScrollbar.GetComponent<CanvasGroup>();
+        Assert.Equal(0f, bar.alpha);
+        var pointer = new PointerEventData(null);
+        ExecuteEvents.Execute(listObject, pointer, ExecuteEvents.pointerEnterHandler);
+        Player.RunFrames(200);
+        Assert.Equal(1f, bar.alpha);
+        ExecuteEvents.Execute(listObject, pointer, ExecuteEvents.pointerExitHandler);
+        Player.RunFrames(200);
+        Assert.Equal(0f, bar.alpha);
+
+        var grip = new GameObject("Resize Grip", typeof(RectTransform));
+        var changer = grip.AddComponent<CursorChangerUI>();
+        var resize = new Texture2D(2, 2);
+        changer.SetCursorTexture(resize);
+        SetField(changer, "keepOnDrag", true);
+        ExecuteEvents.Execute(grip, pointer, ExecuteEvents.pointerEnterHandler);
+        Assert.Same(resize, Cursor.StandInTexture);
+        ExecuteEvents.Execute(grip, pointer, ExecuteEvents.beginDragHandler);
+        ExecuteEvents.Execute(grip, pointer, ExecuteEvents.pointerExitHandler);
+        Assert.Same(resize, Cursor.StandInTexture);
+        ExecuteEvents.Execute(grip, pointer, ExecuteEvents.endDragHandler);
+        Assert.Null(Cursor.StandInTexture);
+
+        var buttonObject = new GameObject("Button", typeof(RectTransform));
+        buttonObject.transform.SetParent(canvas.transform);
+        var button = buttonObject.AddComponent<ButtonHelper>();
+        button.targetGraphic = buttonObject.AddComponent<Image>();
+        var icon = new GameObject("Icon", typeof(RectTransform)).AddComponent<Image>();
+        button.additionalGraphics.Add(icon.canvasRenderer);
+        button.colors = new ColorBlock { normalColor = Color.white, highlightedColor = Color.yellow, pressedColor = Color.red, selectedColor = Color.white, disabledColor = Color.gray, colorMultiplier = 1 };
+        ExecuteEvents.Execute(buttonObject, pointer, ExecuteEvents.pointerEnterHandler);
+        Player.RunFrames(2);
+        Assert.Equal(Color.yellow, icon.canvasRenderer.GetColor());
+
+        var menuCanvas = new GameObject("Context Menu Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        var dropdown = new GameObject("Dropdown Panel", typeof(RectTransform));
+        dropdown.transform.SetParent(menuCanvas.transform);
+        dropdown.AddComponent<ContextMenuDropdownPanel>();
+        Player.Step();
+        Assert.Equal(LayerMask.NameToLayer("UI"), menuCanvas.gameObject.layer);
     }
 
     [Fact]

@@ -48,9 +48,13 @@ namespace UnityEngine
 {
     public static partial class Cursor
     {
-        /// <summary>Nothing is shown.</summary>
+        /// <summary>Stand-in only: the texture the last SetCursor chose (null: the system's cursor).</summary>
+        public static Texture2D StandInTexture { get; private set; }
+
+        /// <summary>Nothing is shown; the texture is kept.</summary>
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
+            StandInTexture = texture;
         }
     }
 }
