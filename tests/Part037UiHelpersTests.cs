@@ -200,6 +200,62 @@ public class Part037UiHelpersTests
         Assert.Equal(LayerMask.NameToLayer("UI"), menuCanvas.gameObject.layer);
     }
 
+    /// <summary>
+    /// A label's tooltip: hovered, a label cut short shows its full text in the tooltip, which
+    /// goes when the pointer leaves; a label shown whole gets none.
+    /// </summary>
+    [Fact]
+    public void Tooltip_ALabelCutShortShowsItsFullTextWhileHovered_AWholeOneNone()
+    {
+        Player.Reset();
+        Part037Host.NewThemeManager();
+        var tooltipRoot = new GameObject("Tooltip", typeof(RectTransform));
+        tooltipRoot.SetActive(false);
+        tooltipRoot.AddComponent<VerticalLayoutGroup>();
+        var tooltipPrefab = tooltipRoot.AddComponent<ToolTipViewer>();
+        var tooltipText = new GameObject("Text", typeof(RectTransform)).AddComponent<FrontlineText>();
+        tooltipText.transform.SetParent(tooltipRoot.transform);
+        SetField(tooltipPrefab, "textField", tooltipText);
+        Player.AsPrefab(tooltipRoot);
+        tooltipRoot.SetActive(true);
+        var viewers = new GameObject("Viewers Manager");
+        viewers.SetActive(false);
+        SetField(viewers.AddComponent<ViewersManager>(), "prefabs", new List<Viewer> { tooltipPrefab });
+        viewers.SetActive(true);
+        var tooltipCanvas = new GameObject("Tooltip Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        var manager = new GameObject("Tooltip Manager");
+        manager.SetActive(false);
+        SetField(manager.AddComponent<FrontlineToolTipManager>(), "canvas", tooltipCanvas);
+        manager.SetActive(true);
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        FrontlineTooltip Label(string text, float width)
+        {
+            var label = new GameObject(text, typeof(RectTransform)).AddComponent<FrontlineText>();
+            label.transform.SetParent(canvas.transform);
+            ((RectTransform)label.transform).sizeDelta = new Vector2(width, 40f);
+            label.text = text;
+            var tooltip = label.gameObject.AddComponent<FrontlineTooltip>();
+            tooltip.showFullText = true;
+            return tooltip;
+        }
+        FrontlineTooltip longName = Label("Hydraulic pump assembly, rear housing", 60f), shortName = Label("Pump", 400f);
+        Player.Step();
+        // The labels' size, as their style in the app's theme gives it.
+        longName.GetComponent<FrontlineText>().fontSize = shortName.GetComponent<FrontlineText>().fontSize = 24f;
+        var pointer = new PointerEventData(null);
+
+        ExecuteEvents.Execute(longName.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+        Player.RunFrames(2);
+        Assert.Equal("Hydraulic pump assembly, rear housing", tooltipCanvas.GetComponentInChildren<ToolTipViewer>().GetComponentInChildren<FrontlineText>().text);
+        ExecuteEvents.Execute(longName.gameObject, pointer, ExecuteEvents.pointerExitHandler);
+        Player.RunFrames(2);
+        Assert.Null(tooltipCanvas.GetComponentInChildren<ToolTipViewer>());
+
+        ExecuteEvents.Execute(shortName.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+        Player.RunFrames(2);
+        Assert.Null(tooltipCanvas.GetComponentInChildren<ToolTipViewer>());
+    }
+
     [Fact]
     public void Clipboard_ATextIsCopiedOnPress_AndAMetadataRowOnADoubleClickOnly()
     {
