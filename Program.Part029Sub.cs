@@ -31,6 +31,13 @@ public static partial class Program
         form.SetActive(true);
         new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
         Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
+        // The twin selection: its panel and the workspace's projects with their twins (a row holder
+        // and the row's viewer as its prefabs).
+        Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");
+        var twins = Add<SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel.WorkspaceDigitalTwinList>(canvas.gameObject, "Workspace Digital Twin List");
+        twins.Parameters.Content = Child("Content", twins.transform).GetComponent<RectTransform>();
+        twins.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Twin Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(twins, "viewerPrefab", Prefab<SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel.WorkspaceItemViewer>("Twin Item"));
     }
 
     /// <summary>
@@ -71,12 +78,37 @@ public static partial class Program
             pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
             pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
         }).gameObject);
+        // The video's: its room player (the video player and its controls, shown once it starts).
+        Addressables.Register("Video Scene Object", Prefab<VideoSceneObject>("Video Scene Object", video =>
+        {
+            video.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            var room = Add<ImmersiveRoomVideoController>(video.gameObject, "Video");
+            var player = Child("Player", room.transform, false).AddComponent<VideoController>();
+            player._mediaPlayer = player.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+            player._mediaPlayer.targetTexture = new RenderTexture(16, 16, 0);
+            Assets(player);
+            var controls = Child("Video Controls", room.transform, false).AddComponent<VideoControlsViewer>();
+            Assets(controls);
+            GameObject display = Child("Display", controls.transform);
+            display.AddComponent<UnityEngine.UI.RawImage>();
+            Wire(controls, "videoDisplayRect", display.GetComponent<RectTransform>());
+            Blank(controls, 1);
+            Wire(room, "videoController", player);
+            Wire(room, "videoViewer", controls);
+            Wire(video, "videoController", room);
+        }).gameObject);
         Addressables.Register("Internal Model Scene Object", Prefab<InternalModelSceneObject>("Internal Model Scene Object").gameObject);
         Addressables.Register("Measure Scene Object", Prefab<MeasureSceneObject>("Measure Scene Object", measure =>
         {
             Wire(measure, "pointPrefab", Prefab<MeasurePointController>("Measure Point", point => Child("Sphere", point.transform)));
             Wire(measure, "textPrefab", Prefab<FrontlineText>("Measure Label").gameObject);
         }).gameObject);
+        // The room's twin library, shown while the model library is open.
+        GameObject library = Child("Digital Twins Library", canvas.transform);
+        library.AddComponent<CanvasGroup>();
+        library.AddComponent<SELVEVIK.Scripts.VirtualMeetingRoom.Managers.DigitalTwinsLibraryViewer>();
         Assets(HighlightManager.Instance);
         if (!XRHighlight.HighlighMaterial)
         {

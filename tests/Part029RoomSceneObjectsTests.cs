@@ -126,6 +126,21 @@ public class Part029RoomSceneObjectsTests
     }
 
     [Fact]
+    public void AVideoAddedToTheRoom_LoadsItsFileInTheRoomsPlayer_AndShowsItsControls()
+    {
+        var (_, errors) = RoomScene();
+        string file = "http://127.0.0.1:5200/FileIO/files/f-walkthrough/pump.mp4";
+        UnityEngine.Video.VideoPlayer.StandInUrls[file] = new UnityEngine.Video.VideoClip { length = 10d, width = 1920, height = 1080 };
+        new VideoSceneObjectData { ImmersiveRoomId = "room-1", FileSchema = new FileSchema { FileId = file } }.Sync();
+
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<VideoSceneObject>() != null, 100));
+        var controls = Object.FindObjectOfType<VideoSceneObject>().GetComponentInChildren<VideoControlsViewer>(true);
+        Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio > 1f, 100));
+        Assert.Equal(file, Object.FindObjectOfType<VideoController>()._mediaPlayer.url);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void AnInternalModelAPeerAdded_StandsInTheRoomWithItsModel()
     {
         var (_, errors) = RoomScene();

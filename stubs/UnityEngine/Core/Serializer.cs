@@ -279,6 +279,10 @@ namespace UnityEngine
             {
                 return new Material(material) { name = material.name + "(Clone)" };
             }
+            if (original is RenderTexture texture)
+            {
+                return new RenderTexture(texture.width, texture.height, texture.depth, texture.format) { name = texture.name + "(Clone)" };
+            }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             GameObject root = CloneTree(source, null, map);
             foreach (KeyValuePair<object, object> pair in map.ToArray())
