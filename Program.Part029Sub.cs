@@ -31,6 +31,13 @@ public static partial class Program
         form.SetActive(true);
         new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
         Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
+        // The opened procedure's start panel (a run in 2D or in 3D), in the player's content that
+        // shows while a procedure is open: it starts with the first procedure opened.
+        var start = Add<SELVEVIK.APP.ApplicationUI.StartProcedurePanel>(Get<GameObject>(Object.FindObjectOfType<ProcedurePlayerViewer>(true), "contentHolder"), "Start Procedure Panel");
+        var runIn3D = Part<UnityEngine.UI.Button>(start, "runIn3DBtn");
+        runIn3D.onClick.AddListener(start.StartIn3D);
+        Wire(start, "runIn3DControlls", new[] { runIn3D.gameObject });
+        Part<TMPro.TMP_Dropdown>(start, "procedures3DDropDown").onValueChanged.AddListener(start.OnDropdownChange);
         // The twin selection: its panel and the workspace's projects with their twins (a row holder
         // and the row's viewer as its prefabs).
         Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");

@@ -68,4 +68,31 @@ public class Part029StartProcedurePanelTests
         Assert.Equal("p-pump-3d", Assert.Single(opened).ProcedureIdentifier);
         Assert.False(Get<GameObject>(panel, "startBtns").activeSelf);
     }
+    [Fact]
+    public void TheMainMenusPanel_StartsWithTheFirstProcedureOpened_AndOffersItsRun()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        using Backend.BackendHost backend = Part029ELHost.StartBackend();
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
+        Program.RegisterScenes();
+        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
+        UnityEngine.SceneManagement.SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(5);
+        List<string> errors = CollectErrors();
+        var panel = Object.FindObjectOfType<StartProcedurePanel>(true);
+        Assert.False(panel.gameObject.activeInHierarchy);
+
+        var procedure = new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ProcedureType = ProcedureTypeEnum.REGULAR, AllowRun = Procedure.RunProcedureInEnum.two_d };
+        ApplicationConfig.ProjectProcedures = new List<Procedure> { procedure };
+        ApplicationConfig.ActiveProcedure = procedure;
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProcedureOpen").Value = true;
+        Player.RunFrames(2);
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
+
+        Assert.True(Get<Button>(panel, "runIn2DBtn").gameObject.activeInHierarchy);
+        Assert.Equal("Start Procedure", Get<TextMeshProUGUI>(panel, "runIn2DBtnText").text);
+        Assert.False(Get<Button>(panel, "runIn3DBtn").gameObject.activeSelf);
+        Assert.Empty(errors);
+    }
 }
