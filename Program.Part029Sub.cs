@@ -38,6 +38,10 @@ public static partial class Program
         runIn3D.onClick.AddListener(start.StartIn3D);
         Wire(start, "runIn3DControlls", new[] { runIn3D.gameObject });
         Part<TMPro.TMP_Dropdown>(start, "procedures3DDropDown").onValueChanged.AddListener(start.OnDropdownChange);
+        // The headset's knowledge base list: the open project's folders and items in the folder open.
+        var xrItems = Add<Frontline.Modules.XR.XRKnowledgeBaseItemsListViewer>(canvas.gameObject, "XR Knowledge Base Items");
+        xrItems.Parameters.Content = Child("Content", xrItems.transform).GetComponent<RectTransform>();
+        xrItems.Parameters.ItemPrefab = Prefab<XRKnowledgeBaseItemViewer>("XR Knowledge Base Item").GetComponent<RectTransform>();
         // The twin selection: its panel and the workspace's projects with their twins (a row holder
         // and the row's viewer as its prefabs).
         Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");
