@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using SELVEVIK.RuntimeManagment;
 using SELVEVIK.Tools;
@@ -51,5 +52,44 @@ public class Part029TwinExportTypesTests
         Assert.Equal(("g-seal", "Seal", "SP-204", true), (loadedPart.ObjectData.GameobjectGUID, loadedPart.ObjectData.Name, loadedPart.ObjectData.Number, loadedPart.ObjectData.IsSparePart));
         Assert.Same(loaded, loadedPart.ForwardEventTo);
         Assert.Equal(new Vector3(0f, 1.5f, 0f), loadedPart.InitialLocalPosition);
+    }
+    [Fact]
+    public void ATwinsSettingsItsRootAndItsZeroState_ComeBackFromTheExportFile()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        List<string> errors = CollectErrors();
+        var root = new GameObject("Pump");
+        var model = new GameObject("Model");
+        model.transform.SetParent(root.transform);
+        var seal = model.AddComponent<InteractableObject>();
+        var settings = root.AddComponent<SELVEVIK.UIData>();
+        settings.SceneData = new SELVEVIK.UIData.SceneDataContainer { MainModel = model };
+        settings.MetadataParams = new SELVEVIK.UIData.MetadataParamsContainer { MetadataParamName = "Part name", MetadataParamNumber = "Part no" };
+        settings.AnimationParams = new SELVEVIK.UIData.AnimationParamsContainer { StartingSpeed = 2f, MinSpeed = 0.5f, MaxSpeed = 4f };
+        settings.ShowIsolateButton = true;
+        var sceneRoot = root.AddComponent<SELVEVIK.XR.SceneRoot>();
+        sceneRoot.DoAddSpatialAnchor = false;
+        var zeroState = root.AddComponent<SELVEVIK.Managers.ZeroStateManager>();
+        zeroState.AllChildInteractableObject = new List<InteractableObject> { seal };
+        zeroState.HideInPartsCatalog = true;
+
+        ES3.Save("Scene", root, "pump.welsania", DigitalTwinUtils.DigitalTwinES3Settings);
+        Object.DestroyImmediate(root);
+        UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings("pump.welsania", DigitalTwinUtils.DigitalTwinES3Settings));
+        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 300));
+        GameObject loaded = load.GetAwaiter().GetResult();
+
+        var loadedSettings = loaded.GetComponent<SELVEVIK.UIData>();
+        GameObject loadedModel = loaded.transform.Find("Model").gameObject;
+        Assert.Same(loadedModel, loadedSettings.MainModel);
+        Assert.Equal(("Part name", "Part no"), (loadedSettings.MetadataParams.MetadataParamName, loadedSettings.MetadataParams.MetadataParamNumber));
+        Assert.Equal((2f, 0.5f, 4f), (loadedSettings.AnimationParams.StartingSpeed, loadedSettings.AnimationParams.MinSpeed, loadedSettings.AnimationParams.MaxSpeed));
+        Assert.True(loadedSettings.ShowIsolateButton);
+        Assert.False(loaded.GetComponent<SELVEVIK.XR.SceneRoot>().DoAddSpatialAnchor);
+        var loadedZeroState = loaded.GetComponent<SELVEVIK.Managers.ZeroStateManager>();
+        Assert.Same(loadedModel.GetComponent<InteractableObject>(), Assert.Single(loadedZeroState.AllChildInteractableObject));
+        Assert.True(loadedZeroState.HideInPartsCatalog);
+        Assert.Empty(errors);
     }
 }
