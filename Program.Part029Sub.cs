@@ -42,6 +42,17 @@ public static partial class Program
         var xrItems = Add<Frontline.Modules.XR.XRKnowledgeBaseItemsListViewer>(canvas.gameObject, "XR Knowledge Base Items");
         xrItems.Parameters.Content = Child("Content", xrItems.transform).GetComponent<RectTransform>();
         xrItems.Parameters.ItemPrefab = Prefab<XRKnowledgeBaseItemViewer>("XR Knowledge Base Item").GetComponent<RectTransform>();
+        // The chat's knowledge base: the workspace's projects as buttons beside My Favorites (the
+        // button each copies), and the list of the project or favorites picked.
+        Add<ChatKnowledgeBaseController>(new GameObject("Chat Knowledge Base"));
+        var chatKnowledgeBase = Add<ChatKnowledgeBaseViewer>(canvas.gameObject, "Chat Knowledge Base Panel");
+        Get<FrontlineButton>(Part<InnovationJam.UI.ScriptableData.ChatProjectButtonViewer>(chatKnowledgeBase, "favoritesButton"), "backgroundToggle").isToggle = true;
+        var chatProjects = Part<ChatProjectList>(chatKnowledgeBase, "projectList");
+        chatProjects.Parameters.Content = Child("Content", chatProjects.transform).GetComponent<RectTransform>();
+        chatProjects.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Chat Project Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(chatProjects, "viewerPrefab", Prefab<ChatProjectItemViewer>("Chat Project Item"));
+        var chatSearch = Get<TMPro.TMP_InputField>(chatProjects, "searchInput");
+        chatSearch.placeholder = Child("Placeholder", chatSearch.transform).AddComponent<FrontlineText>();
         // The twin selection: its panel and the workspace's projects with their twins (a row holder
         // and the row's viewer as its prefabs).
         Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");
