@@ -54,7 +54,7 @@ public class Part029TwinExportTypesTests
         Assert.Equal(new Vector3(0f, 1.5f, 0f), loadedPart.InitialLocalPosition);
     }
     [Fact]
-    public void ATwinsSettingsItsRootAndItsZeroState_ComeBackFromTheExportFile()
+    public void ATwinsSettingsRootXrayCullingAndZeroState_ComeBackFromTheExportFile()
     {
         Player.Reset();
         FreshDataFolder();
@@ -70,6 +70,12 @@ public class Part029TwinExportTypesTests
         settings.ShowIsolateButton = true;
         var sceneRoot = root.AddComponent<SELVEVIK.XR.SceneRoot>();
         sceneRoot.DoAddSpatialAnchor = false;
+        var xray = root.AddComponent<SELVEVIK.Generic.MaterialManager>();
+        xray.GameObjectsFilter = new List<GameObject> { model };
+        xray.Alpha = 0.4f;
+        var culling = root.AddComponent<DistanceLayerCullingManager>();
+        culling.CullingDistanceMultiplier = 2.5f;
+        culling.layersMaxSizes = new[] { 0.1f, 0.3f };
         var zeroState = root.AddComponent<SELVEVIK.Managers.ZeroStateManager>();
         zeroState.AllChildInteractableObject = new List<InteractableObject> { seal };
         zeroState.HideInPartsCatalog = true;
@@ -87,6 +93,12 @@ public class Part029TwinExportTypesTests
         Assert.Equal((2f, 0.5f, 4f), (loadedSettings.AnimationParams.StartingSpeed, loadedSettings.AnimationParams.MinSpeed, loadedSettings.AnimationParams.MaxSpeed));
         Assert.True(loadedSettings.ShowIsolateButton);
         Assert.False(loaded.GetComponent<SELVEVIK.XR.SceneRoot>().DoAddSpatialAnchor);
+        var loadedXray = loaded.GetComponent<SELVEVIK.Generic.MaterialManager>();
+        Assert.Equal(0.4f, loadedXray.Alpha);
+        Assert.Same(loadedModel, Assert.Single(loadedXray.GameObjectsFilter));
+        var loadedCulling = loaded.GetComponent<DistanceLayerCullingManager>();
+        Assert.Equal(2.5f, loadedCulling.CullingDistanceMultiplier);
+        Assert.Equal(new[] { 0.1f, 0.3f }, loadedCulling.layersMaxSizes);
         var loadedZeroState = loaded.GetComponent<SELVEVIK.Managers.ZeroStateManager>();
         Assert.Same(loadedModel.GetComponent<InteractableObject>(), Assert.Single(loadedZeroState.AllChildInteractableObject));
         Assert.True(loadedZeroState.HideInPartsCatalog);
