@@ -31,6 +31,35 @@ public static partial class Program
         form.SetActive(true);
         new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
         Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
+        // The opened procedure's start panel (a run in 2D or in 3D), in the player's content that
+        // shows while a procedure is open: it starts with the first procedure opened.
+        var start = Add<SELVEVIK.APP.ApplicationUI.StartProcedurePanel>(Get<GameObject>(Object.FindObjectOfType<ProcedurePlayerViewer>(true), "contentHolder"), "Start Procedure Panel");
+        var runIn3D = Part<UnityEngine.UI.Button>(start, "runIn3DBtn");
+        runIn3D.onClick.AddListener(start.StartIn3D);
+        Wire(start, "runIn3DControlls", new[] { runIn3D.gameObject });
+        Part<TMPro.TMP_Dropdown>(start, "procedures3DDropDown").onValueChanged.AddListener(start.OnDropdownChange);
+        // The headset's knowledge base list: the open project's folders and items in the folder open.
+        var xrItems = Add<Frontline.Modules.XR.XRKnowledgeBaseItemsListViewer>(canvas.gameObject, "XR Knowledge Base Items");
+        xrItems.Parameters.Content = Child("Content", xrItems.transform).GetComponent<RectTransform>();
+        xrItems.Parameters.ItemPrefab = Prefab<XRKnowledgeBaseItemViewer>("XR Knowledge Base Item").GetComponent<RectTransform>();
+        // The chat's knowledge base: the workspace's projects as buttons beside My Favorites (the
+        // button each copies), and the list of the project or favorites picked.
+        Add<ChatKnowledgeBaseController>(new GameObject("Chat Knowledge Base"));
+        var chatKnowledgeBase = Add<ChatKnowledgeBaseViewer>(canvas.gameObject, "Chat Knowledge Base Panel");
+        Get<FrontlineButton>(Part<InnovationJam.UI.ScriptableData.ChatProjectButtonViewer>(chatKnowledgeBase, "favoritesButton"), "backgroundToggle").isToggle = true;
+        var chatProjects = Part<ChatProjectList>(chatKnowledgeBase, "projectList");
+        chatProjects.Parameters.Content = Child("Content", chatProjects.transform).GetComponent<RectTransform>();
+        chatProjects.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Chat Project Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(chatProjects, "viewerPrefab", Prefab<ChatProjectItemViewer>("Chat Project Item"));
+        var chatSearch = Get<TMPro.TMP_InputField>(chatProjects, "searchInput");
+        chatSearch.placeholder = Child("Placeholder", chatSearch.transform).AddComponent<FrontlineText>();
+        // The twin selection: its panel and the workspace's projects with their twins (a row holder
+        // and the row's viewer as its prefabs).
+        Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");
+        var twins = Add<SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel.WorkspaceDigitalTwinList>(canvas.gameObject, "Workspace Digital Twin List");
+        twins.Parameters.Content = Child("Content", twins.transform).GetComponent<RectTransform>();
+        twins.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Twin Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(twins, "viewerPrefab", Prefab<SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel.WorkspaceItemViewer>("Twin Item"));
     }
 
     /// <summary>
@@ -71,12 +100,37 @@ public static partial class Program
             pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
             pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
         }).gameObject);
+        // The video's: its room player (the video player and its controls, shown once it starts).
+        Addressables.Register("Video Scene Object", Prefab<VideoSceneObject>("Video Scene Object", video =>
+        {
+            video.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            var room = Add<ImmersiveRoomVideoController>(video.gameObject, "Video");
+            var player = Child("Player", room.transform, false).AddComponent<VideoController>();
+            player._mediaPlayer = player.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+            player._mediaPlayer.targetTexture = new RenderTexture(16, 16, 0);
+            Assets(player);
+            var controls = Child("Video Controls", room.transform, false).AddComponent<VideoControlsViewer>();
+            Assets(controls);
+            GameObject display = Child("Display", controls.transform);
+            display.AddComponent<UnityEngine.UI.RawImage>();
+            Wire(controls, "videoDisplayRect", display.GetComponent<RectTransform>());
+            Blank(controls, 1);
+            Wire(room, "videoController", player);
+            Wire(room, "videoViewer", controls);
+            Wire(video, "videoController", room);
+        }).gameObject);
         Addressables.Register("Internal Model Scene Object", Prefab<InternalModelSceneObject>("Internal Model Scene Object").gameObject);
         Addressables.Register("Measure Scene Object", Prefab<MeasureSceneObject>("Measure Scene Object", measure =>
         {
             Wire(measure, "pointPrefab", Prefab<MeasurePointController>("Measure Point", point => Child("Sphere", point.transform)));
             Wire(measure, "textPrefab", Prefab<FrontlineText>("Measure Label").gameObject);
         }).gameObject);
+        // The room's twin library, shown while the model library is open.
+        GameObject library = Child("Digital Twins Library", canvas.transform);
+        library.AddComponent<CanvasGroup>();
+        library.AddComponent<SELVEVIK.Scripts.VirtualMeetingRoom.Managers.DigitalTwinsLibraryViewer>();
         Assets(HighlightManager.Instance);
         if (!XRHighlight.HighlighMaterial)
         {
