@@ -151,6 +151,10 @@ public static partial class Program
         AddTwinEditingAndMaterials(canvas);
         // Part 037 A-F: the twin's UI, explode, animation builder and tools.
         AddPart037TwinObjects(canvas);
+        // Part 037 P-R, a procedure step in the twin: the camera service (the step's and the
+        // devices' camera moves) and the animation controller that plays the step's interactions.
+        Asset<ProcedureCameraService>("procedureCameraService");
+        Add<ProcedureAnimationController>(new GameObject("Procedure Runtime 3D"));
     }
 
     /// <summary>

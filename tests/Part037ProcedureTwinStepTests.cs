@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Data;
+using SELVEVIK.RuntimeManagment;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
+
+/// <summary>
+/// Part 037, a procedure step in the twin scene the start builds: the camera service moves the
+/// camera where a device asks while a procedure runs, and the animation controller plays a step's
+/// interactions one after another and asks for the next step at its end.
+/// </summary>
+public class Part037ProcedureTwinStepTests
+{
+    private static void OpenTheTwin()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Player.RunFrames(3);
+    }
+
+    [Fact]
+    public void WhileAProcedureRuns_ADevicesMoveGoesThroughTheCameraService_AndTheCameraFliesThere()
+    {
+        OpenTheTwin();
+        GameObject view = new GameObject("Pump View");
+        view.transform.position = new Vector3(4, 1, 6);
+        GameObject deviceObject = new GameObject("Pump");
+        deviceObject.SetActive(false);
+        var device = deviceObject.AddComponent<Device>();
+        device.MainLocation = new Device.Location { Name = "Main", Position = view, ZDistance = 2, CameraSpeedTime = 0.5f };
+        deviceObject.SetActive(true);
+        Player.RunFrames(2);
+        Program.Asset<ProcedureCameraService>("procedureCameraService").SetCameraLocked(true);
+        Program.Asset<ScriptableVariable<bool>>("Is Procedure Open Variable").SetWithoutNotify(true);
+
+        device.MoveToMainLocation();
+        var paused = Program.Asset<ScriptableVariable<bool>>("isAnimationPausedForCameraTween");
+        Assert.True(paused.Value);
+        Assert.True(Player.RunUntil(() => !paused.Value, 300));
+
+        Transform pivot = Program.Asset<ScriptableVariable<SELVEVIK.RuntimeManagment.camera>>("mainCameraManager").Value.transform;
+        Assert.True(Vector3.Distance(pivot.position, view.transform.position) < 0.01f);
+    }
+
+    [Fact]
+    public void PlayingAStep_RunsItsInteractionsInTurn_AndAsksForTheNextStepAtTheEnd()
+    {
+        OpenTheTwin();
+        var node = new Node
+        {
+            Identifier = "n-seal",
+            ContinueOnComplete = true,
+            NodeInteractionItems = new List<InteractionItem> { new InteractionItem { InteractionTime = 0.3f }, new InteractionItem { InteractionTime = 0.3f } }
+        };
+        Program.Asset<ScriptableVariable<bool>>("isActiveNodePlayingInteractionOnly").Value = true;
+        var index = Program.Asset<ScriptableVariable<int>>("activeInteractionIndex");
+        index.Value = 0;
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = node;
+        int cameraMoves = 0, nextRequests = 0;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("moveCameraToInteractionEvent").Event += () => cameraMoves++;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("Request Next Procedure Node Event").Event += () => nextRequests++;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("updateActiveNodeAnimationTimeEvent").Event.Invoke();
+        Assert.Equal(0.6f, Program.Asset<ScriptableVariable<float>>("activeNodeTotalAnimationTime").Value, 3);
+
+        Program.Asset<ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value = true;
+        Assert.True(Player.RunUntil(() => nextRequests == 1, 600));
+
+        Assert.Equal(1, index.Value);
+        Assert.Equal(1, cameraMoves);
+        Assert.False(Program.Asset<ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value);
+    }
+}
