@@ -128,6 +128,12 @@ public static partial class Program
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.
         AddPart037TwinAuthoringMainMenuObjects(canvas);
         AddPart037MainMenuObjects(canvas);
+        // Part 037 P-R, the step's read-aloud toggle: its play and pause go to the speech manager.
+        var readAloud = Add<PlayTTSViewer>(canvas.gameObject, "Play TTS");
+        var readAloudToggle = Add<FrontlineButton>(readAloud.gameObject, "playToggle");
+        readAloudToggle.isToggle = true;
+        Wire(readAloud, "playToggle", readAloudToggle);
+        Wire(readAloud, "onPlayClicked", new Frontline.ScriptableData.Events.ScriptableEventInvoker<bool>(Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>("onPlayTTSClicked")));
     }
 
     /// <summary>

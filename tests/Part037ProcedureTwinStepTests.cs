@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 using static TestHost;
 using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
 
@@ -77,5 +78,31 @@ public class Part037ProcedureTwinStepTests
         Assert.Equal(1, index.Value);
         Assert.Equal(1, cameraMoves);
         Assert.False(Program.Asset<ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value);
+    }
+
+    [Fact]
+    public void TheReadAloudToggle_PausesTheStepsSpeech_AndPlaysItAgain()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        var state = Program.Asset<ScriptableVariable<CloudTTSManager.TTSState>>("procedureButtonsState");
+        Program.Asset<ScriptableVariable<bool>>("isTTSActive").Value = true;
+        Player.RunFrames(2);
+        CloudTTSManager.Instance.SayText("Close both valves first.");
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        var toggle = Get<FrontlineButton>(Object.FindObjectOfType<PlayTTSViewer>(), "playToggle");
+        Assert.True(toggle.gameObject.activeSelf && toggle.isOn);
+
+        toggle.isOn = false;
+        Player.RunFrames(3);
+        Assert.Equal((CloudTTSManager.TTSState.Stop, false), (state.Value, CloudTTSManager.Instance.AudioSource.isPlaying));
+        Assert.False(CloudTTSManager.Instance.AudioSource.isPlaying);
+
+        toggle.isOn = true;
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(CloudTTSManager.Instance.AudioSource.isPlaying);
     }
 }

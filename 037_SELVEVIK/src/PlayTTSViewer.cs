@@ -23,6 +23,7 @@ public class PlayTTSViewer : MonoBehaviour
         // Draw is also run when a clip ends, so the toggle goes back to its non-playing state.
         onClipEnded += Draw;
         isInEndNode.OnValueChanged += OnEndNodeChanged;
+        playToggle.onValueChanged += onPlayClicked.Invoke;
     }
 
     private void OnDestroy()
