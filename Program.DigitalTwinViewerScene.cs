@@ -155,6 +155,10 @@ public static partial class Program
         // devices' camera moves) and the animation controller that plays the step's interactions.
         Asset<ProcedureCameraService>("procedureCameraService");
         Add<ProcedureAnimationController>(new GameObject("Procedure Runtime 3D"));
+        // Part 037 P-R, a step's animation edited in the builder: the step's edit and add buttons
+        // on the procedure panel and the controller that opens the builder for them.
+        Add<ProcedureToAnimationBuilderController>(GameObject.Find("Procedure Runtime 3D"));
+        Add<ProcedureToAnimationBuilderViewer>(refs.mainProcedurePanel.gameObject, "Procedure To Animation Builder");
     }
 
     /// <summary>
