@@ -127,4 +127,33 @@ public class Part037ProcedureTwinStepTests
         // The name goes out for the builder's name field (whose handler the first commit leaves empty).
         Assert.Equal("Replace the seal", name);
     }
+
+    [Fact]
+    public void TheTwinsProcedureList_SearchShowsMatchesFlat_ClearingGoesBackToTheTree_AndTheArrowOpensAFolder()
+    {
+        OpenTheTwin();
+        var list = Object.FindObjectOfType<DigitalTwinProceduresList>(true);
+        list.SetProceduresList(new List<Folder> { new Folder { FolderIdentifier = "f-daily", FolderName = "Daily checks", NumberOfItems = 1 } },
+            new List<Procedure> { new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ParentFolder = "f-daily", ProcedureType = ProcedureTypeEnum.REGULAR },
+                new Procedure { ProcedureIdentifier = "i-oil", ProcedureName = "Check oil", ProcedureType = ProcedureTypeEnum.REGULAR } });
+        Program.Asset<ScriptableVariable<bool>>("isProceduresPanelOpen").Value = true;
+        Player.RunFrames(3);
+        string[] Rows() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(list.GetComponentsInChildren<DigitalTwinProcedureItemViewer>(), row => row.name));
+        Assert.Equal(new[] { "Daily checks", "Check oil" }, Rows());
+
+        var search = Get<TMPro.TMP_InputField>(list, "searchInput");
+        search.text = "Pump Seal";
+        Player.RunFrames(3);
+        var found = list.GetComponentInChildren<DigitalTwinProcedureItemViewer>().GetComponentInParent<RecyclableItemHolderViewer>();
+        Assert.Equal(new[] { "Replace the pump seal" }, Rows());
+        Assert.False(Get<FrontlineButton>(found, "collapseToggle").gameObject.activeSelf);
+
+        search.text = "";
+        Player.RunFrames(3);
+        Assert.Equal(new[] { "Daily checks", "Check oil" }, Rows());
+        var folder = list.GetComponentsInChildren<DigitalTwinProcedureItemViewer>()[0].GetComponentInParent<RecyclableItemHolderViewer>();
+        Get<FrontlineButton>(folder, "collapseToggle").isOn = !Get<FrontlineButton>(folder, "collapseToggle").isOn;
+        Player.RunFrames(3);
+        Assert.Equal(new[] { "Daily checks", "Replace the pump seal", "Check oil" }, Rows());
+    }
 }
