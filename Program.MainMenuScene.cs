@@ -128,12 +128,15 @@ public static partial class Program
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.
         AddPart037TwinAuthoringMainMenuObjects(canvas);
         AddPart037MainMenuObjects(canvas);
-        // Part 037 P-R, the step's read-aloud toggle: its play and pause go to the speech manager.
+        // Part 037 P-R, the step's read-aloud toggle: its play and pause go to the speech manager,
+        // whose clip end (one asset) redraws it and ends the flow controller's wait for speech.
         var readAloud = Add<PlayTTSViewer>(canvas.gameObject, "Play TTS");
         var readAloudToggle = Add<FrontlineButton>(readAloud.gameObject, "playToggle");
         readAloudToggle.isToggle = true;
         Wire(readAloud, "playToggle", readAloudToggle);
         Wire(readAloud, "onPlayClicked", new Frontline.ScriptableData.Events.ScriptableEventInvoker<bool>(Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>("onPlayTTSClicked")));
+        Wire(readAloud, "onClipEnded", new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("onClipEnd")));
+        Wire(Object.FindObjectOfType<ProcedureFlowController>(), "onClipEnded", new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("onClipEnd")));
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ public class Part037ProcedureTwinStepTests
     }
 
     [Fact]
-    public void TheReadAloudToggle_PausesTheStepsSpeech_AndPlaysItAgain()
+    public void TheReadAloudToggle_PausesTheStepsSpeech_EndingTheStepsWait_AndPlaysItAgain()
     {
         Player.Reset();
         FreshDataFolder();
@@ -96,8 +96,13 @@ public class Part037ProcedureTwinStepTests
         var toggle = Get<FrontlineButton>(Object.FindObjectOfType<PlayTTSViewer>(), "playToggle");
         Assert.True(toggle.gameObject.activeSelf && toggle.isOn);
 
+        var waitingForSpeech = Program.Asset<ScriptableVariable<bool>>("isStepWaitingForTts");
+        waitingForSpeech.Value = true;
+
         toggle.isOn = false;
         Player.RunFrames(3);
+        // The clip's end reaches the flow controller: with no warning popup open, the step stops waiting.
+        Assert.False(waitingForSpeech.Value);
         Assert.Equal((CloudTTSManager.TTSState.Stop, false), (state.Value, CloudTTSManager.Instance.AudioSource.isPlaying));
         Assert.False(CloudTTSManager.Instance.AudioSource.isPlaying);
 
