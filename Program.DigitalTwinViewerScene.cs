@@ -151,9 +151,9 @@ public static partial class Program
         AddTwinEditingAndMaterials(canvas);
         // Part 037 A-F: the twin's UI, explode, animation builder and tools.
         AddPart037TwinObjects(canvas);
-        // Part 037 P-R, a procedure step in the twin: the camera service (the step's and the
-        // devices' camera moves) and the animation controller that plays the step's interactions.
-        Asset<ProcedureCameraService>("procedureCameraService");
+        // Part 037 P-R, a procedure step in the twin: the animation controller that plays the
+        // step's interactions (the camera service that moves the camera for them and for the
+        // devices is the asset the flow controller of the scene below holds).
         Add<ProcedureAnimationController>(new GameObject("Procedure Runtime 3D"));
         // Part 037 P-R, a step's animation edited in the builder: the step's edit and add buttons
         // on the procedure panel and the controller that opens the builder for them.
