@@ -173,7 +173,8 @@ public class Part037ListsTests
         row.UserPermission.currentlySelected = 3;
         row.OnPermissionUpdate();
         Newtonsoft.Json.Linq.JObject project = host.Backend.Store.All("projects").First();
-        Assert.True(Player.RunUntil(() => project["ProjectCollaborators"] != null, 3000));
+        // The backend makes the project's list before it adds the collaborator to it.
+        Assert.True(Player.RunUntil(() => (project["ProjectCollaborators"] as Newtonsoft.Json.Linq.JArray)?.Count == 1, 3000));
         Assert.Equal(3, (int)project["ProjectCollaborators"][0]["Permission"]);
 
         row.DeleteCollaborator();
