@@ -35,7 +35,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     /// <summary>The twin scene over the main menu, signed in to the backend's stand-in as Ana of acme.</summary>
     private void LoadTwinSignedIn()
     {
-        LoadTwin();
+        LoadTwinScene();
         backend = StartBackend();
         ApplicationConfig.ServerEndPoint = backend.Address;
         ApplicationConfig.ActiveDomain = "acme";
@@ -52,16 +52,6 @@ public class Part037DigitalTwinViewerTests : IDisposable
 
     private static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
 
-    private static void LoadTwin()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
-        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(3);
-    }
 
     private static void Press(KeyCode key)
     {
@@ -86,7 +76,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void MainMenu_TheToggleOpensThePartsList_EscapeClosesIt_ItsHotkeyOpensIt_AndAResetRedrawsTheMenu()
     {
-        LoadTwin();
+        LoadTwinScene();
         var menu = Find<DigitalTwinMainMenuViewer>();
         var partsCatalog = Get<FrontlineButton>(menu, "partsCatalogToggle");
         var hotSpots = Get<FrontlineButton>(menu, "hotSpotsToggle");
@@ -110,7 +100,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void CornerButtons_OpenTheMoreOptionsPanelAtTheButton_TurnArOn_AndThenOpenTheArPanel()
     {
-        LoadTwin();
+        LoadTwinScene();
         var buttons = Find<DigitalTwinMainButtonsViewer>();
         FrontlineButton more = Get<FrontlineButton>(buttons, "moreOptionsButton");
         FrontlineButton ar = Get<FrontlineButton>(buttons, "arToggle");
@@ -135,7 +125,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void ToolsPanel_TheTogglesPickTheTool_ExtractModeFallsBackToSelection_AndResetAsksToResetTheMovedParts()
     {
-        LoadTwin();
+        LoadTwinScene();
         var panel = Find<DigitalTwinToolsPanelViewer>();
         var tool = Program.Asset<ScriptableVariable<int>>("currentTool");
         int resets = 0;
@@ -161,7 +151,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void ExtractMode_APartDraggedOnThePlaneFacingTheCameraMoves_AndUndoPutsItBack()
     {
-        LoadTwin();
+        LoadTwinScene();
         InteractableObjectHolder pump = Part("pump", new Vector3(0, 0, 5));
         Player.Step();
         Camera camera = Camera.main;
@@ -191,7 +181,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void SelectionBridge_PartsAskedForBySomeoneElseAreSelected_AndTheirObjectsAndMaterialsArePublished()
     {
-        LoadTwin();
+        LoadTwinScene();
         InteractableObjectHolder pump = Part("pump", Vector3.zero);
         Part("valve", Vector3.right * 2);
         Player.Step();
@@ -208,7 +198,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void ExportPanel_OpensFromThePartsListsOptions_CountsTheSelectedParts_AndOffersTheImportWhileTheCatalogIsEdited()
     {
-        LoadTwin();
+        LoadTwinScene();
         Part("pump", Vector3.zero);
         Part("valve", Vector3.right * 2);
         Player.Step();
@@ -238,7 +228,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void ArVr_AskingForVrWithoutADeviceSaysSoAndStaysOff()
     {
-        LoadTwin();
+        LoadTwinScene();
         Assert.False(Flag("supportVR").Value);
 
         Flag("isVROpen").Value = true;
@@ -249,7 +239,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void GeneralUi_HidesWhileArIsPlaced_AndTheSubsystemExitShowsInASubsystemAndLeavesIt()
     {
-        LoadTwin();
+        LoadTwinScene();
         var group = Find<DigitalTwinGeneralUIViewer>().GetComponent<CanvasGroup>();
         Flag("isPlacingAr").Value = true;
         Assert.Equal((0f, false), (group.alpha, group.blocksRaycasts));
@@ -269,7 +259,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void HelpPanel_OpensOnItsFirstAllowedTab_ATabShowsItsPanel_AndEscapeClosesIt()
     {
-        LoadTwin();
+        LoadTwinScene();
         var help = Find<DigitalTwinHelpPanelViewer>();
         var tabs = Get<List<DigitalTwinHelpPanelViewer.ButtonPanelPair>>(help, "otherButtonPanelPairs");
         Assert.False(help.gameObject.activeSelf);
@@ -293,7 +283,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void FullscreenMedia_ShowsWhileFullscreen_AndASecondClickSoonAfterLeavesIt()
     {
-        LoadTwin();
+        LoadTwinScene();
         var viewer = Find<FullscreenMediaViewer>();
         var fullscreen = Flag("isMediaInFullscreenVariable");
         fullscreen.Value = true;
@@ -368,7 +358,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void EditorHistory_TheUndoAndRedoStepsComeBackWhenTheEditorIsOpenedAgain()
     {
-        LoadTwin();
+        LoadTwinScene();
         var service = Program.Asset<DigitalTwinEditorUndoRedoService>("digitalTwinEditorUndoRedoService");
         UndoRedoManager history = UndoRedoManager.Instance;
         var done = new List<string>();
@@ -395,7 +385,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
     [Fact]
     public void Opening_ATwinLoadedFromTheKnowledgeBaseBecomesTheActiveTwinAndOpens()
     {
-        LoadTwin();
+        LoadTwinScene();
         var twin = new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump digital twin", ProcedureType = ProcedureTypeEnum.Fusion };
         var opened = new List<Procedure>();
         Program.Asset<ScriptableEvent<Procedure>>("openDigitalTwinEvent").Event += opened.Add;

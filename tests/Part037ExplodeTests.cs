@@ -23,16 +23,6 @@ public class Part037ExplodeTests
 {
     private static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
 
-    private static void LoadTwin()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
-        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(3);
-    }
 
     /// <summary>The twin's model: a pump of two one-unit halves side by side, each a part the parts list holds.</summary>
     private static (InteractableObjectHolder pump, Transform left, Transform right) Model()
@@ -70,7 +60,7 @@ public class Part037ExplodeTests
     [Fact]
     public void Explode_TheSlidersPushThePartsOutFromTheirCentre_AndTheDepthKeepsDeeperLevelsInPlace()
     {
-        LoadTwin();
+        LoadTwinScene();
         (_, Transform left, Transform right) = Model();
 
         ExplodeFromTheMenu();
@@ -98,7 +88,7 @@ public class Part037ExplodeTests
     [Fact]
     public void ExplodeSync_TheHostsMessagesMakeARoomMembersPartsFollow_DepthChangesIncluded()
     {
-        LoadTwin();
+        LoadTwinScene();
         var sent = new List<string>();
         Program.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += data => sent.Add(data.ToJson());
         Model();
@@ -110,7 +100,7 @@ public class Part037ExplodeTests
         Assert.Contains(sent, json => json.Contains("ExplodeStartSyncMessage"));
 
         // A member of the room: the same twin, nothing exploded, the host's messages arriving in order.
-        LoadTwin();
+        LoadTwinScene();
         (_, Transform left, Transform right) = Model();
         foreach (string json in sent.Where(json => !json.Contains("ExplodeViewSynchronizer")))
         {

@@ -17,21 +17,11 @@ using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
 /// </summary>
 public class Part037ProcedureTwinStepTests
 {
-    private static void OpenTheTwin()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
-        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(3);
-    }
 
     [Fact]
     public void WhileAProcedureRuns_ADevicesMoveGoesThroughTheCameraService_AndTheCameraFliesThere()
     {
-        OpenTheTwin();
+        LoadTwinScene();
         GameObject view = new GameObject("Pump View");
         view.transform.position = new Vector3(4, 1, 6);
         GameObject deviceObject = new GameObject("Pump");
@@ -55,7 +45,7 @@ public class Part037ProcedureTwinStepTests
     [Fact]
     public void PlayingAStep_RunsItsInteractionsInTurn_AndAsksForTheNextStepAtTheEnd()
     {
-        OpenTheTwin();
+        LoadTwinScene();
         var node = new Node
         {
             Identifier = "n-seal",
@@ -114,7 +104,7 @@ public class Part037ProcedureTwinStepTests
     [Fact]
     public void AStepWithoutAnimation_OffersAdd_AndAddOpensTheBuilderForANewAnimationNamedAfterTheStep()
     {
-        OpenTheTwin();
+        LoadTwinScene();
         ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { permissionsKeys = new List<string> { PermissionsManager.EDIT_PROCEDURES } };
         Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
         Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-seal", StepHeader = "Replace the seal" };
@@ -136,7 +126,7 @@ public class Part037ProcedureTwinStepTests
     [Fact]
     public void TheTwinsProcedureList_SearchShowsMatchesFlat_ClearingGoesBackToTheTree_AndTheArrowOpensAFolder()
     {
-        OpenTheTwin();
+        LoadTwinScene();
         var list = Object.FindObjectOfType<DigitalTwinProceduresList>(true);
         list.SetProceduresList(new List<Folder> { new Folder { FolderIdentifier = "f-daily", FolderName = "Daily checks", NumberOfItems = 1 } },
             new List<Procedure> { new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ParentFolder = "f-daily", ProcedureType = ProcedureTypeEnum.REGULAR },

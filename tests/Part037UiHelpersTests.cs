@@ -23,21 +23,11 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class Part037UiHelpersTests
 {
-    private static void LoadTwin()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
-        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(3);
-    }
 
     [Fact]
     public void TwinHelpers_TheSlicerShowsItsSectionWhileOn_CueLinesReachTheirParts_AndSmallPartsAreCulledByDistance()
     {
-        LoadTwin();
+        LoadTwinScene();
         var slicer = Object.FindObjectOfType<CrossSectionHelper>();
         var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
         Get<FrontlineButton>(menu, "slicerToggle").Click();

@@ -12,6 +12,7 @@ using SELVEVIK.Data.Users;
 using SELVEVIK.NetworkManagement.Core;
 using SELVEVIK.Tools;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 /// <summary>
 /// What a scene does for the tests: serialized fields set by name, UI children and assets as the
@@ -191,6 +192,18 @@ internal static class TestHost
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         return port;
+    }
+
+    /// <summary>The start's main menu with the twin scene loaded over it, as the knowledge base opens a twin.</summary>
+    public static void LoadTwinScene()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Player.RunFrames(3);
     }
 
     /// <summary>
