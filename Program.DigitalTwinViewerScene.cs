@@ -169,7 +169,8 @@ public static partial class Program
     /// 022's selection tools through this part's parts service; the material editor's loader (its
     /// "loaded" event the one the twin's material controller applies every material on), that
     /// controller and the saver (started by the twin's Save Changes); the pivots a step's moving
-    /// interactions turn parts about; the device's operations panel.
+    /// interactions turn parts about; the rig's camera with its post-processing layer and the
+    /// scene's environment (what the animation previews capture); the device's operations panel.
     /// </summary>
     private static void AddTwinEditingAndMaterials(Canvas canvas)
     {
@@ -195,6 +196,13 @@ public static partial class Program
             pivot.transform.Find("meshHolder").gameObject.AddComponent<MeshRenderer>();
         });
         UnityEngine.Object.FindObjectOfType<SceneRefs>().pivotsManager = pivots;
+        // The rig's camera (its child) with the post-processing layer the animation builder's
+        // previews turn off while they capture from it.
+        var rig = GameObject.Find("Cameras").GetComponentInChildren<SELVEVIK.RuntimeManagment.camera>();
+        rig.MainCamera ??= Child("MainCamera", rig.transform).AddComponent<Camera>();
+        rig.MainCamera.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();
+        // The scene's environment, which the previews hide while they capture.
+        UnityEngine.Object.FindObjectOfType<SELVEVIK.UIData>().SceneData.Environment ??= new GameObject("Environment");
 
         OperationsPanel(canvas);
     }

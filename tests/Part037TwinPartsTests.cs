@@ -27,6 +27,7 @@ public class Part037TwinPartsTests
     private sealed class Twin
     {
         public Transform Pump, Housing, Impeller, Seal;
+        public SELVEVIK.RuntimeManagment.camera Rig;
         public ShowInPartsListManager Parts;
         public List<string> Errors;
     }
@@ -56,6 +57,7 @@ public class Part037TwinPartsTests
             cameraRig.MainCamera = view.GetComponent<Camera>();
             cameraRig.ZoomGraph = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
         });
+        twin.Rig = rig;
         SceneObject<SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager>("Runtime Scene Manager", runtime => runtime.MainCamera = runtime.ActiveCamera = rig);
         SceneObject<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>("XR Manager");
         new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
@@ -296,6 +298,43 @@ public class Part037TwinPartsTests
         Assert.True(Vector3.Distance(new Vector3(0, 0, 3), twin.Impeller.localPosition) < 1e-4f, twin.Impeller.localPosition.ToString());
         Assert.DoesNotContain(twin.Impeller.gameObject, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
         Assert.True(twin.Impeller.gameObject.activeSelf);
+        Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
+    }
+
+
+    /// <summary>
+    /// A step's recorded camera views: with the camera free nothing moves; once the camera is
+    /// locked to the step it flies to the view of the step's time, eased along the segment.
+    /// </summary>
+    [Fact]
+    public void AStepsCameraViews_MoveTheCameraOnlyWhileItIsLockedToTheStep_EasedAlongEachSegment()
+    {
+        Twin twin = NewTwin();
+        Frontline.ScriptableData.GlobalScriptableData.TryToGetScriptableVariable("Main Camera Manager", out ScriptableVariable<SELVEVIK.RuntimeManagment.camera> cameraManager);
+        Frontline.ScriptableData.GlobalScriptableData.TryToGetScriptableVariable("Is Camera Locked", out ScriptableVariable<bool> locked);
+        cameraManager.Value = twin.Rig;
+        locked.Value = false;
+        var views = new InteractionCameraData { cameraStartLocation = null };
+        views.CameraDataSegments.Add(new InteractionCameraDataSegment(Vector3.zero, Quaternion.identity, 2, 0, false, true));
+        views.CameraDataSegments.Add(new InteractionCameraDataSegment(new Vector3(4, 0, 0), Quaternion.Euler(0, 90, 0), 6, 2, false, true));
+        string saved = new InteractionCompoundData { interactionsData = { views } }.Serialize();
+        var step = new InteractionCompoundSeqData { interactionName = "n-view" };
+        step.interactionsData.Add(new CustomInteractionData { InteractiveStepID = "n-view", InteractionData = saved }.GetData());
+        SELVEVIK.Interactions.InteractionBase interaction = step.GetInteraction();
+
+        interaction.StartInteraction();
+        interaction.ProcessTime(1);
+        Player.RunFrames(60);
+        Assert.Equal(Vector3.zero, twin.Rig.transform.position);
+
+        // Locking the camera takes it to the view at the step's end, then half way is the middle view.
+        locked.Value = true;
+        Assert.True(Player.RunUntil(() => Vector3.Distance(twin.Rig.transform.position, new Vector3(4, 0, 0)) < 1e-3f, 600), twin.Rig.transform.position.ToString());
+        interaction.ProcessTime(1);
+        Assert.True(Player.RunUntil(() => Vector3.Distance(twin.Rig.transform.position, new Vector3(2, 0, 0)) < 1e-3f, 600), twin.Rig.transform.position.ToString());
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, 45, 0), twin.Rig.transform.rotation) < 0.1f, twin.Rig.transform.eulerAngles.ToString());
+        Assert.True(Player.RunUntil(() => Mathf.Abs(twin.Rig.MainCamera.transform.localPosition.z + 4) < 1e-3f, 600), twin.Rig.MainCamera.transform.localPosition.ToString());
+        locked.Value = false;
         Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
     }
 
