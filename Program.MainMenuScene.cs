@@ -137,6 +137,10 @@ public static partial class Program
         Wire(readAloud, "onPlayClicked", new Frontline.ScriptableData.Events.ScriptableEventInvoker<bool>(Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>("onPlayTTSClicked")));
         Wire(readAloud, "onClipEnded", new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("onClipEnd")));
         Wire(Object.FindObjectOfType<ProcedureFlowController>(), "onClipEnded", new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("onClipEnd")));
+        // Part 037 P-R, a step's activators: the flow controller turns them on and off through the
+        // one event each activator listens on.
+        Wire(Object.FindObjectOfType<ProcedureFlowController>(), "procedureInteractionActivatorEventInvoker",
+            new Frontline.ScriptableData.Events.ScriptableEventInvoker<bool>(Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>("procedureInteractionActivatorEvent")));
     }
 
     /// <summary>

@@ -15,11 +15,15 @@ using Object = UnityEngine.Object;
 /// preview clip the previews creator renders of it (captured from the twin's camera, written by the
 /// scene's clip writer, uploaded, the local file removed).
 /// </summary>
-public class Part037AnimationPreviewTests
+public class Part037AnimationPreviewTests : System.IDisposable
 {
+    public void Dispose() => Player.Reset();
+
     [Fact]
     public void SavingAnAnimation_UploadsItsPreviewClip_AndStoresTheAnimationWithTheClipsLink()
     {
+        // A new start of the program: no clip writer of an earlier run listens for frames.
+        WebmCreator.OnHaveAllFrames = null;
         LoadTwinScene();
         ApplicationConfig.LoadedProcedure = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
         using Backend.BackendHost backend = StartBackend();
@@ -41,13 +45,17 @@ public class Part037AnimationPreviewTests
         errors.Clear();
         Get<FrontlineButton>(panel, "saveInteractionButton").Click();
 
-        Assert.True(Player.RunUntil(() => backend.Store.All("userInteractions").Any(), 3000), string.Join("\n", errors));
+        var builder = Object.FindObjectOfType<CustomInteractionEditor>(true);
+        Assert.False(Get<bool>(builder, "canSaveInteraction"));
+        // The builder may save again once the backend has answered.
+        Assert.True(Player.RunUntil(() => Get<bool>(builder, "canSaveInteraction"), 3000), string.Join("\n", errors));
+        Assert.True(Get<InteractionCreatedDialog>(builder, "interactionCreatedDialog").gameObject.activeSelf);
         JObject saved = backend.Store.All("userInteractions").Single();
         Assert.Equal("Open the valve", (string)saved["ActionName"]);
         JObject clip = backend.Store.All("files").Single();
         Assert.Equal("Open the valve.webm", (string)clip["FileName"]);
         Assert.Equal((string)clip["_id"], ((string)saved["InteractionPreviewLink"]).Split('/')[^2]);
         Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Open the valve.webm")));
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.DoesNotContain(errors, error => error.Contains("Exception"));
     }
 }

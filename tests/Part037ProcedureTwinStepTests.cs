@@ -70,6 +70,44 @@ public class Part037ProcedureTwinStepTests
         Assert.False(Program.Asset<ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value);
     }
 
+    /// <summary>
+    /// A step the user starts by clicking its part: the saved animation marks its part as the
+    /// step's activator, the flow controller turns the activators on (lit), and a click on the
+    /// part plays the step.
+    /// </summary>
+    [Fact]
+    public void AnActivatorStep_MakesItsPartTheActivator_LitWhenTheFlowTurnsActivatorsOn_AndAClickOnItPlaysTheStep()
+    {
+        LoadTwinScene();
+        var errors = CollectErrors();
+        var valve = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        valve.AddComponent<SELVEVIK.Tools.InteractableObject>().ObjectData.GameobjectGUID = "valve";
+        SELVEVIK.InteractableObjectHolder.CreateHolderFromInteractableObject(valve.transform);
+        Player.Step();
+        var light = new InteractionHighlightData { type = InteractionHighlightData.HighlightType.CONSTANT, startTime = 0, endTime = 1, target = new SELVEVIK.Tools.SerializedGameobject() };
+        light.target.SetGameobject(valve);
+        string saved = new InteractionCompoundData { interactionsData = { light } }.Serialize();
+        var step = new InteractionCompoundSeqData { interactionName = "n-valve" };
+        // The step's item marks its animation as the step's activator.
+        step.interactionsData.Add(new CustomInteractionData { InteractiveStepID = "n-valve", InteractionData = saved, isActivator = true }.GetData());
+        step.GetInteraction().ProcessTime(0);
+
+        var activator = valve.GetComponent<SELVEVIK.InteractionObject>();
+        Assert.Equal(new[] { activator }, Program.Asset<ScriptableVariable<List<SELVEVIK.InteractionObject>>>("activeProcedureActivators").Value);
+        var flow = Object.FindObjectOfType<ProcedureFlowController>();
+        Get<Frontline.ScriptableData.Events.ScriptableEventInvoker<bool>>(flow, "procedureInteractionActivatorEventInvoker").Invoke(true);
+        Assert.True(activator.IsEnabled);
+        Assert.Contains(valve, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
+        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-valve" };
+        var playing = Program.Asset<ScriptableVariable<bool>>("isActiveNodePlayingInteractionOnly");
+        playing.Value = false;
+
+        Player.SetMouse(new Vector2(Screen.width / 2f, Screen.height / 2f));
+        activator.OnMouseDown();
+        Assert.True(playing.Value);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
     [Fact]
     public void TheReadAloudToggle_PausesTheStepsSpeech_EndingTheStepsWait_AndPlaysItAgain()
     {

@@ -45,9 +45,14 @@ namespace UnityEngine.StandIn
             TakeMainThread();
             s_DeferDepth = 0;
             s_PendingActivation.Clear();
-            foreach (GameObject go in GameObject.s_All.Where(go => go.m_Transform.m_Parent == null).ToArray())
+            // Objects made while the others are torn down (a singleton asked for in an OnDestroy)
+            // go as well, so none outlives the run.
+            for (int pass = 0; pass < 10 && GameObject.s_All.Any(go => go.m_Transform.m_Parent == null); pass++)
             {
-                DestroyNow(go);
+                foreach (GameObject go in GameObject.s_All.Where(go => go.m_Transform.m_Parent == null).ToArray())
+                {
+                    DestroyNow(go);
+                }
             }
             foreach (ScriptableObject asset in ScriptableObject.s_All.ToArray())
             {
