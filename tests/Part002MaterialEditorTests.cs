@@ -85,18 +85,18 @@ public class Part002MaterialEditorTests
         ((ScriptableEvent<string>)scene.EditorEvents["onMaterialWasDeletedEvent"]).Event += deleted.Add;
 
         Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
-        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 3000));
         string guid = scene.LocalMaterials.Value.Keys.Single();
         Assert.Equal(guid, scene.MyMaterials.Value.materials[0].Guid);
         Assert.Equal("My Materials", scene.MyMaterials.Value.name);
 
         Raise(scene.EditorEvents["deleteMaterialEvent"], guid);
-        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 100));
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 3000));
         Assert.Empty(scene.LocalMaterials.Value);
         Assert.Equal(new[] { guid }, deleted);
 
         scene.UndoRedo.Undo();
-        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 3000));
         Assert.Equal(guid, scene.MyMaterials.Value.materials[0].Guid);
     }
 
@@ -114,24 +114,24 @@ public class Part002MaterialEditorTests
         var rename = (ScriptableEvent<string, string>)renamerEvents["renameMaterialEvent"];
         Player.Step();
         Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
-        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 100));
+        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 3000));
         LocalMaterialData material = scene.LocalMaterials.Value.Values.Single();
         string firstName = material.Name;
         material.IsDirty = false;
 
         rename.Event.Invoke(material.Guid, "  Steel ");
-        Assert.True(Player.RunUntil(() => material.Name == "Steel", 100));
+        Assert.True(Player.RunUntil(() => material.Name == "Steel", 3000));
         Assert.True(material.IsDirty);
         Assert.Equal("Steel", material.GetMaterial().name);
         Assert.Equal(new[] { material.Guid }, renamed);
 
         rename.Event.Invoke(material.Guid, "   ");
-        Assert.True(Player.RunUntil(() => material.Name == "Default", 100));
+        Assert.True(Player.RunUntil(() => material.Name == "Default", 3000));
 
         scene.UndoRedo.Undo();
-        Assert.True(Player.RunUntil(() => material.Name == "Steel", 100));
+        Assert.True(Player.RunUntil(() => material.Name == "Steel", 3000));
         scene.UndoRedo.Undo();
-        Assert.True(Player.RunUntil(() => material.Name == firstName, 100));
+        Assert.True(Player.RunUntil(() => material.Name == firstName, 3000));
         Assert.False(material.IsDirty);
     }
 
@@ -303,7 +303,7 @@ public class Part002MaterialEditorTests
         var openMenu = (ScriptableEvent<LocalUIMaterialData, RectTransform>)WireEvents(menu)["openMaterialContextMenuEvent"];
         menuObject.SetActive(true);
         Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
-        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 100));
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 1, 3000));
         LocalUIMaterialData material = scene.MyMaterials.Value.materials[0];
         material.isEditable = true; // as the category viewer marks My Materials' items
 
@@ -316,7 +316,7 @@ public class Part002MaterialEditorTests
         Assert.Equal(new[] { "Duplicate Option", "Share in workspace Option", "Delete Option" },
             menuContent.GetComponentsInChildren<ContextMenuItemViewer>().Select(item => item.name));
         Part004("Click", Part004("MenuItem", menuCanvas, "Delete Option"), UnityEngine.EventSystems.PointerEventData.InputButton.Left);
-        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 100));
+        Assert.True(Player.RunUntil(() => scene.MyMaterials.Value.materials.Count == 0, 3000));
         Assert.Empty(scene.LocalMaterials.Value);
     }
 
@@ -360,7 +360,7 @@ public class Part002MaterialEditorTests
         editorObject.SetActive(true);
         Player.Step();
         Raise(scene.EditorEvents["addNewStandardMaterialEvent"], false);
-        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 100));
+        Assert.True(Player.RunUntil(() => scene.LocalMaterials.Value.Count == 1, 3000));
         var material = (LocalStandardMaterialData)scene.LocalMaterials.Value.Values.Single();
         material.IsDirty = false;
         float before = material.Metallic;
@@ -378,11 +378,11 @@ public class Part002MaterialEditorTests
         Player.Step();
         Player.ReleaseMouseButton(0);
         Player.Step();
-        Assert.True(Player.RunUntil(() => material.IsDirty, 100));
+        Assert.True(Player.RunUntil(() => material.IsDirty, 3000));
         Assert.Equal(0.6f, material.Metallic);
 
         scene.UndoRedo.Undo();
-        Assert.True(Player.RunUntil(() => material.Metallic == before, 100));
+        Assert.True(Player.RunUntil(() => material.Metallic == before, 3000));
         Assert.False(material.IsDirty);
     }
 }

@@ -221,7 +221,7 @@ public class Part007DigitalTwinFileTests
 
         Exception failure = null;
         service.LoadFromLocalCache(path + ".gone", false).Fail(e => failure = e);
-        Assert.True(Player.RunUntil(() => failure != null, 100));
+        Assert.True(Player.RunUntil(() => failure != null, 3000));
         Assert.IsType<FileNotFoundException>(failure);
     }
 

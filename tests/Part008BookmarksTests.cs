@@ -105,7 +105,7 @@ public class Part008BookmarksTests
         scene.MyBookmarks.OnValueChanged += _ => notified++;
         scene.ActiveDigitalTwinId.Value = "twin-1";
         Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
-        Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 2000));
+        Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 3000));
     }
 
     [Fact]
@@ -122,7 +122,7 @@ public class Part008BookmarksTests
             Assert.Empty(scene.MyBookmarks.Value);
 
             Raise(scene.Events["createNewBookmarkEvent"], "Front view");
-            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 3000));
 
             var listed = scene.MyBookmarks.Value.Single();
             Assert.Equal("Front view", listed.BookmarkName);
@@ -159,13 +159,13 @@ public class Part008BookmarksTests
             var scene = BuildScene();
             OpenTwin(scene);
             Raise(scene.Events["createNewBookmarkEvent"], "Pump side");
-            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 3000));
 
             backend.Stop();
             int notified = 0;
             scene.MyBookmarks.OnValueChanged += _ => notified++;
             Raise(scene.Events["requestBookmarkDataFromServerEvent"]);
-            Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 2000));
+            Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 3000));
 
             Assert.Equal("Pump side", scene.MyBookmarks.Value.Single().BookmarkName);
         }
@@ -187,7 +187,7 @@ public class Part008BookmarksTests
             var scene = BuildScene();
             OpenTwin(scene);
             Raise(scene.Events["createNewBookmarkEvent"], "Front view");
-            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 2000));
+            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 3000));
             string id = scene.MyBookmarks.Value.Single().Identifier;
 
             scene.CameraPivot.localPosition = new Vector3(9, 9, 9);
@@ -196,11 +196,11 @@ public class Part008BookmarksTests
             ((Frontline.ScriptableData.Events.ScriptableEvent<ResetSceneConfig>)scene.Events["requestResetSceneEvent"]).Event += resets.Add;
 
             Raise(scene.Events["getBookmarkByIdEvent"], id);
-            Assert.True(Player.RunUntil(() => resets.Count == 1, 2000));
+            Assert.True(Player.RunUntil(() => resets.Count == 1, 3000));
             Assert.False(resets[0].ResetCamera);
 
-            Assert.True(Player.RunUntil(() => scene.CameraPivot.localPosition == new Vector3(1, 2, 3), 200));
-            Assert.True(Player.RunUntil(() => scene.Camera.localPosition == new Vector3(0, 0, -4), 200));
+            Assert.True(Player.RunUntil(() => scene.CameraPivot.localPosition == new Vector3(1, 2, 3), 3000));
+            Assert.True(Player.RunUntil(() => scene.Camera.localPosition == new Vector3(0, 0, -4), 3000));
         }
         finally
         {

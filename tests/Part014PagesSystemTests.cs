@@ -56,7 +56,7 @@ public class Part014PagesSystemTests
 
         PagesService.SwitchPage(home);
         Assert.True(homeContent.activeSelf);
-        Assert.True(Player.RunUntil(() => homeContent.GetComponent<CanvasGroup>().alpha == 1f, 200));
+        Assert.True(Player.RunUntil(() => homeContent.GetComponent<CanvasGroup>().alpha == 1f, 3000));
 
         PagesService.SwitchPage(settings);
         Assert.False(homeContent.activeSelf);

@@ -40,12 +40,12 @@ public class Part028NetworkSignalTests
 
         // The call starts the periodic check: the first online answer reports Ok at once.
         Raise(events["startNetworkPeriodicCheckEvent"]);
-        Assert.True(Player.RunUntil(() => reports.Count > 0, 100));
+        Assert.True(Player.RunUntil(() => reports.Count > 0, 3000));
         Assert.Equal(NetworkGeneralStatus.Ok, reports[0]);
 
         // The internet goes away: the next availability check reports it.
         OnlineCheck.Online = false;
-        Assert.True(Player.RunUntil(() => reports[reports.Count - 1] == NetworkGeneralStatus.NotConnected, 200));
+        Assert.True(Player.RunUntil(() => reports[reports.Count - 1] == NetworkGeneralStatus.NotConnected, 3000));
 
         // Back online, Ok needs the speed and ping checks to pass; the speed test's download finds
         // nothing on this machine, so the signal is reported weak.

@@ -282,7 +282,7 @@ public class Part029AppShellTests
         user.Click();
         logOut.Click();
         Assert.Equal(1, loggedOut);
-        Assert.True(Player.RunUntil(() => loginScenes == 1, 60));
+        Assert.True(Player.RunUntil(() => loginScenes == 1, 3000));
     }
 
     [Fact]

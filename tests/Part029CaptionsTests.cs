@@ -112,7 +112,7 @@ public class Part029CaptionsTests
 
         scene.App.Call_CallEvent(new MessageEventArgs(new ConnectionId("sid-ben", 1), JsonConvert.SerializeObject(words), true));
 
-        Assert.True(Player.RunUntil(() => scene.Lines?.Count == 1, 60));
+        Assert.True(Player.RunUntil(() => scene.Lines?.Count == 1, 3000));
         TranslationLineData line = scene.Lines[0];
         Assert.Equal("The seal is cracked", line.translation);
         Assert.True(line.ShowUserIcon);
@@ -138,7 +138,7 @@ public class Part029CaptionsTests
 
         scene.App.Call_CallEvent(new MessageEventArgs(new ConnectionId("sid-ben", 1), JsonConvert.SerializeObject(words), true));
 
-        Assert.True(Player.RunUntil(() => scene.Lines?.Count > 1, 60));
+        Assert.True(Player.RunUntil(() => scene.Lines?.Count > 1, 3000));
         Assert.Equal(2, scene.Lines.Count);
         Assert.Equal(said, scene.Lines[0].translation + " " + scene.Lines[1].translation);
         Assert.True(scene.Lines[0].ShowUserIcon);

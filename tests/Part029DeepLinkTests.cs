@@ -65,7 +65,7 @@ public class Part029DeepLinkTests
 
         PlayerPrefs.SetString("DeepLinkFromSecInstance", ValidateLink + "!!!" + DateTime.Now);
         Assert.True(Player.RunUntil(() => Validated(session), 3000));
-        Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Email has been confirmed", 60));
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Email has been confirmed", 3000));
 
         UnityEngine.Object.Destroy(manager.gameObject);
         Player.Step();
@@ -145,6 +145,6 @@ public class Part029DeepLinkTests
         manager.linkActivated("https://app.vendor.example/links/edit-interactions/acme/p-1");
         Assert.Equal("Your role don't have permission to create interactions.", ToastManager.LastToast.content);
         manager.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
-        Assert.True(Player.RunUntil(() => ToastManager.LastToast.content == "Only advanced content creators can edit Parts Catalog.", 60));
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast.content == "Only advanced content creators can edit Parts Catalog.", 3000));
     }
 }

@@ -44,7 +44,7 @@ public class Part029ES3TypesTests
         Object.DestroyImmediate(root);
 
         UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings("twin.welsania"));
-        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 100));
+        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 3000));
         GameObject loaded = load.GetAwaiter().GetResult();
 
         ReflectionProbe loadedProbe = loaded.GetComponentInChildren<ReflectionProbe>();

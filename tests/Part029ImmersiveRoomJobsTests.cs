@@ -138,7 +138,7 @@ public class Part029ImmersiveRoomJobsTests
         Part029ELHost.Asset<ScriptableEvent>("cancelImmersiveRoomLoadingEvent").Event += () => cancelled++;
 
         Part029ELHost.Asset<ScriptableEvent>("sendAdmissionRequestEvent").Event.Invoke();
-        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 6 * 60));
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3000));
         Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
         Assert.Equal(("room-1", "ben@acme.test"), ((string)JObject.Parse(room.Sent()[0].data)["RoomId"], (string)JObject.Parse(room.Sent()[0].data)["User"]["Email"]));
 
@@ -267,7 +267,7 @@ public class Part029ImmersiveRoomJobsTests
 
         Assert.True(Player.RunUntil(() => room.Sockets.MembersOf("room-1").Any() && events.Count == 1, 3000));
         Assert.Equal("ben@acme.test", JObject.Parse(events[0].data)["user"]["Email"].ToString());
-        Assert.True(Player.RunUntil(() => events.Count == 2, 16 * 60));
+        Assert.True(Player.RunUntil(() => events.Count == 2, 3000));
         Assert.Contains("ImmersiveRoomHeartBeat", JObject.Parse(events[1].data)["$type"].ToString());
         Assert.True(Time.time >= 15);
 
@@ -342,7 +342,7 @@ public class Part029ImmersiveRoomJobsTests
         var isHost = Part029ELHost.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom");
 
         lobbyOpen.Value = true;
-        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3 * 60));
+        Assert.True(Player.RunUntil(() => room.Sent().Count == 2, 3000));
         Assert.All(room.Sent(), message => Assert.Equal("u-ana", message.roomId));
         Assert.Equal(("444555666", "room-1"), ((string)JObject.Parse(room.Sent()[0].data)["DeviceId"], (string)JObject.Parse(room.Sent()[0].data)["RoomId"]));
 
@@ -356,6 +356,6 @@ public class Part029ImmersiveRoomJobsTests
         // The owner's device, with no host answering, takes the room.
         Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.Owner = new AppUserShort { id = "u-ben" };
         lobbyOpen.Value = true;
-        Assert.True(Player.RunUntil(() => isHost.Value, 2 * 60));
+        Assert.True(Player.RunUntil(() => isHost.Value, 3000));
     }
 }

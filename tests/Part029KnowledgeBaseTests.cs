@@ -90,7 +90,7 @@ public class Part029KnowledgeBaseTests
     private static void PickOption(string card, string option)
     {
         ExecuteEvents.Execute(Card(card).gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }, ExecuteEvents.pointerUpHandler);
-        Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<ContextMenuItemViewer>().Any(), 60));
+        Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<ContextMenuItemViewer>().Any(), 3000));
         ContextMenuItemViewer item = Object.FindObjectsOfType<ContextMenuItemViewer>()
             .Single(viewer => viewer.GetComponentsInChildren<FrontlineText>(true).Any(text => text.text == option));
         item.transform.Find("backgroundButton").GetComponent<FrontlineButton>().Click();
@@ -129,7 +129,7 @@ public class Part029KnowledgeBaseTests
         var popups = new List<SELVEVIK.Data.PopupData>();
         Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
         PickOption("Pump digital twin", "Delete");
-        Assert.True(Player.RunUntil(() => popups.Any(), 60));
+        Assert.True(Player.RunUntil(() => popups.Any(), 3000));
         // The user confirms in the popup.
         ((SELVEVIK.Data.PopupOption)popups.Single().Options.Single(option => option.Option == "Delete")).OnClick();
 

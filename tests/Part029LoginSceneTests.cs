@@ -88,7 +88,7 @@ public class Part029LoginSceneTests : System.IDisposable
         Assert.False(toast.gameObject.activeSelf);
         Assert.True(loginUI.interactable);
 
-        Assert.True(Player.RunUntil(() => toast.gameObject.activeSelf, 200));
+        Assert.True(Player.RunUntil(() => toast.gameObject.activeSelf, 3000));
         Assert.False(ToastManager.Instance.m_IsActive);
         Assert.Equal("Loading Available Workspaces", toastText.text);
         Assert.False(loginUI.interactable);

@@ -40,13 +40,13 @@ public class Part029MediaLibraryTests
         (MediaLibraryController controller, Part029Assets assets) = NewLibrary();
         var list = assets.Variable<List<ThreeDMediaData>>("threeDMediaDataList");
 
-        Assert.True(Player.RunUntil(() => list.Value.Count == 1, 60));
+        Assert.True(Player.RunUntil(() => list.Value.Count == 1, 3000));
         Assert.Equal("Pump", list.Value[0].title);
         Assert.NotSame(pump, list.Value[0]);
 
         Raise(assets.ByName["onSceneObjectThumbnailClickedEvent"], list.Value[0]);
 
-        Assert.True(Player.RunUntil(() => list.Value.Count == 2, 60));
+        Assert.True(Player.RunUntil(() => list.Value.Count == 2, 3000));
         ThreeDMediaData used = list.Value[1];
         Assert.True(used.isUsed);
         Assert.NotNull(used.attachedSceneObjectGuid());

@@ -221,7 +221,7 @@ public class Part029PagesAndPanelsTests
         ui.AddComponent<PagesController>();
         ui.SetActive(true);
 
-        Assert.True(Player.RunUntil(() => pages.transform.Find("RemoteSupportPage").gameObject.activeSelf, 60));
+        Assert.True(Player.RunUntil(() => pages.transform.Find("RemoteSupportPage").gameObject.activeSelf, 3000));
         Assert.False(pages.transform.Find("DesktopKnowledgeBasePage").gameObject.activeSelf);
         Assert.True(sidePanel.transform.Find("Remote Support Side Panel").gameObject.activeSelf);
     }

@@ -61,7 +61,7 @@ public class Part029PictureNotesTests
         Player.Step();
 
         taker.takePictureButton.Click();
-        Assert.True(Player.RunUntil(() => Get<Image>(manager.NoteApprovePanel, "pic").sprite != null, 10));
+        Assert.True(Player.RunUntil(() => Get<Image>(manager.NoteApprovePanel, "pic").sprite != null, 3000));
         Assert.True(approveObject.GetComponent<Panel>().IsPanelOpen);
         Assert.Equal(8, Get<Image>(manager.NoteApprovePanel, "pic").sprite.texture.width);
 

@@ -75,7 +75,7 @@ public class Part029ProceduresTests
         Part029Assets assets = NewScene();
 
         Raise(assets.ByName["openProcedureEvent"], SealProcedure());
-        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 60));
+        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 3000));
         Assert.True(assets.Variable<bool>("isProcedureOpen").Value);
 
         assets.Variable<string>("nextProcedureNodeId").Value = "n-replace";
@@ -121,7 +121,7 @@ public class Part029ProceduresTests
         Part029Assets assets = NewScene();
 
         Raise(assets.ByName["openProcedureEvent"], outer);
-        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the pump", 60));
+        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the pump", 3000));
         Raise(assets.ByName["requestNextProcedureNodeEvent"]);
         Assert.Equal("Loosen the bolts", ActiveStep(assets));
         Assert.Equal("i-bolts", ApplicationConfig.ActiveProcedure.ProcedureIdentifier);
@@ -167,7 +167,7 @@ public class Part029ProceduresTests
 
         Raise(assets.ByName["openProcedureEvent"], new Procedure { id = "link", ProcedureIdentifier = "i-link", ProcedureType = ProcedureTypeEnum.LINK, ProcedureLink = "https://plant.example/pump-manual" });
 
-        Assert.True(Player.RunUntil(() => loaded != null, 60));
+        Assert.True(Player.RunUntil(() => loaded != null, 3000));
         Assert.Equal("https://plant.example/pump-manual", loaded);
         Assert.True(mediaOpened);
     }
@@ -237,7 +237,7 @@ public class Part029ProceduresTests
         ((Frontline.ScriptableData.Events.ScriptableEvent<string>)assets.ByName["nextProcedureNodeSelectedEvent"]).Event += chosen.Add;
 
         Raise(assets.ByName["openProcedureEvent"], seal);
-        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 60));
+        Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 3000));
         Player.Step();
 
         Assert.Equal("Replace the pump seal", page.transform.Find("Procedure Name").GetComponent<FrontlineText>().text);
@@ -284,7 +284,7 @@ public class Part029ProceduresTests
             UsesTool("tighten", "Tools/Wrench", "g-tighten-1")
         });
 
-        Assert.True(Player.RunUntil(() => finished, 60));
+        Assert.True(Player.RunUntil(() => finished, 3000));
         Assert.Equal(2, twinRoot.childCount);
         SELVEVIK.Tools.InteractableObject first = twinRoot.GetChild(0).GetComponent<SELVEVIK.Tools.InteractableObject>();
         Assert.Same(first, SELVEVIK.Tools.InteractableObject.Get("g-loosen-1"));

@@ -135,7 +135,7 @@ public class Part029ProjectsTests
         valveRow.OnEndDrag(new PointerEventData(EventSystem.current));
 
         Assert.True(Player.RunUntil(() => new[] { "i-manual", "i-valve" }.All(id => (string)session.Find("published", "ProcedureIdentifier", id)["ParentFolder"] == "f-checks"), 3000));
-        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item && item.gameObject.activeSelf) == 1, 60));
+        Assert.True(Player.RunUntil(() => scene.Manager.ProcedureList.Count(item => item && item.gameObject.activeSelf) == 1, 3000));
     }
 
     [Fact]

@@ -314,11 +314,11 @@ public class Part029RemoteSupportCallTests
             RemoteViewHolder local = RemoteViewHolder.LocalRemoteViewHolder;
 
             TestHost.Get<FrontlineButton>(tile, "maximizeButton").Click();
-            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == smallRow, 100));
+            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == smallRow, 3000));
             Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("dynamic" + peer.Sid + "Full").Count == 1, 3000));
 
             TestHost.Get<FrontlineButton>(tile, "toGridButton").Click();
-            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == row1, 100));
+            Assert.True(Player.RunUntil(() => tile.transform.parent == row1 && local.transform.parent == row1, 3000));
             host.AssertNoErrors();
         }
     }

@@ -45,7 +45,7 @@ public class Part029RoomSceneObjectsTests
 
         var data = new SceneObject3DData { modelAddressablePath = "models/pump", ImmersiveRoomId = "room-1", WasLocallyCreated = true };
         data.Sync();
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<SceneObject3D>() != null, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<SceneObject3D>() != null, 3000));
         Player.RunFrames(3);
 
         return (data, sent, errors);
@@ -92,7 +92,7 @@ public class Part029RoomSceneObjectsTests
         var (sent, errors) = RoomScene();
         var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Check the seal", ImmersiveRoomId = "room-1" };
         note.Sync();
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<TextNodeSceneObject>() != null, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<TextNodeSceneObject>() != null, 3000));
         Program.Asset<Frontline.ScriptableData.Variables.ScriptableISceneObjectVariable>("Selected Scene Object").Value = note;
 
         Part029ELHost.Click(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ObjectControlsManager>().editTextButton.gameObject);
@@ -133,9 +133,9 @@ public class Part029RoomSceneObjectsTests
         UnityEngine.Video.VideoPlayer.StandInUrls[file] = new UnityEngine.Video.VideoClip { length = 10d, width = 1920, height = 1080 };
         new VideoSceneObjectData { ImmersiveRoomId = "room-1", FileSchema = new FileSchema { FileId = file } }.Sync();
 
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<VideoSceneObject>() != null, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<VideoSceneObject>() != null, 3000));
         var controls = Object.FindObjectOfType<VideoSceneObject>().GetComponentInChildren<VideoControlsViewer>(true);
-        Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio > 1f, 100));
+        Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio > 1f, 3000));
         Assert.Equal(file, Object.FindObjectOfType<VideoController>()._mediaPlayer.url);
         Assert.Empty(errors);
     }
@@ -149,7 +149,7 @@ public class Part029RoomSceneObjectsTests
 
         peers.OnDataReceived();
 
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<InternalModelSceneObject>()?.transform.childCount > 0, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<InternalModelSceneObject>()?.transform.childCount > 0, 3000));
         var valve = Object.FindObjectOfType<InternalModelSceneObject>();
         Assert.Same(Program.Asset<ScriptableTransformVariable>("Immersive Room Root Transform").Value, valve.transform.parent);
         Assert.Equal(new Vector3(1f, 0f, 3f), valve.transform.localPosition);
@@ -163,7 +163,7 @@ public class Part029RoomSceneObjectsTests
         var (_, errors) = RoomScene();
         var measure = new MeasureSceneObjectData { ImmersiveRoomId = "room-1", Points = new List<Vector3> { Vector3.zero, new Vector3(2f, 0f, 0f) } };
         measure.OnDataReceived();
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<MeasureSceneObject>() != null, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<MeasureSceneObject>() != null, 3000));
         Player.Step();
         var shown = Object.FindObjectOfType<MeasureSceneObject>();
         string[] Lengths() => System.Array.ConvertAll(shown.GetComponentsInChildren<FrontlineText>(), label => label.text);

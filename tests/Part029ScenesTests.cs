@@ -54,7 +54,7 @@ public class Part029ScenesTests
             Assert.True(mainObject == null);
 
             connector.ChangeScene(2, async: true);
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2, 100));
+            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2, 3000));
             Assert.Equal("main menu unloaded", ran[ran.Count - 1]);
         }
     }

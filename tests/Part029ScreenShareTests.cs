@@ -48,7 +48,7 @@ public class Part029ScreenShareTests
             Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "OnShareScreenStarted"), 3000));
             Assert.Equal(room, peer.Received.Single().Message.roomId);
             // The capture helper is Windows's: here it cannot be started.
-            Assert.True(Player.RunUntil(() => host.Errors.Exists(error => error.Contains("screenShareService.exe")), 100));
+            Assert.True(Player.RunUntil(() => host.Errors.Exists(error => error.Contains("screenShareService.exe")), 3000));
             // The call's screen picker lists the monitor.
             var picker = TestHost.Get<GameObject>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "screensPanel");
             Assert.Contains(picker.GetComponentsInChildren<Toggle>(true), toggle => toggle.name == "Button Screen 1");

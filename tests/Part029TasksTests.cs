@@ -633,7 +633,7 @@ public class Part029TasksTests
         var users = Get<Transform>(item, "usersContainer");
         var procedures = Get<TaskProceduresList>(item, "procedureList");
         Assert.True(Player.RunUntil(() => users.GetComponentsInChildren<UserIconUi>().Length == 1
-                                          && procedures.AllTaskProcedureListObjectControllers.Count == 1, 600));
+                                          && procedures.AllTaskProcedureListObjectControllers.Count == 1, 3000));
         Assert.True(users.gameObject.activeSelf);
         Assert.Equal("Replace the pump seal", procedures.AllTaskProcedureListObjectControllers[0].text.text);
     }

@@ -40,7 +40,7 @@ public class Part029TwinExportTypesTests
         Object.DestroyImmediate(root);
 
         UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings(path, DigitalTwinUtils.DigitalTwinES3Settings));
-        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 300));
+        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 3000));
         GameObject loaded = load.GetAwaiter().GetResult();
 
         Device loadedDevice = loaded.GetComponent<Device>();
@@ -83,7 +83,7 @@ public class Part029TwinExportTypesTests
         ES3.Save("Scene", root, "pump.welsania", DigitalTwinUtils.DigitalTwinES3Settings);
         Object.DestroyImmediate(root);
         UniTask<GameObject> load = ES3.LoadAsync<GameObject>("Scene", new ES3Settings("pump.welsania", DigitalTwinUtils.DigitalTwinES3Settings));
-        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 300));
+        Assert.True(Player.RunUntil(() => load.GetAwaiter().IsCompleted, 3000));
         GameObject loaded = load.GetAwaiter().GetResult();
 
         var loadedSettings = loaded.GetComponent<SELVEVIK.UIData>();

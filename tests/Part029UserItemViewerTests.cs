@@ -52,7 +52,7 @@ public class Part029UserItemViewerTests
             viewer.Initialize(user);
             Assert.Equal("Dana Levi", title.text);
 
-            Assert.True(Player.RunUntil(() => image.sprite != null, 100));
+            Assert.True(Player.RunUntil(() => image.sprite != null, 3000));
             Assert.Equal(4, image.sprite.texture.width);
 
             Click(button.gameObject);

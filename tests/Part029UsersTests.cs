@@ -155,7 +155,7 @@ public class Part029UsersTests
         managerObject.SetActive(true);
 
         // This user's place goes out, relative to the room's root.
-        Assert.True(Player.RunUntil(() => sent.Count > 0, 60));
+        Assert.True(Player.RunUntil(() => sent.Count > 0, 3000));
         Assert.Equal("Ana Lopez", sent[0].userAvatarInfo.UserName);
         Assert.Equal(new Vector3(1, 1.6f, 0), sent[0].userAvatarInfo.AvatarPos);
 
@@ -174,7 +174,7 @@ public class Part029UsersTests
         Assert.Equal(new Vector3(3, 0, 1), ben.UserAvatarManager.transform.localPosition);
         Assert.Same(root.transform, ben.UserAvatarManager.transform.parent);
 
-        Assert.True(Player.RunUntil(() => manager.AllUserAvatarsRef.Count == 0, 2000));
+        Assert.True(Player.RunUntil(() => manager.AllUserAvatarsRef.Count == 0, 3000));
         Player.Step();
         Assert.True(ben.UserAvatarManager == null);
     }

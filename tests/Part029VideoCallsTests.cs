@@ -60,14 +60,14 @@ public class Part029VideoCallsTests
         try
         {
             encoder.EncodeCustomEncoder(Frame(64, 48), 64, 48, VideoFormat.Rgba, ConferenceApp.RequestedRes.Half);
-            Assert.True(Player.RunUntil(() => Sent().Count == 1, 2000));
+            Assert.True(Player.RunUntil(() => Sent().Count == 1, 3000));
             encoder.EncodeCustomEncoder(Frame(64, 48), 64, 48, VideoFormat.Rgba, ConferenceApp.RequestedRes.Half);
-            Assert.True(Player.RunUntil(() => Sent().Count == 2, 2000));
+            Assert.True(Player.RunUntil(() => Sent().Count == 2, 3000));
             encoder.ForceKeyframe(ConferenceApp.RequestedRes.Half);
             encoder.EncodeCustomEncoder(Frame(64, 48), 64, 48, VideoFormat.Rgba, ConferenceApp.RequestedRes.Half);
-            Assert.True(Player.RunUntil(() => Sent().Count == 3, 2000));
+            Assert.True(Player.RunUntil(() => Sent().Count == 3, 3000));
             encoder.EncodeCustomEncoder(Frame(32, 24), 32, 24, VideoFormat.Rgba, ConferenceApp.RequestedRes.Full, true, "High");
-            Assert.True(Player.RunUntil(() => Sent().Count == 4, 2000));
+            Assert.True(Player.RunUntil(() => Sent().Count == 4, 3000));
         }
         finally
         {

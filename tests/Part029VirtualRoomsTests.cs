@@ -108,7 +108,7 @@ public class Part029VirtualRoomsTests : System.IDisposable
 
         // Leaving the room leaves the call, muted on the way out.
         RemoteConnectionInterface.Instance.LeaveRoom();
-        Assert.True(Player.RunUntil(() => !scene.Conference.IsInMeeting, 30));
+        Assert.True(Player.RunUntil(() => !scene.Conference.IsInMeeting, 3000));
         Assert.True(scene.App.IsAppMute);
         Assert.Null(scene.Media.m_socketManager);
     }

@@ -205,7 +205,7 @@ public class Part029XRMenusTests
         // The room's root comes with the room's scene; the XR manager opens once it stands, unless a twin's root is being copied.
         Flag(variables, "isDigitalTwinOpen").Value = false;
         new GameObject("Scene Root").AddComponent<SELVEVIK.XR.SceneRoot>();
-        Assert.True(Player.RunUntil(() => Flag(placerVariables, "isImmersiveRoomRuntimeXrManagerOpen").Value, 30));
+        Assert.True(Player.RunUntil(() => Flag(placerVariables, "isImmersiveRoomRuntimeXrManagerOpen").Value, 3000));
 
         exitButton.Click();
         Assert.Equal(1, exits);

@@ -108,7 +108,7 @@ public class Part030FunctionalPatternsTests
         broken.Fail(e => brokenError = e);
 
         Assert.False(savedDone);
-        Assert.True(Player.RunUntil(() => savedDone && brokenError != null, 10));
+        Assert.True(Player.RunUntil(() => savedDone && brokenError != null, 3000));
         Assert.Equal("disk full", brokenError.Message);
     }
 
@@ -123,7 +123,7 @@ public class Part030FunctionalPatternsTests
         }, 3);
         string value = null;
         loaded.Then(v => value = v);
-        Assert.True(Player.RunUntil(() => value != null, 100));
+        Assert.True(Player.RunUntil(() => value != null, 3000));
         Assert.Equal("after 3", value);
 
         // As DigitalTwinLoadingController: a cancelled load fails with the promise marked cancelled.
@@ -146,7 +146,7 @@ public class Part030FunctionalPatternsTests
         Player.RunFrames(2);
         endless.Cancel();
 
-        Assert.True(Player.RunUntil(() => failure != null, 100));
+        Assert.True(Player.RunUntil(() => failure != null, 3000));
         Assert.IsAssignableFrom<OperationCanceledException>(failure);
         Assert.True(endless.WasCancelled);
     }

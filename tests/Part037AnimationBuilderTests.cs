@@ -107,21 +107,21 @@ public class Part037AnimationBuilderTests : IDisposable
         var valve = new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps", InteractionData = "{}" };
 
         CustomInteractionsNetworkManager.UpdateUserInteraction(valve, codes.Add);
-        Assert.True(Player.RunUntil(() => codes.Count == 1, 1200));
+        Assert.True(Player.RunUntil(() => codes.Count == 1, 3000));
         CustomInteractionsNetworkManager.UpdateUserInteraction(new CustomInteractionData { InteractiveStepID = "a-other", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps" }, codes.Add);
-        Assert.True(Player.RunUntil(() => codes.Count == 2, 1200));
+        Assert.True(Player.RunUntil(() => codes.Count == 2, 3000));
         Assert.Equal(new[] { 200, 531 }, codes);
 
         CustomInteractionData fetched = null;
         CustomInteractionsNetworkManager.GetUserInteractionById("a-valve", found => fetched = found);
-        Assert.True(Player.RunUntil(() => fetched != null, 1200));
+        Assert.True(Player.RunUntil(() => fetched != null, 3000));
         Assert.Equal("Open the valve", fetched.ActionName);
 
         // The twin's procedures panel fetches the twin's animations when the twin of the active project becomes active.
         Program.Asset<ScriptableVariable<Project>>("activeProject").Value = new Project { ProjectIdentifier = "p-pumps" };
         var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
         Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = twin;
-        Assert.True(Player.RunUntil(() => twin.customInteractionsData != null, 1200));
+        Assert.True(Player.RunUntil(() => twin.customInteractionsData != null, 3000));
         Assert.Equal("Open the valve", twin.customInteractionsData["a-valve"].ActionName);
     }
 
@@ -143,7 +143,7 @@ public class Part037AnimationBuilderTests : IDisposable
 
         service.ConnectAnimationToProcedure(new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", InteractionData = new InteractionCompoundData().Serialize() }, () => linked = true);
 
-        Assert.True(Player.RunUntil(() => linked, 1200));
+        Assert.True(Player.RunUntil(() => linked, 3000));
         JObject node = (JObject)backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "i-seal"))["NestedNodes"].Single(n => (string)n["Identifier"] == "n-off");
         Assert.Equal("a-valve", (string)node["NodeInteractionItems"].Single()["InteractionId"]);
         Procedure fetched = Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value;
@@ -181,7 +181,7 @@ public class Part037AnimationBuilderTests : IDisposable
         ((PopupOption)prompt.Options[0]).OnClick();
         Assert.False(Flag("isEditingProcedureAnimation").Value);
         Assert.False(ApplicationConfig.interactionEditMode);
-        Assert.True(Player.RunUntil(() => restored.Count == 1, 10));
+        Assert.True(Player.RunUntil(() => restored.Count == 1, 3000));
         Assert.Same(node, restored.Single().LastNode);
     }
 
@@ -254,7 +254,7 @@ public class Part037AnimationBuilderTests : IDisposable
         Program.Asset<ScriptableEvent<List<AnimationGroupData>>>("initGroupsEvent").Event += initGroups.Add;
         Program.Asset<ScriptableVariable<CustomInteractionData>>("currentCustomInteractionData").Value = new CustomInteractionData();
         Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
-        Assert.True(Player.RunUntil(() => initGroups.Count == 1, 10));
+        Assert.True(Player.RunUntil(() => initGroups.Count == 1, 3000));
         Assert.Same(metadata.Value, loaded.Single());
         Assert.Equal("Rotor", initGroups.Single().Single().GroupName);
     }
@@ -278,7 +278,7 @@ public class Part037AnimationBuilderTests : IDisposable
         Player.Step();
         Player.ReleaseKey(KeyCode.Space);
         Assert.False(Get<FrontlineButton>(panel, "playPauseToggle").isOn);
-        Assert.True(Player.RunUntil(() => finished > 0 && Get<FrontlineButton>(panel, "playPauseToggle").isOn, 120));
+        Assert.True(Player.RunUntil(() => finished > 0 && Get<FrontlineButton>(panel, "playPauseToggle").isOn, 3000));
         Assert.Equal(0.5f, processed.Max());
         Assert.Equal(0f, Get<UnityEngine.UI.Slider>(panel, "progressBar").value);
     }

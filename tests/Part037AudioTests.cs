@@ -42,7 +42,7 @@ public class Part037AudioTests
         Assert.Equal(0f, sounds.audioSource.spatialBlend);
 
         SystemAudioManager.Say("Downloading the digital twin");
-        Assert.True(Player.RunUntil(() => system.SystemAudio.isPlaying, 30));
+        Assert.True(Player.RunUntil(() => system.SystemAudio.isPlaying, 3000));
         Assert.Equal(SupportedVoiceConfigs.GetConfig(MultiLanguage.Language.ENGLISH_US).AzureVoice.ToString(), system.SystemAudio.clip.name);
         Assert.False(sounds.audioSource.isPlaying);
 

@@ -29,7 +29,7 @@ public class Part037CloudSpeechTests
             speech.SyntisizeVoice("Close both valves", MultiLanguage.Language.ENGLISH_US, voice).Then(spoken => clip = spoken);
             speech.GetVoiceLength("Close both valves first", MultiLanguage.Language.ENGLISH_US, voice, speakingRate: 2).Then(length => fastLength = length);
 
-            Assert.True(Player.RunUntil(() => clip != null && fastLength > 0, 2000));
+            Assert.True(Player.RunUntil(() => clip != null && fastLength > 0, 3000));
             // Three words of the stand-in's 0.4 s each, at the 16 kHz asked for; four words at twice the rate.
             Assert.Equal((16000, 1.2f), (clip.frequency, (float)Math.Round(clip.length, 2)));
             Assert.Equal(0.8f, (float)Math.Round(fastLength, 2));

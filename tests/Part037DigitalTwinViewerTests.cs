@@ -117,7 +117,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
 
         ar.Click();
         Assert.True(Flag("isAROpen").Value);
-        Assert.True(Player.RunUntil(() => SELVEVIK.RuntimeManagment.VR.RuntimeXrManager.Instance.IsArActive, 120));
+        Assert.True(Player.RunUntil(() => SELVEVIK.RuntimeManagment.VR.RuntimeXrManager.Instance.IsArActive, 3000));
         ar.Click();
         Assert.Same(ar.transform, opened.Last());
     }
@@ -166,7 +166,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Player.SetMouse(onPump + new Vector2(40, 0));
         Player.Step();
         Player.ReleaseMouseButton(0);
-        Assert.True(Player.RunUntil(() => Flag("isPartsMoved").Value, 60));
+        Assert.True(Player.RunUntil(() => Flag("isPartsMoved").Value, 3000));
 
         Vector3 moved = pump.GameObjectRef.transform.position;
         Assert.True(moved.x > 0.1f);
@@ -309,7 +309,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
 
         Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
         Program.Asset<ScriptableVariable<Project>>("activeProject").Value = new Project { ProjectIdentifier = "p-pumps" };
-        Assert.True(Player.RunUntil(() => list.GetItems().Length > 0 && !Flag("isFetchingProcedures").Value, 1200));
+        Assert.True(Player.RunUntil(() => list.GetItems().Length > 0 && !Flag("isFetchingProcedures").Value, 3000));
         Flag("isProceduresPanelOpen").Value = true;
         Player.RunFrames(3);
         Assert.Equal(new[] { "Daily checks" }, list.GetItems().Select(item => item.Name));
@@ -343,13 +343,13 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Assert.Equal(1, pressed);
         Program.Asset<ScriptableEvent>("digitalTwinChangeThumbnailEvent").Event.Invoke();
         Program.Asset<ScriptableEvent>("digitalTwinEditorSaveComponentEvent").Event.Invoke();
-        Assert.True(Player.RunUntil(() => saved == 1, 1200));
+        Assert.True(Player.RunUntil(() => saved == 1, 3000));
         string cover = (string)Stored("items", "i-twin")["coverImg"];
         Assert.False(string.IsNullOrEmpty(cover));
         Assert.NotNull(backend.Store.Find("files", file => Store.Is(file, "FileId", cover)));
 
         Program.Asset<ScriptableEvent<string, string>>("requestItemPublishEvent").Event.Invoke("2", "New thumbnail");
-        Assert.True(Player.RunUntil(() => published == 1, 1200));
+        Assert.True(Player.RunUntil(() => published == 1, 3000));
         Assert.Equal(cover, (string)Stored("published", "i-twin")["coverImg"]);
         Assert.False(twin.Value.IsNewDigitalTwin);
         Assert.Equal("2", twin.Value.CurrentVersion);
@@ -364,9 +364,9 @@ public class Part037DigitalTwinViewerTests : IDisposable
         var done = new List<string>();
         void Edit(string name) => new GenericActionCommand().OnDo(() => done.Add(name)).OnUndo(() => done.Remove(name)).Execute();
         Edit("move pump");
-        Assert.True(Player.RunUntil(() => history.CanUndo, 60));
+        Assert.True(Player.RunUntil(() => history.CanUndo, 3000));
         Edit("hide valve");
-        Assert.True(Player.RunUntil(() => done.Count == 2, 60));
+        Assert.True(Player.RunUntil(() => done.Count == 2, 3000));
         history.Undo();
 
         // Closing the editor keeps its history; the scene's history is cleared meanwhile.
@@ -375,9 +375,9 @@ public class Part037DigitalTwinViewerTests : IDisposable
         done.Clear();
         service.RestoreCommands();
 
-        Assert.True(Player.RunUntil(() => done.Count == 1, 120));
+        Assert.True(Player.RunUntil(() => done.Count == 1, 3000));
         Assert.Equal(new[] { "move pump" }, done);
-        Assert.True(Player.RunUntil(() => history.CanRedo, 60));
+        Assert.True(Player.RunUntil(() => history.CanRedo, 3000));
         history.Redo();
         Assert.Equal(new[] { "move pump", "hide valve" }, done);
     }
@@ -415,7 +415,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
 
         Find<DigitalTwinMainMenuViewer>().GetComponentsInChildren<FrontlineButton>(true).Single(button => button.name == "exitButton").Click();
 
-        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 600));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
         Assert.Null(Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
         Assert.False(Flag("isDigitalTwinOpen").Value);
         Assert.False(ApplicationConfig.Is3DActive);

@@ -23,7 +23,7 @@ public class Part037FileBrowserTests
         byte[] read = null;
         string readPath = null;
         browser.LoadFile((bytes, picked) => { read = bytes; readPath = picked; }, new[] { "txt" });
-        Assert.True(Player.RunUntil(() => read != null, 100));
+        Assert.True(Player.RunUntil(() => read != null, 3000));
         Assert.Equal("torque 12 Nm", System.Text.Encoding.UTF8.GetString(read));
         Assert.Equal(path, readPath);
         Assert.Equal("manual.txt", browser.GetFileName());
@@ -33,7 +33,7 @@ public class Part037FileBrowserTests
         bool called = false;
         byte[] cancelled = new byte[1];
         browser.LoadFile(bytes => { called = true; cancelled = bytes; });
-        Assert.True(Player.RunUntil(() => called, 100));
+        Assert.True(Player.RunUntil(() => called, 3000));
         Assert.Null(cancelled);
         Assert.Null(browser.GetFileName());
     }

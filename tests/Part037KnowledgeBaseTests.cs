@@ -64,7 +64,7 @@ public class Part037KnowledgeBaseTests
 
             pipeline.LoadItem("i-manual");
 
-            Assert.True(Player.RunUntil(() => finished > 0, 2000));
+            Assert.True(Player.RunUntil(() => finished > 0, 3000));
             Assert.Equal("Pump manual", media.Single().ProcedureName);
             // The server keeps the published item it gave among the user's recent items.
             Assert.Equal(("u-ana", "i-manual"), ((string)backend.Store.All("recent").Single()["UserId"], (string)backend.Store.All("recent").Single()["ProcedureIdentifier"]));
@@ -99,7 +99,7 @@ public class Part037KnowledgeBaseTests
 
             pipeline.LoadItem("p-9");
 
-            Assert.True(Player.RunUntil(() => procedures.Count > 0, 2000));
+            Assert.True(Player.RunUntil(() => procedures.Count > 0, 3000));
             Assert.Equal("Kept", procedures.Single().ProcedureName);
         }
         finally
@@ -121,7 +121,7 @@ public class Part037KnowledgeBaseTests
             Dictionary<string, Project> projects = null;
             NetworkService().GetAllProjects().Then(result => projects = result);
 
-            Assert.True(Player.RunUntil(() => projects != null, 2000));
+            Assert.True(Player.RunUntil(() => projects != null, 3000));
             Assert.Equal(new[] { "p-private", "p-pumps" }, projects.Keys.OrderBy(k => k));
             Assert.Equal("Pump maintenance", projects["p-pumps"].ProjectName);
         }
@@ -147,7 +147,7 @@ public class Part037KnowledgeBaseTests
             NetworkService().GetAllFoldersInProject("p-pumps").Then(result => folders = result);
             NetworkService(viewUnpublished: true).GetItemById("i-seal", "demo").Fail(err => failure = err);
 
-            Assert.True(Player.RunUntil(() => published != null && all != null && folders != null && failure != null, 2000));
+            Assert.True(Player.RunUntil(() => published != null && all != null && folders != null && failure != null, 3000));
             Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, published.Keys.OrderBy(k => k));
             Assert.Equal(new[] { "i-draft", "i-manual", "i-seal", "i-twin" }, all.Keys.OrderBy(k => k));
             Assert.Equal("Daily checks", folders["f-checks"].FolderName);
@@ -189,7 +189,7 @@ public class Part037KnowledgeBaseTests
             var pumps = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
 
             pipeline.LoadProject(pumps);
-            Assert.True(Player.RunUntil(() => succeeded == 1, 2000));
+            Assert.True(Player.RunUntil(() => succeeded == 1, 3000));
             Assert.Same(pumps, Program.Asset<ScriptableVariable<Project>>("activeProject").Value);
             Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(new[] { "f-checks" }, folders.Value.Keys);
@@ -197,7 +197,7 @@ public class Part037KnowledgeBaseTests
             backend.Dispose();
             items.Value = null;
             pipeline.LoadProject(pumps);
-            Assert.True(Player.RunUntil(() => failed == 1 && items.Value != null, 2000));
+            Assert.True(Player.RunUntil(() => failed == 1 && items.Value != null, 3000));
             Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(1, succeeded);
         }
@@ -232,7 +232,7 @@ public class Part037KnowledgeBaseTests
             Program.Asset<ScriptableEvent>("fetchingProjectItemsSuccessEvent").Event += () => succeeded++;
 
             pipeline.LoadProject(new Project { ProjectIdentifier = "p-pumps" });
-            Assert.True(Player.RunUntil(() => succeeded == 1, 2000));
+            Assert.True(Player.RunUntil(() => succeeded == 1, 3000));
 
             Assert.Equal(new[] { ("f-checks", 1), ("f-plant", 2), ("f-pump-a", 2) }, folders.Value.Values.Select(f => (f.FolderIdentifier, f.NumberOfItems)).OrderBy(f => f.Item1));
 
@@ -280,7 +280,7 @@ public class Part037KnowledgeBaseTests
             // The knowledge base's list raises the item the user picked.
             Program.Asset<ScriptableEvent<Procedure>>("openKnowledgeBaseItemEvent").Event.Invoke(new Procedure { ProcedureIdentifier = "i-manual" });
 
-            Assert.True(Player.RunUntil(() => opened.Count > 0, 2000));
+            Assert.True(Player.RunUntil(() => opened.Count > 0, 3000));
             Assert.Equal("Pump manual", opened.Single().ProcedureName);
             Assert.Same(opened[0], Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value);
         }

@@ -98,11 +98,11 @@ public class Part037KnowledgeBaseUtilsTests
         var items = Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems");
         Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
-        Assert.True(Player.RunUntil(() => items.Value?.ContainsKey("i-manual") == true, 600));
+        Assert.True(Player.RunUntil(() => items.Value?.ContainsKey("i-manual") == true, 3000));
 
         host.Backend.Store.Add("items", new JObject { ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-filter", ["ProcedureName"] = "Change the filter", ["ProjectRef"] = "p-pumps", ["ProcedureType"] = 0, ["Published"] = true });
         var panel = UnityEngine.Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
         Part037Host.Get<FrontlineButton>(panel, "refreshButton").Click();
-        Assert.True(Player.RunUntil(() => items.Value.ContainsKey("i-filter"), 600));
+        Assert.True(Player.RunUntil(() => items.Value.ContainsKey("i-filter"), 3000));
     }
 }

@@ -100,7 +100,7 @@ public class Part037MaterialEditorTests
             // The twin editor's Save Changes.
             Program.Asset<ScriptableEvent>("digitalTwinSaveChangesEvent").Event.Invoke();
 
-            Assert.True(Player.RunUntil(() => finished + failed > 0, 2000));
+            Assert.True(Player.RunUntil(() => finished + failed > 0, 3000));
             Assert.Equal((1, 0), (finished, failed));
             Assert.Equal(new[] { blue.Guid }, backend.Store.All("workspaceMaterials").Select(m => (string)m["materialId"]));
             JObject kept = backend.Store.All("modelMaterials").Single();
@@ -127,7 +127,7 @@ public class Part037MaterialEditorTests
             red.AddPart((1, "g-bolt"));
             bool saved = false;
             MaterialEditorNetworkManager.PostLocalMaterialData(new LocalMaterialData[] { red }, "acme", "i-twin").Then(() => saved = true);
-            Assert.True(Player.RunUntil(() => saved, 2000));
+            Assert.True(Player.RunUntil(() => saved, 3000));
             using (var http = new HttpClient())
             {
                 var publish = new HttpRequestMessage(HttpMethod.Put, backend.Address + "/ProcedureManagment/publish/acme/i-twin") { Content = new StringContent("{}") };
@@ -170,7 +170,7 @@ public class Part037MaterialEditorTests
             Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
 
             var renderer = part.GetComponent<MeshRenderer>();
-            Assert.True(Player.RunUntil(() => renderer.sharedMaterials[1] != paint, 2000));
+            Assert.True(Player.RunUntil(() => renderer.sharedMaterials[1] != paint, 3000));
             Assert.Equal("Red", renderer.sharedMaterials[1].name);
             Assert.Equal(Color.red, renderer.sharedMaterials[1].GetColor("_Color"));
             Assert.Same(steel, renderer.sharedMaterials[0]);

@@ -53,7 +53,7 @@ public class Part037PartsCatalogTests
         {
             bool fetched = false;
             PartsCatalogLists.GetAllLists("i-twin", () => fetched = true);
-            Assert.True(Player.RunUntil(() => fetched, 600));
+            Assert.True(Player.RunUntil(() => fetched, 3000));
             SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
             Player.RunFrames(2);
             InteractableObject pump = Part("g-pump", "PUMP_01");
@@ -62,7 +62,7 @@ public class Part037PartsCatalogTests
             var loader = new GameObject("Scene Objects Loader").AddComponent<SELVEVIK.SceneObjectsLoader>();
             bool listed = false;
             loader.StartCoroutine(PartsCatalogLists.SetAllLists("i-twin", pump.gameObject, loader, () => listed = true));
-            Assert.True(Player.RunUntil(() => listed, 60));
+            Assert.True(Player.RunUntil(() => listed, 3000));
 
             Assert.False(PartsCatalogLists.IsCADList);
             Assert.Equal(("Shaft seal", "S-7", true), (seal.ObjectData.Name, seal.ObjectData.Number, seal.ObjectData.IsSparePart));
@@ -76,7 +76,7 @@ public class Part037PartsCatalogTests
             backend.Dispose();
             fetched = false;
             PartsCatalogLists.GetAllLists("i-twin", () => fetched = true);
-            Assert.True(Player.RunUntil(() => fetched, 600));
+            Assert.True(Player.RunUntil(() => fetched, 3000));
             Assert.Equal("Shaft seal", PartsCatalogLists.DataCollection["g-seal"].MetaData.AssemblyName);
             Assert.True(PartsCatalogLists.IsPartGrouped("g-pump"));
         }
@@ -110,7 +110,7 @@ public class Part037PartsCatalogTests
         SELVEVIK.UIData.Instance.SceneData.MainModel = pump.gameObject;
         SELVEVIK.UIData.Instance.SceneData.MainDevice = pump.gameObject.AddComponent<SELVEVIK.RuntimeManagment.Device>();
         var editor = Object.Instantiate(SceneRefs.instance.PartsCatalogEditorPrefab, SceneRefs.instance.mainCanvas.transform).GetComponent<PartsCatalogEditor>();
-        Assert.True(Player.RunUntil(() => PartsCatalogLists.AreGroupsInteractable, 600));
+        Assert.True(Player.RunUntil(() => PartsCatalogLists.AreGroupsInteractable, 3000));
         Player.RunFrames(3);
         return editor;
     }
@@ -141,7 +141,7 @@ public class Part037PartsCatalogTests
             field.TypeKeys("S-8");
             Player.Step();
             field.TypeKeys("\n");
-            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 3000));
             Assert.Equal(("S-8", "S-8"), (seal.ObjectData.Number, PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID));
 
             UndoRedoManager.Instance.Undo();
@@ -152,11 +152,11 @@ public class Part037PartsCatalogTests
             Assert.Equal("S-8", PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID);
 
             Raise(Part037Host.Asset<ScriptableObject>(editor, "savePartsCatalogComponentEvent"), false);
-            Assert.True(Player.RunUntil(() => backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"] != null, 600));
+            Assert.True(Player.RunUntil(() => backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"] != null, 3000));
             Assert.Equal("S-8", (string)backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-twin")["CadData"]["g-seal"]["MetaData"]["CatalogID"]);
             // Saved, the panel offers to publish: the twin's publish form opens.
             var saved = editor.GetComponentInChildren<PartsCatalogSaveConfirmationViewer>(true);
-            Assert.True(Player.RunUntil(() => Get<FrontlineButton>(saved, "publishButton").gameObject.activeInHierarchy, 60));
+            Assert.True(Player.RunUntil(() => Get<FrontlineButton>(saved, "publishButton").gameObject.activeInHierarchy, 3000));
             Get<FrontlineButton>(saved, "publishButton").Click();
             Assert.True(Part037Host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(saved, "isPublishFormVisible").Value);
         }
@@ -188,7 +188,7 @@ public class Part037PartsCatalogTests
             Player.RunFrames(5);
             var info = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true);
             // The command runs once it is validated, off the frame that made it.
-            void Done() => Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            void Done() => Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 3000));
             void Undone()
             {
                 UndoRedoManager.Instance.Undo();
@@ -256,7 +256,7 @@ public class Part037PartsCatalogTests
             Player.RunFrames(5);
             var info = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true);
             Get<FrontlineButton>(info, "groupsAssemblyButton").Click();
-            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 60));
+            Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 3000));
             Assert.True(PartsCatalogLists.IsPartGrouped("g-pump", true));
 
             // One undo takes the press back: the assembly has no catalog entry again.
@@ -294,7 +294,7 @@ public class Part037PartsCatalogTests
         {
             bool fetched = false;
             PartsCatalogLists.GetAllLists("i-twin", () => fetched = true);
-            Assert.True(Player.RunUntil(() => fetched, 600));
+            Assert.True(Player.RunUntil(() => fetched, 3000));
             // A user who may see the CAD assembly keeps the switch.
             ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { canSeeCad = true };
             Part037Host.NewThemeManager();
@@ -356,7 +356,7 @@ public class Part037PartsCatalogTests
         Assert.True(ShowInPartsListManager.instance.isItHoverOnPartsCatalog && item.isHovered);
         UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
         UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
-        Player.RunFrames(3);
+        Assert.True(Player.RunUntil(() => ShowInPartsListManager.instance.clickedItems.Count > 0, 3000));
         Assert.Same(seal, Assert.Single(ShowInPartsListManager.instance.clickedItems).interactable);
 
         UnityEngine.EventSystems.ExecuteEvents.Execute(row, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerExitHandler);

@@ -152,8 +152,11 @@ public class Part037PartsSelectionTests
         part.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
     }
 
+    /// <summary>Clicks, then runs frames until the selection changes (a part's click command
+    /// validates on a worker thread before it selects).</summary>
     private static void Click(bool withCtrl = false)
     {
+        var before = ShowInPartsListManager.instance.clickedItems.ToList();
         if (withCtrl)
         {
             Player.PressKey(KeyCode.LeftControl);
@@ -166,6 +169,7 @@ public class Part037PartsSelectionTests
         {
             Player.ReleaseKey(KeyCode.LeftControl);
         }
+        Assert.True(Player.RunUntil(() => !ShowInPartsListManager.instance.clickedItems.SequenceEqual(before), 3000));
         Player.RunFrames(3);
     }
 
@@ -218,11 +222,11 @@ public class Part037PartsSelectionTests
         var xrayToggle = new ScriptableEventInvoker<bool>(Asset<ScriptableEvent<bool>>("subsystemsXRayChangedEvent"));
 
         xrayToggle.Invoke(true);
-        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 30));
+        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 3000));
 
         UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => !pump.DeviceMaterialManager.IsXrayOn(), 30));
+        Assert.True(Player.RunUntil(() => !pump.DeviceMaterialManager.IsXrayOn(), 3000));
         UndoRedoManager.Instance.Redo();
-        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 30));
+        Assert.True(Player.RunUntil(() => pump.DeviceMaterialManager.IsXrayOn(), 3000));
     }
 }

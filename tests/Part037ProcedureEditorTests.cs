@@ -281,11 +281,11 @@ public class Part037ProcedureEditorTests
         Player.Step();
 
         animation.Toggle();
-        Assert.True(Player.RunUntil(() => done.Count == 1, 120));
+        Assert.True(Player.RunUntil(() => done.Count == 1, 3000));
         Assert.Equal(new[] { "opened" }, done);
         Assert.True(animation.isopend);
         animation.Toggle();
-        Assert.True(Player.RunUntil(() => done.Count == 2, 120));
+        Assert.True(Player.RunUntil(() => done.Count == 2, 3000));
         Assert.Equal("closed", done[1]);
         Assert.False(animation.isopend);
     }

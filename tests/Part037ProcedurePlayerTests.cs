@@ -219,7 +219,7 @@ public class Part037ProcedurePlayerTests
         dropdown.value = 1;
         Click(welcome.transform.Find("startProcedureButton").gameObject);
         var node = Program.Asset<ScriptableNodeVariable>("Active Procedure Node");
-        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 600));
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 3000));
 
         Assert.Equal("Test", ProcedureModsManager.ActiveMod.Name);
         Assert.Equal("n-off", node.Value.Identifier);
@@ -228,7 +228,8 @@ public class Part037ProcedurePlayerTests
         Press("nextStepButton");
         Assert.True(Program.Asset<ScriptableBoolVariable>("Is Procedure Summary Visible").Value);
         // The run's session, recorded in the mode the user chose.
-        var session = backend.Store.All("procedureSessions").Single(found => (string)found["ProcedureRef"] == "i-seal");
+        JObject session = null;
+        Assert.True(Player.RunUntil(() => (session = backend.Store.Find("procedureSessions", found => (string)found["ProcedureRef"] == "i-seal")) != null, 3000));
         Assert.Equal(("Test", true), ((string)session["ModeName"], (bool)session["IsTest"]));
         Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, session["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
     }

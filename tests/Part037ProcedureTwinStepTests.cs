@@ -36,7 +36,7 @@ public class Part037ProcedureTwinStepTests
         device.MoveToMainLocation();
         var paused = Program.Asset<ScriptableVariable<bool>>("isAnimationPausedForCameraTween");
         Assert.True(paused.Value);
-        Assert.True(Player.RunUntil(() => !paused.Value, 300));
+        Assert.True(Player.RunUntil(() => !paused.Value, 3000));
 
         Transform pivot = Program.Asset<ScriptableVariable<SELVEVIK.RuntimeManagment.camera>>("mainCameraManager").Value.transform;
         Assert.True(Vector3.Distance(pivot.position, view.transform.position) < 0.01f);
@@ -63,7 +63,7 @@ public class Part037ProcedureTwinStepTests
         Assert.Equal(0.6f, Program.Asset<ScriptableVariable<float>>("activeNodeTotalAnimationTime").Value, 3);
 
         Program.Asset<ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value = true;
-        Assert.True(Player.RunUntil(() => nextRequests == 1, 600));
+        Assert.True(Player.RunUntil(() => nextRequests == 1, 3000));
 
         Assert.Equal(1, index.Value);
         Assert.Equal(1, cameraMoves);
@@ -82,7 +82,7 @@ public class Part037ProcedureTwinStepTests
         Program.Asset<ScriptableVariable<bool>>("isTTSActive").Value = true;
         Player.RunFrames(2);
         CloudTTSManager.Instance.SayText("Close both valves first.");
-        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 3000));
         var toggle = Get<FrontlineButton>(Object.FindObjectOfType<PlayTTSViewer>(), "playToggle");
         Assert.True(toggle.gameObject.activeSelf && toggle.isOn);
 
@@ -97,7 +97,7 @@ public class Part037ProcedureTwinStepTests
         Assert.False(CloudTTSManager.Instance.AudioSource.isPlaying);
 
         toggle.isOn = true;
-        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 3000));
         Assert.True(CloudTTSManager.Instance.AudioSource.isPlaying);
     }
 

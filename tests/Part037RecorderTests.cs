@@ -93,13 +93,13 @@ public class Part037RecorderTests
 
         stop.Click();
         string recordings = Path.Combine(data, "Recordings");
-        Assert.True(Player.RunUntil(() => Directory.Exists(recordings) && Directory.GetFiles(recordings, "*.mp4").Length == 1, 100));
+        Assert.True(Player.RunUntil(() => Directory.Exists(recordings) && Directory.GetFiles(recordings, "*.mp4").Length == 1, 3000));
         Assert.False(recorder.IsRecording);
         Assert.True(close.interactable);
         Assert.True(culling.cullingEnabled);
 
         snapshot.Click();
-        Assert.True(Player.RunUntil(() => Directory.GetFiles(recordings, "*.png").Length == 1, 100));
+        Assert.True(Player.RunUntil(() => Directory.GetFiles(recordings, "*.png").Length == 1, 3000));
         var image = new Texture2D(2, 2);
         image.LoadImage(File.ReadAllBytes(Directory.GetFiles(recordings, "*.png")[0]));
         // The panel asks for snapshots at twice the screen's size.

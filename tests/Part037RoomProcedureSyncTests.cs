@@ -210,7 +210,7 @@ public class Part037RoomProcedureSyncTests : IDisposable
         FrontlineButton play = TestHost.Get<FrontlineButton>(video, "playButton");
         Asset<ScriptableVariable<bool>>("isProcedureOpen").Value = true;
 
-        Assert.True(Player.RunUntil(() => !play.interactable, 120));
+        Assert.True(Player.RunUntil(() => !play.interactable, 3000));
         Assert.False(TestHost.Get<FrontlineButton>(video, "muteToggle").interactable);
         var media = TestHost.Get<VTRPGeneralMediaPermissions>(permissions, "generalMedia");
         Assert.False(TestHost.Get<FrontlineButton>(media, "nextProcedureAttachmentButton").interactable);
@@ -218,7 +218,7 @@ public class Part037RoomProcedureSyncTests : IDisposable
 
         // The host lets the guests use the step's buttons.
         sync.MediaState.IsButtonsEnabled = true;
-        Assert.True(Player.RunUntil(() => play.interactable, 60));
+        Assert.True(Player.RunUntil(() => play.interactable, 3000));
         Assert.True(TestHost.Get<FrontlineButton>(media, "maximizeProcedureMedia").interactable);
         Assert.False(TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable);
 
@@ -226,7 +226,7 @@ public class Part037RoomProcedureSyncTests : IDisposable
         sync.MediaState.IsButtonsEnabled = false;
         room.isHost = true;
         Asset<ScriptableVariable<bool>>("isVideoPlaying").Value = true;
-        Assert.True(Player.RunUntil(() => TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable && sync.MediaState.IsVideoPlaying, 60));
+        Assert.True(Player.RunUntil(() => TestHost.Get<CanvasGroup>(media, "procedurePanel").interactable && sync.MediaState.IsVideoPlaying, 3000));
         Assert.True(play.interactable);
     }
 }

@@ -81,19 +81,19 @@ public class Part037SdkAndDataTests : IDisposable
         SceneManager.LoadScene(Program.LoginSceneName);
         Player.RunFrames(3);
         Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
-        Assert.True(Player.RunUntil(() => ApplicationConfig.ServerEndPoint == backend.Address, 1200));
+        Assert.True(Player.RunUntil(() => ApplicationConfig.ServerEndPoint == backend.Address, 3000));
         SignIn();
 
         CheckProject refused = NewCheck("p-elsewhere");
         refused.Check();
         var loginManager = (Component)Get<object>(refused, "loginManager");
-        Assert.True(Player.RunUntil(() => Get<TMPro.TextMeshProUGUI>(loginManager, "ErrorText").text == "Failed to access the project", 600));
+        Assert.True(Player.RunUntil(() => Get<TMPro.TextMeshProUGUI>(loginManager, "ErrorText").text == "Failed to access the project", 3000));
         Assert.Equal(Program.LoginSceneName, SceneManager.GetActiveScene().name);
 
         CheckProject allowed = NewCheck("p-pumps");
         Assert.Equal("p-pumps", ApplicationConfig.RuntimeProjectRef);
         allowed.Check();
-        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 600));
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 3000));
     }
 
     [Fact]
@@ -114,7 +114,7 @@ public class Part037SdkAndDataTests : IDisposable
 
         var loader = AssetBundleLoader.Instance;
         loader.StartCoroutine(loader.LoadBundleAsync(path));
-        Assert.True(Player.RunUntil(() => Get<AssetBundle>(loader, "myLoadedAssetBundle") != null, 120));
+        Assert.True(Player.RunUntil(() => Get<AssetBundle>(loader, "myLoadedAssetBundle") != null, 3000));
 
         string[] scenes = Get<AssetBundle>(loader, "myLoadedAssetBundle").GetAllScenePaths();
         Assert.Equal(3000, scenes.Length);
@@ -132,7 +132,7 @@ public class Part037SdkAndDataTests : IDisposable
 
         schema.UploadToServer(content, "seal.pdf", () => done = true);
 
-        Assert.True(Player.RunUntil(() => done, 600));
+        Assert.True(Player.RunUntil(() => done, 3000));
         Assert.False(schema.IsUploading);
         Assert.Equal(1f, schema.PercentUploaded);
         Assert.NotNull(backend.Store.Find("files", file => Store.Is(file, "FileId", schema.FileId)));

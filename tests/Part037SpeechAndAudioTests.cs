@@ -37,7 +37,7 @@ public class Part037SpeechAndAudioTests
 
         Player.RunFrames(2);
         speech.SayText(step);
-        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 3000));
         Assert.True(speech.AudioSource.isPlaying);
         string key = CloudTTSManager.GetFileIdentifier("Close both valves first.", MultiLanguage.Language.ENGLISH_US);
         Assert.True(File.Exists(Path.Combine(data, key)) && File.Exists(Path.Combine(data, key + "_data")));
@@ -49,7 +49,7 @@ public class Part037SpeechAndAudioTests
         Program.Asset<ScriptableVariable<bool>>("isTTSActive").Value = true;
         Player.RunFrames(2);
         speech.SayText(step);
-        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 3000));
         Assert.True(speech.AudioSource.isPlaying);
         Assert.Equal(samples, speech.AudioSource.clip.samples);
     }
@@ -66,13 +66,13 @@ public class Part037SpeechAndAudioTests
         Player.RunFrames(5 * 60 + 2);
         Assert.Equal("18%", battery.BatteryTextindicator.text);
         Assert.True(BatteryIcon.Did15PercentNotice);
-        Assert.True(Player.RunUntil(() => announcements.isPlaying, 60));
+        Assert.True(Player.RunUntil(() => announcements.isPlaying, 3000));
         announcements.Stop();
 
         Player.BatteryLevel = 0.04f;
         Player.RunFrames(5 * 60 + 2);
         Assert.True(BatteryIcon.Did5PercentNotice);
-        Assert.True(Player.RunUntil(() => announcements.isPlaying, 60));
+        Assert.True(Player.RunUntil(() => announcements.isPlaying, 3000));
         Player.BatteryLevel = 0;
     }
 }

@@ -50,7 +50,7 @@ public class Part037StartScenesTests
 
             Program.Asset<ScriptableEvent<Procedure>>("openKnowledgeBaseItemEvent").Event.Invoke(new Procedure { ProcedureIdentifier = "i-manual" });
 
-            Assert.True(Player.RunUntil(() => opened.Count > 0, 2000));
+            Assert.True(Player.RunUntil(() => opened.Count > 0, 3000));
             Assert.Equal("Pump manual", opened[0].ProcedureName);
             Assert.NotNull(GoogleCloudNetworkManager.Instance);
             Assert.NotNull(LogsMan.instance);

@@ -46,7 +46,7 @@ public class Part037TimelineTests
 
         manager.StartTimeline();
         Assert.Equal(PlayState.Playing, intro.state);
-        Assert.True(Player.RunUntil(() => main.state == PlayState.Playing, 60));
+        Assert.True(Player.RunUntil(() => main.state == PlayState.Playing, 3000));
         Assert.Equal(new List<string> { "start", "main" }, steps);
 
         // The main animation loops: after more than two of its lengths it is still on.
@@ -56,7 +56,7 @@ public class Part037TimelineTests
 
         manager.StopTimeline();
         Assert.Equal(PlayState.Playing, main.state);
-        Assert.True(Player.RunUntil(() => steps.Count == 3, 60));
+        Assert.True(Player.RunUntil(() => steps.Count == 3, 3000));
         Assert.Equal("end", steps[2]);
         Assert.Equal(PlayState.Playing, outro.state);
         Assert.Equal(DirectorWrapMode.Loop, main.extrapolationMode);

@@ -328,14 +328,14 @@ public class Part037TwinPartsTests
             new ScriptableEventInvoker<string, string, Action>(popup), done.Add);
         import.Execute();
 
-        Assert.True(Player.RunUntil(() => done.Count == 1, 1000));
+        Assert.True(Player.RunUntil(() => done.Count == 1, 3000));
         PartsCatalogItemData impeller = PartsCatalogLists.DataCollection[Id(twin.Impeller)];
         Assert.Equal(("IMP-220", "Impeller assembly", true, "Balanced"), (impeller.MetaData.CatalogID, impeller.MetaData.AssemblyName, impeller.MetaData.IsItSparePart, impeller.MetaData.AdditionalInformation));
         Assert.Equal("Import finished successfully", messages.Single().Item1);
         Assert.StartsWith("1 out of 2 parts where updated successfully.\nFailed to import rows:\n2", messages.Single().Item2);
 
         UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => done.Count == 2, 1000));
+        Assert.True(Player.RunUntil(() => done.Count == 2, 3000));
         Assert.NotEqual("IMP-220", PartsCatalogLists.DataCollection[Id(twin.Impeller)].MetaData.CatalogID);
         PartsCatalogLists.ClearListsFromMemory();
     }

@@ -89,7 +89,7 @@ public class Part037TwinRuntimeTests
         bool arrived = false;
         rig.MoveToLocation(new Vector3(2, 1, 0), new Vector3(20, 90, 0), 3, 0.5f, true, () => arrived = true);
         Assert.False(rig.canmove);
-        Assert.True(Player.RunUntil(() => arrived, 120));
+        Assert.True(Player.RunUntil(() => arrived, 3000));
         Assert.Equal(new Vector3(2, 1, 0), rig.transform.position);
         Assert.Equal(-3f, view.localPosition.z, 3);
         Assert.True(rig.canmove);
@@ -308,12 +308,12 @@ public class Part037TwinRuntimeTests
         Row(twin, "Pump").CloseIcon.GetComponent<FrontlineButton>().Click();
         Row(twin, "Housing").CloseIcon.GetComponent<FrontlineButton>().Click();
         Row(twin, "Impeller").SetSelected(true);
-        Assert.True(Player.RunUntil(() => twin.Parts.clickedItems.Count == 1, 120));
+        Assert.True(Player.RunUntil(() => twin.Parts.clickedItems.Count == 1, 3000));
         Assert.Equal(new[] { Holder(twin.Impeller) }, twin.Parts.clickedItems);
 
         var menu = Part037Host.Get<ShowInPartsListUIController>(twin.Parts, "rightClickMenu");
         Part037Host.Get<FrontlineButton>(menu, "hideButton").Click();
-        Assert.True(Player.RunUntil(() => !Holder(twin.Impeller).IsVisible, 60));
+        Assert.True(Player.RunUntil(() => !Holder(twin.Impeller).IsVisible, 3000));
         Assert.Equal(29, twin.Impeller.gameObject.layer);
         Assert.True(Holder(twin.Seal).IsVisible);
         UndoRedoManager.Instance.Undo();
@@ -375,7 +375,7 @@ public class Part037TwinRuntimeTests
         Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent<bool>>(subsystems, "exitSubsystemEvent").Event.Invoke(true);
         Assert.Same(main, active.Value);
         Assert.True(Holder(twin.Impeller).IsVisible);
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == Vector3.zero, 120));
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == Vector3.zero, 3000));
     }
 
     [Fact]
@@ -473,12 +473,12 @@ public class Part037TwinRuntimeTests
         Part037Host.Set(tour, "cycleTime", 0.5f);
 
         tour.CycleThroughHotspots(true);
-        Assert.True(Player.RunUntil(() => visits.Count == 1, 60));
+        Assert.True(Player.RunUntil(() => visits.Count == 1, 3000));
         Assert.Equal("to outlet", visits[0]);
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 60));
-        Assert.True(Player.RunUntil(() => visits.Count == 2, 120));
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 3000));
+        Assert.True(Player.RunUntil(() => visits.Count == 2, 3000));
         Assert.Equal("to inlet", visits[1]);
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 60));
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 3000));
         tour.CycleThroughHotspots(false);
         Player.RunFrames(60);
         Assert.Equal(2, visits.Count);

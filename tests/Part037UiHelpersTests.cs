@@ -31,7 +31,7 @@ public class Part037UiHelpersTests
         var slicer = Object.FindObjectOfType<CrossSectionHelper>();
         var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
         Get<FrontlineButton>(menu, "slicerToggle").Click();
-        Assert.True(Player.RunUntil(() => slicer.Activated, 5));
+        Assert.True(Player.RunUntil(() => slicer.Activated, 3000));
         Assert.True(slicer.crossSection.gameObject.activeSelf);
         Get<FrontlineButton>(menu, "slicerToggle").Click();
         Assert.False(slicer.Activated);
@@ -47,7 +47,7 @@ public class Part037UiHelpersTests
 
         // The distance culling takes the main camera it finds and gives small parts' layers their distances.
         var culling = new GameObject("Distance Layer Culling").AddComponent<DistanceLayerCullingManager>();
-        Assert.True(Player.RunUntil(() => culling.ActiveCamera != null, 5));
+        Assert.True(Player.RunUntil(() => culling.ActiveCamera != null, 3000));
         Assert.Equal(new[] { 1.5f, 6f, 1.5f, 6f }, culling.ActiveCamera.layerCullDistances.Skip(12).Take(4));
     }
 

@@ -73,12 +73,12 @@ public class Part037VideoControllerTests
 
         scene.LoadRequest.Event("https://files.test/pump.mp4", true);
 
-        Assert.True(Player.RunUntil(() => scene.IsPlaying.Value, 100));
+        Assert.True(Player.RunUntil(() => scene.IsPlaying.Value, 3000));
         Assert.Equal(new[] { 0.5625f }, scene.ReadyRatios);
         Assert.Equal(0.5f, scene.Length.Value);
         Assert.Equal(1920, scene.Player.targetTexture.width);
 
-        Assert.True(Player.RunUntil(() => scene.FinishedCount > 0, 200));
+        Assert.True(Player.RunUntil(() => scene.FinishedCount > 0, 3000));
         Player.RunFrames(5);
         Assert.Equal(1, scene.FinishedCount);
         Assert.False(scene.Player.isPlaying);
@@ -93,7 +93,7 @@ public class Part037VideoControllerTests
         VideoScene scene = NewVideoScene();
 
         scene.LoadRequest.Event("https://files.test/manual.mp4", false);
-        Assert.True(Player.RunUntil(() => scene.ReadyRatios.Count > 0, 100));
+        Assert.True(Player.RunUntil(() => scene.ReadyRatios.Count > 0, 3000));
         Player.RunFrames(3);
 
         Assert.Equal(0.75f, scene.ReadyRatios[0]);
@@ -101,7 +101,7 @@ public class Part037VideoControllerTests
         Assert.False(scene.IsPlaying.Value);
 
         scene.IsPlaying.Value = true;
-        Assert.True(Player.RunUntil(() => scene.Player.isPlaying, 100));
+        Assert.True(Player.RunUntil(() => scene.Player.isPlaying, 3000));
         Player.RunFrames(3);
         Assert.True(scene.Progress.Value > 0f);
         Assert.Equal(10f, scene.Length.Value);

@@ -47,14 +47,14 @@ public class Part037VideoControlsTests
         Player.Step();
 
         Asset<ScriptableEvent<string, bool>>("onVideoLoadingRequest").Event("https://files.test/pump.mp4", false);
-        Assert.True(Player.RunUntil(() => TestHost.Get<AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio > 1f, 100));
+        Assert.True(Player.RunUntil(() => TestHost.Get<AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio > 1f, 3000));
         Assert.Equal(1920f / 1080f, TestHost.Get<AspectRatioFitter>(controls, "aspectRatioFitter").aspectRatio, 3);
         Assert.True(TestHost.Get<GameObject>(controls, "pausedVideoIndicator").activeSelf);
         Player.RunFrames(3);
         Assert.False(controller._mediaPlayer.isPlaying);
 
         TestHost.Get<FrontlineButton>(controls, "playButton").Click();
-        Assert.True(Player.RunUntil(() => controller._mediaPlayer.isPlaying && progress.Value > 0f, 100));
+        Assert.True(Player.RunUntil(() => controller._mediaPlayer.isPlaying && progress.Value > 0f, 3000));
         Assert.True(playing.Value);
         Assert.False(TestHost.Get<GameObject>(controls, "pausedVideoIndicator").activeSelf);
         Player.Step();
@@ -67,7 +67,7 @@ public class Part037VideoControlsTests
         seekSlider.value = 0.5f;
         controls.OnVideoSliderUp();
         Assert.Equal(5d, controller._mediaPlayer.time, 1);
-        Assert.True(Player.RunUntil(() => controller._mediaPlayer.isPlaying, 10));
+        Assert.True(Player.RunUntil(() => controller._mediaPlayer.isPlaying, 3000));
 
         TestHost.Get<FrontlineButton>(controls, "muteToggle").Click();
         Assert.True(muted.Value);

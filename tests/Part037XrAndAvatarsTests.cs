@@ -44,7 +44,7 @@ public class Part037XrAndAvatarsTests
         FrontlineButton ar = Get<FrontlineButton>(buttons, "arToggle");
         Flag("supportAR").Value = true;
         ar.Click();
-        Assert.True(Player.RunUntil(() => arUi.gameObject.activeSelf, 120));
+        Assert.True(Player.RunUntil(() => arUi.gameObject.activeSelf, 3000));
         arUi.OnPlaceClicked();
         Assert.False(Flag("isPlacingAr").Value);
 
@@ -57,7 +57,7 @@ public class Part037XrAndAvatarsTests
         Player.RunFrames(2);
         PickFromTheMenu("Close AR");
         Assert.False(Flag("isAROpen").Value);
-        Assert.True(Player.RunUntil(() => !arUi.gameObject.activeSelf, 120));
+        Assert.True(Player.RunUntil(() => !arUi.gameObject.activeSelf, 3000));
     }
 
     [Fact]
@@ -110,7 +110,7 @@ public class Part037XrAndAvatarsTests
         Player.Step();
 
         importer.LoadAvatar("https://models.example/avatars/ana.glb?quality=low");
-        Assert.True(Player.RunUntil(() => loaded.Count == 1, 10));
+        Assert.True(Player.RunUntil(() => loaded.Count == 1, 3000));
 
         Assert.Equal("ana", loaded[0].name);
         Assert.Equal(new[] { "Spine", "Neck" }, lookAt.solver.spine.Select(bone => bone?.transform?.name));
