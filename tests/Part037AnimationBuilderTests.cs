@@ -344,6 +344,21 @@ public class Part037AnimationBuilderTests : IDisposable
         Assert.Equal("Gear 2", group.groupTitleText.text);
         Assert.False(title.gameObject.activeSelf);
 
+        // The main panel's search finds the animation's parts and groups by name, whatever the case.
+        var search = Get<FrontlineInputField>(Find<AnimationBuilderMainPanelViewer>(), "animatedPartsSearchField");
+        GameObject valveLine = list.lines[valve.GetComponent<MovedByPivot>()].gameObject;
+        search.text = "GEAR";
+        Player.Step();
+        Assert.True(group.gameObject.activeSelf);
+        Assert.False(valveLine.activeSelf);
+        search.text = "Valv";
+        Player.Step();
+        Assert.False(group.gameObject.activeSelf);
+        Assert.True(valveLine.activeSelf);
+        search.text = "";
+        Player.Step();
+        Assert.True(group.gameObject.activeSelf);
+
         group.ungroupButton.Click();
         Player.RunFrames(2);
         Assert.Empty(list.selectionGroups.Value);
