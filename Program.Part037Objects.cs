@@ -88,12 +88,13 @@ public static partial class Program
         Wire(list, "viewerPrefab", Prefab<DigitalTwinProcedureItemViewer>("Procedure Item"));
 
         // Exploding the selected parts: the parts list's explode starts it, the panel's close ends
-        // it, the room hears it from its host.
+        // it, the room hears it through the settings controller's four messages. The older
+        // synchronizer stays out: the parts' mover reads its message from older hosts itself, and
+        // beside the controller a member would send each explode it hears back to the room.
         ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>> explodeStart = Asset<ScriptableEvent<List<SELVEVIK.InteractableObjectHolder>>>("onExplodePartsStart");
         Wire(canvas.GetComponentInChildren<ShowInPartsListManager>(true), "onExpandPartsStart", new ScriptableEventInvoker<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
         Wire(Add<ExplodeSettingsController>(new GameObject("Explode Settings")), "explodeStartEvent", new ScriptableEventListener<List<SELVEVIK.InteractableObjectHolder>>(explodeStart));
         Add<ExpandParts>(new GameObject("Expand Parts"));
-        Add<ExplodeViewSynchronizer>(new GameObject("Explode View Synchronizer"));
         var explodePanel = Add<ExplodeSettingsPanelViewer>(canvas.gameObject, "Explode Settings Panel");
         Wire(explodePanel, "onExplodePartsCloseInvoker", new ScriptableEventInvoker(Asset<ScriptableEvent>("onExplodePartsClose")));
         Toggles(explodePanel, "lockButton");

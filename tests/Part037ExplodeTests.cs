@@ -89,6 +89,7 @@ public class Part037ExplodeTests
     public void ExplodeSync_TheHostsMessagesMakeARoomMembersPartsFollow_DepthChangesIncluded()
     {
         LoadTwinScene();
+        Program.Asset<ScriptableVariable<bool>>("isHostInImmersiveRoom").Value = true;
         var sent = new List<string>();
         Program.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += data => sent.Add(data.ToJson());
         Model();
@@ -99,10 +100,13 @@ public class Part037ExplodeTests
         panel.OnEndDragEventTrigger();
         Assert.Contains(sent, json => json.Contains("ExplodeStartSyncMessage"));
 
-        // A member of the room: the same twin, nothing exploded, the host's messages arriving in order.
+        // A member of the room: the same twin, nothing exploded, the host's messages arriving in
+        // order; it follows them and sends nothing back.
         LoadTwinScene();
+        var echoed = new List<ISyncData>();
+        Program.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent").Event += echoed.Add;
         (_, Transform left, Transform right) = Model();
-        foreach (string json in sent.Where(json => !json.Contains("ExplodeViewSynchronizer")))
+        foreach (string json in sent)
         {
             json.LoadSyncData();
         }
@@ -110,5 +114,6 @@ public class Part037ExplodeTests
         Assert.Equal(new Vector3(-2, 0, 0), left.position);
         Assert.Equal(new Vector3(2, 0, 0), right.position);
         Assert.Equal(1, Program.Asset<ScriptableVariable<int>>("maxExplodeLevel").Value);
+        Assert.Empty(echoed);
     }
 }
