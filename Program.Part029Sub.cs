@@ -11,7 +11,7 @@ using UnityEngine.AddressableAssets;
 public static partial class Program
 {
     /// <summary>
-    /// The main menu's: the immersive room settings form (its viewer with the time fields and
+    /// The main menu's: the memory helper that sets the quality picked, the immersive room settings form (its viewer with the time fields and
     /// toggles, and the controller that fills it from the room and writes the room back), and the
     /// environments it offers (loaded by their addressable label) in their panel.
     /// </summary>
@@ -29,6 +29,11 @@ public static partial class Program
             Part<FrontlineButton>(viewer, toggle).isToggle = true;
         }
         form.SetActive(true);
+        // The memory helper the settings' quality choice goes through (it lives on with the application).
+        if (!SingletonMonoBehavior<MemoryHelper>.HasInstance)
+        {
+            new GameObject("Memory Helper").AddComponent<MemoryHelper>();
+        }
         new GameObject("Select Environment").AddComponent<SelectEnvironmentController>();
         Wire(Add<SelectEnvironmentPanelViewer>(canvas.gameObject, "Select Environment Panel"), "environmentThumbnailPrefab", Prefab<EnvironmentThumbnailViewer>("Environment Thumbnail"));
         // The opened procedure's start panel (a run in 2D or in 3D), in the player's content that

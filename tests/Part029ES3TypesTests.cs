@@ -9,7 +9,8 @@ using static TestHost;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Part 029: a digital twin's scene saved and loaded through its Easy Save types.
+/// Part 029: a digital twin's scene saved and loaded through its Easy Save types; the scene's
+/// environment (fog, skybox, lightmaps) kept in the twin's file and set again when it is opened.
 /// </summary>
 public class Part029ES3TypesTests
 {
@@ -61,6 +62,36 @@ public class Part029ES3TypesTests
         Assert.NotNull(loadedHip);
         Assert.Same(loadedHip, loadedSkin.rootBone);
         Assert.Same(loadedHip, Assert.Single(loadedSkin.bones));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ATwinFileKeepsTheScenesFogSkyboxAndLightmaps_AndOpeningItSetsThemAgain()
+    {
+        Player.Reset();
+        string folder = FreshDataFolder();
+        List<string> errors = CollectErrors();
+        RenderSettings.fog = true;
+        RenderSettings.fogColor = new Color(0.3f, 0.5f, 0.7f);
+        RenderSettings.fogDensity = 0.02f;
+        RenderSettings.skybox = new Material(Shader.Find("Skybox/Procedural")) { name = "Sky" };
+        LightmapSettings.lightmaps = new[] { new LightmapData { lightmapColor = new Texture2D(4, 2) { name = "Lightmap-0" } } };
+        var model = new GameObject("Pump");
+        new GameObject("Housing").transform.SetParent(model.transform);
+        string path = System.IO.Path.Combine(folder, "Pump.welsania");
+        bool saved = false;
+        ScriptableObject.CreateInstance<Frontline.Modules.WELSANIA.WELSANIAFileService>().Save(path, model).Then(() => saved = true);
+        Assert.True(Player.RunUntil(() => saved, 3000));
+
+        Player.Reset();
+        Assert.False(RenderSettings.fog);
+        GameObject opened = null;
+        Frontline.Modules.WELSANIA.DigitalTwinImporter.LoadLocalDigitalTwin(path, false).Then(root => opened = root);
+        Assert.True(Player.RunUntil(() => opened != null, 3000));
+        Assert.NotNull(opened.transform.Find("Housing"));
+        Assert.Equal((true, new Color(0.3f, 0.5f, 0.7f), 0.02f), (RenderSettings.fog, RenderSettings.fogColor, RenderSettings.fogDensity));
+        Assert.Equal("Sky", RenderSettings.skybox.name);
+        Assert.Equal((4, 2), (LightmapSettings.lightmaps[0].lightmapColor.width, LightmapSettings.lightmaps[0].lightmapColor.height));
         Assert.Empty(errors);
     }
 }
