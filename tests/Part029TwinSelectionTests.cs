@@ -11,7 +11,8 @@ using static TestHost;
 
 /// <summary>
 /// Part 029 (subfolders): the twin a room links, picked in the room form of the main menu the
-/// start builds from the workspace's projects and their twins on the backend stand-in.
+/// start builds from the workspace's projects and their twins on the backend stand-in; the twin
+/// panel closed by its own button.
 /// </summary>
 public class Part029TwinSelectionTests : System.IDisposable
 {
@@ -56,6 +57,24 @@ public class Part029TwinSelectionTests : System.IDisposable
         JObject room = backend.Store.All("immersiveRooms").Single();
         Assert.Equal(("i-pump-video", "p-pumps"), ((string)room["ConnectedDigitalTwinId"], (string)room["ConnectedDigitalTwinProjectId"]));
         Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheTwinPanelsCloseButton_ClosesItWithTheList_AndTurnsTheFormsTwinToggleOff()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        var toggle = Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>(true), "selectDigitalTwinButton");
+        var panel = Object.FindObjectOfType<SelectDigitalTwinPanelViewer>(true);
+        var list = Object.FindObjectOfType<WorkspaceDigitalTwinList>(true);
+
+        Part029ELHost.Click(toggle.gameObject);
+        Assert.True(panel.gameObject.activeSelf && list.gameObject.activeSelf);
+        Part029ELHost.Click(Get<FrontlineButton>(panel, "panelCloserButton").gameObject);
+        Assert.False(panel.gameObject.activeSelf || list.gameObject.activeSelf || toggle.isOn);
     }
 
     /// <summary>The list's rows on show: the name each draws and the row's button.</summary>
