@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
+using Microsoft.MixedReality.Toolkit.UI;
+using SELVEVIK.Data;
+using SELVEVIK.Modules.Popups;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static Part029AdUi;
+using static TestHost;
+
+/// <summary>
+/// Part 029's XR shell: the top bar each XR page draws when it opens (its pin, its back), the
+/// remote-support page's create and join (guests may only join), the immersive room's lobby
+/// redirect, and the draw menu over a peer's video in a call, as the XR scene holds them.
+/// </summary>
+public class Part029XRPagesTests
+{
+    /// <summary>A page asset of the main menu group, as the pages service switches them.</summary>
+    private static Page NewPage(string name)
+    {
+        var page = Asset<Page>(name);
+        page.Group = PageGroup.MainMenu;
+        return page;
+    }
+
+    /// <summary>A page's visibility on its object, listening to the pages service's switch event.</summary>
+    private static GameObject PageObject(string name, Page page, Transform canvas)
+    {
+        GameObject pageObject = Child(name, canvas, false);
+        var visibility = pageObject.AddComponent<Frontline.PagesSystem.PageVisibilityViewer>();
+        SetField(visibility, "content", Child("Content", pageObject.transform, false).transform);
+        SetField(visibility, "myPages", new List<Page> { page });
+        SetField(visibility, "useFadeEffect", false);
+        var switchPage = Resources.Load<Frontline.ScriptableData.ScriptablePageChangedEvent>("Scriptable Data/Switch Page Event");
+        SetField(visibility, "switchPageEvent", new ScriptableEventListener<SwitchPageData>(switchPage));
+        return pageObject;
+    }
+
+    [Fact]
+    public void RemoteSupportPage_DrawsTheTopBarWhenOpened_MembersCreate_GuestsOnlyJoin_AndBackGoesBack()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        Page lobby = NewPage("Lobby");
+        Page remoteSupport = NewPage("Remote Support");
+
+        GameObject barObject = Child("XR Top Bar", canvas, false);
+        var bar = barObject.AddComponent<XRTopBarViewer>();
+        Dictionary<string, ScriptableObject> barAssets = Fill(bar);
+        SetField(bar, "lobbyPage", lobby);
+        Get<FrontlineButton>(bar, "pinButton").isToggle = true;
+
+        GameObject pageObject = PageObject("XR Remote Support Page", remoteSupport, canvas);
+        var page = pageObject.AddComponent<XRRemoteSupportPageViewer>();
+        SetField(page, "drawXRTopBarEvent", new ScriptableEventInvoker<XRTopBarData>((ScriptableEvent<XRTopBarData>)barAssets["drawXRTopBarEvent"]));
+        var popups = Asset<PopupsService>("Popups Service");
+        WireAssets(popups);
+        SetField(page, "popupsService", popups);
+        Dictionary<string, ScriptableObject> pageAssets = Fill(page);
+        var redirect = pageObject.AddComponent<XRImmersiveRoomLobbyRedirect>();
+        SetField(redirect, "lobbyPage", lobby);
+        var lobbyOpen = (ScriptableVariable<bool>)WireAssets(redirect)["isImmersiveRoomLobbyOpen"];
+        int creates = 0, joins = 0;
+        ((ScriptableEvent)pageAssets["createMeetingEvent"]).Event += () => creates++;
+        ((ScriptableEvent)pageAssets["openJoinCallPopupEvent"]).Event += () => joins++;
+        barObject.SetActive(true);
+        pageObject.SetActive(true);
+        Player.Step();
+
+        Frontline.PagesSystem.PagesService.SwitchPage(lobby);
+        Frontline.PagesSystem.PagesService.SwitchPage(remoteSupport);
+        Player.Step();
+        Assert.Equal("Remote Support", Get<FrontlineText>(bar, "titleText").text);
+        Assert.True(Get<FrontlineButton>(bar, "backButton").gameObject.activeSelf);
+        Assert.False(Get<FrontlineButton>(bar, "settingsButton").gameObject.activeSelf);
+        Assert.True(((ScriptableVariable<bool>)barAssets["isTopBarWithBackOn"]).Value);
+        Get<FrontlineButton>(bar, "pinButton").Click();
+        Assert.True(((ScriptableVariable<bool>)barAssets["isXrMainUiLocked"]).Value);
+
+        // A member creates a meeting, the call panel flagged open first.
+        Get<FrontlineButton>(page, "createMeetingButton").Click();
+        Assert.Equal(1, creates);
+        Assert.True(((ScriptableVariable<bool>)pageAssets["isRemoteSupportCallPanelOpen"]).Value);
+        // A guest may join but not create.
+        ((ScriptableVariable<bool>)pageAssets["wasLoggedInAsGuest"]).Value = true;
+        Get<FrontlineButton>(page, "createMeetingButton").Click();
+        Get<FrontlineButton>(page, "joinMeetingButton").Click();
+        Assert.Equal((1, 1), (creates, joins));
+
+        // The top bar's back request goes back to the page before.
+        Raise(barAssets["topBarBackEvent"]);
+        Assert.True(Frontline.PagesSystem.PagesService.IsActivePage(lobby));
+        // The immersive room's lobby flag brings its lobby page up.
+        Frontline.PagesSystem.PagesService.SwitchPage(remoteSupport);
+        lobbyOpen.Value = true;
+        Assert.True(Frontline.PagesSystem.PagesService.IsActivePage(lobby));
+    }
+
+    [Fact]
+    public void DrawMenu_OpensWithItsToolsOff_DrawingSetsTheLocalMarker_AndClosingStopsMarking()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        new GameObject("Toolkit").AddComponent<Microsoft.MixedReality.Toolkit.MixedRealityToolkit>();
+        GameObject supportObject = new GameObject("Support AR Manager");
+        supportObject.SetActive(false);
+        var support = supportObject.AddComponent<SupportARManager>();
+        WireAssets(support);
+        supportObject.SetActive(true);
+        GameObject markingObject = new GameObject("Marking Manager");
+        markingObject.SetActive(false);
+        var marking = markingObject.AddComponent<MarkingManager>();
+        WireAssets(marking);
+        markingObject.SetActive(true);
+        GameObject connectionObject = new GameObject("Remote Connection Manager");
+        connectionObject.SetActive(false);
+        var connection = connectionObject.AddComponent<RemoteConnectionManager>();
+        WireAssets(connection);
+        connection.ActiveView = Child("Peer Video", canvas, false).AddComponent<RemoteViewHolder>();
+        connection.ActiveView.ActiveArFrameInformation = new SupportARFrameInformation { SupportArSystemType = SupportArSystemType.MobileAR, IsHighResSupported = true };
+        connectionObject.SetActive(true);
+        GameObject menuObject = Child("XR Draw Menu", canvas, false);
+        var menu = menuObject.AddComponent<XRRemoteSupportDrawMenuViewer>();
+        Dictionary<string, ScriptableObject> assets = Fill(menu);
+        foreach (string toggle in new[] { "drawButton", "beaconButton", "markerButton", "pauseButton" })
+        {
+            Get<FrontlineButton>(menu, toggle).isToggle = true;
+        }
+        menuObject.SetActive(true);
+        Player.Step();
+        GameObject content = Get<GameObject>(menu, "contentHolder");
+        Assert.False(content.activeSelf);
+
+        ((ScriptableVariable<bool>)assets["isRemoteSupportDrawMenuOpen"]).Value = true;
+        Assert.True(content.activeSelf);
+        Assert.True(Get<FrontlineButton>(menu, "highResRequestButton").gameObject.activeSelf);
+        Get<FrontlineButton>(menu, "drawButton").Click();
+        Assert.True(((ScriptableVariable<bool>)assets["isRemoteSupportDrawOn"]).Value);
+        Assert.Equal((2, true), (support.ActiveLocalMarker, marking.CanMark));
+        bool? clearedWithOwn = null;
+        ((ScriptableEvent<bool>)assets["requestClearAllMarkingsEvent"]).Event += own => clearedWithOwn = own;
+        Get<FrontlineButton>(menu, "clearAllButton").Click();
+        Assert.False(clearedWithOwn);
+
+        Get<FrontlineButton>(menu, "closeMenuButton").Click();
+        Assert.False(content.activeSelf);
+        Assert.False(marking.CanMark);
+    }
+}
