@@ -12,7 +12,7 @@ using static TestHost;
 
 /// <summary>
 /// Part 029's XR shell: the top bar each XR page draws when it opens (its pin, its back), the
-/// remote-support page's create and join (guests may only join), the immersive room's lobby
+/// remote-support page's create and join (guests may only join, told how to get full access), the immersive room's lobby
 /// redirect, and the draw menu over a peer's video in a call, as the XR scene holds them.
 /// </summary>
 public class Part029XRPagesTests
@@ -56,7 +56,8 @@ public class Part029XRPagesTests
         var page = pageObject.AddComponent<XRRemoteSupportPageViewer>();
         SetField(page, "drawXRTopBarEvent", new ScriptableEventInvoker<XRTopBarData>((ScriptableEvent<XRTopBarData>)barAssets["drawXRTopBarEvent"]));
         var popups = Asset<PopupsService>("Popups Service");
-        WireAssets(popups);
+        var shownPopups = new List<PopupData>();
+        ((ScriptableEvent<PopupData>)WireAssets(popups)["showChoiceMessagePopupEvent"]).Event += shownPopups.Add;
         SetField(page, "popupsService", popups);
         Dictionary<string, ScriptableObject> pageAssets = Fill(page);
         var redirect = pageObject.AddComponent<XRImmersiveRoomLobbyRedirect>();
@@ -88,6 +89,7 @@ public class Part029XRPagesTests
         Get<FrontlineButton>(page, "createMeetingButton").Click();
         Get<FrontlineButton>(page, "joinMeetingButton").Click();
         Assert.Equal((1, 1), (creates, joins));
+        Assert.Equal("Unlock Full Access", Assert.Single(shownPopups).Title);
 
         // The top bar's back request goes back to the page before.
         Raise(barAssets["topBarBackEvent"]);

@@ -12,7 +12,7 @@ namespace SELVEVIK.Modules.Popups
 	public class PopupsService : ScriptableObject
 	{
 		/// <summary>
-		/// Popups without options are logged as errors and never shown.
+		/// Popups with neither options nor links are logged as errors and never shown.
 		/// </summary>
 		[SerializeField] private ScriptableEventInvoker<PopupData> showChoiceMessagePopupEvent;
 		[SerializeField] private ScriptableEventInvoker<InputPopupData> showInputPopupEvent;
@@ -61,7 +61,7 @@ namespace SELVEVIK.Modules.Popups
 
 		private Try<PopupDataBase> ValidatePopupOptions(PopupDataBase data)
 		{
-			if (data.Options == null || data.Options.Count < 1)
+			if ((data.Options == null || data.Options.Count < 1) && !(data.Links?.Count > 0))
 			{
 				return new Exception("A pop up must contain at least one choice");
 			}
