@@ -212,8 +212,8 @@ public static partial class Program
     /// <summary>
     /// Part 029 T-Z: the tasks page (the list under its adapter, the task panel with its parts, the
     /// picture attachment and the delete dialog), the user icon's dropdown and the version overlay
-    /// beside the top bar, the captions controller, and the virtual-room page with the remote
-    /// connection interface.
+    /// beside the top bar, the captions controller, the virtual-room page with the remote
+    /// connection interface, and the headset's knowledge base page.
     /// </summary>
     private static void AddTasksAndShell(Canvas canvas)
     {
@@ -254,6 +254,24 @@ public static partial class Program
         Part<DigitalTwinsSelectionViewer>(roomsPage, "selectionList");
         Add<VirtualRoomPageController>(roomsPage.gameObject);
         new GameObject("Remote Connection Interface").AddComponent<RemoteConnectionInterface>();
+
+        // The headset's knowledge base page around its list, shown with the knowledge base page:
+        // its type filters, the open folder's go back, and its loading overlay while the project
+        // loading pipeline fetches the project's items (the pipeline's events).
+        GameObject xrKnowledgeBase = Child("XR Knowledge Base Page", canvas.transform);
+        var xrPageVisibility = xrKnowledgeBase.AddComponent<Frontline.PagesSystem.PageVisibilityViewer>();
+        Wire(xrPageVisibility, "myPages", new List<SELVEVIK.Data.Page> { Asset<SELVEVIK.Data.Page>("knowledgeBasePage") });
+        Wire(xrPageVisibility, "content", Child("Content", xrKnowledgeBase.transform, false).transform);
+        var xrKnowledgeBasePage = xrKnowledgeBase.AddComponent<XRKnowledgeBasePageViewer>();
+        Wire(xrKnowledgeBasePage, "LoadingDataUI", Child("LoadingDataUI", xrKnowledgeBase.transform, false));
+        foreach (string filter in new[] { "allButton", "proceduresButton", "digitalTwinsButton", "mediaButton", "viewUnpublishedButton" })
+        {
+            Part<FrontlineButton>(xrKnowledgeBasePage, filter).isToggle = true;
+        }
+        foreach (string fetch in new[] { "Start", "Success", "Fail" })
+        {
+            Wire(xrKnowledgeBasePage, "fetchingProjectItems" + fetch, new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("fetchingProjectItems" + fetch + "Event")));
+        }
     }
 
     #region Scene helpers

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Variables;
 using Microsoft.MixedReality.Toolkit.UI;
@@ -13,7 +14,8 @@ using static TestHost;
 /// <summary>
 /// Part 029's XR shell: the top bar each XR page draws when it opens (its pin, its back), the
 /// remote-support page's create and join (guests may only join, told how to get full access), the immersive room's lobby
-/// redirect, and the draw menu over a peer's video in a call, as the XR scene holds them.
+/// redirect, the draw menu over a peer's video in a call, as the XR scene holds them, and the
+/// knowledge base page around the headset's list in the start's main menu.
 /// </summary>
 public class Part029XRPagesTests
 {
@@ -149,5 +151,63 @@ public class Part029XRPagesTests
         Get<FrontlineButton>(menu, "closeMenuButton").Click();
         Assert.False(content.activeSelf);
         Assert.False(marking.CanMark);
+    }
+
+    [Fact]
+    public void KnowledgeBasePage_InTheStartsMainMenu_FiltersTheListByType_GoesBackUpFromAFolder_AndShowsTheLoading()
+    {
+        Player.Reset();
+        FreshDataFolder();
+        using Backend.BackendHost backend = Part029ELHost.StartBackend();
+        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
+        try
+        {
+            Program.RegisterScenes();
+            Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
+            UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+            Player.RunFrames(3);
+            List<string> errors = CollectErrors();
+            var seals = new Folder { FolderIdentifier = "f-seals", FolderName = "Seals", ParentFolder = "root" };
+            var guide = new Procedure { ProcedureIdentifier = "i-guide", ProcedureName = "Pump guide", ParentFolder = "root", ProcedureType = ProcedureTypeEnum.MEDIA };
+            var check = new Procedure { ProcedureIdentifier = "i-check", ProcedureName = "Pump check", ParentFolder = "root", ProcedureType = ProcedureTypeEnum.REGULAR };
+            var folders = Program.Asset<ScriptableVariable<Dictionary<string, Folder>>>("activeProjectFolders");
+            var currentFolder = Program.Asset<ScriptableVariable<Folder>>("currentFolder");
+            folders.Value = new Dictionary<string, Folder> { ["f-seals"] = seals };
+            currentFolder.Value = null;
+            Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems").Value = new Dictionary<string, Procedure> { ["i-guide"] = guide, ["i-check"] = check };
+            Player.RunFrames(2);
+            var page = Object.FindObjectOfType<XRKnowledgeBasePageViewer>(true);
+            var list = Object.FindObjectOfType<Frontline.Modules.XR.XRKnowledgeBaseItemsListViewer>();
+            string[] Shown() => list.Parameters.Content.GetComponentsInChildren<XRKnowledgeBaseItemViewer>().Select(item => Get<FrontlineText>(item, "titleText").text).ToArray();
+            Assert.Equal(new[] { "Seals", "Pump guide", "Pump check" }, Shown());
+
+            Get<FrontlineButton>(page, "proceduresButton").Click();
+            Player.RunFrames(2);
+            Assert.Equal(new[] { "Seals", "Pump check" }, Shown());
+            Get<FrontlineButton>(page, "mediaButton").Click();
+            Player.RunFrames(2);
+            Assert.Equal(new[] { "Seals", "Pump guide" }, Shown());
+
+            // In a folder, its go back names it and goes up to the project's root.
+            var goBack = Get<FrontlineButton>(page, "goBackButton");
+            Assert.False(goBack.gameObject.activeSelf);
+            currentFolder.Value = seals;
+            Assert.Equal("Seals | Go Back", goBack.textRef.text);
+            goBack.Click();
+            Assert.Null(currentFolder.Value);
+            Assert.False(goBack.gameObject.activeSelf);
+
+            // The pipeline's fetch of a project's items shows the loading overlay until it ends.
+            GameObject loading = Get<GameObject>(page, "LoadingDataUI");
+            Raise(Program.Asset<ScriptableEvent>("fetchingProjectItemsStartEvent"));
+            Assert.True(loading.activeSelf);
+            Raise(Program.Asset<ScriptableEvent>("fetchingProjectItemsSuccessEvent"));
+            Assert.False(loading.activeSelf);
+            Assert.Empty(errors);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
+        }
     }
 }
