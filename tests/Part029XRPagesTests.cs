@@ -15,7 +15,8 @@ using static TestHost;
 /// Part 029's XR shell: the top bar each XR page draws when it opens (its pin, its back), the
 /// remote-support page's create and join (guests may only join, told how to get full access), the immersive room's lobby
 /// redirect, the draw menu over a peer's video in a call, as the XR scene holds them, and the
-/// knowledge base page around the headset's list in the start's main menu.
+/// knowledge base page around the headset's list in the start's main menu; a procedure's step in
+/// the headset (its panel, media panel, warning popup) and its settings.
 /// </summary>
 public class Part029XRPagesTests
 {
@@ -203,11 +204,99 @@ public class Part029XRPagesTests
             Assert.True(loading.activeSelf);
             Raise(Program.Asset<ScriptableEvent>("fetchingProjectItemsSuccessEvent"));
             Assert.False(loading.activeSelf);
-            Assert.Empty(errors);
+            // The app socket has no server here; its reconnect errors are another job's.
+            Assert.Empty(errors.Where(error => !error.StartsWith("Socket error")));
         }
         finally
         {
             System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
         }
+    }
+
+    [Fact]
+    public void ProcedureStep_DrawsTheStepUnderTheProceduresTopBar_TakesTheTypedValue_OpensItsMedia_AndItsWarningConfirms()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        GameObject stepObject = Child("XR Procedure Node", canvas, false);
+        var step = stepObject.AddComponent<XRProcedureNodeViewer>();
+        Dictionary<string, ScriptableObject> assets = Fill(step);
+        var input = Get<FrontlineInputField>(step, "userInputField");
+        input.placeholder = Child("Placeholder", input.transform).AddComponent<FrontlineText>();
+        GameObject mediaObject = Child("XR Procedure Media Panel", canvas, false);
+        var media = mediaObject.AddComponent<XRProcedureMediaPanelViewer>();
+        SetField(media, "activeProcedureNode", assets["activeProcedureNode"]);
+        SetField(media, "isProcedureMediaPanelOpen", assets["isProcedureMediaPanelOpen"]);
+        Fill(media);
+        GameObject popupObject = Child("XR Procedure Node Popup", canvas, false);
+        var popup = popupObject.AddComponent<XRProcedureNodePopupViewer>();
+        Dictionary<string, ScriptableObject> popupAssets = Fill(popup);
+        ((ScriptableVariable<Procedure>)assets["activeProcedure"]).Value = new Procedure { ProcedureName = "Pump check" };
+        var topBars = new List<XRTopBarData>();
+        ((ScriptableEvent<XRTopBarData>)assets["drawXRTopBarEvent"]).Event += topBars.Add;
+        int inputs = 0, closes = 0, confirms = 0;
+        ((ScriptableEvent)assets["procedureStringInputChangedEvent"]).Event += () => inputs++;
+        ((ScriptableEvent)assets["requestCloseXRProcedureEvent"]).Event += () => closes++;
+        ((ScriptableEvent)popupAssets["confirmActivePopupEvent"]).Event += () => confirms++;
+        stepObject.SetActive(true);
+        mediaObject.SetActive(true);
+        popupObject.SetActive(true);
+        Player.Step();
+
+        var node = new Node { Identifier = "n-1", StepHeader = "Read the pressure", InputParams = new NodeInputParams { Type = inputTypeEnum.TEXT, Value = "" } };
+        node.NodeMediaFilesRefs.Add(new FileSchema());
+        ((ScriptableVariable<Node>)assets["activeProcedureNode"]).Value = node;
+        Assert.Equal("Pump check", topBars.Last().Title);
+        Assert.Equal("Read the pressure", Get<FrontlineText>(step, "headerText").text);
+        Assert.True(input.gameObject.activeSelf);
+        Assert.True(Get<GameObject>(media, "contentHolder").activeSelf);
+        input.onEndEdit.Invoke("4.2 bar");
+        Assert.Equal(("4.2 bar", 1), (node.InputParams.Value, inputs));
+        topBars.Last().OnCloseClicked();
+        Assert.Equal(1, closes);
+        Get<FrontlineButton>(media, "closeButton").Click();
+        Assert.False(Get<GameObject>(media, "contentHolder").activeSelf);
+
+        // The step's warning: titled "Warning" when it has no header, confirmed by its own text.
+        ((ScriptableVariable<Node>)popupAssets["activeProcedureNodePopup"]).Value = new Node { Identifier = "w-1", ConfirmationText = "The valve is closed" };
+        var open = (ScriptableVariable<bool>)popupAssets["isProcedureNodePopupOpen"];
+        open.Value = true;
+        Assert.True(Get<GameObject>(popup, "contentHolder").activeSelf);
+        Assert.Equal("Warning", Get<FrontlineText>(popup, "headerText").text);
+        var confirm = Get<FrontlineButton>(popup, "confirmButton");
+        Assert.Equal("The valve is closed", confirm.textRef.text);
+        confirm.Click();
+        Assert.Equal((false, 1), (open.Value, confirms));
+    }
+
+    [Fact]
+    public void ProcedureSettings_OfferTheModelAndPlacementInATwin_AskToHideTheModel_AndPlaceOnlyWhenNotPlacing()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        GameObject settingsObject = Child("XR Procedure Settings", canvas, false);
+        var settings = settingsObject.AddComponent<XRProcedureSettingsViewer>();
+        Dictionary<string, ScriptableObject> assets = Fill(settings);
+        Get<FrontlineButton>(settings, "showModelButton").isToggle = true;
+        var hides = new List<bool>();
+        ((ScriptableEvent<bool>)assets["requestHideModelEvent"]).Event += hides.Add;
+        int placements = 0;
+        ((ScriptableEvent)assets["setPlacementEvent"]).Event += () => placements++;
+        settingsObject.SetActive(true);
+        Player.Step();
+        var showModel = Get<FrontlineButton>(settings, "showModelButton");
+        var place = Get<FrontlineButton>(settings, "PlaceArButton");
+        Assert.False(showModel.gameObject.activeSelf || place.gameObject.activeSelf);
+
+        ((ScriptableVariable<bool>)assets["isDigitalTwinOpen"]).Value = true;
+        ((ScriptableVariable<Procedure>)assets["activeProcedure"]).Value = new Procedure();
+        Assert.True(showModel.gameObject.activeSelf && place.gameObject.activeSelf);
+        // The model shows (its toggle on); switching the toggle off asks to hide it.
+        showModel.Click();
+        Assert.Equal(new[] { true }, hides);
+        place.Click();
+        ((ScriptableVariable<bool>)assets["isPlacingAr"]).Value = true;
+        place.Click();
+        Assert.Equal(1, placements);
     }
 }
