@@ -27,5 +27,11 @@ public static partial class Program
         // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
         // and the selected object's controls.
         AddPart029SubImmersiveRoomObjects(canvas);
+        // Part 029 T-Z: the room's manager (while the room is open: AR support off, the mute handed
+        // to the call, the room's environment under the room's root, the selected object).
+        var roomManager = new GameObject("Virtual Meeting Room Manager").AddComponent<VirtualMeetingRoomManager>();
+        roomManager.SceneRoot = Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value;
+        roomManager.RoomSceneObjectsHolders = new System.Collections.Generic.List<SceneObjectHolder>();
+        roomManager.selectedObjectHolders = new System.Collections.Generic.List<SceneObjectHolder>();
     }
 }
