@@ -483,4 +483,41 @@ public class Part037TwinRuntimeTests
         Player.RunFrames(60);
         Assert.Equal(2, visits.Count);
     }
+
+    /// <summary>
+    /// The hotspots panel over the tour: its arrows step the tour forward and back (the camera
+    /// flying to each location), and a procedure opening turns the hotspots off, hiding the panel.
+    /// </summary>
+    [Fact]
+    public void TheHotspotsPanelsArrowsStepTheTourBothWays_AndAProcedureOpeningHidesThePanel()
+    {
+        using var host = new Part037Host(false, TwinGlobals);
+        Twin twin = NewTwin();
+        var visits = new List<string>();
+        Device.Location inlet = Location("Inlet", new Vector3(1, 0, 0), 3), outlet = Location("Outlet", new Vector3(-1, 0, 0), 4);
+        inlet.OnMoveToLocation.AddListener(() => visits.Add("to inlet"));
+        outlet.OnMoveToLocation.AddListener(() => visits.Add("to outlet"));
+        outlet.OnMoveFromLocation.AddListener(() => visits.Add("from outlet"));
+        var device = Part037Host.Add<Device>("Pump Device", ("DeviceLocations", new[] { inlet, outlet }));
+        GameObject hotspot = TestHost.Child("Hotspot", twin.Model, false);
+        var tour = Part037Host.SceneWithViews<SELVEVIK.UI.LocationsManager>("Hotspots", ("Prefab", hotspot.AddComponent<PointerToObject>()),
+            ("AllPointerToObject", new List<PointerToObject>()), ("Locations", new List<GameObject>()));
+        Part037Host.Asset<ScriptableVariable<Device>>(tour, "ActiveDevice").Value = device;
+        var panel = Part037Host.SceneWithViews<HotSpotsPanel>("Hotspots Panel");
+        var hotspotsOn = Part037Host.Asset<ScriptableVariable<bool>>(panel, "isHotspotsToggledOn");
+        hotspotsOn.Value = true;
+        Assert.True(panel.gameObject.activeSelf);
+        // The tour showing its hotspots hands itself to the panel.
+        panel.currentLocationsManager = tour;
+
+        Part037Host.Get<FrontlineButton>(panel, "nextArrow").Click();
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 120));
+        Part037Host.Get<FrontlineButton>(panel, "previousArrow").Click();
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 120));
+        Assert.Equal(new[] { "to outlet", "from outlet", "to inlet" }, visits);
+
+        Part037Host.Asset<ScriptableVariable<bool>>(panel, "isProcedureOpen").Value = true;
+        Assert.False(hotspotsOn.Value);
+        Assert.False(panel.gameObject.activeSelf);
+    }
 }
