@@ -62,6 +62,55 @@ public class Part037TrackingTests
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
+    /// <summary>
+    /// The placement settings panel: it opens showing the active tracker's settings, its continuous
+    /// tracking switch sets the tracker's, and starting or ending a placement closes it.
+    /// </summary>
+    [Fact]
+    public void PlacementSettings_ShowTheActiveTrackersState_SetItsContinuousTracking_AndCloseWhenAPlacementStarts()
+    {
+        Player.Reset();
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
+        SceneObject<RuntimeXrManager>("XR Manager");
+        var pump = new GameObject("Pump");
+        pump.AddComponent<SELVEVIK.Tools.InteractableObject>();
+        Frontline.ScriptableData.GlobalScriptableData.GetScriptableVariable<Transform>("Main Model Transform").Do(model => model.Value = pump.transform);
+        var bounds = new GameObject("Bounds").AddComponent<BoxCollider>();
+        bounds.transform.SetParent(pump.transform, false);
+        var tracker = SceneObject<ObjectTrackingManager>("Pump Tracker", t =>
+        {
+            t.BoundsTransform = pump;
+            t.RootTransform = t.ObjectPlacer = pump.transform;
+            t.BoundsOverride = bounds;
+            t.SubMeshes = new MeshFilter[0];
+            t.DoAutoPlace = true;
+        });
+        tracker.SetThisAsActiveTracker();
+        // The panel's switches are toggles.
+        var panel = SceneObject<PlacementSettingsViewer>("Placement Settings", viewer =>
+        {
+            foreach (string name in new[] { "settingsToggle", "continuousTrackingToggle", "autoPlaceToggle" })
+            {
+                var toggle = Child(name, viewer.transform).AddComponent<FrontlineButton>();
+                toggle.isToggle = true;
+                SetField(viewer, name, toggle);
+            }
+        });
+        FrontlineButton settings = Get<FrontlineButton>(panel, "settingsToggle"), continuous = Get<FrontlineButton>(panel, "continuousTrackingToggle");
+        Assert.True(Get<FrontlineButton>(panel, "autoPlaceToggle").isOn);
+        Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
+
+        settings.isOn = true;
+        Assert.True(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
+        continuous.isOn = true;
+        Assert.True(tracker.IsContinousTracking);
+
+        Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(panel, "isPlacingAr").Value = true;
+        Assert.False(settings.isOn);
+        Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
+    }
+
     [Fact]
     public void ImageTarget_PutsItsContentAtTheFoundImageWithItsOffset_AndFollowsTheImageOnlyWhilePlacing()
     {
