@@ -33,6 +33,8 @@ public class Part016StartScenesTests
         // Heard first, before the procedure flow (which, with no procedure open, has no step to go to).
         int next = 0;
         Program.Asset<ScriptableEvent>("requestNextProcedureNodeEvent").Event += () => next++;
+        // No login scene chose the server: the main menu's socket goes to this machine, not the shipped address.
+        ApplicationConfig.SocketServerEndPoint = "http://127.0.0.1:" + FreePort() + "/socket.io/";
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(3);
 

@@ -33,6 +33,8 @@ public class Part029AppPanelsTests : System.IDisposable
         System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
         Program.RegisterScenes();
         Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
+        // No login scene chose the server: the main menu's socket goes to this machine, not the shipped address.
+        SELVEVIK.Static.ApplicationConfig.SocketServerEndPoint = "http://127.0.0.1:" + FreePort() + "/socket.io/";
         SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(5);
         List<string> errors = CollectErrors();
