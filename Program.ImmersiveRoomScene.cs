@@ -20,12 +20,32 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the immersive room, beside the frame above.</summary>
     private static void AddImmersiveRoomObjects(Canvas canvas)
     {
-        // Part 029 M-Q: the room's media library.
+        // Part 029 M-Q: the room's media library and its panel.
         new GameObject("Media Library").AddComponent<MediaLibraryController>();
+        AddMediaLibraryPanel(canvas);
         // Part 037 S-Z: the device switches' sync, the headset's room panel.
         AddPart037SZImmersiveRoomObjects(canvas);
         // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
         // and the selected object's controls.
         AddPart029SubImmersiveRoomObjects(canvas);
+    }
+
+    /// <summary>
+    /// Part 029 M-Q: the media library's panel, a thumbnail per medium under its category's panel;
+    /// the category buttons are toggles of one group.
+    /// </summary>
+    private static void AddMediaLibraryPanel(Canvas canvas)
+    {
+        var panel = Add<MediaLibraryPanelViewer>(canvas.gameObject, "Media Library Panel");
+        Wire(panel, "thumbnailPrefab", Prefab<MediaThumbnailViewer>("Media Thumbnail").gameObject);
+        Assets(panel);
+        Blank(panel, 0);
+        var categories = panel.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+        foreach (string category in new[] { "indicatorsButton", "toolsButton", "handGesturesButton", "usedToolsButton", "customItemsButton" })
+        {
+            var button = panel.transform.Find(category).GetComponent<FrontlineButton>();
+            button.isToggle = true;
+            button.group = categories;
+        }
     }
 }

@@ -158,8 +158,8 @@ public static partial class Program
     /// closed until opened), the
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
-    /// button and closing), the procedure helper, the online indicator on the top bar and the
-    /// notifications' options (delete all, mark all as read).
+    /// button and closing), the procedure helper, the online indicator on the top bar, the
+    /// notifications' options (delete all, mark all as read), their list's rows and unread badge.
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
     {
@@ -182,6 +182,20 @@ public static partial class Program
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
         GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
+        // The notifications list's rows (a day's heading or a notification with its menu: mark read
+        // or unread, delete) and the top bar's unread badge, which finds the manager through the
+        // refs holder.
+        var notifications = GameObject.Find("Notifications").GetComponent<NotificationsManager>();
+        notifications.onNotificationsUnreadCountChange = new UnityEventInt();
+        var notificationsList = notifications.GetComponentInChildren<NotificationsListAdapted>(true);
+        notificationsList.Parameters.Content = (RectTransform)Child("Content", notificationsList.transform).transform;
+        Wire(notificationsList.Parameters, "DesktopItemPrefab", Prefab<NotificationOSAItem>("Notification Row", row =>
+        {
+            Part<NotificationDateText>(row, "notificationTitle");
+            Part<NotificationMessage>(row, "notificationMessage").dropDown.optionDataList.options.AddRange(new[] { new MaterialUI.OptionData("Mark Read"), new MaterialUI.OptionData("Delete") });
+        }).transform);
+        new GameObject("Refs Holder").AddComponent<RefsHolder>().notificationsManager = notifications;
+        Add<NotificationsButton>(GameObject.Find("Top Bar"), "Notifications Button");
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using SFB;
 using Teldazo.Data.ImmersiveRoom;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using static TestHost;
@@ -91,5 +92,46 @@ public class Part029MediaLibraryTests
             NativeFilePicker.PickedPath = null;
             Player.Platform = RuntimePlatform.WindowsPlayer;
         }
+    }
+
+    [Fact]
+    public void MediaLibraryPanel_ShowsTheMediaByCategoryFiltersThemAndAPickedOneMovesToUsedTools()
+    {
+        using var session = new Part029Session();
+        var pump = ScriptableObject.CreateInstance<ThreeDMediaData>();
+        (pump.title, pump.category, pump.tags) = ("Pump", MediaCategoryType.Tools, new List<string> { "Hydraulic" });
+        pump.prefabReference = new AssetReference("guid-pump");
+        Addressables.Register("Thumbnails/Pump", pump, "Scene Object Thumbnail");
+        Addressables.Register("guid-pump", Player.AsPrefab(new GameObject("Pump Model")));
+        Program.RegisterScenes();
+        Part029ELHost.NewTheme();
+        var errors = CollectErrors();
+        SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
+        Player.RunFrames(1);
+        var panel = Object.FindObjectOfType<MediaLibraryPanelViewer>();
+        GameObject Part(string name) => Get<GameObject>(panel, name);
+        MediaThumbnailViewer[] Thumbnails(string category) => Part(category).GetComponentsInChildren<MediaThumbnailViewer>(true);
+        Assert.True(Player.RunUntil(() => Thumbnails("toolsContentPanel").Length == 1, 60));
+
+        // The room's media button opens the panel; the user picks Tools.
+        Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(panel, "isMediaLibraryPanelOpen").Value = true;
+        Assert.True(Part("panelHolder").activeSelf);
+        Get<FrontlineButton>(panel, "toolsButton").Click();
+        Assert.Equal((true, false), (Part("toolsContentPanel").activeSelf, Part("indicatorsContentPanel").activeSelf));
+
+        var search = Get<FrontlineInputField>(panel, "searchInputField");
+        search.text = "valve";
+        Player.RunFrames(2);
+        Assert.Equal((false, true), (Thumbnails("toolsContentPanel")[0].gameObject.activeSelf, Part("nothingFoundHolder").activeSelf));
+        search.text = "hydra";
+        Player.RunFrames(2);
+        Assert.Equal((true, false), (Thumbnails("toolsContentPanel")[0].gameObject.activeSelf, Part("nothingFoundHolder").activeSelf));
+
+        Get<FrontlineButton>(Thumbnails("toolsContentPanel")[0], "thumbnailButton").Click();
+
+        Assert.True(Player.RunUntil(() => Thumbnails("usedToolsContentPanel").Length == 1, 60));
+        Assert.True(Thumbnails("usedToolsContentPanel")[0].mediaData.isUsed);
+        Assert.Equal("Pump", Get<FrontlineText>(Thumbnails("usedToolsContentPanel")[0], "titleText").text);
+        Assert.DoesNotContain(errors, error => error.Contains("Media"));
     }
 }
