@@ -159,7 +159,7 @@ public static partial class Program
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
     /// button and closing), the procedure helper, the online indicator on the top bar, the
-    /// notifications' options (delete all, mark all as read), their list's rows and unread badge.
+    /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar.
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
     {
@@ -194,7 +194,20 @@ public static partial class Program
             Part<NotificationDateText>(row, "notificationTitle");
             Part<NotificationMessage>(row, "notificationMessage").dropDown.optionDataList.options.AddRange(new[] { new MaterialUI.OptionData("Mark Read"), new MaterialUI.OptionData("Delete") });
         }).transform);
-        new GameObject("Refs Holder").AddComponent<RefsHolder>().notificationsManager = notifications;
+        var refs = new GameObject("Refs Holder").AddComponent<RefsHolder>();
+        refs.notificationsManager = notifications;
+        refs.versionUi = GameObject.Find("Top Bar").GetComponentInChildren<VersoinUi>();
+        // The project browser's app bar: the user's name and icon, and its menu, each option running
+        // the action of its place.
+        var appBar = Add<MainAppBar>(projectBrowser, "App Bar");
+        var appBarMenu = Add<MaterialUI.MaterialDropdown>(appBar.gameObject, "Menu");
+        foreach (string option in new[] { "Account Settings", "Version", "Send Logs", "Switch Workspace", "Quit App", "Loading Screen" })
+        {
+            appBarMenu.AddData(new MaterialUI.OptionData(option, null, () => appBar.OnDropdownOptionSelected(appBarMenu.currentlySelected)));
+        }
+        Wire(appBar, "dropdown", appBarMenu);
+        Wire(projectBrowser.GetComponentInChildren<ProjectUIManager>(true), "appBar", appBar);
+        Wire(projectBrowser.GetComponent<ProjectFileManager>(), "appBar", appBar);
         Add<NotificationsButton>(GameObject.Find("Top Bar"), "Notifications Button");
     }
 
