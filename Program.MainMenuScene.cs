@@ -158,7 +158,7 @@ public static partial class Program
     /// closed until opened), the
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
-    /// button and closing), the procedure helper, the online indicator on the top bar, the
+    /// button and closing), the procedure helper, the step's read-aloud controller, the online indicator on the top bar, the
     /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar.
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
@@ -177,6 +177,8 @@ public static partial class Program
         Add<ProcedureNodeCustomButtonViewer>(procedurePage, "Continue");
         procedurePage.AddComponent<ProcedureClosingController>();
         new GameObject("Procedure Helper").AddComponent<ProcedureHelper>();
+        // The step's text read aloud (its popup's first) by the cloud speech manager.
+        GameObject.Find("Procedure Runtime").AddComponent<ProcedureTTSController>();
         Add<OnlineIndicator>(GameObject.Find("Top Bar"), "Online Indicator");
         var notificationOptions = Add<MaterialUI.MaterialDropdown>(GameObject.Find("Notifications"), "Options");
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });

@@ -103,6 +103,7 @@ public class ProcedureTTSController : MonoBehaviour {
     }
 
     private Node GetCurrentNodeToRead() {
-        return activeProcedureNodePopup.Value ?? activeProcedureNode.Value;
+        // The popup's variable keeps a node (an empty one at start) while no popup is open.
+        return isProcedureNodePopupOpen.Value ? activeProcedureNodePopup.Value ?? activeProcedureNode.Value : activeProcedureNode.Value;
     }
 }
