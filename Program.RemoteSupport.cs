@@ -94,6 +94,11 @@ public static partial class Program
         supportAR.drawingsCamera = Child("Drawings Camera", arObject.transform).AddComponent<Camera>();
         supportAR.RemoteCamera = Child("Remote Camera", arObject.transform, false).AddComponent<Camera>();
         supportAR.CueHolder = Child("Cue Holder", arObject.transform).transform;
+        // Part 029 M-Q: the markers a peer places, one prefab a marker type (pin, beacon, draw, text).
+        foreach (MarkerType type in new[] { MarkerType.Pin, MarkerType.Beacon, MarkerType.Draw, MarkerType.Text })
+        {
+            supportAR.MarkerPrefabs.Add(Prefab<MarkerManager>(type + " Marker", marker => Child("Mesh", marker.transform).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"))).gameObject);
+        }
 
         GameObject sessionsObject = Child("Support Sessions", canvas.transform);
         sessionsObject.AddComponent<CanvasGroup>();

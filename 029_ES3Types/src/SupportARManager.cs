@@ -1042,6 +1042,8 @@ public class SupportARManager : MonoBehaviour, IMixedRealityPointerHandler
         }
         else
         {
+         // The update is placed from the info just received.
+         m.ThisMarkerInfo = markerInfo;
          PlaceMarker(m, false);
         }
 
