@@ -159,7 +159,8 @@ public static partial class Program
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
     /// button and closing), the procedure helper, the step's read-aloud controller, the online indicator on the top bar, the
-    /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar.
+    /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar and the knowledge
+    /// base's entry that picks a procedure there.
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
     {
@@ -210,6 +211,19 @@ public static partial class Program
         Wire(appBar, "dropdown", appBarMenu);
         Wire(projectBrowser.GetComponentInChildren<ProjectUIManager>(true), "appBar", appBar);
         Wire(projectBrowser.GetComponent<ProjectFileManager>(), "appBar", appBar);
+        // The knowledge base's entry: it opens the projects panel to pick a procedure for the
+        // open-procedure event.
+        var projectsManager = projectBrowser.GetComponentInChildren<ProjectUIManager>(true);
+        // The row the list copies per project, in its place in the list (one for either layout).
+        var projectRow = Add<ProjectUIListItem>(projectsManager.gameObject, "Project Row");
+        Blank(projectRow, 1);
+        projectRow.gameObject.SetActive(false);
+        projectsManager.ListItem = projectsManager.SquareListItem = projectRow;
+        GameObject projects = projectsManager.gameObject;
+        projects.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var selectProcedure = projects.AddComponent<SelectProcedurePrefab>();
+        Wire(selectProcedure, "projectFileManager", projectBrowser.GetComponent<ProjectFileManager>());
+        Wire(Add<MainUI>(canvas.gameObject, "Main UI"), "selectProcedurePrefab", selectProcedure);
         Add<NotificationsButton>(GameObject.Find("Top Bar"), "Notifications Button");
     }
 

@@ -12,14 +12,15 @@ using static TestHost;
 /// <summary>
 /// Part 029, the project browser's MainAppBar in the main menu the start builds: the user's name,
 /// and a menu whose options each run the action of their place, also once a guest's menu has lost
-/// the account's options.
+/// the account's options; MainUI's knowledge base entry opens the browser's projects under the
+/// bar's title "Knowledge Base", and the procedure picked there goes to the open-procedure event.
 /// </summary>
 public class Part029AppBarTests
 {
     [Fact]
     public void MainAppBar_AGuestsMenuLosesTheAccountsOptionsAndEachLeftOptionRunsItsOwnAction()
     {
-        using var session = new Part029Session("ben@acme.test");
+        using var session = new Part029Session();
         ApplicationConfig.IsLoggedAsGuest = true;
         try
         {
@@ -49,5 +50,28 @@ public class Part029AppBarTests
         {
             ApplicationConfig.IsLoggedAsGuest = false;
         }
+    }
+
+    [Fact]
+    public void MainUI_TheKnowledgeBaseOpensTheProjectsToPickAProcedure_AndThePickedOneIsOpened()
+    {
+        using var session = new Part029Session();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(1);
+        var appBar = Object.FindObjectOfType<MainAppBar>(true);
+        appBar.transform.parent.gameObject.SetActive(true);
+        Player.RunFrames(2);
+        var opened = new System.Collections.Generic.List<SELVEVIK.Data.Procedure>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.Procedure>>("openProcedureEvent").Event += opened.Add;
+
+        Object.FindObjectOfType<MainUI>().OpenKnowledgeBase();
+
+        var select = Object.FindObjectOfType<SelectProcedurePrefab>();
+        Assert.True(select.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>().IsPanelOpen);
+        Assert.Equal("Knowledge Base", Get<TMPro.TextMeshProUGUI>(appBar, "titleText").text);
+        var pump = new SELVEVIK.Data.Procedure { ProcedureName = "Pump check" };
+        select.AddProcedure(pump);
+        Assert.Same(pump, Assert.Single(opened));
     }
 }

@@ -1,4 +1,4 @@
-using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -16,7 +16,16 @@ public class Part029NotificationRowsTests
     [Fact]
     public void TheMainMenusRowsShowTheDayAndTheNotification_AndMarkingItReadClearsTheBadge()
     {
-        using var session = new Part029Session("ben@acme.test");
+        // Ana (whom earlier tests signed in to the main menu already) has one unread notification.
+        using var session = new Part029Session();
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("notifications", new JObject
+            {
+                ["_id"] = "n-welcome", ["UserId"] = "u-ana", ["Workspace"] = "acme", ["Header"] = "Welcome", ["Description"] = "Ben joined Acme Field Service",
+                ["Category"] = "workspace_management", ["Type"] = "domain_new_user", ["IsUnread"] = true, ["CreatedIn"] = "2024-01-09T08:00:00Z"
+            });
+        }
         Program.RegisterScenes();
         var errors = CollectErrors();
         SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
@@ -30,7 +39,7 @@ public class Part029NotificationRowsTests
         var message = Rows()[1].GetComponentInChildren<NotificationMessage>();
         Assert.Null(Rows()[0].GetComponentInChildren<NotificationMessage>());
         Assert.Equal("09/01/2024", heading.text.text);
-        Assert.Equal(("Welcome", "Ana added you to Acme Field Service", false), (message.titleText.text, message.text.text, message.isRead));
+        Assert.Equal(("Welcome", "Ben joined Acme Field Service", false), (message.titleText.text, message.text.text, message.isRead));
         Assert.True(Get<GameObject>(badge, "NotificationsIconIndicator").activeSelf);
         Assert.Equal("1", Get<TMPro.TextMeshProUGUI>(badge, "NotificationsIconNewNotificationsText").text);
 
@@ -39,7 +48,7 @@ public class Part029NotificationRowsTests
         message.OnDropDown(0);
 
         Assert.False(Get<GameObject>(badge, "NotificationsIconIndicator").activeSelf);
-        Assert.True(Player.RunUntil(() => !(bool)session.Find("notifications", "Header", "Welcome")["IsUnread"], 3000));
+        Assert.True(Player.RunUntil(() => !(bool)session.Find("notifications", "_id", "n-welcome")["IsUnread"], 3000));
         Assert.DoesNotContain(errors, error => error.Contains("Notification"));
     }
 }

@@ -16,8 +16,7 @@ public class Part029ProcedureSpeechTests
     [Fact]
     public void ProcedureTTSController_ReadsTheOpenedStepWithItsHeader_AndThePopupOverIt()
     {
-        Player.Reset();
-        FreshDataFolder();
+        using var session = new Part029Session();
         Program.RegisterScenes();
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(3);
