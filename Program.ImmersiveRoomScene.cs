@@ -27,5 +27,7 @@ public static partial class Program
         // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
         // and the selected object's controls.
         AddPart029SubImmersiveRoomObjects(canvas);
+        // Part 029 E-L: the room's toolbar, info panel, pointer, root swap and XR manager holder.
+        AddPart029ELImmersiveRoomObjects(canvas);
     }
 }

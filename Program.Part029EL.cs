@@ -114,4 +114,23 @@ public static partial class Program
         helpdeskObject.transform.SetParent(null);
         helpdeskObject.SetActive(true);
     }
+
+    /// <summary>
+    /// The immersive room's: the room's toolbar (its toggles mirror the room's shared flags), the
+    /// room's info panel, the pointer the user places with a click, the swap of the twin's root for
+    /// the room's, and the holder of the room's XR manager.
+    /// </summary>
+    private static void AddPart029ELImmersiveRoomObjects(Canvas canvas)
+    {
+        var toolbar = Add<ImmersiveRoomViewer>(canvas.gameObject, "Immersive Room Toolbar");
+        foreach (string name in new[] { "exitButton", "showPointerButton", "addMediaButton", "muteMicButton", "participantsListButton", "chatButton" })
+        {
+            Part<FrontlineButton>(toolbar, name).isToggle = name != "exitButton";
+        }
+        Add<ImmersiveRoomInfoPanelViewer>(canvas.gameObject, "Immersive Room Info Panel");
+        new GameObject("Immersive Room Pointers").AddComponent<ImmersiveRoomPointersController>();
+        new GameObject("Immersive Room Root Swap").AddComponent<ImmersiveRoomRootSwapController>();
+        var holder = new GameObject("Immersive Room Runtime XR Manager Holder").AddComponent<ImmersiveRoomRuntimeXRManagerHolderController>();
+        Child("Runtime XR Manager", holder.transform);
+    }
 }

@@ -74,9 +74,9 @@ public class ImmersiveRoomViewer : MonoBehaviour
     /// </summary>
     private void SetMicButtonState(bool isDisabled)
     {
-        // The button reads "on" as unmuted, so it shows on only when the stored muted flag is true
+        // The button reads "on" as unmuted, so it shows on only when the stored muted flag is false
         // and the mic is usable, matching the inverted write in OnMicMuteToggle.
-        muteMicButton.isOn = isMicMuted.Value && (isHostInImmersiveRoom.Value || !isDisabled);
+        muteMicButton.isOn = !isMicMuted.Value && (isHostInImmersiveRoom.Value || !isDisabled);
         muteMicButton.interactable = isHostInImmersiveRoom.Value || !isDisabled;
     }
     
