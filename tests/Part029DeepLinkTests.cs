@@ -147,4 +147,76 @@ public class Part029DeepLinkTests
         manager.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
         Assert.True(Player.RunUntil(() => ToastManager.LastToast.content == "Only advanced content creators can edit Parts Catalog.", 60));
     }
+
+    [Fact]
+    public void DeepLinkManager_ACollaborationLinkAsksToJoinTheProject_YesJoinsAndNoDropsTheInvitation()
+    {
+        using var session = new Part029AdSession("ben@acme.test");
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("projects", JObject.Parse("{ 'ProjectIdentifier': 'p-7', 'ProjectName': 'Pump Line', 'Workspace': 'acme', 'ProjectCollaborators': ["
+                + "{ 'UserId': '" + session.User.id + "', 'ValidationId': 'c-5', 'Validated': false }, { 'UserId': 'u-carl', 'ValidationId': 'c-6', 'Validated': false } ] }"));
+        }
+        Player.RegisterScene("Login", () => new GameObject("Scene Connector").AddComponent<SceneConnector>());
+        Player.RegisterScene("MainMenu", () => { });
+        SceneManager.LoadScene("Login");
+        Player.Step();
+        var (manager, _) = NewDeepLinkManager();
+        manager.HandleDelayedLinks();
+        JArray collaborators = (JArray)session.Find("projects", "ProjectIdentifier", "p-7")["ProjectCollaborators"];
+
+        // The link waits for the main menu.
+        manager.linkActivated("https://app.vendor.example/links/collaborate/c-5/p-7");
+        SceneManager.LoadScene("MainMenu");
+        Player.Step();
+        Assert.True(Player.RunUntil(() => DialogManager.Showing<DialogAlert>() != null, 3000));
+        var ask = DialogManager.Showing<DialogAlert>();
+        Assert.Equal("Are you sure want to join project Pump Line?", ask.bodyText);
+        ask.AffirmativeButtonClicked();
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Joined project", 3000));
+        Assert.True((bool)collaborators[0]["Validated"]);
+
+        manager.linkActivated("https://app.vendor.example/links/collaborate/c-6/p-7");
+        Assert.True(Player.RunUntil(() => DialogManager.Dialogs.Count == 2, 3000));
+        ((DialogAlert)DialogManager.LastDialog).DismissiveButtonClicked();
+        Assert.True(Player.RunUntil(() => { lock (session.Backend.Store) { return collaborators.Count == 1; } }, 3000));
+    }
+
+    [Fact]
+    public void DeepLinkManager_AnInvitationLinkOpensTheLoginWithTheInvitedEmail_ANewEmailOpensTheRegistration()
+    {
+        using var session = new Part029AdSession();
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("validations", new JObject { ["_id"] = "inv-3", ["Workspace"] = "acme", ["Email"] = "ben@acme.test" });
+            session.Backend.Store.Add("validations", new JObject { ["_id"] = "inv-4", ["Workspace"] = "acme", ["Email"] = "dora@acme.test" });
+        }
+        // The login scene as the start builds it, no one signed in.
+        SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";
+        Environment.SetEnvironmentVariable(Program.BackendUrlSetting, session.Backend.Address);
+        try
+        {
+            Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
+            SceneManager.LoadScene(Program.LoginSceneName);
+            Player.Step();
+            bool started = false;
+            LoginManager.Instance.RunIfFinishedCheckForUpdates(() => started = true);
+            Assert.True(Player.RunUntil(() => started, 3000));
+            DeepLinkManager.Instance.HandleDelayedLinks();
+
+            DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/accept-invite/acme/inv-3");
+            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Login to join domain", 3000));
+            Assert.Equal("ben@acme.test", Get<LoginInputData>(LoginManager.Instance, "loginInputData").InputFieldText);
+            Assert.Equal("acme", LoginManager.Instance.autoDomain);
+
+            DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/accept-invite/acme/inv-4");
+            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Register to join domain", 3000));
+            Assert.Equal("dora@acme.test", UnityEngine.Object.FindObjectOfType<RegisteManager>(true).RegisterEmail.text);
+            Assert.Equal(LoginPagesManager.PAGE.REGISTER, Get<LoginPagesManager.PAGE?>(LoginPagesManager.instance, "currPage"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
+        }
+    }
 }

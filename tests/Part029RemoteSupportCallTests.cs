@@ -179,6 +179,27 @@ public class Part029RemoteSupportCallTests
         }
     }
 
+    [Fact]
+    public void AMeetLinkJoinsTheMeetingWithTheLinksPasswordOnceTheMainMenuIsLoaded()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            StoreRoom(host, "444555666", "135790");
+            var scene = new Part029CallScene(host);
+            var connector = host.Add<SceneConnector>("Scene Connector");
+            Assert.True(scene.Connect());
+            DeepLinkManager.Instance.HandleDelayedLinks();
+
+            DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/meet/444555666/135790");
+            // The main menu (build index 1) comes in.
+            connector.invokeSceneDelayedActions(1);
+
+            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf("444555666").Count == 1, 3000));
+            Assert.Equal("135790", scene.Connection.ActiveCallRoom.Password);
+        }
+    }
+
     /// <summary>Creates a meeting from the page and waits until the call is in its media room.</summary>
     private static string CreateMeeting(Part029Host host, Part029CallScene scene)
     {

@@ -1,7 +1,8 @@
 // Stand-in for the company backend's project routes (ProjectManagment/*): projects, their
 // collaborators and folders, and each user's favourite and recently viewed items.
 // Callers: ProjectNetworkManager (both copies), KnowledgeBaseNetworkService, UserNetworkManager
-// (GetProjectFromId, GetAttached3DProcedures), FavoritsAndRecentlyViewdController.
+// (GetProjectFromId, GetAttached3DProcedures, the collaboration link's JoinCollaborator and
+// DeletePendingCollaborator), FavoritsAndRecentlyViewdController.
 // A project is seen by the members of its workspace when it is public, else by its owner and its
 // collaborators.
 using System;
@@ -29,6 +30,8 @@ namespace Backend
             host.Map("GET", "ProjectManagment/{ws}/{id}/GetProjectCollborators", call => WithProject(call, project => Reply.Json(project["ProjectCollaborators"] ?? new JArray())));
             host.Map("PUT", "ProjectManagment/{ws}/{id}/UpdateCollaborator", UpdateCollaborator);
             host.Map("GET", "ProjectManagment/{ws}/{id}/{userId}/DeleteCollaborator", DeleteCollaborator);
+            host.Map("PUT", "ProjectManagment/{ws}/{id}/JoinCollaborator", call => WithPendingCollaborator(call, collaborator => collaborator["Validated"] = true));
+            host.Map("DELETE", "ProjectManagment/{ws}/{id}/DeletePendingCollaborator", call => WithPendingCollaborator(call, collaborator => collaborator.Remove()));
             host.Map("GET", "ProjectManagment/{ws}/{id}/GetAllFolders", call => WithProject(call, project => Reply.Json(new JArray(Folders(call, (string)project["ProjectIdentifier"])))));
             host.Map("PUT", "ProjectManagment/{ws}/{id}/UpdateFolder", UpdateFolder);
             host.Map("GET", "ProjectManagment/{ws}/{id}", GetProject);
@@ -144,6 +147,21 @@ namespace Backend
                 list.Add(collaborator);
                 return Reply.Json(collaborator);
             });
+        }
+
+        /// <summary>The collaborator a collaboration link names by its validation id, not yet joined, in a project of the workspace.</summary>
+        private static Reply WithPendingCollaborator(Call call, Action<JObject> act)
+        {
+            JObject collaborator = call.Store.All("projects")
+                .Where(project => Store.Is(project, "Workspace", call["ws"]))
+                .SelectMany(project => (project["ProjectCollaborators"] as JArray ?? new JArray()).OfType<JObject>())
+                .FirstOrDefault(c => Store.Is(c, "ValidationId", call["id"]) && !(bool)(c["Validated"] ?? false));
+            if (collaborator == null)
+            {
+                return Reply.Error(532, "No pending collaborator " + call["id"]);
+            }
+            act(collaborator);
+            return Reply.Ok();
         }
 
         private static Reply DeleteCollaborator(Call call)

@@ -7,7 +7,7 @@
 // NotificationCardItemViewsHolder, SelectInvitedUsersPanelViewer (the user search), ContactsManager,
 // CheckListItemData (GetMany), CollaboratorListItem and Conversation (GetUserById), the too-many-devices
 // panel (DisconnectDevice; a user's optional DeviceLimit makes the login refuse one more device),
-// DeepLinkManager (the e-mail validation link).
+// DeepLinkManager (the e-mail validation link, the workspace invitation link's GetInviteEmail).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -50,6 +50,7 @@ namespace Backend
         /// (users/{ws}/{id}) would take any other POST of that shape.</summary>
         public static void MapLast(BackendHost host)
         {
+            host.Map("GET", "users/{ws}/GetInviteEmail/{validationId}", GetInviteEmail, true);
             host.Map("POST", "users/{ws}/{validationId}", ValidateEmail, true);
         }
 
@@ -321,6 +322,18 @@ namespace Backend
             }
             validation["Validated"] = true;
             return Reply.Ok();
+        }
+
+        /// <summary>The e-mail an invitation was sent to, and whether a user of that e-mail stands already.</summary>
+        private static Reply GetInviteEmail(Call call)
+        {
+            JObject invitation = call.Store.Find("validations", record => Store.Is(record, "_id", call["validationId"]) && Store.Is(record, "Workspace", call["ws"]));
+            if (invitation == null)
+            {
+                return Reply.Error(532, "No invitation " + call["validationId"]);
+            }
+            string email = (string)invitation["Email"];
+            return Reply.Json(new JObject { ["email"] = email, ["isUser"] = call.Store.UserByEmail(email) != null });
         }
 
         private static Reply AllowPerformanceData(Call call)
