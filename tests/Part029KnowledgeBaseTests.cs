@@ -161,6 +161,22 @@ public class Part029KnowledgeBaseTests
     }
 
     [Fact]
+    public void AViewLinkOpensItsItemInTheMainMenu()
+    {
+        using BackendHost backend = NewMainMenu();
+        var opened = new List<Procedure>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<Procedure>>("openProcedureEvent").Event += opened.Add;
+        // The login scene's scene connector stays on into the main menu.
+        new GameObject("Scene Connector").AddComponent<SceneConnector>();
+        DeepLinkManager.Instance.HandleDelayedLinks();
+
+        DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/view/acme/i-manual");
+
+        Assert.True(Player.RunUntil(() => opened.Any(), 3000));
+        Assert.Equal("Pump manual", opened.Single().ProcedureName);
+    }
+
+    [Fact]
     public void ProcedureWithAWebModel_RunsInTheBrowsersViewer_WithTheSessionsToken()
     {
         using BackendHost backend = NewMainMenu();
