@@ -62,8 +62,8 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The login scene's: the logger's console with its debug menu (it stays across the scenes) and
-    /// the helpdesk button (it stays too).
+    /// The login scene's: the logger's console with its debug menu (it stays across the scenes),
+    /// the helpdesk button (it stays too) and the logo with the theme's application name.
     /// </summary>
     private static void AddPart029ELLoginObjects(Canvas canvas)
     {
@@ -113,6 +113,10 @@ public static partial class Program
         }
         helpdeskObject.transform.SetParent(null);
         helpdeskObject.SetActive(true);
+
+        var logo = Add<LogoViewer>(canvas.gameObject, "Logo");
+        Wire(logo, "icon", Add<TeldazoIcon>(logo.gameObject, "Icon"));
+        Wire(logo, "applicationName", Add<TeldazoText>(logo.gameObject, "Application Name"));
     }
 
     /// <summary>

@@ -28,9 +28,10 @@ public class Part029LoginSceneTests : System.IDisposable
     /// start-up (the update check) is over: its loading controller, the shared loading toast and its
     /// text, and the login UI's canvas group.
     /// </summary>
-    private (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene()
+    private (LoginSceneLoadingController controller, LoadingToastPopupViewer toast, FrontlineText toastText, CanvasGroup loginUI) NewLoginScene(System.Action beforeLoad = null)
     {
         Player.Reset();
+        beforeLoad?.Invoke();
         FreshDataFolder();
         backend = StartBackend();
         System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
@@ -225,4 +226,14 @@ public class Part029LoginSceneTests : System.IDisposable
     }
 
     #endregion
+
+    [Fact]
+    public void TheLogoShowsTheLogoIconAndTheThemesApplicationName()
+    {
+        NewLoginScene(() => Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName).ApplicationName = "Field Service");
+        var logo = UnityEngine.Object.FindObjectOfType<LogoViewer>();
+
+        Assert.Equal("Field Service", Get<TeldazoText>(logo, "applicationName").text);
+        Assert.Equal(AppIcons.Type.Logo, Get<TeldazoIcon>(logo, "icon").Icon);
+    }
 }

@@ -672,6 +672,34 @@ public class Part029TasksTests
     }
 
     [Fact]
+    public void Comments_AnAttachedImageIsDownloadedOnceForEveryCommentThatShowsIt()
+    {
+        using var session = new Part029TzSession();
+        TasksScene scene = Build(session);
+        var downloads = new List<string>();
+        session.Backend.Log = line => { lock (downloads) { downloads.Add(line); } };
+        lock (session.Backend.Store)
+        {
+            session.Backend.Store.Add("files", new JObject { ["_id"] = "f-crack", ["Data"] = Convert.ToBase64String(new Texture2D(4, 4).EncodeToPNG()) });
+        }
+        var photo = new List<string> { session.Backend.Address + "/FileIO/files/f-crack/crack.png" };
+        TaskComment Comment(string body, int hoursAgo) => new TaskComment { Body = body, CreatedBy = session.User, CreatedIn = DateTime.Now.AddHours(-hoursAgo), Attachments = photo };
+        TaskCommentsController comments = scene.Task.TaskCommentsController;
+        scene.Task.ActiveTask = new TaskData { AttachedComments = new List<TaskComment> { Comment("Seal is cracked", 2), Comment("Same crack, other side", 1) } };
+
+        comments.SetComments(scene.Task.ActiveTask.AttachedComments);
+        Assert.True(Player.RunUntil(() => comments.AllTaskCommentListObjectControllers.All(c => c.Image.sprite != null), 3000));
+        scene.Task.ActiveTask.AttachedComments.Add(Comment("Fixed", 0));
+        comments.SetComments(scene.Task.ActiveTask.AttachedComments);
+        Assert.True(Player.RunUntil(() => comments.AllTaskCommentListObjectControllers.Count == 3 && comments.AllTaskCommentListObjectControllers.All(c => c.Image.sprite != null), 300));
+
+        lock (downloads)
+        {
+            Assert.Single(downloads, line => line.Contains("/FileIO/files/f-crack"));
+        }
+    }
+
+    [Fact]
     public void Comments_ShowNewestFirst_HideDeletedOnes_AndSystemMessagesOnlyWhenAskedFor()
     {
         using var session = new Part029TzSession();

@@ -567,6 +567,10 @@ public class TasksNetworkManager : MonoBehaviour
         {
             entry.holders.Add(holder);
             entry.OnDoneLoading.Add(returnedImage);
+            if (entry.IsLoading)
+            {
+                return;
+            }
         }
         else
         {
@@ -600,7 +604,7 @@ public class TasksNetworkManager : MonoBehaviour
             {
                 if(res == null)
                 {
-                    returnedImage.Invoke(null);
+                    CallListeners(entry, null);
                     // Clearing both flags lets a later call for this fileId retry, because the
                     // entry stays in the cache.
                     entry.isDoneLoading = false;
@@ -611,7 +615,7 @@ public class TasksNetworkManager : MonoBehaviour
                 {
                     entry.isDoneLoading = false;
                     entry.IsLoading = false;
-                    returnedImage.Invoke(null);
+                    CallListeners(entry, null);
                 }
 
                 if (res.IsSuccess)
@@ -639,7 +643,7 @@ public class TasksNetworkManager : MonoBehaviour
     private static void UpdateRetrunedImage(Action<Sprite> returnedImage, byte[] data, ImageEntry n, int maxsize = 2048)
     {
         var mainResult = Functions.ToSprite(data, maxsize);
-        returnedImage(mainResult);
+        CallListeners(n, mainResult);
         foreach (var holder in n.holders)
         {
             if (holder != null && holder.sprite == null)
@@ -649,6 +653,16 @@ public class TasksNetworkManager : MonoBehaviour
         }
         n.IsLoading = false;
         n.isDoneLoading = true;
+    }
+
+    /// <summary>
+    /// Hands the result to every request that waits on the entry's load, the first one's included.
+    /// </summary>
+    private static void CallListeners(ImageEntry entry, Sprite sprite)
+    {
+        var listeners = new List<Action<Sprite>>(entry.OnDoneLoading);
+        entry.OnDoneLoading.Clear();
+        listeners.ForEach(listener => listener(sprite));
     }
 
     /// <summary>
