@@ -137,4 +137,24 @@ public static partial class Program
         var holder = new GameObject("Immersive Room Runtime XR Manager Holder").AddComponent<ImmersiveRoomRuntimeXRManagerHolderController>();
         Child("Runtime XR Manager", holder.transform);
     }
+
+    /// <summary>
+    /// The call's: the contact list (the workspace's other users, to call), beside the connection
+    /// manager that holds it; its row template waits hidden in its content, its contact empty as
+    /// the scene file leaves it.
+    /// </summary>
+    private static void AddPart029ELCallObjects(RemoteConnectionManager connection, GameObject canvas)
+    {
+        var contacts = Add<ContactList>(canvas, "Contact List");
+        contacts.ContentListHolder = Child("Content", contacts.transform);
+        var row = Child("Contact", contacts.ContentListHolder.transform, false).AddComponent<ContactListItem>();
+        row.Contact = new SELVEVIK.Data.Users.AppUser();
+        row.Initials = Add<TextMeshProUGUI>(row.gameObject, "Initials");
+        row.UserName = Add<TextMeshProUGUI>(row.gameObject, "User Name");
+        row.UserEmail = Add<TextMeshProUGUI>(row.gameObject, "User Email");
+        row.Avatar = Add<Image>(row.gameObject, "Avatar");
+        contacts.ContactPrefab = row;
+        contacts.AllContactsGameObjects = new List<ContactListItem>();
+        connection.ContactList = contacts;
+    }
 }

@@ -141,6 +141,8 @@ public static partial class Program
         Wire(integrator, "supportARManager", supportAR);
         // Part 029 subfolders: the call's drawing menu and marking manager.
         AddPart029SubCallObjects(root, canvas);
+        // Part 029 E-L: the call's contact list.
+        AddPart029ELCallObjects(connection, canvas);
 
         foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
         {

@@ -200,6 +200,28 @@ public class Part029RemoteSupportCallTests
         }
     }
 
+    [Fact]
+    public void TheCallsContactListShowsTheWorkspacesOtherUsers_AndTheSearchFiltersThem()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            CreateMeeting(host, scene);
+            ContactList contacts = scene.Connection.ContactList;
+
+            contacts.GetContacts();
+            Assert.True(Player.RunUntil(() => contacts.AllContactsGameObjects.Count > 0, 3000));
+            Assert.Equal(new[] { "ben@acme.test" }, contacts.AllContactsGameObjects.Select(row => row.UserEmail.text));
+            ContactListItem ben = contacts.AllContactsGameObjects[0];
+            contacts.SearchContacts("ANA");
+            Assert.False(ben.gameObject.activeSelf);
+            contacts.SearchContacts("Ben");
+            Assert.True(ben.gameObject.activeSelf);
+            Assert.False(contacts.ContactPrefab.gameObject.activeSelf);
+        }
+    }
+
     /// <summary>Creates a meeting from the page and waits until the call is in its media room.</summary>
     private static string CreateMeeting(Part029Host host, Part029CallScene scene)
     {
