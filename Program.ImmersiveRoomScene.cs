@@ -28,6 +28,8 @@ public static partial class Program
         // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
         // and the selected object's controls.
         AddPart029SubImmersiveRoomObjects(canvas);
+        // Part 029 E-L: the room's toolbar, info panel, pointer, root swap and XR manager holder.
+        AddPart029ELImmersiveRoomObjects(canvas);
         // Part 029 T-Z: the room's manager (while the room is open: AR support off, the mute handed
         // to the call, the room's environment under the room's root, the selected object).
         var roomManager = new GameObject("Virtual Meeting Room Manager").AddComponent<VirtualMeetingRoomManager>();
