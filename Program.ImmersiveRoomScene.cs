@@ -20,18 +20,40 @@ public static partial class Program
     /// <summary>The objects the parts' jobs add to the immersive room, beside the frame above.</summary>
     private static void AddImmersiveRoomObjects(Canvas canvas)
     {
-        // Part 029 M-Q: the room's media library.
+        // Part 029 M-Q: the room's media library and its panel.
         new GameObject("Media Library").AddComponent<MediaLibraryController>();
+        AddMediaLibraryPanel(canvas);
         // Part 037 S-Z: the device switches' sync, the headset's room panel.
         AddPart037SZImmersiveRoomObjects(canvas);
         // Part 029 subfolders: the room's 3D objects (their root, prefab and selection highlight)
         // and the selected object's controls.
         AddPart029SubImmersiveRoomObjects(canvas);
+        // Part 029 E-L: the room's toolbar, info panel, pointer, root swap and XR manager holder.
+        AddPart029ELImmersiveRoomObjects(canvas);
         // Part 029 T-Z: the room's manager (while the room is open: AR support off, the mute handed
         // to the call, the room's environment under the room's root, the selected object).
         var roomManager = new GameObject("Virtual Meeting Room Manager").AddComponent<VirtualMeetingRoomManager>();
         roomManager.SceneRoot = Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         roomManager.RoomSceneObjectsHolders = new System.Collections.Generic.List<SceneObjectHolder>();
         roomManager.selectedObjectHolders = new System.Collections.Generic.List<SceneObjectHolder>();
+    }
+
+    /// <summary>
+    /// Part 029 M-Q: the media library's panel, a thumbnail per medium under its category's panel;
+    /// the category buttons are toggles of one group.
+    /// </summary>
+    private static void AddMediaLibraryPanel(Canvas canvas)
+    {
+        var panel = Add<MediaLibraryPanelViewer>(canvas.gameObject, "Media Library Panel");
+        Wire(panel, "thumbnailPrefab", Prefab<MediaThumbnailViewer>("Media Thumbnail").gameObject);
+        Assets(panel);
+        Blank(panel, 0);
+        var categories = panel.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+        foreach (string category in new[] { "indicatorsButton", "toolsButton", "handGesturesButton", "usedToolsButton", "customItemsButton" })
+        {
+            var button = panel.transform.Find(category).GetComponent<FrontlineButton>();
+            button.isToggle = true;
+            button.group = categories;
+        }
     }
 }
