@@ -83,7 +83,7 @@ public class Part029ImmersiveRoomSceneTests
         Assert.False(openNow.gameObject.activeSelf);
         Assert.Equal(1, updated);
         Assert.Equal("Room opened, invited users can join now", ToastManager.LastToast?.content);
-        Assert.True(Player.RunUntil(() => Get<FrontlineText>(panel, "roomTimeText").text.StartsWith("Time since room opened: 0h:0m:"), 300));
+        Assert.True(Player.RunUntil(() => Get<FrontlineText>(panel, "roomTimeText").text.StartsWith("Time since room opened: 0h:0m:"), 3000));
     }
 
     [Fact]

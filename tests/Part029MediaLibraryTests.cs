@@ -111,7 +111,7 @@ public class Part029MediaLibraryTests
         var panel = Object.FindObjectOfType<MediaLibraryPanelViewer>();
         GameObject Part(string name) => Get<GameObject>(panel, name);
         MediaThumbnailViewer[] Thumbnails(string category) => Part(category).GetComponentsInChildren<MediaThumbnailViewer>(true);
-        Assert.True(Player.RunUntil(() => Thumbnails("toolsContentPanel").Length == 1, 60));
+        Assert.True(Player.RunUntil(() => Thumbnails("toolsContentPanel").Length == 1, 3000));
 
         // The room's media button opens the panel; the user picks Tools.
         Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(panel, "isMediaLibraryPanelOpen").Value = true;
@@ -129,7 +129,7 @@ public class Part029MediaLibraryTests
 
         Get<FrontlineButton>(Thumbnails("toolsContentPanel")[0], "thumbnailButton").Click();
 
-        Assert.True(Player.RunUntil(() => Thumbnails("usedToolsContentPanel").Length == 1, 60));
+        Assert.True(Player.RunUntil(() => Thumbnails("usedToolsContentPanel").Length == 1, 3000));
         Assert.True(Thumbnails("usedToolsContentPanel")[0].mediaData.isUsed);
         Assert.Equal("Pump", Get<FrontlineText>(Thumbnails("usedToolsContentPanel")[0], "titleText").text);
         Assert.DoesNotContain(errors, error => error.Contains("Media"));

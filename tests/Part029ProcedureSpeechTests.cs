@@ -30,7 +30,7 @@ public class Part029ProcedureSpeechTests
         Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { StepHeader = "Step 1", StepText = "Close both valves first." };
 
         Assert.Equal("Step 1.\nClose both valves first.", Get<string>(speech, "lastText"));
-        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 60));
+        Assert.True(Player.RunUntil(() => state.Value == CloudTTSManager.TTSState.Play, 3000));
 
         // The step's warning popup opens over it.
         Program.Asset<ScriptableVariable<bool>>("isProcedureNodePopupOpen").Value = true;

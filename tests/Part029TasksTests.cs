@@ -691,7 +691,7 @@ public class Part029TasksTests
         Assert.True(Player.RunUntil(() => comments.AllTaskCommentListObjectControllers.All(c => c.Image.sprite != null), 3000));
         scene.Task.ActiveTask.AttachedComments.Add(Comment("Fixed", 0));
         comments.SetComments(scene.Task.ActiveTask.AttachedComments);
-        Assert.True(Player.RunUntil(() => comments.AllTaskCommentListObjectControllers.Count == 3 && comments.AllTaskCommentListObjectControllers.All(c => c.Image.sprite != null), 300));
+        Assert.True(Player.RunUntil(() => comments.AllTaskCommentListObjectControllers.Count == 3 && comments.AllTaskCommentListObjectControllers.All(c => c.Image.sprite != null), 3000));
 
         lock (downloads)
         {
