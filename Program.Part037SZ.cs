@@ -45,6 +45,11 @@ public static partial class Program
         Player.Post(() => vr.MrtkCameraGameObject = vr.MrtkToolkitGameObject = null);
 
         new GameObject("Select All Parts In Assembly").AddComponent<SelectAllPartsInAssemblyController>();
+
+        // Extract (the headset's extract panel turns it on and returns the parts): the manager of the parts pulled out.
+        var extract = new GameObject("Extract Manager").AddComponent<SELVEVIK.RuntimeManagment.Extract.ExtractManager>();
+        extract.ManipulateObjectParams = new ManipulateObjectParams();
+        Wire(extract, "eventSystem", Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>());
     }
 
     /// <summary>Part 037 S-Z in the 3D scene: the scene's static interactions a procedure's steps name by id.</summary>

@@ -1,0 +1,71 @@
+using SELVEVIK;
+using SELVEVIK.Managers;
+using SELVEVIK.RuntimeManagment;
+using SELVEVIK.RuntimeManagment.Extract;
+using SELVEVIK.Tools;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
+using Xunit;
+
+/// <summary>
+/// Part 037's extraction of parts in the twin scene as the start builds it: the headset's extract
+/// panel turns it on through the extract manager, a held part follows the pointer, and the panel's
+/// return buttons put the parts back (ExtractManager, ExtractTool).
+/// </summary>
+public class Part037ExtractTests
+{
+    private static GameObject Part(string name, Transform parent, Vector3 position)
+    {
+        var part = new GameObject(name);
+        part.transform.SetParent(parent, false);
+        part.transform.localPosition = position;
+        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
+        part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+        return part;
+    }
+
+    [Fact]
+    public void TheExtractPanelTurnsExtractOn_AHeldPartFollowsThePointer_AndReturnAllPutsItBack()
+    {
+        TestHost.LoadTwinScene();
+        Player.SetScreen(800, 600);
+        // The twin's loading puts the model in the scene with its zero state, as the importer does.
+        var zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
+        Part("Housing", zero.transform, Vector3.zero);
+        GameObject seal = Part("Seal", zero.transform, new Vector3(0, 1, 0));
+        zero.RuntimeSetup();
+        Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
+        UIData.Instance.SceneData.MainModel = zero.gameObject;
+        Player.RunFrames(3);
+
+        // The headset's menu: its extract toggle opens the extract panel, whose toggle turns extract on.
+        VRManager.Instance.ShowVRMenu(true);
+        var panel = Object.FindObjectOfType<XRExtractPanelViewer>();
+        Object.FindObjectOfType<XRDigitalTwinMainMenuViewer>().transform.Find("extractToggle").GetComponent<FrontlineButton>().Click();
+        TestHost.Get<FrontlineButton>(panel, "toggleExtractButton").Click();
+        Player.Step();
+        Assert.True(ExtractManager.Instance.IsExtractEnabled);
+        Assert.True(seal.GetComponent<InteractableObject>().CanExtract);
+
+        // Hovered, pressed and dragged with the mouse: the seal follows the pointer on its plane.
+        Player.SetMouse(new Vector2(400, 300));
+        seal.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        Player.RunFrames(2);
+        Player.PressMouseButton(0);
+        seal.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+        Player.RunFrames(3);
+        Player.SetMouse(new Vector2(500, 300));
+        Player.RunFrames(3);
+        Player.ReleaseMouseButton(0);
+        seal.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+        Player.RunFrames(3);
+        Assert.True(seal.transform.localPosition.x > 0.1f, seal.transform.localPosition.ToString());
+        Assert.Same(seal.GetComponent<ExtractTool>(), ExtractManager.Instance.ActiveDragPart);
+
+        TestHost.Get<FrontlineButton>(panel, "returnAllButton").Click();
+        Player.RunFrames(2);
+        Assert.Equal(new Vector3(0, 1, 0), seal.transform.localPosition);
+        Assert.Null(ExtractManager.Instance.ActiveDragPart);
+    }
+}
