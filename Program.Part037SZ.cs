@@ -9,7 +9,8 @@ public static partial class Program
     /// Part 037 S-Z in the twin scene: the VR manager (the desktop's cameras it swaps for MRTK's
     /// rig, the toolkit's and rig's prefabs, the VR menus and the procedure canvas), with the
     /// headset's twin menus under its XR UI (the main menu, the parts catalog, extract and side
-    /// panels), and the selection of an assembly's parts for the material editor.
+    /// panels), the selection of an assembly's parts for the material editor, the extract manager
+    /// and the parts' tooltip.
     /// </summary>
     private static void AddPart037SZTwinObjects(Canvas canvas, GameObject cameras)
     {
@@ -50,6 +51,12 @@ public static partial class Program
         var extract = new GameObject("Extract Manager").AddComponent<SELVEVIK.RuntimeManagment.Extract.ExtractManager>();
         extract.ManipulateObjectParams = new ManipulateObjectParams();
         Wire(extract, "eventSystem", Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>());
+        // The parts' tooltip: the name of the hovered part beside the pointer.
+        var tooltip = Add<SELVEVIK.RuntimeManagment.ToolTipManager>(canvas.gameObject, "Tool Tip");
+        tooltip.TooltipHolder = Add<TeldazoText>(tooltip.gameObject, "Text");
+        tooltip.BackgroundImage = Add<UnityEngine.UI.Image>(tooltip.gameObject, "Background");
+        tooltip.BackgroundColor = Color.white;
+        tooltip.OnTextChangr = new UnityEventBool();
     }
 
     /// <summary>Part 037 S-Z in the 3D scene: the scene's static interactions a procedure's steps name by id.</summary>

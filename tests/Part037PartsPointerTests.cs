@@ -9,12 +9,29 @@ using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
-/// Part 037's extraction of parts in the twin scene as the start builds it: the headset's extract
-/// panel turns it on through the extract manager, a held part follows the pointer, and the panel's
-/// return buttons put the parts back (ExtractManager, ExtractTool).
+/// Part 037's pointer on the twin's parts in the twin scene as the start builds it: the headset's
+/// extract panel turns extraction on through the extract manager, a held part follows the pointer,
+/// and the panel's return button puts the parts back (ExtractManager, ExtractTool); a hovered part
+/// names itself in the tooltip (ToolTipManager).
 /// </summary>
-public class Part037ExtractTests
+public class Part037PartsPointerTests
 {
+    /// <summary>The start's twin scene with a model of a housing and a seal loaded into it.</summary>
+    private static GameObject LoadTwinWithSeal()
+    {
+        TestHost.LoadTwinScene();
+        Player.SetScreen(800, 600);
+        // The twin's loading puts the model in the scene with its zero state, as the importer does.
+        var zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
+        Part("Housing", zero.transform, Vector3.zero);
+        GameObject seal = Part("Seal", zero.transform, new Vector3(0, 1, 0));
+        zero.RuntimeSetup();
+        Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
+        UIData.Instance.SceneData.MainModel = zero.gameObject;
+        Player.RunFrames(3);
+        return seal;
+    }
+
     private static GameObject Part(string name, Transform parent, Vector3 position)
     {
         var part = new GameObject(name);
@@ -28,16 +45,7 @@ public class Part037ExtractTests
     [Fact]
     public void TheExtractPanelTurnsExtractOn_AHeldPartFollowsThePointer_AndReturnAllPutsItBack()
     {
-        TestHost.LoadTwinScene();
-        Player.SetScreen(800, 600);
-        // The twin's loading puts the model in the scene with its zero state, as the importer does.
-        var zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
-        Part("Housing", zero.transform, Vector3.zero);
-        GameObject seal = Part("Seal", zero.transform, new Vector3(0, 1, 0));
-        zero.RuntimeSetup();
-        Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
-        UIData.Instance.SceneData.MainModel = zero.gameObject;
-        Player.RunFrames(3);
+        GameObject seal = LoadTwinWithSeal();
 
         // The headset's menu: its extract toggle opens the extract panel, whose toggle turns extract on.
         VRManager.Instance.ShowVRMenu(true);
@@ -67,5 +75,24 @@ public class Part037ExtractTests
         Player.RunFrames(2);
         Assert.Equal(new Vector3(0, 1, 0), seal.transform.localPosition);
         Assert.Null(ExtractManager.Instance.ActiveDragPart);
+    }
+
+    [Fact]
+    public void AHoveredPartNamesItselfInTheTooltipAtThePointer_AndLeavingItClearsIt()
+    {
+        GameObject seal = LoadTwinWithSeal();
+        var tooltip = SELVEVIK.RuntimeManagment.ToolTipManager.Instance;
+
+        Player.SetMouse(new Vector2(420, 310));
+        seal.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        Player.Step();
+        Assert.Equal("Seal", tooltip.TooltipHolder.text);
+        Assert.True(tooltip.TooltipHolder.gameObject.activeSelf);
+        Assert.Equal(new Vector3(420, 310, 0), tooltip.transform.position);
+
+        seal.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+        Player.Step();
+        Assert.Equal("", tooltip.TooltipHolder.text);
+        Assert.False(tooltip.TooltipHolder.gameObject.activeSelf);
     }
 }
