@@ -9,8 +9,8 @@ public static partial class Program
     /// Part 037 S-Z in the twin scene: the VR manager (the desktop's cameras it swaps for MRTK's
     /// rig, the toolkit's and rig's prefabs, the VR menus and the procedure canvas), with the
     /// headset's twin menus under its XR UI (the main menu, the parts catalog, extract and side
-    /// panels), the selection of an assembly's parts for the material editor, the extract manager
-    /// and the parts' tooltip.
+    /// panels), the selection of an assembly's parts for the material editor, the extract manager,
+    /// the parts' tooltip and the subsystems tree.
     /// </summary>
     private static void AddPart037SZTwinObjects(Canvas canvas, GameObject cameras)
     {
@@ -57,6 +57,16 @@ public static partial class Program
         tooltip.BackgroundImage = Add<UnityEngine.UI.Image>(tooltip.gameObject, "Background");
         tooltip.BackgroundColor = Color.white;
         tooltip.OnTextChangr = new UnityEventBool();
+        // The subsystems tree in the parts and subsystems menu's subsystems panel, its rows' switches raising the subsystems manager's events.
+        var subsystems = Add<SELVEVIK.RuntimeManagment.SubsystemsList>(Object.FindObjectOfType<SceneRefs>(true).SubsystemsPanel.gameObject, "Subsystems List");
+        subsystems.Parameters.Content = Child("Content", subsystems.transform).GetComponent<RectTransform>();
+        subsystems.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Subsystem Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
+        Wire(subsystems, "viewerPrefab", Prefab<SELVEVIK.RuntimeManagment.SubSystemListItemViewer>("Subsystem Item", item => Get<TeldazoButton>(item, "turnOnSystemButton").isToggle = true));
+        foreach ((string list, string manager) in new[] { ("onSubsystemToggleChanged", "onSubSystemStateChanged"), ("onIsolateSubsystem", "onIsolateSubsystemClicked") })
+        {
+            Wire(subsystems, list, new Frontline.ScriptableData.Events.ScriptableEventInvoker<SELVEVIK.RuntimeManagment.Device, bool>(
+                Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.RuntimeManagment.Device, bool>>(manager)));
+        }
     }
 
     /// <summary>Part 037 S-Z in the 3D scene: the scene's static interactions a procedure's steps name by id.</summary>
