@@ -18,6 +18,14 @@ public static partial class Program
         vr.CamerasParent = cameras;
         GameObject rig = new GameObject("MRTK Camera Rig");
         Child("VR Camera", rig.transform).AddComponent<Camera>();
+        // The rig's step turn about the head (VrPlayerRotator), which the controllers' turn input drives.
+        var turn = rig.AddComponent<SELVEVIK.RuntimeManagment.VR.VrPlayerRotator>();
+        turn.UserHead = rig.transform.Find("VR Camera");
+        turn.VRPlayer = rig.transform;
+        turn.RotateAmount = 30;
+        turn.RotateTime = 0.2f;
+        turn.OnRoatate = new UnityEngine.Events.UnityEvent();
+        turn.OnRoatateState = new UnityEventBool();
         vr.MrtkCameraPrefab = Player.AsPrefab(rig);
         GameObject toolkit = new GameObject("MRTK Toolkit");
         toolkit.SetActive(false);

@@ -62,6 +62,12 @@ public class Part037HeadsetTests
         // The headset's twin menu is up, its parts catalog toggle opening the catalog panel.
         xrUI.transform.Find("XR Twin Main Menu/partsCatalogToggle").GetComponent<FrontlineButton>().Click();
         Assert.True(xrUI.transform.Find("XR Parts Catalog/contentHolder").gameObject.activeSelf);
+        // The controllers' turn input turns the rig a step about the head.
+        var turn = vr.MrtkCameraGameObject.GetComponent<SELVEVIK.RuntimeManagment.VR.VrPlayerRotator>();
+        turn.OnRotateStart(1);
+        turn.OnRorateEnd(1);
+        Player.RunFrames(30);
+        Assert.Equal(30f, vr.MrtkCameraGameObject.transform.eulerAngles.y, 1);
 
         RuntimeXrManager.Instance.SetVrState(false);
         Player.RunFrames(20);
