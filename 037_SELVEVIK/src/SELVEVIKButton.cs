@@ -142,16 +142,13 @@ public class SELVEVIKButton : Selectable, IPointerEnterHandler, IPointerExitHand
 	{
 		Style style;
 
+		_isOn = state;
 		if (notify)
 		{
 			if (state)
 				onToggleOn?.Invoke();
 			else
 				onToggleOff?.Invoke();
-		}
-		else
-		{
-			_isOn = state;
 		}
 
 		style = state ? onStyle : offStyle;
