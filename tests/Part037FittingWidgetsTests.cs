@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.Video;
+using Xunit;
+using static TestHost;
+
+/// <summary>
+/// Part 037's widgets that fit one element to another: the video's picture fitted into its frame
+/// with its controls shown once there is a picture (VideoFitter), and an element that steps out of
+/// the way of another while that one is shown over it (UIHOverlapResolver).
+/// </summary>
+public class Part037FittingWidgetsTests
+{
+    [Fact]
+    public void TheVideoPictureFillsItsFramesWidthAtTheVideosShape_AndItsControlsShowOnceItPlays()
+    {
+        Player.Reset();
+        var canvas = new GameObject("Canvas", typeof(RectTransform));
+        var frame = (RectTransform)Child("Video Frame", canvas.transform).transform;
+        frame.sizeDelta = new Vector2(1000, 1000);
+        GameObject picture = Child("Picture", canvas.transform, false);
+        var player = picture.AddComponent<VideoPlayer>();
+        var controls = (RectTransform)Child("Controls", canvas.transform).transform;
+        var fitter = picture.AddComponent<VideoFitter>();
+        SetField(fitter, "uGui", frame);
+        SetField(fitter, "videoPlayer", player);
+        SetField(fitter, "controlsRectTrans", controls);
+        picture.SetActive(true);
+        Player.Step();
+        Assert.False(controls.gameObject.activeSelf);
+
+        player.clip = new VideoClip { length = 10d, width = 1920, height = 1080 };
+        player.Play();
+        Player.RunFrames(5);
+
+        Assert.True(controls.gameObject.activeSelf);
+        Assert.Equal(1000, ((RectTransform)picture.transform).rect.width, 2);
+        Assert.Equal(562.5f, ((RectTransform)picture.transform).rect.height, 2);
+        Assert.Equal(frame.position, picture.transform.position);
+    }
+
+    [Fact]
+    public void AnElementStepsUpOverAnotherShownBelowIt_AndBackWhenThatOneIsHidden()
+    {
+        Player.Reset();
+        var canvas = new GameObject("Canvas", typeof(RectTransform));
+        var banner = (RectTransform)Child("Banner", canvas.transform).transform;
+        banner.sizeDelta = new Vector2(200, 50);
+        banner.gameObject.AddComponent<CanvasRenderer>();
+        var hint = (RectTransform)Child("Hint", canvas.transform, false).transform;
+        hint.sizeDelta = new Vector2(100, 30);
+        hint.localPosition = new Vector3(0, 5, 0);
+        hint.gameObject.AddComponent<UIHOverlapResolver>().targetRectTransform = banner;
+        hint.gameObject.SetActive(true);
+        Player.RunFrames(2);
+        Assert.Equal(65f, hint.localPosition.y, 3);
+
+        banner.gameObject.SetActive(false);
+        Player.RunFrames(2);
+        Assert.Equal(5f, hint.localPosition.y, 3);
+    }
+}
