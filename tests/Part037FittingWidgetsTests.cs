@@ -7,7 +7,8 @@ using static TestHost;
 /// <summary>
 /// Part 037's widgets that fit one element to another: the video's picture fitted into its frame
 /// with its controls shown once there is a picture (VideoFitter), and an element that steps out of
-/// the way of another while that one is shown over it (UIHOverlapResolver).
+/// the way of another while that one is shown over it (UIHOverlapResolver), and a window dragged
+/// by its handle, kept inside the screen (UIElementDragger).
 /// </summary>
 public class Part037FittingWidgetsTests
 {
@@ -58,5 +59,36 @@ public class Part037FittingWidgetsTests
         banner.gameObject.SetActive(false);
         Player.RunFrames(2);
         Assert.Equal(5f, hint.localPosition.y, 3);
+    }
+
+    [Fact]
+    public void AWindowFollowsThePointerByItsHandle_StaysInsideTheScreen_AndStopsWhenLetGo()
+    {
+        Player.Reset();
+        Player.SetScreen(800, 600);
+        var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        var screen = (RectTransform)Child("Screen", canvas.transform).transform;
+        screen.sizeDelta = new Vector2(800, 600);
+        screen.localPosition = new Vector3(400, 300, 0);
+        var window = (RectTransform)Child("Window", screen).transform;
+        window.sizeDelta = new Vector2(200, 100);
+        var dragger = Child("Handle", window, false).AddComponent<UIElementDragger>();
+        dragger.MovedObj = window;
+        dragger.gameObject.SetActive(true);
+        Player.SetMouse(new Vector2(400, 300));
+        Player.Step();
+
+        dragger.OnPointerDown();
+        Player.SetMouse(new Vector2(500, 350));
+        Player.Step();
+        Assert.Equal(new Vector3(100, 50, 0), window.localPosition);
+        Player.SetMouse(new Vector2(790, 300));
+        Player.Step();
+        Assert.Equal(new Vector3(300, 0, 0), window.localPosition);
+
+        dragger.OnPointerUp();
+        Player.SetMouse(new Vector2(400, 300));
+        Player.Step();
+        Assert.Equal(new Vector3(300, 0, 0), window.localPosition);
     }
 }
