@@ -61,7 +61,7 @@ public class ScrollRectExtender : MonoBehaviour
         
         if (!IsDragActive)
         {
-            StartDragPoint = pos;
+            StartDragPoint = LastDragPoint = pos;
         }
         else
         {
