@@ -8,8 +8,8 @@ public static partial class Program
     /// <summary>
     /// Part 037 S-Z in the twin scene: the VR manager (the desktop's cameras it swaps for MRTK's
     /// rig, the toolkit's and rig's prefabs, the VR menus and the procedure canvas), with the
-    /// headset's twin menus under its XR UI (the main menu, the parts catalog, extract and side
-    /// panels), the selection of an assembly's parts for the material editor, the extract manager,
+    /// headset's twin menus under its XR UI (the main menu, the parts catalog, the procedure page,
+    /// extract and side panels), the selection of an assembly's parts for the material editor, the extract manager,
     /// the parts' tooltip and the subsystems tree.
     /// </summary>
     private static void AddPart037SZTwinObjects(Canvas canvas, GameObject cameras)
@@ -44,6 +44,8 @@ public static partial class Program
             Wire(menu, toggle, menu.transform.Find(toggle).GetComponent<FrontlineButton>());
         }
         Add<XRPartsCatalogViewer>(xrUI, "XR Parts Catalog");
+        // The headset's procedure page, which AR placement hides during a procedure.
+        Add<XRProcedurePageViewer>(xrUI, "XR Procedure Page");
         Add<FrontlineButton>(Add<XRExtractPanelViewer>(xrUI, "XR Extract Panel").gameObject, "toggleExtractButton").isToggle = true;
         Add<FrontlineButton>(Add<XRSideButtonsViewer>(xrUI, "XR Side Buttons").gameObject, "showModelButton").isToggle = true;
         foreach (var toggled in new (MonoBehaviour Panel, string Field)[] { (Object.FindObjectOfType<XRExtractPanelViewer>(true), "toggleExtractButton"), (Object.FindObjectOfType<XRSideButtonsViewer>(true), "showModelButton") })
