@@ -32,7 +32,8 @@ public static partial class Program
         toolkit.AddComponent<MixedRealityToolkit>().enabled = false;
         vr.MrtkToolkitPrefab = Player.AsPrefab(toolkit);
         toolkit.SetActive(true);
-        Wire(vr, "VRMainMenuUI", Child("VR Main Menu", canvas.transform, false));
+        // The VR main menu, with its subsystems content (VRMenu).
+        Wire(vr, "VRMainMenuUI", Add<VRMenu>(Child("VR Main Menu", canvas.transform, false)).gameObject);
         vr.ProcedureUICanvas = Child("VR Procedure UI", canvas.transform, false).AddComponent<Canvas>();
         Wire(vr, "ProcedureUI", vr.ProcedureUICanvas.gameObject);
         GameObject xrUI = Child("XR UI", canvas.transform, false);
