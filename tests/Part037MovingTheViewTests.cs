@@ -8,7 +8,8 @@ using Xunit;
 
 /// <summary>
 /// Part 037's ways of moving the user's view: flying the desktop camera with the keys
-/// (FreeFlight), and turning the headset's rig in steps about the head (VrPlayerRotator).
+/// (FreeFlight), turning the headset's rig in steps about the head (VrPlayerRotator), and keeping
+/// a camera's part of the screen across when something else changes it (VrCameraExtender).
 /// </summary>
 public class Part037MovingTheViewTests
 {
@@ -65,5 +66,25 @@ public class Part037MovingTheViewTests
         Assert.Equal(60f, rig.transform.eulerAngles.y, 1);
         Assert.Equal(new Vector3(1, 1.7f, 0), head.transform.position);
         Assert.Null(rig.transform.parent);
+    }
+
+    [Fact]
+    public void ACamerasKeptRectIsPutBackWhenItsSideOrWidthIsChanged_ButNotForItsHeight()
+    {
+        Player.Reset();
+        var camera = new GameObject("VR Camera").AddComponent<Camera>();
+        var keeper = camera.gameObject.AddComponent<VrCameraExtender>();
+        keeper.RectToKeep = new Rect(0.5f, 0, 0.5f, 1);
+        keeper.ForceRect = true;
+        Player.Step();
+        Assert.Equal(keeper.RectToKeep, camera.rect);
+
+        camera.rect = new Rect(0, 0, 1, 1);
+        Player.Step();
+        Assert.Equal(keeper.RectToKeep, camera.rect);
+
+        camera.rect = new Rect(0.5f, 0, 0.5f, 0.5f);
+        Player.Step();
+        Assert.Equal(new Rect(0.5f, 0, 0.5f, 0.5f), camera.rect);
     }
 }
