@@ -46,6 +46,8 @@ public static partial class Program
             panel.OnOpen = new UnityEngine.Events.UnityEvent();
             panel.OnClose = new UnityEngine.Events.UnityEvent();
         }
+        // Part 037 S-Z: the procedure's info side panel.
+        AddPart037SZEditorObjects(canvas);
     }
 
     /// <summary>A node the editor copies, inactive on the grid: its image, mover and the exit point it repeats.</summary>

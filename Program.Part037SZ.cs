@@ -101,4 +101,21 @@ public static partial class Program
         }
         Add<XRImmersiveRoomActionLocker>(canvas.gameObject, "XR Room Actions");
     }
+
+    /// <summary>
+    /// Part 037 S-Z in the procedure editor: the procedure's info side panel (its description),
+    /// the third of the editor's side panels, its field's edits written back to the procedure.
+    /// </summary>
+    private static void AddPart037SZEditorObjects(Canvas canvas)
+    {
+        var editor = Object.FindObjectOfType<SELVEVIK.Managers.ProcedureIOSceneManager>(true);
+        var info = Add<SELVEVIK.Managers.Panels.ProcedureInfoSidePanel>(canvas.gameObject, "Procedure Info Side Panel");
+        info.ProcedureDescriptionInput = Add<UnityEngine.UI.InputField>(info.gameObject, "Description");
+        info.ProcedureDescriptionInput.textComponent = Add<UnityEngine.UI.Text>(info.ProcedureDescriptionInput.gameObject, "Text");
+        info.ProcedureDescriptionInput.onEndEdit.AddListener(_ => info.OnTextChanged());
+        info.OnUpdated = new UnityEngine.Events.UnityEvent();
+        info.OnOpen = new UnityEngine.Events.UnityEvent();
+        info.OnClose = new UnityEngine.Events.UnityEvent();
+        editor.SidePanels = new[] { editor.SidePanels[0], editor.SidePanels[1], info };
+    }
 }

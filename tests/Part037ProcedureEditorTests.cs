@@ -397,4 +397,29 @@ public class Part037ProcedureEditorTests
         Assert.Equal(2, editor.AllSceneNodes.Count);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
+
+    [Fact]
+    public void TheInfoPanelShowsTheProceduresDescription_AndATypedOneIsKeptWithAnUndoPoint()
+    {
+        Player.Reset();
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.EditorSceneName);
+        Player.RunFrames(3);
+        ProcedureIOSceneManager editor = ProcedureIOSceneManager.Instance;
+        editor.ActiveProcedure.ProcedureDescription = "Replace the pump's seal";
+        RedoUndoManager.Instance.SetHistoryEnabledState(true);
+        int points = RedoUndoManager.Instance.ProcedureStateHistory.Count;
+
+        editor.ShowPanel(2, null);
+        var info = (SELVEVIK.Managers.Panels.ProcedureInfoSidePanel)editor.SidePanels[2];
+        Assert.True(info.IsPanelOpen);
+        Assert.Equal("Replace the pump's seal", info.ProcedureDescriptionInput.text);
+
+        info.ProcedureDescriptionInput.ActivateInputField();
+        info.ProcedureDescriptionInput.TypeKeys(" and its gasket");
+        info.ProcedureDescriptionInput.DeactivateInputField();
+        Assert.Equal("Replace the pump's seal and its gasket", editor.ActiveProcedure.ProcedureDescription);
+        Assert.Equal("Description Text Changed", RedoUndoManager.Instance.ProcedureStateHistory.Last().ActionName);
+        Assert.Equal(points + 1, RedoUndoManager.Instance.ProcedureStateHistory.Count);
+    }
 }
