@@ -104,7 +104,8 @@ public static partial class Program
 
     /// <summary>
     /// Part 037 S-Z in the procedure editor: the procedure's info side panel (its description),
-    /// the third of the editor's side panels, its field's edits written back to the procedure.
+    /// the third of the editor's side panels, its field's edits written back to the procedure; the
+    /// label on each node's exit.
     /// </summary>
     private static void AddPart037SZEditorObjects(Canvas canvas)
     {
@@ -117,5 +118,12 @@ public static partial class Program
         info.OnOpen = new UnityEngine.Events.UnityEvent();
         info.OnClose = new UnityEngine.Events.UnityEvent();
         editor.SidePanels = new[] { editor.SidePanels[0], editor.SidePanels[1], info };
+        // Each node's exit (which names its node, as the template holds it) shows the name of its connection (EntryTextHolder).
+        foreach (SELVEVIK.NodeTypes.NodeUI node in editor.NodePrefabs)
+        {
+            node.PrefabItem.RelatedNode = node;
+            node.PrefabItem.gameObject.AddComponent<UnityEngine.UI.Text>();
+            node.PrefabItem.gameObject.AddComponent<SELVEVIK.Managers.Node.EntryTextHolder>().NodeEntryRef = node.PrefabItem;
+        }
     }
 }
