@@ -158,8 +158,9 @@ public static partial class Program
     /// closed until opened), the
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
-    /// button and closing), the procedure helper, the online indicator on the top bar and the
-    /// notifications' options (delete all, mark all as read).
+    /// button and closing), the procedure helper, the step's read-aloud controller, the online indicator on the top bar, the
+    /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar and the knowledge
+    /// base's entry that picks a procedure there.
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
     {
@@ -177,11 +178,53 @@ public static partial class Program
         Add<ProcedureNodeCustomButtonViewer>(procedurePage, "Continue");
         procedurePage.AddComponent<ProcedureClosingController>();
         new GameObject("Procedure Helper").AddComponent<ProcedureHelper>();
+        // The step's text read aloud (its popup's first) by the cloud speech manager.
+        GameObject.Find("Procedure Runtime").AddComponent<ProcedureTTSController>();
         Add<OnlineIndicator>(GameObject.Find("Top Bar"), "Online Indicator");
         var notificationOptions = Add<MaterialUI.MaterialDropdown>(GameObject.Find("Notifications"), "Options");
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Delete all notifications" });
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
         GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
+        // The notifications list's rows (a day's heading or a notification with its menu: mark read
+        // or unread, delete) and the top bar's unread badge, which finds the manager through the
+        // refs holder.
+        var notifications = GameObject.Find("Notifications").GetComponent<NotificationsManager>();
+        notifications.onNotificationsUnreadCountChange = new UnityEventInt();
+        var notificationsList = notifications.GetComponentInChildren<NotificationsListAdapted>(true);
+        notificationsList.Parameters.Content = (RectTransform)Child("Content", notificationsList.transform).transform;
+        Wire(notificationsList.Parameters, "DesktopItemPrefab", Prefab<NotificationOSAItem>("Notification Row", row =>
+        {
+            Part<NotificationDateText>(row, "notificationTitle");
+            Part<NotificationMessage>(row, "notificationMessage").dropDown.optionDataList.options.AddRange(new[] { new MaterialUI.OptionData("Mark Read"), new MaterialUI.OptionData("Delete") });
+        }).transform);
+        var refs = new GameObject("Refs Holder").AddComponent<RefsHolder>();
+        refs.notificationsManager = notifications;
+        refs.versionUi = GameObject.Find("Top Bar").GetComponentInChildren<VersoinUi>();
+        // The project browser's app bar: the user's name and icon, and its menu, each option running
+        // the action of its place.
+        var appBar = Add<MainAppBar>(projectBrowser, "App Bar");
+        var appBarMenu = Add<MaterialUI.MaterialDropdown>(appBar.gameObject, "Menu");
+        foreach (string option in new[] { "Account Settings", "Version", "Send Logs", "Switch Workspace", "Quit App", "Loading Screen" })
+        {
+            appBarMenu.AddData(new MaterialUI.OptionData(option, null, () => appBar.OnDropdownOptionSelected(appBarMenu.currentlySelected)));
+        }
+        Wire(appBar, "dropdown", appBarMenu);
+        Wire(projectBrowser.GetComponentInChildren<ProjectUIManager>(true), "appBar", appBar);
+        Wire(projectBrowser.GetComponent<ProjectFileManager>(), "appBar", appBar);
+        // The knowledge base's entry: it opens the projects panel to pick a procedure for the
+        // open-procedure event.
+        var projectsManager = projectBrowser.GetComponentInChildren<ProjectUIManager>(true);
+        // The row the list copies per project, in its place in the list (one for either layout).
+        var projectRow = Add<ProjectUIListItem>(projectsManager.gameObject, "Project Row");
+        Blank(projectRow, 1);
+        projectRow.gameObject.SetActive(false);
+        projectsManager.ListItem = projectsManager.SquareListItem = projectRow;
+        GameObject projects = projectsManager.gameObject;
+        projects.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var selectProcedure = projects.AddComponent<SelectProcedurePrefab>();
+        Wire(selectProcedure, "projectFileManager", projectBrowser.GetComponent<ProjectFileManager>());
+        Wire(Add<MainUI>(canvas.gameObject, "Main UI"), "selectProcedurePrefab", selectProcedure);
+        Add<NotificationsButton>(GameObject.Find("Top Bar"), "Notifications Button");
     }
 
     /// <summary>

@@ -62,8 +62,8 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The login scene's: the logger's console with its debug menu (it stays across the scenes) and
-    /// the helpdesk button (it stays too).
+    /// The login scene's: the logger's console with its debug menu (it stays across the scenes),
+    /// the helpdesk button (it stays too) and the logo with the theme's application name.
     /// </summary>
     private static void AddPart029ELLoginObjects(Canvas canvas)
     {
@@ -113,5 +113,48 @@ public static partial class Program
         }
         helpdeskObject.transform.SetParent(null);
         helpdeskObject.SetActive(true);
+
+        var logo = Add<LogoViewer>(canvas.gameObject, "Logo");
+        Wire(logo, "icon", Add<TeldazoIcon>(logo.gameObject, "Icon"));
+        Wire(logo, "applicationName", Add<TeldazoText>(logo.gameObject, "Application Name"));
+    }
+
+    /// <summary>
+    /// The immersive room's: the room's toolbar (its toggles mirror the room's shared flags), the
+    /// room's info panel, the pointer the user places with a click, the swap of the twin's root for
+    /// the room's, and the holder of the room's XR manager.
+    /// </summary>
+    private static void AddPart029ELImmersiveRoomObjects(Canvas canvas)
+    {
+        var toolbar = Add<ImmersiveRoomViewer>(canvas.gameObject, "Immersive Room Toolbar");
+        foreach (string name in new[] { "exitButton", "showPointerButton", "addMediaButton", "muteMicButton", "participantsListButton", "chatButton" })
+        {
+            Part<FrontlineButton>(toolbar, name).isToggle = name != "exitButton";
+        }
+        Add<ImmersiveRoomInfoPanelViewer>(canvas.gameObject, "Immersive Room Info Panel");
+        new GameObject("Immersive Room Pointers").AddComponent<ImmersiveRoomPointersController>();
+        new GameObject("Immersive Room Root Swap").AddComponent<ImmersiveRoomRootSwapController>();
+        var holder = new GameObject("Immersive Room Runtime XR Manager Holder").AddComponent<ImmersiveRoomRuntimeXRManagerHolderController>();
+        Child("Runtime XR Manager", holder.transform);
+    }
+
+    /// <summary>
+    /// The call's: the contact list (the workspace's other users, to call), beside the connection
+    /// manager that holds it; its row template waits hidden in its content, its contact empty as
+    /// the scene file leaves it.
+    /// </summary>
+    private static void AddPart029ELCallObjects(RemoteConnectionManager connection, GameObject canvas)
+    {
+        var contacts = Add<ContactList>(canvas, "Contact List");
+        contacts.ContentListHolder = Child("Content", contacts.transform);
+        var row = Child("Contact", contacts.ContentListHolder.transform, false).AddComponent<ContactListItem>();
+        row.Contact = new SELVEVIK.Data.Users.AppUser();
+        row.Initials = Add<TextMeshProUGUI>(row.gameObject, "Initials");
+        row.UserName = Add<TextMeshProUGUI>(row.gameObject, "User Name");
+        row.UserEmail = Add<TextMeshProUGUI>(row.gameObject, "User Email");
+        row.Avatar = Add<Image>(row.gameObject, "Avatar");
+        contacts.ContactPrefab = row;
+        contacts.AllContactsGameObjects = new List<ContactListItem>();
+        connection.ContactList = contacts;
     }
 }
