@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -64,7 +65,30 @@ public static partial class Program
             Part<DigitalTwinsSelectionViewer>(form, "digitalTwinsSelectionViewer");
         }));
 
+        SwitchWorkspaceObjects(canvas);
         BuildRemoteSupportPrefab(Assets);
+    }
+
+    /// <summary>
+    /// The workspace switch the post-login manager opens (the app bar's "Switch Workspace"): the
+    /// panel, shut until opened, with its search, its list and the line it copies per workspace.
+    /// </summary>
+    private static void SwitchWorkspaceObjects(Canvas canvas)
+    {
+        GameObject panelObject = Child("Switch Workspace Panel", canvas.transform, false);
+        var panel = panelObject.AddComponent<SwitchWorkspacePanel>();
+        Wire(panel, "searchInputField", NewInput("Search", panelObject.transform));
+        panel.domainLinesContainer = Child("Workspaces", panelObject.transform).transform;
+        panel.noWorkspaceText = NewText("No Workspace", panelObject.transform).gameObject;
+        GameObject lineObject = Child("Workspace Line", panelObject.transform, false);
+        var line = lineObject.AddComponent<DomainLine>();
+        line.domainText = NewText("Name", lineObject.transform);
+        line.bg = Child("Background", lineObject.transform).AddComponent<Image>();
+        line.button = NewButton("Launch", lineObject.transform);
+        line.btnText = line.button.textRef;
+        UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
+        panel.domainLine = line;
+        UnityEngine.Object.FindObjectOfType<PostLoginManager>().switchWorkspacePanel = panel;
     }
 
     /// <summary>
