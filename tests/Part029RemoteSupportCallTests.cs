@@ -205,6 +205,41 @@ public class Part029RemoteSupportCallTests
     }
 
     [Fact]
+    public void TheMeetingsParticipantsAreTheDevicesPingingItsRoomHostFirst_AndAPeerJoiningTheMediaAsksAtOnce()
+    {
+        using (var host = new Part029Host())
+        {
+            var ana = host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            string room = CreateMeeting(host, scene);
+            var participants = host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Frontline.Data.Participant>>>("participantsList");
+            Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == ana.Email), 3000));
+
+            // Ben's tablet pings the room, then its media joins the call.
+            string token = host.Backend.Store.NewSession(host.Backend.Store.UserByEmail("ben@acme.test"), "acme");
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var ping = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, host.Backend.Address + "/room-management/support-room/ping")
+                {
+                    Content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(new ParticipantData { roomIdentifier = room, password = scene.Connection.ActiveCallRoom.Password, deviceId = "ben-tablet" }), System.Text.Encoding.UTF8, "application/json")
+                };
+                ping.Headers.Add("token", token);
+                Assert.True(client.SendAsync(ping).Result.IsSuccessStatusCode);
+            }
+            var peer = new Part029MediaPeer(host, "peer-" + Guid.NewGuid().ToString("N"));
+            peer.Manager.Socket.Emit("JoinRoom", room);
+            peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
+
+            // Listed well before the next ping of the fifteen-second round.
+            Assert.True(Player.RunUntil(() => participants.Value.Count == 2, 300));
+            Assert.Equal(new[] { ana.Email, "ben@acme.test" }, participants.Value.Select(p => p.Email));
+            Assert.True(participants.Value[0].IsHost);
+            Assert.Equal("ben-tablet", participants.Value[1].DeviceID);
+            Assert.True(SupportARMeetingManager.Instance.IsHost());
+        }
+    }
+
+    [Fact]
     public void APeerOfTheMediaRoomGetsATileIsAskedForKeyFramesSendsFramesAndLeaves()
     {
         using (var host = new Part029Host())
