@@ -89,4 +89,44 @@ public class Part029ProcedureListsTests
             Assert.Equal((0, "node-3"), (left.ListId, left.ThisConnectionData.ConnectedTo));
         }
     }
+
+    [Fact]
+    public void InteractiveActionRowsSetABoolActionsValueAndRemovingOneRenumbersTheRest()
+    {
+        using (var host = new Part029Host(servers: false))
+        {
+            var holder = new GameObject("Interactive Actions", typeof(RectTransform));
+            var list = host.Add<StepInteractiveIoList>("Step Interactive Actions", step =>
+            {
+                step.ListHolder = holder.transform;
+                step.AllInteractiveIoItems = new List<StepInteractiveIoItem>();
+                step.OnListChanged = new UnityEngine.Events.UnityEvent();
+                step.OnItemRemoved = new UnityEngine.Events.UnityEvent();
+            });
+            var template = TestHost.Child("Action Row", holder.transform, false).AddComponent<StepInteractiveIoItem>();
+            template.InteractiveIOName = TestHost.Child("Name", template.transform).AddComponent<Text>();
+            template.ToggleParent = TestHost.Child("Toggle Holder", template.transform, false);
+            template.InteractionToggle = TestHost.Child("Toggle", template.ToggleParent.transform).AddComponent<Toggle>();
+            list.prefab = template.gameObject;
+            var motor = new InteractiveIO { ActionName = "Start motor", InteractionValueType = InteractionValueTypeEnum.Number };
+            var valve = new InteractiveIO { ActionName = "Open valve", InteractionValueType = InteractionValueTypeEnum.Bool, InteractionBoolValue = true };
+            int removed = 0;
+            list.OnItemRemoved.AddListener(() => removed++);
+
+            list.CreateItem(motor);
+            list.CreateItem(valve);
+            StepInteractiveIoItem valveRow = list.AllInteractiveIoItems[1];
+            // The row's toggle reports to the row, as the row's prefab wires it.
+            valveRow.InteractionToggle.onValueChanged.AddListener(valveRow.OnToggleChange);
+            Assert.Equal("Open valve", valveRow.InteractiveIOName.text);
+            Assert.True(valveRow.ToggleParent.activeSelf && valveRow.InteractionToggle.isOn);
+            Assert.False(list.AllInteractiveIoItems[0].ToggleParent.activeSelf);
+
+            valveRow.InteractionToggle.isOn = false;
+            Assert.False(valve.InteractionBoolValue);
+
+            list.AllInteractiveIoItems[0].OnRemove();
+            Assert.Equal((0, "Open valve", 1), (list.AllInteractiveIoItems.Single().ListId, list.AllInteractiveIoItems.Single().InteractiveIoRef.ActionName, removed));
+        }
+    }
 }
