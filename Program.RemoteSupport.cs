@@ -66,6 +66,8 @@ public static partial class Program
         }));
 
         SwitchWorkspaceObjects(canvas);
+        // Keeps the main menu's event system the one enabled when scenes come and go.
+        new GameObject("Single Event System Validator").AddComponent<SingleEventSystemValidator>();
         BuildRemoteSupportPrefab(Assets);
     }
 
