@@ -66,8 +66,6 @@ public static partial class Program
         }));
 
         SwitchWorkspaceObjects(canvas);
-        // Keeps the main menu's event system the one enabled when scenes come and go.
-        new GameObject("Single Event System Validator").AddComponent<SingleEventSystemValidator>();
         BuildRemoteSupportPrefab(Assets);
     }
 

@@ -18,7 +18,7 @@ using static TestHost;
 public class Part029RoomSceneObjectsTests
 {
     /// <summary>The room scene the start builds, this device its host; what the room is sent.</summary>
-    private static (List<JObject> Sent, List<string> Errors) RoomScene()
+    internal static (List<JObject> Sent, List<string> Errors) RoomScene()
     {
         Player.Reset();
         Teldazo.Data.ImmersiveRoom.SceneObjectData.ClearDictionaries();
