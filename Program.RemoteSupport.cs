@@ -142,6 +142,7 @@ public static partial class Program
         Wire(videos, "smallVideosRow", Child("Small Videos Row", smallVideos.transform).AddComponent<HorizontalLayoutGroup>());
 
         BuildCallViewer(canvas.transform, videos);
+        BuildInvitePanel(canvas.transform, wireAssets);
 
         GameObject conferenceObject = Child("Conference App", root.transform);
         var media = conferenceObject.AddComponent<RemoteSupportManager>();
@@ -204,6 +205,45 @@ public static partial class Program
         Wire(viewer, "leftSpacer", Child("Left Spacer", bar.transform));
         Wire(viewer, "rightSpacer", Child("Right Spacer", bar.transform));
         Wire(viewer, "videosHolder", videos);
+    }
+
+    /// <summary>
+    /// The call's invite panel: the workspace's users (a row each, copied from the row below, with
+    /// its call and e-mail invitation buttons), their search and the device number to call.
+    /// </summary>
+    private static void BuildInvitePanel(Transform canvas, Action<object> wireAssets)
+    {
+        GameObject panelObject = Child("Invite Panel", canvas);
+        var invite = panelObject.AddComponent<RemoteSupportInvitePanelController>();
+        Wire(invite, "searchUsersInputField", NewInput("Search Users", panelObject.transform));
+        Wire(invite, "deviceNumberInputField", NewInput("Device Number", panelObject.transform));
+
+        var item = Player.AsPrefab(new GameObject("Invite User Item", typeof(RectTransform))).AddComponent<CallUserItemViewer>();
+        Wire(item, "userName", NewText("Name", item.transform));
+        Wire(item, "callButton", NewButton("Call", item.transform));
+        Wire(item, "emailInvitationButton", NewButton("Invite By Mail", item.transform));
+        GameObject workspace = Child("Workspace", item.transform);
+        Wire(item, "userWorkspaceHolder", workspace);
+        Wire(item, "userWorkspaceText", workspace.AddComponent<FrontlineText>());
+        GameObject iconObject = Child("User Icon", item.transform);
+        var icon = iconObject.AddComponent<UserIconViewer>();
+        Wire(icon, "background", iconObject.AddComponent<FrontlineCustomImage>());
+        Wire(icon, "guestIcon", Child("Guest", iconObject.transform).AddComponent<FrontlineImage>());
+        Wire(icon, "initials", NewText("Initials", iconObject.transform));
+        Wire(icon, "onlineStatusIndication", Child("Online", iconObject.transform).AddComponent<FrontlineCustomImage>());
+        Wire(item, "userIcon", icon);
+        wireAssets(item);
+        wireAssets(icon);
+
+        GameObject listObject = Child("Users", panelObject.transform);
+        var list = listObject.AddComponent<RemoteSupportUsersRecycledList>();
+        list.Parameters.Content = Child("Content", listObject.transform).GetComponent<RectTransform>();
+        list.Parameters.Scrollbar = Child("Scrollbar", listObject.transform).AddComponent<Scrollbar>();
+        list.Parameters.ItemPrefab = item.GetComponent<RectTransform>();
+        // Its rows offer the mail invitation from the first (those of the users already fetched
+        // are made as the list wakes, before the panel starts).
+        list.showEmailInvitationButton = true;
+        invite.usersList = list;
     }
 
     /// <summary>

@@ -240,6 +240,33 @@ public class Part029RemoteSupportCallTests
     }
 
     [Fact]
+    public void TheCallsInvitePanelMailsAUserTheMeetingsInvitation_AndTheEndOfTheCallEmptiesTheParticipants()
+    {
+        using (var host = new Part029Host())
+        {
+            host.SignIn("ana@acme.test");
+            var scene = new Part029CallScene(host);
+            // The page's users list has the workspace's users (the lists share what they fetched).
+            Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<CallUserItemViewer>().Any(item => item.name == "Ben Okafor"), 3000));
+            string room = CreateMeeting(host, scene);
+            var invite = Object.FindObjectOfType<RemoteSupportInvitePanelController>();
+            Assert.Equal(9, TestHost.Get<FrontlineInputField>(invite, "deviceNumberInputField").characterLimit);
+
+            Assert.True(Player.RunUntil(() => invite.usersList.GetComponentsInChildren<CallUserItemViewer>().Any(item => item.name == "Ben Okafor"), 3000));
+            CallUserItemViewer ben = invite.usersList.GetComponentsInChildren<CallUserItemViewer>().Single(item => item.name == "Ben Okafor");
+            TestHost.Get<FrontlineButton>(ben, "emailInvitationButton").Click();
+            string benId = (string)host.Backend.Store.UserByEmail("ben@acme.test")["_id"];
+            Assert.True(Player.RunUntil(() => host.Backend.Store.Find("invitations", i => (string)i["userId"] == benId && (string)i["roomIdentifier"] == room) != null, 3000));
+
+            var participants = host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Frontline.Data.Participant>>>("participantsList");
+            Assert.True(Player.RunUntil(() => participants.Value.Count == 1, 3000));
+            scene.Connection.EndCall();
+            Assert.True(Player.RunUntil(() => participants.Value.Count == 0, 3000));
+            host.AssertNoErrors();
+        }
+    }
+
+    [Fact]
     public void APeerOfTheMediaRoomGetsATileIsAskedForKeyFramesSendsFramesAndLeaves()
     {
         using (var host = new Part029Host())
