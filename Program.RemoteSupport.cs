@@ -66,6 +66,7 @@ public static partial class Program
         }));
 
         SwitchWorkspaceObjects(canvas);
+        ProcedurePickerObjects(canvas);
         BuildRemoteSupportPrefab(Assets);
     }
 
@@ -89,6 +90,29 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
         panel.domainLine = line;
         UnityEngine.Object.FindObjectOfType<PostLoginManager>().switchWorkspacePanel = panel;
+    }
+
+    /// <summary>
+    /// The procedure picker the tasks open (their lists' "add"): a panel with the workspace's
+    /// projects of its own, whose procedures the project browser lists and hands to the picker
+    /// when one is picked there.
+    /// </summary>
+    private static void ProcedurePickerObjects(Canvas canvas)
+    {
+        GameObject pickerObject = Child("Select Procedure", canvas.transform);
+        pickerObject.AddComponent<CanvasGroup>();
+        pickerObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        var projects = pickerObject.AddComponent<ProjectUIManager>();
+        projects.ListItem = projects.SquareListItem = Child("Project Row", Child("Projects", pickerObject.transform).transform, false).AddComponent<ProjectUIListItem>();
+        var files = UnityEngine.Object.FindObjectOfType<ProjectFileManager>(true);
+        var picker = pickerObject.AddComponent<SelectProcedurePrefab>();
+        picker.OnSelectProcedure = new UnityEventProcedure();
+        Wire(picker, "projectFileManager", files);
+        files.OnProcedureSelectedEvent ??= new UnityEventProcedure();
+        UnityEventTools.AddPersistentListener(files.OnProcedureSelectedEvent, picker.AddProcedure);
+        var task = UnityEngine.Object.FindObjectOfType<TaskController>(true);
+        task.selectProcedure = picker;
+        task.TaskProceduresList.SelectProcedurePrefab = picker;
     }
 
     /// <summary>

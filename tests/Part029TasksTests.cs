@@ -271,7 +271,7 @@ public class Part029TasksTests
     }
 
     /// <summary>A task as the backend holds it, made by one user for others.</summary>
-    private static JObject AddTask(Part029TzSession session, string id, string headline, string createdBy, string[] assignedTo,
+    internal static JObject AddTask(Part029TzSession session, string id, string headline, string createdBy, string[] assignedTo,
         DateTime createdIn, string parent = null, string[] procedures = null)
     {
         var task = new JObject
