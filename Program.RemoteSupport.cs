@@ -66,7 +66,7 @@ public static partial class Program
         }));
 
         SwitchWorkspaceObjects(canvas);
-        ProcedurePickerObjects(canvas);
+        ProcedurePickerObjects();
         BuildRemoteSupportPrefab(Assets);
     }
 
@@ -93,21 +93,13 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The procedure picker the tasks open (their lists' "add"): a panel with the workspace's
-    /// projects of its own, whose procedures the project browser lists and hands to the picker
-    /// when one is picked there.
+    /// The tasks' procedure picker (their lists' "add"): the project browser's, which the project
+    /// browser hands the procedure picked in it.
     /// </summary>
-    private static void ProcedurePickerObjects(Canvas canvas)
+    private static void ProcedurePickerObjects()
     {
-        GameObject pickerObject = Child("Select Procedure", canvas.transform);
-        pickerObject.AddComponent<CanvasGroup>();
-        pickerObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
-        var projects = pickerObject.AddComponent<ProjectUIManager>();
-        projects.ListItem = projects.SquareListItem = Child("Project Row", Child("Projects", pickerObject.transform).transform, false).AddComponent<ProjectUIListItem>();
+        var picker = UnityEngine.Object.FindObjectOfType<SelectProcedurePrefab>(true);
         var files = UnityEngine.Object.FindObjectOfType<ProjectFileManager>(true);
-        var picker = pickerObject.AddComponent<SelectProcedurePrefab>();
-        picker.OnSelectProcedure = new UnityEventProcedure();
-        Wire(picker, "projectFileManager", files);
         files.OnProcedureSelectedEvent ??= new UnityEventProcedure();
         UnityEventTools.AddPersistentListener(files.OnProcedureSelectedEvent, picker.AddProcedure);
         var task = UnityEngine.Object.FindObjectOfType<TaskController>(true);

@@ -24,6 +24,9 @@ public class Part029SelectProcedureTests
         Assert.True(Player.RunUntil(() => TaskListController.Instance.ListContent.GetComponentsInChildren<TaskListObjectController>().Length == 1, 3000));
         TaskListController.Instance.ListContent.GetComponentInChildren<TaskListObjectController>().OpenTask();
         TaskController task = TaskController.Instance;
+        // The project browser is shown, as the knowledge base shows it.
+        Object.FindObjectOfType<ProjectFileManager>(true).gameObject.SetActive(true);
+        Player.RunFrames(2);
 
         task.TaskProceduresList.OnClickAdd();
         var picker = Object.FindObjectOfType<SelectProcedurePrefab>(true);
