@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -64,7 +65,46 @@ public static partial class Program
             Part<DigitalTwinsSelectionViewer>(form, "digitalTwinsSelectionViewer");
         }));
 
+        SwitchWorkspaceObjects(canvas);
+        ProcedurePickerObjects();
         BuildRemoteSupportPrefab(Assets);
+    }
+
+    /// <summary>
+    /// The workspace switch the post-login manager opens (the app bar's "Switch Workspace"): the
+    /// panel, shut until opened, with its search, its list and the line it copies per workspace.
+    /// </summary>
+    private static void SwitchWorkspaceObjects(Canvas canvas)
+    {
+        GameObject panelObject = Child("Switch Workspace Panel", canvas.transform, false);
+        var panel = panelObject.AddComponent<SwitchWorkspacePanel>();
+        Wire(panel, "searchInputField", NewInput("Search", panelObject.transform));
+        panel.domainLinesContainer = Child("Workspaces", panelObject.transform).transform;
+        panel.noWorkspaceText = NewText("No Workspace", panelObject.transform).gameObject;
+        GameObject lineObject = Child("Workspace Line", panelObject.transform, false);
+        var line = lineObject.AddComponent<DomainLine>();
+        line.domainText = NewText("Name", lineObject.transform);
+        line.bg = Child("Background", lineObject.transform).AddComponent<Image>();
+        line.button = NewButton("Launch", lineObject.transform);
+        line.btnText = line.button.textRef;
+        UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
+        panel.domainLine = line;
+        UnityEngine.Object.FindObjectOfType<PostLoginManager>().switchWorkspacePanel = panel;
+    }
+
+    /// <summary>
+    /// The tasks' procedure picker (their lists' "add"): the project browser's, which the project
+    /// browser hands the procedure picked in it.
+    /// </summary>
+    private static void ProcedurePickerObjects()
+    {
+        var picker = UnityEngine.Object.FindObjectOfType<SelectProcedurePrefab>(true);
+        var files = UnityEngine.Object.FindObjectOfType<ProjectFileManager>(true);
+        files.OnProcedureSelectedEvent ??= new UnityEventProcedure();
+        UnityEventTools.AddPersistentListener(files.OnProcedureSelectedEvent, picker.AddProcedure);
+        var task = UnityEngine.Object.FindObjectOfType<TaskController>(true);
+        task.selectProcedure = picker;
+        task.TaskProceduresList.SelectProcedurePrefab = picker;
     }
 
     /// <summary>
@@ -123,6 +163,7 @@ public static partial class Program
         Wire(videos, "smallVideosRow", Child("Small Videos Row", smallVideos.transform).AddComponent<HorizontalLayoutGroup>());
 
         BuildCallViewer(canvas.transform, videos);
+        BuildInvitePanel(canvas.transform, wireAssets);
 
         GameObject conferenceObject = Child("Conference App", root.transform);
         var media = conferenceObject.AddComponent<RemoteSupportManager>();
@@ -187,6 +228,45 @@ public static partial class Program
         Wire(viewer, "leftSpacer", Child("Left Spacer", bar.transform));
         Wire(viewer, "rightSpacer", Child("Right Spacer", bar.transform));
         Wire(viewer, "videosHolder", videos);
+    }
+
+    /// <summary>
+    /// The call's invite panel: the workspace's users (a row each, copied from the row below, with
+    /// its call and e-mail invitation buttons), their search and the device number to call.
+    /// </summary>
+    private static void BuildInvitePanel(Transform canvas, Action<object> wireAssets)
+    {
+        GameObject panelObject = Child("Invite Panel", canvas);
+        var invite = panelObject.AddComponent<RemoteSupportInvitePanelController>();
+        Wire(invite, "searchUsersInputField", NewInput("Search Users", panelObject.transform));
+        Wire(invite, "deviceNumberInputField", NewInput("Device Number", panelObject.transform));
+
+        var item = Player.AsPrefab(new GameObject("Invite User Item", typeof(RectTransform))).AddComponent<CallUserItemViewer>();
+        Wire(item, "userName", NewText("Name", item.transform));
+        Wire(item, "callButton", NewButton("Call", item.transform));
+        Wire(item, "emailInvitationButton", NewButton("Invite By Mail", item.transform));
+        GameObject workspace = Child("Workspace", item.transform);
+        Wire(item, "userWorkspaceHolder", workspace);
+        Wire(item, "userWorkspaceText", workspace.AddComponent<FrontlineText>());
+        GameObject iconObject = Child("User Icon", item.transform);
+        var icon = iconObject.AddComponent<UserIconViewer>();
+        Wire(icon, "background", iconObject.AddComponent<FrontlineCustomImage>());
+        Wire(icon, "guestIcon", Child("Guest", iconObject.transform).AddComponent<FrontlineImage>());
+        Wire(icon, "initials", NewText("Initials", iconObject.transform));
+        Wire(icon, "onlineStatusIndication", Child("Online", iconObject.transform).AddComponent<FrontlineCustomImage>());
+        Wire(item, "userIcon", icon);
+        wireAssets(item);
+        wireAssets(icon);
+
+        GameObject listObject = Child("Users", panelObject.transform);
+        var list = listObject.AddComponent<RemoteSupportUsersRecycledList>();
+        list.Parameters.Content = Child("Content", listObject.transform).GetComponent<RectTransform>();
+        list.Parameters.Scrollbar = Child("Scrollbar", listObject.transform).AddComponent<Scrollbar>();
+        list.Parameters.ItemPrefab = item.GetComponent<RectTransform>();
+        // Its rows offer the mail invitation from the first (those of the users already fetched
+        // are made as the list wakes, before the panel starts).
+        list.showEmailInvitationButton = true;
+        invite.usersList = list;
     }
 
     /// <summary>
