@@ -315,6 +315,8 @@ public static partial class Program
         {
             Wire(xrKnowledgeBasePage, "fetchingProjectItems" + fetch, new Frontline.ScriptableData.Events.ScriptableEventListener(Asset<Frontline.ScriptableData.Events.ScriptableEvent>("fetchingProjectItems" + fetch + "Event")));
         }
+        // The headset's top bar, remote-support page and procedure viewers.
+        AddPart029XRMainMenuObjects(canvas);
     }
 
     #region Scene helpers

@@ -20,58 +20,35 @@ using static TestHost;
 /// </summary>
 public class Part029XRPagesTests
 {
-    /// <summary>A page asset of the main menu group, as the pages service switches them.</summary>
-    private static Page NewPage(string name)
+    /// <summary>The start's main menu, where the headset's pages and procedure viewers stand, signed in
+    /// against the backend's stand-in, its socket pointed at this machine.</summary>
+    private static Part029Session LoadMainMenu()
     {
-        var page = Asset<Page>(name);
-        page.Group = PageGroup.MainMenu;
-        return page;
+        var session = new Part029Session();
+        SELVEVIK.Static.ApplicationConfig.SocketServerEndPoint = "http://127.0.0.1:" + FreePort() + "/socket.io/";
+        Program.RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
+        Player.RunFrames(3);
+        return session;
     }
 
-    /// <summary>A page's visibility on its object, listening to the pages service's switch event.</summary>
-    private static GameObject PageObject(string name, Page page, Transform canvas)
-    {
-        GameObject pageObject = Child(name, canvas, false);
-        var visibility = pageObject.AddComponent<Frontline.PagesSystem.PageVisibilityViewer>();
-        SetField(visibility, "content", Child("Content", pageObject.transform, false).transform);
-        SetField(visibility, "myPages", new List<Page> { page });
-        SetField(visibility, "useFadeEffect", false);
-        var switchPage = Resources.Load<Frontline.ScriptableData.ScriptablePageChangedEvent>("Scriptable Data/Switch Page Event");
-        SetField(visibility, "switchPageEvent", new ScriptableEventListener<SwitchPageData>(switchPage));
-        return pageObject;
-    }
+    private static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
+
+    private static ScriptableVariable<T> Var<T>(string name) => Program.Asset<ScriptableVariable<T>>(name);
 
     [Fact]
     public void RemoteSupportPage_DrawsTheTopBarWhenOpened_MembersCreate_GuestsOnlyJoin_AndBackGoesBack()
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
-        Page lobby = NewPage("Lobby");
-        Page remoteSupport = NewPage("Remote Support");
-
-        GameObject barObject = Child("XR Top Bar", canvas, false);
-        var bar = barObject.AddComponent<XRTopBarViewer>();
-        Dictionary<string, ScriptableObject> barAssets = Fill(bar);
-        SetField(bar, "lobbyPage", lobby);
-        Get<FrontlineButton>(bar, "pinButton").isToggle = true;
-
-        GameObject pageObject = PageObject("XR Remote Support Page", remoteSupport, canvas);
-        var page = pageObject.AddComponent<XRRemoteSupportPageViewer>();
-        SetField(page, "drawXRTopBarEvent", new ScriptableEventInvoker<XRTopBarData>((ScriptableEvent<XRTopBarData>)barAssets["drawXRTopBarEvent"]));
-        var popups = Asset<PopupsService>("Popups Service");
+        using Part029Session session = LoadMainMenu();
+        var bar = Find<XRTopBarViewer>();
+        var page = Find<XRRemoteSupportPageViewer>();
+        Page lobby = Program.Asset<Page>("lobbyPage");
+        Page remoteSupport = Program.Asset<Page>("remoteSupportPage");
         var shownPopups = new List<PopupData>();
-        ((ScriptableEvent<PopupData>)WireAssets(popups)["showChoiceMessagePopupEvent"]).Event += shownPopups.Add;
-        SetField(page, "popupsService", popups);
-        Dictionary<string, ScriptableObject> pageAssets = Fill(page);
-        var redirect = pageObject.AddComponent<XRImmersiveRoomLobbyRedirect>();
-        SetField(redirect, "lobbyPage", lobby);
-        var lobbyOpen = (ScriptableVariable<bool>)WireAssets(redirect)["isImmersiveRoomLobbyOpen"];
+        Get<ScriptableEvent<PopupData>>(Get<object>(Get<PopupsService>(page, "popupsService"), "showChoiceMessagePopupEvent"), "_event").Event += shownPopups.Add;
         int creates = 0, joins = 0;
-        ((ScriptableEvent)pageAssets["createMeetingEvent"]).Event += () => creates++;
-        ((ScriptableEvent)pageAssets["openJoinCallPopupEvent"]).Event += () => joins++;
-        barObject.SetActive(true);
-        pageObject.SetActive(true);
-        Player.Step();
+        Program.Asset<ScriptableEvent>("createMeetingEvent").Event += () => creates++;
+        Program.Asset<ScriptableEvent>("openJoinCallPopupEvent").Event += () => joins++;
 
         Frontline.PagesSystem.PagesService.SwitchPage(lobby);
         Frontline.PagesSystem.PagesService.SwitchPage(remoteSupport);
@@ -79,27 +56,27 @@ public class Part029XRPagesTests
         Assert.Equal("Remote Support", Get<FrontlineText>(bar, "titleText").text);
         Assert.True(Get<FrontlineButton>(bar, "backButton").gameObject.activeSelf);
         Assert.False(Get<FrontlineButton>(bar, "settingsButton").gameObject.activeSelf);
-        Assert.True(((ScriptableVariable<bool>)barAssets["isTopBarWithBackOn"]).Value);
+        Assert.True(Var<bool>("isTopBarWithBackOn").Value);
         Get<FrontlineButton>(bar, "pinButton").Click();
-        Assert.True(((ScriptableVariable<bool>)barAssets["isXrMainUiLocked"]).Value);
+        Assert.True(Var<bool>("isXrMainUiLocked").Value);
 
         // A member creates a meeting, the call panel flagged open first.
         Get<FrontlineButton>(page, "createMeetingButton").Click();
         Assert.Equal(1, creates);
-        Assert.True(((ScriptableVariable<bool>)pageAssets["isRemoteSupportCallPanelOpen"]).Value);
+        Assert.True(Var<bool>("isRemoteSupportCallPanelOpen").Value);
         // A guest may join but not create.
-        ((ScriptableVariable<bool>)pageAssets["wasLoggedInAsGuest"]).Value = true;
+        Var<bool>("wasLoggedInAsGuest").Value = true;
         Get<FrontlineButton>(page, "createMeetingButton").Click();
         Get<FrontlineButton>(page, "joinMeetingButton").Click();
         Assert.Equal((1, 1), (creates, joins));
         Assert.Equal("Unlock Full Access", Assert.Single(shownPopups).Title);
 
         // The top bar's back request goes back to the page before.
-        Raise(barAssets["topBarBackEvent"]);
+        Raise(Program.Asset<ScriptableEvent>("topBarBackEvent"));
         Assert.True(Frontline.PagesSystem.PagesService.IsActivePage(lobby));
         // The immersive room's lobby flag brings its lobby page up.
         Frontline.PagesSystem.PagesService.SwitchPage(remoteSupport);
-        lobbyOpen.Value = true;
+        Var<bool>("isImmersiveRoomLobbyOpen").Value = true;
         Assert.True(Frontline.PagesSystem.PagesService.IsActivePage(lobby));
     }
 
@@ -216,86 +193,68 @@ public class Part029XRPagesTests
     [Fact]
     public void ProcedureStep_DrawsTheStepUnderTheProceduresTopBar_TakesTheTypedValue_OpensItsMedia_AndItsWarningConfirms()
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
-        GameObject stepObject = Child("XR Procedure Node", canvas, false);
-        var step = stepObject.AddComponent<XRProcedureNodeViewer>();
-        Dictionary<string, ScriptableObject> assets = Fill(step);
+        using Part029Session session = LoadMainMenu();
+        var bar = Find<XRTopBarViewer>();
+        var step = Find<XRProcedureNodeViewer>();
+        var media = Find<XRProcedureMediaPanelViewer>();
+        var popup = Find<XRProcedureNodePopupViewer>();
         var input = Get<FrontlineInputField>(step, "userInputField");
-        input.placeholder = Child("Placeholder", input.transform).AddComponent<FrontlineText>();
-        GameObject mediaObject = Child("XR Procedure Media Panel", canvas, false);
-        var media = mediaObject.AddComponent<XRProcedureMediaPanelViewer>();
-        SetField(media, "activeProcedureNode", assets["activeProcedureNode"]);
-        SetField(media, "isProcedureMediaPanelOpen", assets["isProcedureMediaPanelOpen"]);
-        Fill(media);
-        GameObject popupObject = Child("XR Procedure Node Popup", canvas, false);
-        var popup = popupObject.AddComponent<XRProcedureNodePopupViewer>();
-        Dictionary<string, ScriptableObject> popupAssets = Fill(popup);
-        ((ScriptableVariable<Procedure>)assets["activeProcedure"]).Value = new Procedure { ProcedureName = "Pump check" };
-        var topBars = new List<XRTopBarData>();
-        ((ScriptableEvent<XRTopBarData>)assets["drawXRTopBarEvent"]).Event += topBars.Add;
+        var warning = new Node { Identifier = "w-1", ConfirmationText = "The valve is closed" };
+        Var<Procedure>("activeProcedure").Value = new Procedure { ProcedureName = "Pump check", NestedNodes = { warning } };
         int inputs = 0, closes = 0, confirms = 0;
-        ((ScriptableEvent)assets["procedureStringInputChangedEvent"]).Event += () => inputs++;
-        ((ScriptableEvent)assets["requestCloseXRProcedureEvent"]).Event += () => closes++;
-        ((ScriptableEvent)popupAssets["confirmActivePopupEvent"]).Event += () => confirms++;
-        stepObject.SetActive(true);
-        mediaObject.SetActive(true);
-        popupObject.SetActive(true);
-        Player.Step();
+        Program.Asset<ScriptableEvent>("procedureStringInputChangedEvent").Event += () => inputs++;
+        Program.Asset<ScriptableEvent>("requestCloseXRProcedureEvent").Event += () => closes++;
+        Program.Asset<ScriptableEvent>("confirmActivePopupEvent").Event += () => confirms++;
 
         var node = new Node { Identifier = "n-1", StepHeader = "Read the pressure", InputParams = new NodeInputParams { Type = inputTypeEnum.TEXT, Value = "" } };
         node.NodeMediaFilesRefs.Add(new FileSchema());
-        ((ScriptableVariable<Node>)assets["activeProcedureNode"]).Value = node;
-        Assert.Equal("Pump check", topBars.Last().Title);
+        node.WarningPopupIdentifiers.Add("w-1");
+        Var<Node>("activeProcedureNode").Value = node;
+        Assert.Equal("Pump check", Get<FrontlineText>(bar, "titleText").text);
         Assert.Equal("Read the pressure", Get<FrontlineText>(step, "headerText").text);
         Assert.True(input.gameObject.activeSelf);
         Assert.True(Get<GameObject>(media, "contentHolder").activeSelf);
         input.onEndEdit.Invoke("4.2 bar");
         Assert.Equal(("4.2 bar", 1), (node.InputParams.Value, inputs));
-        topBars.Last().OnCloseClicked();
-        Assert.Equal(1, closes);
         Get<FrontlineButton>(media, "closeButton").Click();
         Assert.False(Get<GameObject>(media, "contentHolder").activeSelf);
 
-        // The step's warning: titled "Warning" when it has no header, confirmed by its own text.
-        ((ScriptableVariable<Node>)popupAssets["activeProcedureNodePopup"]).Value = new Node { Identifier = "w-1", ConfirmationText = "The valve is closed" };
-        var open = (ScriptableVariable<bool>)popupAssets["isProcedureNodePopupOpen"];
-        open.Value = true;
+        // The step's warning, opened from the step through the flow controller: titled "Warning"
+        // when it has no header, confirmed by its own text.
+        Get<FrontlineButton>(step, "openWarningPopupButton").Click();
+        var open = Var<bool>("isProcedureNodePopupOpen");
         Assert.True(Get<GameObject>(popup, "contentHolder").activeSelf);
         Assert.Equal("Warning", Get<FrontlineText>(popup, "headerText").text);
         var confirm = Get<FrontlineButton>(popup, "confirmButton");
         Assert.Equal("The valve is closed", confirm.textRef.text);
         confirm.Click();
         Assert.Equal((false, 1), (open.Value, confirms));
+        // The top bar's close asks to close the procedure.
+        Get<FrontlineButton>(bar, "closePanelButton").Click();
+        Assert.Equal(1, closes);
     }
 
     [Fact]
     public void ProcedureSettings_OfferTheModelAndPlacementInATwin_AskToHideTheModel_AndPlaceOnlyWhenNotPlacing()
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
-        GameObject settingsObject = Child("XR Procedure Settings", canvas, false);
-        var settings = settingsObject.AddComponent<XRProcedureSettingsViewer>();
-        Dictionary<string, ScriptableObject> assets = Fill(settings);
-        Get<FrontlineButton>(settings, "showModelButton").isToggle = true;
+        using Part029Session session = LoadMainMenu();
+        var settings = Find<XRProcedureSettingsViewer>();
         var hides = new List<bool>();
-        ((ScriptableEvent<bool>)assets["requestHideModelEvent"]).Event += hides.Add;
+        Program.Asset<ScriptableEvent<bool>>("requestHideModelEvent").Event += hides.Add;
         int placements = 0;
-        ((ScriptableEvent)assets["setPlacementEvent"]).Event += () => placements++;
-        settingsObject.SetActive(true);
-        Player.Step();
+        Program.Asset<ScriptableEvent>("setPlacementEvent").Event += () => placements++;
         var showModel = Get<FrontlineButton>(settings, "showModelButton");
         var place = Get<FrontlineButton>(settings, "PlaceArButton");
         Assert.False(showModel.gameObject.activeSelf || place.gameObject.activeSelf);
 
-        ((ScriptableVariable<bool>)assets["isDigitalTwinOpen"]).Value = true;
-        ((ScriptableVariable<Procedure>)assets["activeProcedure"]).Value = new Procedure();
+        Var<bool>("isDigitalTwinOpen").Value = true;
+        Var<Procedure>("activeProcedure").Value = new Procedure();
         Assert.True(showModel.gameObject.activeSelf && place.gameObject.activeSelf);
         // The model shows (its toggle on); switching the toggle off asks to hide it.
         showModel.Click();
         Assert.Equal(new[] { true }, hides);
         place.Click();
-        ((ScriptableVariable<bool>)assets["isPlacingAr"]).Value = true;
+        Var<bool>("isPlacingAr").Value = true;
         place.Click();
         Assert.Equal(1, placements);
     }
