@@ -36,6 +36,16 @@ public static partial class Program
         roomManager.SceneRoot = Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         roomManager.RoomSceneObjectsHolders = new System.Collections.Generic.List<SceneObjectHolder>();
         roomManager.selectedObjectHolders = new System.Collections.Generic.List<SceneObjectHolder>();
+        // Part 029 T-Z, ImmersiveUserAvatarsManager: this user's place sent to the room, an avatar
+        // (its head target, name and model importer) per peer's socket id under the room's root.
+        var avatars = new GameObject("Immersive User Avatars Manager").AddComponent<ImmersiveUserAvatarsManager>();
+        avatars.SceneRoot = roomManager.SceneRoot;
+        avatars.AvatarPrefab = Prefab<UserAvatarManager>("User Avatar", avatar =>
+        {
+            avatar.HeadTarget = Child("Head Target", avatar.transform).transform;
+            avatar.UserName = Add<TMPro.TextMeshProUGUI>(avatar.gameObject, "Name");
+            avatar.avatarImporter = avatar.gameObject.AddComponent<AvatarImporter>();
+        });
     }
 
     /// <summary>

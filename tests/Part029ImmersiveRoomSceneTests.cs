@@ -25,6 +25,8 @@ public class Part029ImmersiveRoomSceneTests
         Program.RegisterScenes();
         Part029ELHost.NewTheme();
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
+        // The room opens over the signed-in user and the main menu's socket.
+        SignedInWithSocket();
         before?.Invoke();
         SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
         Player.RunFrames(5);

@@ -26,11 +26,20 @@ public class Part029RoomSceneObjectsTests
         // The XR manager the login scene made and the main menu's theme stay on into the room.
         Part029ELHost.NewTheme();
         Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
+        // The room opens over the signed-in user and the main menu's socket.
+        SignedInWithSocket();
         SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
         Player.RunFrames(3);
         List<string> errors = CollectErrors();
         var sent = new List<JObject>();
-        Program.Asset<ScriptableSyncDataEvent>("Sync Local Data Event").Event += data => sent.Add(JObject.Parse(data.ToJson()));
+        // The room's objects' messages; this user's avatar goes out on the same event.
+        Program.Asset<ScriptableSyncDataEvent>("Sync Local Data Event").Event += data =>
+        {
+            if (!(data is ImmersiveUserAvatarsManager.AvatarSocketMessage))
+            {
+                sent.Add(JObject.Parse(data.ToJson()));
+            }
+        };
         Program.Asset<ScriptableStringVariable>("Device GUID").Value = "device-A";
         Program.Asset<ScriptableBoolVariable>("Is Host In Immersive Room").Value = true;
         return (sent, errors);

@@ -115,44 +115,24 @@ public class Part029UsersTests
     public void ImmersiveRoomAvatars_OnePerSocketId_MovedByItsMessages_AndRemovedWhenSilent()
     {
         using var session = new Part029TzSession();
-        var root = new GameObject("Scene Root");
-        root.transform.position = new Vector3(10, 0, 0);
-        var camera = new GameObject("Main Camera");
-        camera.transform.position = new Vector3(11, 1.6f, 0);
-
-        GameObject avatar = Player.AsPrefab(new GameObject("Avatar"));
-        var avatarManager = avatar.AddComponent<UserAvatarManager>();
-        avatarManager.immersiveRoomRootTransform = Asset<Variable<Transform>>();
-        avatarManager.immersiveRoomRootTransform.Value = root.transform;
-        avatarManager.HeadTarget = new GameObject("Head Target").transform;
-        avatarManager.HeadTarget.SetParent(avatar.transform);
-        avatarManager.UserName = Child<TextMeshProUGUI>("Name", avatar.transform);
-        avatarManager.avatarImporter = avatar.AddComponent<AvatarImporter>();
-
-        var managerObject = new GameObject("Avatars Manager");
-        managerObject.SetActive(false);
-        var manager = managerObject.AddComponent<ImmersiveUserAvatarsManager>();
-        manager.AvatarPrefab = avatarManager;
-        manager.SceneRoot = root.transform;
-        manager.RemoveUserIdle = 0.2f;
-        var user = Asset<Variable<AppUser>>();
-        user.Value = session.User;
-        SetField(manager, "activeUser", user);
-        var cameraVariable = Asset<Variable<Transform>>();
-        cameraVariable.Value = camera.transform;
-        SetField(manager, "immersiveRoomMainCamera", cameraVariable);
-        // The room's socket, not yet connected.
-        var socket = Asset<Variable<BestHTTP.SocketIO.Socket>>();
-        socket.Value = new BestHTTP.SocketIO.SocketManager(new Uri("http://127.0.0.1:9/socket.io/"),
-            new BestHTTP.SocketIO.SocketOptions { AutoConnect = false }).Socket;
-        SetField(manager, "activeSocket", socket);
-        SetField(manager, "isPointerShowing", Asset<Variable<bool>>());
-        SetField(manager, "pointerPosition", Asset<Variable<Vector3>>());
-        var sync = Asset<ScriptableEvent<ISyncData>>("Sync Local Data Event");
-        SetField(manager, "syncLocalDataEvent", new ScriptableEventInvoker<ISyncData>(sync));
+        Program.RegisterScenes();
+        SignedInWithSocket();
+        Program.Asset<ScriptableVariable<AppUser>>("activeUser").Value = session.User;
         var sent = new List<ImmersiveUserAvatarsManager.AvatarSocketMessage>();
-        sync.Event += data => sent.Add((ImmersiveUserAvatarsManager.AvatarSocketMessage)data);
-        managerObject.SetActive(true);
+        Program.Asset<ScriptableEvent<ISyncData>>("Sync Local Data Event").Event += data =>
+        {
+            if (data is ImmersiveUserAvatarsManager.AvatarSocketMessage avatar)
+            {
+                sent.Add(avatar);
+            }
+        };
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
+        Player.Step();
+        var manager = UnityEngine.Object.FindObjectOfType<ImmersiveUserAvatarsManager>();
+        manager.RemoveUserIdle = 0.2f;
+        Transform root = manager.SceneRoot;
+        root.position = new Vector3(10, 0, 0);
+        Program.Asset<ScriptableVariable<Transform>>("Immersive Room Main Camera").Value.position = new Vector3(11, 1.6f, 0);
 
         // This user's place goes out, relative to the room's root.
         Assert.True(Player.RunUntil(() => sent.Count > 0, 3000));
@@ -172,7 +152,7 @@ public class Part029UsersTests
         Assert.Equal("Ben Okafor", ben.UserAvatarManager.UserName.text);
         Player.Step();
         Assert.Equal(new Vector3(3, 0, 1), ben.UserAvatarManager.transform.localPosition);
-        Assert.Same(root.transform, ben.UserAvatarManager.transform.parent);
+        Assert.Same(root, ben.UserAvatarManager.transform.parent);
 
         Assert.True(Player.RunUntil(() => manager.AllUserAvatarsRef.Count == 0, 3000));
         Player.Step();

@@ -174,6 +174,17 @@ internal static class TestHost
     }
 
     /// <summary>
+    /// What the immersive room scene opens over: the signed-in user and the main menu's socket (to
+    /// this machine, not connected), which the room's avatar sends name each frame.
+    /// </summary>
+    public static void SignedInWithSocket()
+    {
+        Program.Asset<ScriptableVariable<AppUser>>("activeUser").Value = new AppUser { id = "u-ana", Name = "Ana" };
+        Program.Asset<ScriptableVariable<BestHTTP.SocketIO.Socket>>("activeSocket").Value = new BestHTTP.SocketIO.SocketManager(
+            new Uri("http://127.0.0.1:" + FreePort() + "/socket.io/"), new BestHTTP.SocketIO.SocketOptions { AutoConnect = false }).Socket;
+    }
+
+    /// <summary>
     /// The company backend's stand-in, run in this process on a free port of this machine, its store
     /// filled from the seed file (users ana@acme.test and ben@acme.test, workspaces acme and demo).
     /// </summary>
