@@ -12,11 +12,12 @@ using static Part029AdUi;
 using static TestHost;
 
 /// <summary>
-/// Part 029's XR shell: the top bar each XR page draws when it opens (its pin, its back), the
-/// remote-support page's create and join (guests may only join, told how to get full access), the immersive room's lobby
-/// redirect, the draw menu over a peer's video in a call, as the XR scene holds them, and the
-/// knowledge base page around the headset's list in the start's main menu; a procedure's step in
-/// the headset (its panel, media panel, warning popup) and its settings.
+/// Part 029's XR shell in the start's main menu: the top bar each XR page draws when it opens (its
+/// pin, its back), the remote-support page's create and join (guests may only join, told how to get
+/// full access), the immersive room's lobby redirect, the knowledge base page around the headset's
+/// list, and a procedure's step in the headset (its panel, media panel, warning popup through the
+/// flow controller) and its settings; the draw menu over a peer's video in a call, built here (its
+/// waking reads the headset's input system, which the desktop start's call does not run).
 /// </summary>
 public class Part029XRPagesTests
 {
