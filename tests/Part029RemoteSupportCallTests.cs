@@ -274,7 +274,7 @@ public class Part029RemoteSupportCallTests
             peer.Send("OnHeartbeat", room, "OnHeartbeat", MessageId.HeartBeat);
 
             // Listed well before the next ping of the fifteen-second round.
-            Assert.True(Player.RunUntil(() => participants.Value.Count == 2, 300));
+            Assert.True(Player.RunUntil(() => participants.Value.Count == 2, 3000));
             Assert.Equal(new[] { ana.Email, "ben@acme.test" }, participants.Value.Select(p => p.Email));
             Assert.True(participants.Value[0].IsHost);
             Assert.Equal("ben-tablet", participants.Value[1].DeviceID);

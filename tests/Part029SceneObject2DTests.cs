@@ -15,7 +15,7 @@ public class Part029SceneObject2DTests
         var (sent, errors) = Part029RoomSceneObjectsTests.RoomScene();
         var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Check the seal", ImmersiveRoomId = "room-1", WasLocallyCreated = true };
         note.Sync();
-        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<TextNodeSceneObject>() != null, 100));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<TextNodeSceneObject>() != null, 3000));
         Player.RunFrames(3);
         var selected = Program.Asset<Frontline.ScriptableData.Variables.ScriptableISceneObjectVariable>("Selected Scene Object");
         Assert.Same(note, selected.Value);

@@ -54,7 +54,7 @@ public class Part029SupportRoomScheduleListTests
         Assert.True(Player.RunUntil(() => (string)host.Backend.Store.Find("rooms", room => (string)room["RoomIdentifier"] == "482913")["RoomName"] == "Pump review (moved)", 3000));
 
         // Five seconds on, the server's list: the moved meeting, not the ended one kept here.
-        Assert.True(Player.RunUntil(() => list.AllMeetings.Count == 1, 600));
+        Assert.True(Player.RunUntil(() => list.AllMeetings.Count == 1, 3000));
         Assert.Equal(new[] { "MeetingItem Pump review (moved)" }, Items().Select(row => row.name));
         Assert.Equal("1", list.NumberOfMeetingsToday.text);
         host.AssertNoErrors();

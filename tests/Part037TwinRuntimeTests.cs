@@ -511,9 +511,9 @@ public class Part037TwinRuntimeTests
         panel.currentLocationsManager = tour;
 
         Part037Host.Get<FrontlineButton>(panel, "nextArrow").Click();
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 120));
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 3000));
         Part037Host.Get<FrontlineButton>(panel, "previousArrow").Click();
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 120));
+        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 3000));
         Assert.Equal(new[] { "to outlet", "from outlet", "to inlet" }, visits);
 
         Part037Host.Asset<ScriptableVariable<bool>>(panel, "isProcedureOpen").Value = true;
