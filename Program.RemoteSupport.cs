@@ -54,6 +54,8 @@ public static partial class Program
         settings.AddComponent<ResolutionController>();
         new GameObject("Recording Manager").AddComponent<RecordingManager>();
         new GameObject("Screenshot Tool").AddComponent<ScreenshotTool>();
+        // One event system for the app: a scene loaded over the menu brings its own.
+        new GameObject("Single Event System Validator").AddComponent<SingleEventSystemValidator>().IsVROpened = Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("IsVROpened");
 
         partPrefabs.Add(Prefab<IncomingCallPopupViewer>("Incoming Call Popup", popup => Part<UserIconViewer>(popup, "userIconViewer")));
         partPrefabs.Add(Prefab<GeneralMessagePopupViewer>("General Message Popup"));

@@ -7,8 +7,8 @@ using Xunit;
 using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
 
 /// <summary>
-/// Part 029, one event system for the app (SingleEventSystemValidator, which the test adds to the
-/// start's main menu): a scene loaded over the menu brings its own, and closing the 3D view leaves
+/// Part 029, one event system for the app (SingleEventSystemValidator, in the start's main
+/// menu): a scene loaded over the menu brings its own, and closing the 3D view leaves
 /// the menu's alone.
 /// </summary>
 public class Part029EventSystemTests
@@ -20,8 +20,6 @@ public class Part029EventSystemTests
         Player.Reset();
         Program.RegisterScenes();
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        new GameObject("Single Event System Validator").AddComponent<SingleEventSystemValidator>().IsVROpened = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("IsVROpened");
         Player.RunFrames(3);
         EventSystem menus = EventSystem.current;
         SceneManager.LoadScene(Program.ThreeDSceneName, LoadSceneMode.Additive);
