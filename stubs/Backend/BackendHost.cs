@@ -32,6 +32,7 @@ namespace Backend
         private readonly List<Route> m_Routes = new List<Route>();
         private HttpListener m_Listener;
         private CancellationTokenSource m_Stop;
+        private int m_Serving;
 
         /// <summary>The port of the setting FRONTLINE_BACKEND_PORT, else DefaultPort.</summary>
         public static int PortFromSettings()
@@ -97,6 +98,8 @@ namespace Backend
             Log?.Invoke("Backend listening on " + Address);
         }
 
+        /// <summary>Stops listening; the replies already under way are sent first, as a server
+        /// shutting down sends them.</summary>
         public void Stop()
         {
             HttpListener listener = m_Listener;
@@ -106,6 +109,7 @@ namespace Backend
             }
             m_Listener = null;
             m_Stop.Cancel();
+            SpinWait.SpinUntil(() => Volatile.Read(ref m_Serving) == 0, 2000);
             listener.Close();
             Log?.Invoke("Backend stopped");
         }
@@ -135,7 +139,18 @@ namespace Backend
                 {
                     return;
                 }
-                _ = Task.Run(() => Serve(context));
+                Interlocked.Increment(ref m_Serving);
+                _ = Task.Run(() =>
+                {
+                    try
+                    {
+                        Serve(context);
+                    }
+                    finally
+                    {
+                        Interlocked.Decrement(ref m_Serving);
+                    }
+                });
             }
         }
 
