@@ -162,6 +162,8 @@ public static partial class Program
         // on the procedure panel and the controller that opens the builder for them.
         Add<ProcedureToAnimationBuilderController>(GameObject.Find("Procedure Runtime 3D"));
         Add<ProcedureToAnimationBuilderViewer>(refs.mainProcedurePanel.gameObject, "Procedure To Animation Builder");
+        // Part 037 G-R: the hotspots panel, the inventory list, the AR placement settings.
+        AddPart037GRPanels(canvas);
     }
 
     /// <summary>

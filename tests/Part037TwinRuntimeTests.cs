@@ -491,33 +491,38 @@ public class Part037TwinRuntimeTests
     [Fact]
     public void TheHotspotsPanelsArrowsStepTheTourBothWays_AndAProcedureOpeningHidesThePanel()
     {
-        using var host = new Part037Host(false, TwinGlobals);
-        Twin twin = NewTwin();
+        TestHost.LoadTwinScene();
+        Transform rig = Object.FindObjectOfType<RuntimeSceneManager>().ActiveCamera.transform;
         var visits = new List<string>();
         Device.Location inlet = Location("Inlet", new Vector3(1, 0, 0), 3), outlet = Location("Outlet", new Vector3(-1, 0, 0), 4);
         inlet.OnMoveToLocation.AddListener(() => visits.Add("to inlet"));
         outlet.OnMoveToLocation.AddListener(() => visits.Add("to outlet"));
         outlet.OnMoveFromLocation.AddListener(() => visits.Add("from outlet"));
         var device = Part037Host.Add<Device>("Pump Device", ("DeviceLocations", new[] { inlet, outlet }));
-        GameObject hotspot = TestHost.Child("Hotspot", twin.Model, false);
-        var tour = Part037Host.SceneWithViews<SELVEVIK.UI.LocationsManager>("Hotspots", ("Prefab", hotspot.AddComponent<PointerToObject>()),
-            ("AllPointerToObject", new List<PointerToObject>()), ("Locations", new List<GameObject>()));
-        Part037Host.Asset<ScriptableVariable<Device>>(tour, "ActiveDevice").Value = device;
-        var panel = Part037Host.SceneWithViews<HotSpotsPanel>("Hotspots Panel");
-        var hotspotsOn = Part037Host.Asset<ScriptableVariable<bool>>(panel, "isHotspotsToggledOn");
-        hotspotsOn.Value = true;
+        var tour = TestHost.SceneObject<SELVEVIK.UI.LocationsManager>("Hotspots", t =>
+        {
+            t.Prefab = TestHost.Child("Hotspot", t.transform, false).AddComponent<PointerToObject>();
+            t.AllPointerToObject = new List<PointerToObject>();
+            t.Locations = new List<GameObject>();
+        });
+        Part037Host.Get<ScriptableVariable<Device>>(tour, "ActiveDevice").Value = device;
+        // The scene's panel, hidden until the main menu's hotspots toggle shows it.
+        HotSpotsPanel panel = SceneRefs.instance.hotSpotsPanel;
+        Assert.False(panel.gameObject.activeSelf);
+        Part037Host.Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "hotSpotsToggle").isOn = true;
         Assert.True(panel.gameObject.activeSelf);
         // The tour showing its hotspots hands itself to the panel.
         panel.currentLocationsManager = tour;
 
         Part037Host.Get<FrontlineButton>(panel, "nextArrow").Click();
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(-1, 0, 0), 3000));
+        Assert.True(Player.RunUntil(() => rig.position == new Vector3(-1, 0, 0), 3000));
         Part037Host.Get<FrontlineButton>(panel, "previousArrow").Click();
-        Assert.True(Player.RunUntil(() => twin.Rig.transform.position == new Vector3(1, 0, 0), 3000));
+        Assert.True(Player.RunUntil(() => rig.position == new Vector3(1, 0, 0), 3000));
         Assert.Equal(new[] { "to outlet", "from outlet", "to inlet" }, visits);
 
-        Part037Host.Asset<ScriptableVariable<bool>>(panel, "isProcedureOpen").Value = true;
-        Assert.False(hotspotsOn.Value);
+        Program.Asset<ScriptableVariable<SELVEVIK.Data.Procedure>>("activeProcedure").Value = new SELVEVIK.Data.Procedure { ProcedureName = "Pump Check" };
+        Part037Host.Get<ScriptableVariable<bool>>(panel, "isProcedureOpen").Value = true;
+        Assert.False(Part037Host.Get<ScriptableVariable<bool>>(panel, "isHotspotsToggledOn").Value);
         Assert.False(panel.gameObject.activeSelf);
     }
 }
