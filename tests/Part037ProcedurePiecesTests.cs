@@ -137,17 +137,9 @@ public class Part037ProcedurePiecesTests
     [Fact]
     public void Inventory_ListsTheEnabledItems_ThePickOfTheStepsActivatorPlaysTheStep_AndAnotherIsNotedAsAWrongPick()
     {
-        Player.Reset();
+        LoadTwinScene();
         Player.SetScreen(800, 600);
         Player.SetMouse(new Vector2(400, 300));
-        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
-        var rig = SceneObject<SELVEVIK.RuntimeManagment.camera>("Camera Rig", cameraRig =>
-        {
-            var view = new GameObject("Main Camera", typeof(Camera));
-            view.transform.SetParent(cameraRig.transform, false);
-            cameraRig.MainCamera = view.GetComponent<Camera>();
-        });
-        SceneObject<SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager>("Runtime Scene Manager", runtime => runtime.MainCamera = runtime.ActiveCamera = rig);
         // The twin file's inventory: the valve (this step's activator), a gauge, and a hidden spare.
         InventoryItemData Item(string name, bool listed, bool activator)
         {
@@ -157,38 +149,23 @@ public class Part037ProcedurePiecesTests
             item.gameObject.AddComponent<SELVEVIK.InteractionObject>().IsEnabled = activator;
             return item;
         }
-        var items = new List<InventoryItemData> { Item("Valve", true, true), Item("Spare", false, false), Item("Gauge", true, false) };
-        var data = SceneObject<SELVEVIK.UIData>("UI Data", uiData => uiData.InventoryItems = items);
-        SceneObject<SELVEVIK.UIDataUIManager>("UI Data UI Manager", manager => manager.UIData = data);
-        var inventory = SceneObject<InventoryListManager>("Inventory", list =>
-        {
-            list.OnOpen = new UnityEvent();
-            list.OnClose = new UnityEvent();
-            list.OnCancelEvent = new UnityEvent();
-            list.OnFocusEvent = new UnityEvent();
-            var row = Child("Row", list.transform, false).AddComponent<InventoryListItem>();
-            row.ObjectName = Child("Name", row.transform).AddComponent<TMPro.TextMeshProUGUI>();
-            row.ImageHolder = Child("Icon", row.transform).AddComponent<UnityEngine.UI.Image>();
-            list.ItemPrefab = row.gameObject;
-            list.ItemPrefabHolder = Child("Rows", list.transform).transform;
-            list.AllInventoryListItemsgGameObjects = new List<GameObject>();
-        });
-        Player.RunFrames(2);
-        var rows = inventory.AllInventoryListItemsgGameObjects.Select(row => row.GetComponent<InventoryListItem>()).ToList();
-        Assert.Equal(new[] { "Valve", "Gauge" }, rows.Select(row => row.ObjectName.text));
+        SELVEVIK.UIDataUIManager.Instance.UIData.InventoryItems.AddRange(new[] { Item("Valve", true, true), Item("Spare", false, false), Item("Gauge", true, false) });
+        InventoryListManager inventory = SceneRefs.instance.inventory;
+        List<InventoryListItem> Rows() => inventory.AllInventoryListItemsgGameObjects.Select(row => row.GetComponent<InventoryListItem>()).ToList();
         int played = 0;
         // The event the flow controller plays the step on.
         Program.Asset<ScriptableEvent>("playActiveNodeStepEvent").Event += () => played++;
         var step = new ProcedureSessionNodeEntry();
         ProcedureSessionRuntimeManager.ActiveNode = step;
         inventory.OpenPanel();
+        Assert.Equal(new[] { "Valve", "Gauge" }, Rows().Select(row => row.ObjectName.text));
 
-        rows[1].OnPressed();
+        Rows()[1].OnPressed();
         Assert.Equal(0, played);
         Assert.True(step.NodeSubEvents.Single().IsError);
         Assert.Contains("Gauge", step.NodeSubEvents.Single().SubEventText);
         inventory.OpenPanel();
-        rows[0].OnPressed();
+        Rows()[0].OnPressed();
         Assert.Equal(1, played);
         Assert.False(inventory.IsPanelOpen);
         ProcedureSessionRuntimeManager.ActiveNode = null;
