@@ -64,15 +64,12 @@ public class Part037TrackingTests
 
     /// <summary>
     /// The placement settings panel: it opens showing the active tracker's settings, its continuous
-    /// tracking switch sets the tracker's, and starting or ending a placement closes it.
+    /// tracking switch sets the tracker's, and the placement's end (it shows in the placement HUD) closes it.
     /// </summary>
     [Fact]
-    public void PlacementSettings_ShowTheActiveTrackersState_SetItsContinuousTracking_AndCloseWhenAPlacementStarts()
+    public void PlacementSettings_ShowTheActiveTrackersState_SetItsContinuousTracking_AndCloseWhenThePlacementEnds()
     {
-        Player.Reset();
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        SceneObject<UIThemeManager>("UI Theme Manager", themes => SetField(themes, "themes", new List<Theme> { Program.Asset<Theme>(UIThemeManager.LightThemeName) }));
-        SceneObject<RuntimeXrManager>("XR Manager");
+        LoadTwinScene();
         var pump = new GameObject("Pump");
         pump.AddComponent<SELVEVIK.Tools.InteractableObject>();
         Frontline.ScriptableData.GlobalScriptableData.GetScriptableVariable<Transform>("Main Model Transform").Do(model => model.Value = pump.transform);
@@ -87,16 +84,12 @@ public class Part037TrackingTests
             t.DoAutoPlace = true;
         });
         tracker.SetThisAsActiveTracker();
-        // The panel's switches are toggles.
-        var panel = SceneObject<PlacementSettingsViewer>("Placement Settings", viewer =>
-        {
-            foreach (string name in new[] { "settingsToggle", "continuousTrackingToggle", "autoPlaceToggle" })
-            {
-                var toggle = Child(name, viewer.transform).AddComponent<FrontlineButton>();
-                toggle.isToggle = true;
-                SetField(viewer, name, toggle);
-            }
-        });
+        // AR is open and a placement starts: the placement HUD shows its container with the settings.
+        var hud = Object.FindObjectOfType<SELVEVIK.Module.ObjectTargetPlayer.ARPlacementViewer>();
+        Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(hud, "isAROpen").Value = true;
+        var placing = Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(hud, "isPlacingAr");
+        placing.Value = true;
+        var panel = hud.GetComponentInChildren<PlacementSettingsViewer>();
         FrontlineButton settings = Get<FrontlineButton>(panel, "settingsToggle"), continuous = Get<FrontlineButton>(panel, "continuousTrackingToggle");
         Assert.True(Get<FrontlineButton>(panel, "autoPlaceToggle").isOn);
         Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
@@ -106,9 +99,10 @@ public class Part037TrackingTests
         continuous.isOn = true;
         Assert.True(tracker.IsContinousTracking);
 
-        Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(panel, "isPlacingAr").Value = true;
+        // The placement ending hides the container and closes the settings.
+        placing.Value = false;
         Assert.False(settings.isOn);
-        Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeSelf);
+        Assert.False(Get<GameObject>(panel, "settingsPanelHolder").activeInHierarchy);
     }
 
     [Fact]
