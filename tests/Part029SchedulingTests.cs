@@ -77,7 +77,8 @@ public class Part029SchedulingTests
             scene.ScheduleButton.Click();
             Player.Step();
             TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ScheduleCreationFormViewer>(), "createButton").Click();
-            SupportRoomData Saved() => JsonConvert.DeserializeObject<SupportRoomData[]>(ES3.Load<string>(ana.id + "Scheduale")).Single();
+            SupportRoomData[] SavedAll() => JsonConvert.DeserializeObject<SupportRoomData[]>(ES3.Load<string>(ana.id + "Scheduale"));
+            SupportRoomData Saved() => SavedAll().Single();
             Assert.True(Player.RunUntil(() => Saved().IsDirty, 3000));
             Assert.True(Saved().IsScheduled);
 
@@ -87,7 +88,8 @@ public class Part029SchedulingTests
             scene.SchedulesPanel.gameObject.SetActive(true);
             string id = Saved().RoomIdentifier;
             Assert.True(Player.RunUntil(() => host.Backend.Store.Find("rooms", room => (string)room["RoomIdentifier"] == id) != null, 3000));
-            Assert.True(Player.RunUntil(() => !Saved().IsDirty && !Saved().IsScheduled, 3000));
+            // Kept as sent; the list the server answered meanwhile may already stand in its place.
+            Assert.True(Player.RunUntil(() => SavedAll().All(meeting => !meeting.IsDirty && !meeting.IsScheduled), 3000));
         }
     }
 }
