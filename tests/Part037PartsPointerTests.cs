@@ -23,23 +23,13 @@ public class Part037PartsPointerTests
         Player.SetScreen(800, 600);
         // The twin's loading puts the model in the scene with its zero state, as the importer does.
         var zero = Part037Host.Add<ZeroStateManager>("Pump", ("ResetOnStart", false));
-        Part("Housing", zero.transform, Vector3.zero);
-        GameObject seal = Part("Seal", zero.transform, new Vector3(0, 1, 0));
+        Part037TwinRuntimeTests.Part("Housing", zero.transform, Vector3.zero);
+        GameObject seal = Part037TwinRuntimeTests.Part("Seal", zero.transform, new Vector3(0, 1, 0));
         zero.RuntimeSetup();
         Object.FindObjectOfType<SceneObjectsLoader>().GetAllSceneManagers();
         UIData.Instance.SceneData.MainModel = zero.gameObject;
         Player.RunFrames(3);
         return seal;
-    }
-
-    private static GameObject Part(string name, Transform parent, Vector3 position)
-    {
-        var part = new GameObject(name);
-        part.transform.SetParent(parent, false);
-        part.transform.localPosition = position;
-        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
-        part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
-        return part;
     }
 
     [Fact]

@@ -96,7 +96,7 @@ public class Part037TwinRuntimeTests
     }
 
     /// <summary>A part of the model: a unit cube with its own material, under its parent.</summary>
-    private static GameObject Part(string name, Transform parent, Vector3 position)
+    internal static GameObject Part(string name, Transform parent, Vector3 position)
     {
         var part = new GameObject(name);
         part.transform.SetParent(parent, false);
