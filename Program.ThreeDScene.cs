@@ -22,7 +22,12 @@ public static partial class Program
         GameObject procedures = new GameObject("Procedure Runtime");
         Add<ProcedureFlowController>(procedures);
         Add<ProcedureSessionRuntimeManager>(procedures);
-        Part<PictureTaker>(Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node"), "pictureTaker").GetComponentInParent<ProcedureNodeViewer>().is3DProcedure = true;
+        var node = Add<ProcedureNodeViewer>(canvas.gameObject, "Procedure Node");
+        Part<PictureTaker>(node, "pictureTaker");
+        node.is3DProcedure = true;
+        // A typed step's hint shows in the field's placeholder.
+        var input = Part<FrontlineInputField>(node, "userInputField");
+        input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
         PlayerControls(canvas);
 
         AddThreeDObjects(canvas);
