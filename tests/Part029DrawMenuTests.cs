@@ -14,11 +14,10 @@ using static TestHost;
 /// </summary>
 public class Part029DrawMenuTests
 {
-    [Fact]
-    public void TheDrawMenu_OpensWithDrawing_SwitchesTheTool_ClearsAll_AndAsksForAHighResFrame()
+    /// <summary>The call's marking manager and connection, with a peer's AR video that takes
+    /// high-resolution frames, as a call over a phone holds them.</summary>
+    internal static MarkingManager MarkingOverPeerVideo(Transform canvas)
     {
-        Player.Reset();
-        Transform canvas = NewCanvas();
         GameObject markingObject = new GameObject("Marking Manager");
         markingObject.SetActive(false);
         var marking = markingObject.AddComponent<MarkingManager>();
@@ -31,6 +30,15 @@ public class Part029DrawMenuTests
         connection.ActiveView = Child("Peer Video", canvas, false).AddComponent<RemoteViewHolder>();
         connection.ActiveView.ActiveArFrameInformation = new SupportARFrameInformation { SupportArSystemType = SupportArSystemType.MobileAR, IsHighResSupported = true };
         connectionObject.SetActive(true);
+        return marking;
+    }
+
+    [Fact]
+    public void TheDrawMenu_OpensWithDrawing_SwitchesTheTool_ClearsAll_AndAsksForAHighResFrame()
+    {
+        Player.Reset();
+        Transform canvas = NewCanvas();
+        MarkingManager marking = MarkingOverPeerVideo(canvas);
         GameObject menuObject = Child("Draw Menu", canvas, false);
         var menu = menuObject.AddComponent<RemoteSupportDrawMenuViewer>();
         Dictionary<string, ScriptableObject> assets = Fill(menu);
