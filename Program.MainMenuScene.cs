@@ -121,6 +121,7 @@ public static partial class Program
         AddPart029ELMainMenuObjects(canvas);
         // Part 029 subfolders: the immersive room settings form.
         AddPart029SubMainMenuObjects(canvas);
+        SelectInvitedUsersObjects(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer>(true), canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);

@@ -94,6 +94,31 @@ public static partial class Program
         UnityEngine.Object.FindObjectOfType<PostLoginManager>().switchWorkspacePanel = panel;
     }
 
+    #region Invited users panel
+
+    /// <summary>
+    /// The room settings form's invited-users panel (its "Select invited users" toggle shows it):
+    /// the workspace's users, a row each copied from the call's user row, and its close button.
+    /// The toggle turning on starts the panel, and a user's call button hands the user to the
+    /// form's OnUserSelected.
+    /// </summary>
+    private static void SelectInvitedUsersObjects(SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer form, Canvas canvas)
+    {
+        GameObject panelObject = Child("Select Invited Users Panel", canvas.transform, false);
+        var panel = panelObject.AddComponent<SelectInvitedUsersPanelViewer>();
+        Assets(panel);
+        Wire(panel, "panelCloserButton", NewButton("Close", panelObject.transform));
+        panel.Parameters.Content = Child("Content", panelObject.transform).GetComponent<RectTransform>();
+        panel.Parameters.Scrollbar = Child("Scrollbar", panelObject.transform).AddComponent<Scrollbar>();
+        panel.Parameters.ItemPrefab = Prefab<CallUserItemViewer>("Invited User Item", item => Part<UserIconViewer>(item, "userIcon")).GetComponent<RectTransform>();
+        Wire(form, "selectInvitedUsersHolder", panelObject);
+        UnityEventTools.AddPersistentListener(Get<FrontlineButton>(form, "selectInvitedUsersButton").onToggleOn, panel.OnStart);
+        var onUserSelected = form.GetType().GetMethod("OnUserSelected", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        panel.OnCallUser = user => onUserSelected.Invoke(form, new object[] { (SELVEVIK.Data.Users.AppUserShort)user });
+    }
+
+    #endregion
+
     /// <summary>
     /// The tasks' procedure picker (their lists' "add"): the project browser's, which the project
     /// browser hands the procedure picked in it.
