@@ -217,14 +217,7 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(chooseScreen.createNewButton.onClick, chooseScreen.onDomainCreateClicked);
         chooseScreen.domainLinesContainer = Child("Workspaces", choose).transform;
         chooseScreen.noWorkspaceText = NewText("No Workspace", choose).gameObject;
-        GameObject lineObject = Child("Workspace Line", choose, false);
-        var line = lineObject.AddComponent<DomainLine>();
-        line.domainText = NewText("Name", lineObject.transform);
-        line.bg = Child("Background", lineObject.transform).AddComponent<Image>();
-        line.button = NewButton("Launch", lineObject.transform);
-        line.btnText = line.button.textRef;
-        UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
-        chooseScreen.domainLine = line;
+        chooseScreen.domainLine = WorkspaceLine(choose);
         loginManager.domainChooseScreen = chooseScreen;
 
         var verifyMail = pages[(int)LoginPagesManager.PAGE.EMAIL_VERIFY].gameObject.AddComponent<VerifyMailScreen>();
@@ -421,5 +414,19 @@ public static partial class Program
         {
             field.SetValue(theme.AppIcons, new IconPrefab { Name = field.Name, Image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
         }
+    }
+
+    /// <summary>The workspace line a workspace list copies per workspace: its name, background and
+    /// launch button.</summary>
+    private static DomainLine WorkspaceLine(Transform parent)
+    {
+        GameObject lineObject = Child("Workspace Line", parent, false);
+        var line = lineObject.AddComponent<DomainLine>();
+        line.domainText = NewText("Name", lineObject.transform);
+        line.bg = Child("Background", lineObject.transform).AddComponent<Image>();
+        line.button = NewButton("Launch", lineObject.transform);
+        line.btnText = line.button.textRef;
+        UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
+        return line;
     }
 }

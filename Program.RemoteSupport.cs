@@ -83,14 +83,7 @@ public static partial class Program
         Wire(panel, "searchInputField", NewInput("Search", panelObject.transform));
         panel.domainLinesContainer = Child("Workspaces", panelObject.transform).transform;
         panel.noWorkspaceText = NewText("No Workspace", panelObject.transform).gameObject;
-        GameObject lineObject = Child("Workspace Line", panelObject.transform, false);
-        var line = lineObject.AddComponent<DomainLine>();
-        line.domainText = NewText("Name", lineObject.transform);
-        line.bg = Child("Background", lineObject.transform).AddComponent<Image>();
-        line.button = NewButton("Launch", lineObject.transform);
-        line.btnText = line.button.textRef;
-        UnityEventTools.AddPersistentListener(line.button.onToggleOn, line.onBtnClicked);
-        panel.domainLine = line;
+        panel.domainLine = WorkspaceLine(panelObject.transform);
         UnityEngine.Object.FindObjectOfType<PostLoginManager>().switchWorkspacePanel = panel;
     }
 
