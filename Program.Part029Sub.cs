@@ -86,31 +86,17 @@ public static partial class Program
         Wire(editor, "textInputField", text);
         Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value = new GameObject("Immersive Room Root").transform;
         Addressables.Register("3D Scene Object", Prefab<SceneObject3D>("3D Scene Object", sceneObject => sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>()).gameObject);
-        Addressables.Register("Text Scene Object", Prefab<TextNodeSceneObject>("Text Scene Object", note =>
-        {
-            note.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
-            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
-            note.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
-        }).gameObject);
+        Addressables.Register("Text Scene Object", Prefab<TextNodeSceneObject>("Text Scene Object", MovableRoomObject).gameObject);
         Addressables.Register("Image Scene Object", Prefab<ImageSceneObject>("Image Scene Object", image =>
         {
-            image.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
-            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
-            image.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            MovableRoomObject(image);
             image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
         }).gameObject);
-        Addressables.Register("PDF Scene Object", Prefab<PDFSceneObject>("PDF Scene Object", pdf =>
-        {
-            pdf.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
-            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
-            pdf.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
-        }).gameObject);
+        Addressables.Register("PDF Scene Object", Prefab<PDFSceneObject>("PDF Scene Object", MovableRoomObject).gameObject);
         // The video's: its room player (the video player and its controls, shown once it starts).
         Addressables.Register("Video Scene Object", Prefab<VideoSceneObject>("Video Scene Object", video =>
         {
-            video.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
-            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
-            video.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
+            MovableRoomObject(video);
             var room = Add<ImmersiveRoomVideoController>(video.gameObject, "Video");
             var player = Child("Player", room.transform, false).AddComponent<VideoController>();
             player._mediaPlayer = player.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
@@ -141,6 +127,14 @@ public static partial class Program
         {
             XRHighlight.HighlighMaterial = new Material(Shader.Find("Standard")) { name = "XR Highlight" };
         }
+    }
+
+    /// <summary>What a room object's prefab holds to be picked, bounded and moved.</summary>
+    private static void MovableRoomObject(Component sceneObject)
+    {
+        sceneObject.gameObject.AddComponent<Lean.Touch.LeanSelectable>();
+        sceneObject.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.BoundingBox>();
+        sceneObject.gameObject.AddComponent<Microsoft.MixedReality.Toolkit.UI.MoveAxisConstraint>();
     }
 
     /// <summary>

@@ -40,6 +40,12 @@ public static partial class Program
             Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
         }
 
+        // The call's media socket is the socket stand-in's.
+        if (Environment.GetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL") == null)
+        {
+            Environment.SetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL", "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT") ?? "5100") + "/socket.io/");
+        }
+
         // The cloud speech service's stand-in is the backend's (TextToSpeechRoutes).
         if (Environment.GetEnvironmentVariable("FRONTLINE_TTS_URL") == null)
         {

@@ -22,7 +22,7 @@ public class Part028NetworkSignalTests
         Player.Reset();
         OnlineCheck.Online = true;
         var mediaServer = ScriptableObject.CreateInstance<ScriptableStringVariable>();
-        mediaServer.Value = "http://media.example:8080/socket.io/";
+        mediaServer.Value = "http://localhost:8080/socket.io/";
         var reportEvent = ScriptableObject.CreateInstance<ScriptableNetworkGeneralStatusEvent>();
         var reports = new List<NetworkGeneralStatus>();
         reportEvent.Event += reports.Add;

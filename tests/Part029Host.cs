@@ -57,6 +57,7 @@ internal sealed class Part029Host : IDisposable
         Sockets = new SocketServerHost();
         Sockets.Start(TestHost.FreePort());
         Environment.SetEnvironmentVariable("FRONTLINE_SOCKET_PORT", Sockets.Port.ToString());
+        Environment.SetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL", Sockets.Address + "socket.io/");
         ApplicationConfig.ServerEndPoint = Backend.Address;
         ApplicationConfig.SocketServerEndPoint = Sockets.Address + "socket.io/";
     }

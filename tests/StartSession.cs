@@ -28,6 +28,7 @@ internal sealed class StartSession : IDisposable
             Sockets = new SocketServer.SocketServerHost();
             Sockets.Start(TestHost.FreePort());
             Environment.SetEnvironmentVariable(Program.SocketUrlSetting, Sockets.Address + "socket.io/");
+            Environment.SetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL", Sockets.Address + "socket.io/");
         }
         Program.RegisterScenes();
         SceneManager.LoadScene(Program.LoginSceneName);

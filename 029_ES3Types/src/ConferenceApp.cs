@@ -207,7 +207,6 @@ public class ConferenceApp : MonoBehaviour
         switch (args.Type)
         {
             case CallEventType.CallAccepted:
-                // The id -2 stands for a peer whose video is not taken yet.
                 args.ConnectionId.id = ++lastConnectionId;
                 AddVideo(args.ConnectionId, false);
                 OnUserJoined.Invoke();

@@ -34,9 +34,7 @@ public class RemoteSupportManager : MonoBehaviour
     private Dictionary<string, ConnectionId> ActiveUserList = new Dictionary<string, ConnectionId>();
     public BestHTTP.SocketIO3.SocketManager m_socketManager;
     Frontline.ScriptableData.Variables.ScriptableVariable<string> mediaSocketServerUrl;
-    // The media socket server by default: the socket server on this machine, at the port of the
-    // setting FRONTLINE_SOCKET_PORT.
-    static string mediaSocketServerDefaultUrl => "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT") ?? "5100") + "/socket.io/";
+    const string mediaSocketServerDefaultUrl = "http://203.0.113.10:8080/socket.io/";
     public class MsgItem
     {
         public string EventName;
@@ -86,7 +84,9 @@ public class RemoteSupportManager : MonoBehaviour
         // is null, the next line throws.
         _ = Frontline.ScriptableData.GlobalScriptableData.TryToGetScriptableVariable("Media Socket Server Url", out mediaSocketServerUrl);
 
-        mediaSocketServerUrl.Value = mediaSocketServerDefaultUrl;
+        // The setting FRONTLINE_MEDIA_SOCKET_URL points the media socket at another server (this
+        // machine, for the runs and tests here).
+        mediaSocketServerUrl.Value = Environment.GetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL") ?? mediaSocketServerDefaultUrl;
     }
 
     public void RequestKeyframeFromUser(string UserId)

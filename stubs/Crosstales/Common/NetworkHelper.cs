@@ -1,5 +1,5 @@
 // Stand-in for Crosstales Common's NetworkHelper: the address of a host and the check of a server's
-// certificate. No name is looked up on a network: a host named in the code stands for this machine.
+// certificate.
 using System;
 using System.Net;
 using System.Net.Security;
@@ -9,7 +9,8 @@ namespace Crosstales.Common.Util
 {
     public static class NetworkHelper
     {
-        /// <summary>The IP address of a host or URL: an address as written, else 127.0.0.1.</summary>
+        /// <summary>The IP address of a host or URL: an address as written, else the name's first
+        /// address as the resolver gives it; empty when the name resolves to nothing.</summary>
         public static string GetIP(string host)
         {
             if (string.IsNullOrEmpty(host))
@@ -19,7 +20,19 @@ namespace Crosstales.Common.Util
             Uri uri;
             string name = Uri.TryCreate(host, UriKind.Absolute, out uri) && !string.IsNullOrEmpty(uri.Host) ? uri.Host : host.Split('/')[0];
             IPAddress address;
-            return IPAddress.TryParse(name.Trim('[', ']'), out address) ? address.ToString() : IPAddress.Loopback.ToString();
+            if (IPAddress.TryParse(name.Trim('[', ']'), out address))
+            {
+                return address.ToString();
+            }
+            try
+            {
+                IPAddress[] found = Dns.GetHostAddresses(name);
+                return found.Length > 0 ? found[0].ToString() : string.Empty;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return string.Empty;
+            }
         }
 
         /// <summary>Accepts a certificate that has no errors.</summary>

@@ -27,8 +27,11 @@ namespace SELVEVIK.Tools
     public partial class Functions : SingletonMonoBehavior<Functions>, IApplicationExistenceLifeCycle, ISingletonLifeCycle
     {
         #region Fields
+        /// <summary>
+        /// Shown for participants who joined as guests.
+        /// </summary>
         [Header("Avatars")]
-        [SerializeField] private Sprite m_GuestAvatar;
+        public Sprite guestAvatar;
 
         /// <summary>
         /// Raised when the loaded 3D content is unloaded and the application returns to its menus.
@@ -39,13 +42,6 @@ namespace SELVEVIK.Tools
         /// Raised when closing a 3D scene begins, before its data is unloaded.
         /// </summary>
         public static Action OnStartClose3DScene;
-
-        /// <summary>
-        /// Hooks for keeping thumbnails with Easy Save; callers skip them while they are null.
-        /// </summary>
-        public static Action<string, Action<bool>> ES3FileExsits;
-        public static Action<string, Action<Texture2D>> ES3GetTexture;
-        public static Action<string, Texture2D> ES3SetTexture;
 
         /// <summary>
         /// The XR dialog prefabs for far and near interaction, set by the AR standalone app.
@@ -61,11 +57,6 @@ namespace SELVEVIK.Tools
         /// The same as Instance.
         /// </summary>
         public static Functions instance => Instance;
-
-        /// <summary>
-        /// Shown for participants who joined as guests.
-        /// </summary>
-        public Sprite guestAvatar => m_GuestAvatar;
         #endregion
 
         #region Deferred calls
