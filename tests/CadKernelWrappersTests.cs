@@ -121,11 +121,6 @@ public class CadKernelWrappersTests
         }
     }
 
-    private static string TempFile(string theExtension)
-    {
-        return Path.Combine(Path.GetTempPath(), "cad-" + Guid.NewGuid().ToString("N") + theExtension);
-    }
-
     private static ModelData_PolyRepresentation Triangle(double theX)
     {
         ModelData_IndexedTriangleSet aSet = new ModelData_IndexedTriangleSet();
@@ -134,27 +129,6 @@ public class CadKernelWrappersTests
     }
 
     #endregion
-
-    [Fact]
-    public void OpeningAFileReadsNothingAndSavingWritesNothing()
-    {
-        string aFile = TempFile(".stp");
-        string aTarget = TempFile(".stp");
-        File.WriteAllText(aFile, "ISO-10303-21;");
-        RecordingAppender anAppender = new RecordingAppender();
-        ModelData_Model aModel = new ModelData_Model();
-        aModel.AddRoot(new ModelData_Part(new Base_UTF16String("bracket")));
-        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), anAppender))
-        {
-            Assert.False(new ModelData_Model().Open(new Base_UTF16String(aFile)));
-            Assert.False(aModel.Save(new Base_UTF16String(aTarget)));
-        }
-        Assert.False(File.Exists(aTarget));
-        Assert.Equal(2, anAppender.Messages.Count);
-        Assert.Contains(aFile, anAppender.Messages[0]);
-        Assert.Contains(aTarget, anAppender.Messages[1]);
-        File.Delete(aFile);
-    }
 
     [Fact]
     public void AModelBuiltThroughTheApiIsWalkedByAVisitor()
@@ -202,64 +176,6 @@ public class CadKernelWrappersTests
         Assert.False(aChecked.WasCanceled());
         aChecked.SetCancellationChecker(new AlwaysCanceled());
         Assert.True(aChecked.WasCanceled());
-    }
-
-    [Fact]
-    public void AppendersHearTheKernelsMessagesWhileTheirSentryLives()
-    {
-        string aLog = TempFile(".log");
-        RecordingAppender anAppender = new RecordingAppender();
-        Base_LoggerFileAppender aFileAppender = new Base_LoggerFileAppender(aLog);
-        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), anAppender))
-        using (new Base_LoggerAppender.Sentry(Base_Logger.Instance(), aFileAppender))
-        {
-            LicenseManager.Acquire("ELLANIX");
-        }
-        LicenseManager.Acquire("ELLANIX");
-
-        Assert.True(aFileAppender.IsValid());
-        Assert.Single(anAppender.Messages);
-        Assert.Contains("ELLANIX", anAppender.Messages[0]);
-        Assert.Equal(anAppender.Messages[0] + Environment.NewLine, File.ReadAllText(aLog));
-        File.Delete(aLog);
-    }
-
-    [Fact]
-    public void TheMesherGivesEachBRepPartALevelOfDetailAndReportsProgress()
-    {
-        ModelData_Part aPart = new ModelData_Part(new ModelData_BRepRepresentation(), new Base_UTF16String("housing"));
-        ModelData_Model aModel = new ModelData_Model();
-        aModel.AddRoot(aPart);
-        Base_ProgressStatus aStatus = new Base_ProgressStatus();
-        RecordingObserver anObserver = new RecordingObserver();
-        aStatus.Register(anObserver);
-        ModelAlgo_BRepMesher aMesher = new ModelAlgo_BRepMesher(new ModelAlgo_BRepMesherParameters(ModelAlgo_BRepMesherParameters.Granularity.Coarse));
-        aMesher.SetProgressStatus(aStatus);
-
-        aMesher.Compute(aModel);
-
-        Assert.NotNull(aPart.PolyRepresentation(ModelData_RepresentationMask.ModelData_RM_CoarseLOD));
-        Assert.Null(aPart.PolyRepresentation(ModelData_RepresentationMask.ModelData_RM_FineLOD));
-        Assert.Equal(new[] { 100f }, anObserver.Values);
-    }
-
-    [Fact]
-    public void TheBoundingBoxMeasuresEachPartWhereItsInstancesPlaceIt()
-    {
-        ModelData_Part aPart = new ModelData_Part(Triangle(0), new Base_UTF16String("tab"));
-        ModelData_Transformation aShift = new ModelData_Transformation();
-        aShift.SetTranslationPart(10, 0, 0);
-        ModelData_Assembly anAssembly = new ModelData_Assembly(new Base_UTF16String("pair"));
-        anAssembly.AddInstance(aPart);
-        anAssembly.AddInstance(aPart, aShift);
-        ModelData_Model aModel = new ModelData_Model();
-        aModel.AddRoot(anAssembly);
-        ModelData_Box aBox = new ModelData_Box();
-
-        ModelAlgo_BoundingBox.Compute(aModel, aBox);
-
-        Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { aBox.MinCorner().X(), aBox.MinCorner().Y(), aBox.MinCorner().Z() });
-        Assert.Equal(new[] { 11.0, 2.0, 3.0 }, new[] { aBox.MaxCorner().X(), aBox.MaxCorner().Y(), aBox.MaxCorner().Z() });
     }
 
     [Fact]

@@ -119,35 +119,6 @@ public class ImmersiveRoomsTests
 
     #region The immersive rooms grid
 
-    /// <summary>The scene's theme manager with one light theme: every palette role, style and radius set.</summary>
-    private static void NewThemeManager()
-    {
-        var theme = ScriptableObject.CreateInstance<Theme>();
-        theme.name = UIThemeManager.LightThemeName;
-        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>() };
-        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black };
-        theme.ColorPalette = new ColorPalette();
-        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            ItemColor state = new ItemColor { Color = Color.white, contentColor = ContentColor.Dark };
-            field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
-        }
-        theme.TextStyles = new TextStyles();
-        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
-        }
-        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
-        theme.AppIcons = new AppIcons();
-
-        var managerObject = new GameObject("UI Theme Manager");
-        managerObject.SetActive(false);
-        var manager = managerObject.AddComponent<UIThemeManager>();
-        SetField(manager, "themes", new List<Theme> { theme });
-        managerObject.SetActive(true);
-        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
-    }
-
     private static T UiChild<T>(string name, Transform parent) where T : Component
     {
         var child = new GameObject(name, typeof(RectTransform));

@@ -22,58 +22,11 @@ using UnityEngine.StandIn;
 /// in (the application's config and GenericNetwork pointing at it, as the login and the scene's
 /// integration layer leave them), and the widgets a scene holds.
 /// </summary>
-internal sealed class Part029AdSession : IDisposable
+internal sealed class Part029AdSession : SignedInSession
 {
-    public Part029AdSession(string email = "ana@acme.test", string workspace = "acme")
+    public Part029AdSession(string email = "ana@acme.test", string workspace = "acme") : base(email, workspace)
     {
-        Player.Reset();
-        TestHost.FreshDataFolder();
-        Backend = new BackendHost();
-        Backend.Start(TestHost.FreePort());
-        JObject user = Backend.Store.UserByEmail(email);
-        lock (Backend.Store)
-        {
-            Token = Backend.Store.NewSession(user, workspace);
-            User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
-        }
-        ApplicationConfig.ServerEndPoint = Backend.Address;
-        ApplicationConfig.ApplicationToken = Token;
-        ApplicationConfig.ActiveDomain = workspace;
-        ApplicationConfig.IsLoggedAsGuest = false;
-        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
-        Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
-        ApplicationConfig.ActiveUser = User;
-        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
-        GenericNetwork.GetApplicationToken = () => ApplicationConfig.ApplicationToken;
-        GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceID;
-        GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveWorkspace;
-        GenericNetwork.GetActiveProjectIdentifier = () => null;
-    }
-
-
-    public BackendHost Backend { get; }
-
-    public string Token { get; }
-
-    public AppUser User { get; }
-
-    /// <summary>The stored record of a list by a field's value.</summary>
-    public JObject Find(string list, string field, string value)
-    {
-        lock (Backend.Store)
-        {
-            return Backend.Store.Find(list, record => Store.Is(record, field, value));
-        }
-    }
-
-
-    public void Dispose()
-    {
-        Backend.Dispose();
-        TestHost.UnwireGenericNetwork();
-        ApplicationConfig.ApplicationToken = "";
-        ApplicationConfig.ActiveDomain = "";
+        WireNetwork();
     }
 }
 

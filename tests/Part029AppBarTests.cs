@@ -20,7 +20,7 @@ public class Part029AppBarTests
     [Fact]
     public void MainAppBar_AGuestsMenuLosesTheAccountsOptionsAndEachLeftOptionRunsItsOwnAction()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.IsLoggedAsGuest = true;
         try
         {
@@ -55,7 +55,7 @@ public class Part029AppBarTests
     [Fact]
     public void MainUI_TheKnowledgeBaseOpensTheProjectsToPickAProcedure_AndThePickedOneIsOpened()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Program.RegisterScenes();
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(1);

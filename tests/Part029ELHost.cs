@@ -250,47 +250,6 @@ internal static class Part029ELHost
         return gameObject.AddComponent<T>();
     }
 
-    private static ItemColor State(Color color, ContentColor content) =>
-        new ItemColor { Color = color, contentColor = content, EnableBorder = true, BorderColor = color * 0.5f };
-
-    /// <summary>
-    /// The scene's theme manager with one light theme, every palette role, text style and the icons
-    /// named filled, as the themed widgets read them.
-    /// </summary>
-    public static void NewTheme(params AppIcons.Type[] icons)
-    {
-        var theme = ScriptableObject.CreateInstance<Theme>();
-        theme.name = "Light";
-        theme.ApplicationName = "Frontline";
-        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
-        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black, LinkColor = Color.blue };
-        theme.ColorPalette = new ColorPalette();
-        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            field.SetValue(theme.ColorPalette, new ColorPaletteItem
-            {
-                Normal = State(Color.white, ContentColor.Dark),
-                Hovered = State(Color.white, ContentColor.Dark),
-                Pressed = State(Color.white, ContentColor.Dark),
-                Selected = State(Color.white, ContentColor.Dark),
-                Disabled = State(Color.gray, ContentColor.Disabled)
-            });
-        }
-        theme.TextStyles = new TextStyles();
-        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
-        }
-        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
-        theme.AppIcons = new AppIcons();
-        var managerObject = new GameObject("UI Theme Manager");
-        managerObject.SetActive(false);
-        var manager = managerObject.AddComponent<UIThemeManager>();
-        TestHost.SetField(manager, "themes", new List<Theme> { theme });
-        managerObject.SetActive(true);
-        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
-    }
-
     /// <summary>
     /// The general popup prefab: title, message, device id, input field and its three buttons, as
     /// the popups canvas spawns it.

@@ -23,7 +23,7 @@ public class Part029ImmersiveRoomSceneTests
     {
         Player.Reset();
         Program.RegisterScenes();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
         // The room opens over the signed-in user and the main menu's socket.
         SignedInWithSocket();

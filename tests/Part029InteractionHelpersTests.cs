@@ -177,7 +177,7 @@ public class Part029InteractionHelpersTests
     public void EndSummary_ShowsTheRunsStatistics_AndStartOverRestartsOnceUntilShownAgain()
     {
         Player.Reset();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         var summary = Part029ELHost.Inactive<EndNodePnl>("End Node Panel");
         summary.gameObject.AddComponent<CanvasGroup>();
         summary.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();

@@ -46,7 +46,7 @@ public class Part029LoggerTests
     /// <summary>The logger's prefab as the login scene holds it: console, filters, search and debug menu.</summary>
     private static Logger NewLogger()
     {
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         var logger = new Logger();
         logger.Manager = Part029ELHost.Inactive<LoggerMgr>("Logger");
         Transform root = logger.Manager.transform;

@@ -70,7 +70,7 @@ public class Part029LoginJobsTests
         LoginQrPinController page = null;
         Player.RegisterScene("Login", () =>
         {
-            Part029ELHost.NewTheme();
+            TestHost.NewThemeManager();
             page = Part029ELHost.Inactive<LoginQrPinController>("Pin Login");
             Transform root = page.transform;
             page.ErrorText = Part029ELHost.Inactive<TextMeshProUGUI>("Error", root);
@@ -279,7 +279,7 @@ public class Part029LoginJobsTests
     public void GuestPage_ShowsTheDeviceIdInThreeGroups_AndJoiningRemoteSupportAsksForTheMeetingIdBesideIt()
     {
         Player.Reset();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
         var page = Part029ELHost.Inactive<GuestPageViewer>("Guest Page", canvas.transform);

@@ -36,7 +36,7 @@ public class Part029LoginScreensTests
     [Fact]
     public void NewDomainScreen_ChecksTheNameAndShowsTheNewWorkspaceForVerification()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ApplicationToken = "";
         Transform canvas = NewCanvas();
         MaterialUI.ScreenView pages = NewLoginPages(canvas);
@@ -68,7 +68,7 @@ public class Part029LoginScreensTests
     [Fact]
     public void NewVersionUpdateScreen_DownloadsTheLatestInstallerForTheUpdater()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         byte[] installer = { 0x50, 0x4b, 0x03, 0x04, 1, 2, 3 };
         lock (session.Backend.Store)
         {
@@ -94,7 +94,7 @@ public class Part029LoginScreensTests
     [Fact]
     public void PostLoginManager_KeepsTheUserOnlineAndLogsOutOnARemoteDisconnect()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Player.RegisterScene(Program.LoginSceneName, () => new GameObject("Login Scene"));
         Player.RegisterScene("MainMenu", () => new GameObject("Main Menu Scene"));
         SceneManager.LoadScene("MainMenu");

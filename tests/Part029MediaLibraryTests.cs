@@ -31,7 +31,7 @@ public class Part029MediaLibraryTests
     [Fact]
     public void MediaLibraryController_ListsTheRoomMediaAndMarksAPlacedOneAsUsed()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         var pump = ScriptableObject.CreateInstance<ThreeDMediaData>();
         pump.title = "Pump";
         pump.category = MediaCategoryType.Tools;
@@ -59,7 +59,7 @@ public class Part029MediaLibraryTests
     [InlineData(RuntimePlatform.Android)]
     public void MediaLibraryController_UploadsAPickedImageAndPlacesItInTheRoom(RuntimePlatform platform)
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Player.Platform = platform;
         string picture = Path.Combine(Application.persistentDataPath, "valve.png");
         File.WriteAllBytes(picture, new byte[] { 0x89, 0x50, 0x4e, 0x47, 1, 2, 3 });
@@ -97,14 +97,14 @@ public class Part029MediaLibraryTests
     [Fact]
     public void MediaLibraryPanel_ShowsTheMediaByCategoryFiltersThemAndAPickedOneMovesToUsedTools()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         var pump = ScriptableObject.CreateInstance<ThreeDMediaData>();
         (pump.title, pump.category, pump.tags) = ("Pump", MediaCategoryType.Tools, new List<string> { "Hydraulic" });
         pump.prefabReference = new AssetReference("guid-pump");
         Addressables.Register("Thumbnails/Pump", pump, "Scene Object Thumbnail");
         Addressables.Register("guid-pump", Player.AsPrefab(new GameObject("Pump Model")));
         Program.RegisterScenes();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         var errors = CollectErrors();
         SceneManager.LoadScene(Program.ImmersiveRoomSceneName);
         Player.RunFrames(1);

@@ -17,7 +17,7 @@ public class Part029NotificationRowsTests
     public void TheMainMenusRowsShowTheDayAndTheNotification_AndMarkingItReadClearsTheBadge()
     {
         // Ana (whom earlier tests signed in to the main menu already) has one unread notification.
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         lock (session.Backend.Store)
         {
             session.Backend.Store.Add("notifications", new JObject

@@ -88,7 +88,7 @@ public class Part029NotificationsTests
     [Fact]
     public void NotificationsManager_ListsTheUsersNotificationsByDayAndAPressMarksOneRead()
     {
-        using var session = new Part029Session("ben@acme.test");
+        using var session = new SignedInSession("ben@acme.test");
         lock (session.Backend.Store)
         {
             session.Backend.Store.Add("notifications", new JObject
@@ -115,7 +115,7 @@ public class Part029NotificationsTests
     [Fact]
     public void NotificationsManager_APushShownInFrontJoinsTheListAsUnread()
     {
-        using var session = new Part029Session("ben@acme.test");
+        using var session = new SignedInSession("ben@acme.test");
         Scene scene = NewScene();
         Assert.True(Player.RunUntil(() => Cards(scene).Length == 2, 3000));
 

@@ -177,7 +177,7 @@ public class Part029PagesAndPanelsTests
     [Fact]
     public void PagesController_OpensTheLastPageTheUserMayStillSee()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         PlayerPrefs.SetString("Last Page", PageName.RemoteSupport.ToString());
         Transform canvas = NewCanvas();
         var assets = new Part029Assets();

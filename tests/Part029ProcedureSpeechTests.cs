@@ -16,7 +16,7 @@ public class Part029ProcedureSpeechTests
     [Fact]
     public void ProcedureTTSController_ReadsTheOpenedStepWithItsHeader_AndThePopupOverIt()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Program.RegisterScenes();
         SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
         Player.RunFrames(3);

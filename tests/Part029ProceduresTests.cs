@@ -70,7 +70,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureRuntimeManager_RunsAProcedureStepByStepAndRecordsItsSession()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         Part029Assets assets = NewScene();
 
@@ -99,7 +99,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureRuntimeManager_ANestedProcedureIsWalkedInsideItsStepAndBackedOutOf()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         var inner = new Procedure
         {
@@ -137,7 +137,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureRuntimeManager_KeepsTheProjectsProceduresFromTheBackendForOfflineStarts()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         ApplicationConfig.ProjectProcedures = new List<Procedure>();
         NewScene();
@@ -158,7 +158,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureRuntimeManager_ALinkItemOpensItsAddressAsMedia()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Part029Assets assets = NewScene();
         string loaded = null;
         ((Frontline.ScriptableData.Events.ScriptableEvent<string>)assets.ByName["loadMediaUrlEvent"]).Event += url => loaded = url;
@@ -190,7 +190,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureViews_DrawTheStepItsOptionsAndItsWarningUntilConfirmed()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         Procedure seal = SealProcedure();
         Node check = seal.NestedNodes[1];
@@ -315,7 +315,7 @@ public class Part029ProceduresTests
     [Fact]
     public void ProcedureHelper_OpensAProcedureByItsIdInPlaceOfTheOneRunningOnceConfirmed()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Part029Ui.NewCanvas();
         PopupDialogManager.IsPopupOpen = false;
         PopupDialog dialog = NewPopupDialog();

@@ -33,7 +33,7 @@ public class Part029ProjectsTests
     [Fact]
     public void ProjectUIManager_ListsTheUsersProjectsAndLoadsThePickedOne()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Transform canvas = NewCanvas();
         Transform list = Widget<RectTransform>("Projects", canvas);
         ProjectUIListItem template = Widget<ProjectUIListItem>("Project", list);
@@ -102,7 +102,7 @@ public class Part029ProjectsTests
     [Fact]
     public void ProjectFileManager_MovesTheSelectedItemsIntoTheFolderTheyAreDroppedOn()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         lock (session.Backend.Store)
         {
             var valve = new JObject
@@ -141,7 +141,7 @@ public class Part029ProjectsTests
     [Fact]
     public void ProjectFileManager_ATypeFilterShowsOnlyItsItems()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
         ApplicationConfig.ActiveFolder = "f-checks";
         lock (session.Backend.Store)

@@ -60,7 +60,7 @@ public class Part029RemoteSupportTests
     [Fact]
     public void MessagesManager_ListsTheChatNewestFirstUnderItsDaysWithoutRepeats()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ChatManager chat = NewChat();
         var ben = new AppUser { id = "u-ben", Name = "Ben" };
         var day1 = new DateTime(2024, 3, 4, 9, 0, 0);
@@ -132,7 +132,7 @@ public class Part029RemoteSupportTests
     [Fact]
     public void MeetingInfoPanelViewer_ShowsTheRoomAndCopiesItsLink()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         Transform canvas = NewCanvas();
         GameObject panelObject = Widget<RectTransform>("Meeting Info", canvas).gameObject;
         panelObject.SetActive(false);
@@ -168,7 +168,7 @@ public class Part029RemoteSupportTests
     [Fact]
     public void MeetingItem_ShowsAScheduledMeetingAndSharesItToTheCalendar()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         var item = new GameObject("Meeting").AddComponent<MeetingItem>();
         item.MeetingName = Widget<RTLTMPro.RTLTextMeshPro>("Name", item.transform);
         item.MeetingDetails = Widget<Text>("Details", item.transform);

@@ -44,7 +44,7 @@ public class Part029RestClientsTests
     [Fact]
     public void NetworkManager_RenamesMovesAndDeletesAProcedureOfTheProject()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
 
         Await(NetworkManager.RenameProcedure("i-draft", "Bearing check"));
         Await(NetworkManager.changeProcedureFolder("i-draft", "root"));
@@ -60,7 +60,7 @@ public class Part029RestClientsTests
     [Fact]
     public void NetworkManager_UploadedFile_DownloadsIntoTheCache()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         byte[] bytes = Encoding.UTF8.GetBytes("pump seal drawing");
 
         FileData uploaded = Await(NetworkManager.SendFileToServer(bytes, "seal.txt", null, (request, done, total) => { }, false));
@@ -74,7 +74,7 @@ public class Part029RestClientsTests
     [Fact]
     public void NotificationsNetworkManager_ListsMarksReadAndDeletesTheUsersNotifications()
     {
-        using var session = new Part029Session("ben@acme.test");
+        using var session = new SignedInSession("ben@acme.test");
 
         NotificationData welcome = Await(NotificationsNetworkManager.GetAll()).Single();
         Assert.Equal(("Welcome", true), (welcome.Header, welcome.IsUnread));
@@ -89,7 +89,7 @@ public class Part029RestClientsTests
     [Fact]
     public void ProjectNetworkManager_ListsProjectsAndKeepsTheActiveProjectsFolders()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
 
         List<Project> projects = Await(ProjectNetworkManager.GetAllProjects());
         Assert.Contains(projects, p => p.ProjectIdentifier == "p-pumps");
@@ -110,7 +110,7 @@ public class Part029RestClientsTests
     [Fact]
     public void ProcedureSessionSessionNetworkManager_StoresListsAndDeletesARunOfAProcedure()
     {
-        using var session = new Part029Session();
+        using var session = new SignedInSession();
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
 
         ProcedureSession stored = Await(ProcedureSessionSessionNetworkManager.UpdateProcedureSession(

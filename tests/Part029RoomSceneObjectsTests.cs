@@ -24,7 +24,7 @@ public class Part029RoomSceneObjectsTests
         Teldazo.Data.ImmersiveRoom.SceneObjectData.ClearDictionaries();
         Program.RegisterScenes();
         // The XR manager the login scene made and the main menu's theme stay on into the room.
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         Object.DontDestroyOnLoad(new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>());
         // The room opens over the signed-in user and the main menu's socket.
         SignedInWithSocket();

@@ -10,52 +10,6 @@ using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.StandIn;
 
-/// <summary>
-/// What the sign-in leaves behind for the part 029 M-Q tests: the backend stand-in on this machine
-/// with a session of a seed user, and the application's config pointing at it (server, token,
-/// workspace, user), as the login flow sets them.
-/// </summary>
-internal sealed class Part029Session : IDisposable
-{
-    public Part029Session(string email = "ana@acme.test", string workspace = "acme")
-    {
-        Player.Reset();
-        TestHost.FreshDataFolder();
-        Backend = TestHost.StartBackend();
-        JObject user = Backend.Store.UserByEmail(email);
-        Token = Backend.Store.NewSession(user, workspace);
-        ApplicationConfig.ServerEndPoint = Backend.Address;
-        ApplicationConfig.ApplicationToken = Token;
-        ApplicationConfig.ActiveDomain = workspace;
-        ApplicationConfig.IsLoggedAsGuest = false;
-        ApplicationConfig.RuntimeWorkspace = new Workspace(workspace, workspace);
-        User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
-        ApplicationConfig.ActiveUser = User;
-    }
-
-    public BackendHost Backend { get; }
-
-    public string Token { get; }
-
-    public AppUser User { get; }
-
-    /// <summary>The stored record of a list ("items", "published", "notifications"...) by a field's value.</summary>
-    public JObject Find(string list, string field, string value)
-    {
-        lock (Backend.Store)
-        {
-            return Backend.Store.Find(list, record => Store.Is(record, field, value));
-        }
-    }
-
-    public void Dispose()
-    {
-        Backend.Dispose();
-        ApplicationConfig.ApplicationToken = "";
-        ApplicationConfig.ActiveDomain = "";
-    }
-}
-
 /// <summary>What a scene holds for the part 029 M-Q screens: the event system, the theme, widgets.</summary>
 internal static class Part029Ui
 {

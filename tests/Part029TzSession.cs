@@ -18,7 +18,7 @@ using UnityEngine.StandIn;
 /// backend stand-in on this machine with a session of a seed user, and the application's config and
 /// network delegates pointing at it, as the login flow and the app's start set them.
 /// </summary>
-internal sealed class Part029TzSession : IDisposable
+internal sealed class Part029TzSession : SignedInSession
 {
     /// <summary>A value asset of any type, as the project's variable assets are.</summary>
     public sealed class Variable<T> : ScriptableVariable<T>
@@ -62,44 +62,11 @@ internal sealed class Part029TzSession : IDisposable
     {
     }
 
-    public Part029TzSession(string email = "ana@acme.test", string workspace = "acme")
+    public Part029TzSession(string email = "ana@acme.test", string workspace = "acme") : base(email, workspace)
     {
-        Player.Reset();
-        DataFolder = TestHost.FreshDataFolder();
-        Backend = new BackendHost();
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Backend.Start(port);
-
-        JObject user = Backend.Store.UserByEmail(email);
-        Token = Backend.Store.NewSession(user, workspace);
-        User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
-        ApplicationConfig.ServerEndPoint = Backend.Address;
-        ApplicationConfig.ApplicationToken = Token;
-        ApplicationConfig.ActiveDomain = workspace;
-        ApplicationConfig.IsLoggedAsGuest = false;
         Global<ScriptableWorkspaceDataVariable>("Active Workspace").Value = new SELVEVIK.Data.Workspace(workspace, workspace);
-        Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
-        ApplicationConfig.ActiveUser = User;
-
-        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => Backend.Address;
-        GenericNetwork.GetApplicationToken = () => Token;
-        GenericNetwork.GetDeviceID = () => "device-7";
-        GenericNetwork.GetActiveWorkspace = () => workspace;
-        GenericNetwork.GetActiveProjectIdentifier = () => null;
+        WireNetwork();
     }
-
-    public BackendHost Backend { get; }
-
-    public string Token { get; }
-
-    public AppUser User { get; }
-
-    public string DataFolder { get; }
-
 
     /// <summary>
     /// Lists an asset in the Global Scriptable Data settings under its name, as the project's
@@ -131,14 +98,11 @@ internal sealed class Part029TzSession : IDisposable
         }
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
-        Backend.Dispose();
-        ApplicationConfig.ApplicationToken = "";
-        ApplicationConfig.ActiveDomain = "";
+        base.Dispose();
         ApplicationConfig.IsCustomServer = false;
         ApplicationConfig.customServerEndPoint = "";
-        TestHost.UnwireGenericNetwork();
         DbgSettings.disableDataPoll = false;
         Player.Reset();
     }

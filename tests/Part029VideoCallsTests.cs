@@ -230,7 +230,7 @@ public class Part029VideoCallsTests
     {
         using BackendHost backend = NewCall();
         using SocketServer.SocketServerHost sockets = Part029ELHost.StartSocketServer();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         var (calls, panel) = NewCallSide();
         var told = new List<SocketMessage>();
         sockets.EventReceived += (client, name, args) =>
@@ -275,7 +275,7 @@ public class Part029VideoCallsTests
     {
         using BackendHost backend = NewCall();
         using SocketServer.SocketServerHost sockets = Part029ELHost.StartSocketServer();
-        Part029ELHost.NewTheme();
+        TestHost.NewThemeManager();
         var (calls, _) = NewCallSide();
         backend.Store.Add("rooms", new Newtonsoft.Json.Linq.JObject
         {

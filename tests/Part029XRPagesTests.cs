@@ -23,9 +23,9 @@ public class Part029XRPagesTests
 {
     /// <summary>The start's main menu, where the headset's pages and procedure viewers stand, signed in
     /// against the backend's stand-in, its socket pointed at this machine.</summary>
-    private static Part029Session LoadMainMenu()
+    private static SignedInSession LoadMainMenu()
     {
-        var session = new Part029Session();
+        var session = new SignedInSession();
         SELVEVIK.Static.ApplicationConfig.SocketServerEndPoint = "http://127.0.0.1:" + FreePort() + "/socket.io/";
         Program.RegisterScenes();
         UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
@@ -40,7 +40,7 @@ public class Part029XRPagesTests
     [Fact]
     public void RemoteSupportPage_DrawsTheTopBarWhenOpened_MembersCreate_GuestsOnlyJoin_AndBackGoesBack()
     {
-        using Part029Session session = LoadMainMenu();
+        using SignedInSession session = LoadMainMenu();
         var bar = Find<XRTopBarViewer>();
         var page = Find<XRRemoteSupportPageViewer>();
         Page lobby = Program.Asset<Page>("lobbyPage");
@@ -183,7 +183,7 @@ public class Part029XRPagesTests
     [Fact]
     public void ProcedureStep_DrawsTheStepUnderTheProceduresTopBar_TakesTheTypedValue_OpensItsMedia_AndItsWarningConfirms()
     {
-        using Part029Session session = LoadMainMenu();
+        using SignedInSession session = LoadMainMenu();
         var bar = Find<XRTopBarViewer>();
         var step = Find<XRProcedureNodeViewer>();
         var media = Find<XRProcedureMediaPanelViewer>();
@@ -227,7 +227,7 @@ public class Part029XRPagesTests
     [Fact]
     public void ProcedureSettings_OfferTheModelAndPlacementInATwin_AskToHideTheModel_AndPlaceOnlyWhenNotPlacing()
     {
-        using Part029Session session = LoadMainMenu();
+        using SignedInSession session = LoadMainMenu();
         var settings = Find<XRProcedureSettingsViewer>();
         var hides = new List<bool>();
         Program.Asset<ScriptableEvent<bool>>("requestHideModelEvent").Event += hides.Add;

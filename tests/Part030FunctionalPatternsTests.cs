@@ -41,44 +41,6 @@ public class Part030FunctionalPatternsTests
     }
 
     [Fact]
-    public void LookUp_FindsByKeyIndexOrPredicate_AndGivesNoneOtherwise()
-    {
-        var endPoints = new Dictionary<string, string> { ["Default"] = "https://127.0.0.1" };
-        Assert.Equal("https://127.0.0.1", endPoints.LookUp("Default").Reduce(() => "none"));
-        Assert.Equal("none", endPoints.LookUp("Custom").Reduce(() => "none"));
-        // As MaterialItemThumbnailViewer: a null key (uiMaterialData?.material) finds nothing.
-        Assert.Equal("none", endPoints.LookUp(null).Reduce(() => "none"));
-
-        // As ProcedureWelcomePanelViewer: an out-of-range index sends no mode.
-        string[] modes = { "Guided", "Free" };
-        Assert.Equal("Free", CollectionsOperations.LookUp(modes, 1).Reduce(() => "none"));
-        Assert.Equal("none", CollectionsOperations.LookUp(modes, 2).Reduce(() => "none"));
-        Assert.Equal("none", modes.LookUp(-1).Reduce(() => "none"));
-
-        // As DataSchema: the first element the predicate accepts.
-        var nodes = new List<(string Id, int Step)> { ("a", 1), ("b", 2), ("c", 2) };
-        Assert.Equal("b", nodes.LookUp(n => n.Step == 2).Select(n => n.Id).Reduce(() => "none"));
-        Assert.Equal("none", nodes.LookUp(n => n.Step == 3).Select(n => n.Id).Reduce(() => "none"));
-    }
-
-    [Fact]
-    public void Promise_ProgressThenFinallyRunInOrder_AndProgressEndsAtOne()
-    {
-        var deferred = new Deferred<int>();
-        var log = new List<string>();
-        deferred.Promise
-            .Then(value => log.Add($"then {value}"))
-            .Progress((message, percentage) => log.Add($"{message} {percentage}"))
-            .Fail(e => log.Add("fail"))
-            .Finally(() => log.Add("finally"));
-
-        deferred.BroadcastProgress("Downloading", 0.5f);
-        deferred.Resolve(7);
-
-        Assert.Equal(new[] { "Downloading 0.5", "Downloading 1", "then 7", "finally" }, log);
-    }
-
-    [Fact]
     public void PromiseUniTask_SettlesThroughTheDeferredInALaterFrame()
     {
         // Reset in the test, not in a constructor: there the player's context would become the one

@@ -15,40 +15,6 @@ using static TestHost;
 /// </summary>
 public class Part037RecorderTests
 {
-    private static ColorPaletteItem PaletteItem(Color color)
-    {
-        var state = new ItemColor { Color = color, contentColor = ContentColor.Dark };
-        return new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state };
-    }
-
-    /// <summary>The scene's theme manager with one theme, every palette role filled, as the app's theme assets are.</summary>
-    private static void NewThemeManager()
-    {
-        var theme = ScriptableObject.CreateInstance<Theme>();
-        theme.name = "Light";
-        theme.AppFont = new AppFont { Regular = ScriptableObject.CreateInstance<TMP_FontAsset>(), Bold = ScriptableObject.CreateInstance<TMP_FontAsset>() };
-        theme.ContentColors = new ContentColorsSettings { BrightColor = Color.white, DarkColor = Color.black };
-        theme.ColorPalette = new ColorPalette();
-        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            field.SetValue(theme.ColorPalette, PaletteItem(Color.white));
-        }
-        theme.TextStyles = new TextStyles();
-        foreach (FieldInfo field in typeof(TextStyles).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            field.SetValue(theme.TextStyles, new TextStyle { FontSize = 14 });
-        }
-        theme.Radiuses = new UIRadiuses { Buttons = 8, InputFields = 4, Width = 2 };
-        theme.AppIcons = new AppIcons();
-
-        var managerObject = new GameObject("UI Theme Manager");
-        managerObject.SetActive(false);
-        var manager = managerObject.AddComponent<UIThemeManager>();
-        SetField(manager, "themes", new List<Theme> { theme });
-        managerObject.SetActive(true);
-        UIThemeManager.SetTheme("Light");
-    }
-
     private static FrontlineButton NewButton(string name)
     {
         var buttonObject = new GameObject(name, typeof(RectTransform));

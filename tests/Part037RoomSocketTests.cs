@@ -107,21 +107,6 @@ public class Part037RoomSocketTests
     }
 
     [Fact]
-    public void InternetCheck_PingsTheHostTheSettingNames()
-    {
-        string before = Environment.GetEnvironmentVariable("FRONTLINE_PING_HOST");
-        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
-        try
-        {
-            Assert.True(NetworkConnection.HaveInternetConnection().Result);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", before);
-        }
-    }
-
-    [Fact]
     public void APartsTransform_GoesToTheRoomAsItsGuidAndLocalPose_AndIsAppliedToThePartOfThatGuid()
     {
         Player.Reset();

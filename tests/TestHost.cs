@@ -219,6 +219,16 @@ internal static class TestHost
         Player.RunFrames(3);
     }
 
+    /// <summary>The scene's theme manager with the shipped light theme, set.</summary>
+    public static void NewThemeManager()
+    {
+        var managerObject = new GameObject("UI Theme Manager");
+        managerObject.SetActive(false);
+        SetField(managerObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
+        managerObject.SetActive(true);
+        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
+    }
+
     /// <summary>
     /// A fresh persistent data folder for one test.
     /// </summary>
@@ -269,5 +279,72 @@ internal static class TestHost
             }
         }
         return manager;
+    }
+}
+
+/// <summary>
+/// What the sign-in leaves behind: the backend stand-in on this machine with a session of a seed
+/// user, and the application's config pointing at it (server, token, workspace, user), as the login
+/// flow sets them.
+/// </summary>
+internal class SignedInSession : IDisposable
+{
+    public SignedInSession(string email = "ana@acme.test", string workspace = "acme")
+    {
+        Player.Reset();
+        DataFolder = TestHost.FreshDataFolder();
+        Backend = TestHost.StartBackend();
+        Newtonsoft.Json.Linq.JObject user = Backend.Store.UserByEmail(email);
+        lock (Backend.Store)
+        {
+            Token = Backend.Store.NewSession(user, workspace);
+            User = Backend.Store.Public(user, workspace).ToObject<AppUser>();
+        }
+        SELVEVIK.Static.ApplicationConfig.ServerEndPoint = Backend.Address;
+        SELVEVIK.Static.ApplicationConfig.ApplicationToken = Token;
+        SELVEVIK.Static.ApplicationConfig.ActiveDomain = workspace;
+        SELVEVIK.Static.ApplicationConfig.IsLoggedAsGuest = false;
+        SELVEVIK.Static.ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace(workspace, workspace);
+        SELVEVIK.Static.ApplicationConfig.ActiveUser = User;
+    }
+
+    public Backend.BackendHost Backend { get; }
+
+    public string Token { get; }
+
+    public AppUser User { get; }
+
+    public string DataFolder { get; }
+
+    /// <summary>The stored record of a list ("items", "published", "notifications"...) by a field's value.</summary>
+    public Newtonsoft.Json.Linq.JObject Find(string list, string field, string value)
+    {
+        lock (Backend.Store)
+        {
+            return Backend.Store.Find(list, record => global::Backend.Store.Is(record, field, value));
+        }
+    }
+
+    /// <summary>
+    /// The permissions asset the code loads, and GenericNetwork handed the session, as the scene's
+    /// integration layer hands it.
+    /// </summary>
+    protected void WireNetwork()
+    {
+        Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
+        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
+        GenericNetwork.GetServerEndPoint = () => SELVEVIK.Static.ApplicationConfig.ServerEndPoint;
+        GenericNetwork.GetApplicationToken = () => SELVEVIK.Static.ApplicationConfig.ApplicationToken;
+        GenericNetwork.GetDeviceID = () => SELVEVIK.Static.ApplicationConfig.DeviceID;
+        GenericNetwork.GetActiveWorkspace = () => SELVEVIK.Static.ApplicationConfig.ActiveWorkspace;
+        GenericNetwork.GetActiveProjectIdentifier = () => null;
+    }
+
+    public virtual void Dispose()
+    {
+        Backend.Dispose();
+        TestHost.UnwireGenericNetwork();
+        SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";
+        SELVEVIK.Static.ApplicationConfig.ActiveDomain = "";
     }
 }
