@@ -62,6 +62,9 @@ public enum HotKey
     Undo,
     Redo,
     ExtractTool,
+    CopyClippingVolume,
+    CutClippingVolume,
+    PasteClippingVolume,
 
 
     // selection shortcuts
@@ -71,6 +74,8 @@ public enum HotKey
     SelectPartChild,
     SelectPartParent,
     SelectPartMulti,
+    SelectAdditiveToggle,
+    SelectAdditiveToTopLevel,
 
     // editor
     SelectPartChildEditor = 600,
@@ -79,6 +84,7 @@ public enum HotKey
     /// Closes the parts catalog's save confirmation.
     /// </summary>
     M,
+    DigitalTwinEditorAdditive,
 
     // animation
     PlayPauseAnimationPreview = 700,

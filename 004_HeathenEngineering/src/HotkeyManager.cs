@@ -64,6 +64,12 @@ public static class HotkeyManager
         // those hold the view still.
         { HotKey.SelectPartSingle, new KeyBinding(false, KeyCode.Mouse0) { WithoutControl = true } },
         { HotKey.SelectPartAdditive, new KeyBinding(false, controlKeys) },
+        { HotKey.SelectAdditiveToggle, new KeyBinding(false, KeyCode.Mouse0) { WithoutControl = true } },
+        { HotKey.SelectAdditiveToTopLevel, new KeyBinding(false, KeyCode.LeftShift, KeyCode.RightShift) },
+        { HotKey.DigitalTwinEditorAdditive, new KeyBinding(false, controlKeys) },
+        { HotKey.CopyClippingVolume, new KeyBinding(true, KeyCode.C) },
+        { HotKey.CutClippingVolume, new KeyBinding(true, KeyCode.X) },
+        { HotKey.PasteClippingVolume, new KeyBinding(true, KeyCode.V) },
         { HotKey.RotateCamera, new KeyBinding(false, KeyCode.Mouse0) },
         { HotKey.Pan, new KeyBinding(false, KeyCode.Mouse1) },
         { HotKey.Zoom, new KeyBinding(false, KeyCode.Mouse2) },

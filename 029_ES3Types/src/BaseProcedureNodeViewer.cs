@@ -86,7 +86,7 @@ public abstract class BaseProcedureNodeViewer : MonoBehaviour
 
     private string FormatText(string text)
     {
-        return string.IsNullOrWhiteSpace(text) ? string.Empty : Functions.ParseHtmlText(Functions.ParseText(text));
+        return string.IsNullOrWhiteSpace(text) ? string.Empty : Functions.ParseHtmlText(Functions.ProcessTextForNaming(text));
     }
 
     private void SetMediaButtonState(bool state)

@@ -315,7 +315,7 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
                 Open3dFile(saveLocal, fileId);
             }, "Download", "Update Available", null, () =>
             {
-                fileId = mapId.LastFileId;
+                fileId = Functions.ToSDKFileSchema(mapId.LastFileId);
                 Open3dFile(saveLocal, fileId);
             }, "Use Local");
             return;

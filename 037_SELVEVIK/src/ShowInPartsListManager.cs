@@ -1300,7 +1300,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     #region Keyboard Input
     
-    private bool IsNoneAdditiveClick => CanSelect() && HotkeyManager.IsKey(HotKey.SelectPartSingle);
+    private bool IsNoneAdditiveClick => CanSelect() && HotkeyManager.IsKey(HotKey.SelectAdditiveToggle);
 
     private bool isInSelectionMode => IsAdditiveClick() || IsNoneAdditiveClick;
 
@@ -1313,7 +1313,7 @@ public class ShowInPartsListManager : MonoBehaviour
         // The popup follows whether either selection modifier is held. On key release the cursor
         // is reset even if the other modifier is still down.
         selectionPopupPrefab.SetActive(isInSelectionMode);
-        if (HotkeyManager.IsKeyUp(HotKey.SelectPartAdditive) || HotkeyManager.IsKeyUp(HotKey.SelectPartSingle))
+        if (HotkeyManager.IsKeyUp(HotKey.SelectPartAdditive) || HotkeyManager.IsKeyUp(HotKey.SelectAdditiveToggle))
         {
             CursorUtils.SetCursorToNormal();
             return;
@@ -1961,19 +1961,19 @@ public class ShowInPartsListManager : MonoBehaviour
             return;
         }
 
-        if (HotkeyManager.IsKey(HotKey.Control))
+        if (HotkeyManager.IsKey(HotKey.DigitalTwinEditorAdditive))
         {
-            if (HotkeyManager.IsKeyDown(HotKey.Copy))
+            if (HotkeyManager.IsKeyDown(HotKey.CopyClippingVolume))
             {
                 copySelectionEvent.Invoke();
             }
-            else if (HotkeyManager.IsKeyDown(HotKey.Cut))
+            else if (HotkeyManager.IsKeyDown(HotKey.CutClippingVolume))
             {
                 cutSelectionEvent.Invoke();
             }
 
             // Paste is offered only for zero or one selected part.
-            if (clickedItems.Count <= 1 && HotkeyManager.IsKeyDown(HotKey.Paste))
+            if (clickedItems.Count <= 1 && HotkeyManager.IsKeyDown(HotKey.PasteClippingVolume))
             {
                 pasteCopiedPartsEvent.Invoke();
             }
@@ -1982,7 +1982,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     private void HandleDuplicateHotkey()
     {
-        if (HotkeyManager.IsKey(HotKey.Control) &&
+        if (HotkeyManager.IsKey(HotKey.DigitalTwinEditorAdditive) &&
             HotkeyManager.IsKeyDown(HotKey.DuplicatePart) && isDigitalTwinEditorOpen.Value && !IsLegacyDigitalTwin &&
             supportDigitalTwinCreation.Value)
         {
@@ -2119,8 +2119,8 @@ public class ShowInPartsListManager : MonoBehaviour
 
     bool IsShiftClicked()
     {
-        Debug.Log(HotkeyManager.IsKey(HotKey.Shift));
-        return HotkeyManager.IsKey(HotKey.Shift);
+        Debug.Log(HotkeyManager.IsKey(HotKey.SelectAdditiveToTopLevel));
+        return HotkeyManager.IsKey(HotKey.SelectAdditiveToTopLevel);
     }
     #endregion
 

@@ -26,6 +26,15 @@ namespace SELVEVIK.Tools
         }
 
         /// <summary>
+        /// The file the SDK's loader opens for a stored twin map's file: a copy of its stored
+        /// fields, so the load leaves the map as it was.
+        /// </summary>
+        public static FileSchema ToSDKFileSchema(FileSchema file)
+        {
+            return file == null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<FileSchema>(Newtonsoft.Json.JsonConvert.SerializeObject(file));
+        }
+
+        /// <summary>
         /// Copies the logged-in user into the FusionInfo asset, once the login has finished.
         /// </summary>
         public static void UpdateFusionUserData()

@@ -583,6 +583,15 @@ namespace SELVEVIK.Tools
         }
 
         /// <summary>
+        /// A step's text as the user reads it: its marks filled in, as for the spoken text
+        /// (<see cref="ParseText"/>).
+        /// </summary>
+        public static string ProcessTextForNaming(string text)
+        {
+            return ParseText(text);
+        }
+
+        /// <summary>
         /// The same text always gives the same digits; with limitLength they are cut to 9.
         /// </summary>
         public static string StringToInt(string text, bool limitLength)
