@@ -120,10 +120,12 @@ public static partial class Program
         Wire(loginManager, "applicationSettingsData", settings);
         Wire(loginManager, "popupsService", popupsService);
         Wire(loginManager, "loginSceneLoadingController", loadingController);
+        loginManager.SkipLogin = true;
         UnityEventTools.AddPersistentListener(loginManager.OnUserLogin, loginManager.ChangeScene);
 
         BuildLoginPages(loginUI.transform, loginManager, activeWorkspace);
         AddPart029ELLoginObjects(canvas);
+        AddLoginDevices(loginUI.transform, loginManager);
     }
 
     /// <summary>
