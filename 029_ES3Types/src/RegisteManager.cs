@@ -292,9 +292,9 @@ public class RegisteManager : MonoBehaviour
 
     private void onRegisterFinished()
     {
-        // Login details are stored before switching scenes to the workspace list.
+        // Login details are stored before the login finishes, which switches scenes to the workspace.
         loginManager.storeLoginDetails();
-        SceneConnector.Instance.ChangeScene((int)EScene.Workspaces);
+        loginManager.onLoginFinished();
         Debug.Log("FINISHED");
     }
 

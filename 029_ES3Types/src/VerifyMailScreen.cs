@@ -41,6 +41,8 @@ public class VerifyMailScreen : MonoBehaviour
 
     public void onDomainCreateClick(Workspace domain, UnityAction action)
     {
+        ApplicationConfig.ActiveDomain = domain.Name;
+        activeWorkspace.Value = domain;
         registerManager.doFinalRegister(domain.Name, true, action);
     }
 
