@@ -908,7 +908,7 @@ public class LoginManager : MonoBehaviour
         Coroutine loginTimeoutCo = null;
         // Watchdog that re-enables the workspace buttons after 5 seconds if no response arrives.
         // Error popups stop it when dismissed.
-        loginTimeoutCo = Functions.Instance.StartCoroutine(DoInSecs(5, () =>
+        loginTimeoutCo = StartCoroutine(DoInSecs(5, () =>
         {
             Debug.LogError("Login timed out");
             domainChooseScreen.setAllLineButtonsState(true);
