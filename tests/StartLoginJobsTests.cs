@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using Frontline.ScriptableData.Variables;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Static;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The login scene's jobs beside the e-mail and password sign-in, from the start's login scene
+/// against the backend stand-in: a device signed in by a code another signed-in device confirms,
+/// the headset's QR code and PIN, a new user's own new workspace, the saved session of the last
+/// start, and the login's watchdog.
+/// </summary>
+public class StartLoginJobsTests : IDisposable
+{
+    private readonly string pingHost = Environment.GetEnvironmentVariable("FRONTLINE_PING_HOST");
+
+    public StartLoginJobsTests()
+    {
+        // The login's internet check pings this machine.
+        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", pingHost);
+    }
+
+    private static bool InMainMenu()
+    {
+        return SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName && PostLoginManager.Instance != null;
+    }
+
+    /// <summary>The program started again in the same data folder: a new process's statics, the
+    /// start's scenes, the login scene.</summary>
+    private static void StartAgain()
+    {
+        Player.Reset();
+        foreach (string name in new[] { "versionChecked", "isCheckedForUpdates" })
+        {
+            typeof(LoginManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        }
+        Program.RegisterScenes();
+        SceneManager.LoadScene(Program.LoginSceneName);
+        Player.Step();
+    }
+
+    [Fact]
+    public void ADeviceShowsItsCode_AndOnceASignedInUserConfirmsIt_TheDeviceIsSignedInToThatUsersWorkspace()
+    {
+        using var session = new StartSession();
+        session.WaitForLoginPage();
+        var device = Object.FindObjectOfType<RemoteDeviceLogin>();
+        Assert.True(Player.RunUntil(() => device.TextHolder.text.Contains("enter the code below"), 3000));
+        string code = Regex.Match(device.TextHolder.text, @"<size=\+5>(\d+)</size>").Groups[1].Value;
+
+        // Ana, signed in on another device, confirms the code the device shows for her workspace.
+        using (var client = new HttpClient())
+        {
+            HttpResponseMessage login = client.PostAsync(session.Backend.Address + "/users/login",
+                new StringContent("{\"email\":\"ana@acme.test\",\"password\":\"ana-pass-1\",\"domain\":\"acme\"}", Encoding.UTF8, "application/json")).Result;
+            var confirm = new HttpRequestMessage(HttpMethod.Post, session.Backend.Address + "/users/acme/confirm-device-login")
+            {
+                Content = new StringContent("{\"code\":\"" + code + "\"}", Encoding.UTF8, "application/json")
+            };
+            confirm.Headers.Add("token", login.Headers.GetValues("token").Single());
+            Assert.True(client.SendAsync(confirm).Result.IsSuccessStatusCode);
+        }
+
+        Assert.True(Player.RunUntil(InMainMenu, 3000));
+        Assert.Equal(("ana@acme.test", "acme"), (ApplicationConfig.ActiveUser.Email, ApplicationConfig.ActiveDomain));
+        Assert.Equal("u-ana", (string)session.Backend.Store.Session(ApplicationConfig.ApplicationToken)["UserId"]);
+    }
+
+    [Fact]
+    public void AHeadsetThatScannedAUsersQrCode_IsRefusedAWrongPin_AndSignedInAsThatUserWithTheRightOne()
+    {
+        using var session = new StartSession();
+        JObject ben = session.Backend.Store.UserByEmail("ben@acme.test");
+        ben["Pin"] = "4321";
+        session.Backend.Store.Add("qrLogins", new JObject { ["Token"] = "qr-77", ["UserId"] = ben["_id"] });
+        session.WaitForLoginPage();
+        LoginQrPinController page = LoginQrPinController.Instance;
+
+        // The headset's camera reads the QR code.
+        page.SetData("qr-77");
+        StartSession.Type(page.PinInput, "1111");
+        StartSession.Click(page.LoginButton);
+        Assert.True(Player.RunUntil(() => page.ErrorText.text != "", 3000));
+        Assert.Equal("login failed, please try again (4 attempts left)", page.ErrorText.text);
+        Assert.Equal(Program.LoginSceneName, SceneManager.GetActiveScene().name);
+
+        StartSession.Type(page.PinInput, "4321");
+        StartSession.Click(page.LoginButton);
+        Assert.True(Player.RunUntil(InMainMenu, 3000));
+        Assert.Equal(("ben@acme.test", "acme"), (ApplicationConfig.ActiveUser.Email, ApplicationConfig.ActiveDomain));
+    }
+
+    [Fact]
+    public void ANewUserWhoRegistersAndCreatesAWorkspace_EntersTheMainMenuInThatWorkspace()
+    {
+        using var session = new StartSession();
+        var mailed = new List<string>();
+        session.Backend.Log = line => { lock (mailed) { mailed.Add(line); } };
+        LoginManager login = session.WaitForLoginPage();
+        StartSession.Click(TestHost.Get<GameObject>(login, "createAccountButtonGo").GetComponent<FrontlineButton>());
+
+        RegisteManager form = login.registerManager;
+        StartSession.Type(form.RegisterName, "Cam");
+        StartSession.Type(form.RegisterLast, "Diaz");
+        StartSession.Type(form.RegisterEmail, "cam@new.test");
+        StartSession.Type(form.RegisterPassword, "Cam-pass-1");
+        StartSession.Type(form.RegisterRerypePassword, "Cam-pass-1");
+        StartSession.Click(form.RegisterButton);
+        VerifyMailScreen verify = form.verifyMailScreen;
+        Assert.True(Player.RunUntil(() => verify.gameObject.activeInHierarchy, 3000));
+        string code;
+        lock (mailed)
+        {
+            code = mailed.Select(line => Regex.Match(line, @"Verification code for cam@new.test: (\d+)")).First(match => match.Success).Groups[1].Value;
+        }
+        StartSession.Type(verify.verifyCodeInput, code);
+        StartSession.Click(verify.verifyButton);
+
+        DomainChooseScreen choose = verify.domainChooseScreen;
+        Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(choose.createNewButton);
+        StartSession.Type(choose.newDomainScreen.domainNameInput, "camworks");
+        StartSession.Click(choose.newDomainScreen.createDomainBtn);
+        Assert.True(Player.RunUntil(() => choose.verifyDomainButton.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(choose.verifyDomainButton);
+
+        Assert.True(Player.RunUntil(InMainMenu, 3000));
+        Assert.Equal("camworks", ApplicationConfig.ActiveDomain);
+        Assert.Equal("camworks", Program.Asset<ScriptableVariable<Workspace>>("Active Workspace").Value.Name);
+        Assert.True(ApplicationConfig.IsLoggedIn);
+    }
+
+    [Fact]
+    public void AUserSignedInOnce_IsSignedInByTheNextStartWithTheSavedSession()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+
+        StartAgain();
+
+        Assert.True(Player.RunUntil(InMainMenu, 3000));
+        Assert.Equal(("ana@acme.test", "acme"), (ApplicationConfig.ActiveUser.Email, ApplicationConfig.ActiveDomain));
+    }
+
+    [Fact]
+    public void TheLoginsWatchdogEndsWithTheLogin()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        List<string> errors = TestHost.CollectErrors();
+
+        Player.RunFrames(6 * 60);
+
+        Assert.DoesNotContain("Login timed out", errors);
+    }
+}
