@@ -22,21 +22,8 @@ using Object = UnityEngine.Object;
 /// the headset's QR code and PIN, a new user's own new workspace, the saved session of the last
 /// start, and the login's watchdog.
 /// </summary>
-public class StartLoginJobsTests : IDisposable
+public class StartLoginJobsTests
 {
-    private readonly string pingHost = Environment.GetEnvironmentVariable("FRONTLINE_PING_HOST");
-
-    public StartLoginJobsTests()
-    {
-        // The login's internet check pings this machine.
-        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", pingHost);
-    }
-
     private static bool InMainMenu()
     {
         return SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName && PostLoginManager.Instance != null;

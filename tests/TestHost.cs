@@ -30,7 +30,8 @@ internal static class TestHost
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void EachRunStartsSignedOut()
     {
-        // The call's media socket is this machine's, as the start sets it.
+        // The internet check pings, and the call's media socket is, this machine, as the start sets them.
+        Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
         Environment.SetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL", "http://127.0.0.1:5100/socket.io/");
         UnityEngine.StandIn.Player.Resetting += () =>
         {
