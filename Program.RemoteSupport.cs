@@ -209,6 +209,8 @@ public static partial class Program
         AddPart029SubCallObjects(root, canvas);
         // Part 029 E-L: the call's contact list.
         AddPart029ELCallObjects(connection, canvas);
+        // Issue 38: the drawings' prefab.
+        AddRemoteSupportJobsCallObjects(supportAR);
 
         foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
         {
@@ -314,7 +316,7 @@ public static partial class Program
         {
             Wire(tile, button, Child(button, root.transform).AddComponent<FrontlineButton>());
         }
-        tile.ChalkBoardRaycasterRef = root.AddComponent<ChalkBoardRaycaster>();
+        tile.ChalkBoardRaycasterRef = ChalkBoardOnVideo(tile);
         wireAssets(tile);
         wireAssets(tile.ChalkBoardRaycasterRef);
         return tile;

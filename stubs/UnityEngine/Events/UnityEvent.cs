@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
 // to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
-// scene or prefab built in code sets them) are serialized: an Instantiate copy calls the copied
-// target. Listeners added in code come after them, in order, and are not copied (as in Unity).
+// scene or prefab built in code sets them, a method without arguments too, as the inspector's void
+// mode) are serialized: an Instantiate copy calls the copied target. Listeners added in code come
+// after them, in order, and are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace UnityEngine.Events
 {
@@ -25,8 +27,8 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-        internal void AddPersistent(Delegate call) =>
-            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
+        internal void AddPersistent(Delegate call, bool isVoid = false) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Void = isVoid });
 
         public void RemoveAllListeners() => m_Calls.Clear();
 
@@ -37,7 +39,15 @@ namespace UnityEngine.Events
         /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
         /// when the event is invoked.</summary>
         internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
-            .Select(call => Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
+            .Select(call => call.m_Void ? IgnoringArguments(callType, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.m_Target, call.m_MethodName))
+                : Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
+
+        /// <summary>A call of the event's kind that calls a method without arguments (the inspector's void mode).</summary>
+        private static Delegate IgnoringArguments(Type callType, UnityAction call)
+        {
+            var parameters = callType.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            return Expression.Lambda(callType, Expression.Invoke(Expression.Constant(call)), parameters).Compile();
+        }
     }
 
     [Serializable]
@@ -45,6 +55,7 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+        public bool m_Void;
     }
 
     [Serializable]
@@ -138,5 +149,7 @@ namespace UnityEditor.Events
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
 
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
+
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, true);
     }
 }

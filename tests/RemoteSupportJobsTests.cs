@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SELVEVIK;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The remote-support jobs of issue 38 from the start, a signed-in user against the backend and
+/// socket stand-ins, the other party a socket client of the socket stand-in: a marker clicked onto
+/// a peer's video, a chat message, a picture note, captions and screen share.
+/// </summary>
+public class RemoteSupportJobsTests
+{
+    /// <summary>Another party on the socket stand-in: its own socket, which records the events it gets.</summary>
+    private sealed class Peer
+    {
+        public readonly string Sid = "peer-" + Guid.NewGuid().ToString("N");
+        public readonly BestHTTP.SocketIO.SocketManager Manager;
+        public readonly List<(string Event, string Text)> Received = new List<(string, string)>();
+
+        public Peer(StartSession session, string token, params string[] events)
+        {
+            var options = new BestHTTP.SocketIO.SocketOptions { AdditionalQueryParams = new PlatformSupport.Collections.ObjectModel.ObservableDictionary<string, string> { { "token", token } } };
+            Manager = new BestHTTP.SocketIO.SocketManager(new Uri(session.Sockets.Address + "socket.io/"), options);
+            foreach (string name in events)
+            {
+                Manager.Socket.On(name, (socket, packet, args) =>
+                {
+                    lock (Received)
+                    {
+                        Received.Add((name, args[0].ToString()));
+                    }
+                });
+            }
+            Manager.Socket.Emit("JoinRoom", Sid);
+        }
+
+        public bool Got(string name, Func<JObject, bool> match = null)
+        {
+            lock (Received)
+            {
+                return Received.Any(r => r.Event == name && (match == null || match(JObject.Parse(r.Text))));
+            }
+        }
+
+        /// <summary>A binary message: the length of the JSON header, the header, the payload.</summary>
+        public void SendBinary(string eventName, object header, byte[] payload)
+        {
+            byte[] json = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(header));
+            var data = new List<byte>(BitConverter.GetBytes(json.Length));
+            data.AddRange(json);
+            data.AddRange(payload);
+            Manager.Socket.Emit(eventName, data.ToArray());
+        }
+
+        /// <summary>A room message from this party's app.</summary>
+        public void Send(string eventName, string roomId, MessageId id, string data = "") => Manager.Socket.Emit(eventName, JsonConvert.SerializeObject(new SocketMessage
+        {
+            roomId = roomId, data = data, MessageIdRef = id, SenderSocketId = Sid,
+            Sender = new SELVEVIK.Data.Users.AppUserShort { id = "u-ben", Name = "Ben", LastName = "Okafor", Email = "ben@acme.test", DeviceGuid = "987654321" }
+        }));
+    }
+
+    /// <summary>Signs in, creates a meeting from the remote-support page and waits for its media room.</summary>
+    private static string CreateMeeting(StartSession session)
+    {
+        session.SignIn();
+        Assert.True(Player.RunUntil(() => SocketNetworkManager.Instance != null && SocketNetworkManager.Instance.isConnected, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportPageViewer>(true), "RemoteSupportCreateMeeting"));
+        Assert.True(Player.RunUntil(() => Singleton<RemoteConnectionManager>.HasInstance && Singleton<RemoteConnectionManager>.Instance.IsInMeeting
+                                           && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
+        string room = Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.RoomIdentifier;
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 1, 3000));
+        return room;
+    }
+
+    [Fact]
+    public void AMarkerClickedOntoAPeersVideoReachesThePeer()
+    {
+        using var session = new StartSession();
+        string room = CreateMeeting(session);
+        var peer = new Peer(session, "", "OnRoomMessage");
+        peer.Manager.Socket.Emit("JoinRoom", room);
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        peer.Send("OnHeartbeat", room, MessageId.HeartBeat, "OnHeartbeat");
+        Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
+        RemoteViewHolder tile = ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == peer.Sid).RemoteViewHolderRef;
+
+        // The peer's camera sends a key frame: its video shows.
+        peer.SendBinary("dynamic" + peer.Sid + "Half", new FrameInfo { sid = peer.Sid, Width = 64, Height = 48, frameId = 1 }, new byte[] { 0x10, 0, 0, 0x9d, 0x01, 0x2a, 64, 0, 48, 0 });
+        Assert.True(Player.RunUntil(() => tile.VideoHolderRef.gameObject.activeInHierarchy, 3000));
+
+        // The user maximizes the peer's tile, opens the draw menu from it (its pen on) and clicks
+        // the video: the line starts at that point of the peer's picture.
+        StartSession.Click(TestHost.Get<FrontlineButton>(tile, "maximizeButton"));
+        Player.RunFrames(2);
+        StartSession.Click(TestHost.Get<FrontlineButton>(tile, "drawButton"));
+        Player.RunFrames(2);
+        StartSession.Click(tile.VideoHolderRef);
+
+        Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == peer.Sid && JObject.Parse((string)message["data"])["RayOutPos"] != null), 3000));
+    }
+}
