@@ -241,6 +241,7 @@ public static partial class Program
                      "captionsToggle", "callInfoButton", "drawMenuToggle", "minimizeButton", "settingsToggle", "BluetoothToggle", "moreOptionsToggle", "chooseScreenToggle" })
         {
             var barButton = Child(button, bar.transform).AddComponent<FrontlineButton>();
+            barButton.isToggle = button.EndsWith("Toggle");
             barButton.textRef = Child("Text", barButton.transform).AddComponent<FrontlineText>();
             Wire(viewer, button, barButton);
         }
