@@ -106,4 +106,24 @@ public class RemoteSupportJobsTests
 
         Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == peer.Sid && JObject.Parse((string)message["data"])["RayOutPos"] != null), 3000));
     }
+
+    [Fact]
+    public void CaptionsTurnOnInAMeetingMadeOnTheStandIn()
+    {
+        using var session = new StartSession();
+        string room = CreateMeeting(session);
+        var peer = new Peer(session, "", "OnRoomMessage");
+        peer.Manager.Socket.Emit("JoinRoom", room);
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+
+        // The room the server issued has captions: the call bar offers them, and the user turns them on.
+        FrontlineButton captions = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "captionsToggle");
+        Assert.True(Player.RunUntil(() => captions.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(captions);
+
+        // The speech service runs with the room's token, and the peers are told that captions are on.
+        TranslationController controller = Object.FindObjectOfType<TranslationController>();
+        Assert.True(Player.RunUntil(() => controller.SpeechToTextService.IsServiceWorking(), 3000));
+        Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == room && (int)JObject.Parse((string)message["data"])["MessageId"] == 10), 3000));
+    }
 }

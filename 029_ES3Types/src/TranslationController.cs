@@ -273,8 +273,8 @@ public class TranslationController : FrontlineUIController
                 yield return new WaitForSeconds(TranslationLinesHolderData.scrollDuration 
                                                 + displayTime);
                 // The dequeue comes after the wait, so the head line stays in the list drawn by
-                // UpdateDraw during the scroll animation.
-                transcriptionsQueue.Dequeue();
+                // UpdateDraw during the scroll animation; captions reset meanwhile leave none.
+                transcriptionsQueue.TryDequeue(out _);
             }
             else if(transcriptionsQueue.Count > 0)
             {

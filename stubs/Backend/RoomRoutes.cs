@@ -1,6 +1,7 @@
 // Stand-in for the company backend's room routes (room-management/*): remote-support rooms
 // ("support-room") and virtual rooms ("room") with the participants' ping, invitations and support
-// sessions, and immersive rooms with their persistent scene objects.
+// sessions (a support room with its captions' token, region and languages), and immersive rooms
+// with their persistent scene objects.
 // Callers: SupportARParticipantsManager (ping), SupportARInvitationsManager (invite-user),
 // ProcedureSessionSessionNetworkManager (update-session), SupportRoomNetworkManager and
 // VirtualRoomNetworkManager (create, update, delete, a room, the rooms by date),
@@ -94,6 +95,15 @@ namespace Backend
             room["Kind"] = kind;
             room["Workspace"] = call["ws"];
             room["Participants"] = old?["Participants"] ?? new JObject();
+            if (kind == "support-room")
+            {
+                // The captions' speech service, as the server issues it to a support room: a token
+                // of this server's own (no speech service stands behind it), its region and the
+                // languages offered (two-letter code to language tag).
+                room["TranscriptionToken"] = old?["TranscriptionToken"] ?? "stt-" + Guid.NewGuid().ToString("N");
+                room["TranscriptionRegion"] = "local";
+                room["TranscriptionLanguages"] = new JObject { ["en"] = "en-US", ["de"] = "de-DE", ["fr"] = "fr-FR", ["es"] = "es-ES" }.ToString(Newtonsoft.Json.Formatting.None);
+            }
             old?.Remove();
             call.Store.Add("rooms", room);
             return Reply.Json(Answer(room));
