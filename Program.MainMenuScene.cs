@@ -117,6 +117,8 @@ public static partial class Program
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
+        // Issue 38: the chat's and picture notes' openers, the screen share.
+        AddRemoteSupportJobsMainMenuObjects(canvas);
         AddProcedurePlayerEnds(canvas);
         AddPart029ELMainMenuObjects(canvas);
         // Part 029 subfolders: the immersive room settings form.

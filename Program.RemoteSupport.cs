@@ -18,7 +18,7 @@ public static partial class Program
     /// <summary>
     /// The main menu's objects of the remote-support calls, sockets, scheduling and settings (part
     /// 029 R-S): the scene's socket manager (the login event starts the static socket), the AR and
-    /// XR managers a call wires (the screen share manager is Windows's and is not here), the
+    /// XR managers a call wires (the screen share manager stands in Program.RemoteSupportJobs.cs), the
     /// remote-support page's and the schedule's controllers, the users list, the settings and window
     /// controllers, the recording and screenshot keys, the popups they open, and the call's prefab
     /// in Resources.
@@ -209,8 +209,8 @@ public static partial class Program
         AddPart029SubCallObjects(root, canvas);
         // Part 029 E-L: the call's contact list.
         AddPart029ELCallObjects(connection, canvas);
-        // Issue 38: the drawings' prefab.
-        AddRemoteSupportJobsCallObjects(supportAR);
+        // Issue 38: the drawings' prefab, the feed's picture, the screen choice.
+        AddRemoteSupportJobsCallObjects(root);
 
         foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
         {

@@ -10,6 +10,18 @@ using UnityEngine.EventSystems;
 public static partial class Program
 {
     /// <summary>
+    /// The main menu's: the screen share manager with the camera that renders the shared screen's
+    /// annotations, and the audio and video settings' feed list (the cameras and the screens to
+    /// share, kept in step with the manager's monitors).
+    /// </summary>
+    private static void AddRemoteSupportJobsMainMenuObjects(Canvas canvas)
+    {
+        var screenShare = new GameObject("Screen Share Manager").AddComponent<ScreenShareManager>();
+        screenShare.RenderCamer = Child("Render Camera", screenShare.transform).AddComponent<Camera>();
+        new GameObject("Audio Video Settings").AddComponent<SettingsAudioVideoContentController>();
+    }
+
+    /// <summary>
     /// A tile's marking surface: the raycaster on the video's raw image, which it reads its texture
     /// from, and the pointer events it handles through the video's event trigger (a press, a click,
     /// a drag's begin and end); the tile's draw button, which opens the draw menu, is a toggle.
@@ -30,16 +42,20 @@ public static partial class Program
 
     /// <summary>
     /// The call's: the drawing the support AR manager copies for a freehand line (its line and the
-    /// points it follows), drawn by a peer or on a peer's paused video.
+    /// points it follows), drawn by a peer or on a peer's paused video; the feed manager's picture
+    /// of the camera or screen shared, the virtual camera's background; the screen choice's group,
+    /// whose screen or camera is switched off again by picking it twice.
     /// </summary>
-    private static void AddRemoteSupportJobsCallObjects(SupportARManager supportAR)
+    private static void AddRemoteSupportJobsCallObjects(GameObject root)
     {
-        supportAR.DrawMarkerPrefab = Prefab<DrawMarkerManager>("Draw Marker", drawing =>
+        root.GetComponentInChildren<SupportARManager>(true).DrawMarkerPrefab = Prefab<DrawMarkerManager>("Draw Marker", drawing =>
         {
             drawing.LineRef = drawing.gameObject.AddComponent<LineRenderer>();
             drawing.LineRef.sharedMaterial = new Material(Shader.Find("Standard"));
             drawing.LinePoints = new System.Collections.Generic.List<Vector3>();
         }).gameObject;
+        root.GetComponentInChildren<RemoteFeedManager>(true).CameraFeedHolder = root.GetComponentInChildren<VirtualCamera>(true).VirtualCameraBackground;
+        Get<UnityEngine.UI.ToggleGroup>(root.GetComponentInChildren<RemoteSupportCallViewer>(true), "camerasToggleGroup").allowSwitchOff = true;
     }
 
     /// <summary>The trigger's entry for the event.</summary>

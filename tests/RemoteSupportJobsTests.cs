@@ -126,4 +126,28 @@ public class RemoteSupportJobsTests
         Assert.True(Player.RunUntil(() => controller.SpeechToTextService.IsServiceWorking(), 3000));
         Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == room && (int)JObject.Parse((string)message["data"])["MessageId"] == 10), 3000));
     }
+
+    [Fact]
+    public void ScreenShareStartsUpToTheWindowsCaptureHelper()
+    {
+        using var session = new StartSession();
+        string room = CreateMeeting(session);
+        var peer = new Peer(session, "", "OnShareScreenStarted");
+        peer.Manager.Socket.Emit("JoinRoom", room);
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        List<string> errors = TestHost.CollectErrors();
+
+        // The call bar's screen choice lists this machine's monitor; the user picks it.
+        var call = Object.FindObjectOfType<RemoteSupportCallViewer>();
+        StartSession.Click(TestHost.Get<FrontlineButton>(call, "chooseScreenToggle"));
+        GameObject screens = TestHost.Get<GameObject>(call, "screensPanel");
+        Assert.True(Player.RunUntil(() => screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Any(toggle => toggle.name == "Button Screen 1"), 3000));
+        StartSession.Click(screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Single(toggle => toggle.name == "Button Screen 1"));
+
+        // The share starts on the monitor, the peers are told, and the capture helper (Windows's) is where it stops.
+        Assert.True(Player.RunUntil(() => peer.Got("OnShareScreenStarted"), 3000));
+        Assert.True(ScreenShareManager.IsActiveScreenShare);
+        Assert.Equal(0, ScreenShareManager.Instance.WantedScreen);
+        Assert.Contains(errors, error => error.Contains("screenShareService.exe"));
+    }
 }
