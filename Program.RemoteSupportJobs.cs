@@ -1,6 +1,7 @@
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The objects the remote-support jobs run on beyond the call's own (issue 38): the marking surface
@@ -10,15 +11,38 @@ using UnityEngine.EventSystems;
 public static partial class Program
 {
     /// <summary>
-    /// The main menu's: the screen share manager with the camera that renders the shared screen's
+    /// The main menu's: the picture notes' openers and camera, the screen share manager with the camera that renders the shared screen's
     /// annotations, and the audio and video settings' feed list (the cameras and the screens to
     /// share, kept in step with the manager's monitors).
     /// </summary>
     private static void AddRemoteSupportJobsMainMenuObjects(Canvas canvas)
     {
+        PictureNotesObjects();
         var screenShare = new GameObject("Screen Share Manager").AddComponent<ScreenShareManager>();
         screenShare.RenderCamer = Child("Render Camera", screenShare.transform).AddComponent<Camera>();
         new GameObject("Audio Video Settings").AddComponent<SettingsAudioVideoContentController>();
+    }
+
+    /// <summary>
+    /// The picture notes of a procedure run: the procedure page's top bar opens the add panel and
+    /// the gallery ("Back To Procedure"); the add panel takes its picture with its picture taker, the
+    /// approval's OK adds the note and its cancel drops it, and each panel's back closes them; the
+    /// gallery copies its note row per note.
+    /// </summary>
+    private static void PictureNotesObjects()
+    {
+        var notes = Object.FindObjectOfType<AddPicNoteMgr>(true);
+        Part<PictureTaker>(notes.AddNotePanel, "picTaker");
+        Wire(notes.MediaGalleryPanel, "noteItemPrefab", Prefab<NoteItem>("Note"));
+        var procedurePage = Object.FindObjectOfType<ProcedurePageViewer>(true);
+        GameObject topBar = Child("topBarHolder", procedurePage.transform);
+        Wire(procedurePage, "topBarHolder", topBar);
+        UnityEventTools.AddPersistentListener(NewButton("Add Note", topBar.transform).onToggleOn, notes.AddNote);
+        UnityEventTools.AddPersistentListener(NewButton("View Notes", topBar.transform).onToggleOn, notes.ViewNotes);
+        UnityEventTools.AddPersistentListener(NewButton("OK", notes.NoteApprovePanel.transform).onToggleOn, notes.NoteApprovePanel.OnOkClick);
+        UnityEventTools.AddPersistentListener(NewButton("Cancel", notes.NoteApprovePanel.transform).onToggleOn, notes.NoteApprovePanel.OnCancelClick);
+        UnityEventTools.AddPersistentListener(NewButton("Back", notes.AddNotePanel.transform).onToggleOn, notes.OnAddNoteBackClick);
+        UnityEventTools.AddPersistentListener(NewButton("Back", notes.MediaGalleryPanel.transform).onToggleOn, notes.OnViewNotesBackClick);
     }
 
     /// <summary>

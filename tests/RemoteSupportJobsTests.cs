@@ -150,4 +150,40 @@ public class RemoteSupportJobsTests
         Assert.Equal(0, ScreenShareManager.Instance.WantedScreen);
         Assert.Contains(errors, error => error.Contains("screenShareService.exe"));
     }
+
+    /// <summary>A knowledge base card's button by the item's name.</summary>
+    private static FrontlineButton Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+        .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name)?.transform.Find("backgroundButton").GetComponent<FrontlineButton>();
+
+    [Fact]
+    public void APictureNoteIsTakenInAProcedureAndListed()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        foreach (string card in new[] { "Pump maintenance", "Daily checks", "Replace the pump seal" })
+        {
+            Assert.True(Player.RunUntil(() => Card(card) != null, 3000));
+            StartSession.Click(Card(card));
+        }
+        Player.RunFrames(10);
+        StartSession.Click(Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start2DProcedureButton").GetComponent<FrontlineButton>());
+        var procedurePage = Object.FindObjectOfType<ProcedurePageViewer>();
+        Assert.True(Player.RunUntil(() => procedurePage.transform.Find("topBarHolder").gameObject.activeInHierarchy, 3000));
+
+        // The user adds a note from the procedure's top bar and picks its picture.
+        StartSession.Click(procedurePage.transform.Find("topBarHolder/Add Note").GetComponent<FrontlineButton>());
+        var notes = Object.FindObjectOfType<AddPicNoteMgr>();
+        Assert.True(notes.AddNotePanel.panel.IsPanelOpen);
+        var picture = new Texture2D(8, 4);
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { System.IO.Path.Combine(Application.persistentDataPath, "gauge.png") };
+        System.IO.File.WriteAllBytes(SFB.StandaloneFileBrowser.OpenPaths[0], picture.EncodeToPNG());
+        StartSession.Click(notes.AddNotePanel.GetComponentInChildren<PictureTaker>().openGalleryButton);
+
+        // The approval shows it; OK lists the note in the gallery.
+        Assert.True(Player.RunUntil(() => notes.NoteApprovePanel.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>().IsPanelOpen, 3000));
+        StartSession.Click(notes.NoteApprovePanel.transform.Find("OK").GetComponent<FrontlineButton>());
+        Assert.True(notes.MediaGalleryPanel.panel.IsPanelOpen);
+        Assert.Equal(8, notes.GetNotesList().Single().sprite.texture.width);
+        Assert.Single(notes.MediaGalleryPanel.GetComponentsInChildren<NoteItem>());
+    }
 }
