@@ -117,13 +117,13 @@ public static partial class Program
         AddTasksAndShell(canvas);
         AddProjectsChatAndProcedurePage(canvas);
         RemoteSupportObjects(canvas);
-        // Issue 38: the chat's and picture notes' openers, the screen share.
-        AddRemoteSupportJobsMainMenuObjects(canvas);
         AddProcedurePlayerEnds(canvas);
         AddPart029ELMainMenuObjects(canvas);
         // Part 029 subfolders: the immersive room settings form.
         AddPart029SubMainMenuObjects(canvas);
         SelectInvitedUsersObjects(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer>(true), canvas);
+        // Issue 38: the chat's and picture notes' openers, the screen share.
+        AddRemoteSupportJobsMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);

@@ -11,16 +11,44 @@ using Object = UnityEngine.Object;
 public static partial class Program
 {
     /// <summary>
-    /// The main menu's: the picture notes' openers and camera, the screen share manager with the camera that renders the shared screen's
+    /// The main menu's: the chat's openers, the picture notes' openers and camera, the screen share manager with the camera that renders the shared screen's
     /// annotations, and the audio and video settings' feed list (the cameras and the screens to
     /// share, kept in step with the manager's monitors).
     /// </summary>
     private static void AddRemoteSupportJobsMainMenuObjects(Canvas canvas)
     {
+        ChatObjects();
         PictureNotesObjects();
         var screenShare = new GameObject("Screen Share Manager").AddComponent<ScreenShareManager>();
         screenShare.RenderCamer = Child("Render Camera", screenShare.transform).AddComponent<Camera>();
         new GameObject("Audio Video Settings").AddComponent<SettingsAudioVideoContentController>();
+    }
+
+    /// <summary>
+    /// The one-to-one chat: the top bar's chat button lists the user's conversations (a row each,
+    /// which opens it); the chat panel shows its connection as text and its messages as bubbles
+    /// under a day's heading, sends what is typed into its comment field, and its knowledge base
+    /// button opens the chat's knowledge base panel.
+    /// </summary>
+    private static void ChatObjects()
+    {
+        var contacts = Object.FindObjectOfType<ContactsManager>(true);
+        contacts.ContactPrefab = Prefab<ConversationListItem>("Conversation Row", row =>
+            UnityEventTools.AddPersistentListener(NewButton("Open", row.transform).onToggleOn, row.StartChat)).gameObject;
+        UnityEventTools.AddPersistentListener(NewButton("Chat Button", GameObject.Find("Top Bar").transform).onToggleOn, contacts.GetConversationsFromServer);
+
+        var chat = Object.FindObjectOfType<ChatManager>(true);
+        chat.Status = NewText("Status", chat.transform).gameObject;
+        chat.Messages = chat.MessagesManager.gameObject;
+        chat.AddComment = Child("Add Comment", chat.transform);
+        UnityEventTools.AddPersistentListener(NewInput("Comment", chat.AddComment.transform).onSubmit, chat.Send);
+        UnityEventTools.AddPersistentListener(NewButton("Knowledge Base", chat.AddComment.transform).onToggleOn, Object.FindObjectOfType<ChatKnowledgeBaseController>(true).OpenPanel);
+        chat.MessagesManager.MessagePrefab = Prefab<MessageData>("Message", bubble =>
+        {
+            bubble.tag = "ChatListContent";
+            bubble.Backgrounds = new System.Collections.Generic.List<UnityEngine.UI.Image> { bubble.TextBackground.AddComponent<UnityEngine.UI.Image>() };
+        }).gameObject;
+        chat.MessagesManager.DatePrefab = Prefab<TMPro.TextMeshProUGUI>("Date", date => date.tag = "ChatListContent").gameObject;
     }
 
     /// <summary>
@@ -68,7 +96,8 @@ public static partial class Program
     /// The call's: the drawing the support AR manager copies for a freehand line (its line and the
     /// points it follows), drawn by a peer or on a peer's paused video; the feed manager's picture
     /// of the camera or screen shared, the virtual camera's background; the screen choice's group,
-    /// whose screen or camera is switched off again by picking it twice.
+    /// whose screen or camera is switched off again by picking it twice; the contact rows' chat
+    /// button, which opens a chat with the row's user.
     /// </summary>
     private static void AddRemoteSupportJobsCallObjects(GameObject root)
     {
@@ -80,6 +109,8 @@ public static partial class Program
         }).gameObject;
         root.GetComponentInChildren<RemoteFeedManager>(true).CameraFeedHolder = root.GetComponentInChildren<VirtualCamera>(true).VirtualCameraBackground;
         Get<UnityEngine.UI.ToggleGroup>(root.GetComponentInChildren<RemoteSupportCallViewer>(true), "camerasToggleGroup").allowSwitchOff = true;
+        ContactListItem contact = root.GetComponentInChildren<ContactList>(true).ContactPrefab;
+        UnityEventTools.AddPersistentListener(NewButton("Chat", contact.transform).onToggleOn, contact.StartChat);
     }
 
     /// <summary>The trigger's entry for the event.</summary>

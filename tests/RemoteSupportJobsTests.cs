@@ -186,4 +186,34 @@ public class RemoteSupportJobsTests
         Assert.Equal(8, notes.GetNotesList().Single().sprite.texture.width);
         Assert.Single(notes.MediaGalleryPanel.GetComponentsInChildren<NoteItem>());
     }
+
+    [Fact]
+    public void AChatMessageReachesTheOtherUser_AndTheChatsKnowledgeBaseOpens()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        Assert.True(Player.RunUntil(() => SocketIONetworkManager.SocketManager != null && SocketIONetworkManager.SocketManager.Socket.IsOpen, 3000));
+        // Ben has his chat with Ana open on his app.
+        var ben = new Peer(session, session.Backend.Store.NewSession(session.Backend.Store.UserByEmail("ben@acme.test"), "acme"), "fromServer/initiateConversation", "fromServer/addMessage");
+        ben.Manager.Socket.Emit("toServer/initiateConversation", new JObject { ["db"] = "acme", ["recipients"] = new JArray("u-ana") }.ToString());
+        Assert.True(Player.RunUntil(() => ben.Got("fromServer/initiateConversation"), 3000));
+
+        // Ana lists her conversations from the top bar and opens the one with Ben.
+        StartSession.Click(GameObject.Find("Top Bar").transform.Find("Chat Button").GetComponent<FrontlineButton>());
+        var contacts = Object.FindObjectOfType<ContactsManager>();
+        Assert.True(Player.RunUntil(() => contacts.ContentList.GetComponentsInChildren<ConversationListItem>().Length == 1, 3000));
+        StartSession.Click(contacts.ContentList.GetComponentInChildren<ConversationListItem>().transform.Find("Open").GetComponent<FrontlineButton>());
+        ChatManager chat = ChatManager.Instance;
+        Assert.True(Player.RunUntil(() => chat.Status.activeSelf, 3000));
+        Assert.Equal("Connected", chat.Status.GetComponent<TMPro.TextMeshProUGUI>().text);
+
+        // She types a message: Ben gets it, and her chat shows it.
+        StartSession.Type(chat.AddComment.GetComponentInChildren<FrontlineInputField>(), "Is the pump off?\n");
+        Assert.True(Player.RunUntil(() => ben.Got("fromServer/addMessage", added => (string)added["Message"]["MessageText"] == "Is the pump off?" && (string)added["Message"]["Sender"]["_id"] == "u-ana"), 3000));
+        Assert.True(Player.RunUntil(() => chat.MessagesManager.ContentList.GetComponentsInChildren<MessageData>().Any(bubble => bubble.Text.text == "Is the pump off?"), 3000));
+
+        // The chat's knowledge base button opens its panel.
+        StartSession.Click(chat.AddComment.transform.Find("Knowledge Base").GetComponent<FrontlineButton>());
+        Assert.Equal(1f, Object.FindObjectOfType<ChatKnowledgeBaseViewer>().GetComponent<CanvasGroup>().alpha);
+    }
 }

@@ -13,8 +13,9 @@
 //   DataMessage-<room>(bytes)          as the media server does: to every client of <room>, as
 //                                     "OnDataMessage";
 //   dynamic<sid><res>(bytes)           a client's video at one resolution: to every client of the
-//                                     room of that name, as "GetTexture".
-// Nothing else is kept: no users, no messages, no tokens checked.
+//                                     room of that name, as "GetTexture";
+//   toServer/*                         the one-to-one chat (SocketServerChat.cs): answered, not relayed.
+// Nothing else is kept but the chat's conversations and messages; no tokens checked but the chat's.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -30,7 +31,7 @@ using Newtonsoft.Json.Linq;
 
 namespace SocketServer
 {
-    public sealed class SocketServerHost : IDisposable
+    public sealed partial class SocketServerHost : IDisposable
     {
         /// <summary>The port when FRONTLINE_SOCKET_PORT does not name one.</summary>
         public const int DefaultPort = 5100;
@@ -169,7 +170,7 @@ namespace SocketServer
                 return;
             }
             string nsp = context.Request.QueryString["ns"];
-            var client = new Client(Guid.NewGuid().ToString("N").Substring(0, 20), string.IsNullOrEmpty(nsp) ? "/" : nsp, webSocketContext.WebSocket);
+            var client = new Client(Guid.NewGuid().ToString("N").Substring(0, 20), string.IsNullOrEmpty(nsp) ? "/" : nsp, webSocketContext.WebSocket) { Token = context.Request.QueryString["token"] };
             m_Clients[client.Id] = client;
             Join(client, client.Id);
             Log?.Invoke("Connected " + client.Id + " on " + client.Namespace);
@@ -242,6 +243,11 @@ namespace SocketServer
             if (eventName == "LeaveRoom" && firstString != null)
             {
                 Leave(sender, firstString);
+                return;
+            }
+            if (eventName.StartsWith("toServer/"))
+            {
+                OnChatEvent(sender, eventName, firstString);
                 return;
             }
 
@@ -390,6 +396,15 @@ namespace SocketServer
             public string Namespace { get; private set; }
 
             public WebSocket Socket { get; private set; }
+
+            /// <summary>The session token its address's query gave (the app socket's sign-in).</summary>
+            public string Token { get; set; }
+
+            /// <summary>The signed-in user, once a chat asked for it (guarded by the host's lock).</summary>
+            public JObject User { get; set; }
+
+            /// <summary>The chat's conversation open on it (guarded by the host's lock).</summary>
+            public string Conversation { get; set; }
 
             /// <summary>The rooms joined (guarded by the host's lock).</summary>
             public HashSet<string> Rooms { get; } = new HashSet<string>();
