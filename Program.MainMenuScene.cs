@@ -123,7 +123,7 @@ public static partial class Program
         AddPart029SubMainMenuObjects(canvas);
         SelectInvitedUsersObjects(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer>(true), canvas);
         // Issue 38: the chat's and picture notes' openers, the screen share.
-        AddRemoteSupportJobsMainMenuObjects(canvas);
+        AddRemoteSupportJobsMainMenuObjects();
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);

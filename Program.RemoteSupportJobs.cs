@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -11,11 +14,12 @@ using Object = UnityEngine.Object;
 public static partial class Program
 {
     /// <summary>
-    /// The main menu's: the chat's openers, the picture notes' openers and camera, the screen share manager with the camera that renders the shared screen's
-    /// annotations, and the audio and video settings' feed list (the cameras and the screens to
-    /// share, kept in step with the manager's monitors).
+    /// The main menu's: the chat's openers, the picture notes' openers and camera, the screen share
+    /// manager with the camera that renders the shared screen's annotations, and the audio and
+    /// video settings' feed list (the cameras and the screens to share, kept in step with the
+    /// manager's monitors).
     /// </summary>
-    private static void AddRemoteSupportJobsMainMenuObjects(Canvas canvas)
+    private static void AddRemoteSupportJobsMainMenuObjects()
     {
         ChatObjects();
         PictureNotesObjects();
@@ -46,9 +50,9 @@ public static partial class Program
         chat.MessagesManager.MessagePrefab = Prefab<MessageData>("Message", bubble =>
         {
             bubble.tag = "ChatListContent";
-            bubble.Backgrounds = new System.Collections.Generic.List<UnityEngine.UI.Image> { bubble.TextBackground.AddComponent<UnityEngine.UI.Image>() };
+            bubble.Backgrounds = new List<Image> { bubble.TextBackground.AddComponent<Image>() };
         }).gameObject;
-        chat.MessagesManager.DatePrefab = Prefab<TMPro.TextMeshProUGUI>("Date", date => date.tag = "ChatListContent").gameObject;
+        chat.MessagesManager.DatePrefab = Prefab<TextMeshProUGUI>("Date", date => date.tag = "ChatListContent").gameObject;
     }
 
     /// <summary>
@@ -105,10 +109,10 @@ public static partial class Program
         {
             drawing.LineRef = drawing.gameObject.AddComponent<LineRenderer>();
             drawing.LineRef.sharedMaterial = new Material(Shader.Find("Standard"));
-            drawing.LinePoints = new System.Collections.Generic.List<Vector3>();
+            drawing.LinePoints = new List<Vector3>();
         }).gameObject;
         root.GetComponentInChildren<RemoteFeedManager>(true).CameraFeedHolder = root.GetComponentInChildren<VirtualCamera>(true).VirtualCameraBackground;
-        Get<UnityEngine.UI.ToggleGroup>(root.GetComponentInChildren<RemoteSupportCallViewer>(true), "camerasToggleGroup").allowSwitchOff = true;
+        Get<ToggleGroup>(root.GetComponentInChildren<RemoteSupportCallViewer>(true), "camerasToggleGroup").allowSwitchOff = true;
         ContactListItem contact = root.GetComponentInChildren<ContactList>(true).ContactPrefab;
         UnityEventTools.AddPersistentListener(NewButton("Chat", contact.transform).onToggleOn, contact.StartChat);
     }
