@@ -129,6 +129,7 @@ public static partial class Program
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.
         AddPart037TwinAuthoringMainMenuObjects(canvas);
         AddPart037MainMenuObjects(canvas);
+        AddMainMenuJobs(canvas);
         // Part 037 P-R, the step's read-aloud toggle: its play and pause go to the speech manager,
         // whose clip end (one asset) redraws it and ends the flow controller's wait for speech.
         var readAloud = Add<PlayTTSViewer>(canvas.gameObject, "Play TTS");
@@ -159,8 +160,8 @@ public static partial class Program
     }
 
     /// <summary>
-    /// Part 029 M-Q: the project list and the project browser the post-login manager names (a panel
-    /// closed until opened), the
+    /// Part 029 M-Q: the project list and the project browser the post-login manager names (its
+    /// panels closed until opened, the project's procedures and folders shown once one is loaded), the
     /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
     /// button and closing), the procedure helper, the step's read-aloud controller, the online indicator on the top bar, the
@@ -169,9 +170,9 @@ public static partial class Program
     /// </summary>
     private static void AddProjectsChatAndProcedurePage(Canvas canvas)
     {
-        GameObject projectBrowser = Child("Project Browser", canvas.transform, false);
+        GameObject projectBrowser = Child("Project Browser", canvas.transform);
         Add<ProjectUIManager>(projectBrowser, "Projects");
-        Wire(GameObject.Find("Post Login Manager").GetComponent<PostLoginManager>(), "projectFileManager", projectBrowser.AddComponent<ProjectFileManager>());
+        Wire(GameObject.Find("Post Login Manager").GetComponent<PostLoginManager>(), "projectFileManager", Child("Procedures", projectBrowser.transform, false).AddComponent<ProjectFileManager>());
         Add<MobileKnowledgeBasePageViewer>(canvas.gameObject, "Mobile Knowledge Base Page");
         var chat = Add<ChatManager>(canvas.gameObject, "Chat");
         chat.MessagesManager = chat.gameObject.AddComponent<MessagesManager>();
@@ -191,8 +192,8 @@ public static partial class Program
         notificationOptions.optionDataList.options.Add(new MaterialUI.OptionData { text = "Mark all as Read" });
         GameObject.Find("Notifications").GetComponent<NotificationsManager>().dropDown = notificationOptions;
         // The notifications list's rows (a day's heading or a notification with its menu: mark read
-        // or unread, delete) and the top bar's unread badge, which finds the manager through the
-        // refs holder.
+        // or unread, delete; and its button, which opens it) and the top bar's unread badge, which
+        // finds the manager through the refs holder.
         var notifications = GameObject.Find("Notifications").GetComponent<NotificationsManager>();
         notifications.onNotificationsUnreadCountChange = new UnityEventInt();
         var notificationsList = notifications.GetComponentInChildren<NotificationsListAdapted>(true);
@@ -200,7 +201,9 @@ public static partial class Program
         Wire(notificationsList.Parameters, "DesktopItemPrefab", Prefab<NotificationOSAItem>("Notification Row", row =>
         {
             Part<NotificationDateText>(row, "notificationTitle");
-            Part<NotificationMessage>(row, "notificationMessage").dropDown.optionDataList.options.AddRange(new[] { new MaterialUI.OptionData("Mark Read"), new MaterialUI.OptionData("Delete") });
+            var message = Part<NotificationMessage>(row, "notificationMessage");
+            message.dropDown.optionDataList.options.AddRange(new[] { new MaterialUI.OptionData("Mark Read"), new MaterialUI.OptionData("Delete") });
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(message.btnContainer.AddComponent<Button>().onClick, message.onBtnClick);
         }).transform);
         var refs = new GameObject("Refs Holder").AddComponent<RefsHolder>();
         refs.notificationsManager = notifications;
@@ -215,7 +218,7 @@ public static partial class Program
         }
         Wire(appBar, "dropdown", appBarMenu);
         Wire(projectBrowser.GetComponentInChildren<ProjectUIManager>(true), "appBar", appBar);
-        Wire(projectBrowser.GetComponent<ProjectFileManager>(), "appBar", appBar);
+        Wire(projectBrowser.GetComponentInChildren<ProjectFileManager>(true), "appBar", appBar);
         // The knowledge base's entry: it opens the projects panel to pick a procedure for the
         // open-procedure event.
         var projectsManager = projectBrowser.GetComponentInChildren<ProjectUIManager>(true);
@@ -227,7 +230,7 @@ public static partial class Program
         GameObject projects = projectsManager.gameObject;
         projects.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
         var selectProcedure = projects.AddComponent<SelectProcedurePrefab>();
-        Wire(selectProcedure, "projectFileManager", projectBrowser.GetComponent<ProjectFileManager>());
+        Wire(selectProcedure, "projectFileManager", projectBrowser.GetComponentInChildren<ProjectFileManager>(true));
         Wire(Add<MainUI>(canvas.gameObject, "Main UI"), "selectProcedurePrefab", selectProcedure);
         Add<NotificationsButton>(GameObject.Find("Top Bar"), "Notifications Button");
     }

@@ -497,7 +497,7 @@ public class FavoritsAndRecentlyViewdController : FrontlineUIController
 			ProcedureIdentifier = item.ProcedureIdentifier,
 			ProcedureName = item.ProcedureName,
 			ProcedureType = item.ProcedureType,
-			ProjectName = item.ProcedureName,
+			ProjectName = ApplicationConfig.ActiveProject.ProjectName,
 			ProjectRef = item.ProjectRef
 		};
 

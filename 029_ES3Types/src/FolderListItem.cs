@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using SELVEVIK.Static;
+using MaterialUI;
 
 
 /// <summary>
@@ -22,7 +23,21 @@ public class FolderListItem : ListItemBase
 
     public void Rename()
     {
-
+        // Renames only when the name changed; the local name and label update after the server
+        // replies with the stored folder name.
+        DialogManager.ShowPrompt("Rename Folder", inputFieldValue =>
+        {
+            if (ThisFolder.FolderName != inputFieldValue)
+            {
+                ProjectNetworkManager.RenameFolder(ThisFolder, inputFieldValue)
+                    .Then(folder =>
+                    {
+                        Filename.text = folder.FolderName;
+                        ThisFolder.FolderName = folder.FolderName;
+                    });
+            }
+        }, "Create", "Rename Folder", MaterialIconHelper.GetIcon("Folder"), () => {},
+            "CANCEL", ThisFolder.FolderName);
     }
 
     public override void OnDelete()

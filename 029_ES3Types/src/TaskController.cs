@@ -310,6 +310,7 @@ public class TaskController : MonoBehaviour
         {
             comment.Synced = false;
             ActiveTask.IsDirty = true;
+            ActiveTask.LastUpdated = DateTime.Now;
             ActiveTask.AttachedComments.Add(comment);
             TaskListController.Instance.SaveLocalTasks();
             // Appends a single item instead of re-rendering. It goes to the top, where new

@@ -1,10 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
 // to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
 // scene or prefab built in code sets them) are serialized: an Instantiate copy calls the copied
-// target. Listeners added in code come after them, in order, and are not copied (as in Unity).
+// target (and an object argument set with the call goes to the copy of that object). Listeners added
+// in code come after them, in order, and are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -25,8 +28,8 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-        internal void AddPersistent(Delegate call) =>
-            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
+        internal void AddPersistent(Delegate call, Object argument = null) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_ObjectArgument = argument });
 
         public void RemoveAllListeners() => m_Calls.Clear();
 
@@ -37,7 +40,8 @@ namespace UnityEngine.Events
         /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
         /// when the event is invoked.</summary>
         internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
-            .Select(call => Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
+            .Select(call => call.m_ObjectArgument == null ? Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName) : call.WithArgument(callType))
+            .Concat(m_Calls).ToArray();
     }
 
     [Serializable]
@@ -45,6 +49,19 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+
+        /// <summary>The object the inspector hands the method instead of the event's arguments.</summary>
+        public Object m_ObjectArgument;
+
+        /// <summary>A call of the event's kind that hands the method its set object.</summary>
+        public Delegate WithArgument(Type callType)
+        {
+            MethodInfo method = m_Target.GetType().GetMethods().First(found => found.Name == m_MethodName && found.GetParameters().Length == 1
+                && found.GetParameters()[0].ParameterType.IsInstanceOfType(m_ObjectArgument));
+            ParameterExpression[] eventArguments = callType.GetMethod("Invoke").GetParameters().Select(parameter => Expression.Parameter(parameter.ParameterType)).ToArray();
+            Expression argument = Expression.Constant(m_ObjectArgument, method.GetParameters()[0].ParameterType);
+            return Expression.Lambda(callType, Expression.Call(Expression.Constant(m_Target), method, argument), eventArguments).Compile();
+        }
     }
 
     [Serializable]
@@ -138,5 +155,9 @@ namespace UnityEditor.Events
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
 
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
+
+        /// <summary>A call that hands the method the object set here, whatever the event's arguments.</summary>
+        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object =>
+            unityEvent.AddPersistent(call, argument);
     }
 }
