@@ -118,12 +118,19 @@ public static partial class Program
 
     /// <summary>
     /// The settings panel (opened by the user icon's settings button and "App Settings") with a
-    /// toggle and a content viewer per category; the 3D category's variables are those the settings
-    /// controller applies and keeps.
+    /// toggle and a content viewer per category (the controls whose changes they follow are toggles);
+    /// the 3D category's variables are those the settings controller applies and keeps.
     /// </summary>
     private static void SettingsPanel(Canvas canvas)
     {
         var panel = Add<SettingsPanelViewer>(canvas.gameObject, "Settings Panel");
+        Toggles(panel, "reportAnIssueButton");
+        var toggles = new Dictionary<System.Type, string[]>
+        {
+            [typeof(SettingsGeneralContentViewer)] = new[] { "showUnpublishedItemsButton" },
+            [typeof(SettingsThreeDContentViewer)] = new[] { "enableTooltipsToggle", "lowQualityButton", "mediumQualityButton", "highQualityButton" },
+            [typeof(SettingsAppearanceContentViewer)] = new[] { "darkModeButton" }
+        };
         var categories = new Dictionary<string, System.Type>
         {
             ["general"] = typeof(SettingsGeneralContentViewer),
@@ -150,6 +157,10 @@ public static partial class Program
             }
             Assets(content);
             Blank(content, 1);
+            foreach (string toggle in toggles.TryGetValue(category.Value, out string[] fields) ? fields : new string[0])
+            {
+                Get<FrontlineButton>(content, toggle).isToggle = true;
+            }
         }
     }
 }

@@ -72,6 +72,8 @@ public class Part037PartsPointerTests
     {
         GameObject seal = LoadTwinWithSeal();
         var tooltip = SELVEVIK.RuntimeManagment.ToolTipManager.Instance;
+        // The 3D settings' tooltips switched on (the settings panel starts them off while no twin is open).
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isTooltipActive").Value = true;
 
         Player.SetMouse(new Vector2(420, 310));
         seal.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
