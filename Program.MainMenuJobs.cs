@@ -25,7 +25,8 @@ public static partial class Program
     /// group; a project row's click loads the project, which shows its procedures and folders (the
     /// project's details) and refreshes them. Their rows: a double click opens a folder or picks a
     /// procedure, a drag ends on the folder row it is dropped on, a folder row's button renames it;
-    /// the list's buttons make a folder and delete the selection.
+    /// the list's buttons make a folder and delete the selection. The app's audio player plays a
+    /// folder's opening click.
     /// </summary>
     private static void ProjectBrowserJobs()
     {
