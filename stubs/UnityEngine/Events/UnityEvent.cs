@@ -1,12 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
 // to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
 // scene or prefab built in code sets them, a method without arguments too, as the inspector's void
-// mode) are serialized: an Instantiate copy calls the copied target. Listeners added in code come
-// after them, in order, and are not copied (as in Unity).
+// mode) are serialized: an Instantiate copy calls the copied target (and an object argument set with
+// the call goes to the copy of that object). Listeners added in code come after them, in order, and
+// are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -27,8 +29,8 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-        internal void AddPersistent(Delegate call, bool isVoid = false) =>
-            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Void = isVoid });
+        internal void AddPersistent(Delegate call, bool isVoid = false, Object argument = null) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Void = isVoid, m_ObjectArgument = argument });
 
         public void RemoveAllListeners() => m_Calls.Clear();
 
@@ -39,15 +41,8 @@ namespace UnityEngine.Events
         /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
         /// when the event is invoked.</summary>
         internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
-            .Select(call => call.m_Void ? IgnoringArguments(callType, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.m_Target, call.m_MethodName))
-                : Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
-
-        /// <summary>A call of the event's kind that calls a method without arguments (the inspector's void mode).</summary>
-        private static Delegate IgnoringArguments(Type callType, UnityAction call)
-        {
-            var parameters = callType.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
-            return Expression.Lambda(callType, Expression.Invoke(Expression.Constant(call)), parameters).Compile();
-        }
+            .Select(call => call.m_Void || call.m_ObjectArgument != null ? call.WithArguments(callType) : Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName))
+            .Concat(m_Calls).ToArray();
     }
 
     [Serializable]
@@ -55,7 +50,22 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+
+        /// <summary>The method takes no arguments (the inspector's void mode).</summary>
         public bool m_Void;
+
+        /// <summary>The object the inspector hands the method instead of the event's arguments.</summary>
+        public Object m_ObjectArgument;
+
+        /// <summary>A call of the event's kind that calls the method without arguments, or with its set object.</summary>
+        public Delegate WithArguments(Type callType)
+        {
+            MethodInfo method = m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(found => found.Name == m_MethodName
+                && (m_Void ? found.GetParameters().Length == 0 : found.GetParameters().Length == 1 && found.GetParameters()[0].ParameterType.IsInstanceOfType(m_ObjectArgument)));
+            ParameterExpression[] eventArguments = callType.GetMethod("Invoke").GetParameters().Select(parameter => Expression.Parameter(parameter.ParameterType)).ToArray();
+            Expression[] arguments = m_Void ? new Expression[0] : new Expression[] { Expression.Constant(m_ObjectArgument, method.GetParameters()[0].ParameterType) };
+            return Expression.Lambda(callType, Expression.Call(Expression.Constant(m_Target), method, arguments), eventArguments).Compile();
+        }
     }
 
     [Serializable]
@@ -151,5 +161,9 @@ namespace UnityEditor.Events
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
 
         public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, true);
+
+        /// <summary>A call that hands the method the object set here, whatever the event's arguments.</summary>
+        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object =>
+            unityEvent.AddPersistent(call, false, argument);
     }
 }
