@@ -376,6 +376,10 @@ public static partial class Program
     private static T Part<T>(Component owner, string field) where T : Component
     {
         T part = Add<T>(owner.gameObject, field);
+        if (part is TMPro.TMP_InputField input)
+        {
+            Texts(input);
+        }
         Wire(owner, field, part);
         Assets(part);
         Blank(part, 1);
@@ -387,6 +391,10 @@ public static partial class Program
     {
         GameObject root = new GameObject(name, typeof(RectTransform));
         T viewer = root.AddComponent<T>();
+        if (viewer is TMPro.TMP_InputField input)
+        {
+            Texts(input);
+        }
         Assets(viewer);
         Blank(viewer, 0);
         elements?.Invoke(viewer);

@@ -75,6 +75,7 @@ public static partial class Program
         logger.logLinesCont = Child("Lines", logger.logPanel.transform).transform;
         logger.stackText = Child("Stack", console.transform).AddComponent<TextMeshProUGUI>();
         logger.toggleLogButton = Child("Log Button", console.transform).AddComponent<FrontlineButton>();
+        logger.toggleLogButton.isToggle = true;
         logger.LogsContainer = Child("Logs", console.transform);
         logger.InspectorContainer = Child("Inspector", console.transform);
         logger.boolVariablesContainer = Child("Variables", console.transform);
@@ -84,12 +85,12 @@ public static partial class Program
         Wire(debug, "contentContainer", Child("Options", debug.transform).transform);
         Wire(debug, "btnPrefab", Prefab<LoggerDbgBtn>("Debug Button"));
         Wire(debug, "togglePrefab", Prefab<LoggerDbgToggle>("Debug Toggle"));
-        Wire(debug, "inputPrefab", Prefab<TMP_InputField>("Debug Input", input => input.placeholder = Child("Placeholder", input.transform).AddComponent<TextMeshProUGUI>()));
+        Wire(debug, "inputPrefab", Prefab<TMP_InputField>("Debug Input"));
         Wire(debug, "resDropdown", Child("Resolutions", debug.transform).AddComponent<TMP_Dropdown>());
         logger.dbgMgr = debug;
         Wire(logger, "isDeveloperMode", SceneAsset<ScriptableBoolVariable>("Is Developer Mode"));
         Wire(logger, "canvas", console);
-        Wire(logger, "searchLogs", Child("Search", console.transform).AddComponent<TMP_InputField>());
+        Wire(logger, "searchLogs", Texts(Child("Search", console.transform).AddComponent<TMP_InputField>()));
         Wire(logger, "activeUser", SceneAsset<ScriptableVariable<SELVEVIK.Data.Users.AppUser>>("Active User Variable"));
         Wire(logger, "onIssueReported", new ScriptableEventListener<SELVEVIK.Data.IssueData>(SceneAsset<ScriptableEvent<SELVEVIK.Data.IssueData>>("On Issue Reported")));
         foreach (string name in new[] { "logTypesButton", "warningTypesButton", "errorTypesButton" })

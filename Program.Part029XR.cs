@@ -36,8 +36,7 @@ public static partial class Program
         // threw on a typed step without one, stopping the step's other listeners).
         foreach (MonoBehaviour panel in new MonoBehaviour[] { step, Object.FindObjectOfType<ProcedureNodeViewer>(true) })
         {
-            var input = Part<FrontlineInputField>(panel, "userInputField");
-            input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
+            Part<FrontlineInputField>(panel, "userInputField");
         }
         Add<XRProcedureMediaPanelViewer>(canvas.gameObject, "XR Procedure Media Panel");
         Add<XRProcedureNodePopupViewer>(canvas.gameObject, "XR Procedure Node Popup");

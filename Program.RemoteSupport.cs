@@ -58,7 +58,8 @@ public static partial class Program
         new GameObject("Single Event System Validator").AddComponent<SingleEventSystemValidator>().IsVROpened = Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("IsVROpened");
 
         partPrefabs.Add(Prefab<IncomingCallPopupViewer>("Incoming Call Popup", popup => Part<UserIconViewer>(popup, "userIconViewer")));
-        partPrefabs.Add(Prefab<GeneralMessagePopupViewer>("General Message Popup"));
+        // The popup's input has a holder of its own, which the popup hides when it asks for none.
+        partPrefabs.Add(Prefab<GeneralMessagePopupViewer>("General Message Popup", popup => Get<FrontlineInputField>(popup, "inputfield").transform.SetParent(Child("Input Holder", popup.transform).transform, false)));
         partPrefabs.Add(Prefab<ScheduledMeetingItemViewer>("Scheduled Meeting"));
         partPrefabs.Add(Prefab<ScheduleCreationFormViewer>("Schedule Creation Form", form =>
         {

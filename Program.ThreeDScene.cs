@@ -26,8 +26,7 @@ public static partial class Program
         Part<PictureTaker>(node, "pictureTaker");
         node.is3DProcedure = true;
         // A typed step's hint shows in the field's placeholder.
-        var input = Part<FrontlineInputField>(node, "userInputField");
-        input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
+        Part<FrontlineInputField>(node, "userInputField");
         PlayerControls(canvas);
 
         AddThreeDObjects(canvas);

@@ -87,6 +87,7 @@ public static partial class Program
             if (field != null)
             {
                 field.SetValue(target, value);
+                AsToggle(field, value);
                 return;
             }
         }
@@ -256,12 +257,78 @@ public static partial class Program
             {
                 Component element = Child(field.Name, owner.transform).AddComponent(type);
                 field.SetValue(owner, element);
+                if (element is TMPro.TMP_InputField input)
+                {
+                    Texts(input);
+                }
+                AsToggle(field, element);
                 if (type.Assembly == typeof(Program).Assembly && depth < 2)
                 {
                     Assets(element);
                     Blank(element, depth + 1);
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// An input field's text and placeholder, as the field's art holds them (the project's fields
+    /// style theirs as the project's texts), so that it takes focus and typed keys.
+    /// </summary>
+    private static TMPro.TMP_InputField Texts(TMPro.TMP_InputField input)
+    {
+        Type text = input is FrontlineInputField ? typeof(FrontlineText) : typeof(TMPro.TextMeshProUGUI);
+        input.textComponent ??= (TMPro.TMP_Text)Child("Text", input.transform).AddComponent(text);
+        input.placeholder ??= (UnityEngine.UI.Graphic)Child("Placeholder", input.transform).AddComponent(text);
+        return input;
+    }
+
+    /// <summary>
+    /// The controls whose owners listen to their onValueChanged (a page's switch, a mute, a panel's
+    /// opener, a filter...), by the class that declares them: the scenes' art makes them toggles, so
+    /// that a click runs the owner's handler.
+    /// </summary>
+    private static readonly Dictionary<Type, string[]> toggles = new Dictionary<Type, string[]>
+    {
+        [typeof(TopBarViewer)] = new[] { "OptionsToggle" },
+        [typeof(SideBarPanelViewer)] = new[] { "VirtualRoomToggle", "RemoteSupportToggle", "KnowledgeBaseToggle", "NotificationsBaseToggle" },
+        [typeof(ProcedurePlayerViewer)] = new[] { "toggleMuteTTSButton", "playButton", "toggleCameraLockButton" },
+        [typeof(RemoteSupportCallViewer)] = new[] { "showVideoToggle", "microphoneToggle", "chatToggle", "participantsToggle", "captionsToggle", "callInfoButton",
+            "drawMenuToggle", "settingsToggle", "BluetoothToggle", "moreOptionsToggle", "chooseScreenToggle" },
+        [typeof(RemoteViewHolder)] = new[] { "drawButton", "noiseSuppressionButton" },
+        [typeof(BaseProcedureNodeViewer)] = new[] { "mediaButton", "textToSpeechPlayButton" },
+        [typeof(XRProcedureNodeViewer)] = new[] { "playButton" },
+        [typeof(ImmersiveRoomsPageViewer)] = new[] { "yourRoomsButton", "workspaceRoomsButton" },
+        [typeof(MobileKnowledgeBasePageViewer)] = new[] { "digitalTwinsToggle", "itemsAndFoldersToggle" },
+        [typeof(NotificationsPanelViewer)] = new[] { "moreOptionsButton", "showAllButton", "showReadButton", "showUnreadButton" },
+        [typeof(InnovationJam.UI.ScriptableData.QuickAccessPanelViewer)] = new[] { "collapseToggle" },
+        [typeof(ScheduleCreationFormViewer)] = new[] { "requiredPasswordToggle", "requiredHostAdmissionToggle" },
+        [typeof(SettingsCategory)] = new[] { "categoryButton" },
+        [typeof(DigitalTwinEditorCategory)] = new[] { "categoryButton" },
+        [typeof(UserIconUi)] = new[] { "voiceCommandsButton" },
+        [typeof(VirtualRoomDropdownViewer)] = new[] { "button" },
+        [typeof(SELVEVIK.RuntimeManagment.VR.RuntimeXrManager)] = new[] { "objectDetectionModeButton", "manualModeButton", "showDebugButton" },
+        [typeof(InteractionPartsSelectEditor)] = new[] { "partsCatalogButton", "toolBoxButton" },
+        [typeof(InteractionSelectedPartsList)] = new[] { "toggleAllPartsCheckbox" },
+        [typeof(InteractionSelectedPartsListLine)] = new[] { "selectPartButton", "editPivotButton", "editToolPositionButton" },
+        [typeof(MenuScaler)] = new[] { "lockMenuSizeButton" },
+        [typeof(PartsCatalogListsSwitch)] = new[] { "dropDownToggle" },
+        [typeof(PartsListAndSubsystemsMenu)] = new[] { "splitScreenButton" },
+        [typeof(SELVEVIK.RuntimeManagment.SubSystemListItemViewer)] = new[] { "highlightToggle", "isolateToggle" },
+        [typeof(WaypointViewer)] = new[] { "deleteButton", "editButton" },
+        [typeof(SELVEVIK.RuntimeManagment.Managers.NodeMediaViewer)] = new[] { "fullscreenButton" },
+        [typeof(VideoControlsViewer)] = new[] { "muteToggle", "playButton", "videoScreenPlayButton" },
+        [typeof(SELVEVIK.Scripts.VirtualMeetingRoom.Managers.DigitalTwinsLibraryViewer)] = new[] { "itemsAndFoldersToggle" },
+        [typeof(SELVEVIK.Modules.ImmersiveRoom.ObjectControlsManager)] = new[] { "placementTypeButton" },
+        [typeof(SELVEVIK.Modules.ImmersiveRoom.TextAndDrawEditor)] = new[] { "alignLeftButton", "alignCenterButton", "alignRightButton" },
+    };
+
+    /// <summary>A control set in a field its owner listens to as a toggle (<see cref="toggles"/>) is one.</summary>
+    private static void AsToggle(FieldInfo field, object control)
+    {
+        if (control is FrontlineButton button && toggles.TryGetValue(field.DeclaringType, out string[] fields) && fields.Contains(field.Name))
+        {
+            button.isToggle = true;
         }
     }
 
