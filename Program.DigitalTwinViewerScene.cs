@@ -132,8 +132,6 @@ public static partial class Program
                 Wire(viewer, "propertyName", Add<TMPro.TextMeshProUGUI>(viewer.gameObject, "Name"));
                 foreach (TMPro.TMP_InputField input in viewer.GetComponentsInChildren<TMPro.TMP_InputField>(true))
                 {
-                    input.textComponent = Add<FrontlineText>(input.gameObject, "Text");
-                    input.placeholder = Add<FrontlineText>(input.gameObject, "Placeholder");
                     input.verticalScrollbar = Add<UnityEngine.UI.Scrollbar>(input.gameObject, "Scrollbar");
                 }
             }
@@ -172,8 +170,7 @@ public static partial class Program
     /// "loaded" event the one the twin's material controller applies every material on), that
     /// controller and the saver (started by the twin's Save Changes); the pivots a step's moving
     /// interactions turn parts about; the rig's camera with its post-processing layer and the
-    /// scene's environment (what the animation previews capture); the extract manager; the device's
-    /// operations panel.
+    /// scene's environment (what the animation previews capture); the device's operations panel.
     /// </summary>
     private static void AddTwinEditingAndMaterials(Canvas canvas)
     {
@@ -206,8 +203,6 @@ public static partial class Program
         rig.MainCamera.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();
         // The scene's environment, which the previews hide while they capture.
         UnityEngine.Object.FindObjectOfType<SELVEVIK.UIData>().SceneData.Environment ??= new GameObject("Environment");
-        // The extract manager, whose colours a step's activators and their hover are lit in.
-        Add<SELVEVIK.RuntimeManagment.Extract.ExtractManager>(new GameObject("Extract Manager"));
 
         OperationsPanel(canvas);
     }

@@ -29,10 +29,12 @@ public static partial class Program
 
     private static readonly Dictionary<string, ScriptableObject> sceneAssets = NewSceneAssets();
     private static bool serverPreset;
+    private static GameObject popupDialogCanvas;
 
     /// <summary>
     /// What the login scene holds, wired as the scene wires it: the camera, the event system and
-    /// the managers that outlive it (theme, scene connector, deep links, resolution fixer, popups);
+    /// the managers that outlive it (theme, scene connector, deep links, resolution fixer, popups,
+    /// the popup dialog's canvas);
     /// the UI core's delegates, the scene's UI manager, scene root and XR manager; the login manager
     /// with the server choice, the startup events and the settings; and the login UI's canvas: the
     /// loading indicator, the pages (e-mail and password with the guest button, register, forgot
@@ -60,6 +62,7 @@ public static partial class Program
         new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
         Wire(new GameObject("UI Resolution Fixer").AddComponent<UIResolutionFixer>(), "screenData", SceneAsset<ScreenData>("Screen Data"));
         PopupsService popupsService = BuildPopups();
+        PopupDialogCanvas();
 
         var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
         canvas.gameObject.AddComponent<CanvasScaler>();
@@ -124,6 +127,10 @@ public static partial class Program
 
         BuildLoginPages(loginUI.transform, loginManager, activeWorkspace);
         AddPart029ELLoginObjects(canvas);
+        // The rest of each object's assets, as the other scenes' objects get theirs (the scene
+        // connector's change-scene event, the deep links' variables, events and services); the UI
+        // is built whole above and gets no blank elements.
+        Complete(LoginSceneName, false);
     }
 
     /// <summary>
@@ -309,6 +316,19 @@ public static partial class Program
     }
 
     /// <summary>
+    /// Once a run, by the first scene built that shows them: the popup dialog's canvas, which the
+    /// dialogs of every scene (the login's newer-installer one too) load by name when first shown.
+    /// </summary>
+    private static void PopupDialogCanvas()
+    {
+        if (popupDialogCanvas == null)
+        {
+            popupDialogCanvas = Prefab<PopupDialog>("Popup Dialog Canvas", dialog => dialog.gameObject.AddComponent<Canvas>()).gameObject;
+            Player.AddResource("PopupDialogCanvas", popupDialogCanvas);
+        }
+    }
+
+    /// <summary>
     /// Once a run: saves the server choice's Custom entry (the address the setting names, else the
     /// stand-in on this machine) and chooses it, as a user who typed it into the custom server field
     /// would; a later login scene keeps what the user chose since.
@@ -356,7 +376,7 @@ public static partial class Program
         return (T)asset;
     }
 
-    /// <summary>The assets and the preset are the player's: a reset of the player forgets them.</summary>
+    /// <summary>The assets, the preset and the popup dialog's canvas are the player's: a reset of the player forgets them.</summary>
     private static Dictionary<string, ScriptableObject> NewSceneAssets()
     {
         var assets = new Dictionary<string, ScriptableObject>();
@@ -364,6 +384,7 @@ public static partial class Program
         {
             assets.Clear();
             serverPreset = false;
+            popupDialogCanvas = null;
         };
         return assets;
     }

@@ -161,7 +161,7 @@ public static partial class Program
     /// <summary>
     /// Part 029 M-Q: the project list and the project browser the post-login manager names (a panel
     /// closed until opened), the
-    /// knowledge base's page for phones, the chat with its message list, the meeting's info panel,
+    /// knowledge base's page for phones, the meeting's info panel,
     /// the 2D procedure page around the step panel (its name, options, warning popup, continue
     /// button and closing), the procedure helper, the step's read-aloud controller, the online indicator on the top bar, the
     /// notifications' options (delete all, mark all as read), their list's rows and unread badge, the project browser's app bar and the knowledge
@@ -173,8 +173,6 @@ public static partial class Program
         Add<ProjectUIManager>(projectBrowser, "Projects");
         Wire(GameObject.Find("Post Login Manager").GetComponent<PostLoginManager>(), "projectFileManager", projectBrowser.AddComponent<ProjectFileManager>());
         Add<MobileKnowledgeBasePageViewer>(canvas.gameObject, "Mobile Knowledge Base Page");
-        var chat = Add<ChatManager>(canvas.gameObject, "Chat");
-        chat.MessagesManager = chat.gameObject.AddComponent<MessagesManager>();
         Add<MeetingInfoPanelViewer>(canvas.gameObject, "Meeting Info Panel");
         GameObject procedurePage = Child("Procedure Page", canvas.transform);
         procedurePage.AddComponent<ProcedurePageViewer>();
@@ -235,12 +233,12 @@ public static partial class Program
     /// <summary>
     /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
     /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
-    /// controller beside the flow controller; the popup dialog's canvas, which the dialogs load by
-    /// name when first shown; and the report-an-issue panel.
+    /// controller beside the flow controller; the popup dialog's canvas (<see cref="PopupDialogCanvas"/>);
+    /// and the report-an-issue panel.
     /// </summary>
     private static void AddProcedurePlayerEnds(Canvas canvas)
     {
-        Player.AddResource("PopupDialogCanvas", Prefab<PopupDialog>("Popup Dialog Canvas", dialog => dialog.gameObject.AddComponent<Canvas>()).gameObject);
+        PopupDialogCanvas();
         Part<LanguageDropdownFlagController>(Add<ProcedureWelcomePanelViewer>(canvas.gameObject, "Procedure Welcome Panel"), "languageDropdown");
         Add<ProcedureSummaryViewer>(canvas.gameObject, "Procedure Summary");
         var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Procedure Survey");

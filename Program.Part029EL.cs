@@ -49,7 +49,9 @@ public static partial class Program
         Add<GuestPageViewer>(guest);
         Add<GuestPageController>(guest);
 
-        GameObject menuCanvas = Child("Context Menu Canvas", canvas.transform);
+        // The menus' canvas stands at the root: it outlives the scene (DontDestroyOnLoad) and shows
+        // over an open twin, which hides the main menu's canvas.
+        GameObject menuCanvas = new GameObject("Context Menu Canvas", typeof(RectTransform));
         Child("Content", menuCanvas.transform);
         var menus = new GameObject("Context Menu Manager");
         menus.SetActive(false);

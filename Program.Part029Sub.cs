@@ -56,8 +56,6 @@ public static partial class Program
         chatProjects.Parameters.Content = Child("Content", chatProjects.transform).GetComponent<RectTransform>();
         chatProjects.Parameters.ItemPrefab = Prefab<RecyclableItemHolderViewer>("Chat Project Row", row => Get<FrontlineButton>(row, "collapseToggle").isToggle = true).GetComponent<RectTransform>();
         Wire(chatProjects, "viewerPrefab", Prefab<ChatProjectItemViewer>("Chat Project Item"));
-        var chatSearch = Get<TMPro.TMP_InputField>(chatProjects, "searchInput");
-        chatSearch.placeholder = Child("Placeholder", chatSearch.transform).AddComponent<FrontlineText>();
         // The twin selection: its panel and the workspace's projects with their twins (a row holder
         // and the row's viewer as its prefabs).
         Add<SelectDigitalTwinPanelViewer>(canvas.gameObject, "Select Digital Twin Panel");

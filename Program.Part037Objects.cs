@@ -179,9 +179,7 @@ public static partial class Program
             waypoint.gameObject.AddComponent<WaypointViewer>();
             Assets(waypoint.GetComponent<WaypointViewer>());
             Blank(waypoint.GetComponent<WaypointViewer>(), 0);
-            // The name field's placeholder shows the waypoint's number; the duration is a ticker.
-            var name = Get<FrontlineInputField>(waypoint.GetComponent<WaypointViewer>(), "nameInputField");
-            name.placeholder = Add<FrontlineText>(name.gameObject, "Placeholder");
+            // The duration is a ticker.
             Part<NumberTicker>(waypoint.GetComponent<WaypointViewer>(), "numberTicker");
         }));
         builder.HighlightEditor = Part<FusionSDK.InteractionHighlightEditor>(builder, "HighlightEditor");

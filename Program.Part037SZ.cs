@@ -58,7 +58,8 @@ public static partial class Program
 
         new GameObject("Select All Parts In Assembly").AddComponent<SelectAllPartsInAssemblyController>();
 
-        // Extract (the headset's extract panel turns it on and returns the parts): the manager of the parts pulled out.
+        // Extract (the headset's extract panel turns it on and returns the parts): the manager of the
+        // parts pulled out, whose colours a step's activators and their hover are lit in.
         var extract = new GameObject("Extract Manager").AddComponent<SELVEVIK.RuntimeManagment.Extract.ExtractManager>();
         extract.ManipulateObjectParams = new ManipulateObjectParams();
         Wire(extract, "eventSystem", Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>());

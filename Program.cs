@@ -225,14 +225,18 @@ public static partial class Program
     /// <summary>
     /// Gives the serialized references still empty of every script in the scene being built their
     /// assets, and each UI element (a GameObject, a transform, an engine or UI-kit component, the
-    /// project's controls built on them) a blank one of its own, as the scene's art would.
+    /// project's controls built on them) a blank one of its own, as the scene's art would (unless
+    /// <paramref name="blankArt"/> is false).
     /// </summary>
-    private static void Complete(string sceneName)
+    private static void Complete(string sceneName, bool blankArt = true)
     {
         foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>(true).Where(script => script.gameObject.scene.name == sceneName))
         {
             Assets(script);
-            Blank(script, 0);
+            if (blankArt)
+            {
+                Blank(script, 0);
+            }
         }
     }
 
@@ -272,14 +276,13 @@ public static partial class Program
     }
 
     /// <summary>
-    /// An input field's text and placeholder, as the field's art holds them (the project's fields
-    /// style theirs as the project's texts), so that it takes focus and typed keys.
+    /// An input field's text and placeholder (the project's texts, as the code reads them), as the
+    /// field's art holds them, so that it takes focus and typed keys.
     /// </summary>
     private static TMPro.TMP_InputField Texts(TMPro.TMP_InputField input)
     {
-        Type text = input is FrontlineInputField ? typeof(FrontlineText) : typeof(TMPro.TextMeshProUGUI);
-        input.textComponent ??= (TMPro.TMP_Text)Child("Text", input.transform).AddComponent(text);
-        input.placeholder ??= (UnityEngine.UI.Graphic)Child("Placeholder", input.transform).AddComponent(text);
+        input.textComponent ??= Child("Text", input.transform).AddComponent<FrontlineText>();
+        input.placeholder ??= Child("Placeholder", input.transform).AddComponent<FrontlineText>();
         return input;
     }
 
