@@ -52,7 +52,14 @@ public static partial class Program
         Wire(knowledgeBasePage, "digitalTwinsLayout", twinsRow.transform);
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
-        Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        // The side bar's page toggles are one group: the page switched to switches the others off.
+        var sideBar = Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        var pageToggles = sideBar.gameObject.AddComponent<ToggleGroup>();
+        pageToggles.allowSwitchOff = true;
+        foreach (string page in new[] { "VirtualRoomToggle", "RemoteSupportToggle", "KnowledgeBaseToggle" })
+        {
+            Part<FrontlineButton>(sideBar, page).group = pageToggles;
+        }
         Add<PagesPanelViewer>(canvas.gameObject, "Pages Panel");
         Add<MainSidePanelViewer>(canvas.gameObject, "Main Side Panel").gameObject.AddComponent<LayoutElement>();
         Add<ScheduledMeetingsPanelViewer>(canvas.gameObject, "Scheduled Meetings Panel").gameObject.AddComponent<LayoutElement>();

@@ -308,6 +308,10 @@ public static partial class Program
         [typeof(ScheduleCreationFormViewer)] = new[] { "requiredPasswordToggle", "requiredHostAdmissionToggle" },
         [typeof(SettingsCategory)] = new[] { "categoryButton" },
         [typeof(DigitalTwinEditorCategory)] = new[] { "categoryButton" },
+        // The panels hand these to their categories as the category buttons those listen to.
+        [typeof(SettingsPanelViewer)] = new[] { "generalButton", "threeDButton", "appearanceButton", "devicesButton", "captionsButton", "accountButton",
+            "immersiveRoomButton", "reportAnIssueButton" },
+        [typeof(DigitalTwinEditorMenuViewer)] = new[] { "digitalTwinSettingsButton", "materialsButton", "metadataButton", "hotspotsButton", "objectTargetButton" },
         [typeof(UserIconUi)] = new[] { "voiceCommandsButton" },
         [typeof(VirtualRoomDropdownViewer)] = new[] { "button" },
         [typeof(SELVEVIK.RuntimeManagment.VR.RuntimeXrManager)] = new[] { "objectDetectionModeButton", "manualModeButton", "showDebugButton" },
