@@ -173,27 +173,38 @@ public class Part029AppShellTests
     [Fact]
     public void TopBar_ShowsTheWorkspace_AndItsOptionsMenuOpensTheRecorderAndTheAppSettings()
     {
-        using var session = new Part029TzSession();
-        session.User.permissionsKeys.Add(PermissionsManager.VIEW_RECORDER);
-        ApplicationConfig.ActiveUser = session.User;
-        TopBarScene scene = BuildTopBar(session);
-        Assert.Equal("Acme Field Service", Get<FrontlineText>(scene.Viewer, "Title").text);
+        // The main menu the start builds, for a user of a workspace whose role sees the recorder.
+        using var session = new StartSession();
+        lock (session.Backend.Store)
+        {
+            ((Newtonsoft.Json.Linq.JArray)session.Backend.Store.Workspace("acme")["Permissions"]).Add(PermissionsManager.VIEW_RECORDER);
+        }
+        session.SignIn();
+        var viewer = Object.FindObjectOfType<TopBarViewer>();
+        var controller = Object.FindObjectOfType<TopBarController>();
+        var options = Get<FrontlineButton>(viewer, "OptionsToggle");
+        Assert.Equal("Acme Field Service", Get<FrontlineText>(viewer, "Title").text);
+        // The menus open on their own canvas, at the root, which outlives the scene.
+        Canvas menuCanvas = Get<Canvas>(FrontlineContextMenuManager.Instance, "contextMenuCanvas");
+        Assert.Null(menuCanvas.transform.parent);
+        Assert.Equal("DontDestroyOnLoad", menuCanvas.gameObject.scene.name);
+        Transform menu = menuCanvas.transform.GetChild(0);
 
-        scene.Options.Click();
+        StartSession.Click(options);
         Player.RunFrames(2);
-        Assert.Equal(new[] { "Send Feedback Option", "Open Recorder Option", "App Settings Option", "Exit Option" }, MenuItems(scene.Menu));
-        ClickMenuItem(scene.Menu, "Open Recorder");
+        Assert.Equal(new[] { "Send Feedback Option", "Open Recorder Option", "App Settings Option", "Exit Option" }, MenuItems(menu));
+        ClickMenuItem(menu, "Open Recorder");
         Player.Step();
-        Assert.True(scene.IsRecordingPanelOpen.Value);
-        Assert.Empty(MenuItems(scene.Menu));
-        Assert.False(scene.Options.isOn);
+        Assert.True(Get<ScriptableVariable<bool>>(controller, "isRecordingPanelOpen").Value);
+        Assert.Empty(MenuItems(menu));
+        Assert.False(options.isOn);
 
-        scene.Options.Click();
+        StartSession.Click(options);
         Player.RunFrames(2);
-        Assert.Contains("Close Recorder Option", MenuItems(scene.Menu));
-        ClickMenuItem(scene.Menu, "App Settings");
+        Assert.Contains("Close Recorder Option", MenuItems(menu));
+        ClickMenuItem(menu, "App Settings");
         Player.Step();
-        Assert.True(scene.IsSettingsPanelOpen.Value);
+        Assert.True(Get<ScriptableVariable<bool>>(controller, "isSettingsPanelOpen").Value);
     }
 
     [Fact]

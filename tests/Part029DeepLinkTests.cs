@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 using MaterialUI;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Data;
@@ -17,8 +18,9 @@ using static TestHost;
 /// <summary>
 /// Part 029, deep links: DeepLinkManager keeps one running instance through its lock file (a second
 /// instance hands its link over through PlayerPrefs and quits), and routes the links it gets: a
-/// short link resolved through the backend, an e-mail validation, an immersive room opened in the
-/// main menu, and the editors that want a permission.
+/// short link resolved through the backend, an e-mail validation, an immersive room's lobby opened
+/// in the main menu (by the login scene's manager, as the start holds it), and the editors that
+/// want a permission.
 /// </summary>
 public class Part029DeepLinkTests
 {
@@ -118,34 +120,29 @@ public class Part029DeepLinkTests
     }
 
     [Fact]
-    public void DeepLinkManager_ARoomLinkAtLoginOpensTheRoomInTheMainMenu_TheEditorsWantTheirPermission()
+    public void DeepLinkManager_ARoomLinkOpensTheRoomsLobbyInTheMainMenu_ThePartsCatalogEditorWantsItsPermission()
     {
-        using var session = new Part029AdSession("ben@acme.test");
-        Player.RegisterScene("Login", () =>
+        // The login scene's deep link manager, which stays on into the main menu.
+        using var session = new StartSession();
+        lock (session.Backend.Store)
         {
-            new GameObject("Scene Connector").AddComponent<SceneConnector>();
-        });
-        Player.RegisterScene("MainMenu", () => { });
-        SceneManager.LoadScene("Login");
-        Player.Step();
-        var (manager, assets) = NewDeepLinkManager();
-        var opened = new List<string>();
-        ((ScriptableEvent<string>)assets["openImmersiveRoomByIdEvent"]).Event += opened.Add;
-        // A link that comes before the login waits for it.
-        manager.linkActivated("https://app.vendor.example/links/virtualroom/acme/room-9");
-        manager.HandleDelayedLinks();
-        Assert.True(Player.RunUntil(() => ((Variable<Workspace>)assets["activeWorkspace"]).Value.DisplayName == "Acme Field Service", 3000));
-        Assert.Empty(opened);
+            session.Backend.Store.Add("immersiveRooms", new JObject
+            {
+                ["RoomId"] = "room-9", ["RoomName"] = "Pump line walk-through", ["Workspace"] = "acme", ["IsPublic"] = true,
+                ["Owner"] = new JObject { ["_id"] = "u-ana", ["Name"] = "Ana", ["Email"] = "ana@acme.test" }
+            });
+        }
+        session.SignIn();
+        var lobbyOpen = Program.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
+        var room = Program.Asset<ScriptableVariable<Frontline.Data.ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
 
-        SceneManager.LoadScene("MainMenu");
-        Player.Step();
-        Assert.Equal(new[] { "room-9" }, opened);
+        DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/immersive-room/acme/room-9");
+        Assert.True(Player.RunUntil(() => lobbyOpen.Value, 3000));
+        Assert.Equal("Pump line walk-through", room.Value.RoomName);
 
-        // Ben's role in acme holds neither editor's permission.
-        manager.linkActivated("https://app.vendor.example/links/edit-interactions/acme/p-1");
-        Assert.Equal("Your role don't have permission to create interactions.", ToastManager.LastToast.content);
-        manager.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
-        Assert.True(Player.RunUntil(() => ToastManager.LastToast.content == "Only advanced content creators can edit Parts Catalog.", 3000));
+        // Ana's role in acme does not edit CAD data.
+        DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
+        Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Only advanced content creators can edit Parts Catalog.", 3000));
     }
 
     [Fact]

@@ -163,17 +163,18 @@ public class Part029KnowledgeBaseTests
     [Fact]
     public void AViewLinkOpensItsItemInTheMainMenu()
     {
-        using BackendHost backend = NewMainMenu();
+        // The login scene's deep link manager and scene connector, which stay on into the main menu.
+        using var session = new StartSession();
+        session.SignIn();
         var opened = new List<Procedure>();
         Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<Procedure>>("openProcedureEvent").Event += opened.Add;
-        // The login scene's scene connector stays on into the main menu.
-        new GameObject("Scene Connector").AddComponent<SceneConnector>();
-        DeepLinkManager.Instance.HandleDelayedLinks();
+        var errors = TestHost.CollectErrors();
 
         DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/view/acme/i-manual");
 
         Assert.True(Player.RunUntil(() => opened.Any(), 3000));
         Assert.Equal("Pump manual", opened.Single().ProcedureName);
+        Assert.DoesNotContain(errors, error => error.Contains("DeepLinkManager"));
     }
 
     [Fact]

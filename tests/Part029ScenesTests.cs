@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,52 +12,36 @@ using Xunit;
 /// </summary>
 public class Part029ScenesTests
 {
-    /// <summary>Three scenes, each holding one object named after it; the first is loaded.</summary>
-    private static void ThreeScenes()
-    {
-        foreach (string scene in new[] { "Login", "MainMenu", "Editor" })
-        {
-            Player.RegisterScene(scene, () => new GameObject(scene + " Object"));
-        }
-        SceneManager.LoadScene("Login");
-        Player.Step();
-    }
-
     [Fact]
     public void TheConnectorChangesScenesRunsTheActionsKeptForASceneAndItsUnloadCallback()
     {
-        using (var host = new Part029Host(servers: false))
-        {
-            ThreeScenes();
-            var connector = host.Add<SceneConnector>("Scene Connector");
-            var ran = new List<string>();
+        using var session = new StartSession();
+        // The login scene's connector, which outlives it.
+        SceneConnector connector = SceneConnector.Instance;
+        var ran = new List<string>();
 
-            connector.CallOrStoreSceneAction(ChangeSceneData.MAIN_SCENE, () => ran.Add("main menu action"));
-            connector.CallOrStoreSceneAction(ChangeSceneData.LOGIN_SCENE, () => ran.Add("login action"));
-            Assert.Equal(new[] { "login action" }, ran);
+        connector.CallOrStoreSceneAction(ChangeSceneData.MAIN_SCENE, () => ran.Add("main menu action"));
+        connector.CallOrStoreSceneAction(ChangeSceneData.LOGIN_SCENE, () => ran.Add("login action"));
+        Assert.Equal(new[] { "login action" }, ran);
+        session.SignIn();
+        Assert.Equal(new[] { "login action", "main menu action" }, ran);
 
-            // Through the scene's change event, with a callback for when the main menu unloads.
-            ((Frontline.ScriptableData.Events.ScriptableEvent<ChangeSceneData>)host.Assets["changeSceneEvent"]).Event(
-                new ChangeSceneData { SceneId = ChangeSceneData.MAIN_SCENE, UnloadCallback = () => ran.Add("main menu unloaded") });
-            Player.Step();
-            Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-            Assert.NotNull(GameObject.Find("MainMenu Object"));
-            Assert.True(connector != null);
-            Assert.Equal(new[] { "login action", "main menu action" }, ran);
+        // Through the change event the scenes' loaders raise: the same scene again is no change; a
+        // reload is, with a callback for when the main menu unloads.
+        var changeScene = Program.Asset<ScriptableEvent<ChangeSceneData>>("changeSceneEvent");
+        PostLoginManager menu = PostLoginManager.Instance;
+        changeScene.Event(new ChangeSceneData { SceneId = ChangeSceneData.MAIN_SCENE });
+        Player.Step();
+        Assert.True(menu != null);
+        changeScene.Event(new ChangeSceneData { SceneId = ChangeSceneData.MAIN_SCENE, Reload = true, UnloadCallback = () => ran.Add("main menu unloaded") });
+        Player.Step();
+        Assert.True(menu == null);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 
-            // The same scene again is no change; a reload is.
-            GameObject mainObject = GameObject.Find("MainMenu Object");
-            connector.ChangeScene(ChangeSceneData.MAIN_SCENE);
-            Player.Step();
-            Assert.True(mainObject != null);
-            connector.ChangeScene(ChangeSceneData.MAIN_SCENE, reload: true);
-            Player.Step();
-            Assert.True(mainObject == null);
-
-            connector.ChangeScene(2, async: true);
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2, 3000));
-            Assert.Equal("main menu unloaded", ran[ran.Count - 1]);
-        }
+        connector.ChangeScene(2, async: true);
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == Program.ThreeDSceneName, 3000));
+        Assert.Equal("main menu unloaded", ran[ran.Count - 1]);
+        Assert.True(connector != null);
     }
 
     [Fact]

@@ -87,28 +87,12 @@ public class Part037TwinAuthoringTests
     [Fact]
     public void TheCreateButtonOpensTheEditorOnTheTwinScene_AndTheImportedModelBecomesTheProjectsNewTwin()
     {
-        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
-        host.SignIn();
-        string model = PumpFile(host.DataFolder);
-        Program.RegisterScenes();
-        // The login scene leaves its scene connector running.
-        Part037Host.Add<SceneConnector>("Scene Connector", ("changeSceneEvent", new ScriptableEventListener<ChangeSceneData>(Program.Asset<ScriptableEvent<ChangeSceneData>>("changeSceneEvent"))));
-        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
+        using var session = new StartSession();
+        StartControlsTests.SignInWhereTwinsAreMade(session);
+        string model = PumpFile(Application.persistentDataPath);
 
-        // The user opens the project once the knowledge base has listed the projects.
-        var knowledgeBase = Object.FindObjectOfType<KnowledgeBaseController>();
-        Part037Host.Await(() => Part037Host.Get<Coroutine>(knowledgeBase, "fetchingCoroutine") == null);
-        host.OpenProject("p-pumps");
-        var creation = Object.FindObjectOfType<DigitalTwinCreationViewer>(true);
-        var button = Part037Host.Get<FrontlineButton>(creation, "createDigitalTwinButton");
-        Asset<ScriptableVariable<bool>>(creation, "supportDigitalTwinCreation").Value = true;
-        Asset<ScriptableVariable<Project>>(creation, "activeProject").Value = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
-        Assert.True(button.gameObject.activeSelf);
-        button.Click();
-
-        Part037Host.Await(() => Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>() != null);
-        var editor = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
+        // The user opens the project in the knowledge base and clicks its "create digital twin".
+        var editor = StartControlsTests.OpenTwinEditor();
         Assert.Equal("Digital Twin Canvas", editor.transform.parent.name);
         Assert.Equal(Program.DigitalTwinViewerSceneName, editor.gameObject.scene.name);
         Assert.True(Part037Host.Get<GameObject>(editor, "contentHolder").activeSelf);
