@@ -125,13 +125,6 @@ public static partial class Program
     private static void SettingsPanel(Canvas canvas)
     {
         var panel = Add<SettingsPanelViewer>(canvas.gameObject, "Settings Panel");
-        Toggles(panel, "reportAnIssueButton");
-        var toggles = new Dictionary<System.Type, string[]>
-        {
-            [typeof(SettingsGeneralContentViewer)] = new[] { "showUnpublishedItemsButton" },
-            [typeof(SettingsThreeDContentViewer)] = new[] { "enableTooltipsToggle", "lowQualityButton", "mediumQualityButton", "highQualityButton" },
-            [typeof(SettingsAppearanceContentViewer)] = new[] { "darkModeButton" }
-        };
         var categories = new Dictionary<string, System.Type>
         {
             ["general"] = typeof(SettingsGeneralContentViewer),
@@ -158,10 +151,6 @@ public static partial class Program
             }
             Assets(content);
             Blank(content, 1);
-            foreach (string toggle in toggles.TryGetValue(category.Value, out string[] fields) ? fields : new string[0])
-            {
-                Get<FrontlineButton>(content, toggle).isToggle = true;
-            }
         }
     }
 }

@@ -52,7 +52,14 @@ public static partial class Program
         Wire(knowledgeBasePage, "digitalTwinsLayout", twinsRow.transform);
         Add<OverlayCanvasViewer>(canvas.gameObject, "Overlay Canvas");
         Add<QuickAccessPanelViewer>(canvas.gameObject, "Quick Access Panel");
-        Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        // The side bar's page toggles are one group: the page switched to switches the others off.
+        var sideBar = Add<SideBarPanelViewer>(canvas.gameObject, "Side Bar Panel");
+        var pageToggles = sideBar.gameObject.AddComponent<ToggleGroup>();
+        pageToggles.allowSwitchOff = true;
+        foreach (string page in new[] { "VirtualRoomToggle", "RemoteSupportToggle", "KnowledgeBaseToggle" })
+        {
+            Part<FrontlineButton>(sideBar, page).group = pageToggles;
+        }
         Add<PagesPanelViewer>(canvas.gameObject, "Pages Panel");
         Add<MainSidePanelViewer>(canvas.gameObject, "Main Side Panel").gameObject.AddComponent<LayoutElement>();
         Add<ScheduledMeetingsPanelViewer>(canvas.gameObject, "Scheduled Meetings Panel").gameObject.AddComponent<LayoutElement>();
@@ -238,12 +245,12 @@ public static partial class Program
     /// <summary>
     /// Part 037 P-R, the procedure player: the welcome panel that picks a mode and language before a
     /// 3D run, and a run's end: the summary, the survey panel (its question prefab) and the survey
-    /// controller beside the flow controller; the popup dialog's canvas, which the dialogs load by
-    /// name when first shown; and the report-an-issue panel.
+    /// controller beside the flow controller; the popup dialog's canvas (<see cref="PopupDialogCanvas"/>);
+    /// and the report-an-issue panel.
     /// </summary>
     private static void AddProcedurePlayerEnds(Canvas canvas)
     {
-        Player.AddResource("PopupDialogCanvas", Prefab<PopupDialog>("Popup Dialog Canvas", dialog => dialog.gameObject.AddComponent<Canvas>()).gameObject);
+        PopupDialogCanvas();
         Part<LanguageDropdownFlagController>(Add<ProcedureWelcomePanelViewer>(canvas.gameObject, "Procedure Welcome Panel"), "languageDropdown");
         Add<ProcedureSummaryViewer>(canvas.gameObject, "Procedure Summary");
         var survey = Add<DigitalTwinSurveryPanelViewer>(canvas.gameObject, "Procedure Survey");
@@ -379,6 +386,10 @@ public static partial class Program
     private static T Part<T>(Component owner, string field) where T : Component
     {
         T part = Add<T>(owner.gameObject, field);
+        if (part is TMPro.TMP_InputField input)
+        {
+            Texts(input);
+        }
         Wire(owner, field, part);
         Assets(part);
         Blank(part, 1);
@@ -390,6 +401,10 @@ public static partial class Program
     {
         GameObject root = new GameObject(name, typeof(RectTransform));
         T viewer = root.AddComponent<T>();
+        if (viewer is TMPro.TMP_InputField input)
+        {
+            Texts(input);
+        }
         Assets(viewer);
         Blank(viewer, 0);
         elements?.Invoke(viewer);

@@ -80,11 +80,10 @@ public static partial class Program
     /// <summary>
     /// A tile's marking surface: the raycaster on the video's raw image, which it reads its texture
     /// from, and the pointer events it handles through the video's event trigger (a press, a click,
-    /// a drag's begin and end); the tile's draw button, which opens the draw menu, is a toggle.
+    /// a drag's begin and end).
     /// </summary>
     private static ChalkBoardRaycaster ChalkBoardOnVideo(RemoteViewHolder tile)
     {
-        Get<FrontlineButton>(tile, "drawButton").isToggle = true;
         GameObject video = tile.VideoHolderRef.gameObject;
         var raycaster = video.AddComponent<ChalkBoardRaycaster>();
         raycaster.ThisRawImage = tile.VideoHolderRef;
