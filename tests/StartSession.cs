@@ -73,18 +73,24 @@ internal sealed class StartSession : IDisposable
     public void SignIn(string email = "ana@acme.test", string password = "ana-pass-1", string workspace = "acme")
     {
         LoginManager login = WaitForLoginPage();
+        var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
         foreach (string typed in new[] { email, password })
         {
             Type(TestHost.Get<FrontlineInputField>(Object.FindObjectOfType<LoginInputViewer>(), "inputField"), typed);
             Click(login.LoginButton);
-            Assert.True(Player.RunUntil(() => login.LoginButton.textRef.text == "Log In" || Object.FindObjectOfType<DomainChooseScreen>(true).gameObject.activeInHierarchy, 3000));
+            Assert.True(Player.RunUntil(() => InMainMenu() || login.LoginButton.textRef.text == "Log In" || choose.gameObject.activeInHierarchy, 3000));
         }
-        var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
-        Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
-        Click(choose.domainLinesContainer.GetComponentsInChildren<DomainLine>().Single(line => line.domain.Name == workspace).button);
-        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName && PostLoginManager.Instance != null, 3000));
+        // A user of one workspace is signed in to it without the choice.
+        Assert.True(Player.RunUntil(() => InMainMenu() || choose.gameObject.activeInHierarchy, 3000));
+        if (!InMainMenu())
+        {
+            Click(choose.domainLinesContainer.GetComponentsInChildren<DomainLine>().Single(line => line.domain.Name == workspace).button);
+        }
+        Assert.True(Player.RunUntil(InMainMenu, 3000));
         Player.RunFrames(3);
     }
+
+    private static bool InMainMenu() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName && PostLoginManager.Instance != null;
 
     public void Dispose()
     {
