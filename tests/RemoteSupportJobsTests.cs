@@ -108,13 +108,19 @@ public class RemoteSupportJobsTests
     }
 
     [Fact]
-    public void CaptionsTurnOnInAMeetingMadeOnTheStandIn()
+    public void TheCallBarsMuteShowsOnTheOwnTile_AndCaptionsTurnOnInAMeetingMadeOnTheStandIn()
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
         var peer = new Peer(session, "", "OnRoomMessage");
         peer.Manager.Socket.Emit("JoinRoom", room);
         Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+
+        // The call bar's microphone toggle: the user's own tile shows the mute as it changes.
+        RemoteViewHolder own = ConferenceApp.Instance.AllVideosData.Single(video => video.RemoteViewHolderRef.IsLocal).RemoteViewHolderRef;
+        bool muted = own.IsMutedGameObject.activeSelf;
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "microphoneToggle"));
+        Assert.True(Player.RunUntil(() => own.IsMutedGameObject.activeSelf != muted, 3000));
 
         // The room the server issued has captions: the call bar offers them, and the user turns them on.
         FrontlineButton captions = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "captionsToggle");
