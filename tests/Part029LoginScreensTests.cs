@@ -66,32 +66,6 @@ public class Part029LoginScreensTests
     }
 
     [Fact]
-    public void NewVersionUpdateScreen_DownloadsTheLatestInstallerForTheUpdater()
-    {
-        using var session = new SignedInSession();
-        byte[] installer = { 0x50, 0x4b, 0x03, 0x04, 1, 2, 3 };
-        lock (session.Backend.Store)
-        {
-            session.Backend.Store.Add("files", new JObject { ["_id"] = "f-zip", ["FileName"] = "Frontline-2.0.zip", ["Data"] = System.Convert.ToBase64String(installer) });
-            session.Backend.Store.Data["config"]["installers"] = new JObject { ["getLatestAsZip"] = "f-zip" };
-        }
-        Transform canvas = NewCanvas();
-        var screen = Widget<NewVersionUpdateScreen>("New Version Update", canvas);
-        screen.Slider = Widget<Slider>("Progress", screen.transform);
-        screen.UpdateButton = Widget<Button>("Update", screen.transform).gameObject;
-        screen.message = Widget<TextMeshProUGUI>("Message", screen.transform);
-        Player.Step();
-
-        screen.OnUpdateVersionClick();
-
-        string saved = Path.Combine(Application.persistentDataPath, screen.zipSaveFileName);
-        Assert.True(Player.RunUntil(() => File.Exists(saved), 3000));
-        Assert.Equal(installer, File.ReadAllBytes(saved));
-        Assert.Equal("Downloading", screen.message.text);
-        Assert.False(screen.UpdateButton.activeSelf);
-    }
-
-    [Fact]
     public void PostLoginManager_KeepsTheUserOnlineAndLogsOutOnARemoteDisconnect()
     {
         using var session = new SignedInSession();

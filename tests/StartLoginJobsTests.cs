@@ -20,7 +20,7 @@ using Object = UnityEngine.Object;
 /// The login scene's jobs beside the e-mail and password sign-in, from the start's login scene
 /// against the backend stand-in: a device signed in by a code another signed-in device confirms,
 /// the headset's QR code and PIN, a new user's own new workspace, the saved session of the last
-/// start, and the login's watchdog.
+/// start, the login's watchdog, and a newer installer offered at start.
 /// </summary>
 public class StartLoginJobsTests
 {
@@ -156,5 +156,25 @@ public class StartLoginJobsTests
         Player.RunFrames(6 * 60);
 
         Assert.DoesNotContain("Login timed out", errors);
+    }
+
+    [Fact]
+    public void ANewerInstallerIsOfferedInADialogAtStart_AndItsUpdateDownloadsIt()
+    {
+        byte[] installer = { 0x50, 0x4b, 0x03, 0x04, 1, 2, 3 };
+        using var session = new StartSession(withSocketServer: false, seed: store =>
+        {
+            store.Add("files", new JObject { ["_id"] = "f-zip", ["FileName"] = "Frontline-99.zip", ["Data"] = Convert.ToBase64String(installer) });
+            store.Data["config"]["installers"] = new JObject { ["getLatestAsZip"] = "f-zip" };
+            store.Data["config"]["versionUpdate"] = new JObject { ["zip"] = "99.0.0", ["releaseNotes"] = new JObject { ["notes"] = new JArray("Faster sign-in"), ["isCritical"] = false } };
+        });
+
+        PopupDialog dialog = null;
+        Assert.True(Player.RunUntil(() => (dialog = Object.FindObjectOfType<PopupDialog>()) != null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(dialog, "okBtn"));
+
+        var update = Object.FindObjectOfType<NewVersionUpdateScreen>();
+        string saved = System.IO.Path.Combine(Application.persistentDataPath, update.zipSaveFileName);
+        Assert.True(Player.RunUntil(() => System.IO.File.Exists(saved) && System.IO.File.ReadAllBytes(saved).SequenceEqual(installer), 3000));
     }
 }

@@ -17,11 +17,20 @@ using Object = UnityEngine.Object;
 /// </summary>
 internal sealed class StartSession : IDisposable
 {
-    public StartSession(bool withSocketServer = true)
+    /// <param name="seed">What the backend holds before the program asks it anything (the login
+    /// scene asks for the config and an update at once).</param>
+    public StartSession(bool withSocketServer = true, Action<Store> seed = null)
     {
         Player.Reset();
         TestHost.FreshDataFolder();
         Backend = TestHost.StartBackend();
+        if (seed != null)
+        {
+            lock (Backend.Store)
+            {
+                seed(Backend.Store);
+            }
+        }
         Environment.SetEnvironmentVariable(Program.BackendUrlSetting, Backend.Address);
         if (withSocketServer)
         {
