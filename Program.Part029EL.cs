@@ -49,7 +49,7 @@ public static partial class Program
         Add<GuestPageViewer>(guest);
         Add<GuestPageController>(guest);
 
-        GameObject menuCanvas = Child("Context Menu Canvas", canvas.transform);
+        GameObject menuCanvas = Child("Context Menu Canvas", null);
         Child("Content", menuCanvas.transform);
         var menus = new GameObject("Context Menu Manager");
         menus.SetActive(false);
