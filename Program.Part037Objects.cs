@@ -104,9 +104,8 @@ public static partial class Program
 
         AnimationBuilder(canvas, refs);
 
-        // The slicer over the twin's model and the guide lines to the parts a step points at.
+        // The slicer (over the scene's main model) and the guide lines to the parts a step points at.
         var slicer = Add<CrossSectionHelper>(new GameObject("Cross Section Helper"));
-        slicer.targetModel = model.SceneData.MainModel;
         slicer.crossSection = Child("Cross Section", slicer.transform).AddComponent<WorldSpaceTransitions.SectionSetup>();
         var cueLines = Add<CueLineManager>(new GameObject("Cue Line Manager"));
         cueLines.LineRendererRef = Child("Cue Line", canvas.transform).AddComponent<LineRenderer>();

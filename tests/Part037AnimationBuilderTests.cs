@@ -48,6 +48,7 @@ public class Part037AnimationBuilderTests : IDisposable
         Player.RunFrames(3);
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
         Player.RunFrames(3);
+        TwinLoaded();
         // The twin the builder animates, as its loading leaves it.
         ApplicationConfig.LoadedProcedure = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
     }

@@ -52,7 +52,7 @@ public class Part037AnimationPreviewTests : System.IDisposable
         Assert.True(Get<InteractionCreatedDialog>(builder, "interactionCreatedDialog").gameObject.activeSelf);
         JObject saved = backend.Store.All("userInteractions").Single();
         Assert.Equal("Open the valve", (string)saved["ActionName"]);
-        JObject clip = backend.Store.All("files").Single();
+        JObject clip = backend.Store.All("files").Single(file => (string)file["_id"] != "file-twin");
         Assert.Equal("Open the valve.webm", (string)clip["FileName"]);
         Assert.Equal((string)clip["_id"], ((string)saved["InteractionPreviewLink"]).Split('/')[^2]);
         Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Open the valve.webm")));

@@ -410,6 +410,14 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Flag("wasLoggedInAsAGuest").Value = true;
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
         Player.RunFrames(3);
+        // The scene's loader unloads it when the exit raises the unload (DigitalTwinLoadingController.CloseScene).
+        UnityEngine.Events.UnityAction unload = null;
+        unload = () =>
+        {
+            SceneManager.UnloadSceneAsync(Program.DigitalTwinViewerSceneName);
+            Functions.OnUnloadData.RemoveListener(unload);
+        };
+        Functions.OnUnloadData.AddListener(unload);
         Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
         ApplicationConfig.Is3DActive = true;
 

@@ -56,6 +56,7 @@ public class Part037PartsCatalogTests
             Assert.True(Player.RunUntil(() => fetched, 3000));
             SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
             Player.RunFrames(2);
+            TwinLoaded();
             InteractableObject pump = Part("g-pump", "PUMP_01");
             InteractableObject seal = Part("g-seal", "SEAL_01", pump.transform);
             InteractableObject bolt = Part("g-bolt", "BOLT_01", seal.transform);
@@ -99,6 +100,7 @@ public class Part037PartsCatalogTests
         Part037Host.NewThemeManager();
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
+        TwinLoaded();
         var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
         pump = model.gameObject.AddComponent<InteractableObject>();
         pump.ObjectData.GameobjectGUID = "g-pump";
@@ -300,6 +302,7 @@ public class Part037PartsCatalogTests
             Part037Host.NewThemeManager();
             SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
             Player.RunFrames(2);
+            TwinLoaded();
             var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
             InteractableObject pump = model.gameObject.AddComponent<InteractableObject>();
             pump.ObjectData.GameobjectGUID = "g-pump";
@@ -339,6 +342,7 @@ public class Part037PartsCatalogTests
         Part037Host.NewThemeManager();
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
+        TwinLoaded();
         var model = Part037Host.Add<SELVEVIK.Managers.ZeroStateManager>("Pump", ("ResetOnStart", false));
         InteractableObject seal = Part("g-row-seal", "SEAL_01", model.transform);
         model.RuntimeSetup();

@@ -134,6 +134,7 @@ public class Part037PartsSelectionTests
         Player.RunFrames(3);
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         Player.RunFrames(2);
+        TestHost.TwinLoaded();
         var zero = SceneObject<ZeroStateManager>("Pump", pump => pump.ResetOnStart = false);
         Transform housing = Part("Housing", zero.transform).transform;
         Transform impeller = Part("Impeller", housing).transform;

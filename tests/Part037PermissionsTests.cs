@@ -30,16 +30,16 @@ public class Part037PermissionsTests
         using var backend = StartBackend();
 
         SignIn(backend, "ana@acme.test", "ana-pass-1");
-        Assert.True(PermissionsManager.CanEditProcedure() && PermissionsManager.CanCreateItems() && PermissionsManager.CanCallADevice());
-        Assert.False(PermissionsManager.CanEditPartsCatalog() || PermissionsManager.CanCreateVirtualRoom());
-        Assert.True(Flag("supportViewUnpublishedItems"));
-        Assert.False(Flag("supportSwitchPartsList") || Flag("supportVirtualRoom") || Flag("isOnPremWorkspace"));
+        Assert.True(PermissionsManager.CanEditProcedure() && PermissionsManager.CanCreateItems() && PermissionsManager.CanCallADevice() && PermissionsManager.CanEditPartsCatalog());
+        Assert.False(PermissionsManager.CanCreateVirtualRoom());
+        Assert.True(Flag("supportViewUnpublishedItems") && Flag("supportSwitchPartsList"));
+        Assert.False(Flag("supportVirtualRoom") || Flag("isOnPremWorkspace"));
         Assert.True(Flag("supportNativeNotifications") && Flag("supportExternalLinks"));
 
         SignIn(backend, "ben@acme.test", "ben-pass-1");
-        Assert.False(PermissionsManager.CanEditProcedure() || PermissionsManager.CanCallADevice());
+        Assert.False(PermissionsManager.CanEditProcedure() || PermissionsManager.CanCallADevice() || PermissionsManager.CanEditPartsCatalog());
         Assert.True(PermissionsManager.CanViewRemoteSupport() && PermissionsManager.CanReceiveCalls());
-        Assert.False(Flag("supportViewUnpublishedItems"));
+        Assert.False(Flag("supportViewUnpublishedItems") || Flag("supportSwitchPartsList"));
     }
 
     /// <summary>

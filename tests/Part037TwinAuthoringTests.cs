@@ -200,7 +200,8 @@ public class Part037TwinAuthoringTests
 
         Raise(save);
         Assert.Equal((1, 0), (saved, failed));
-        Assert.Empty(host.Backend.Store.All("files"));
+        // Only the seed's twin file is stored.
+        Assert.Equal(new[] { "file-twin" }, host.Backend.Store.All("files").Select(file => (string)file["_id"]));
 
         // Modified, in a project the backend does not know.
         Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;

@@ -188,6 +188,8 @@ public class StartScenesTests
         Click(Card("Pump digital twin"));
         Assert.True(Player.RunUntil(() => SceneRefs.instance != null, 3000));
         Assert.True(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded);
+        // The seed's twin is in the scene.
+        Assert.True(Player.RunUntil(() => GameObject.Find("Housing") != null, 3000));
 
         // The twin's exit, as its button raises it.
         Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("Exit Digital Twin Event").Event.Invoke();

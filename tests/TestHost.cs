@@ -215,6 +215,17 @@ internal static class TestHost
         Player.RunFrames(3);
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         Player.RunFrames(3);
+        TwinLoaded();
+    }
+
+    /// <summary>
+    /// The twin's loading done, as its loader tells the twin scene (the scene's part that takes
+    /// the twin's model and device starts then; with no twin of its own, on the scene's frame).
+    /// </summary>
+    public static void TwinLoaded()
+    {
+        Raise(Program.Asset<ScriptableEvent>("doneLoadingDigitalTwinSceneEvent"));
+        Player.RunFrames(2);
     }
 
     /// <summary>

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the managers that stand once. The first instance to wake is the one Instance returns and
+/// Base of the managers that stand once. The first instance to wake is the one Instance returns (while
+/// it stands active) and
 /// the only one that runs OnAwake and ClearOnDestroy; a later one is left unregistered. The
 /// lifecycle interfaces of the deriving class add the rest: ISingletonLifeCycle destroys the later
 /// one, IApplicationExistenceLifeCycle keeps the instance across scene loads, and
@@ -34,13 +35,15 @@ public abstract class SingletonMonoBehavior<T> : MonoBehaviour where T : Singlet
     }
 
     /// <summary>
-    /// A class that declares its own Awake never registers here, so the scene is searched for it.
+    /// A class that declares its own Awake never registers here, so the scene is searched for it;
+    /// a registered instance whose object no longer stands active (a hidden copy, as the twin
+    /// cache's template) gives way to one that does.
     /// </summary>
     private static T Find()
     {
-        if (instance == null)
+        if (instance == null || !instance.gameObject.activeInHierarchy)
         {
-            instance = FindObjectOfType<T>();
+            instance = FindObjectOfType<T>() ?? instance;
         }
         return instance;
     }

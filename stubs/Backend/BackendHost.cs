@@ -93,6 +93,7 @@ namespace Backend
             listener.Start();
             Port = port;
             m_Listener = listener;
+            FileRoutes.LinkStoredFiles(Store, Address);
             m_Stop = new CancellationTokenSource();
             Task.Run(() => AcceptLoopAsync(listener, m_Stop.Token));
             Log?.Invoke("Backend listening on " + Address);

@@ -4,9 +4,11 @@
 // need no token).
 // Callers: GenericNetwork.UploadFileBig (NetworkManager.UploadFileBig, DigitalTwinNetworkService,
 // InteractionsPreviewsCreator), NetworkManager (SendFileToServer, SendFileToServerStatic,
-// SendFileToServer_UWR, GetFileSchemaFromServer, SendLogs, GetFileFromServer* by the FileId).
+// SendFileToServer_UWR, GetFileSchemaFromServer, SendLogs, GetFileFromServer* by the FileId);
+// DigitalTwinImporter downloads a twin's file (the seed's by its stored id, linked at the start).
 using System;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace Backend
@@ -20,6 +22,23 @@ namespace Backend
             host.Map("POST", "FileIO/send-logs", Upload);
             host.Map("GET", "FileIO/GetFileDetails/{ws}/{id}", GetFileDetails);
             host.Map("GET", "FileIO/files/{id}/{name}", Download, true);
+        }
+
+        /// <summary>A twin file that the seed's items name by its stored id (WELSANIA.FileId) gets the
+        /// address it downloads from on this server, as an upload's FileId is.</summary>
+        public static void LinkStoredFiles(Store store, string origin)
+        {
+            lock (store)
+            {
+                foreach (JObject item in store.All("items").Concat(store.All("published")))
+                {
+                    JObject file = item["WELSANIA"] is JObject twin ? store.Find("files", f => Store.Is(f, "_id", (string)twin["FileId"])) : null;
+                    if (file != null)
+                    {
+                        item["WELSANIA"]["FileId"] = origin + "/FileIO/files/" + file["_id"] + "/" + Uri.EscapeDataString((string)file["FileName"]);
+                    }
+                }
+            }
         }
 
         private static Reply Upload(Call call)

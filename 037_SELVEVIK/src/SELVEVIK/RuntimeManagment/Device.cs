@@ -364,8 +364,12 @@ namespace SELVEVIK.RuntimeManagment
             [Min(0.1f)]
             public float CameraSpeedTime = 0.2f;
             
-            public UnityEvent OnMoveToLocation;
-            public UnityEvent OnMoveFromLocation;
+            /// <summary>
+            /// Made with the location, as the inspector gives them, so a location loaded from a twin
+            /// file (whose save type keeps no events) raises them too.
+            /// </summary>
+            public UnityEvent OnMoveToLocation = new UnityEvent();
+            public UnityEvent OnMoveFromLocation = new UnityEvent();
             
             /// <summary>
             /// Runtime-only offset, kept out of both Unity and JSON serialization.

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Utils;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.RuntimeManagment.Managers;
+using SELVEVIK.Tools;
+using UnityEngine;
+
+/// <summary>
+/// The objects the twin viewer's jobs run on in the twin scene: the scene's parts that take the
+/// loaded twin's model and device, the hotspots over its locations and the parts list's x-ray
+/// material.
+/// </summary>
+public static partial class Program
+{
+    /// <summary>
+    /// The twin viewer's objects, after the rest of the twin scene: the hotspots, the x-ray
+    /// material, and the twin's own part of the scene, which starts once the twin is in.
+    /// </summary>
+    private static void AddTwinViewerJobsObjects(Canvas canvas)
+    {
+        SceneRefs refs = Object.FindObjectOfType<SceneRefs>(true);
+        canvas.GetComponentInChildren<ShowInPartsListManager>(true).XrayMat = new Material(Shader.Find("Standard")) { name = "X-Ray" };
+        GameObject hotspots = Hotspots(canvas, refs);
+        StartWithTheTwin(refs, canvas.GetComponentInChildren<SELVEVIK.UIData>(true).gameObject,
+            canvas.GetComponentInChildren<SubSystemsManager>(true).gameObject,
+            Object.FindObjectOfType<SELVEVIK.RuntimeManagment.SubsystemsList>(true).gameObject,
+            Object.FindObjectOfType<SELVEVIK.UIDataUIManager>(true).gameObject,
+            Object.FindObjectOfType<CrossSectionHelper>(true).gameObject,
+            hotspots);
+    }
+
+    /// <summary>
+    /// The scene's part that sets itself up from the scene's model and device when it starts (the
+    /// subsystems and their list with the main device, the UI data manager, the slicer over the main model, the
+    /// hotspots over the device's locations) waits, inactive, for the twin's loading to finish
+    /// (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then the scene's, and a
+    /// new twin (the creation raises the event once the scene is up) gets the frame's.
+    /// </summary>
+    private static void StartWithTheTwin(SceneRefs refs, GameObject frame, params GameObject[] twinParts)
+    {
+        frame.SetActive(false);
+        foreach (GameObject part in twinParts)
+        {
+            part.SetActive(false);
+        }
+        bool started = false;
+        new ScriptableEventListener(Asset<ScriptableEvent>("doneLoadingDigitalTwinSceneEvent")).Connect(refs, () =>
+        {
+            if (started)
+            {
+                return;
+            }
+            started = true;
+            frame.SetActive(!SELVEVIK.UIData.HasInstance);
+            foreach (GameObject part in twinParts)
+            {
+                part.SetActive(true);
+            }
+        });
+    }
+
+    /// <summary>
+    /// The hotspots of the active device's locations: a row per location in the hotspots panel and
+    /// a numbered pointer per location over the twin's canvas, shown by the main menu's hotspots
+    /// toggle.
+    /// </summary>
+    private static GameObject Hotspots(Canvas canvas, SceneRefs refs)
+    {
+        var hotspots = new GameObject("Hotspots").AddComponent<SELVEVIK.UI.LocationsManager>();
+        hotspots.CreateListOnStart = true;
+        hotspots.Locations = new List<GameObject>();
+        hotspots.AllPointerToObject = new List<PointerToObject>();
+        hotspots.LocationParent = Child("Hotspots List", refs.hotSpotsPanel.transform).transform;
+        hotspots.LocationPrefab = Prefab<FrontlineButton>("Hotspot Row", row => row.textRef = Add<FrontlineText>(row.gameObject, "Label")).gameObject;
+        hotspots.Prefab = Prefab<PointerToObject>("Hotspot", pointer => pointer.OnClick = new UnityEventInt());
+        Asset<ScriptableVariable<Transform>>("hotspotsCanvas").Value = canvas.transform;
+        return hotspots.gameObject;
+    }
+}
