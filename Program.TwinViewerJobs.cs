@@ -21,12 +21,19 @@ public static partial class Program
     {
         SceneRefs refs = Object.FindObjectOfType<SceneRefs>(true);
         canvas.GetComponentInChildren<ShowInPartsListManager>(true).XrayMat = new Material(Shader.Find("Standard")) { name = "X-Ray" };
+        // The main menu shows the parts catalog's toggle as the permissions support the catalog,
+        // and the hotspots' as the active device supports hotspots.
+        var menu = canvas.GetComponentInChildren<DigitalTwinMainMenuViewer>(true);
+        Wire(menu, "displayPartsList", Asset<ScriptableVariable<bool>>("supportPartsCatalog"));
+        Wire(menu, "displayHotSpots", Asset<ScriptableVariable<bool>>("supportHotSpots"));
         GameObject hotspots = Hotspots(canvas, refs);
-        StartWithTheTwin(refs, canvas.GetComponentInChildren<SELVEVIK.UIData>(true).gameObject,
+        var slicer = Object.FindObjectOfType<CrossSectionHelper>(true);
+        // The slicer takes the scene's main model as it starts (no blank art in its place).
+        StartWithTheTwin(refs, canvas.GetComponentInChildren<SELVEVIK.UIData>(true).gameObject, () => slicer.targetModel = null,
             canvas.GetComponentInChildren<SubSystemsManager>(true).gameObject,
             Object.FindObjectOfType<SELVEVIK.RuntimeManagment.SubsystemsList>(true).gameObject,
             Object.FindObjectOfType<SELVEVIK.UIDataUIManager>(true).gameObject,
-            Object.FindObjectOfType<CrossSectionHelper>(true).gameObject,
+            slicer.gameObject,
             hotspots);
     }
 
@@ -37,7 +44,7 @@ public static partial class Program
     /// (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then the scene's, and a
     /// new twin (the creation raises the event once the scene is up) gets the frame's.
     /// </summary>
-    private static void StartWithTheTwin(SceneRefs refs, GameObject frame, params GameObject[] twinParts)
+    private static void StartWithTheTwin(SceneRefs refs, GameObject frame, System.Action beforeStart, params GameObject[] twinParts)
     {
         frame.SetActive(false);
         foreach (GameObject part in twinParts)
@@ -53,6 +60,7 @@ public static partial class Program
             }
             started = true;
             frame.SetActive(!SELVEVIK.UIData.HasInstance);
+            beforeStart();
             foreach (GameObject part in twinParts)
             {
                 part.SetActive(true);

@@ -80,7 +80,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
         var menu = Find<DigitalTwinMainMenuViewer>();
         var partsCatalog = Get<FrontlineButton>(menu, "partsCatalogToggle");
         var hotSpots = Get<FrontlineButton>(menu, "hotSpotsToggle");
-        Flag("displayPartsList").Value = true;
+        Flag("supportPartsCatalog").Value = true;
         Assert.True(partsCatalog.gameObject.activeSelf);
 
         partsCatalog.Click();
@@ -91,7 +91,7 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Assert.True(Flag("isPartsListOpen").Value);
 
         // A device's hotspots shown without notice come into the menu with the scene's reset.
-        Flag("displayHotSpots").SetWithoutNotify(true);
+        Flag("supportHotSpots").SetWithoutNotify(true);
         Assert.False(hotSpots.gameObject.activeSelf);
         Get<FrontlineButton>(Find<DigitalTwinOptionsViewer>(), "resetSceneButton").Click();
         Assert.True(hotSpots.gameObject.activeSelf);

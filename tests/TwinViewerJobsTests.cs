@@ -48,8 +48,12 @@ public class TwinViewerJobsTests
         Assert.Same(pump, UIData.Instance.MainModel);
         Assert.Same(pump.GetComponent<SELVEVIK.RuntimeManagment.Device>(), TestHost.Get<SELVEVIK.RuntimeManagment.Device>(SELVEVIK.RuntimeManagment.Managers.SubSystemsManager.Instance, "mainDevice"));
         Assert.False(MainMenuCanvas().gameObject.activeInHierarchy);
+        // The menu offers the parts catalog (the user's permissions) and the hotspots (the twin's device has locations).
+        var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
+        Assert.True(TestHost.Get<FrontlineButton>(menu, "partsCatalogToggle").gameObject.activeSelf && TestHost.Get<FrontlineButton>(menu, "hotSpotsToggle").gameObject.activeSelf);
+        Assert.Equal(",", TestHost.Get<FrontlineInputField>(Object.FindObjectOfType<SELVEVIK.Runtime.SearchSettings.SearchSettingsPanelViewer>(true), "separatorInputField").text);
 
-        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "exitButton"));
+        StartSession.Click(TestHost.Get<FrontlineButton>(menu, "exitButton"));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded && MainMenuCanvas().gameObject.activeInHierarchy, 3000));
         Assert.Null(GameObject.Find("Housing"));
 
@@ -60,5 +64,46 @@ public class TwinViewerJobsTests
         }
         OpenCard("Pump digital twin");
         Assert.True(Player.RunUntil(() => GameObject.Find("Housing") != null && UIData.Instance.MainModel == GameObject.Find("Pump"), 3000));
+    }
+
+    private static T Control<T>(Component owner, string field) where T : Object => TestHost.Get<T>(owner, field);
+
+    /// <summary>
+    /// The twin's main menu acts on the twin's own parts and locations: the x-ray (offered for the
+    /// twin's device) makes its parts see-through and back, the slicer cuts the twin's model, and
+    /// the hotspots list the device's locations, their panel's arrow flying the camera to the next.
+    /// </summary>
+    [Fact]
+    public void TheXRayTheSlicerAndTheHotspots_ActOnTheTwinsOwnPartsAndLocations()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        GameObject pump = OpenTwin();
+        var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
+        var housing = pump.transform.Find("Housing").GetComponent<MeshRenderer>();
+        Material steel = housing.sharedMaterial;
+
+        FrontlineButton xRay = Control<FrontlineButton>(menu, "xRayToggle");
+        Assert.True(xRay.gameObject.activeSelf);
+        StartSession.Click(xRay);
+        Assert.True(Player.RunUntil(() => housing.sharedMaterial != steel, 3000));
+        Assert.True(housing.sharedMaterial.color.a < 1);
+        StartSession.Click(xRay);
+        Assert.True(Player.RunUntil(() => housing.sharedMaterial == steel, 3000));
+
+        var slicer = Object.FindObjectOfType<CrossSectionHelper>();
+        StartSession.Click(Control<FrontlineButton>(menu, "slicerToggle"));
+        Assert.True(Player.RunUntil(() => slicer.Activated, 3000));
+        Assert.Same(pump, slicer.targetModel);
+        Assert.True(slicer.crossSection.gameObject.activeSelf);
+
+        StartSession.Click(Control<FrontlineButton>(menu, "hotSpotsToggle"));
+        HotSpotsPanel panel = SceneRefs.instance.hotSpotsPanel;
+        Assert.True(Player.RunUntil(() => panel.gameObject.activeSelf, 3000));
+        Assert.Equal(new[] { "1. Inlet", "2. Outlet" }, panel.transform.Find("Hotspots List").GetComponentsInChildren<FrontlineButton>().Select(row => row.textRef.text));
+        Transform rig = SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager.Instance.ActiveCamera.transform;
+        Vector3 outlet = GameObject.Find("Outlet").transform.position;
+        StartSession.Click(Control<FrontlineButton>(panel, "nextArrow"));
+        Assert.True(Player.RunUntil(() => rig.position == outlet, 3000));
     }
 }
