@@ -26,6 +26,7 @@ public static partial class Program
         var menu = canvas.GetComponentInChildren<DigitalTwinMainMenuViewer>(true);
         Wire(menu, "displayPartsList", Asset<ScriptableVariable<bool>>("supportPartsCatalog"));
         Wire(menu, "displayHotSpots", Asset<ScriptableVariable<bool>>("supportHotSpots"));
+        PartsTools(canvas, refs);
         GameObject hotspots = Hotspots(canvas, refs);
         var slicer = Object.FindObjectOfType<CrossSectionHelper>(true);
         // The slicer takes the scene's main model as it starts (no blank art in its place).
@@ -66,6 +67,19 @@ public static partial class Program
                 part.SetActive(true);
             }
         });
+    }
+
+    /// <summary>
+    /// The parts list's tools: "Select similar parts" offered for the parts the selection holds
+    /// (the menu's selectedInteractableGameObjects is the selection's selectedPartsGameObject), and
+    /// the panel "Select by volume" opens, its sliders' range (0 to 300) handed to the volume search.
+    /// </summary>
+    private static void PartsTools(Canvas canvas, SceneRefs refs)
+    {
+        Wire(refs.partsListAndSubsystems, "selectedInteractableGameObjects", Asset<ScriptableVariable<Dictionary<string, GameObject>>>("selectedPartsGameObject"));
+        var volume = Add<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumePanelViewer>(canvas.gameObject, "Find Parts By Volume Panel");
+        Part<UnityEngine.UI.Slider>(volume, "minVolumeSlider").maxValue = 300;
+        Part<UnityEngine.UI.Slider>(volume, "maxVolumeSlider").maxValue = 300;
     }
 
     /// <summary>

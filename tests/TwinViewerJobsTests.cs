@@ -106,4 +106,55 @@ public class TwinViewerJobsTests
         StartSession.Click(Control<FrontlineButton>(panel, "nextArrow"));
         Assert.True(Player.RunUntil(() => rig.position == outlet, 3000));
     }
+
+    /// <summary>The cursor on the part and a click, as the engine hands them to it; waits for the selection to change.</summary>
+    private static void ClickPart(GameObject part)
+    {
+        var before = ShowInPartsListManager.instance.clickedItems.ToList();
+        part.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        Player.PressMouseButton(0);
+        Player.Step();
+        Player.ReleaseMouseButton(0);
+        Assert.True(Player.RunUntil(() => !ShowInPartsListManager.instance.clickedItems.SequenceEqual(before), 3000));
+        Player.RunFrames(3);
+    }
+
+    /// <summary>Opens the parts list's tools menu and picks the option.</summary>
+    private static void PickTool(string option)
+    {
+        StartSession.Click(Control<FrontlineButton>(SceneRefs.instance.partsListAndSubsystems, "toolsButton"));
+        Player.RunFrames(2);
+        StartSession.Click(Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == option + " Option").GetComponentInChildren<FrontlineButton>());
+        Player.RunFrames(3);
+    }
+
+    private static IEnumerable<string> Selected() => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Dictionary<string, GameObject>>>("selectedPartsGameObject").Value.Values.Select(part => part.name).OrderBy(name => name);
+
+    /// <summary>
+    /// The parts list's tools on the twin's parts: a bolt picked, "Select similar parts" adds the
+    /// other bolt (the same mesh); "Select by volume" opens its panel, whose range picks the parts
+    /// of that size (the impeller and the seal).
+    /// </summary>
+    [Fact]
+    public void PartsAreFoundBySimilarityAndByVolume()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        GameObject pump = OpenTwin();
+        Player.SetMouse(new Vector2(400, 300));
+        ClickPart(GameObject.Find("Bolt A"));
+        Assert.Equal(new[] { "Bolt A" }, Selected());
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "partsCatalogToggle"));
+
+        PickTool("Select similar parts");
+        Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Bolt A", "Bolt B" }), 3000));
+
+        PickTool("Select by volume");
+        var panel = Object.FindObjectOfType<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumePanelViewer>();
+        Assert.True(Control<GameObject>(panel, "panelHolder").activeSelf);
+        Control<UnityEngine.UI.Slider>(panel, "minVolumeSlider").value = 30;
+        Control<UnityEngine.UI.Slider>(panel, "maxVolumeSlider").value = 70;
+        StartSession.Click(Control<FrontlineButton>(panel, "selectButton"));
+        Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Impeller", "Seal" }), 3000), string.Join(",", Selected()));
+    }
 }
