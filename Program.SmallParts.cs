@@ -53,7 +53,9 @@ public static partial class Program
             var favorite = (FrontlineButton)item.GetType().GetField("bookmarkFavoriteButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item);
             favorite.iconRef = Add<FrontlineIcon>(favorite.gameObject, "Icon");
         }).transform;
-        Wire(list, "searchInputField", Part<FrontlineInputField>(bookmarks, "bookmarkSearchInputField"));
+        var search = Part<FrontlineInputField>(bookmarks, "bookmarkSearchInputField");
+        search.textComponent = NewText("Text", search.transform);
+        Wire(list, "searchInputField", search);
         Add<BookmarkInfoPanelViewer>(canvas.gameObject, "Bookmark Info Panel");
 
         // Parts 010 and 016: the object target player (the twin's targets from the server or the
