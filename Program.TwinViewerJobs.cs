@@ -27,6 +27,7 @@ public static partial class Program
         Wire(menu, "displayPartsList", Asset<ScriptableVariable<bool>>("supportPartsCatalog"));
         Wire(menu, "displayHotSpots", Asset<ScriptableVariable<bool>>("supportHotSpots"));
         PartsTools(canvas, refs);
+        BookmarkForms(canvas);
         GameObject hotspots = Hotspots(canvas, refs);
         var slicer = Object.FindObjectOfType<CrossSectionHelper>(true);
         // The slicer takes the scene's main model as it starts (no blank art in its place).
@@ -80,6 +81,23 @@ public static partial class Program
         var volume = Add<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumePanelViewer>(canvas.gameObject, "Find Parts By Volume Panel");
         Part<UnityEngine.UI.Slider>(volume, "minVolumeSlider").maxValue = 300;
         Part<UnityEngine.UI.Slider>(volume, "maxVolumeSlider").maxValue = 300;
+    }
+
+    /// <summary>
+    /// The bookmarks' forms: the one dialog that creates (the panel's "New bookmark" raises
+    /// openBookmarkPanelEvent, its Done raises createNewBookmarkEvent, the events the bookmarks
+    /// controller hears), renames, updates and deletes a bookmark, with its name field; and the
+    /// bookmark's options menu, which opens that dialog for the bookmark.
+    /// </summary>
+    private static void BookmarkForms(Canvas canvas)
+    {
+        var form = Add<SELVEVIK.Modules.Bookmarks.EditBookmarkPanelViewer>(canvas.gameObject, "Edit Bookmark Panel");
+        Wire(form, "openCreateBookmarkPanelEvent", new ScriptableEventListener(Asset<ScriptableEvent>("openBookmarkPanelEvent")));
+        Wire(form, "createBookmarkEvent", new ScriptableEventInvoker<string>(Asset<ScriptableEvent<string>>("createNewBookmarkEvent")));
+        Wire(form, "approveButton", NewButton("Approve", form.transform));
+        Wire(form, "closeButton", NewButton("Close", form.transform));
+        Wire(form, "nameInputField", NewInput("Name", form.transform));
+        new GameObject("Bookmark Item Options").AddComponent<SELVEVIK.Modules.Bookmarks.BookmarkItemOptionsController>();
     }
 
     /// <summary>

@@ -157,4 +157,62 @@ public class TwinViewerJobsTests
         StartSession.Click(Control<FrontlineButton>(panel, "selectButton"));
         Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Impeller", "Seal" }), 3000), string.Join(",", Selected()));
     }
+
+    private static SELVEVIK.Modules.Bookmarks.BookmarkItemViewer[] Bookmarks() =>
+        Object.FindObjectOfType<SELVEVIK.Modules.Bookmarks.BookmarksListViewer>().GetComponentsInChildren<SELVEVIK.Modules.Bookmarks.BookmarkItemViewer>();
+
+    private static string Name(SELVEVIK.Modules.Bookmarks.BookmarkItemViewer bookmark) => Control<FrontlineText>(bookmark, "bookmarkNameText").text;
+
+    /// <summary>The panel's "New bookmark", the name typed into the form and Done, as the user.</summary>
+    private static void NewBookmark(string name)
+    {
+        int count = Bookmarks().Length;
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<SELVEVIK.Modules.Bookmarks.BookmarksPanelViewer>(), "newBookmarkButton"));
+        var form = Object.FindObjectOfType<SELVEVIK.Modules.Bookmarks.EditBookmarkPanelViewer>();
+        Assert.True(Control<GameObject>(form, "panelHolder").activeSelf);
+        var field = Control<FrontlineInputField>(form, "nameInputField");
+        field.text = "";
+        StartSession.Type(field, name);
+        StartSession.Click(Control<FrontlineButton>(form, "approveButton"));
+        Assert.True(Player.RunUntil(() => Bookmarks().Length == count + 1, 3000));
+    }
+
+    /// <summary>
+    /// Two bookmarks made on the twin (the front view and the outlet's, reached through the
+    /// hotspots), searched by name, one opened (the camera goes back to its view) and the other
+    /// deleted from its options menu, on the backend too.
+    /// </summary>
+    [Fact]
+    public void TwoBookmarksAreMade_Searched_Opened_AndOneDeleted()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        OpenTwin();
+        var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
+        Transform rig = SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager.Instance.ActiveCamera.transform;
+        Vector3 front = rig.position;
+        StartSession.Click(Control<FrontlineButton>(menu, "bookmarksToggle"));
+        NewBookmark("Front view");
+        StartSession.Click(Control<FrontlineButton>(menu, "hotSpotsToggle"));
+        StartSession.Click(Control<FrontlineButton>(SceneRefs.instance.hotSpotsPanel, "nextArrow"));
+        Vector3 outlet = GameObject.Find("Outlet").transform.position;
+        Assert.True(Player.RunUntil(() => rig.position == outlet, 3000));
+        NewBookmark("Outlet view");
+        Assert.Equal(new[] { "Front view", "Outlet view" }, session.Backend.Store.All("bookmarks").Select(bookmark => (string)bookmark["BookmarkName"]).OrderBy(name => name));
+
+        var search = Control<FrontlineInputField>(Object.FindObjectOfType<SELVEVIK.Modules.Bookmarks.BookmarksListViewer>(), "searchInputField");
+        StartSession.Type(search, "Front");
+        Assert.True(Player.RunUntil(() => Bookmarks().Select(Name).SequenceEqual(new[] { "Front view" }), 3000));
+        StartSession.Click(Control<FrontlineButton>(Bookmarks().Single(), "bookmarkButton"));
+        Assert.True(Player.RunUntil(() => Vector3.Distance(rig.position, front) < 0.01f, 3000));
+
+        search.text = "";
+        Assert.True(Player.RunUntil(() => Bookmarks().Length == 2, 3000));
+        StartSession.Click(Control<FrontlineButton>(Bookmarks().Single(bookmark => Name(bookmark) == "Outlet view"), "bookmarkOptionsButton"));
+        Player.RunFrames(2);
+        StartSession.Click(Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == "Delete Option").GetComponentInChildren<FrontlineButton>());
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<SELVEVIK.Modules.Bookmarks.EditBookmarkPanelViewer>(), "approveButton"));
+        Assert.True(Player.RunUntil(() => Bookmarks().Select(Name).SequenceEqual(new[] { "Front view" }), 3000));
+        Assert.Equal("Front view", (string)session.Backend.Store.All("bookmarks").Single()["BookmarkName"]);
+    }
 }
