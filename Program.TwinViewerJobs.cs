@@ -28,6 +28,7 @@ public static partial class Program
         Wire(menu, "displayHotSpots", Asset<ScriptableVariable<bool>>("supportHotSpots"));
         PartsTools(canvas, refs);
         BookmarkForms(canvas);
+        MoreOptions(canvas, refs);
         GameObject hotspots = Hotspots(canvas, refs);
         var slicer = Object.FindObjectOfType<CrossSectionHelper>(true);
         // The slicer takes the scene's main model as it starts (no blank art in its place).
@@ -98,6 +99,19 @@ public static partial class Program
         Wire(form, "closeButton", NewButton("Close", form.transform));
         Wire(form, "nameInputField", NewInput("Name", form.transform));
         new GameObject("Bookmark Item Options").AddComponent<SELVEVIK.Modules.Bookmarks.BookmarkItemOptionsController>();
+    }
+
+    /// <summary>
+    /// The twin's more options (the main buttons' "more options" menu: help, settings, reset,
+    /// "Edit digital twin", which opens the parts catalog editor; the editor's prefab shares its
+    /// transform as digitalTwinEditorTransform, where the menu puts it under the context menu),
+    /// and the part options panel a part's line in the animation builder opens.
+    /// </summary>
+    private static void MoreOptions(Canvas canvas, SceneRefs refs)
+    {
+        Add<MoreOptionsPanelController>(new GameObject("More Options Panel"));
+        Wire(refs.PartsCatalogEditorPrefab.AddComponent<ShareMyTransform>(), "sharedTransform", Asset<ScriptableVariable<Transform>>("digitalTwinEditorTransform"));
+        Toggles(Add<PartOptionsPanelViewer>(canvas.gameObject, "Part Options Panel"), "isActivatorButton", "isShowBreadCrumbButton");
     }
 
     /// <summary>

@@ -215,4 +215,31 @@ public class TwinViewerJobsTests
         Assert.True(Player.RunUntil(() => Bookmarks().Select(Name).SequenceEqual(new[] { "Front view" }), 3000));
         Assert.Equal("Front view", (string)session.Backend.Store.All("bookmarks").Single()["BookmarkName"]);
     }
+
+    /// <summary>Clicks the option of the context menu that stands open.</summary>
+    private static void PickOption(string option)
+    {
+        Player.RunFrames(2);
+        StartSession.Click(Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == option + " Option").GetComponentInChildren<FrontlineButton>());
+        Player.RunFrames(3);
+    }
+
+    /// <summary>
+    /// The twin's "more options" menu (its main buttons) offers "Edit digital twin" to a user who
+    /// may edit the parts catalog: it opens the parts catalog editor over the twin.
+    /// </summary>
+    [Fact]
+    public void TheMoreOptionsMenuOpensThePartsCatalogEditor()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        OpenTwin();
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainButtonsViewer>(), "moreOptionsButton"));
+        PickOption("Edit digital twin");
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<PartsCatalogEditor>() != null, 3000));
+        Assert.True(Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isDigitalTwinEditorOpen").Value);
+        Transform editor = Object.FindObjectOfType<PartsCatalogEditor>().transform;
+        Assert.Same(SceneRefs.instance.mainCanvas.transform, editor.parent);
+        Assert.Same(editor, Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("digitalTwinEditorTransform").Value);
+    }
 }
