@@ -112,6 +112,9 @@ public static partial class Program
         Add<MoreOptionsPanelController>(new GameObject("More Options Panel"));
         Wire(refs.PartsCatalogEditorPrefab.AddComponent<ShareMyTransform>(), "sharedTransform", Asset<ScriptableVariable<Transform>>("digitalTwinEditorTransform"));
         Toggles(Add<PartOptionsPanelViewer>(canvas.gameObject, "Part Options Panel"), "isActivatorButton", "isShowBreadCrumbButton");
+        // The animation builder (where a part's line opens those options) takes input while the
+        // twin's main UI, over which it stands, is turned off for it (SetMainUI).
+        refs.customInteractionEditor.gameObject.AddComponent<CanvasGroup>().ignoreParentGroups = true;
     }
 
     /// <summary>

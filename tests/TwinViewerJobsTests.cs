@@ -242,4 +242,28 @@ public class TwinViewerJobsTests
         Assert.Same(SceneRefs.instance.mainCanvas.transform, editor.parent);
         Assert.Same(editor, Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("digitalTwinEditorTransform").Value);
     }
+
+    /// <summary>
+    /// A part's options in the animation builder (opened on the twin as a procedure step's "Add
+    /// animation" opens it): the part picked and added joins the animation's parts, and its line's options
+    /// button opens the part options panel beside it.
+    /// </summary>
+    [Fact]
+    public void APartsLineInTheAnimationBuilderOpensThePartOptions()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        OpenTwin();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
+        Player.RunFrames(3);
+        Player.SetMouse(new Vector2(400, 300));
+        ClickPart(GameObject.Find("Seal"));
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<InteractionPartsSelectEditor>(), "selectPartButton"));
+        var list = Object.FindObjectOfType<InteractionSelectedPartsList>();
+        Assert.True(Player.RunUntil(() => list.Count == 1, 3000));
+        var options = Object.FindObjectOfType<PartOptionsPanelViewer>(true);
+        Assert.False(options.gameObject.activeSelf);
+        StartSession.Click(Control<FrontlineButton>(list.lines.Values.Single(), "partOptionsButton"));
+        Assert.True(options.gameObject.activeSelf);
+    }
 }
