@@ -155,7 +155,9 @@ public class TwinViewerJobsTests
         Control<UnityEngine.UI.Slider>(panel, "minVolumeSlider").value = 30;
         Control<UnityEngine.UI.Slider>(panel, "maxVolumeSlider").value = 70;
         StartSession.Click(Control<FrontlineButton>(panel, "selectButton"));
-        Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Impeller", "Seal" }), 3000), string.Join(",", Selected()));
+        Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Impeller", "Seal" }), 3000));
+        StartSession.Click(Control<FrontlineButton>(panel, "closeButton"));
+        Assert.False(Control<GameObject>(panel, "panelHolder").activeSelf);
     }
 
     private static SELVEVIK.Modules.Bookmarks.BookmarkItemViewer[] Bookmarks() =>
@@ -265,5 +267,31 @@ public class TwinViewerJobsTests
         Assert.False(options.gameObject.activeSelf);
         StartSession.Click(Control<FrontlineButton>(list.lines.Values.Single(), "partOptionsButton"));
         Assert.True(options.gameObject.activeSelf);
+    }
+
+    /// <summary>A manager that stands once, as the twin's UI data does.</summary>
+    private sealed class Settings : SingletonMonoBehavior<Settings>, IOptionalExistenceLifeCycle
+    {
+    }
+
+    /// <summary>
+    /// The singleton rule the loaded twin's UI data rests on: the registered instance stands while
+    /// its object is active; hidden (the twin cache's template), it gives way to an active copy,
+    /// and with none active it stays.
+    /// </summary>
+    [Fact]
+    public void AHiddenRegisteredSingletonGivesWayToAnActiveCopy_AndStaysWhenNoneIsActive()
+    {
+        Player.Reset();
+        var template = new GameObject("Template").AddComponent<Settings>();
+        var copy = new GameObject("Copy").AddComponent<Settings>();
+        Assert.Same(template, Settings.Instance);
+
+        template.gameObject.SetActive(false);
+        Assert.Same(copy, Settings.Instance);
+
+        copy.gameObject.SetActive(false);
+        Assert.Same(copy, Settings.Instance);
+        Player.Reset();
     }
 }
