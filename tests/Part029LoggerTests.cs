@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Backend;
@@ -22,6 +23,9 @@ using static TestHost;
 /// </summary>
 public class Part029LoggerTests
 {
+    /// <summary>The files sent to the backend (the seed's twin file aside).</summary>
+    private static IEnumerable<JObject> Uploads(BackendHost backend) => backend.Store.All("files").Where(f => (string)f["_id"] != "file-twin");
+
     private sealed class Logger
     {
         public LoggerMgr Manager;
@@ -160,8 +164,8 @@ public class Part029LoggerTests
 
         logger.Manager.SendCurrentLogsToServer();
         SceneConnector.Instance.ChangeScene(1);
-        Assert.True(Player.RunUntil(() => backend.Store.All("files").Count() == 2, 3000));
-        string[] sent = backend.Store.All("files").Select(f => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)f["Data"]))).ToArray();
+        Assert.True(Player.RunUntil(() => Uploads(backend).Count() == 2, 3000));
+        string[] sent = Uploads(backend).Select(f => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)f["Data"]))).ToArray();
         Assert.Contains(sent, text => text.StartsWith("Logs of user ben@acme.test") && text.Contains("Opened the pump manual"));
         Assert.Contains("AUTO CRASH REPORT | Error | last words", sent);
 
@@ -182,9 +186,9 @@ public class Part029LoggerTests
 
         Raise(logger.IssueReported, new IssueData { Subject = "Crash on open", Description = "The manual closes", Media = screenshot });
 
-        Assert.True(Player.RunUntil(() => backend.Store.All("files").Count() == 2, 3000));
-        JObject media = backend.Store.All("files").Single(f => (string)f["FileName"] == "screen.png");
-        JObject sent = backend.Store.All("files").Single(f => (string)f["IssueData"] != null);
+        Assert.True(Player.RunUntil(() => Uploads(backend).Count() == 2, 3000));
+        JObject media = Uploads(backend).Single(f => (string)f["FileName"] == "screen.png");
+        JObject sent = Uploads(backend).Single(f => (string)f["IssueData"] != null);
         JObject issue = JObject.Parse((string)sent["IssueData"]);
         Assert.Equal(("Crash on open", (string)media["FileId"]), ((string)issue["Subject"], (string)issue["Media"]));
         Assert.True(Player.RunUntil(() => MaterialUI.ToastManager.Instance != null && MaterialUI.ToastManager.Instance.m_IsActive, 3000));
