@@ -7,15 +7,16 @@ using SELVEVIK.Tools;
 using UnityEngine;
 
 /// <summary>
-/// The objects the twin viewer's jobs run on in the twin scene: the scene's parts that take the
-/// loaded twin's model and device, the hotspots over its locations and the parts list's x-ray
-/// material.
+/// The objects the twin viewer's jobs run on in the twin scene: the scene's part that takes the
+/// loaded twin's model and device, the hotspots over its locations, the parts list's x-ray material
+/// and tools, the bookmarks' forms, the more options menu and the part options.
 /// </summary>
 public static partial class Program
 {
     /// <summary>
-    /// The twin viewer's objects, after the rest of the twin scene: the hotspots, the x-ray
-    /// material, and the twin's own part of the scene, which starts once the twin is in.
+    /// The twin viewer's objects, after the rest of the twin scene: the menu's display flags, the
+    /// parts tools, the bookmarks' forms, the more options, the hotspots, and the twin's own part
+    /// of the scene, which starts once the twin is in.
     /// </summary>
     private static void AddTwinViewerJobsObjects(Canvas canvas)
     {
@@ -42,10 +43,11 @@ public static partial class Program
 
     /// <summary>
     /// The scene's part that sets itself up from the scene's model and device when it starts (the
-    /// subsystems and their list with the main device, the UI data manager, the slicer over the main model, the
-    /// hotspots over the device's locations) waits, inactive, for the twin's loading to finish
-    /// (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then the scene's, and a
-    /// new twin (the creation raises the event once the scene is up) gets the frame's.
+    /// subsystems and their list with the main device, the UI data manager, the slicer over the
+    /// main model, the hotspots over the device's locations) waits, inactive, for the twin's
+    /// loading to finish (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then
+    /// the scene's, and a new twin (the creation raises the event once the scene is up) gets the
+    /// frame's.
     /// </summary>
     private static void StartWithTheTwin(SceneRefs refs, GameObject frame, System.Action beforeStart, params GameObject[] twinParts)
     {

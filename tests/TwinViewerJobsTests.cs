@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SELVEVIK;
-using SELVEVIK.Static;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -38,6 +37,11 @@ public class TwinViewerJobsTests
 
     private static Canvas MainMenuCanvas() => TestHost.Get<Canvas>(SceneUIManager.Instance, "mainCanvas");
 
+    /// <summary>
+    /// The seed's twin opens over the main menu with its own model and device as the scene's (its
+    /// menu offering the parts catalog and the hotspots, the search separator ','); exit shows the
+    /// main menu again; reopened with the backend's file gone, it loads from the copy kept.
+    /// </summary>
     [Fact]
     public void TheSeedsTwinOpensWithItsOwnModelAndDevice_ExitShowsTheMainMenu_AndAReopenLoadsTheDevicesCopy()
     {
