@@ -123,15 +123,16 @@ public class Part029DeepLinkTests
     public void DeepLinkManager_ARoomLinkOpensTheRoomsLobbyInTheMainMenu_ThePartsCatalogEditorWantsItsPermission()
     {
         // The login scene's deep link manager, which stays on into the main menu.
-        using var session = new StartSession();
-        lock (session.Backend.Store)
+        // Ana's role in acme here does not edit CAD data.
+        using var session = new StartSession(seed: store =>
         {
-            session.Backend.Store.Add("immersiveRooms", new JObject
+            store.Add("immersiveRooms", new JObject
             {
                 ["RoomId"] = "room-9", ["RoomName"] = "Pump line walk-through", ["Workspace"] = "acme", ["IsPublic"] = true,
                 ["Owner"] = new JObject { ["_id"] = "u-ana", ["Name"] = "Ana", ["Email"] = "ana@acme.test" }
             });
-        }
+            ((JArray)store.Workspace("acme")["Permissions"]).Where(permission => (string)permission == "edit_cad_data").ToList().ForEach(permission => permission.Remove());
+        });
         session.SignIn();
         var lobbyOpen = Program.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen");
         var room = Program.Asset<ScriptableVariable<Frontline.Data.ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
@@ -140,7 +141,6 @@ public class Part029DeepLinkTests
         Assert.True(Player.RunUntil(() => lobbyOpen.Value, 3000));
         Assert.Equal("Pump line walk-through", room.Value.RoomName);
 
-        // Ana's role in acme does not edit CAD data.
         DeepLinkManager.Instance.linkActivated("https://app.vendor.example/links/parts-catalog/acme/m-1");
         Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Only advanced content creators can edit Parts Catalog.", 3000));
     }

@@ -34,10 +34,6 @@ public class StartLoginJobsTests
     private static void StartAgain()
     {
         Player.Reset();
-        foreach (string name in new[] { "versionChecked", "isCheckedForUpdates" })
-        {
-            typeof(LoginManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        }
         Program.RegisterScenes();
         SceneManager.LoadScene(Program.LoginSceneName);
         Player.Step();

@@ -58,10 +58,15 @@ internal sealed class StartSession : IDisposable
         return login;
     }
 
-    /// <summary>Clicks the control as the input module does.</summary>
+    /// <summary>Clicks the control as the input module does: press, release, click.</summary>
     public static void Click(Component target)
     {
         var pointer = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        // The input module drops the selection when the press is on another control or none.
+        if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != target.GetComponentInParent<UnityEngine.UI.Selectable>()?.gameObject)
+        {
+            EventSystem.current.SetSelectedGameObject(null, pointer);
+        }
         ExecuteEvents.Execute(target.gameObject, pointer, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target.gameObject, pointer, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.Execute(target.gameObject, pointer, ExecuteEvents.pointerClickHandler);

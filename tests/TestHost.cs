@@ -38,6 +38,12 @@ internal static class TestHost
             SELVEVIK.Static.ApplicationConfig.IsLoggedIn = false;
             SELVEVIK.Static.ApplicationConfig.IsLoggedAsGuest = false;
             SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";
+            PopupDialogManager.IsPopupOpen = false;
+            PopupDialogManager.QeueItems.Clear();
+            foreach (string checkedAtStart in new[] { "versionChecked", "isCheckedForUpdates" })
+            {
+                typeof(LoginManager).GetField(checkedAtStart, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            }
         };
     }
 
