@@ -55,7 +55,7 @@ public static partial class Program
         themeObject.SetActive(true);
 
         new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
-        new GameObject("Scene Connector").AddComponent<SceneConnector>();
+        Wire(new GameObject("Scene Connector").AddComponent<SceneConnector>(), "changeSceneEvent", new ScriptableEventListener<ChangeSceneData>(SceneAsset<ScriptableEvent<ChangeSceneData>>("changeSceneEvent")));
         new GameObject("Scene Root").AddComponent<SceneRoot>();
         new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
         Wire(new GameObject("UI Resolution Fixer").AddComponent<UIResolutionFixer>(), "screenData", SceneAsset<ScreenData>("Screen Data"));
