@@ -30,6 +30,7 @@ public static partial class Program
         AddPart029SubImmersiveRoomObjects(canvas);
         // Part 029 E-L: the room's toolbar, info panel, pointer, root swap and XR manager holder.
         AddPart029ELImmersiveRoomObjects(canvas);
+        AddImmersiveRoomJobsRoomObjects(canvas);
         // Part 029 T-Z: the room's manager (while the room is open: AR support off, the mute handed
         // to the call, the room's environment under the room's root, the selected object).
         var roomManager = new GameObject("Virtual Meeting Room Manager").AddComponent<VirtualMeetingRoomManager>();

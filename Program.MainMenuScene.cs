@@ -122,6 +122,7 @@ public static partial class Program
         // Part 029 subfolders: the immersive room settings form.
         AddPart029SubMainMenuObjects(canvas);
         SelectInvitedUsersObjects(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer>(true), canvas);
+        AddImmersiveRoomJobsMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);

@@ -4,7 +4,7 @@
 // analytics events the app sends (kept in analyticsEvents).
 // Callers: LoginNetworkManager (LoginManager, NewDomainScreen, NewVersionUpdateScreen), WorkspaceDataNetworkManager, GAmanager.
 // The config names this server as the Default endpoint and the socket stand-in
-// (FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
+// (FRONTLINE_SOCKET_URL, else FRONTLINE_SOCKET_PORT) as the socket server; it carries no converter or tracking licence.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -66,9 +66,14 @@ namespace Backend
             return Reply.Json(config);
         }
 
-        /// <summary>The socket stand-in on this machine, at FRONTLINE_SOCKET_PORT (5100).</summary>
+        /// <summary>The socket stand-in on this machine: FRONTLINE_SOCKET_URL when set (the address the program is given), else at FRONTLINE_SOCKET_PORT (5100).</summary>
         internal static string SocketUrl()
         {
+            string url = Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_URL");
+            if (!string.IsNullOrEmpty(url))
+            {
+                return url;
+            }
             int socketPort;
             if (!int.TryParse(Environment.GetEnvironmentVariable("FRONTLINE_SOCKET_PORT"), out socketPort))
             {
