@@ -42,13 +42,14 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The room scene's: the room's socket presence (join, leave, heartbeat, the relay of the room's
-    /// sync data), the persistence of its objects on the backend, the host's permissions, the media
+    /// The room scene's: the room's call (the remote-support call the room joins), the room's socket
+    /// presence (join, leave, heartbeat, the relay of the room's sync data), the persistence of its objects on the backend, the host's permissions, the media
     /// panel (add a text, media, a measurement), and the exit that closes the scene; the toolbar's
     /// exit, the presence and the exit raise and hear the one exit event.
     /// </summary>
     private static void AddImmersiveRoomJobsRoomObjects(Canvas canvas)
     {
+        Object.Instantiate(Resources.Load<RemoteSupportIntegrationManager>(RemoteSupportResource)).name = RemoteSupportResource;
         GameObject room = new GameObject("Immersive Room Jobs");
         var socket = room.AddComponent<ImmersiveRoomSocketNetworkController>();
         room.AddComponent<ImmersiveRoomPersistenceController>();

@@ -21,8 +21,54 @@ using Object = UnityEngine.Object;
 public class ImmersiveRoomJobsStartTests : IDisposable
 {
     private readonly StartSession session = new StartSession();
+    private BestHTTP.SocketIO.SocketManager peer;
 
-    public void Dispose() => session.Dispose();
+    public void Dispose()
+    {
+        peer?.Close();
+        session.Dispose();
+    }
+
+    /// <summary>
+    /// Another participant of the room: a client of the socket stand-in in the room, keeping the
+    /// room's sync data it is relayed (the message's data).
+    /// </summary>
+    private List<JObject> Peer(string roomId)
+    {
+        var received = new List<JObject>();
+        peer = new BestHTTP.SocketIO.SocketManager(new Uri(session.Sockets.Address + "socket.io/"), new BestHTTP.SocketIO.SocketOptions { AutoConnect = true });
+        peer.Socket.On(BestHTTP.SocketIO.SocketIOEventTypes.Connect, (socket, packet, args) => peer.EmitAll("JoinRoom", roomId));
+        peer.Socket.On("VirtualRoomEvent", (socket, packet, args) =>
+        {
+            lock (received)
+            {
+                received.Add(JObject.Parse((string)JObject.Parse(args[0].ToString())["data"]));
+            }
+        });
+        peer.Open();
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == 1, 3000));
+        return received;
+    }
+
+    private static bool Got(List<JObject> received, string type, string email)
+    {
+        lock (received)
+        {
+            return received.Any(data => ((string)data["$type"]).StartsWith(type) && (string)data["user"]?["Email"] == email);
+        }
+    }
+
+    /// <summary>The room's cell clicked, then the lobby's Join once it lets the user in; the room scene loads and opens.</summary>
+    private void Join(string room)
+    {
+        StartSession.Click(Cell(room));
+        var join = Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomLobbyViewer>(), "joinButton");
+        Assert.True(Player.RunUntil(() => join.interactable, 3000));
+        StartSession.Click(join);
+        Assert.True(Player.RunUntil(() => SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded && Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isImmersiveRoomOpen").Value, 3000));
+        // The room's call joins the room the backend keeps for it, on the media server it names.
+        Assert.True(Player.RunUntil(() => RemoteConnectionManager.Instance.ActiveCallRoom.RoomServerId == session.Sockets.Address + "socket.io/", 3000));
+    }
 
     private JObject StoredRoom(string id, string name, string ownerEmail) =>
         session.Backend.Store.Add("immersiveRooms", new JObject
@@ -81,5 +127,24 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Room("r-pump") == null, 3000));
         Assert.Equal("Pump hall B", (string)session.Backend.Store.All("immersiveRooms").Single()["RoomName"]);
         Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Join_LoadsTheRoomScene_AndTheOtherParticipantSeesTheUserJoinAndLeave()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        List<JObject> seen = Peer("r-pump");
+        List<string> errors = CollectErrors();
+
+        Join("Pump hall");
+        Assert.True(Player.RunUntil(() => Got(seen, "JoinImmersiveRoomMessage", "ana@acme.test"), 3000));
+        Assert.Empty(errors);
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
+
+        Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
+        // The headset's knowledge base page, which the exit shows, has no project to title it with.
+        Assert.Empty(errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened")));
     }
 }

@@ -34,7 +34,9 @@ public class ImmersiveRoomSocketNetworkController : MonoBehaviour
 
 	private void Start()
 	{
-		InitSocketConnection();
+		// The loader opens the room once this scene has loaded, after this Start; the join waits
+		// for it, as the messages sent while the room is closed are dropped.
+		this.After(() => isImmersiveRoomOpen.Value).Call(InitSocketConnection);
 
 		onExitDigitalTwin += SendLeaveRoomData;
 	}
