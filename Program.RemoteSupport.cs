@@ -31,7 +31,8 @@ public static partial class Program
 
         new GameObject("Main AR Scene Manager").AddComponent<MainARSceneManager>();
         new GameObject("XR Integration Manager").AddComponent<XRIntegrationManager>();
-        new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>();
+        // The main app's XR manager, which a closed 3D scene's clean-up (MemoryHelper) keeps.
+        new GameObject("Runtime Xr Manager").AddComponent<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>().IsinMainApp = true;
         GameObject controllers = new GameObject("Remote Support Controllers");
         controllers.AddComponent<RemoteSupportPageController>();
         controllers.AddComponent<ScheduleController>();

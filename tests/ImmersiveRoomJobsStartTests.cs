@@ -62,12 +62,20 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     private void Join(string room)
     {
         StartSession.Click(Cell(room));
-        var join = Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomLobbyViewer>(), "joinButton");
-        Assert.True(Player.RunUntil(() => join.interactable, 3000));
+        var lobby = Object.FindObjectOfType<ImmersiveRoomLobbyViewer>();
+        var join = Get<FrontlineButton>(lobby, "joinButton");
+        Assert.True(Player.RunUntil(() => Get<GameObject>(lobby, "pageHolder").activeInHierarchy && join.interactable, 3000));
+        bool loaded = false;
+        Action onLoaded = () => loaded = true;
+        var objects = Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("doneSyncAllSceneObjectsEvent");
+        objects.Event += onLoaded;
         StartSession.Click(join);
         Assert.True(Player.RunUntil(() => SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded && Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isImmersiveRoomOpen").Value, 3000));
         // The room's call joins the room the backend keeps for it, on the media server it names.
         Assert.True(Player.RunUntil(() => RemoteConnectionManager.Instance.ActiveCallRoom.RoomServerId == session.Sockets.Address + "socket.io/", 3000));
+        // The room's objects kept on the backend are loaded.
+        Assert.True(Player.RunUntil(() => loaded, 3000));
+        objects.Event -= onLoaded;
     }
 
     private JObject StoredRoom(string id, string name, string ownerEmail) =>
@@ -79,11 +87,11 @@ public class ImmersiveRoomJobsStartTests : IDisposable
 
     private JObject Room(string id) => session.Backend.Store.Find("immersiveRooms", room => (string)room["RoomId"] == id);
 
-    /// <summary>The grid's cell that shows the room, once drawn.</summary>
+    /// <summary>The grid's cell that shows the room, once drawn and shown.</summary>
     private static ImmersiveRoomItemThumbnailViewer Cell(string name)
     {
         ImmersiveRoomItemThumbnailViewer cell = null;
-        Assert.True(Player.RunUntil(() => (cell = Object.FindObjectOfType<ImmersiveRoomPageGrid>().GetComponentsInChildren<ImmersiveRoomItemThumbnailViewer>()
+        Assert.True(Player.RunUntil(() => (cell = Object.FindObjectsOfType<ImmersiveRoomItemThumbnailViewer>()
             .FirstOrDefault(found => Get<FrontlineText>(found, "itemName").text == name)) != null, 3000));
         return cell;
     }
@@ -145,6 +153,47 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
         // The headset's knowledge base page, which the exit shows, has no project to title it with.
+        Assert.Empty(errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened")));
+    }
+
+    private static string[] Notes() => Object.FindObjectsOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.TextNodeSceneObject>().Select(note => note.TextHolder.text).OrderBy(text => text).ToArray();
+
+    [Fact]
+    public void ANoteAndAnImageAddedInTheRoom_AreKeptOnTheBackendAndBackOnReopening_AndTheOtherParticipantsNoteAppears()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        Peer("r-pump");
+        string picture = System.IO.Path.Combine(Application.persistentDataPath, "seal.png");
+        System.IO.File.WriteAllBytes(picture, new Texture2D(4, 2).EncodeToPNG());
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { picture };
+        List<string> errors = CollectErrors();
+        Join("Pump hall");
+
+        // The toolbar's media toggle shows the media panel: a text note typed in the note editor.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "addMediaButton"));
+        var media = Object.FindObjectOfType<ImmersiveMediaPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(media, "addTextButton"));
+        var editor = Object.FindObjectOfType<TextAndDrawEditor>();
+        StartSession.Type(Get<TMPro.TMP_InputField>(editor, "textInputField"), "Check the seal");
+        StartSession.Click(Get<FrontlineButton>(editor, "doneButton"));
+        // The media library's upload places the picked picture.
+        StartSession.Click(Get<FrontlineButton>(media, "addMediaButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<MediaLibraryPanelViewer>(), "uploadButton"));
+
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("sceneObjects").Count() == 2, 3000));
+        Assert.Equal("Check the seal", (string)session.Backend.Store.Find("sceneObjects", o => o["Text"] != null)["Text"]);
+        Assert.EndsWith("/seal.png", (string)session.Backend.Store.Find("sceneObjects", o => o["FileSchema"] != null)["FileSchema"]["FileId"]);
+
+        // The other participant's note, relayed to the room.
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Ben's note", ImmersiveRoomId = "r-pump" };
+        peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(note) }));
+        Assert.True(Player.RunUntil(() => Notes().Contains("Ben's note"), 3000));
+
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
+        Join("Pump hall");
+        Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>() != null, 3000));
         Assert.Empty(errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened")));
     }
 }
