@@ -196,4 +196,28 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>() != null, 3000));
         Assert.Empty(errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened")));
     }
+
+    [Fact]
+    public void AUserInvitedInTheNewRoomsForm_IsStoredWithTheRoom()
+    {
+        session.SignIn();
+        List<string> errors = CollectErrors();
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "createNewRoomButton"));
+        var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(form, "selectInvitedUsersButton"));
+
+        // Ben's row in the workspace's users, its call button shown while the pointer is over it.
+        var users = Object.FindObjectOfType<SelectInvitedUsersPanelViewer>();
+        Assert.True(Player.RunUntil(() => users.Data.List.Any(user => user.Email == "ben@acme.test"), 3000));
+        int ben = users.Data.List.FindIndex(user => user.Email == "ben@acme.test");
+        Assert.True(Player.RunUntil(() => users.GetItemViewsHolderIfVisible(ben) != null, 3000));
+        CallUserItemViewer row = users.GetItemViewsHolderIfVisible(ben).viewer;
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+        StartSession.Click(Get<FrontlineButton>(row, "callButton"));
+        StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
+
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Any(), 3000));
+        Assert.Equal(new[] { "u-ben" }, session.Backend.Store.All("immersiveRooms").Single()["InvitedUsers"].Select(user => (string)user));
+        Assert.Empty(errors);
+    }
 }

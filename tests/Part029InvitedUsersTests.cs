@@ -51,7 +51,7 @@ public class Part029InvitedUsersTests : System.IDisposable
         Part029ELHost.Click(Get<FrontlineButton>(row, "callButton").gameObject);
         Player.RunFrames(2);
 
-        Assert.Equal("ben@acme.test", Get<Frontline.ScriptableData.Variables.ScriptableVariable<List<AppUser>>>(form, "invitedUsers").Value.Single().Email);
+        Assert.Equal("u-ben", Get<Frontline.ScriptableData.Variables.ScriptableVariable<List<string>>>(form, "invitedUsers").Value.Single());
         Assert.Equal("Select invited users ( 1 selected )", opener.textRef.text);
         Assert.Empty(errors);
     }

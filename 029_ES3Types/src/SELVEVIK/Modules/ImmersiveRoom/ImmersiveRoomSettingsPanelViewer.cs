@@ -160,7 +160,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         private ScriptableVariable<bool> isImmersiveRoomOpen;
 
         [SerializeField]
-        private ScriptableVariable<List<AppUser>> invitedUsers;
+        private ScriptableVariable<List<string>> invitedUsers;
 
         [SerializeField]
         private ScriptableVariable<EnvironmentThumbnailData> selectedEnvironmentData;
@@ -818,12 +818,11 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         /// <param name="user">选中的用户</param>
         private void OnUserSelected(AppUserShort user)
         {
-            // Contains on the cast AppUser keeps a user from being added twice only if AppUser
-            // equality matches the same user. The list is held in the shared variable and is
-            // modified in place.
-            if (!invitedUsers.Value.Contains((AppUser)user))
+            // The room keeps its invited users by id, each once; the new list is set so the settings
+            // controller hears it.
+            if (!invitedUsers.Value.Contains(user.id))
             {
-                invitedUsers.Value.Add((AppUser)user);
+                invitedUsers.Value = new List<string>(invitedUsers.Value) { user.id };
             }
 
             selectInvitedUsersButton.textRef.text = $"Select invited users ( {invitedUsers.Value.Count} selected )";
