@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Variables;
 using SELVEVIK.Modules.ImmersiveRoom;
+using SELVEVIK.VirtualRooms;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.StandIn;
@@ -8,7 +11,7 @@ using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
 /// <summary>
 /// The objects the immersive rooms' jobs run on, in the scenes the start builds: the rooms' grid
 /// and lobby in the main menu, the room's presence, persistence, permissions and media panel in
-/// the room scene. Each scene's builder calls its method here.
+/// the room scene, the virtual room in the twin scene. Each scene's builder calls its method here.
 /// </summary>
 public static partial class Program
 {
@@ -60,5 +63,32 @@ public static partial class Program
         Wire(room.AddComponent<ExitDigitalTwinController>(), "onExitDigitalTwin", new ScriptableEventListener(exit));
         Wire(socket, "onExitDigitalTwin", new ScriptableEventListener(exit));
         Wire(Object.FindObjectOfType<ImmersiveRoomViewer>(true), "onExitDigitalTwin", new ScriptableEventInvoker(exit));
+    }
+
+    /// <summary>
+    /// The twin scene's virtual room, which runs when the twin opens with a room set (the main
+    /// menu's virtual room page sets it): its manager with the room's socket and the procedure
+    /// synchronizer asset (the twin's project items are its procedures), its headset rig and the
+    /// twin's slicer it shares, the room's bar and participants panel, the avatar each other user stands as, and the scene root that places are
+    /// shared against.
+    /// </summary>
+    private static void AddVirtualRoomTwinObjects(Canvas canvas)
+    {
+        new GameObject("Scene Root").AddComponent<SELVEVIK.XR.SceneRoot>();
+        GameObject roomObject = new GameObject("Virtual Room");
+        var socket = roomObject.AddComponent<VirtualRoomSocketManager>();
+        roomObject.AddComponent<VirtualRoomVRManager>();
+        var room = roomObject.AddComponent<VirtualRoomManager>();
+        room.sockMan = socket;
+        room.crossSection = Object.FindObjectOfType<CrossSectionHelper>(true);
+        var synchronizer = Asset<VirtualRoomProcedureSynchronizer>("Virtual Room Procedure Synchronizer");
+        Wire(synchronizer, "projectItems", Asset<ScriptableVariable<Dictionary<string, SELVEVIK.Data.Procedure>>>("activeProjectItems"));
+        Wire(room, "procedureSynchronizer", synchronizer);
+        room.UIMan = Add<VirtualRoomsUIManager>(canvas.gameObject, "Virtual Room Bar");
+        room.UIMan.vroomMan = room;
+        room.UIMan.ParticipantsPanel = Add<SELVEVIK.Managers.Panelmanager.Panel>(room.UIMan.gameObject, "Participants");
+        room.UIMan.BottomPanel = Child("Bottom Panel", room.UIMan.transform);
+        Object.FindObjectOfType<SceneRefs>(true).VirtualRoomBottomPanelRect = (RectTransform)room.UIMan.BottomPanel.transform;
+        room.virtualUserPrefab = Prefab<VirtualUserRep>("Virtual User");
     }
 }

@@ -27,11 +27,15 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     {
         peer?.Close();
         session.Dispose();
+        // The virtual room and the twin are the application's statics.
+        SELVEVIK.Static.ApplicationConfig.virtualRoomId = null;
+        SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = false;
+        SELVEVIK.Static.ApplicationConfig.LoadedProcedure = null;
     }
 
     /// <summary>
     /// Another participant of the room: a client of the socket stand-in in the room, keeping the
-    /// room's sync data it is relayed (the message's data).
+    /// messages the room's users send.
     /// </summary>
     private List<JObject> Peer(string roomId)
     {
@@ -42,7 +46,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         {
             lock (received)
             {
-                received.Add(JObject.Parse((string)JObject.Parse(args[0].ToString())["data"]));
+                received.Add(JObject.Parse(args[0].ToString()));
             }
         });
         peer.Open();
@@ -62,7 +66,8 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     {
         lock (received)
         {
-            return received.Any(data => ((string)data["$type"]).StartsWith(type) && (string)data["user"]?["Email"] == email);
+            return received.Select(message => JObject.Parse((string)message["data"]))
+                .Any(data => ((string)data["$type"]).StartsWith(type) && (string)data["user"]?["Email"] == email);
         }
     }
 
@@ -229,5 +234,58 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         // The room stands in the first environment the form offers.
         Assert.Equal("Meeting Room Environment", (string)session.Backend.Store.All("immersiveRooms").Single()["EnvironmentAddress"]);
         Assert.Empty(Unexpected(errors));
+    }
+
+    private static KnowledgeBaseItemViewer Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+        .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name);
+
+    private static JObject Sent(List<JObject> received, string type)
+    {
+        lock (received)
+        {
+            return received.LastOrDefault(message => (string)message["EventType"] == type);
+        }
+    }
+
+    [Fact]
+    public void AVirtualRoomsHost_OpensAProcedureAndMovesAStep_AndTheMemberFollows()
+    {
+        session.SignIn();
+        List<JObject> member = Peer("12345678");
+        Assert.True(Player.RunUntil(() => Card("Pump maintenance") != null, 3000));
+        StartSession.Click(Card("Pump maintenance").transform.Find("backgroundButton").GetComponent<FrontlineButton>());
+        Assert.True(Player.RunUntil(() => Card("Pump digital twin") != null, 3000));
+        List<string> errors = CollectErrors();
+        // The room the virtual room page opens the twin in, hosted by the user, and the twin open
+        // as its loader leaves it (the seed's twin file is the twin viewer's to serve).
+        SELVEVIK.Static.ApplicationConfig.virtualRoomId = "12345678";
+        SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = true;
+        SELVEVIK.Static.ApplicationConfig.LoadedProcedure = session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == "i-twin").ToObject<SELVEVIK.Data.Procedure>();
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin").Value = SELVEVIK.Static.ApplicationConfig.LoadedProcedure;
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("Is Digital Twin Open").Value = true;
+        Assert.True(Player.RunUntil(() => (bool?)Sent(member, "NEW_USER")?["isHost"] == true, 3000));
+
+        // The host picks the procedure in the twin's procedures panel, then steps on.
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProceduresPanelOpen").Value = true;
+        FrontlineButton Row(string name) => Object.FindObjectsOfType<DigitalTwinProcedureItemViewer>().FirstOrDefault(found => found.name == name)
+            ?.GetComponentInParent<RecyclableItemHolderViewer>().transform.Find("backgroundButton").GetComponent<FrontlineButton>();
+        Assert.True(Player.RunUntil(() => Row("Daily checks") != null, 3000));
+        StartSession.Click(Row("Daily checks"));
+        Assert.True(Player.RunUntil(() => Row("Replace the pump seal") != null, 3000));
+        StartSession.Click(Row("Replace the pump seal"));
+        var node = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Node>>("activeProcedureNode");
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 3000));
+        StartSession.Click(Object.FindObjectOfType<ProcedurePlayerViewer>(true).GetComponentsInChildren<FrontlineButton>(true).First(found => found.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-seal", 3000));
+
+        // The member is told the procedure, the steps played to the host's, its pause and camera.
+        Assert.True(Player.RunUntil(() => Sent(member, "VIRTUAL_ROOM_STATE")?["PlayedNodes"].Last().ToString() == "n-seal", 3000));
+        Assert.Equal("i-seal", (string)Sent(member, "PROCEDURE_SELECTED")["ProcedureIdentifier"]);
+        Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, Sent(member, "VIRTUAL_ROOM_STATE")["PlayedNodes"].Select(played => (string)played));
+        Assert.Equal(!Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value, (bool)Sent(member, "VIRTUAL_ROOM_STATE")["IsPaused"]);
+        Assert.True((bool)Sent(member, "VIRTUAL_ROOM_INIT_DATA")["IsProcedureCameraAttached"]);
+        // The twin scene's own errors are the twin viewer's (its model and device, one extract manager).
+        Assert.DoesNotContain(errors, error => error.Contains("VirtualRoom"));
     }
 }
