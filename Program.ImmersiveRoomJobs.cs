@@ -52,7 +52,12 @@ public static partial class Program
     /// </summary>
     private static void AddImmersiveRoomJobsRoomObjects(Canvas canvas)
     {
-        Object.Instantiate(Resources.Load<RemoteSupportIntegrationManager>(RemoteSupportResource)).name = RemoteSupportResource;
+        // The room opens over the main menu, whose builder makes the call's prefab.
+        var call = Resources.Load<RemoteSupportIntegrationManager>(RemoteSupportResource);
+        if (call != null)
+        {
+            Object.Instantiate(call).name = RemoteSupportResource;
+        }
         GameObject room = new GameObject("Immersive Room Jobs");
         var socket = room.AddComponent<ImmersiveRoomSocketNetworkController>();
         room.AddComponent<ImmersiveRoomPersistenceController>();
