@@ -46,9 +46,10 @@ public static partial class Program
 
     /// <summary>
     /// The room scene's: the room's call (the remote-support call the room joins), the room's socket
-    /// presence (join, leave, heartbeat, the relay of the room's sync data), the persistence of its objects on the backend, the host's permissions, the media
-    /// panel (add a text, media, a measurement), and the exit that closes the scene; the toolbar's
-    /// exit, the presence and the exit raise and hear the one exit event.
+    /// presence (join, leave, heartbeat, the relay of the room's sync data), the persistence of its
+    /// objects on the backend, the host's permissions, the media panel (add a text, media, a
+    /// measurement), and the exit that closes the scene; the toolbar's exit, the presence and the
+    /// exit raise and hear the one exit event.
     /// </summary>
     private static void AddImmersiveRoomJobsRoomObjects(Canvas canvas)
     {
@@ -74,8 +75,8 @@ public static partial class Program
     /// The twin scene's virtual room, which runs when the twin opens with a room set (the main
     /// menu's virtual room page sets it): its manager with the room's socket and the procedure
     /// synchronizer asset (the twin's project items are its procedures), its headset rig and the
-    /// twin's slicer it shares, the room's bar and participants panel, the avatar each other user stands as, and the scene root that places are
-    /// shared against.
+    /// twin's slicer it shares, the room's bar and participants panel, the avatar each other user
+    /// stands as, and the scene root that places are shared against.
     /// </summary>
     private static void AddVirtualRoomTwinObjects(Canvas canvas)
     {
