@@ -164,6 +164,8 @@ public static partial class Program
         AddPart037GRPanels(canvas);
         // The twin viewer's jobs: the hotspots, the parts tools' panels, the bookmarks' forms, the more options.
         AddTwinViewerJobsObjects(canvas);
+        // Immersive and virtual rooms: the virtual room a twin opens in.
+        AddVirtualRoomTwinObjects(canvas);
     }
 
     /// <summary>

@@ -129,8 +129,10 @@ public static partial class Program
         // Part 029 subfolders: the immersive room settings form.
         AddPart029SubMainMenuObjects(canvas);
         SelectInvitedUsersObjects(Object.FindObjectOfType<SELVEVIK.Modules.ImmersiveRoom.ImmersiveRoomSettingsPanelViewer>(true), canvas);
-        // Issue 38: the chat's and picture notes' openers, the screen share.
+        // The chat's and picture notes' openers, the screen share.
         AddRemoteSupportJobsMainMenuObjects();
+        // The rooms grid, the lobby with its Join, the environment.
+        AddImmersiveRoomJobsMainMenuObjects(canvas);
 
         // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);

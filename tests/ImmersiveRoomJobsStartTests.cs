@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.ContextMenu;
+using SELVEVIK.Modules.ImmersiveRoom;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Your.Namespace.Here.UniqueStringHereToAvoidNamespaceConflicts.Grids;
+using Xunit;
+using static TestHost;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The immersive rooms from the start, played as the user against the backend and socket
+/// stand-ins: the rooms page's grid and a room's options, the lobby's Join into the room scene with
+/// another participant in the room, the room's notes and images kept on the backend, the invited
+/// users kept with the room.
+/// </summary>
+public class ImmersiveRoomJobsStartTests : IDisposable
+{
+    private readonly StartSession session = new StartSession();
+    private BestHTTP.SocketIO.SocketManager peer;
+
+    public void Dispose()
+    {
+        peer?.Close();
+        session.Dispose();
+        // The virtual room and the twin are the application's statics.
+        SELVEVIK.Static.ApplicationConfig.virtualRoomId = null;
+        SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = false;
+        SELVEVIK.Static.ApplicationConfig.LoadedProcedure = null;
+    }
+
+    /// <summary>
+    /// Another participant of the room: a client of the socket stand-in in the room, keeping the
+    /// messages the room's users send.
+    /// </summary>
+    private List<JObject> Peer(string roomId)
+    {
+        var received = new List<JObject>();
+        peer = new BestHTTP.SocketIO.SocketManager(new Uri(session.Sockets.Address + "socket.io/"), new BestHTTP.SocketIO.SocketOptions { AutoConnect = true });
+        peer.Socket.On(BestHTTP.SocketIO.SocketIOEventTypes.Connect, (socket, packet, args) => peer.EmitAll("JoinRoom", roomId));
+        peer.Socket.On("VirtualRoomEvent", (socket, packet, args) =>
+        {
+            lock (received)
+            {
+                received.Add(JObject.Parse(args[0].ToString()));
+            }
+        });
+        peer.Open();
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == 1, 3000));
+        return received;
+    }
+
+    /// <summary>
+    /// The errors logged but two of other jobs: the login's watchdog, which a sign-in never stops
+    /// (it logs five seconds after), and the headset's knowledge base page, which a room's exit
+    /// shows with no project to title it with.
+    /// </summary>
+    private static IEnumerable<string> Unexpected(List<string> errors) =>
+        errors.Where(error => error != "Login timed out" && !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened"));
+
+    private static bool Got(List<JObject> received, string type, string email)
+    {
+        lock (received)
+        {
+            return received.Select(message => JObject.Parse((string)message["data"]))
+                .Any(data => ((string)data["$type"]).StartsWith(type) && (string)data["user"]?["Email"] == email);
+        }
+    }
+
+    /// <summary>The room's cell clicked, then the lobby's Join once it lets the user in; the room scene loads and opens.</summary>
+    private void Join(string room)
+    {
+        StartSession.Click(Cell(room));
+        var lobby = Object.FindObjectOfType<ImmersiveRoomLobbyViewer>();
+        var join = Get<FrontlineButton>(lobby, "joinButton");
+        Assert.True(Player.RunUntil(() => Get<GameObject>(lobby, "pageHolder").activeInHierarchy && join.interactable, 3000));
+        bool loaded = false;
+        Action onLoaded = () => loaded = true;
+        var objects = Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("doneSyncAllSceneObjectsEvent");
+        objects.Event += onLoaded;
+        StartSession.Click(join);
+        Assert.True(Player.RunUntil(() => SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded && Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isImmersiveRoomOpen").Value, 3000));
+        // The room's call joins the room the backend keeps for it, on the media server it names.
+        Assert.True(Player.RunUntil(() => RemoteConnectionManager.Instance.ActiveCallRoom.RoomServerId == session.Sockets.Address + "socket.io/", 3000));
+        // The room's objects kept on the backend are loaded.
+        Assert.True(Player.RunUntil(() => loaded, 3000));
+        objects.Event -= onLoaded;
+    }
+
+    private JObject StoredRoom(string id, string name, string ownerEmail) =>
+        session.Backend.Store.Add("immersiveRooms", new JObject
+        {
+            ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = false, ["EnvironmentAddress"] = "Meeting Room Environment",
+            ["Owner"] = Backend.Store.Public(session.Backend.Store.UserByEmail(ownerEmail)), ["MeetingStartDate"] = "2024-01-01T00:00:00Z"
+        });
+
+    private JObject Room(string id) => session.Backend.Store.Find("immersiveRooms", room => (string)room["RoomId"] == id);
+
+    /// <summary>The grid's cell that shows the room, once drawn and shown.</summary>
+    private static ImmersiveRoomItemThumbnailViewer Cell(string name)
+    {
+        ImmersiveRoomItemThumbnailViewer cell = null;
+        Assert.True(Player.RunUntil(() => (cell = Object.FindObjectsOfType<ImmersiveRoomItemThumbnailViewer>()
+            .FirstOrDefault(found => Get<FrontlineText>(found, "itemName").text == name)) != null, 3000));
+        return cell;
+    }
+
+    /// <summary>The cell's More button, then the option picked in the context menu.</summary>
+    private static void PickOption(string room, string option)
+    {
+        StartSession.Click(Get<FrontlineButton>(Cell(room), "contextMenuButton"));
+        ContextMenuItemViewer item = null;
+        Assert.True(Player.RunUntil(() => (item = Object.FindObjectsOfType<ContextMenuItemViewer>()
+            .FirstOrDefault(viewer => viewer.GetComponentsInChildren<FrontlineText>(true).Any(text => text.text == option))) != null, 3000));
+        StartSession.Click(item.transform.Find("backgroundButton").GetComponent<FrontlineButton>());
+    }
+
+    [Fact]
+    public void TheRoomsGrid_OpensARoomsLobby_AndItsOptionsEditDuplicateAndDeleteTheRoom()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        List<string> errors = CollectErrors();
+
+        StartSession.Click(Cell("Pump hall"));
+        var lobby = Object.FindObjectOfType<ImmersiveRoomLobbyViewer>();
+        Assert.True(Player.RunUntil(() => Get<GameObject>(lobby, "pageHolder").activeSelf, 3000));
+        Assert.Equal("Pump hall", Get<FrontlineText>(lobby, "roomNameText").text);
+        StartSession.Click(Get<FrontlineButton>(lobby, "backButton"));
+        Assert.False(Get<GameObject>(lobby, "pageHolder").activeSelf);
+
+        PickOption("Pump hall", "Edit");
+        var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
+        Assert.True(Player.RunUntil(() => Get<GameObject>(form, "panelHolder").activeSelf, 3000));
+        var name = Get<FrontlineInputField>(form, "roomNameInputField");
+        name.text = "Pump hall B";
+        Player.RunFrames(2);
+        StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
+        Assert.True(Player.RunUntil(() => (string)Room("r-pump")["RoomName"] == "Pump hall B", 3000));
+
+        PickOption("Pump hall B", "Duplicate");
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Count() == 2, 3000));
+        PickOption("Pump hall B", "Delete");
+        Assert.True(Player.RunUntil(() => Room("r-pump") == null, 3000));
+        Assert.Equal("Pump hall B", (string)session.Backend.Store.All("immersiveRooms").Single()["RoomName"]);
+        Assert.Empty(Unexpected(errors));
+    }
+
+    [Fact]
+    public void Join_LoadsTheRoomScene_AndTheOtherParticipantSeesTheUserJoinAndLeave()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        List<JObject> seen = Peer("r-pump");
+        List<string> errors = CollectErrors();
+
+        Join("Pump hall");
+        Assert.NotNull(GameObject.Find("Room Environment Location"));
+        Assert.True(Player.RunUntil(() => Got(seen, "JoinImmersiveRoomMessage", "ana@acme.test"), 3000));
+        Assert.Empty(Unexpected(errors));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
+
+        Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
+        Assert.Empty(Unexpected(errors));
+    }
+
+    private static string[] Notes() => Object.FindObjectsOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.TextNodeSceneObject>().Select(note => note.TextHolder.text).OrderBy(text => text).ToArray();
+
+    [Fact]
+    public void ANoteAndAnImageAddedInTheRoom_AreKeptOnTheBackendAndBackOnReopening_AndTheOtherParticipantsNoteAppears()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        Peer("r-pump");
+        string picture = System.IO.Path.Combine(Application.persistentDataPath, "seal.png");
+        System.IO.File.WriteAllBytes(picture, new Texture2D(4, 2).EncodeToPNG());
+        SFB.StandaloneFileBrowser.OpenPaths = new[] { picture };
+        List<string> errors = CollectErrors();
+        Join("Pump hall");
+
+        // The toolbar's media toggle shows the media panel: a text note typed in the note editor.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "addMediaButton"));
+        var media = Object.FindObjectOfType<ImmersiveMediaPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(media, "addTextButton"));
+        var editor = Object.FindObjectOfType<TextAndDrawEditor>();
+        StartSession.Type(Get<TMPro.TMP_InputField>(editor, "textInputField"), "Check the seal");
+        StartSession.Click(Get<FrontlineButton>(editor, "doneButton"));
+        // The media library's upload places the picked picture.
+        StartSession.Click(Get<FrontlineButton>(media, "addMediaButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<MediaLibraryPanelViewer>(), "uploadButton"));
+
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("sceneObjects").Count() == 2, 3000));
+        Assert.Equal("Check the seal", (string)session.Backend.Store.Find("sceneObjects", o => o["Text"] != null)["Text"]);
+        Assert.EndsWith("/seal.png", (string)session.Backend.Store.Find("sceneObjects", o => o["FileSchema"] != null)["FileSchema"]["FileId"]);
+
+        // The other participant's note, relayed to the room.
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Ben's note", ImmersiveRoomId = "r-pump" };
+        peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(note) }));
+        Assert.True(Player.RunUntil(() => Notes().Contains("Ben's note"), 3000));
+
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
+        Join("Pump hall");
+        Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>() != null, 3000));
+        Assert.Empty(Unexpected(errors));
+    }
+
+    [Fact]
+    public void AUserInvitedInTheNewRoomsForm_IsStoredWithTheRoom()
+    {
+        session.SignIn();
+        List<string> errors = CollectErrors();
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "createNewRoomButton"));
+        var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(form, "selectInvitedUsersButton"));
+
+        // Ben's row in the workspace's users, its call button shown while the pointer is over it.
+        var users = Object.FindObjectOfType<SelectInvitedUsersPanelViewer>();
+        Assert.True(Player.RunUntil(() => users.Data.List.Any(user => user.Email == "ben@acme.test"), 3000));
+        int ben = users.Data.List.FindIndex(user => user.Email == "ben@acme.test");
+        Assert.True(Player.RunUntil(() => users.GetItemViewsHolderIfVisible(ben) != null, 3000));
+        CallUserItemViewer row = users.GetItemViewsHolderIfVisible(ben).viewer;
+        UnityEngine.EventSystems.ExecuteEvents.Execute(row.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+        StartSession.Click(Get<FrontlineButton>(row, "callButton"));
+        StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
+
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Any(), 3000));
+        Assert.Equal(new[] { "u-ben" }, session.Backend.Store.All("immersiveRooms").Single()["InvitedUsers"].Select(user => (string)user));
+        // The room stands in the first environment the form offers.
+        Assert.Equal("Meeting Room Environment", (string)session.Backend.Store.All("immersiveRooms").Single()["EnvironmentAddress"]);
+        Assert.Empty(Unexpected(errors));
+    }
+
+    private static KnowledgeBaseItemViewer Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+        .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name);
+
+    private static JObject Sent(List<JObject> received, string type)
+    {
+        lock (received)
+        {
+            return received.LastOrDefault(message => (string)message["EventType"] == type);
+        }
+    }
+
+    [Fact]
+    public void AVirtualRoomsHost_OpensAProcedureAndMovesAStep_AndTheMemberFollows()
+    {
+        session.SignIn();
+        List<JObject> member = Peer("12345678");
+        Assert.True(Player.RunUntil(() => Card("Pump maintenance") != null, 3000));
+        StartSession.Click(Card("Pump maintenance").transform.Find("backgroundButton").GetComponent<FrontlineButton>());
+        Assert.True(Player.RunUntil(() => Card("Pump digital twin") != null, 3000));
+        List<string> errors = CollectErrors();
+        // The room the virtual room page opens the twin in, hosted by the user, and the twin open
+        // as its loader leaves it (the seed's twin file is the twin viewer's to serve).
+        SELVEVIK.Static.ApplicationConfig.virtualRoomId = "12345678";
+        SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = true;
+        SELVEVIK.Static.ApplicationConfig.LoadedProcedure = session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == "i-twin").ToObject<SELVEVIK.Data.Procedure>();
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin").Value = SELVEVIK.Static.ApplicationConfig.LoadedProcedure;
+        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("Is Digital Twin Open").Value = true;
+        Assert.True(Player.RunUntil(() => (bool?)Sent(member, "NEW_USER")?["isHost"] == true, 3000));
+
+        // The host picks the procedure in the twin's procedures panel, then steps on.
+        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProceduresPanelOpen").Value = true;
+        FrontlineButton Row(string name) => Object.FindObjectsOfType<DigitalTwinProcedureItemViewer>().FirstOrDefault(found => found.name == name)
+            ?.GetComponentInParent<RecyclableItemHolderViewer>().transform.Find("backgroundButton").GetComponent<FrontlineButton>();
+        Assert.True(Player.RunUntil(() => Row("Daily checks") != null, 3000));
+        StartSession.Click(Row("Daily checks"));
+        Assert.True(Player.RunUntil(() => Row("Replace the pump seal") != null, 3000));
+        StartSession.Click(Row("Replace the pump seal"));
+        var node = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Node>>("activeProcedureNode");
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 3000));
+        StartSession.Click(Object.FindObjectOfType<ProcedurePlayerViewer>(true).GetComponentsInChildren<FrontlineButton>(true).First(found => found.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-seal", 3000));
+
+        // The member is told the procedure, the steps played to the host's, its pause and camera.
+        Assert.True(Player.RunUntil(() => Sent(member, "VIRTUAL_ROOM_STATE")?["PlayedNodes"].Last().ToString() == "n-seal", 3000));
+        Assert.Equal("i-seal", (string)Sent(member, "PROCEDURE_SELECTED")["ProcedureIdentifier"]);
+        Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, Sent(member, "VIRTUAL_ROOM_STATE")["PlayedNodes"].Select(played => (string)played));
+        Assert.Equal(!Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value, (bool)Sent(member, "VIRTUAL_ROOM_STATE")["IsPaused"]);
+        Assert.True((bool)Sent(member, "VIRTUAL_ROOM_INIT_DATA")["IsProcedureCameraAttached"]);
+        // The twin scene's own errors are the twin viewer's (its model and device, one extract manager).
+        Assert.DoesNotContain(errors, error => error.Contains("VirtualRoom"));
+    }
+}
