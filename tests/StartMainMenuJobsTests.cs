@@ -213,15 +213,14 @@ public class StartMainMenuJobsTests
         StartSession.Click(TestHost.Get<TeldazoButton>(appearance, "uiScalePlus"));
         Assert.Equal("110%", TestHost.Get<TeldazoText>(appearance, "uiScalePercentsText").text);
 
-        // The program quits and starts again; the user signs in.
+        // The program quits and starts again; the saved session signs the user in.
         string data = Application.persistentDataPath;
         Application.Quit();
         Player.Reset();
         Player.PersistentDataPath = data;
         Program.RegisterScenes();
         SceneManager.LoadScene(Program.LoginSceneName);
-        Player.Step();
-        session.SignIn();
+        Assert.True(Player.RunUntil(() => PostLoginManager.Instance != null, 3000));
 
         Assert.Equal(1.1f, Program.Asset<ScriptableVariable<float>>("uiScale").Value, 3);
     }
