@@ -55,7 +55,10 @@ public static partial class Program
         themeObject.SetActive(true);
 
         new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
-        new GameObject("Scene Connector").AddComponent<SceneConnector>();
+        GameObject connector = new GameObject("Scene Connector");
+        connector.SetActive(false);
+        Wire(connector.AddComponent<SceneConnector>(), "changeSceneEvent", new ScriptableEventListener<ChangeSceneData>(SceneAsset<ScriptableEvent<ChangeSceneData>>("Change Scene Event")));
+        connector.SetActive(true);
         new GameObject("Scene Root").AddComponent<SceneRoot>();
         new GameObject("Runtime Xr Manager").AddComponent<RuntimeXrManager>();
         Wire(new GameObject("UI Resolution Fixer").AddComponent<UIResolutionFixer>(), "screenData", SceneAsset<ScreenData>("Screen Data"));
