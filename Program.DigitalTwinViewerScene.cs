@@ -46,7 +46,8 @@ public static partial class Program
         HighlightManager.Instance.name = "Highlight Manager";
         Assets(HighlightManager.Instance);
         new GameObject("Undo Redo Manager").AddComponent<UndoRedoManager>();
-        Add<SELVEVIK.UIData>(canvas.gameObject, "UI Data").SceneData = new SELVEVIK.UIData.SceneDataContainer { CameraDummy = Child("Camera Dummy", canvas.transform).AddComponent<Camera>().gameObject };
+        // The twin's scene data in its holder, the object a save writes to the twin's file.
+        Add<SELVEVIK.UIData>(new GameObject("Digital Twin Holder"), "UI Data").SceneData = new SELVEVIK.UIData.SceneDataContainer { CameraDummy = Child("Camera Dummy", canvas.transform).AddComponent<Camera>().gameObject };
         Add<SELVEVIK.RuntimeManagment.VR.RuntimeXrManager>(canvas.gameObject, "XR Manager");
         Add<SubSystemsManager>(canvas.gameObject, "Sub Systems Manager");
         var parts = Add<ShowInPartsListManager>(canvas.gameObject, "Show In Parts List");
@@ -170,7 +171,7 @@ public static partial class Program
     /// Part 037 G-O: the twin's model editors (delete, duplicate, copy and paste, export) and part
     /// 022's selection tools through this part's parts service; the material editor's loader (its
     /// "loaded" event the one the twin's material controller applies every material on), that
-    /// controller and the saver (started by the twin's Save Changes); the pivots a step's moving
+    /// controller and the saver (its step of the twin's save); the pivots a step's moving
     /// interactions turn parts about; the rig's camera with its post-processing layer and the
     /// scene's environment (what the animation previews capture); the extract manager; the device's
     /// operations panel.
@@ -190,7 +191,7 @@ public static partial class Program
             Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("addMultiplePartsToMaterialEventInvoker")));
         Wire(twinMaterials, "onRemoveMultipleParts", new ScriptableEventListener<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>(
             Asset<ScriptableEvent<SELVEVIK.Data.MaterialEditor.LocalMaterialData, System.Collections.Generic.HashSet<(int, string)>>>("removeMultiplePartsFromMaterialEventInvoker")));
-        Wire(materials.AddComponent<MaterialEditorSaveController>(), "materialEditorSaveChangesEvent", new ScriptableEventListener(Asset<ScriptableEvent>("digitalTwinSaveChangesEvent")));
+        Wire(materials.AddComponent<MaterialEditorSaveController>(), "materialEditorSaveChangesEvent", new ScriptableEventListener(Asset<ScriptableEvent>("materialEditorSaveChangesEvent")));
 
         var pivots = new GameObject("Pivots Manager").AddComponent<PivotsManager>();
         pivots.pivotPrefab = Prefab<MoveablePivot>("Pivot", pivot =>

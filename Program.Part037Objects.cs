@@ -38,7 +38,7 @@ public static partial class Program
         // The twin's camera list holds its rig, which the camera setup makes the main camera manager.
         Asset<ScriptableVariable<List<SELVEVIK.RuntimeManagment.camera>>>("cameras").Value = new List<SELVEVIK.RuntimeManagment.camera> { Object.FindObjectOfType<SELVEVIK.RuntimeManagment.camera>(true) };
         new GameObject("Set Camera On Start").AddComponent<SetCameraOnStart>();
-        var model = canvas.GetComponentInChildren<SELVEVIK.UIData>(true);
+        var model = Object.FindObjectOfType<SELVEVIK.UIData>(true);
         model.SceneData.MainModel = Child("Model", model.transform);
         new GameObject("Set Handles Mode").AddComponent<SetHandlesMode>();
         new GameObject("Runtime Editor").AddComponent<SELVEVIK_Battlehub.RTCommon.RTEBase>();

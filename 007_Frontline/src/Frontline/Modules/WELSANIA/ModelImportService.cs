@@ -107,6 +107,9 @@ namespace Frontline.Modules.WELSANIA
 
             void OnModelLoaded(GameObject model)
             {
+                // The model joins the twin's main model, the parent the import's undo and redo
+                // take it from and give it back to.
+                UIDataIntegrationService.GetMainModel().Do(mainModel => model.transform.SetParent(mainModel.transform, true));
                 importedModelsList.Add(model);
                 importedModels++;
 

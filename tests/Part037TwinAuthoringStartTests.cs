@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Frontline.Modules.WELSANIA;
+using SELVEVIK.Lists.SceneObjects;
+using SFB;
+using Teldazo.Modules.WELSANIA;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using static TestHost;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Part 037's twin authoring from the start, as a signed-in user against the backend's stand-in: a
+/// twin created in the knowledge base from two model files, saved, published and opened again; its
+/// parts picked in the tree and edited.
+/// </summary>
+public class Part037TwinAuthoringStartTests
+{
+    #region User
+
+    /// <summary>A ".welsania" model file of a root and its parts, each a square's mesh, as the editor's export leaves one.</summary>
+    private static string ModelFile(string name, params string[] parts)
+    {
+        ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
+        var root = new GameObject(name);
+        foreach (string partName in parts)
+        {
+            var part = new GameObject(partName);
+            part.transform.SetParent(root.transform, false);
+            var mesh = new Mesh { name = partName };
+            mesh.vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, new Vector3(1, 1, 0) };
+            mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
+            mesh.RecalculateBounds();
+            part.AddComponent<MeshFilter>().sharedMesh = mesh;
+            part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Steel" };
+        }
+        string path = Path.Combine(Path.GetTempPath(), "FrontlineTests", System.Guid.NewGuid().ToString("N"), name + ".welsania");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        bool saved = false;
+        ScriptableObject.CreateInstance<WELSANIAFileService>().Save(path, root).Then(() => saved = true);
+        Assert.True(Player.RunUntil(() => saved, 3000));
+        Object.Destroy(root);
+        Player.Step();
+        return path;
+    }
+
+    private static GameObject Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+        .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name)?.transform.Find("backgroundButton").gameObject;
+
+    private static void OpenCard(string name)
+    {
+        Assert.True(Player.RunUntil(() => Card(name) != null, 3000));
+        StartSession.Click(Card(name).transform);
+    }
+
+    /// <summary>
+    /// Signed in, the user opens the pump project, presses the knowledge base's create button,
+    /// picks the pump's and the valve's model files on the upload page and creates the twin; returns
+    /// the parts tree once it holds the imported parts.
+    /// </summary>
+    private static SceneObjectsListManager CreateTwin(StartSession session)
+    {
+        string[] models = { ModelFile("Pump", "Housing", "Seal"), ModelFile("Valve", "Body", "Stem") };
+        session.SignIn();
+        OpenCard("Pump maintenance");
+        var create = Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinCreationViewer>(true), "createDigitalTwinButton");
+        Assert.True(Player.RunUntil(() => create.gameObject.activeInHierarchy && create.interactable, 3000));
+        StartSession.Click(create);
+
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<DigitalTwinItemUploadPageViewer>() != null, 3000));
+        var page = Object.FindObjectOfType<DigitalTwinItemUploadPageViewer>();
+        StandaloneFileBrowser.OpenPaths = models;
+        StartSession.Click(Get<TeldazoButton>(page, "openFileDialogButton"));
+        Player.RunFrames(2);
+        Assert.Equal(new[] { "Pump.welsania", "Valve.welsania" }, Get<GameObject>(page, "uploadedFilesParent").GetComponentsInChildren<DigitalTwinUploadItemViewer>()
+            .Select(item => Get<TeldazoText>(item, "fileNameText").text));
+        StartSession.Click(Get<TeldazoButton>(page, "createButton"));
+
+        var tree = Object.FindObjectOfType<SceneObjectsListManager>(true);
+        Assert.True(Player.RunUntil(() => tree.holders.Keys.Any(part => part.name == "Stem"), 3000));
+        Player.RunFrames(2);
+        return tree;
+    }
+
+    /// <summary>The tree's row of the part, opening the rows above it as the user does.</summary>
+    private static SceneObjectListItem Row(SceneObjectsListManager tree, string name, int index = 0)
+    {
+        SceneObjectListItem[] Rows() => tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Where(row => row.ItemName.text == name).ToArray();
+        for (int opened = 0; Rows().Length <= index && opened < 10; opened++)
+        {
+            SceneObjectListItem closed = tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().FirstOrDefault(row => row.CloseIcon.activeSelf);
+            Assert.NotNull(closed);
+            StartSession.Click(closed.CloseIcon.transform);
+            Player.RunFrames(2);
+        }
+        return Rows()[index];
+    }
+
+    private static List<string> Rows(SceneObjectsListManager tree) => tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Select(row => row.ItemName.text).ToList();
+
+    private static void Pick(SceneObjectListItem row)
+    {
+        ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerUpHandler);
+        Player.RunFrames(3);
+    }
+
+    /// <summary>A key pressed with Control held, as the user types the shortcut.</summary>
+    private static void Shortcut(KeyCode key, bool control = true)
+    {
+        if (control)
+        {
+            Player.PressKey(KeyCode.LeftControl);
+        }
+        Player.PressKey(key);
+        Player.Step();
+        Player.ReleaseKey(key);
+        Player.ReleaseKey(KeyCode.LeftControl);
+        Player.RunFrames(5);
+    }
+
+    /// <summary>The program started again against the same servers on another machine, the user signed in again.</summary>
+    private static void Restart(StartSession session)
+    {
+        Player.Reset();
+        FreshDataFolder();
+        Program.RegisterScenes();
+        SceneManager.LoadScene(Program.LoginSceneName);
+        Player.Step();
+        session.SignIn();
+    }
+
+    #endregion
+
+    [Fact]
+    public void ATwinCreatedFromTwoModelFiles_IsSaved_Uploaded_AndOpensAgainFromTheKnowledgeBase()
+    {
+        using var session = new StartSession();
+        SceneObjectsListManager tree = CreateTwin(session);
+        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, tree.holders.Keys.Where(part => part.activeInHierarchy && part.GetComponent<MeshFilter>() != null).Select(part => part.name).OrderBy(name => name));
+
+        var toolbar = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
+        Newtonsoft.Json.Linq.JObject stored = null;
+        Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump")) != null, 3000));
+        Assert.Equal(("p-pumps", 3), ((string)stored["ProjectRef"], (int)stored["ProcedureType"]));
+        string id = (string)stored["ProcedureIdentifier"];
+        string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", id + ".welsania");
+        Newtonsoft.Json.Linq.JObject upload = session.Backend.Store.Find("files", uploaded => ((string)stored["WELSANIA"]["FileId"]).Contains("/" + (string)uploaded["_id"] + "/"));
+        Assert.Equal(File.ReadAllBytes(file), System.Convert.FromBase64String((string)upload["Data"]));
+
+        // Published from the editor's form at the version it offers, so the knowledge base lists it.
+        StartSession.Click(Get<FrontlineButton>(toolbar, "publishButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinItemPublishFormViewer>(), "publishButton"));
+        Assert.True(Player.RunUntil(() => session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == id) != null, 3000));
+
+        Restart(session);
+        OpenCard("Pump maintenance");
+        OpenCard("Pump");
+        tree = null;
+        Assert.True(Player.RunUntil(() => (tree = Object.FindObjectOfType<SceneObjectsListManager>()) != null && tree.holders.Keys.Any(part => part.name == "Stem"), 3000));
+        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, tree.holders.Keys.Where(part => part.activeInHierarchy && part.GetComponent<MeshFilter>() != null).Select(part => part.name).OrderBy(name => name));
+        Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void APartPickedInTheTree_IsDuplicated_TheCopyDeleted_AndTheDeletionUndone()
+    {
+        using var session = new StartSession();
+        SceneObjectsListManager tree = CreateTwin(session);
+        Transform pump = tree.holders.Keys.Single(part => part.name == "Pump").transform;
+        int Seals() => pump.Cast<Transform>().Count(part => part.name.StartsWith("Seal") && part.gameObject.activeInHierarchy);
+
+        Pick(Row(tree, "Seal"));
+        Shortcut(KeyCode.D);
+        Assert.True(Player.RunUntil(() => Seals() == 2, 300));
+        Assert.True(Player.RunUntil(() => Rows(tree).Contains("Seal Copy"), 300));
+
+        // The copy, which the duplication picks, is deleted, and Ctrl+Z brings it back.
+        Shortcut(KeyCode.Delete, control: false);
+        Assert.True(Player.RunUntil(() => Seals() == 1 && !Rows(tree).Contains("Seal Copy"), 300));
+        Shortcut(KeyCode.Z);
+        Assert.True(Player.RunUntil(() => Seals() == 2 && Rows(tree).Contains("Seal Copy"), 300));
+    }
+}
