@@ -2,9 +2,14 @@ using System.Collections.Generic;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
+using Frontline.ScriptableData.Variables;
+using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.Module.DigitalTwinEditor;
+using SELVEVIK.Modules.MaterialEditor;
 using Teldazo.Modules.WELSANIA;
 using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 /// <summary>
 /// The objects the twin authoring jobs of part 037 (Frontline/) run on, in the scenes the start
@@ -53,5 +58,79 @@ public static partial class Program
                 new ScriptableEventInvoker(Asset<ScriptableEvent>("materialEditorSaveChangesEvent"))
             });
         }).gameObject);
+    }
+
+    /// <summary>
+    /// The twin scene's: the twin editor's menu (its settings, materials, metadata, hotspots and
+    /// object target categories, one toggle each), with part 002's material editor panel as its
+    /// materials category (the picked parts' materials, and my materials with its add button), and
+    /// the material editor's selection, parts, categories and add-and-remove controllers beside the
+    /// twin's material loader, joined to it on one asset per value where their fields name the
+    /// value differently.
+    /// </summary>
+    private static void AddPart037TwinAuthoringTwinObjects(Canvas canvas)
+    {
+        GameObject menuObject = Child("Digital Twin Editor Menu", canvas.transform);
+        var menu = menuObject.AddComponent<DigitalTwinEditorMenuViewer>();
+        var menuGroup = menuObject.AddComponent<ToggleGroup>();
+        foreach (string button in new[] { "digitalTwinSettingsButton", "materialsButton", "metadataButton", "hotspotsButton", "objectTargetButton" })
+        {
+            FrontlineButton toggle = NewButton(button, menuObject.transform, true);
+            toggle.group = menuGroup;
+            Wire(menu, button, toggle);
+        }
+        Wire(menu, "settingsCategory", Add<DigitalTwinEditorCategory>(menuObject, "Settings"));
+        Wire(menu, "metadataCategory", Add<DigitalTwinEditorCategory>(menuObject, "Metadata"));
+        Wire(menu, "hotspotsCategory", Add<HotSpotsCategoryViewer>(menuObject, "Hotspots"));
+        Wire(menu, "objectTargetCategory", Add<DigitalTwinEditorCategory>(menuObject, "Object Targets"));
+        var materials = Add<SELVEVIK.MaterialEditorPanelViewer>(menuObject, "Materials");
+        Wire(menu, "materialsCategory", materials);
+        GameObject materialsContent = Child("Materials Content", materials.transform);
+        Wire(materials, "categoryPanel", materialsContent);
+        Wire(materials, "searchMaterialsInputField", NewInput("Search Materials", materials.transform));
+        Part<FrontlineButton>(materials, "filterUsedMaterialsButton").isToggle = true;
+        Part<FrontlineButton>(materials, "materialsLibraryButton").isToggle = true;
+
+        // A material's thumbnail: its use and reset buttons shown on hover, its name.
+        SELVEVIK.MaterialItemThumbnailViewer thumbnail = Prefab<SELVEVIK.MaterialItemThumbnailViewer>("Material Thumbnail", item =>
+        {
+            Wire(item, "nameInputField", NewInput("Name", item.transform));
+            Get<FrontlineButton>(item, "optionsButton").isToggle = true;
+            Wire(item, "applyMaterialEvent", new ScriptableEventInvoker<LocalUIMaterialData>(Asset<ScriptableEvent<LocalUIMaterialData>>("onUIApplyMaterialEvent")));
+            Wire(item, "selectMaterialEvent", new ScriptableEventInvoker<LocalUIMaterialData, bool>(Asset<ScriptableEvent<LocalUIMaterialData, bool>>("onSelectionMaterialSelectedEvent")));
+            Wire(item, "selectionMaterialResetOverrideEvent", new ScriptableEventInvoker<LocalUIMaterialData>(Asset<ScriptableEvent<LocalUIMaterialData>>("onSelectionMaterialResetOverrideEvent")));
+        });
+        var selection = Add<MaterialSelectionPanelViewer>(materialsContent, "Selection");
+        Wire(selection, "materialItemPrefab", thumbnail);
+        GameObject selectionContent = Child("Selection Content", selection.transform);
+        Wire(selection, "selectionPanelContentHolder", selectionContent);
+        Wire(selection, "selectionToggleGroup", selectionContent.AddComponent<ToggleGroup>());
+        var myMaterials = Add<MaterialEditableCategoryViewer>(materialsContent, "My Materials");
+        Wire(myMaterials, "materialItemThumbnailViewer", thumbnail);
+        var categoryContent = new GameObject("Category Content", typeof(RectTransform));
+        Player.AsPrefab(categoryContent);
+        Wire(myMaterials, "categoryContentPrefab", categoryContent);
+        Wire(myMaterials, "addNewMaterialButton", NewButton("Add New Material", myMaterials.transform));
+        Wire(myMaterials, "editableCategoryData", Asset<ScriptableVariable<LocalUICategoryData>>("localMaterialsCategory"));
+
+        // The controllers, beside the twin's material loader; the twin's own materials, the parts'
+        // first materials and the parts a material gains or loses are one asset each.
+        GameObject editor = GameObject.Find("Material Editor");
+        var localMaterials = Asset<ScriptableVariable<Dictionary<string, LocalMaterialData>>>("localMaterialDataDictionary");
+        var partsAdded = Asset<ScriptableEvent<LocalMaterialData, HashSet<(int, string)>>>("addMultiplePartsToMaterialEventInvoker");
+        var partsRemoved = Asset<ScriptableEvent<LocalMaterialData, HashSet<(int, string)>>>("removeMultiplePartsFromMaterialEventInvoker");
+        var selectionController = editor.AddComponent<MaterialEditorSelectionController>();
+        Wire(selectionController, "originalCADMaterialDictionary", Asset<ScriptableVariable<Dictionary<string, List<Material>>>>("originalMaterialsDictionary"));
+        Wire(selectionController, "onMultiplePartsAddedToMaterialEvent", new ScriptableEventListener<LocalMaterialData, HashSet<(int, string)>>(partsAdded));
+        Wire(selectionController, "onMultiplePartsRemovedFromMaterialEvent", new ScriptableEventListener<LocalMaterialData, HashSet<(int, string)>>(partsRemoved));
+        var parts = editor.AddComponent<MaterialEditorDataMaterialPartsController>();
+        Wire(parts, "materialDataDictionary", localMaterials);
+        Wire(parts, "onAddMultiplePartsToMaterialEvent", new ScriptableEventListener<LocalMaterialData, HashSet<(int, string)>>(partsAdded));
+        Wire(parts, "onRemoveMultiplePartsFromMaterialEvent", new ScriptableEventListener<LocalMaterialData, HashSet<(int, string)>>(partsRemoved));
+        Wire(editor.AddComponent<MaterialEditorCategoriesController>(), "guidToMaterialDataDictionary", localMaterials);
+        var addAndRemove = editor.AddComponent<MaterialEditorDataAddAndRemoveController>();
+        Wire(addAndRemove, "materialDataDictionary", localMaterials);
+        Wire(addAndRemove, "addPartToMaterialEventInvoker", new ScriptableEventInvoker<LocalMaterialData, HashSet<(int, string)>>(partsAdded));
+        Wire(addAndRemove, "removePartsFromMaterialEventInvoker", new ScriptableEventInvoker<LocalMaterialData, HashSet<(int, string)>>(partsRemoved));
     }
 }

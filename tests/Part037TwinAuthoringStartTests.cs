@@ -87,26 +87,25 @@ public class Part037TwinAuthoringStartTests
     }
 
     /// <summary>The tree's row of the part, opening the rows above it as the user does.</summary>
-    private static SceneObjectListItem Row(SceneObjectsListManager tree, string name, int index = 0)
+    private static SceneObjectListItem Row(SceneObjectsListManager tree, string name)
     {
-        SceneObjectListItem[] Rows() => tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Where(row => row.ItemName.text == name).ToArray();
-        for (int opened = 0; Rows().Length <= index && opened < 10; opened++)
+        while (!Rows(tree).Contains(name))
         {
-            SceneObjectListItem closed = tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().FirstOrDefault(row => row.CloseIcon.activeSelf);
-            Assert.NotNull(closed);
+            SceneObjectListItem closed = tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().First(row => row.CloseIcon.activeSelf);
             StartSession.Click(closed.CloseIcon.transform);
             Player.RunFrames(2);
         }
-        return Rows()[index];
+        return tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Single(row => row.ItemName.text == name);
     }
 
-    private static List<string> Rows(SceneObjectsListManager tree) => tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Select(row => row.ItemName.text).ToList();
-
+    /// <summary>A click on the row, as the user picks the part.</summary>
     private static void Pick(SceneObjectListItem row)
     {
         ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerUpHandler);
         Player.RunFrames(3);
     }
+
+    private static List<string> Rows(SceneObjectsListManager tree) => tree.Parameters.Content.GetComponentsInChildren<SceneObjectListItem>().Select(row => row.ItemName.text).ToList();
 
     /// <summary>A key pressed with Control held, as the user types the shortcut.</summary>
     private static void Shortcut(KeyCode key, bool control = true)
@@ -133,6 +132,41 @@ public class Part037TwinAuthoringStartTests
         session.SignIn();
     }
 
+    /// <summary>
+    /// The toolbar's Save, then its Publish at the version the form offers, so the knowledge base
+    /// lists the twin; returns the twin as the backend stores it.
+    /// </summary>
+    private static Newtonsoft.Json.Linq.JObject SaveAndPublish(StartSession session)
+    {
+        var toolbar = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
+        Newtonsoft.Json.Linq.JObject stored = null;
+        Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump")) != null
+            && session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
+        StartSession.Click(Get<FrontlineButton>(toolbar, "publishButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinItemPublishFormViewer>(), "publishButton"));
+        Assert.True(Player.RunUntil(() => session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
+        return stored;
+    }
+
+    /// <summary>The program started again, the twin opened from the pump project's card; returns its parts tree once it lists the parts.</summary>
+    private static SceneObjectsListManager Reopen(StartSession session)
+    {
+        Restart(session);
+        OpenCard("Pump maintenance");
+        OpenCard("Pump");
+        SceneObjectsListManager tree = null;
+        Assert.True(Player.RunUntil(() => (tree = Object.FindObjectOfType<SceneObjectsListManager>()) != null && tree.holders.Keys.Any(part => part.name == "Stem"), 3000));
+        return tree;
+    }
+
+    private static string[] MeshParts(SceneObjectsListManager tree) =>
+        tree.holders.Keys.Where(part => part.activeInHierarchy && part.GetComponent<MeshFilter>() != null).Select(part => part.name).OrderBy(name => name).ToArray();
+
+    /// <summary>The thumbnails the material editor's panel shows in the part of it named.</summary>
+    private static SELVEVIK.MaterialItemThumbnailViewer[] Thumbnails(string panel) =>
+        GameObject.Find(panel).GetComponentsInChildren<SELVEVIK.MaterialItemThumbnailViewer>().Where(item => item.UIMaterialData != null).ToArray();
+
     #endregion
 
     [Fact]
@@ -140,29 +174,16 @@ public class Part037TwinAuthoringStartTests
     {
         using var session = new StartSession();
         SceneObjectsListManager tree = CreateTwin(session);
-        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, tree.holders.Keys.Where(part => part.activeInHierarchy && part.GetComponent<MeshFilter>() != null).Select(part => part.name).OrderBy(name => name));
+        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
 
-        var toolbar = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
-        StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
-        Newtonsoft.Json.Linq.JObject stored = null;
-        Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump")) != null, 3000));
+        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
         Assert.Equal(("p-pumps", 3), ((string)stored["ProjectRef"], (int)stored["ProcedureType"]));
-        string id = (string)stored["ProcedureIdentifier"];
-        string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", id + ".welsania");
+        string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", (string)stored["ProcedureIdentifier"] + ".welsania");
         Newtonsoft.Json.Linq.JObject upload = session.Backend.Store.Find("files", uploaded => ((string)stored["WELSANIA"]["FileId"]).Contains("/" + (string)uploaded["_id"] + "/"));
         Assert.Equal(File.ReadAllBytes(file), System.Convert.FromBase64String((string)upload["Data"]));
 
-        // Published from the editor's form at the version it offers, so the knowledge base lists it.
-        StartSession.Click(Get<FrontlineButton>(toolbar, "publishButton"));
-        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinItemPublishFormViewer>(), "publishButton"));
-        Assert.True(Player.RunUntil(() => session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == id) != null, 3000));
-
-        Restart(session);
-        OpenCard("Pump maintenance");
-        OpenCard("Pump");
-        tree = null;
-        Assert.True(Player.RunUntil(() => (tree = Object.FindObjectOfType<SceneObjectsListManager>()) != null && tree.holders.Keys.Any(part => part.name == "Stem"), 3000));
-        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, tree.holders.Keys.Where(part => part.activeInHierarchy && part.GetComponent<MeshFilter>() != null).Select(part => part.name).OrderBy(name => name));
+        tree = Reopen(session);
+        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
         Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
     }
 
@@ -184,5 +205,37 @@ public class Part037TwinAuthoringStartTests
         Assert.True(Player.RunUntil(() => Seals() == 1 && !Rows(tree).Contains("Seal Copy"), 300));
         Shortcut(KeyCode.Z);
         Assert.True(Player.RunUntil(() => Seals() == 2 && Rows(tree).Contains("Seal Copy"), 300));
+    }
+
+    [Fact]
+    public void APartsMaterialChangedInTheMaterialEditor_IsSaved_AndSeenOnReopening()
+    {
+        using var session = new StartSession();
+        SceneObjectsListManager tree = CreateTwin(session);
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorMenuViewer>(), "materialsButton"));
+        Assert.True(GameObject.Find("Materials Content") != null);
+
+        // The seal, picked in the tree, shows its steel; a new material of my materials is used on it.
+        Pick(Row(tree, "Seal"));
+        Assert.Equal(new[] { "Steel" }, Thumbnails("Selection").Select(item => item.UIMaterialData.Name));
+        StartSession.Click(GameObject.Find("Add New Material").transform);
+        Player.RunFrames(2);
+        SELVEVIK.MaterialItemThumbnailViewer made = Thumbnails("My Materials").Single();
+        ExecuteEvents.Execute(Get<FrontlineButton>(made, "thumbnailButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        StartSession.Click(Get<FrontlineButton>(made, "useMaterialButton"));
+        Player.RunFrames(2);
+        GameObject seal = tree.holders.Keys.Single(part => part.name == "Seal");
+        Assert.Equal("New Material", seal.GetComponent<MeshRenderer>().sharedMaterial.name);
+        string sealId = seal.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier;
+
+        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
+        string materials = (string)session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"] && (string)list["State"] == "publish")["localMaterialDataListAsString"];
+        Assert.Contains("\"New Material\"", materials);
+        Assert.Contains(sealId, materials);
+
+        tree = Reopen(session);
+        seal = tree.holders.Keys.Single(part => part.name == "Seal" && part.activeInHierarchy);
+        Assert.Equal("New Material", seal.GetComponent<MeshRenderer>().sharedMaterial.name);
+        Assert.Equal(sealId, seal.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier);
     }
 }
