@@ -152,9 +152,9 @@ public static partial class Program
         AddSmallPartsTwinObjects(canvas);
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.
         AddPart037SZTwinObjects(canvas, GameObject.Find("Cameras"));
-        AddTwinEditingAndMaterials(canvas);
         // Part 037 twin authoring: the twin editor's menu with the material editor's panel.
         AddPart037TwinAuthoringTwinObjects(canvas);
+        AddTwinEditingAndMaterials(canvas);
         // Part 037 A-F: the twin's UI, explode, animation builder and tools.
         AddPart037TwinObjects(canvas);
         // Part 037 P-R, a procedure step in the twin: the animation controller that plays the

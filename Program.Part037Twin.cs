@@ -64,9 +64,9 @@ public static partial class Program
     /// The twin scene's: the twin editor's menu (its settings, materials, metadata, hotspots and
     /// object target categories, one toggle each), with part 002's material editor panel as its
     /// materials category (the picked parts' materials, and my materials with its add button), and
-    /// the material editor's selection, parts, categories and add-and-remove controllers beside the
-    /// twin's material loader, joined to it on one asset per value where their fields name the
-    /// value differently.
+    /// the material editor's selection, parts, categories and add-and-remove controllers, joined to
+    /// the twin's material loader and controller on one asset per value where their fields name
+    /// the value differently.
     /// </summary>
     private static void AddPart037TwinAuthoringTwinObjects(Canvas canvas)
     {
@@ -113,9 +113,10 @@ public static partial class Program
         Wire(myMaterials, "addNewMaterialButton", NewButton("Add New Material", myMaterials.transform));
         Wire(myMaterials, "editableCategoryData", Asset<ScriptableVariable<LocalUICategoryData>>("localMaterialsCategory"));
 
-        // The controllers, beside the twin's material loader; the twin's own materials, the parts'
-        // first materials and the parts a material gains or loses are one asset each.
-        GameObject editor = GameObject.Find("Material Editor");
+        // The controllers (their categories made before the twin's material loader fills them);
+        // the twin's own materials, the parts' first materials and the parts a material gains or
+        // loses are one asset each.
+        GameObject editor = new GameObject("Material Editor Controllers");
         var localMaterials = Asset<ScriptableVariable<Dictionary<string, LocalMaterialData>>>("localMaterialDataDictionary");
         var partsAdded = Asset<ScriptableEvent<LocalMaterialData, HashSet<(int, string)>>>("addMultiplePartsToMaterialEventInvoker");
         var partsRemoved = Asset<ScriptableEvent<LocalMaterialData, HashSet<(int, string)>>>("removeMultiplePartsFromMaterialEventInvoker");

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using MQTTnet;
+using MQTTnet.Server;
 using Frontline.Modules.WELSANIA;
 using SELVEVIK.Lists.SceneObjects;
 using SFB;
@@ -23,7 +26,7 @@ public class Part037TwinAuthoringStartTests
     #region User
 
     /// <summary>A ".welsania" model file of a root and its parts, each a square's mesh, as the editor's export leaves one.</summary>
-    private static string ModelFile(string name, params string[] parts)
+    private static string ModelFile(string name, string[] parts, System.Action<GameObject> authored = null)
     {
         ScriptableObject.CreateInstance<InteractableObjectIntegrationServiceImplementation>();
         var root = new GameObject(name);
@@ -38,6 +41,7 @@ public class Part037TwinAuthoringStartTests
             part.AddComponent<MeshFilter>().sharedMesh = mesh;
             part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Steel" };
         }
+        authored?.Invoke(root);
         string path = Path.Combine(Path.GetTempPath(), "FrontlineTests", System.Guid.NewGuid().ToString("N"), name + ".welsania");
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         bool saved = false;
@@ -62,9 +66,9 @@ public class Part037TwinAuthoringStartTests
     /// picks the pump's and the valve's model files on the upload page and creates the twin; returns
     /// the parts tree once it holds the imported parts.
     /// </summary>
-    private static SceneObjectsListManager CreateTwin(StartSession session)
+    private static SceneObjectsListManager CreateTwin(StartSession session, System.Action<GameObject> pumpAuthored = null)
     {
-        string[] models = { ModelFile("Pump", "Housing", "Seal"), ModelFile("Valve", "Body", "Stem") };
+        string[] models = { ModelFile("Pump", new[] { "Housing", "Seal" }, pumpAuthored), ModelFile("Valve", new[] { "Body", "Stem" }) };
         session.SignIn();
         OpenCard("Pump maintenance");
         var create = Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinCreationViewer>(true), "createDigitalTwinButton");
@@ -237,5 +241,52 @@ public class Part037TwinAuthoringStartTests
         seal = tree.holders.Keys.Single(part => part.name == "Seal" && part.activeInHierarchy);
         Assert.Equal("New Material", seal.GetComponent<MeshRenderer>().sharedMaterial.name);
         Assert.Equal(sealId, seal.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier);
+    }
+
+    [Fact]
+    public void AValuePublishedToTheModelsMqttTopic_ReachesTheModelsScript()
+    {
+        int port = FreePort();
+        var broker = new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(port).Build());
+        bool subscribed = false;
+        broker.ClientSubscribedTopicAsync += e =>
+        {
+            subscribed |= e.TopicFilter.Topic == "plant/pump/pressure";
+            return Task.CompletedTask;
+        };
+        broker.StartAsync().Wait();
+        BestMQTT.MQTTClient.BrokerPort = port;
+        try
+        {
+            using var session = new StartSession();
+            var errors = CollectErrors();
+            // The pump's author gave its housing a sensor on the plant's broker, whose script keeps the pressure.
+            CreateTwin(session, pump =>
+            {
+                MQTT sensor = pump.transform.Find("Housing").gameObject.AddComponent<MQTT>();
+                sensor.ServerId = "broker.plant.example";
+                sensor.TopicName = "plant/pump/pressure";
+                sensor.OnMessageCompute = "pressure = Number(_this.payload);";
+            });
+            Assert.True(Player.RunUntil(() => subscribed, 3000), string.Join("\n", errors));
+
+            // Published from another machine of the plant, off the player's thread.
+            Task.Run(async () =>
+            {
+                using var publisher = new MqttClientFactory().CreateMqttClient();
+                await publisher.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build());
+                await publisher.PublishAsync(new MqttApplicationMessageBuilder().WithTopic("plant/pump/pressure").WithPayload("4.2").Build());
+            }).Wait();
+
+            Assert.True(Player.RunUntil(() => FLCodeEngineManager.JintEngine.GetValue("pressure").Type == Jint.Runtime.Types.Number, 3000), string.Join("\n", errors));
+            Assert.Equal(4.2, FLCodeEngineManager.JintEngine.GetValue("pressure").ToObject());
+        }
+        finally
+        {
+            BestMQTT.MQTTClient.BrokerPort = null;
+            MQTTManager.Clients.Clear();
+            broker.StopAsync().Wait();
+            broker.Dispose();
+        }
     }
 }

@@ -129,7 +129,8 @@ public class Part037TwinAuthoringTests
         Assert.Equal(("dt-new", "Pump", "p-pumps", ProcedureTypeEnum.Fusion, true), (twin.ProcedureIdentifier, twin.ProcedureName, twin.ProjectRef, twin.ProcedureType, twin.IsNewDigitalTwin));
         Assert.Equal("dt-new", Asset<ScriptableVariable<string>>(controller, "activeDigitalTwinId").Value);
         Part037Host.Await(() => imported);
-        Assert.Contains(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).GetRootGameObjects(), root => root.transform.Find("Seal") != null);
+        // The model joins the twin's main model.
+        Assert.NotNull(UIData.Instance.SceneData.MainModel.transform.Find("Pump/Seal"));
         Assert.True(Asset<ScriptableVariable<bool>>(Object.FindObjectOfType<DigitalTwinSavingController>(), "wasDigitalTwinModified").Value);
         // Once the parts list has the model, the twin's default view and thumbnail are taken.
         Part037Host.Await(() => viewTaken);
