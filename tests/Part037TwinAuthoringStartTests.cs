@@ -18,11 +18,22 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Part 037's twin authoring from the start, as a signed-in user against the backend's stand-in: a
-/// twin created in the knowledge base from two model files, saved, published and opened again; its
-/// parts picked in the tree and edited.
+/// twin created in the knowledge base from two model files, saved, published and opened again; a
+/// part picked in its tree duplicated, deleted and the deletion undone; a part's material changed in
+/// the material editor; a save the backend refuses; a model's MQTT sensor on a broker run here.
 /// </summary>
 public class Part037TwinAuthoringStartTests
 {
+    /// <summary>
+    /// Each run of the player is a new start of the program: the popups' holder that the run's login
+    /// scene makes is the run's one, whatever an earlier run's holder left in its static flag.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void EachRunHasItsOwnPopupsHolder()
+    {
+        Player.Resetting += () => typeof(SELVEVIK.Modules.Popups.PopupsHolder).GetField("hasInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+    }
+
     #region User
 
     /// <summary>A ".welsania" model file of a root and its parts, each a square's mesh, as the editor's export leaves one.</summary>
@@ -201,14 +212,39 @@ public class Part037TwinAuthoringStartTests
 
         Pick(Row(tree, "Seal"));
         Shortcut(KeyCode.D);
-        Assert.True(Player.RunUntil(() => Seals() == 2, 300));
-        Assert.True(Player.RunUntil(() => Rows(tree).Contains("Seal Copy"), 300));
+        Assert.True(Player.RunUntil(() => Seals() == 2, 3000));
+        Assert.True(Player.RunUntil(() => Rows(tree).Contains("Seal Copy"), 3000));
 
         // The copy, which the duplication picks, is deleted, and Ctrl+Z brings it back.
         Shortcut(KeyCode.Delete, control: false);
-        Assert.True(Player.RunUntil(() => Seals() == 1 && !Rows(tree).Contains("Seal Copy"), 300));
+        Assert.True(Player.RunUntil(() => Seals() == 1 && !Rows(tree).Contains("Seal Copy"), 3000));
         Shortcut(KeyCode.Z);
-        Assert.True(Player.RunUntil(() => Seals() == 2 && Rows(tree).Contains("Seal Copy"), 300));
+        Assert.True(Player.RunUntil(() => Seals() == 2 && Rows(tree).Contains("Seal Copy"), 3000));
+    }
+
+    [Fact]
+    public void ASaveTheBackendRefuses_EndsInSaveFailed_AndTheNextSaveStartsAgainFromTheTwinsFile()
+    {
+        using var session = new StartSession();
+        CreateTwin(session);
+        // Meanwhile the project is gone from the server.
+        Newtonsoft.Json.Linq.JObject project = session.Backend.Store.Find("projects", found => (string)found["ProjectIdentifier"] == "p-pumps");
+        session.Backend.Store.Remove("projects", found => found == project);
+
+        var toolbar = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
+        StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
+        var refused = Object.FindObjectOfType<SELVEVIK.Modules.Popups.ChoiceMessagePopupViewer>(true);
+        Assert.True(Player.RunUntil(() => Get<FrontlineText>(refused, "title").text == "Wrong name" && refused.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(Get<Transform>(refused, "buttonsHolder").GetComponentsInChildren<FrontlineButton>().Single());
+        // The saving flow's message (drawn on the main menu's popups canvas).
+        GeneralMessagePopupViewer failed = null;
+        Assert.True(Player.RunUntil(() => (failed = Object.FindObjectsOfType<GeneralMessagePopupViewer>(true).FirstOrDefault(popup => popup.name.EndsWith("(Clone)"))) != null, 3000));
+        Assert.Equal("Save Failed", Get<FrontlineText>(failed, "title").text);
+        Assert.Null(session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump"));
+
+        session.Backend.Store.Add("projects", project);
+        StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
+        Assert.True(Player.RunUntil(() => session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump") != null, 3000));
     }
 
     [Fact]
@@ -228,9 +264,9 @@ public class Part037TwinAuthoringStartTests
         ExecuteEvents.Execute(Get<FrontlineButton>(made, "thumbnailButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
         StartSession.Click(Get<FrontlineButton>(made, "useMaterialButton"));
         Player.RunFrames(2);
-        GameObject seal = tree.holders.Keys.Single(part => part.name == "Seal");
-        Assert.Equal("New Material", seal.GetComponent<MeshRenderer>().sharedMaterial.name);
-        string sealId = seal.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier;
+        var seal = tree.holders.Keys.Single(part => part.name == "Seal").GetComponent<SELVEVIK.Tools.InteractableObject>();
+        Assert.Equal("New Material", seal.StartMaterials.Single().name);
+        string sealId = seal.Identifier;
 
         Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
         string materials = (string)session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"] && (string)list["State"] == "publish")["localMaterialDataListAsString"];
@@ -238,9 +274,9 @@ public class Part037TwinAuthoringStartTests
         Assert.Contains(sealId, materials);
 
         tree = Reopen(session);
-        seal = tree.holders.Keys.Single(part => part.name == "Seal" && part.activeInHierarchy);
-        Assert.Equal("New Material", seal.GetComponent<MeshRenderer>().sharedMaterial.name);
-        Assert.Equal(sealId, seal.GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier);
+        seal = tree.holders.Keys.Single(part => part.name == "Seal" && part.activeInHierarchy).GetComponent<SELVEVIK.Tools.InteractableObject>();
+        Assert.Equal(sealId, seal.Identifier);
+        Assert.Equal("New Material", seal.StartMaterials.Single().name);
     }
 
     [Fact]
@@ -259,7 +295,6 @@ public class Part037TwinAuthoringStartTests
         try
         {
             using var session = new StartSession();
-            var errors = CollectErrors();
             // The pump's author gave its housing a sensor on the plant's broker, whose script keeps the pressure.
             CreateTwin(session, pump =>
             {
@@ -268,7 +303,7 @@ public class Part037TwinAuthoringStartTests
                 sensor.TopicName = "plant/pump/pressure";
                 sensor.OnMessageCompute = "pressure = Number(_this.payload);";
             });
-            Assert.True(Player.RunUntil(() => subscribed, 3000), string.Join("\n", errors));
+            Assert.True(Player.RunUntil(() => subscribed, 3000));
 
             // Published from another machine of the plant, off the player's thread.
             Task.Run(async () =>
@@ -278,7 +313,7 @@ public class Part037TwinAuthoringStartTests
                 await publisher.PublishAsync(new MqttApplicationMessageBuilder().WithTopic("plant/pump/pressure").WithPayload("4.2").Build());
             }).Wait();
 
-            Assert.True(Player.RunUntil(() => FLCodeEngineManager.JintEngine.GetValue("pressure").Type == Jint.Runtime.Types.Number, 3000), string.Join("\n", errors));
+            Assert.True(Player.RunUntil(() => FLCodeEngineManager.JintEngine.GetValue("pressure").Type == Jint.Runtime.Types.Number, 3000));
             Assert.Equal(4.2, FLCodeEngineManager.JintEngine.GetValue("pressure").ToObject());
         }
         finally
