@@ -33,7 +33,7 @@ public static partial class Program
         GameObject hotspots = Hotspots(canvas, refs);
         var slicer = Object.FindObjectOfType<CrossSectionHelper>(true);
         // The slicer takes the scene's main model as it starts (no blank art in its place).
-        StartWithTheTwin(refs, canvas.GetComponentInChildren<SELVEVIK.UIData>(true).gameObject, () => slicer.targetModel = null,
+        StartWithTheTwin(refs, Object.FindObjectOfType<SELVEVIK.UIData>(true).gameObject, () => slicer.targetModel = null,
             canvas.GetComponentInChildren<SubSystemsManager>(true).gameObject,
             Object.FindObjectOfType<SELVEVIK.RuntimeManagment.SubsystemsList>(true).gameObject,
             Object.FindObjectOfType<SELVEVIK.UIDataUIManager>(true).gameObject,
