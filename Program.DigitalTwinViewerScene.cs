@@ -164,6 +164,8 @@ public static partial class Program
         Add<ProcedureToAnimationBuilderViewer>(refs.mainProcedurePanel.gameObject, "Procedure To Animation Builder");
         // Part 037 G-R: the hotspots panel, the inventory list, the AR placement settings.
         AddPart037GRPanels(canvas);
+        // A 3D run's step panel, player controls and step media in the twin's procedure panel.
+        AddProcedureRunTwinObjects();
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ public static partial class Program
         editor.SidePanels = new[] { editor.MainProcedureSidePanel, Add<SELVEVIK.Managers.Panels.SidePanelBase>(canvas.gameObject, "Step Side Panel") };
         editor.AllAppPanels = new SELVEVIK.Managers.Panelmanager.Panel[0];
         editor.NodePrefabs = new[] { NodeTemplate("Start Node", 0, editor), NodeTemplate("Step Node", 1, editor) };
-        editor.VectorLineEnum = new[] { Vector3.zero, Vector3.left, Vector3.right };
+        editor.VectorLineEnum = new[] { Vector3.up, Vector3.left, Vector3.right, Vector3.down };
         editor.OnReset = new UnityEngine.Events.UnityEvent();
         var history = Add<RedoUndoManager>(canvas.gameObject, "Redo Undo");
         history.ProcedureIOSceneManager = editor;
@@ -48,6 +48,8 @@ public static partial class Program
         }
         // Part 037 S-Z: the procedure's info side panel.
         AddPart037SZEditorObjects(canvas);
+        // The procedure editor's controls: its toolbar, node templates' points, name and step media.
+        AddProcedureEditorControls(canvas);
     }
 
     /// <summary>A node the editor copies, inactive on the grid: its image, mover and the exit point it repeats.</summary>

@@ -129,6 +129,8 @@ public static partial class Program
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.
         AddPart037TwinAuthoringMainMenuObjects(canvas);
         AddPart037MainMenuObjects(canvas);
+        // The project browser's new procedure opens the procedure editor.
+        AddProcedureEditorEntry();
         // Part 037 P-R, the step's read-aloud toggle: its play and pause go to the speech manager,
         // whose clip end (one asset) redraws it and ends the flow controller's wait for speech.
         var readAloud = Add<PlayTTSViewer>(canvas.gameObject, "Play TTS");

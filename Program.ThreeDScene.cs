@@ -59,6 +59,8 @@ public static partial class Program
         // operations panel (its custom buttons).
         new GameObject("Google Cloud Network Manager").AddComponent<GoogleCloudNetworkManager>();
         OperationsPanel(canvas);
+        // The editor's preview: the procedure set before the scene loads plays on start.
+        AddProcedurePreviewObjects(canvas);
     }
 
     /// <summary>Part 037 G-O: the operations panel with its custom button's prefab.</summary>

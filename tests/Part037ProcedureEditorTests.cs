@@ -392,15 +392,15 @@ public class Part037ProcedureEditorTests
         editor.AddNewNode(1);
         Player.RunFrames(2);
         Assert.Equal(3, editor.AllSceneNodes.Count);
-        // A step's exit, given as its side panel adds one, is labelled with its connection's name and follows a rename.
+        // A step's exit (one more, as its side panel adds one) is labelled with its connection's name and follows a rename.
         NodeUI step = editor.AllSceneNodes.Last();
         step.ThisNodeInfo.ConnectionsData.Add(new ConnectionData { ConnectionName = "Next" });
         step.UpdateConnectionsNodes();
         Player.RunFrames(2);
-        Assert.Equal("Next", step.ConnectionsNode[0].GetComponent<Text>().text);
-        step.ThisNodeInfo.ConnectionsData[0].ConnectionName = "Seal fitted";
+        Assert.Equal("Next", step.ConnectionsNode.Last().GetComponent<Text>().text);
+        step.ThisNodeInfo.ConnectionsData.Last().ConnectionName = "Seal fitted";
         Player.Step();
-        Assert.Equal("Seal fitted", step.ConnectionsNode[0].GetComponent<Text>().text);
+        Assert.Equal("Seal fitted", step.ConnectionsNode.Last().GetComponent<Text>().text);
         RedoUndoManager.Instance.SetHistoryEnabledState(true);
         PressWithControl(KeyCode.Z);
         Assert.Equal(2, editor.AllSceneNodes.Count);

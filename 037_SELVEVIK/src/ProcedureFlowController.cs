@@ -219,8 +219,12 @@ public partial class ProcedureFlowController : MonoBehaviour
 
     [SerializeField] private Page mediaItemPage;
 
+    /// <summary>The procedure set before a scene that plays one on load (InitProcedureOnStart) loaded; Start opens it.</summary>
+    private Procedure procedureToInit;
+
     private void Awake()
     {
+        procedureToInit = InitProcedureOnStart ? activeProcedure.Value : null;
         InitEvents();
         ResetVariables();
         activeProcedureHistory.Value = new Stack<NodeHistoryData>();
@@ -232,6 +236,14 @@ public partial class ProcedureFlowController : MonoBehaviour
         else
         {
             ProjectProcedures = ApplicationConfig.ProjectProcedures;
+        }
+    }
+
+    private void Start()
+    {
+        if (procedureToInit != null)
+        {
+            Open3DProcedure(procedureToInit);
         }
     }
 
@@ -1314,6 +1326,8 @@ public partial class ProcedureFlowController : MonoBehaviour
     /// </summary>
     public IEnumerator DeActivateProcedureIe(bool resetScene, bool cb = true, bool resetSceneCamera = true, bool resetPartsList = true)
     {
+        // The twin this procedure ran in is the one open now, not one a 3D run opens while this tears down.
+        bool ranInDigitalTwin = isDigitalTwinOpen.Value;
         closingProcedureEvent.Invoke();
 
         ApplicationConfig.ActiveCustomInteraction = null;
@@ -1394,7 +1408,7 @@ public partial class ProcedureFlowController : MonoBehaviour
         }
 
         // Leaves the digital twin only when it was opened for this procedure, and never on WebGL.
-        if (!openedFromDigitalTwin && isDigitalTwinOpen.Value && !ApplicationConfig.IsWebGl())
+        if (!openedFromDigitalTwin && ranInDigitalTwin && isDigitalTwinOpen.Value && !ApplicationConfig.IsWebGl())
         {
             exitDigitalTwinEvent.Invoke();
         }
@@ -1582,8 +1596,8 @@ public partial class ProcedureFlowController : MonoBehaviour
         }
 
         // Node code runs and object targets activate only on steps with no interaction of any
-        // kind.
-        if(activeProcedureNode.Value?.customInteraction == null && activeProcedureNode.Value?.NodeInteractionItems?.Count == 0)
+        // kind (a step saved without an interaction list has none).
+        if(activeProcedureNode.Value?.customInteraction == null && (activeProcedureNode.Value?.NodeInteractionItems?.Count ?? 0) == 0)
         {
             try
             {

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
 // to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
-// scene or prefab built in code sets them) are serialized: an Instantiate copy calls the copied
-// target. Listeners added in code come after them, in order, and are not copied (as in Unity).
+// scene or prefab built in code sets them, with the event's arguments, none or an int of their own)
+// are serialized: an Instantiate copy calls the copied target. Listeners added in code come after them, in order, and are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,10 @@ namespace UnityEngine.Events
         internal void AddPersistent(Delegate call) =>
             m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
 
+        /// <summary>A call set in the inspector with its own argument (none, or an int), whatever the event's arguments.</summary>
+        internal void AddPersistent(Delegate call, PersistentListenerMode mode, int argument) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Mode = mode, m_IntArgument = argument });
+
         public void RemoveAllListeners() => m_Calls.Clear();
 
         internal void Add(Delegate call) => m_Calls.Add(call);
@@ -37,7 +41,16 @@ namespace UnityEngine.Events
         /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
         /// when the event is invoked.</summary>
         internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
-            .Select(call => Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)).Concat(m_Calls).ToArray();
+            .Select(call => call.m_Mode == PersistentListenerMode.EventDefined
+                ? Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)
+                : call.Bound(callType)).Concat(m_Calls).ToArray();
+    }
+
+    public enum PersistentListenerMode
+    {
+        EventDefined,
+        Void,
+        Int = 3
     }
 
     [Serializable]
@@ -45,6 +58,21 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+        public PersistentListenerMode m_Mode;
+        public int m_IntArgument;
+
+        /// <summary>A delegate of the event's kind that calls the method with its own argument, dropping the event's.</summary>
+        public Delegate Bound(Type callType)
+        {
+            int argument = m_IntArgument;
+            Action call = m_Mode == PersistentListenerMode.Int
+                ? BindInt((Action<int>)Delegate.CreateDelegate(typeof(Action<int>), m_Target, m_MethodName), argument)
+                : (Action)Delegate.CreateDelegate(typeof(Action), m_Target, m_MethodName);
+            var parameters = callType.GetMethod("Invoke").GetParameters().Select(p => System.Linq.Expressions.Expression.Parameter(p.ParameterType)).ToArray();
+            return System.Linq.Expressions.Expression.Lambda(callType, System.Linq.Expressions.Expression.Invoke(System.Linq.Expressions.Expression.Constant(call)), parameters).Compile();
+        }
+
+        private static Action BindInt(Action<int> call, int argument) => () => call(argument);
     }
 
     [Serializable]
@@ -138,5 +166,9 @@ namespace UnityEditor.Events
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
 
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
+
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, PersistentListenerMode.Void, 0);
+
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, PersistentListenerMode.Int, argument);
     }
 }

@@ -1,0 +1,210 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MaterialUI;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Interactions;
+using SELVEVIK.Managers;
+using SELVEVIK.NodeTypes;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Procedures from the start, played as a user against the backend's stand-in: a procedure made in
+/// the editor (from the main menu's project browser) and previewed in the 3D scene; a 3D run of a
+/// procedure on its twin with a step's animation, video and script.
+/// </summary>
+public class ProcedureJobsTests
+{
+    private static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>(true).First(found => found.name == name);
+
+    private static T InScene<T>(string scene) where T : Component => Object.FindObjectsOfType<T>(true).First(found => found.gameObject.scene.name == scene);
+
+    private static ScriptableVariableOf<Node> ActiveNode => new ScriptableVariableOf<Node>("activeProcedureNode");
+
+    private sealed class ScriptableVariableOf<T>
+    {
+        private readonly Frontline.ScriptableData.Variables.ScriptableVariable<T> variable;
+
+        public ScriptableVariableOf(string name) => variable = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<T>>(name);
+
+        public T Value => variable.Value;
+
+        public Frontline.ScriptableData.Variables.ScriptableVariable<T> Asset => variable;
+    }
+
+    /// <summary>Opens the knowledge base's cards in turn, as the user clicks them.</summary>
+    private static void OpenCards(params string[] cards)
+    {
+        foreach (string card in cards)
+        {
+            KnowledgeBaseItemViewer Card() => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+                .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == card);
+            Assert.True(Player.RunUntil(() => Card() != null, 3000), card);
+            StartSession.Click(Card().transform.Find("backgroundButton"));
+        }
+        Player.RunFrames(10);
+    }
+
+    private static void Pointer<T>(Component target, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler =>
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), handler);
+
+    /// <summary>
+    /// The pump's twin (a housing and a seal, each a part of its own id) put up as the twin editor
+    /// saves one: written by the project's twin file service, uploaded through its network service,
+    /// and made the seed twin's file (the seed names a file the backend does not hold).
+    /// </summary>
+    private static void PutUpPumpTwin(StartSession session)
+    {
+        var pump = new GameObject("Pump");
+        foreach (var (name, size) in new[] { ("Housing", 2f), ("Seal", 0.5f) })
+        {
+            var part = new GameObject(name);
+            part.transform.SetParent(pump.transform, false);
+            var mesh = new Mesh { vertices = new[] { Vector3.zero, new Vector3(size, 0, 0), new Vector3(0, size, 0) }, triangles = new[] { 0, 1, 2 } };
+            mesh.RecalculateBounds();
+            part.AddComponent<MeshFilter>().sharedMesh = mesh;
+            part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            part.AddComponent<SELVEVIK.Tools.InteractableObject>().ObjectData.GameobjectGUID = "g-" + name;
+        }
+        string path = Path.Combine(Application.persistentDataPath, "Pump.welsania");
+        bool saved = false;
+        Program.Asset<Frontline.ScriptableData.WELSANIAFileService>("welsaniaFileService").Save(path, pump).Then(() => saved = true);
+        Assert.True(Player.RunUntil(() => saved, 3000));
+        Object.Destroy(pump);
+        FileData file = null;
+        Program.Asset<Frontline.DigitalTwinEditor.DigitalTwinNetworkService>("digitalTwinNetworkService").UploadDigitalTwinModel(path).Then(uploaded => file = uploaded);
+        Assert.True(Player.RunUntil(() => file != null, 3000));
+        foreach (JObject twin in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-twin")))
+        {
+            twin["WELSANIA"] = JObject.FromObject(file);
+        }
+    }
+
+    /// <summary>An animation-builder animation: the part moves 3 along z and turns a quarter about y in its second.</summary>
+    private static string PullOut(string part)
+    {
+        var move = new InteractionMoveData { target = new SELVEVIK.Tools.SerializedGameobject { guid = part } };
+        var start = new SELVEVIK.Tools.SerializedTransform { useAngleAxis = true };
+        var end = new SELVEVIK.Tools.SerializedTransform { useAngleAxis = true, angle = 90 };
+        end.position.setVector(new Vector3(0, 0, 3));
+        end.axis.setVector(Vector3.up);
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = start, animationTime = 0 });
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = end, animationTime = 1 });
+        return new InteractionCompoundData { interactionsData = { move } }.Serialize();
+    }
+
+    [Fact]
+    public void AProcedureMadeInTheEditor_WithThreeConnectedSteps_IsSavedAndPreviewedInThe3DScene()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        OpenCards("Pump maintenance");
+        // The project browser, shown as the knowledge base shows it; its New Procedure asks for a name.
+        Object.FindObjectOfType<ProjectFileManager>(true).gameObject.SetActive(true);
+        Player.RunFrames(2);
+        StartSession.Click(Named<Button>("New Procedure"));
+        DialogManager.Showing<DialogPrompt>().AffirmativeButtonClicked();
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.EditorSceneName && ProcedureIOSceneManager.Instance != null, 3000));
+        ProcedureIOSceneManager editor = ProcedureIOSceneManager.Instance;
+        InputField name = editor.MainProcedureSidePanel.ProcedureName;
+        name.ActivateInputField();
+        name.text = "";
+        name.TypeKeys("Seal check");
+        name.DeactivateInputField();
+
+        // Four steps (a node's id is the second it was made in), the last deleted again.
+        for (int i = 0; i < 4; i++)
+        {
+            System.Threading.Thread.Sleep(1000);
+            StartSession.Click(Named<Button>("Add Step"));
+            Player.RunFrames(10);
+        }
+        // A press on the last node selects it (and, as the input module does, takes the selection off the toolbar).
+        EventSystem.current.SetSelectedGameObject(null);
+        Pointer(editor.AllSceneNodes[4], ExecuteEvents.pointerDownHandler);
+        Player.PressKey(KeyCode.Delete);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Delete);
+        Player.Step();
+        DialogManager.Showing<DialogAlert>().AffirmativeButtonClicked();
+        Player.RunFrames(2);
+        Assert.Equal(4, editor.AllSceneNodes.Count);
+        // Each node's exit dragged onto the next node's entry.
+        for (int i = 0; i < 3; i++)
+        {
+            Player.PressMouseButton(0);
+            Pointer(editor.AllSceneNodes[i].ConnectionsNode[0], ExecuteEvents.pointerDownHandler);
+            Player.RunFrames(2);
+            Pointer(editor.AllSceneNodes[i + 1].EntryNode, ExecuteEvents.pointerEnterHandler);
+            Player.RunFrames(2);
+            Player.ReleaseMouseButton(0);
+            Player.RunFrames(2);
+            Pointer(editor.AllSceneNodes[i + 1].EntryNode, ExecuteEvents.pointerExitHandler);
+        }
+        StartSession.Click(Named<Button>("Save"));
+
+        JObject saved = null;
+        Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Seal check")) != null, 3000));
+        Assert.Equal("p-pumps", (string)saved["ProjectRef"]);
+        JToken[] nodes = saved["NestedNodes"].ToArray();
+        Assert.Equal(new[] { 0, 1, 1, 1 }, nodes.Select(node => (int)node["NodeType"]));
+        Assert.Equal(nodes.Skip(1).Select(node => (string)node["Identifier"]).Append(""), nodes.Select(node => (string)node["ConnectionsData"][0]["ConnectedTo"]));
+
+        StartSession.Click(Named<Button>("Preview"));
+        DialogManager.Showing<DialogAlert>().AffirmativeButtonClicked();
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == Program.ThreeDSceneName && ActiveNode.Value?.NodeType == 1, 3000));
+        Assert.Equal((string)nodes[1]["Identifier"], ActiveNode.Value.Identifier);
+    }
+
+    [Fact]
+    public void A3DRunOfAProcedureOnItsTwin_PlaysTheStepsAnimationAndVideo_AndTheNextStepsScript()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        PutUpPumpTwin(session);
+        // The seal procedure as its author made it: its first step pulls the seal out (an animation
+        // of the twin's) beside a video, its second runs a script that goes back to the first.
+        session.Backend.Store.Add("userInteractions", new JObject
+        {
+            ["Workspace"] = "acme", ["InteractiveStepID"] = "a-pull-seal", ["ActionName"] = "Pull the seal out", ["ProcedureRef"] = "i-twin", ["ProjectRef"] = "p-pumps", ["InteractionData"] = PullOut("g-Seal")
+        });
+        string video = session.Backend.Address + "/FileIO/files/v-seal/seal.mp4";
+        UnityEngine.Video.VideoPlayer.StandInUrls[video] = new UnityEngine.Video.VideoClip { length = 4 };
+        foreach (JObject seal in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-seal")))
+        {
+            JObject off = (JObject)seal["NestedNodes"].Single(node => (string)node["Identifier"] == "n-off");
+            off["NodeInteractionItems"] = new JArray(new JObject { ["InteractionId"] = "a-pull-seal" });
+            off["NodeMediaFilesRefs"] = new JArray(new JObject { ["_id"] = "v-seal", ["FileId"] = video, ["FileName"] = "seal.mp4", ["FileType"] = "video", ["FileExtension"] = "mp4" });
+            seal["NestedNodes"].Single(node => (string)node["Identifier"] == "n-seal")["NodeCode"] = "ProcedureManager.GoToNode('n-off');";
+        }
+        var steps = new List<string>();
+        ActiveNode.Asset.OnValueChanged += node => steps.Add(node?.Identifier);
+
+        OpenCards("Pump maintenance", "Daily checks", "Replace the pump seal");
+        Transform run3D = Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start3DProcedureButton");
+        Assert.True(run3D.gameObject.activeSelf);
+        StartSession.Click(run3D);
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-off", 3000));
+
+        Transform part = SELVEVIK.Tools.InteractableObject.Get("g-Seal").transform;
+        Assert.True(Player.RunUntil(() => Vector3.Distance(part.position, new Vector3(0, 0, 3)) < 1e-3f, 3000), part.position.ToString());
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0), part.rotation) < 0.1f, part.eulerAngles.ToString());
+        var player = Object.FindObjectOfType<VideoController>()._mediaPlayer;
+        Assert.Equal(video, player.url);
+        StartSession.Click(TestHost.Get<FrontlineButton>(InScene<VideoControlsViewer>(Program.DigitalTwinViewerSceneName), "playButton"));
+        Assert.True(Player.RunUntil(() => player.isPlaying, 3000));
+
+        steps.Clear();
+        StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => steps.Count >= 2, 3000));
+        Assert.Equal(new[] { "n-seal", "n-off" }, steps.Take(2));
+    }
+}
