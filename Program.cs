@@ -256,6 +256,11 @@ public static partial class Program
             {
                 Component element = Child(field.Name, owner.transform).AddComponent(type);
                 field.SetValue(owner, element);
+                // An input field takes typed keys into its text component.
+                if (element is TMPro.TMP_InputField input)
+                {
+                    input.textComponent = Child("Text", element.transform).AddComponent<FrontlineText>();
+                }
                 if (type.Assembly == typeof(Program).Assembly && depth < 2)
                 {
                     Assets(element);
