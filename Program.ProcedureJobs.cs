@@ -123,7 +123,7 @@ public static partial class Program
     /// A 3D run in the twin scene: its procedure panel holds the step's panel, the player's controls
     /// and the step's media viewer of the twin (pictures, videos, PDFs of the active step, shown full
     /// screen over the twin) with its video player, as the 3D scene holds them; the main menu's
-    /// canvas is hidden while the twin is open.
+    /// canvas is hidden while the twin is open. The animation builder a step's animation is made in.
     /// </summary>
     private static void AddProcedureRunTwinObjects()
     {
@@ -147,6 +147,10 @@ public static partial class Program
         viewer.OnLoadAttachment = new UnityEngine.Events.UnityEvent();
         StepVideo(viewer);
         media.SetActive(true);
+
+        // The animation builder shows over the twin's UI, which its main UI switch makes
+        // non-interactable (SetMainUI's FusionUI, the twin's canvas group): its own group stays usable.
+        Object.FindObjectOfType<CustomInteractionEditor>(true).gameObject.AddComponent<CanvasGroup>().ignoreParentGroups = true;
     }
 
     /// <summary>

@@ -19,7 +19,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Procedures from the start, played as a user against the backend's stand-in: a procedure made in
 /// the editor (from the main menu's project browser) and previewed in the 3D scene; a 3D run of a
-/// procedure on its twin with a step's animation, video and script.
+/// procedure on its twin with a step's animation, video and script; a step's animation made in the
+/// twin's animation builder.
 /// </summary>
 public class ProcedureJobsTests
 {
@@ -27,18 +28,7 @@ public class ProcedureJobsTests
 
     private static T InScene<T>(string scene) where T : Component => Object.FindObjectsOfType<T>(true).First(found => found.gameObject.scene.name == scene);
 
-    private static ScriptableVariableOf<Node> ActiveNode => new ScriptableVariableOf<Node>("activeProcedureNode");
-
-    private sealed class ScriptableVariableOf<T>
-    {
-        private readonly Frontline.ScriptableData.Variables.ScriptableVariable<T> variable;
-
-        public ScriptableVariableOf(string name) => variable = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<T>>(name);
-
-        public T Value => variable.Value;
-
-        public Frontline.ScriptableData.Variables.ScriptableVariable<T> Asset => variable;
-    }
+    private static Frontline.ScriptableData.Variables.ScriptableVariable<Node> ActiveNode => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>("activeProcedureNode");
 
     /// <summary>Opens the knowledge base's cards in turn, as the user clicks them.</summary>
     private static void OpenCards(params string[] cards)
@@ -57,11 +47,13 @@ public class ProcedureJobsTests
         ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), handler);
 
     /// <summary>
-    /// The pump's twin (a housing and a seal, each a part of its own id) put up as the twin editor
-    /// saves one: written by the project's twin file service, uploaded through its network service,
-    /// and made the seed twin's file (the seed names a file the backend does not hold).
+    /// A pump twin (a housing and a seal, each a part of its own id) put up as the twin editor saves
+    /// one: its file written by the project's twin file service and uploaded through its network
+    /// service, the twin published in the pumps project under an id of its own (the twins' local
+    /// index keeps the path of the first file of an id for the run) and the seal procedure linked
+    /// to it; its id.
     /// </summary>
-    private static void PutUpPumpTwin(StartSession session)
+    private static string PutUpPumpTwin(StartSession session)
     {
         var pump = new GameObject("Pump");
         foreach (var (name, size) in new[] { ("Housing", 2f), ("Seal", 0.5f) })
@@ -82,10 +74,19 @@ public class ProcedureJobsTests
         FileData file = null;
         Program.Asset<Frontline.DigitalTwinEditor.DigitalTwinNetworkService>("digitalTwinNetworkService").UploadDigitalTwinModel(path).Then(uploaded => file = uploaded);
         Assert.True(Player.RunUntil(() => file != null, 3000));
-        foreach (JObject twin in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-twin")))
+        string id = "i-pump-" + System.Guid.NewGuid().ToString("N");
+        var twin = new JObject
         {
-            twin["WELSANIA"] = JObject.FromObject(file);
+            ["Workspace"] = "acme", ["ProcedureIdentifier"] = id, ["ProcedureName"] = "Pump twin", ["ProjectRef"] = "p-pumps", ["ParentFolder"] = "root",
+            ["ProcedureType"] = (int)ProcedureTypeEnum.Fusion, ["IsPublished"] = true, ["DateCreated"] = "2024-03-01T08:00:00Z", ["WELSANIA"] = JObject.FromObject(file)
+        };
+        session.Backend.Store.Add("items", twin);
+        session.Backend.Store.Add("published", (JObject)twin.DeepClone());
+        foreach (JObject seal in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-seal")))
+        {
+            seal["ThreeDModelsConnected"] = new JArray(id);
         }
+        return id;
     }
 
     /// <summary>An animation-builder animation: the part moves 3 along z and turns a quarter about y in its second.</summary>
@@ -169,12 +170,12 @@ public class ProcedureJobsTests
     {
         using var session = new StartSession();
         session.SignIn();
-        PutUpPumpTwin(session);
+        string twin = PutUpPumpTwin(session);
         // The seal procedure as its author made it: its first step pulls the seal out (an animation
         // of the twin's) beside a video, its second runs a script that goes back to the first.
         session.Backend.Store.Add("userInteractions", new JObject
         {
-            ["Workspace"] = "acme", ["InteractiveStepID"] = "a-pull-seal", ["ActionName"] = "Pull the seal out", ["ProcedureRef"] = "i-twin", ["ProjectRef"] = "p-pumps", ["InteractionData"] = PullOut("g-Seal")
+            ["Workspace"] = "acme", ["InteractiveStepID"] = "a-pull-seal", ["ActionName"] = "Pull the seal out", ["ProcedureRef"] = twin, ["ProjectRef"] = "p-pumps", ["InteractionData"] = PullOut("g-Seal")
         });
         string video = session.Backend.Address + "/FileIO/files/v-seal/seal.mp4";
         UnityEngine.Video.VideoPlayer.StandInUrls[video] = new UnityEngine.Video.VideoClip { length = 4 };
@@ -186,7 +187,7 @@ public class ProcedureJobsTests
             seal["NestedNodes"].Single(node => (string)node["Identifier"] == "n-seal")["NodeCode"] = "ProcedureManager.GoToNode('n-off');";
         }
         var steps = new List<string>();
-        ActiveNode.Asset.OnValueChanged += node => steps.Add(node?.Identifier);
+        ActiveNode.OnValueChanged += node => steps.Add(node?.Identifier);
 
         OpenCards("Pump maintenance", "Daily checks", "Replace the pump seal");
         Transform run3D = Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start3DProcedureButton");
@@ -206,5 +207,78 @@ public class ProcedureJobsTests
         StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
         Assert.True(Player.RunUntil(() => steps.Count >= 2, 3000));
         Assert.Equal(new[] { "n-seal", "n-off" }, steps.Take(2));
+    }
+
+    /// <summary>
+    /// From the twin opened from the knowledge base: its procedures panel (unpublished shown) runs
+    /// the seal procedure, and its step's Add animation opens the builder, where an animation is
+    /// given a view, named, its waypoints previewed and saved on the step; back in the procedure the
+    /// next step's animation may not take that name (531).
+    /// </summary>
+    [Fact]
+    public void AnAnimationMadeForAStepFromTheTwin_IsPreviewedAndSavedOnTheStep_AndATakenNameIsRefused()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        string twin = PutUpPumpTwin(session);
+        OpenCards("Pump maintenance", "Pump twin");
+        // The twin's menu once its model has loaded.
+        Assert.True(Player.RunUntil(() => SELVEVIK.Tools.InteractableObject.Get("g-Seal") != null && Object.FindObjectOfType<DigitalTwinMainMenuViewer>() != null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "proceduresToggle"));
+        var procedures = Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
+        StartSession.Click(TestHost.Get<FrontlineButton>(procedures, "viewUnpublishedToggle"));
+        DigitalTwinProcedureItemViewer Row() => procedures.GetComponentsInChildren<DigitalTwinProcedureItemViewer>().FirstOrDefault(row => row.name == "Replace the pump seal");
+        Assert.True(Player.RunUntil(() => Row() != null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Row().GetComponentInParent<RecyclableItemHolderViewer>(), "backgroundButton"));
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-off", 3000));
+
+        FrontlineButton add = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "addAnimationButton");
+        // The popups the user is shown (the popups service's messages).
+        var popups = new List<PopupData>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
+        var builder = Object.FindObjectOfType<CustomInteractionEditor>(true);
+        var main = Object.FindObjectOfType<AnimationBuilderMainPanelViewer>(true);
+        void MakeAnimation(string name)
+        {
+            StartSession.Click(add);
+            Assert.True(Player.RunUntil(() => builder.gameObject.activeInHierarchy, 3000));
+            // The view button offers to save the view once the builder has drawn it (and the last
+            // view's snapshot has shown).
+            var view = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<AnimationBuilderCameraEditorViewer>(), "editPointOfViewButton");
+            Assert.True(Player.RunUntil(() => view.interactable && view.textRef.text == "Save view", 3000));
+            StartSession.Click(view);
+            StartSession.Type(TestHost.Get<FrontlineInputField>(main, "interactionNameInputField"), name);
+            StartSession.Click(TestHost.Get<FrontlineButton>(builder.moveEditor, "addWaypointsButton"));
+            Assert.True(Player.RunUntil(() => builder.WaypointsCount == 2, 3000));
+            Player.RunFrames(5);
+        }
+        MakeAnimation("Pull the seal out");
+        int previewed = 0;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("finishedAnimationPreviewEvent").Event += () => previewed++;
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<AnimationBuilderPreviewPanelViewer>(), "playPauseToggle"));
+        Assert.True(Player.RunUntil(() => previewed > 0, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+
+        JObject saved = null;
+        Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Pull the seal out")) != null, 3000));
+        Assert.Equal((twin, "p-pumps"), ((string)saved["ProcedureRef"], (string)saved["ProjectRef"]));
+        JToken Step(string id) => session.Backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-seal")["NestedNodes"].Single(node => (string)node["Identifier"] == id);
+        Assert.True(Player.RunUntil(() => Step("n-off")["NodeInteractionItems"]?.Any() == true, 3000));
+        Assert.Equal((string)saved["InteractiveStepID"], (string)Step("n-off")["NodeInteractionItems"].Single()["InteractionId"]);
+
+        // Back to the procedure (its prompt answered: nothing more to save) and on to the next step.
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "exitButton"));
+        Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Options.Any(option => option.Option == "Discard")), 3000));
+        ((PopupOption)popups.Last().Options.Single(option => option.Option == "Discard")).OnClick();
+        Assert.True(Player.RunUntil(() => !builder.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-seal", 3000));
+        MakeAnimation("Pull the seal out");
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+
+        Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Title == "Saving failed"), 3000));
+        Assert.Equal("- Interaction with the same name already exists", popups.Last().Description);
+        Assert.Single(session.Backend.Store.All("userInteractions"));
+        Assert.Null(Step("n-seal")["NodeInteractionItems"]);
     }
 }

@@ -2664,7 +2664,8 @@ public partial class ProcedureFlowController : MonoBehaviour
             Node lastNode = data.HistoryData.Last().node;
             foreach (var history in data.HistoryData)
             {
-                foreach (var interaction in history.node.NodeInteractionItems.Where(item =>
+                // A step saved without an interaction list has none to play.
+                foreach (var interaction in (history.node.NodeInteractionItems ?? new List<InteractionItem>()).Where(item =>
                              item.InteractionIouiRef != null))
                 {
                     // Multiplying the length by 999 pushes time past the end, so every item
