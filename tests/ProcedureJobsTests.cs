@@ -30,6 +30,19 @@ public class ProcedureJobsTests
 
     private static Frontline.ScriptableData.Variables.ScriptableVariable<Node> ActiveNode => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>("activeProcedureNode");
 
+    /// <summary>
+    /// The start's session signed in, the procedure modes as a new program has them (none known
+    /// yet, the default active), whatever procedures earlier in the run left in those statics.
+    /// </summary>
+    private static StartSession SignedIn()
+    {
+        var session = new StartSession();
+        SELVEVIK.RuntimeManagment.ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
+        SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
+        session.SignIn();
+        return session;
+    }
+
     /// <summary>Opens the knowledge base's cards in turn, as the user clicks them.</summary>
     private static void OpenCards(params string[] cards)
     {
@@ -105,8 +118,7 @@ public class ProcedureJobsTests
     [Fact]
     public void AProcedureMadeInTheEditor_WithThreeConnectedSteps_IsSavedAndPreviewedInThe3DScene()
     {
-        using var session = new StartSession();
-        session.SignIn();
+        using var session = SignedIn();
         OpenCards("Pump maintenance");
         // The project browser, shown as the knowledge base shows it; its New Procedure asks for a name.
         Object.FindObjectOfType<ProjectFileManager>(true).gameObject.SetActive(true);
@@ -168,8 +180,7 @@ public class ProcedureJobsTests
     [Fact]
     public void A3DRunOfAProcedureOnItsTwin_PlaysTheStepsAnimationAndVideo_AndTheNextStepsScript()
     {
-        using var session = new StartSession();
-        session.SignIn();
+        using var session = SignedIn();
         string twin = PutUpPumpTwin(session);
         // The seal procedure as its author made it: its first step pulls the seal out (an animation
         // of the twin's) beside a video, its second runs a script that goes back to the first.
@@ -218,8 +229,7 @@ public class ProcedureJobsTests
     [Fact]
     public void AnAnimationMadeForAStepFromTheTwin_IsPreviewedAndSavedOnTheStep_AndATakenNameIsRefused()
     {
-        using var session = new StartSession();
-        session.SignIn();
+        using var session = SignedIn();
         string twin = PutUpPumpTwin(session);
         OpenCards("Pump maintenance", "Pump twin");
         // The twin's menu once its model has loaded.
