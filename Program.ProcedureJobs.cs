@@ -8,8 +8,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The procedures' jobs in the start's scenes: the procedure editor (its way in from the main
-/// menu, its buttons, node templates and side panels), the editor's preview in the 3D scene, and a
-/// step's media with its video in a 3D run.
+/// menu, its buttons, node templates and side panels), the editor's preview in the 3D scene, a 3D
+/// run's step panel, player and media with its video in the twin, and the twin's animation builder.
 /// </summary>
 public static partial class Program
 {
