@@ -169,6 +169,8 @@ public static partial class Program
         AddTwinViewerJobsObjects(canvas);
         // Immersive and virtual rooms: the virtual room a twin opens in.
         AddVirtualRoomTwinObjects(canvas);
+        // A 3D run's step panel, player controls and step media in the twin's procedure panel.
+        AddProcedureRunTwinObjects();
     }
 
     /// <summary>

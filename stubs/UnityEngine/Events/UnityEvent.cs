@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with up
 // to four arguments. The calls set in the inspector (here through the editor's UnityEventTools, as a
-// scene or prefab built in code sets them, a method without arguments too, as the inspector's void
-// mode) are serialized: an Instantiate copy calls the copied target (and an object argument set with
-// the call goes to the copy of that object). Listeners added in code come after them, in order, and
-// are not copied (as in Unity).
+// scene or prefab built in code sets them, with the event's arguments, none, an object or an int of
+// their own, as the inspector's modes) are serialized: an Instantiate copy calls the copied target
+// (and an object argument set with the call goes to the copy of that object). Listeners added in
+// code come after them, in order, and are not copied (as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +29,9 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-        internal void AddPersistent(Delegate call, bool isVoid = false, Object argument = null) =>
-            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Void = isVoid, m_ObjectArgument = argument });
+        /// <summary>A call set in the inspector: with the event's arguments, or with its own (none, an object or an int).</summary>
+        internal void AddPersistent(Delegate call, PersistentListenerMode mode = PersistentListenerMode.EventDefined, Object objectArgument = null, int intArgument = 0) =>
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name, m_Mode = mode, m_ObjectArgument = objectArgument, m_IntArgument = intArgument });
 
         public void RemoveAllListeners() => m_Calls.Clear();
 
@@ -41,8 +42,17 @@ namespace UnityEngine.Events
         /// <summary>The inspector's calls to targets not destroyed, then the listeners, as they stand
         /// when the event is invoked.</summary>
         internal Delegate[] Calls(Type callType) => m_PersistentCalls.Where(call => call.m_Target != null)
-            .Select(call => call.m_Void || call.m_ObjectArgument != null ? call.WithArguments(callType) : Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName))
-            .Concat(m_Calls).ToArray();
+            .Select(call => call.m_Mode == PersistentListenerMode.EventDefined
+                ? Delegate.CreateDelegate(callType, call.m_Target, call.m_MethodName)
+                : call.Bound(callType)).Concat(m_Calls).ToArray();
+    }
+
+    public enum PersistentListenerMode
+    {
+        EventDefined,
+        Void,
+        Object,
+        Int
     }
 
     [Serializable]
@@ -50,20 +60,20 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+        public PersistentListenerMode m_Mode;
 
-        /// <summary>The method takes no arguments (the inspector's void mode).</summary>
-        public bool m_Void;
-
-        /// <summary>The object the inspector hands the method instead of the event's arguments.</summary>
+        /// <summary>The object or int the inspector hands the method instead of the event's arguments.</summary>
         public Object m_ObjectArgument;
+        public int m_IntArgument;
 
-        /// <summary>A call of the event's kind that calls the method without arguments, or with its set object.</summary>
-        public Delegate WithArguments(Type callType)
+        /// <summary>A delegate of the event's kind that calls the method with its own argument, dropping the event's.</summary>
+        public Delegate Bound(Type callType)
         {
+            object argument = m_Mode == PersistentListenerMode.Object ? m_ObjectArgument : m_IntArgument;
             MethodInfo method = m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(found => found.Name == m_MethodName
-                && (m_Void ? found.GetParameters().Length == 0 : found.GetParameters().Length == 1 && found.GetParameters()[0].ParameterType.IsInstanceOfType(m_ObjectArgument)));
+                && (m_Mode == PersistentListenerMode.Void ? found.GetParameters().Length == 0 : found.GetParameters().Length == 1 && found.GetParameters()[0].ParameterType.IsInstanceOfType(argument)));
             ParameterExpression[] eventArguments = callType.GetMethod("Invoke").GetParameters().Select(parameter => Expression.Parameter(parameter.ParameterType)).ToArray();
-            Expression[] arguments = m_Void ? new Expression[0] : new Expression[] { Expression.Constant(m_ObjectArgument, method.GetParameters()[0].ParameterType) };
+            Expression[] arguments = m_Mode == PersistentListenerMode.Void ? new Expression[0] : new Expression[] { Expression.Constant(argument, method.GetParameters()[0].ParameterType) };
             return Expression.Lambda(callType, Expression.Call(Expression.Constant(m_Target), method, arguments), eventArguments).Compile();
         }
     }
@@ -160,10 +170,12 @@ namespace UnityEditor.Events
 
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
 
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, true);
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, PersistentListenerMode.Void);
 
         /// <summary>A call that hands the method the object set here, whatever the event's arguments.</summary>
         public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object =>
-            unityEvent.AddPersistent(call, false, argument);
+            unityEvent.AddPersistent(call, PersistentListenerMode.Object, argument);
+
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, PersistentListenerMode.Int, null, argument);
     }
 }

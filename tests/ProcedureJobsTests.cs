@@ -1,0 +1,294 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MaterialUI;
+using Newtonsoft.Json.Linq;
+using SELVEVIK.Data;
+using SELVEVIK.Interactions;
+using SELVEVIK.Managers;
+using SELVEVIK.NodeTypes;
+using SELVEVIK.Static;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Procedures from the start, played as a user against the backend's stand-in: a procedure made in
+/// the editor (from the main menu's project browser) and previewed in the 3D scene; a 3D run of a
+/// procedure on its twin with a step's animation, video and script; a step's animation made in the
+/// twin's animation builder.
+/// </summary>
+public class ProcedureJobsTests
+{
+    private static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>(true).First(found => found.name == name);
+
+    private static T InScene<T>(string scene) where T : Component => Object.FindObjectsOfType<T>(true).First(found => found.gameObject.scene.name == scene);
+
+    private static Frontline.ScriptableData.Variables.ScriptableVariable<Node> ActiveNode => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>("activeProcedureNode");
+
+    /// <summary>
+    /// The start's session signed in, the procedure modes as a new program has them (none known
+    /// yet, the default active), whatever procedures earlier in the run left in those statics.
+    /// </summary>
+    private static StartSession SignedIn()
+    {
+        var session = new StartSession();
+        SELVEVIK.RuntimeManagment.ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
+        SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
+        session.SignIn();
+        return session;
+    }
+
+    /// <summary>Opens the knowledge base's cards in turn, as the user clicks them.</summary>
+    private static void OpenCards(params string[] cards)
+    {
+        foreach (string card in cards)
+        {
+            KnowledgeBaseItemViewer Card() => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+                .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == card);
+            Assert.True(Player.RunUntil(() => Card() != null, 3000), card);
+            StartSession.Click(Card().transform.Find("backgroundButton"));
+        }
+        Player.RunFrames(10);
+    }
+
+    private static void Pointer<T>(Component target, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler =>
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), handler);
+
+    /// <summary>
+    /// A pump twin (a housing and a seal, each a part of its own id) put up as the twin editor saves
+    /// one: its file written by the project's twin file service and uploaded through its network
+    /// service, the twin published in the pumps project under an id of its own (the twins' local
+    /// index keeps the path of the first file of an id for the run) and the seal procedure linked
+    /// to it; its id.
+    /// </summary>
+    private static string PutUpPumpTwin(StartSession session)
+    {
+        var pump = new GameObject("Pump");
+        foreach (var (name, size) in new[] { ("Housing", 2f), ("Seal", 0.5f) })
+        {
+            var part = new GameObject(name);
+            part.transform.SetParent(pump.transform, false);
+            var mesh = new Mesh { vertices = new[] { Vector3.zero, new Vector3(size, 0, 0), new Vector3(0, size, 0) }, triangles = new[] { 0, 1, 2 } };
+            mesh.RecalculateBounds();
+            part.AddComponent<MeshFilter>().sharedMesh = mesh;
+            part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            part.AddComponent<SELVEVIK.Tools.InteractableObject>().ObjectData.GameobjectGUID = "g-" + name;
+        }
+        string path = Path.Combine(Application.persistentDataPath, "Pump.welsania");
+        bool saved = false;
+        Program.Asset<Frontline.ScriptableData.WELSANIAFileService>("welsaniaFileService").Save(path, pump).Then(() => saved = true);
+        Assert.True(Player.RunUntil(() => saved, 3000));
+        Object.Destroy(pump);
+        FileData file = null;
+        Program.Asset<Frontline.DigitalTwinEditor.DigitalTwinNetworkService>("digitalTwinNetworkService").UploadDigitalTwinModel(path).Then(uploaded => file = uploaded);
+        Assert.True(Player.RunUntil(() => file != null, 3000));
+        string id = "i-pump-" + System.Guid.NewGuid().ToString("N");
+        var twin = new JObject
+        {
+            ["Workspace"] = "acme", ["ProcedureIdentifier"] = id, ["ProcedureName"] = "Pump twin", ["ProjectRef"] = "p-pumps", ["ParentFolder"] = "root",
+            ["ProcedureType"] = (int)ProcedureTypeEnum.Fusion, ["IsPublished"] = true, ["DateCreated"] = "2024-03-01T08:00:00Z", ["WELSANIA"] = JObject.FromObject(file)
+        };
+        session.Backend.Store.Add("items", twin);
+        session.Backend.Store.Add("published", (JObject)twin.DeepClone());
+        foreach (JObject seal in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-seal")))
+        {
+            seal["ThreeDModelsConnected"] = new JArray(id);
+        }
+        return id;
+    }
+
+    /// <summary>An animation-builder animation: the part moves 3 along z and turns a quarter about y in its second.</summary>
+    private static string PullOut(string part)
+    {
+        var move = new InteractionMoveData { target = new SELVEVIK.Tools.SerializedGameobject { guid = part } };
+        var start = new SELVEVIK.Tools.SerializedTransform { useAngleAxis = true };
+        var end = new SELVEVIK.Tools.SerializedTransform { useAngleAxis = true, angle = 90 };
+        end.position.setVector(new Vector3(0, 0, 3));
+        end.axis.setVector(Vector3.up);
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = start, animationTime = 0 });
+        move.moveSegments.Add(new InteractionMoveSegment { targetLocation = end, animationTime = 1 });
+        return new InteractionCompoundData { interactionsData = { move } }.Serialize();
+    }
+
+    [Fact]
+    public void AProcedureMadeInTheEditor_WithThreeConnectedSteps_IsSavedAndPreviewedInThe3DScene()
+    {
+        using var session = SignedIn();
+        OpenCards("Pump maintenance");
+        // The project browser, shown as the knowledge base shows it; its New Procedure asks for a name.
+        Object.FindObjectOfType<ProjectFileManager>(true).gameObject.SetActive(true);
+        Player.RunFrames(2);
+        StartSession.Click(Named<Button>("New Procedure"));
+        DialogManager.Showing<DialogPrompt>().AffirmativeButtonClicked();
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.EditorSceneName && ProcedureIOSceneManager.Instance != null, 3000));
+        ProcedureIOSceneManager editor = ProcedureIOSceneManager.Instance;
+        InputField name = editor.MainProcedureSidePanel.ProcedureName;
+        name.ActivateInputField();
+        name.text = "";
+        name.TypeKeys("Seal check");
+        name.DeactivateInputField();
+
+        // Four steps (a node's id is the second it was made in), the last deleted again.
+        for (int i = 0; i < 4; i++)
+        {
+            System.Threading.Thread.Sleep(1000);
+            StartSession.Click(Named<Button>("Add Step"));
+            Player.RunFrames(10);
+        }
+        // A press on the last node selects it (and, as the input module does, takes the selection off the toolbar).
+        EventSystem.current.SetSelectedGameObject(null);
+        Pointer(editor.AllSceneNodes[4], ExecuteEvents.pointerDownHandler);
+        Player.PressKey(KeyCode.Delete);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Delete);
+        Player.Step();
+        DialogManager.Showing<DialogAlert>().AffirmativeButtonClicked();
+        Player.RunFrames(2);
+        Assert.Equal(4, editor.AllSceneNodes.Count);
+        // Each node's exit dragged onto the next node's entry.
+        for (int i = 0; i < 3; i++)
+        {
+            Player.PressMouseButton(0);
+            Pointer(editor.AllSceneNodes[i].ConnectionsNode[0], ExecuteEvents.pointerDownHandler);
+            Player.RunFrames(2);
+            Pointer(editor.AllSceneNodes[i + 1].EntryNode, ExecuteEvents.pointerEnterHandler);
+            Player.RunFrames(2);
+            Player.ReleaseMouseButton(0);
+            Player.RunFrames(2);
+            Pointer(editor.AllSceneNodes[i + 1].EntryNode, ExecuteEvents.pointerExitHandler);
+        }
+        StartSession.Click(Named<Button>("Save"));
+
+        JObject saved = null;
+        Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Seal check")) != null, 3000));
+        Assert.Equal("p-pumps", (string)saved["ProjectRef"]);
+        JToken[] nodes = saved["NestedNodes"].ToArray();
+        Assert.Equal(new[] { 0, 1, 1, 1 }, nodes.Select(node => (int)node["NodeType"]));
+        Assert.Equal(nodes.Skip(1).Select(node => (string)node["Identifier"]).Append(""), nodes.Select(node => (string)node["ConnectionsData"][0]["ConnectedTo"]));
+
+        StartSession.Click(Named<Button>("Preview"));
+        DialogManager.Showing<DialogAlert>().AffirmativeButtonClicked();
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == Program.ThreeDSceneName && ActiveNode.Value?.NodeType == 1, 3000));
+        Assert.Equal((string)nodes[1]["Identifier"], ActiveNode.Value.Identifier);
+    }
+
+    [Fact]
+    public void A3DRunOfAProcedureOnItsTwin_PlaysTheStepsAnimationAndVideo_AndTheNextStepsScript()
+    {
+        using var session = SignedIn();
+        string twin = PutUpPumpTwin(session);
+        // The seal procedure as its author made it: its first step pulls the seal out (an animation
+        // of the twin's) beside a video, its second runs a script that goes back to the first.
+        session.Backend.Store.Add("userInteractions", new JObject
+        {
+            ["Workspace"] = "acme", ["InteractiveStepID"] = "a-pull-seal", ["ActionName"] = "Pull the seal out", ["ProcedureRef"] = twin, ["ProjectRef"] = "p-pumps", ["InteractionData"] = PullOut("g-Seal")
+        });
+        string video = session.Backend.Address + "/FileIO/files/v-seal/seal.mp4";
+        UnityEngine.Video.VideoPlayer.StandInUrls[video] = new UnityEngine.Video.VideoClip { length = 4 };
+        foreach (JObject seal in new[] { "items", "published" }.Select(list => session.Backend.Store.Find(list, item => (string)item["ProcedureIdentifier"] == "i-seal")))
+        {
+            JObject off = (JObject)seal["NestedNodes"].Single(node => (string)node["Identifier"] == "n-off");
+            off["NodeInteractionItems"] = new JArray(new JObject { ["InteractionId"] = "a-pull-seal" });
+            off["NodeMediaFilesRefs"] = new JArray(new JObject { ["_id"] = "v-seal", ["FileId"] = video, ["FileName"] = "seal.mp4", ["FileType"] = "video", ["FileExtension"] = "mp4" });
+            seal["NestedNodes"].Single(node => (string)node["Identifier"] == "n-seal")["NodeCode"] = "ProcedureManager.GoToNode('n-off');";
+        }
+        var steps = new List<string>();
+        ActiveNode.OnValueChanged += node => steps.Add(node?.Identifier);
+
+        OpenCards("Pump maintenance", "Daily checks", "Replace the pump seal");
+        Transform run3D = Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start3DProcedureButton");
+        Assert.True(run3D.gameObject.activeSelf);
+        StartSession.Click(run3D);
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-off", 3000));
+
+        Transform part = SELVEVIK.Tools.InteractableObject.Get("g-Seal").transform;
+        Assert.True(Player.RunUntil(() => Vector3.Distance(part.position, new Vector3(0, 0, 3)) < 1e-3f, 3000), part.position.ToString());
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0), part.rotation) < 0.1f, part.eulerAngles.ToString());
+        var player = Object.FindObjectOfType<VideoController>()._mediaPlayer;
+        Assert.Equal(video, player.url);
+        StartSession.Click(TestHost.Get<FrontlineButton>(InScene<VideoControlsViewer>(Program.DigitalTwinViewerSceneName), "playButton"));
+        Assert.True(Player.RunUntil(() => player.isPlaying, 3000));
+
+        steps.Clear();
+        StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => steps.Count >= 2, 3000));
+        Assert.Equal(new[] { "n-seal", "n-off" }, steps.Take(2));
+    }
+
+    /// <summary>
+    /// From the twin opened from the knowledge base: its procedures panel (unpublished shown) runs
+    /// the seal procedure, and its step's Add animation opens the builder, where an animation is
+    /// given a view, named, its waypoints previewed and saved on the step; back in the procedure the
+    /// next step's animation may not take that name (531).
+    /// </summary>
+    [Fact]
+    public void AnAnimationMadeForAStepFromTheTwin_IsPreviewedAndSavedOnTheStep_AndATakenNameIsRefused()
+    {
+        using var session = SignedIn();
+        string twin = PutUpPumpTwin(session);
+        OpenCards("Pump maintenance", "Pump twin");
+        // The twin's menu once its model has loaded.
+        Assert.True(Player.RunUntil(() => SELVEVIK.Tools.InteractableObject.Get("g-Seal") != null && Object.FindObjectOfType<DigitalTwinMainMenuViewer>() != null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "proceduresToggle"));
+        var procedures = Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
+        StartSession.Click(TestHost.Get<FrontlineButton>(procedures, "viewUnpublishedToggle"));
+        DigitalTwinProcedureItemViewer Row() => procedures.GetComponentsInChildren<DigitalTwinProcedureItemViewer>().FirstOrDefault(row => row.name == "Replace the pump seal");
+        Assert.True(Player.RunUntil(() => Row() != null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Row().GetComponentInParent<RecyclableItemHolderViewer>(), "backgroundButton"));
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-off", 3000));
+
+        FrontlineButton add = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "addAnimationButton");
+        // The popups the user is shown (the popups service's messages).
+        var popups = new List<PopupData>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
+        var builder = Object.FindObjectOfType<CustomInteractionEditor>(true);
+        var main = Object.FindObjectOfType<AnimationBuilderMainPanelViewer>(true);
+        void MakeAnimation(string name)
+        {
+            StartSession.Click(add);
+            Assert.True(Player.RunUntil(() => builder.gameObject.activeInHierarchy, 3000));
+            // The view button offers to save the view once the builder has drawn it (and the last
+            // view's snapshot has shown).
+            var view = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<AnimationBuilderCameraEditorViewer>(), "editPointOfViewButton");
+            Assert.True(Player.RunUntil(() => view.interactable && view.textRef.text == "Save view", 3000));
+            StartSession.Click(view);
+            StartSession.Type(TestHost.Get<FrontlineInputField>(main, "interactionNameInputField"), name);
+            StartSession.Click(TestHost.Get<FrontlineButton>(builder.moveEditor, "addWaypointsButton"));
+            Assert.True(Player.RunUntil(() => builder.WaypointsCount == 2, 3000));
+            Player.RunFrames(5);
+        }
+        MakeAnimation("Pull the seal out");
+        int previewed = 0;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("finishedAnimationPreviewEvent").Event += () => previewed++;
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<AnimationBuilderPreviewPanelViewer>(), "playPauseToggle"));
+        Assert.True(Player.RunUntil(() => previewed > 0, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+
+        JObject saved = null;
+        Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Pull the seal out")) != null, 3000));
+        Assert.Equal((twin, "p-pumps"), ((string)saved["ProcedureRef"], (string)saved["ProjectRef"]));
+        JToken Step(string id) => session.Backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-seal")["NestedNodes"].Single(node => (string)node["Identifier"] == id);
+        Assert.True(Player.RunUntil(() => Step("n-off")["NodeInteractionItems"]?.Any() == true, 3000));
+        Assert.Equal((string)saved["InteractiveStepID"], (string)Step("n-off")["NodeInteractionItems"].Single()["InteractionId"]);
+
+        // Back to the procedure (its prompt answered: nothing more to save) and on to the next step.
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "exitButton"));
+        Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Options.Any(option => option.Option == "Discard")), 3000));
+        ((PopupOption)popups.Last().Options.Single(option => option.Option == "Discard")).OnClick();
+        Assert.True(Player.RunUntil(() => !builder.gameObject.activeInHierarchy, 3000));
+        StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
+        Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-seal", 3000));
+        MakeAnimation("Pull the seal out");
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+
+        Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Title == "Saving failed"), 3000));
+        Assert.Equal("- Interaction with the same name already exists", popups.Last().Description);
+        Assert.Single(session.Backend.Store.All("userInteractions"));
+        Assert.Null(Step("n-seal")["NodeInteractionItems"]);
+    }
+}
