@@ -147,10 +147,11 @@ public class Part029TwinLoadingTests
         Get<FrontlineButton>(project, "button").isOn = true;
 
         Transform options = Get<Transform>(project, "optionsLayout");
-        Assert.True(Player.RunUntil(() => options.GetComponentsInChildren<FrontlineButton>().Length == 1, 3000));
-        Assert.Equal("Pump maintenance (2 items)", Get<FrontlineButton>(project, "button").textRef.text);
-        FrontlineButton pump = options.GetComponentInChildren<FrontlineButton>();
-        Assert.Equal("Pump model", pump.textRef.text);
+        // The seed's digital twin beside the two models; the one without Windows files left out.
+        Assert.True(Player.RunUntil(() => options.GetComponentsInChildren<FrontlineButton>().Length == 2, 3000));
+        Assert.Equal("Pump maintenance (3 items)", Get<FrontlineButton>(project, "button").textRef.text);
+        Assert.Equal(new[] { "Pump digital twin", "Pump model" }, options.GetComponentsInChildren<FrontlineButton>().Select(option => option.textRef.text).OrderBy(name => name));
+        FrontlineButton pump = options.GetComponentsInChildren<FrontlineButton>().Single(option => option.textRef.text == "Pump model");
         pump.Click();
         Assert.Equal("m-pump", chosen.Single().ProcedureIdentifier);
     }

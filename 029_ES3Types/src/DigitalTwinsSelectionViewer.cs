@@ -84,10 +84,11 @@ public class DigitalTwinsSelectionViewer : Viewer<DigitalTwinsSelectionData, Dig
             };
 
             var url = $"ProcedureManagment/{ApplicationConfig.ActiveDomain}/{project.ProjectIdentifier}/get-all-publish-items";
-            // Asks only for published 3D model items of this project in the active domain.
+            // Asks only for published 3D model items and digital twins of this project in the
+            // active domain.
             GenericNetwork<List<Procedure>>.Post(success, error, url, new DigitalTwinsRequest()
             {
-                itemTypes = new[] { ProcedureTypeEnum.THREE_D }
+                itemTypes = new[] { ProcedureTypeEnum.THREE_D, ProcedureTypeEnum.Fusion }
             });
         }
         else
