@@ -221,8 +221,8 @@ public class VirtualRoomPageController : FrontlineUIController
         }).Finally(()=> 
         { 
             // Runs after success or failure, so the procedure loads even when its project could
-            // not be fetched.
-            GetController<KnowledgeBaseItemsController>().LoadProcedureAndClosePrev(procedure, procedure, save);
+            // not be fetched. The twin opens on its own, with no procedure to run in it.
+            GetController<KnowledgeBaseItemsController>().LoadProcedureAndClosePrev(procedure, null, save);
         });
     }
 
