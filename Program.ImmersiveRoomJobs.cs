@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Events;
+using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Modules.ImmersiveRoom;
 using SELVEVIK.VirtualRooms;
@@ -76,12 +77,16 @@ public static partial class Program
     /// menu's virtual room page sets it): its manager with the room's socket and the procedure
     /// synchronizer asset (the twin's project items are its procedures), its headset rig and the
     /// twin's slicer it shares, the room's bar and participants panel, the avatar each other user
-    /// stands as, and the scene root that places are shared against.
+    /// stands as, and the scene root that places are shared against. The room starts once the
+    /// twin is in (doneLoadingDigitalTwinSceneEvent), as it tracks the twin's main model, slicer
+    /// and parts.
     /// </summary>
     private static void AddVirtualRoomTwinObjects(Canvas canvas)
     {
         new GameObject("Scene Root").AddComponent<SELVEVIK.XR.SceneRoot>();
         GameObject roomObject = new GameObject("Virtual Room");
+        roomObject.SetActive(false);
+        new ScriptableEventListener(Asset<ScriptableEvent>("doneLoadingDigitalTwinSceneEvent")).Connect(Object.FindObjectOfType<SceneRefs>(true), () => roomObject.SetActive(true));
         var socket = roomObject.AddComponent<VirtualRoomSocketManager>();
         roomObject.AddComponent<VirtualRoomVRManager>();
         var room = roomObject.AddComponent<VirtualRoomManager>();
