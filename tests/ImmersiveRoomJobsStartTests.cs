@@ -16,7 +16,8 @@ using Object = UnityEngine.Object;
 /// The immersive rooms from the start, played as the user against the backend and socket
 /// stand-ins: the rooms page's grid and a room's options, the lobby's Join into the room scene with
 /// another participant in the room, the room's notes and images kept on the backend, the invited
-/// users kept with the room.
+/// users kept with the room; a virtual room opened on the seed's twin from the virtual room page,
+/// whose member follows the host's procedure.
 /// </summary>
 public class ImmersiveRoomJobsStartTests : IDisposable
 {
@@ -31,6 +32,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         SELVEVIK.Static.ApplicationConfig.virtualRoomId = null;
         SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = false;
         SELVEVIK.Static.ApplicationConfig.LoadedProcedure = null;
+        SELVEVIK.Static.ApplicationConfig.activeSupportRoom = null;
     }
 
     /// <summary>
@@ -40,6 +42,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     private List<JObject> Peer(string roomId)
     {
         var received = new List<JObject>();
+        int others = session.Sockets.MembersOf(roomId).Count;
         peer = new BestHTTP.SocketIO.SocketManager(new Uri(session.Sockets.Address + "socket.io/"), new BestHTTP.SocketIO.SocketOptions { AutoConnect = true });
         peer.Socket.On(BestHTTP.SocketIO.SocketIOEventTypes.Connect, (socket, packet, args) => peer.EmitAll("JoinRoom", roomId));
         peer.Socket.On("VirtualRoomEvent", (socket, packet, args) =>
@@ -50,7 +53,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
             }
         });
         peer.Open();
-        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == 1, 3000));
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == others + 1, 3000));
         return received;
     }
 
@@ -236,9 +239,6 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.Empty(Unexpected(errors));
     }
 
-    private static KnowledgeBaseItemViewer Card(string name) => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
-        .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name);
-
     private static JObject Sent(List<JObject> received, string type)
     {
         lock (received)
@@ -247,27 +247,40 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         }
     }
 
+    /// <summary>The virtual room page's project group, opened, then its twin's line clicked.</summary>
+    private static void PickTwin(string project, string twin)
+    {
+        VirtualRoomDropdownViewer group = null;
+        Assert.True(Player.RunUntil(() => (group = Object.FindObjectsOfType<VirtualRoomDropdownViewer>()
+            .FirstOrDefault(found => Get<FrontlineButton>(found, "button").textRef.text.StartsWith(project))) != null, 3000));
+        StartSession.Click(Get<FrontlineButton>(group, "button"));
+        FrontlineButton line = null;
+        Assert.True(Player.RunUntil(() => (line = Get<Transform>(group, "optionsLayout").GetComponentsInChildren<FrontlineButton>()
+            .FirstOrDefault(found => found.textRef.text == twin)) != null, 3000));
+        StartSession.Click(line);
+    }
+
     [Fact]
     public void AVirtualRoomsHost_OpensAProcedureAndMovesAStep_AndTheMemberFollows()
     {
         session.SignIn();
-        List<JObject> member = Peer("12345678");
-        Assert.True(Player.RunUntil(() => Card("Pump maintenance") != null, 3000));
-        StartSession.Click(Card("Pump maintenance").transform.Find("backgroundButton").GetComponent<FrontlineButton>());
-        Assert.True(Player.RunUntil(() => Card("Pump digital twin") != null, 3000));
         List<string> errors = CollectErrors();
-        // The room the virtual room page opens the twin in, hosted by the user, and the twin open
-        // as its loader leaves it (the seed's twin file is the twin viewer's to serve).
-        SELVEVIK.Static.ApplicationConfig.virtualRoomId = "12345678";
-        SELVEVIK.Static.ApplicationConfig.isVirtualRoomHost = true;
-        SELVEVIK.Static.ApplicationConfig.LoadedProcedure = session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == "i-twin").ToObject<SELVEVIK.Data.Procedure>();
-        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Procedure>>("activeDigitalTwin").Value = SELVEVIK.Static.ApplicationConfig.LoadedProcedure;
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("Is Digital Twin Open").Value = true;
-        Assert.True(Player.RunUntil(() => (bool?)Sent(member, "NEW_USER")?["isHost"] == true, 3000));
+        // The side bar's rooms page: the twin picked in its list opens a virtual room on it,
+        // hosted by the user, and the twin in it.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<SideBarPanelViewer>(), "VirtualRoomToggle"));
+        PickTwin("Pump maintenance", "Pump digital twin");
+        JObject room = null;
+        Assert.True(Player.RunUntil(() => (room = session.Backend.Store.Find("rooms", found => (string)found["Kind"] == "room")) != null, 3000));
+        string roomId = (string)room["RoomIdentifier"];
+        Assert.Equal("i-twin", (string)room["ProcedureRef"]);
+        // The host is in the room once the twin is in.
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == 1, 3000));
+        Assert.NotNull(GameObject.Find("Housing"));
+        // The member joins the room the host shows.
+        List<JObject> member = Peer(roomId);
 
         // The host picks the procedure in the twin's procedures panel, then steps on.
-        Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProceduresPanelOpen").Value = true;
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "proceduresToggle"));
         FrontlineButton Row(string name) => Object.FindObjectsOfType<DigitalTwinProcedureItemViewer>().FirstOrDefault(found => found.name == name)
             ?.GetComponentInParent<RecyclableItemHolderViewer>().transform.Find("backgroundButton").GetComponent<FrontlineButton>();
         Assert.True(Player.RunUntil(() => Row("Daily checks") != null, 3000));
@@ -276,7 +289,10 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         StartSession.Click(Row("Replace the pump seal"));
         var node = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Node>>("activeProcedureNode");
         Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 3000));
-        StartSession.Click(Object.FindObjectOfType<ProcedurePlayerViewer>(true).GetComponentsInChildren<FrontlineButton>(true).First(found => found.name == "nextStepButton"));
+        // The next step, as the procedure player's next button asks it: the player stands on the
+        // main menu's canvas, which the twin's loading hides; the player over an open twin is the
+        // 3D run's (issue 40).
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("requestNextProcedureNodeEvent").Event.Invoke();
         Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-seal", 3000));
 
         // The member is told the procedure, the steps played to the host's, its pause and camera.
@@ -285,7 +301,12 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.Equal(new[] { "n-start", "n-off", "n-seal" }, Sent(member, "VIRTUAL_ROOM_STATE")["PlayedNodes"].Select(played => (string)played));
         Assert.Equal(!Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isProcedureAnimationPlaying").Value, (bool)Sent(member, "VIRTUAL_ROOM_STATE")["IsPaused"]);
         Assert.True((bool)Sent(member, "VIRTUAL_ROOM_INIT_DATA")["IsProcedureCameraAttached"]);
-        // The twin scene's own errors are the twin viewer's (its model and device, one extract manager).
-        Assert.DoesNotContain(errors, error => error.Contains("VirtualRoom"));
+
+        // The host leaves with the twin's exit, and the member is told.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "exitButton"));
+        Assert.True(Player.RunUntil(() => Sent(member, "DISCONNECT") != null && !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
+        // The procedure flow's errors aside: the twin's opening closes the procedure none runs (its
+        // animation's stop reads the active step), and the last step looks for one after it.
+        Assert.Empty(Unexpected(errors).Where(error => !error.Contains("ProcedureFlowController.StopAnimation") && error != "ID 0 larger than connections size 0"));
     }
 }
