@@ -289,10 +289,9 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         StartSession.Click(Row("Replace the pump seal"));
         var node = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Node>>("activeProcedureNode");
         Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-off", 3000));
-        // The next step, as the procedure player's next button asks it: the player stands on the
-        // main menu's canvas, which the twin's loading hides; the player over an open twin is the
-        // 3D run's (issue 40).
-        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("requestNextProcedureNodeEvent").Event.Invoke();
+        // The next step, from the player in the twin's procedure panel.
+        StartSession.Click(Object.FindObjectsOfType<ProcedurePlayerViewer>().Single(found => found.gameObject.scene.name == Program.DigitalTwinViewerSceneName)
+            .GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
         Assert.True(Player.RunUntil(() => node.Value?.Identifier == "n-seal", 3000));
 
         // The member is told the procedure, the steps played to the host's, its pause and camera.

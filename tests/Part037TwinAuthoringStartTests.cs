@@ -28,12 +28,6 @@ public class Part037TwinAuthoringStartTests
     /// Each run of the player is a new start of the program: the popups' holder that the run's login
     /// scene makes is the run's one, whatever an earlier run's holder left in its static flag.
     /// </summary>
-    [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void EachRunHasItsOwnPopupsHolder()
-    {
-        Player.Resetting += () => typeof(SELVEVIK.Modules.Popups.PopupsHolder).GetField("hasInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-    }
-
     #region User
 
     /// <summary>A ".welsania" model file of a root and its parts, each a square's mesh, as the editor's export leaves one.</summary>

@@ -30,15 +30,10 @@ public class ProcedureJobsTests
 
     private static Frontline.ScriptableData.Variables.ScriptableVariable<Node> ActiveNode => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>("activeProcedureNode");
 
-    /// <summary>
-    /// The start's session signed in, the procedure modes as a new program has them (none known
-    /// yet, the default active), whatever procedures earlier in the run left in those statics.
-    /// </summary>
+    /// <summary>The start's session signed in.</summary>
     private static StartSession SignedIn()
     {
         var session = new StartSession();
-        SELVEVIK.RuntimeManagment.ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
-        SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
         session.SignIn();
         return session;
     }
@@ -119,10 +114,13 @@ public class ProcedureJobsTests
     public void AProcedureMadeInTheEditor_WithThreeConnectedSteps_IsSavedAndPreviewedInThe3DScene()
     {
         using var session = SignedIn();
-        OpenCards("Pump maintenance");
-        // The project browser, shown as the knowledge base shows it; its New Procedure asks for a name.
-        Object.FindObjectOfType<ProjectFileManager>(true).gameObject.SetActive(true);
-        Player.RunFrames(2);
+        // The knowledge base's button opens the project browser, the project's row its procedures;
+        // New Procedure asks for a name.
+        StartSession.Click(Named<Button>("Knowledge Base Button"));
+        ProjectUIListItem Pumps() => Object.FindObjectsOfType<ProjectUIListItem>().FirstOrDefault(row => row.ProjectName.text == "Pump maintenance");
+        Assert.True(Player.RunUntil(() => Pumps() != null, 3000));
+        StartSession.Click(Pumps().GetComponent<Button>());
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<ProjectFileManager>() != null, 3000));
         StartSession.Click(Named<Button>("New Procedure"));
         DialogManager.Showing<DialogPrompt>().AffirmativeButtonClicked();
         Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.EditorSceneName && ProcedureIOSceneManager.Instance != null, 3000));
@@ -278,8 +276,9 @@ public class ProcedureJobsTests
 
         // Back to the procedure (its prompt answered: nothing more to save) and on to the next step.
         StartSession.Click(TestHost.Get<FrontlineButton>(main, "exitButton"));
-        Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Options.Any(option => option.Option == "Discard")), 3000));
-        ((PopupOption)popups.Last().Options.Single(option => option.Option == "Discard")).OnClick();
+        FrontlineButton Discard() => Object.FindObjectOfType<SELVEVIK.Modules.Popups.ChoiceMessagePopupViewer>()?.GetComponentsInChildren<FrontlineButton>().FirstOrDefault(button => button.textRef.text == "Discard");
+        Assert.True(Player.RunUntil(() => Discard() != null, 3000));
+        StartSession.Click(Discard());
         Assert.True(Player.RunUntil(() => !builder.gameObject.activeInHierarchy, 3000));
         StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
         Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-seal", 3000));

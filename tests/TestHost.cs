@@ -40,6 +40,9 @@ internal static class TestHost
             SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";
             PopupDialogManager.IsPopupOpen = false;
             PopupDialogManager.QeueItems.Clear();
+            typeof(SELVEVIK.Modules.Popups.PopupsHolder).GetField("hasInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            SELVEVIK.RuntimeManagment.ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
+            SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
             foreach (string checkedAtStart in new[] { "versionChecked", "isCheckedForUpdates" })
             {
                 typeof(LoginManager).GetField(checkedAtStart, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
