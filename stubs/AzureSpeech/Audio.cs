@@ -7,10 +7,5 @@ namespace Microsoft.CognitiveServices.Speech.Audio
         private AudioConfig()
         {
         }
-
-        public static AudioConfig FromDefaultMicrophoneInput()
-        {
-            return new AudioConfig();
-        }
     }
 }

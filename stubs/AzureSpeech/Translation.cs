@@ -15,9 +15,6 @@ namespace Microsoft.CognitiveServices.Speech.Translation
         {
         }
 
-        /// <summary>The languages to translate into.</summary>
-        public IReadOnlyCollection<string> TargetLanguages => m_TargetLanguages;
-
         public static SpeechTranslationConfig FromAuthorizationToken(string authorizationToken, string region)
         {
             return new SpeechTranslationConfig(authorizationToken, region);

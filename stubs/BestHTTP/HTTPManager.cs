@@ -13,13 +13,6 @@ namespace BestHTTP
         private static int s_MaxConnectionPerServer = 6;
         private static TimeSpan s_ConnectTimeout = TimeSpan.FromSeconds(20);
 
-        /// <summary>Connections kept open to one server at most; takes effect for clients made after the change.</summary>
-        public static int MaxConnectionPerServer
-        {
-            get { return s_MaxConnectionPerServer; }
-            set { lock (s_Lock) { s_MaxConnectionPerServer = value; s_Client = null; } }
-        }
-
         /// <summary>How long making a connection may take before the request fails with ConnectionTimedOut.</summary>
         public static TimeSpan ConnectTimeout
         {

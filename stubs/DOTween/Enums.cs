@@ -107,7 +107,6 @@ namespace DG.Tweening.Plugins.Options
 
     public struct ColorOptions
     {
-        public bool alphaOnly;
     }
 
     public struct PathOptions

@@ -97,8 +97,6 @@ namespace DG.Tweening
 
         public static bool IsPlaying(this Tween t) => t.IsActive() && t.isPlaying;
 
-        public static bool IsComplete(this Tween t) => t.IsActive() && t.isComplete;
-
         /// <summary>Sends the tween to its end value and calls OnComplete.</summary>
         public static void Complete(this Tween t) => t.Complete(false);
 

@@ -346,22 +346,8 @@ namespace Microsoft.MixedReality.Toolkit.Input
         public void RaisePointerDown(GameObject target, IMixedRealityPointer pointer = null, Handedness handedness = Handedness.Right)
             => Raise<IMixedRealityPointerHandler, MixedRealityPointerEventData>(target, PointerData(target, pointer, handedness), (h, d) => h.OnPointerDown(d));
 
-        public void RaisePointerDragged(GameObject target, IMixedRealityPointer pointer = null, Handedness handedness = Handedness.Right)
-            => Raise<IMixedRealityPointerHandler, MixedRealityPointerEventData>(target, PointerData(target, pointer, handedness), (h, d) => h.OnPointerDragged(d));
-
         public void RaisePointerUp(GameObject target, IMixedRealityPointer pointer = null, Handedness handedness = Handedness.Right)
             => Raise<IMixedRealityPointerHandler, MixedRealityPointerEventData>(target, PointerData(target, pointer, handedness), (h, d) => h.OnPointerUp(d));
-
-        public void RaisePointerClicked(GameObject target, IMixedRealityPointer pointer = null, Handedness handedness = Handedness.Right)
-            => Raise<IMixedRealityPointerHandler, MixedRealityPointerEventData>(target, PointerData(target, pointer, handedness), (h, d) => h.OnPointerClicked(d));
-
-        /// <summary>Down, up and clicked on the target, as a tap.</summary>
-        public void RaiseClick(GameObject target, IMixedRealityPointer pointer = null, Handedness handedness = Handedness.Right)
-        {
-            RaisePointerDown(target, pointer, handedness);
-            RaisePointerUp(target, pointer, handedness);
-            RaisePointerClicked(target, pointer, handedness);
-        }
 
         public void RaiseFocusEnter(GameObject target, IMixedRealityPointer pointer = null)
             => Raise<IMixedRealityFocusHandler, FocusEventData>(target, new FocusEventData(null) { Pointer = pointer, NewFocusedObject = target }, (h, d) => h.OnFocusEnter(d));
@@ -371,9 +357,6 @@ namespace Microsoft.MixedReality.Toolkit.Input
 
         public void RaiseTouchStarted(GameObject target, Vector3 point, Handedness handedness = Handedness.Right)
             => Raise<IMixedRealityTouchHandler, HandTrackingInputEventData>(target, TouchData(point, handedness), (h, d) => h.OnTouchStarted(d));
-
-        public void RaiseTouchUpdated(GameObject target, Vector3 point, Handedness handedness = Handedness.Right)
-            => Raise<IMixedRealityTouchHandler, HandTrackingInputEventData>(target, TouchData(point, handedness), (h, d) => h.OnTouchUpdated(d));
 
         public void RaiseTouchCompleted(GameObject target, Vector3 point, Handedness handedness = Handedness.Right)
             => Raise<IMixedRealityTouchHandler, HandTrackingInputEventData>(target, TouchData(point, handedness), (h, d) => h.OnTouchCompleted(d));

@@ -65,13 +65,6 @@ namespace Microsoft.MixedReality.Toolkit.UI
             set => isEnabled = value;
         }
 
-        /// <summary>How many states the button cycles through on a click (2 for a toggle).</summary>
-        public int NumberOfDimensions
-        {
-            get => dimensions;
-            set => dimensions = Math.Max(1, value);
-        }
-
         public int CurrentDimension
         {
             get => dimensionIndex;

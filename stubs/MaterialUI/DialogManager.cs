@@ -121,13 +121,6 @@ namespace MaterialUI
             Hide();
         }
 
-        /// <summary>The clear button: the picker answers DateTime.MinValue (no time).</summary>
-        public void ClearButtonClicked()
-        {
-            onAffirmativeClicked?.Invoke(DateTime.MinValue);
-            Hide();
-        }
-
         public void DismissiveButtonClicked() => Hide();
     }
 

@@ -55,9 +55,6 @@ namespace MaterialUI
 
         public static Toast LastToast => s_Toasts.LastOrDefault();
 
-        /// <summary>The toast on screen, if any.</summary>
-        public static Toast CurrentToast => HasInstance ? s_Instance.m_Current : null;
-
         public static bool HasInstance => s_Instance != null;
 
         public static ToastManager Instance
@@ -190,8 +187,6 @@ namespace MaterialUI
 
         /// <summary>Every snackbar asked for since the player's reset, oldest first.</summary>
         public static IReadOnlyList<Snackbar> Snackbars => s_Snackbars;
-
-        public static Snackbar LastSnackbar => s_Snackbars.LastOrDefault();
 
         public static void Show(string content, string actionName, Action onActionButtonClicked) =>
             s_Snackbars.Add(new Snackbar { content = content, actionName = actionName, onActionButtonClicked = onActionButtonClicked });

@@ -22,9 +22,6 @@ namespace Crosstales.OnlineCheck
         /// <summary>The answer the checks give (setting FRONTLINE_ONLINE).</summary>
         public static bool Online { get; set; } = OnlineFromSettings();
 
-        /// <summary>The answer of the last check (false before the first).</summary>
-        public static bool isInternetAvailable => s_LastAnswer ?? false;
-
         public static event Action<bool> OnOnlineStatusChange;
 
         public static event Action<bool> OnOnlineCheckComplete;

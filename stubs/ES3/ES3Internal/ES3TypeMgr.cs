@@ -38,15 +38,6 @@ namespace ES3Internal
             return created;
         }
 
-        public static ES3Type GetES3Type(Type type)
-        {
-            Init();
-            lock (s_Lock)
-            {
-                return s_Types.TryGetValue(type, out ES3Type es3Type) ? es3Type : null;
-            }
-        }
-
         /// <summary>Called by each ES3Type's constructor: the first one made for a type stands until a class of higher priority is registered.</summary>
         internal static void Add(Type type, ES3Type es3Type)
         {

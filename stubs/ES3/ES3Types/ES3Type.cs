@@ -14,7 +14,6 @@ namespace ES3Types
     {
         public Type type;
         public int priority;
-        public bool isUnsupported;
 
         protected ES3Type(Type type)
         {

@@ -35,14 +35,6 @@ namespace FrostweepGames.VoicePro
             }
         }
 
-        /// <summary>A voice from a participant not heard before joins the speakers.</summary>
-        public void AddSpeaker(Speaker speaker)
-        {
-            speaker.IsMute = _muted;
-            _speakers.Add(speaker);
-            SpeakersUpdatedEvent?.Invoke(_speakers);
-        }
-
         /// <summary>Mutes or unmutes every remote speaker.</summary>
         public void SetMuteStatus(bool status)
         {

@@ -150,8 +150,6 @@ namespace UnityEngine
         /// <summary>The default clip.</summary>
         public AnimationClip clip { get; set; }
 
-        public bool playAutomatically { get; set; } = true;
-
         /// <summary>The state of the default clip by its name, else null.</summary>
         public AnimationState this[string name] => clip != null && clip.name == name ? State(clip) : null;
 

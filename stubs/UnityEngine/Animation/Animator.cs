@@ -13,7 +13,6 @@ namespace UnityEngine
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
 
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         /// <summary>The hash of the state last played, 0 before any.</summary>
         internal int PlayedState { get; private set; }
@@ -40,14 +39,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_Parameters[StringToHash(name)] = value;
 
         public float GetFloat(string name) => m_Parameters.TryGetValue(StringToHash(name), out var v) && v is float f ? f : 0f;
-
-        public void SetInteger(string name, int value) => m_Parameters[StringToHash(name)] = value;
-
-        public int GetInteger(string name) => m_Parameters.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-
-        public void SetTrigger(string name) => m_Parameters[StringToHash(name)] = true;
-
-        public void ResetTrigger(string name) => m_Parameters[StringToHash(name)] = false;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => PlayedState = StringToHash(stateName);
     }

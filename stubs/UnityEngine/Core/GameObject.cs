@@ -356,15 +356,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return s_All.Where(go => go.m_Tag == tag && go.activeInHierarchy).ToArray();
-        }
-
         #endregion
 
         #region Destroy

@@ -50,16 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z);
-            set
-            {
-                m_LocalPosition.z = value.z;
-                anchoredPosition = value;
-            }
-        }
-
         public Vector2 sizeDelta
         {
             get => m_SizeDelta;
@@ -160,18 +150,6 @@ namespace UnityEngine
             Vector2 delta = m_SizeDelta;
             delta[i] = size - ParentSize()[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
             sizeDelta = delta;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-            float anchor = fromEnd ? 1f : 0f;
-            m_AnchorMin[i] = anchor;
-            m_AnchorMax[i] = anchor;
-            m_SizeDelta[i] = size;
-            m_AnchoredPosition[i] = fromEnd ? -inset - size * (1f - m_Pivot[i]) : inset + size * m_Pivot[i];
-            DimensionsChanged();
         }
 
         public void ForceUpdateRectTransforms() { }

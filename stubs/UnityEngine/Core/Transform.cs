@@ -147,14 +147,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         public IEnumerator GetEnumerator() => new Enumerator(this);
 
         /// <summary>Walks the children by index, as the engine does.</summary>
@@ -313,8 +305,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
             this.position = position;
@@ -348,15 +338,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
 
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                vector = t.m_LocalRotation * Vector3.Scale(vector, t.m_LocalScale);
-            }
-            return vector;
-        }
 
         public Vector3 InverseTransformVector(Vector3 vector)
         {

@@ -7,6 +7,5 @@ namespace UnityEngine.EventSystems
     {
         public const int kMouseLeftId = -1;
         public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
     }
 }

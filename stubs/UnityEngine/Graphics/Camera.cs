@@ -75,10 +75,6 @@ namespace UnityEngine
         /// <summary>The camera rendering now: none, since nothing renders.</summary>
         public static Camera current => null;
 
-        public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray();
-
-        public static int allCamerasCount => allCameras.Length;
-
         #endregion
 
         #region Viewport
@@ -113,8 +109,6 @@ namespace UnityEngine
             set => m_Aspect = value;
         }
 
-        public void ResetAspect() => m_Aspect = null;
-
         #endregion
 
         #region Matrices
@@ -137,8 +131,6 @@ namespace UnityEngine
             }
             set => m_Projection = value;
         }
-
-        public void ResetProjectionMatrix() => m_Projection = null;
 
         /// <summary>World to camera space: the camera looks down its -z (OpenGL convention), scale ignored.</summary>
         public Matrix4x4 worldToCameraMatrix =>

@@ -160,8 +160,6 @@ namespace UnityEngine
         private Texture2D m_ShadowMask;
 
         public Texture2D lightmapColor { get => m_Light; set => m_Light = value; }
-        public Texture2D lightmapDir { get => m_Dir; set => m_Dir = value; }
-        public Texture2D shadowMask { get => m_ShadowMask; set => m_ShadowMask = value; }
     }
 
     public sealed class LightmapSettings : Object
@@ -203,7 +201,6 @@ namespace UnityEngine
         private LOD[] m_Lods = Array.Empty<LOD>();
 
         public bool enabled { get; set; } = true;
-        public int lodCount => m_Lods.Length;
 
         /// <summary>The group's centre and size in its own space, from RecalculateBounds.</summary>
         public Vector3 localReferencePoint { get; set; }

@@ -324,9 +324,6 @@ namespace UnityEngine
             }
         }
 
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue = "") =>
-            m_Tags.TryGetValue(tag, out var v) ? v : defaultValue;
-
         #endregion
     }
 }

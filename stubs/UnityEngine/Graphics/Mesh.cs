@@ -103,23 +103,7 @@ namespace UnityEngine
             return (T[])value.Clone();
         }
 
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices?.ToArray();
-
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals?.ToArray();
-
         public void SetColors(List<Color> inColors) => colors = inColors?.ToArray();
-
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            if (channel == 0)
-            {
-                uv = uvs?.ToArray();
-            }
-            else if (channel == 1)
-            {
-                uv2 = uvs?.ToArray();
-            }
-        }
 
         #endregion
 
@@ -301,15 +285,6 @@ namespace UnityEngine
             {
                 RecalculateBounds();
             }
-        }
-
-        /// <summary>Nothing to upload: the arrays are the mesh.</summary>
-        public void UploadMeshData(bool markNoLongerReadable)
-        {
-        }
-
-        public void MarkDynamic()
-        {
         }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
 
         /// <summary>The pivot in pixels from the rect's bottom-left corner.</summary>
         public Vector2 pivot { get; private set; }

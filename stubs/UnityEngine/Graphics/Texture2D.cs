@@ -36,12 +36,6 @@ namespace UnityEngine
         public int mipmapCount { get; private set; }
         public bool isReadable => true;
 
-        /// <summary>A 4x4 white texture, made once.</summary>
-        public static Texture2D whiteTexture => s_White ?? (s_White = MakeFilled("UnityWhite", new Color32(255, 255, 255, 255)));
-
-        /// <summary>A 4x4 black texture, made once.</summary>
-        public static Texture2D blackTexture => s_Black ?? (s_Black = MakeFilled("UnityBlack", new Color32(0, 0, 0, 255)));
-
         private static Texture2D MakeFilled(string textureName, Color32 c)
         {
             var t = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = textureName };

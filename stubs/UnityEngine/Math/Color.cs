@@ -116,40 +116,6 @@ namespace UnityEngine
             return result;
         }
 
-        /// <summary>Hue, saturation and value of a colour, each in [0, 1].</summary>
-        public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-        {
-            float max = rgbColor.maxColorComponent;
-            float min = Math.Min(Math.Min(rgbColor.r, rgbColor.g), rgbColor.b);
-            float delta = max - min;
-            V = max;
-            S = max > 0f ? delta / max : 0f;
-            if (delta <= 0f)
-            {
-                H = 0f;
-                return;
-            }
-            float h;
-            if (max == rgbColor.r)
-            {
-                h = (rgbColor.g - rgbColor.b) / delta;
-            }
-            else if (max == rgbColor.g)
-            {
-                h = 2f + (rgbColor.b - rgbColor.r) / delta;
-            }
-            else
-            {
-                h = 4f + (rgbColor.r - rgbColor.g) / delta;
-            }
-            h /= 6f;
-            if (h < 0f)
-            {
-                h += 1f;
-            }
-            H = h;
-        }
-
         public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
         public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
         public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);

@@ -81,24 +81,5 @@ namespace UnityEngine
             }
             return Array.IndexOf(layerNames, layerName);
         }
-
-        /// <summary>The mask of the named layers; names of no layer are skipped.</summary>
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null)
-            {
-                throw new ArgumentNullException(nameof(layerNames));
-            }
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
-        }
     }
 }

@@ -85,22 +85,6 @@ namespace UnityEngine
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
         public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
 
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
-        }
-
         /// <summary>The translation (column 3).</summary>
         public Vector3 GetPosition() => new Vector3(m03, m13, m23);
 
@@ -124,8 +108,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isIdentity => this == identity;
-
         public Matrix4x4 transpose
         {
             get
@@ -141,8 +123,6 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public float determinant => (float)Determinant(ToArray());
 
         /// <summary>The inverse matrix; zero when the matrix has none.</summary>
         public Matrix4x4 inverse
@@ -174,18 +154,6 @@ namespace UnityEngine
         }
 
         public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-        public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
-
-        /// <summary>Transforms a point, dividing by the resulting w (for projections).</summary>
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            float px = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            float py = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            float pz = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float pw = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            pw = 1f / pw;
-            return new Vector3(px * pw, py * pw, pz * pw);
-        }
 
         /// <summary>Transforms a point by the rotation, scale and translation parts only.</summary>
         public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(

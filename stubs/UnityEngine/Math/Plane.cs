@@ -45,18 +45,6 @@ namespace UnityEngine
 
         public Plane flipped => new Plane(-m_Normal, -m_Distance);
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            this = new Plane(inNormal, inPoint);
-        }
-
-        /// <summary>Signed distance: positive on the side the normal points to.</summary>
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
-        public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
-
         /// <summary>
         /// Where the ray meets the plane: enter is the distance along the ray. False when the ray
         /// runs parallel to the plane (enter 0) or meets it only behind its origin (enter negative).

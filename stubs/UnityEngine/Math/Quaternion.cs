@@ -153,11 +153,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
         /// <summary>
         /// The rotation whose forward (z) is forward and whose up (y) lies toward upwards; identity
         /// for a zero forward, the shortest turn from Vector3.forward when upwards is along forward.
@@ -200,18 +195,6 @@ namespace UnityEngine
             float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
             return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
         }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         /// <summary>Spherical interpolation along the shorter arc, at constant angular speed.</summary>
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)

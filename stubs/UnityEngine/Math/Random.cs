@@ -9,15 +9,6 @@ namespace UnityEngine
         private static readonly object gate = new object();
         private static System.Random random = new System.Random();
 
-        /// <summary>Starts the sequence again from a seed, so that it repeats.</summary>
-        public static void InitState(int seed)
-        {
-            lock (gate)
-            {
-                random = new System.Random(seed);
-            }
-        }
-
         /// <summary>A float in [0, 1].</summary>
         public static float value
         {

@@ -76,8 +76,6 @@ namespace UnityEngine.Playables
 
         public bool IsDone() => m_Director != null && m_Director.m_Done;
 
-        public double GetSpeed() => m_Director != null ? m_Director.m_Speed : 1d;
-
         public void SetSpeed(double value)
         {
             if (m_Director != null)
@@ -152,12 +150,6 @@ namespace UnityEngine.Playables
             set => m_UpdateMode = value;
         }
 
-        public double initialTime
-        {
-            get => m_InitialTime;
-            set => m_InitialTime = value;
-        }
-
         public double time
         {
             get => m_Time;
@@ -180,14 +172,6 @@ namespace UnityEngine.Playables
             if (key != null)
             {
                 m_Bindings[key] = value;
-            }
-        }
-
-        public void ClearGenericBinding(Object key)
-        {
-            if (key != null)
-            {
-                m_Bindings.Remove(key);
             }
         }
 

@@ -43,11 +43,7 @@ namespace UnityEngine.Timeline
             }
         }
 
-        public int outputTrackCount => m_Tracks.Count;
-
         public IEnumerable<TrackAsset> GetOutputTracks() => m_Tracks.ToList();
-
-        public IEnumerable<TrackAsset> GetRootTracks() => m_Tracks.ToList();
 
         public T CreateTrack<T>(TrackAsset parent, string name) where T : TrackAsset, new()
         {
@@ -59,8 +55,6 @@ namespace UnityEngine.Timeline
         }
 
         public T CreateTrack<T>(string name) where T : TrackAsset, new() => CreateTrack<T>(null, name);
-
-        public bool DeleteTrack(TrackAsset track) => m_Tracks.Remove(track);
 
         internal override void Evaluate(PlayableDirector director, double time)
         {
@@ -111,8 +105,6 @@ namespace UnityEngine.Timeline
             m_Clips.Add(clip);
             return clip;
         }
-
-        public bool DeleteClip(TimelineClip clip) => m_Clips.Remove(clip);
 
         internal virtual void Evaluate(Object binding, double time)
         {

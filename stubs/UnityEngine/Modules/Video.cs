@@ -33,14 +33,12 @@ namespace UnityEngine.Video
         public uint height { get; set; } = 1080;
         public double frameRate { get; set; } = 30d;
         public ulong frameCount => (ulong)Math.Round(length * frameRate);
-        public string originalPath { get; set; }
     }
 
     public class VideoPlayer : MonoBehaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
-        public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
 
         /// <summary>The clips the stand-in "finds" at URLs; the test registers them.</summary>
         public static readonly Dictionary<string, VideoClip> StandInUrls = new Dictionary<string, VideoClip>();
@@ -132,14 +130,9 @@ namespace UnityEngine.Video
 
         public bool isLooping { get; set; }
         public float playbackSpeed { get; set; } = 1f;
-        public bool waitForFirstFrame { get; set; } = true;
-        public bool skipOnDrop { get; set; } = true;
         public VideoRenderMode renderMode { get; set; } = VideoRenderMode.MaterialOverride;
         public RenderTexture targetTexture { get; set; }
-        public Camera targetCamera { get; set; }
-        public bool sendFrameReadyEvents { get; set; }
 
-        public bool isPrepared => m_Prepared;
         public bool isPlaying => m_Playing && !m_Paused;
         public bool isPaused => m_Paused;
 

@@ -25,8 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public bool IsValid() => m_Data != null && !m_Data.Unloaded;
 
-        public int rootCount => GetRootGameObjects().Length;
-
         public GameObject[] GetRootGameObjects()
         {
             Scene scene = this;

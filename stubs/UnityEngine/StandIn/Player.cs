@@ -171,12 +171,6 @@ namespace UnityEngine.StandIn
             return asset;
         }
 
-        /// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause.</summary>
-        public static void SendApplicationPause(bool paused) => SendToScripts(m => m.OnApplicationPause, paused);
-
-        /// <summary>The application loses (false) or gains (true) the focus: OnApplicationFocus.</summary>
-        public static void SendApplicationFocus(bool focused) => SendToScripts(m => m.OnApplicationFocus, focused);
-
         /// <summary>The thread that runs the frames is the main thread; awaits there come back to it.</summary>
         private static void TakeMainThread()
         {
@@ -523,8 +517,6 @@ namespace UnityEngine.StandIn
                     throw new TargetInvocationException(error);
                 }
             }
-
-            public override SynchronizationContext CreateCopy() => this;
         }
     }
 }

@@ -39,8 +39,6 @@ namespace UnityEngine.UI
 
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-
         public float scrollSensitivity { get; set; } = 1f;
 
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }

@@ -28,16 +28,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect
-        {
-            get { return m_FillRect; }
-            set
-            {
-                m_FillRect = value;
-                UpdateVisuals();
-            }
-        }
-
         public RectTransform handleRect
         {
             get { return m_HandleRect; }
