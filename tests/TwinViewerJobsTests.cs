@@ -250,9 +250,10 @@ public class TwinViewerJobsTests
     }
 
     /// <summary>
-    /// A part's options in the animation builder (opened on the twin as a procedure step's "Add
-    /// animation" opens it): the part picked and added joins the animation's parts, and its line's options
-    /// button opens the part options panel beside it.
+    /// A part's options in the animation builder, reached as the user reaches it: the seed's twin's
+    /// procedures panel in its unpublished view, the seal procedure (linked to the twin) run, its
+    /// first step's "Add animation"; the part picked and added joins the animation's parts, and its
+    /// line's options button opens the part options panel beside it.
     /// </summary>
     [Fact]
     public void APartsLineInTheAnimationBuilderOpensThePartOptions()
@@ -260,8 +261,17 @@ public class TwinViewerJobsTests
         using var session = new StartSession();
         session.SignIn();
         OpenTwin();
-        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("openAnimationBuilderEvent").Event.Invoke();
-        Player.RunFrames(3);
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "proceduresToggle"));
+        var procedures = Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
+        // The builder is offered on the items as edited (the panel's unpublished view).
+        StartSession.Click(Control<FrontlineButton>(procedures, "viewUnpublishedToggle"));
+        DigitalTwinProcedureItemViewer Row() => procedures.GetComponentsInChildren<DigitalTwinProcedureItemViewer>().FirstOrDefault(row => row.name == "Replace the pump seal");
+        Assert.True(Player.RunUntil(() => Row() != null, 3000));
+        StartSession.Click(Control<FrontlineButton>(Row().GetComponentInParent<RecyclableItemHolderViewer>(), "backgroundButton"));
+        var step = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<SELVEVIK.Data.Node>>("activeProcedureNode");
+        Assert.True(Player.RunUntil(() => step.Value?.Identifier == "n-off", 3000));
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "addAnimationButton"));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<CustomInteractionEditor>() != null, 3000));
         Player.SetMouse(new Vector2(400, 300));
         ClickPart(GameObject.Find("Seal"));
         StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<InteractionPartsSelectEditor>(), "selectPartButton"));
