@@ -167,8 +167,6 @@ public static partial class Program
         AddPart037GRPanels(canvas);
         // The twin viewer's jobs: the hotspots, the parts tools' panels, the bookmarks' forms, the more options.
         AddTwinViewerJobsObjects(canvas);
-        // The twin's device menu: its components, sub-devices, locations and custom buttons.
-        AddTwinDevices(canvas);
         // Immersive and virtual rooms: the virtual room a twin opens in.
         AddVirtualRoomTwinObjects(canvas);
         // A 3D run's step panel, player controls and step media in the twin's procedure panel.

@@ -18,10 +18,10 @@ public static partial class Program
     /// catalog, subsystems, operations and procedures toggles), its scaler (a panel opens once the
     /// menu is widened under the pointer), the operations panel with the custom button's prefab, and
     /// its managers each with the row it instantiates. Its locations are the hotspots' (the one
-    /// LocationsManager of the scene). It reads the twin's device as it starts, so it starts with
-    /// the twin's part of the scene, once the twin is in.
+    /// LocationsManager of the scene). It reads the twin's device as it starts, so it joins the
+    /// twin's part of the scene (returned for that list), after the hotspots.
     /// </summary>
-    private static void AddTwinDevices(Canvas canvas)
+    private static GameObject TwinDeviceMenu(Canvas canvas)
     {
         GameObject menuObject = Child("Device Menu", canvas.transform);
         menuObject.AddComponent<Panel>();
@@ -64,6 +64,6 @@ public static partial class Program
         menu.SubDeviceListManager = new[] { subDevices };
         menu.DeviceInteractionsesManager = new[] { operations };
         menu.DeviceLocationsManager = new[] { Object.FindObjectOfType<LocationsManager>(true) };
-        StartWithTheTwin(Object.FindObjectOfType<SceneRefs>(true), Object.FindObjectOfType<SELVEVIK.UIData>(true).gameObject, () => { }, menuObject);
+        return menuObject;
     }
 }

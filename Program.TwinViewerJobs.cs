@@ -38,7 +38,8 @@ public static partial class Program
             Object.FindObjectOfType<SELVEVIK.RuntimeManagment.SubsystemsList>(true).gameObject,
             Object.FindObjectOfType<SELVEVIK.UIDataUIManager>(true).gameObject,
             slicer.gameObject,
-            hotspots);
+            hotspots,
+            TwinDeviceMenu(canvas));
     }
 
     /// <summary>
