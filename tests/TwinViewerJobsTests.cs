@@ -103,7 +103,9 @@ public class TwinViewerJobsTests
 
         StartSession.Click(Control<FrontlineButton>(menu, "hotSpotsToggle"));
         HotSpotsPanel panel = SceneRefs.instance.hotSpotsPanel;
+        // The list is drawn again as it opens; the rows it had go at the frame's end.
         Assert.True(Player.RunUntil(() => panel.gameObject.activeSelf, 3000));
+        Player.Step();
         Assert.Equal(new[] { "1. Inlet", "2. Outlet" }, panel.transform.Find("Hotspots List").GetComponentsInChildren<FrontlineButton>().Select(row => row.textRef.text));
         Transform rig = SELVEVIK.RuntimeManagment.Managers.RuntimeSceneManager.Instance.ActiveCamera.transform;
         Vector3 outlet = GameObject.Find("Outlet").transform.position;
