@@ -253,13 +253,12 @@ public class Part037TwinAuthoringStartTests
         Pick(Row(tree, "Seal"));
         Assert.Equal(new[] { "Steel" }, Thumbnails("Selection").Select(item => item.UIMaterialData.Name));
         StartSession.Click(GameObject.Find("Add New Material").transform);
-        Player.RunFrames(2);
+        Assert.True(Player.RunUntil(() => Thumbnails("My Materials").Length == 1, 3000));
         SELVEVIK.MaterialItemThumbnailViewer made = Thumbnails("My Materials").Single();
         ExecuteEvents.Execute(Get<FrontlineButton>(made, "thumbnailButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
         StartSession.Click(Get<FrontlineButton>(made, "useMaterialButton"));
-        Player.RunFrames(2);
         var seal = tree.holders.Keys.Single(part => part.name == "Seal").GetComponent<SELVEVIK.Tools.InteractableObject>();
-        Assert.Equal("New Material", seal.StartMaterials.Single().name);
+        Assert.True(Player.RunUntil(() => seal.StartMaterials.Single().name == "New Material", 3000));
         string sealId = seal.Identifier;
 
         Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
