@@ -393,60 +393,6 @@ public class Part029AppShellTests
         }
     }
 
-    [Fact]
-    public void SignUp_TheMailedCodeVerifiesTheEMail_AndTheWorkspaceChoiceFollows_AWrongCodeDoesNot()
-    {
-        FreshDataFolder();
-        using Backend.BackendHost backend = StartBackend();
-        var mails = new List<string>();
-        backend.Log = line => { lock (mails) { mails.Add(line); } };
-        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
-        try
-        {
-            Player.Reset();
-            Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
-            SceneManager.LoadScene(Program.LoginSceneName);
-            Player.Step();
-            LoginManager login = LoginManager.Instance;
-            bool started = false;
-            login.RunIfFinishedCheckForUpdates(() => started = true);
-            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
-            Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
-            login.openRegisterWin();
-            var register = Object.FindObjectOfType<RegisteManager>();
-            register.RegisterName.text = "Dana";
-            register.RegisterLast.text = "Levi";
-            register.RegisterEmail.text = "dana@acme.test";
-            register.RegisterPassword.text = register.RegisterRerypePassword.text = "Sealing4Pumps";
-            register.Register();
-
-            VerifyMailScreen verify = register.verifyMailScreen;
-            Assert.True(Player.RunUntil(() => verify.gameObject.activeInHierarchy, 3000));
-            Assert.Equal("dana@acme.test", verify.emailCodeInput.text);
-            string code;
-            lock (mails)
-            {
-                code = mails.Single(line => line.StartsWith("Verification code for dana@acme.test")).Split(' ').Last();
-            }
-
-            verify.verifyCodeInput.text = "000000" == code ? "111111" : "000000";
-            verify.onVerifyBtnClick();
-            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Verification Failed", 3000));
-            Assert.True(verify.verifyButton.interactable);
-
-            verify.verifyCodeInput.text = code;
-            verify.onVerifyBtnClick();
-            var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
-            Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
-            Assert.True((bool)backend.Store.Find("pending", pending => (string)pending["email"] == "dana@acme.test")["Verified"]);
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
-            Player.Reset();
-        }
-    }
-
     #endregion
 
     #region Widgets

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Backend;
 using BestHTTP;
 using MaterialUI;
-using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using Microsoft.MixedReality.Toolkit.UI;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Static;
@@ -14,9 +12,9 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// The login side's jobs other than the sign-in run from the login scene: sign-up, the headset's
-/// PIN sign-in, the remote device login, the app config, the update check, the workspace config, SSO
-/// and the guest session through LoginNetworkManager against the backend stand-in; the login pages'
+/// The login side beside the jobs the start's login scene tests: the headset's PIN page's refusals
+/// on the start's login scene; the app config, the update check, the workspace config, SSO and the
+/// guest session through LoginNetworkManager against the backend stand-in; the login pages'
 /// navigation and the small login-scene pieces.
 /// </summary>
 public class Part029LoginJobsTests
@@ -32,105 +30,23 @@ public class Part029LoginJobsTests
         return result;
     }
 
-    [Fact]
-    public void SignUp_TheMailedCodeVerifiesTheEmail_AndRegisteringSignsTheNewUserIn()
-    {
-        Player.Reset();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        var mailed = new List<string>();
-        backend.Log = line => { lock (mailed) { mailed.Add(line); } };
-
-        Settle(LoginNetworkManager.CreatePendingUser(new LoginNetworkManager.PendingUserData { email = "cam@acme.test", password = "cam-pass-1", firstName = "Cam", lastName = "Diaz" }), out object failure);
-        Assert.Null(failure);
-        string code;
-        lock (mailed)
-        {
-            code = mailed.Select(line => Regex.Match(line, "Verification code for cam@acme.test: (\\d+)")).First(m => m.Success).Groups[1].Value;
-        }
-
-        Settle(LoginNetworkManager.VerifyEmail(new LoginNetworkManager.VerifyData { email = "cam@acme.test", verificationCode = "000000" }), out failure);
-        Assert.NotNull(failure);
-        Settle(LoginNetworkManager.VerifyEmail(new LoginNetworkManager.VerifyData { email = "cam@acme.test", verificationCode = code }), out failure);
-        Assert.Null(failure);
-
-        Settle(LoginNetworkManager.Register(new LoginNetworkManager.RegisterData
-        {
-            email = "cam@acme.test", password = "cam-pass-1", firstName = "Cam", lastName = "Diaz", domain = "acme", deviceType = "PC"
-        }), out failure);
-
-        Assert.Null(failure);
-        Assert.Equal("cam@acme.test", ApplicationConfig.ActiveUser.Email);
-        JObject session = backend.Store.Session(ApplicationConfig.ApplicationToken);
-        Assert.Equal(((string)backend.Store.UserByEmail("cam@acme.test")["_id"], "acme"), ((string)session["UserId"], (string)session["Workspace"]));
-    }
-
-    /// <summary>The headset's PIN page as the login scene (build index 0) holds it.</summary>
-    private static LoginQrPinController NewPinPage()
-    {
-        LoginQrPinController page = null;
-        Player.RegisterScene("Login", () =>
-        {
-            TestHost.NewThemeManager();
-            page = Part029ELHost.Inactive<LoginQrPinController>("Pin Login");
-            Transform root = page.transform;
-            page.ErrorText = Part029ELHost.Inactive<TextMeshProUGUI>("Error", root);
-            page.PinInput = Part029ELHost.Inactive<TMP_InputField>("Pin", root);
-            page.PinInputMRTK = Part029ELHost.Inactive<MRTKTMPInputField>("Pin MRTK", root);
-            page.LoginButton = Part029ELHost.Inactive<FrontlineButton>("Login", root);
-            page.RemoteLoginButton = Part029ELHost.Inactive<FrontlineButton>("Remote Login", root);
-            foreach (Transform child in root)
-            {
-                child.gameObject.SetActive(true);
-            }
-            TestHost.SetField(page, "isXrMainUiLocked", ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>());
-            page.gameObject.SetActive(true);
-        });
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
-        Player.Step();
-        return page;
-    }
-
     private static void EnterPin(LoginQrPinController page, string pin)
     {
-        page.PinInput.text = pin;
-        page.LoginButton.Click();
+        StartSession.Type(page.PinInput, pin);
+        StartSession.Click(page.LoginButton);
         Assert.True(Player.RunUntil(() => page.LoginButton.interactable, 3000));
-    }
-
-    [Fact]
-    public void PinSignIn_AfterTheScannedQr_AWrongPinCountsDown_AndTheUsersPinGivesTheAppASessionOfThatUser()
-    {
-        Player.Reset();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        JObject ben = backend.Store.UserByEmail("ben@acme.test");
-        ben["Pin"] = "4321";
-        backend.Store.Add("qrLogins", new JObject { ["Token"] = "qr-77", ["UserId"] = ben["_id"] });
-        LoginQrPinController page = NewPinPage();
-        page.SetData("qr-77");
-
-        EnterPin(page, "1111");
-        Assert.Equal("login failed, please try again (4 attempts left)", page.ErrorText.text);
-        Assert.Equal("", ApplicationConfig.ApplicationToken);
-
-        page.PinInput.text = "4321";
-        page.LoginButton.Click();
-        Assert.True(Player.RunUntil(() => ApplicationConfig.ApplicationToken != "", 3000));
-
-        Assert.Equal("u-ben", (string)backend.Store.Session(ApplicationConfig.ApplicationToken)["UserId"]);
-        Assert.Equal("qr-77", LoginQrPinController.CurrentLoginQRToken);
-        Assert.Equal(0, page.LoginAttempts);
     }
 
     [Fact]
     public void PinSignIn_APinOfOtherThanFourDigitsIsNotSent_AndTheFifthFailureLocksTheInputWithTheServersMessage()
     {
-        Player.Reset();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        LoginQrPinController page = NewPinPage();
+        using var session = new StartSession();
+        session.WaitForLoginPage();
+        LoginQrPinController page = LoginQrPinController.Instance;
         page.SetData("qr-unknown");
 
-        page.PinInput.text = "12";
-        page.LoginButton.Click();
+        StartSession.Type(page.PinInput, "12");
+        StartSession.Click(page.LoginButton);
         Assert.Equal("Please enter a valid pin (pin.Length != 4)", page.ErrorText.text);
         Assert.Equal(0, page.LoginAttempts);
 
@@ -141,32 +57,9 @@ public class Part029LoginJobsTests
 
         Assert.Equal("This QR code is not valid any more", page.ErrorText.text);
         Assert.False(page.PinInput.interactable);
-        page.LoginButton.Click();
+        StartSession.Click(page.LoginButton);
         Player.RunFrames(30);
         Assert.Equal(5, page.LoginAttempts);
-    }
-
-    [Fact]
-    public void RemoteDeviceLogin_PollsWithoutATokenUntilAUserConfirmsTheCode_ThenGetsThatUsersSessionOnce()
-    {
-        Player.Reset();
-        using BackendHost backend = Part029ELHost.StartBackend();
-
-        string code = Settle(LoginNetworkManager.CreateDeviceLogin(), out _);
-        Assert.Matches("^\\d{6}$", code);
-        LoginNetworkManager.PollDeviceLoginRes waiting = Settle(LoginNetworkManager.PollDeviceLogin(code), out object failure);
-        Assert.Null(failure);
-        Assert.Null(waiting.token);
-
-        // The web portal's user confirms the code shown on the device.
-        JObject login = backend.Store.Find("deviceLogins", record => (string)record["code"] == code);
-        login["UserId"] = "u-ana";
-        login["Workspace"] = "demo";
-
-        LoginNetworkManager.PollDeviceLoginRes confirmed = Settle(LoginNetworkManager.PollDeviceLogin(code), out failure);
-        Assert.Equal(("demo", "Demo", "ana@acme.test"), (confirmed.workspace, confirmed.workspaceDisplayName, confirmed.user.Email));
-        Assert.Equal("u-ana", (string)backend.Store.Session(confirmed.token)["UserId"]);
-        Assert.Null(Settle(LoginNetworkManager.PollDeviceLogin(code), out _)?.token);
     }
 
     [Fact]

@@ -12,59 +12,12 @@ using static Part029Ui;
 using static TestHost;
 
 /// <summary>
-/// Part 029, the screens around the login: a new workspace's name checked on the backend
-/// (NewDomainScreen), the latest installer downloaded (NewVersionUpdateScreen, up to where the
-/// Windows or macOS updater would take it), the signed-in session kept online and ended by a
+/// Part 029, the screens around the login: the signed-in session kept online and ended by a
 /// remote disconnect (PostLoginManager), the password shown (PasswordFieldViewer) and the contact
 /// popup (PopupController).
 /// </summary>
 public class Part029LoginScreensTests
 {
-    /// <summary>The login canvas's page switcher, its screens in PAGE order.</summary>
-    private static MaterialUI.ScreenView NewLoginPages(Transform canvas)
-    {
-        canvas.gameObject.AddComponent<CanvasScaler>();
-        GameObject pages = Widget<RectTransform>("Login Pages", canvas).gameObject;
-        pages.SetActive(false);
-        var screens = pages.AddComponent<MaterialUI.ScreenView>();
-        LoginPagesManager.instance = null;
-        pages.AddComponent<LoginPagesManager>();
-        pages.SetActive(true);
-        return screens;
-    }
-
-    [Fact]
-    public void NewDomainScreen_ChecksTheNameAndShowsTheNewWorkspaceForVerification()
-    {
-        using var session = new SignedInSession();
-        ApplicationConfig.ApplicationToken = "";
-        Transform canvas = NewCanvas();
-        MaterialUI.ScreenView pages = NewLoginPages(canvas);
-        var screen = Widget<NewDomainScreen>("New Domain Screen", canvas);
-        screen.domainNameInput = Widget<TMP_InputField>("Domain Name", screen.transform);
-        screen.errText = Widget<TextMeshProUGUI>("Error", screen.transform);
-        screen.verificationText = Widget<TextMeshProUGUI>("Verification", screen.transform);
-        screen.createDomainBtn = Widget<Button>("Create", screen.transform);
-        screen.domainChooseScreen = Widget<DomainChooseScreen>("Domain Choose Screen", canvas);
-        screen.domainChooseScreen.domainUser = "ana@acme.test";
-        screen.domainNameInput.onValueChanged.AddListener(screen.onDomainTextChange);
-        Player.Step();
-
-        screen.domainNameInput.text = "9plant";
-        Assert.False(screen.createDomainBtn.interactable);
-        Assert.True(screen.errText.gameObject.activeSelf);
-
-        screen.domainNameInput.text = "acme";
-        screen.onCreateBtnClick();
-        Assert.True(Player.RunUntil(() => screen.createDomainBtn.interactable, 3000));
-        Assert.NotEqual((int)LoginPagesManager.PAGE.CREATE_NEW_DOMAIN_VERIFICATION, pages.currentScreen);
-
-        screen.domainNameInput.text = "plant2";
-        screen.onCreateBtnClick();
-        Assert.True(Player.RunUntil(() => pages.currentScreen == (int)LoginPagesManager.PAGE.CREATE_NEW_DOMAIN_VERIFICATION, 3000));
-        Assert.Equal("Email: ana@acme.test\n\nWorkspace: plant2", screen.verificationText.text);
-    }
-
     [Fact]
     public void PostLoginManager_KeepsTheUserOnlineAndLogsOutOnARemoteDisconnect()
     {

@@ -47,6 +47,7 @@ public class StartLoginJobsTests
         var device = Object.FindObjectOfType<RemoteDeviceLogin>();
         Assert.True(Player.RunUntil(() => device.TextHolder.text.Contains("enter the code below"), 3000));
         string code = Regex.Match(device.TextHolder.text, @"<size=\+5>(\d+)</size>").Groups[1].Value;
+        Assert.Contains("device-login.127.0.0.1:" + session.Backend.Port, device.TextHolder.text);
 
         // Ana, signed in on another device, confirms the code the device shows for her workspace.
         using (var client = new HttpClient())
@@ -103,7 +104,13 @@ public class StartLoginJobsTests
         StartSession.Type(form.RegisterName, "Cam");
         StartSession.Type(form.RegisterLast, "Diaz");
         StartSession.Type(form.RegisterEmail, "cam@new.test");
+        // A weak password, and then a retyped one that differs, keep the register button off.
+        StartSession.Type(form.RegisterPassword, "campass1");
+        StartSession.Type(form.RegisterRerypePassword, "campass1");
+        Assert.True(form.passwordErrMsg.gameObject.activeSelf);
+        Assert.False(form.RegisterButton.interactable);
         StartSession.Type(form.RegisterPassword, "Cam-pass-1");
+        Assert.False(form.RegisterButton.interactable);
         StartSession.Type(form.RegisterRerypePassword, "Cam-pass-1");
         StartSession.Click(form.RegisterButton);
         VerifyMailScreen verify = form.verifyMailScreen;
@@ -113,12 +120,24 @@ public class StartLoginJobsTests
         {
             code = mailed.Select(line => Regex.Match(line, @"Verification code for cam@new.test: (\d+)")).First(match => match.Success).Groups[1].Value;
         }
+        // A wrong code is refused and the page stays for another try.
+        StartSession.Type(verify.verifyCodeInput, code == "000000" ? "111111" : "000000");
+        StartSession.Click(verify.verifyButton);
+        Assert.True(Player.RunUntil(() => MaterialUI.ToastManager.LastToast?.content == "Verification Failed" && verify.verifyButton.interactable, 3000));
         StartSession.Type(verify.verifyCodeInput, code);
         StartSession.Click(verify.verifyButton);
 
         DomainChooseScreen choose = verify.domainChooseScreen;
         Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
         StartSession.Click(choose.createNewButton);
+        // A name that starts with a digit can't be sent; a taken one is refused by the server.
+        StartSession.Type(choose.newDomainScreen.domainNameInput, "9plant");
+        Assert.False(choose.newDomainScreen.createDomainBtn.interactable);
+        StartSession.Click(choose.newDomainScreen.createDomainBtn);
+        StartSession.Type(choose.newDomainScreen.domainNameInput, "acme");
+        StartSession.Click(choose.newDomainScreen.createDomainBtn);
+        Assert.True(Player.RunUntil(() => choose.newDomainScreen.createDomainBtn.interactable, 3000));
+        Assert.False(choose.verifyDomainButton.gameObject.activeInHierarchy);
         StartSession.Type(choose.newDomainScreen.domainNameInput, "camworks");
         StartSession.Click(choose.newDomainScreen.createDomainBtn);
         Assert.True(Player.RunUntil(() => choose.verifyDomainButton.gameObject.activeInHierarchy, 3000));
