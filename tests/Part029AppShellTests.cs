@@ -19,8 +19,7 @@ using static TestHost;
 
 /// <summary>
 /// Part 029's app shell after login: the top bar (workspace title, its options menu with the
-/// recorder and app settings, clearing the cache, the account-settings and notifications
-/// controls), the user icon's dropdown, the version overlay and the small widgets the screens
+/// recorder and app settings, the account-settings and notifications controls), the user icon's dropdown, the version overlay and the small widgets the screens
 /// share, as the signed-in scene holds them.
 /// </summary>
 public class Part029AppShellTests
@@ -205,22 +204,6 @@ public class Part029AppShellTests
         ClickMenuItem(menu, "App Settings");
         Player.Step();
         Assert.True(Get<ScriptableVariable<bool>>(controller, "isSettingsPanelOpen").Value);
-    }
-
-    [Fact]
-    public void TopBar_ClearCache_DeletesThePersistentData_ButTheHttpCacheAndTheLogs()
-    {
-        using var session = new Part029TzSession();
-        TopBarScene scene = BuildTopBar(session);
-        string data = session.DataFolder;
-        File.WriteAllText(Path.Combine(data, "u-ana_Tasks"), "[]");
-        Directory.CreateDirectory(Path.Combine(data, "Downloads", "p-pumps"));
-        Directory.CreateDirectory(Path.Combine(data, "HTTPCache"));
-        Directory.CreateDirectory(Path.Combine(data, "logs"));
-
-        Raise(scene.ClearCache);
-
-        Assert.Equal(new[] { "HTTPCache", "logs" }, Directory.GetFileSystemEntries(data).Select(Path.GetFileName).OrderBy(n => n));
     }
 
     [Fact]

@@ -16,10 +16,8 @@ using static Part029AdUi;
 using static TestHost;
 
 /// <summary>
-/// Part 029, tasks: the create-task form (CreateTaskController with its assignee and due-date
-/// fields) sends the new task to the backend, or keeps it locally as dirty when the backend does
-/// not answer; a checklist item fills its procedures and users from their ids; the comment box and
-/// an assignee row.
+/// Part 029, tasks: the open task checked off; a checklist item fills its procedures and users from
+/// their ids; the comment box and an assignee row.
 /// </summary>
 public class Part029CreateTaskTests
 {
@@ -83,65 +81,6 @@ public class Part029CreateTaskTests
         field.textComponent = field.textComponent ?? Widget<TextMeshProUGUI>("Text", field.transform);
         field.ActivateInputField();
         field.TypeKeys(text);
-    }
-
-    [Fact]
-    public void CreateTaskController_ANewTaskIsStoredOnTheBackendAndListed()
-    {
-        using var session = new Part029AdSession();
-        TaskScene scene = NewTaskScene();
-        AppUser ben = session.Backend.Store.Public(session.Backend.Store.UserByEmail("ben@acme.test"), "acme").ToObject<AppUser>();
-        Type(scene.Form.Headline, "Replace the seal kit");
-        Type(scene.Form.Body, "Pump 3, north yard");
-        scene.Form.CreateTaskAssignedController.SetUser(ben);
-        Assert.Equal(ben.GetFullName(true), scene.Form.CreateTaskAssignedController.NameText.text);
-        // The due date: a time, then a day.
-        scene.Form.CreateTaskDateController.Open();
-        var time = DialogManager.Showing<DialogTimePicker>();
-        time.currentTime = new DateTime(2030, 1, 1, 14, 30, 0);
-        time.AffirmativeButtonClicked();
-        var day = DialogManager.Showing<DialogDatePicker>();
-        day.currentDate = new DateTime(2030, 5, 20);
-        day.AffirmativeButtonClicked();
-        Assert.Equal(new DateTime(2030, 5, 20, 14, 30, 0), scene.Form.CreateTaskDateController.DueDate);
-
-        scene.Form.Create();
-
-        Assert.True(Player.RunUntil(() => Rows(scene).Length == 1, 3000));
-        Assert.Equal("Replace the seal kit", Rows(scene)[0].Header.text);
-        TaskData listed = scene.List.UserTasks[0];
-        JObject stored = session.Find("tasks", "TaskDataIdentifier", listed.TaskDataIdentifier);
-        Assert.Equal("Replace the seal kit", (string)stored["HeadLine"]);
-        Assert.Equal("Pump 3, north yard", (string)stored["TaskBody"]);
-        Assert.Equal(ben.id, (string)stored["AssignedTo"][0]["_id"]);
-        Assert.Equal(session.User.id, (string)stored["CreatedBy"]["_id"]);
-        Assert.Equal(new DateTime(2030, 5, 20, 14, 30, 0).ToUniversalTime(), ((DateTime)stored["DueDate"]).ToUniversalTime());
-        Assert.False(listed.IsDirty);
-        Assert.False(scene.Form.Loading.activeSelf);
-        string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, session.User.id + "_Tasks"));
-        Assert.Contains(listed.TaskDataIdentifier, saved);
-    }
-
-    [Fact]
-    public void CreateTaskController_WithoutAHeaderNothingIsSent_WithoutTheBackendTheTaskIsKeptAsDirty()
-    {
-        using var session = new Part029AdSession();
-        TaskScene scene = NewTaskScene();
-
-        scene.Form.Create();
-        Assert.Equal("Please add a header", ToastManager.LastToast.content);
-        Assert.False(scene.Form.Loading.activeSelf);
-
-        session.Backend.Dispose();
-        Type(scene.Form.Headline, "Check the valves");
-        scene.Form.Create();
-
-        Assert.True(Player.RunUntil(() => scene.List.UserTasks.Count == 1, 3000));
-        Assert.True(scene.List.UserTasks[0].IsDirty);
-        Assert.Equal("Check the valves", scene.List.UserTasks[0].HeadLine);
-        Assert.Null(scene.List.UserTasks[0].DueDate);
-        string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, session.User.id + "_Tasks"));
-        Assert.Contains("Check the valves", saved);
     }
 
     [Fact]

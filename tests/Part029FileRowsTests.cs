@@ -11,9 +11,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The project browser's rows (part 029's files E to L) under the project file manager: selecting
-/// with clicks and Ctrl, dragging the selection onto a folder (moved on the backend stand-in),
-/// opening a folder with a double click and its breadcrumb path.
+/// The project browser's rows (part 029's files E to L) under the project file manager: a folder
+/// opened with a double click and its breadcrumb path (which no scene of the start holds).
 /// </summary>
 public class Part029FileRowsTests
 {
@@ -70,35 +69,6 @@ public class Part029FileRowsTests
 
     private static void Click(ListItemBase row, int clicks = 1) =>
         ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { clickCount = clicks }, ExecuteEvents.pointerClickHandler);
-
-    [Fact]
-    public void Rows_AClickSelectsOne_CtrlAddsAndRemoves_AndDraggingTheSelectionOntoAFolderMovesIt()
-    {
-        Player.Reset();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
-        backend.Store.Add("folders", new Newtonsoft.Json.Linq.JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-manuals", ["FolderName"] = "Manuals", ["ParentFolder"] = "root", ["ProjectRef"] = "p-pumps" });
-        ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
-        var (files, _) = NewBrowser();
-        FolderListItem checks = Row(files, "Daily checks"), manuals = Row(files, "Manuals");
-
-        Click(checks);
-        Player.PressKey(KeyCode.LeftControl);
-        Click(manuals);
-        Assert.Equal(new ListItemBase[] { checks, manuals }, files.SelectedItems);
-        Click(checks);
-        Player.ReleaseKey(KeyCode.LeftControl);
-        Assert.Equal(new ListItemBase[] { manuals }, files.SelectedItems);
-        Assert.Equal((Color.white, Color.blue), (checks.GetComponent<Image>().color, manuals.GetComponent<Image>().color));
-
-        manuals.OnDrag(new PointerEventData(EventSystem.current));
-        ExecuteEvents.Execute(checks.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
-        manuals.OnDrop(new PointerEventData(EventSystem.current));
-
-        Assert.True(Player.RunUntil(() => manuals == null, 3000));
-        Assert.Equal("f-checks", (string)backend.Store.Find("folders", f => (string)f["FolderIdentifier"] == "f-manuals")["ParentFolder"]);
-        Assert.False(files.IsDraggingListItem);
-    }
 
     [Fact]
     public void Folders_ADoubleClickOpensOne_ItsRowsAreItsSubfolders_AndTheBreadcrumbsReadFromTheProjectDown()

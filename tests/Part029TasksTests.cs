@@ -321,34 +321,6 @@ public class Part029TasksTests
     #region Jobs
 
     [Fact]
-    public void TaskList_ShowsTheUsersTasksFromTheServerNewestFirst_AndKeepsThemForOfflineUse()
-    {
-        using var session = new Part029TzSession();
-        AddTask(session, "t-seal", "Replace seal", "u-ben", new[] { "u-ana" }, DateTime.UtcNow.AddDays(-2));
-        AddTask(session, "t-oil", "Check oil", "u-ana", new[] { "u-ben" }, DateTime.UtcNow.AddDays(-1));
-        AddTask(session, "t-oil-1", "Drain the old oil", "u-ana", new[] { "u-ana" }, DateTime.UtcNow, "t-oil");
-        AddTask(session, "t-ben", "Ben's own", "u-ben", new[] { "u-ben" }, DateTime.UtcNow);
-        TasksScene scene = Build(session);
-
-        LoadList(scene, 2);
-
-        Assert.Equal(new[] { "Check oil", "Replace seal" }, scene.Headers());
-        Assert.Equal("Assigned by Ben", scene.Row("Replace seal").SubHeader.text);
-        Assert.Equal("3", scene.Badge.text);
-        Assert.True(scene.List.IsOnline);
-        Assert.Equal("Drain the old oil", Assert.Single(scene.List.taskIds["t-oil"].subTasks).HeadLine);
-        string saved = File.ReadAllText(Path.Combine(session.DataFolder, "u-ana_Tasks"));
-        Assert.Equal(3, JsonConvert.DeserializeObject<List<TaskData>>(saved).Count);
-
-        // With the server gone, the next scene shows the tasks kept on the device.
-        session.Backend.Dispose();
-        scene = Build(session);
-        LoadList(scene, 2);
-        Assert.False(scene.List.IsOnline);
-        Assert.Equal(new[] { "Check oil", "Replace seal" }, scene.Headers());
-    }
-
-    [Fact]
     public void OpenTask_ShowsIt_AndSendsItsHeadlineLockAndComments()
     {
         using var session = new Part029TzSession();
@@ -570,27 +542,6 @@ public class Part029TasksTests
         Assert.Equal(new[] { "Replace seal (urgent)" }, scene.Headers());
     }
 
-    [Fact]
-    public void TheStartsMainMenu_HoldsTheTasksPage_WhichListsTheUsersTasks_AndOpensOne()
-    {
-        using var session = new Part029TzSession();
-        AddTask(session, "t-seal", "Replace seal", "u-ben", new[] { "u-ana" }, DateTime.UtcNow);
-        Program.RegisterScenes();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        TaskListController list = TaskListController.Instance;
-        Assert.NotNull(list);
-
-        list.GetTasks();
-        Assert.True(Player.RunUntil(() => list.ListContent.GetComponentsInChildren<TaskListObjectController>().Length == 1, 3000));
-        TaskListObjectController row = list.ListContent.GetComponentInChildren<TaskListObjectController>();
-        Assert.Equal("Replace seal", row.Header.text);
-
-        row.OpenTask();
-        Assert.True(TaskController.Instance.IsOpen);
-        Assert.Equal("Replace seal", TaskController.Instance.Headline.text);
-    }
-
     #endregion
 
     #region Rules
@@ -638,8 +589,13 @@ public class Part029TasksTests
         Assert.Equal("Replace the pump seal", procedures.AllTaskProcedureListObjectControllers[0].text.text);
     }
 
+    /// <summary>
+    /// Offline, a picture attached to the open task is kept on it with its data, unsynced, the task
+    /// dirty (a comment's offline keeping is the start's task test); back online the next load
+    /// sends the task.
+    /// </summary>
     [Fact]
-    public void OfflineChanges_StayOnTheDevice_AndAreSentOnTheNextLoad()
+    public void OfflineAPicture_StaysOnTheTaskWithItsData_AndTheTaskIsSentOnTheNextLoad()
     {
         using var session = new Part029TzSession();
         AddTask(session, "t-seal", "Replace seal", "u-ana", new[] { "u-ana" }, DateTime.UtcNow.AddDays(-1));
@@ -649,26 +605,20 @@ public class Part029TasksTests
         int port = session.Backend.Port;
         session.Backend.Stop();
 
-        // A comment and a picture while offline: kept on the task, unsynced, and the task dirty.
-        scene.Task.AddComment("Seal is cracked");
-        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 1, 3000));
         string picture = Path.Combine(session.DataFolder, "crack.jpg");
         File.WriteAllBytes(picture, new Texture2D(4, 4).EncodeToJPG());
         scene.AttachImage.DebugMode = true;
         scene.AttachImage.PathToDebugPhoto = picture;
         scene.AttachImage.OpenCamera();
-        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 2, 3000));
+        Assert.True(Player.RunUntil(() => scene.Task.ActiveTask.AttachedComments.Count == 1, 3000));
         TaskData task = scene.Task.ActiveTask;
         Assert.True(task.IsDirty);
-        Assert.All(task.AttachedComments, comment => Assert.False(comment.Synced));
-        Assert.NotNull(task.AttachedComments[1].OfflineData);
-        Assert.Contains("Seal is cracked", File.ReadAllText(Path.Combine(session.DataFolder, "u-ana_Tasks")));
+        Assert.False(task.AttachedComments[0].Synced);
+        Assert.NotNull(task.AttachedComments[0].OfflineData);
 
-        // Back online, loading the list sends the task, its comments with it.
         session.Backend.Start(port);
         scene.List.GetTasks();
         Assert.True(Player.RunUntil(() => !task.IsDirty, 3000));
-        Assert.Contains(Task(session, "t-seal")["AttachedComments"], comment => (string)comment["Body"] == "Seal is cracked");
     }
 
     [Fact]

@@ -16,7 +16,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The main menu's jobs from the start, the user signed in through the login page: the project
 /// browser's folders, a notification opened, tasks made and synced, the settings kept, and the
-/// recently viewed items.
+/// recently viewed items; then the rules they rest on (the task list's order and offline copy, the
+/// browser's selection, the settings' general page).
 /// </summary>
 public class StartMainMenuJobsTests
 {
@@ -104,19 +105,28 @@ public class StartMainMenuJobsTests
         Assert.Null(Stored(session, "folders", "FolderIdentifier", id));
     }
 
-    /// <summary>Ben's task for Ana, and its notification to her.</summary>
-    private static void AddTaskForAna(StartSession session)
+    /// <summary>A task one seed user made for others, that many days ago, under the parent task if one is named.</summary>
+    private static void AddTask(StartSession session, string id, string headline, string createdBy, string assignedTo, int daysAgo, string parent = null)
     {
         lock (session.Backend.Store)
         {
-            JObject ana = Backend.Store.Public(session.Backend.Store.UserByEmail("ana@acme.test"));
-            JObject ben = Backend.Store.Public(session.Backend.Store.UserByEmail("ben@acme.test"));
-            string created = DateTime.UtcNow.AddDays(-1).ToString("o");
+            JObject User(string email) => Backend.Store.Public(session.Backend.Store.UserByEmail(email));
+            string created = DateTime.UtcNow.AddDays(-daysAgo).ToString("o");
             session.Backend.Store.Add("tasks", new JObject
             {
-                ["TaskDataIdentifier"] = "t-seal", ["HeadLine"] = "Replace seal", ["TaskBody"] = "Pump 3", ["Workspace"] = "acme", ["CreatedBy"] = ben,
-                ["AssignedTo"] = new JArray(ana), ["CreatedIn"] = created, ["LastUpdated"] = created, ["AttachedProcedures"] = new JArray(), ["AttachedComments"] = new JArray()
+                ["TaskDataIdentifier"] = id, ["HeadLine"] = headline, ["TaskBody"] = "Pump 3", ["Workspace"] = "acme", ["CreatedBy"] = User(createdBy), ["ParentTask"] = parent,
+                ["AssignedTo"] = new JArray(User(assignedTo)), ["CreatedIn"] = created, ["LastUpdated"] = created, ["AttachedProcedures"] = new JArray(), ["AttachedComments"] = new JArray()
             });
+        }
+    }
+
+    /// <summary>Ben's task for Ana, and its notification to her.</summary>
+    private static void AddTaskForAna(StartSession session)
+    {
+        AddTask(session, "t-seal", "Replace seal", "ben@acme.test", "ana@acme.test", 1);
+        lock (session.Backend.Store)
+        {
+            string created = DateTime.UtcNow.AddDays(-1).ToString("o");
             session.Backend.Store.Add("notifications", new JObject
             {
                 ["_id"] = "n-seal", ["UserId"] = "u-ana", ["Workspace"] = "acme", ["Header"] = "New task", ["Description"] = "Replace seal", ["Category"] = "task",
@@ -243,4 +253,111 @@ public class StartMainMenuJobsTests
         QuickAccessPanelItemViewer item = recent.GetComponentsInChildren<QuickAccessPanelItemViewer>().Single();
         Assert.Equal(("Pump manual", "Pump maintenance"), (TestHost.Get<FrontlineText>(item, "title").text, TestHost.Get<FrontlineText>(item, "description").text));
     }
+
+    #region Rules
+
+    private static string[] Listed() => TaskListController.Instance.ListContent.GetComponentsInChildren<TaskListObjectController>().Select(row => row.Header.text).ToArray();
+
+    /// <summary>
+    /// The user's tasks (those given to her and those she gave) listed newest first, a sub-task kept
+    /// under its task and Ben's own left out; the list kept on the device serves while the backend is
+    /// gone, where a new task is kept dirty; the form sends none without a header.
+    /// </summary>
+    [Fact]
+    public void Tasks_AreListedNewestFirst_AndOfflineComeFromTheDevice_WhereANewOneIsKeptDirty_ButNoneWithoutAHeader()
+    {
+        using var session = new StartSession();
+        AddTask(session, "t-seal", "Replace seal", "ben@acme.test", "ana@acme.test", 2);
+        AddTask(session, "t-oil", "Check oil", "ana@acme.test", "ben@acme.test", 1);
+        AddTask(session, "t-oil-1", "Drain the old oil", "ana@acme.test", "ana@acme.test", 0, "t-oil");
+        AddTask(session, "t-ben", "Ben's own", "ben@acme.test", "ben@acme.test", 0);
+        session.SignIn();
+        var tasksToggle = Named<Toggle>("Tasks Toggle");
+        StartSession.Click(tasksToggle);
+        TaskListController list = TaskListController.Instance;
+        Assert.True(Player.RunUntil(() => Listed().Length == 2, 3000));
+        Assert.Equal(new[] { "Check oil", "Replace seal" }, Listed());
+        Assert.Equal("Assigned by Ben", list.ListContent.GetComponentsInChildren<TaskListObjectController>()[1].SubHeader.text);
+        Assert.Equal("Drain the old oil", Assert.Single(list.taskIds["t-oil"].subTasks).HeadLine);
+        StartSession.Click(Named<Button>("Add Task"));
+        CreateTaskController form = CreateTaskController.Instance;
+        StartSession.Click(form.CreateButton);
+        Assert.Equal("Please add a header", ToastManager.LastToast.content);
+        Assert.False(form.Loading.activeSelf);
+
+        session.Backend.Stop();
+        StartSession.Click(tasksToggle);
+        StartSession.Click(tasksToggle);
+        Assert.True(Player.RunUntil(() => !list.IsOnline && Listed().Length == 2, 3000));
+        Assert.Equal(new[] { "Check oil", "Replace seal" }, Listed());
+        StartSession.Click(Named<Button>("Add Task"));
+        StartSession.Type(form.Headline, "Check the valves");
+        StartSession.Click(form.CreateButton);
+        Assert.True(Player.RunUntil(() => Listed().Contains("Check the valves"), 3000));
+        Assert.True(list.UserTasks.Single(task => task.HeadLine == "Check the valves").IsDirty);
+        Assert.Contains("Check the valves", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "u-ana_Tasks")));
+    }
+
+    [Fact]
+    public void ProjectBrowser_ACtrlClickAddsARowToTheSelectionOrTakesItOut_AndTheSelectionDroppedOnAFolderMovesThere()
+    {
+        using var session = new StartSession();
+        lock (session.Backend.Store)
+        {
+            var valve = new JObject
+            {
+                ["Workspace"] = "acme", ["ProcedureIdentifier"] = "i-valve", ["ProcedureName"] = "Valve check", ["ProjectRef"] = "p-pumps",
+                ["ParentFolder"] = "root", ["ProcedureType"] = 0, ["IsPublished"] = true
+            };
+            session.Backend.Store.Add("items", valve);
+            session.Backend.Store.Add("published", (JObject)valve.DeepClone());
+        }
+        session.SignIn();
+        ProjectFileManager files = OpenProjectInBrowser();
+        Assert.True(Player.RunUntil(() => !files.LoadingDataUI.activeSelf && Row(files, "Valve check") != null, 3000));
+        Player.RunFrames(3);
+
+        StartSession.Click(Row(files, "Pump manual"));
+        Player.PressKey(KeyCode.LeftControl);
+        StartSession.Click(Row(files, "Valve check"));
+        StartSession.Click(Row(files, "Pump manual"));
+        Assert.Equal(new[] { "Valve check" }, files.SelectedItems.Select(row => row.Filename.text));
+        StartSession.Click(Row(files, "Pump manual"));
+        Player.ReleaseKey(KeyCode.LeftControl);
+        Assert.Equal(2, files.SelectedItems.Count);
+
+        Drag(Row(files, "Valve check"), Row(files, "Daily checks"));
+        Assert.True(Player.RunUntil(() => new[] { "i-manual", "i-valve" }.All(id => (string)Stored(session, "items", "ProcedureIdentifier", id)["ParentFolder"] == "f-checks"), 3000));
+        Assert.True(Player.RunUntil(() => Row(files, "Valve check") == null && Row(files, "Pump manual") == null, 3000));
+    }
+
+    /// <summary>
+    /// The settings panel opens on its general page, whose toggle shows unpublished items and whose
+    /// clear cache empties the data folder but for the web cache and the logs; its close button
+    /// closes it.
+    /// </summary>
+    [Fact]
+    public void Settings_TheGeneralPageShowsUnpublishedItems_AndClearsTheCache()
+    {
+        using var session = new StartSession();
+        session.SignIn();
+        string data = Application.persistentDataPath;
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Downloads", "p-pumps"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "HTTPCache"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "logs"));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Named<UserIconUi>("User Icon Dropdown"), "settingsButton"));
+        var panel = Object.FindObjectOfType<SettingsPanelViewer>();
+        var general = Object.FindObjectOfType<SettingsGeneralContentViewer>();
+        Assert.True(TestHost.Get<GameObject>(general, "categoryPanel").activeInHierarchy);
+
+        StartSession.Click(TestHost.Get<FrontlineButton>(general, "showUnpublishedItemsButton"));
+        Assert.True(Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value);
+        StartSession.Click(TestHost.Get<FrontlineButton>(general, "clearCacheButton"));
+        Assert.Equal(new[] { "HTTPCache", "logs" }, System.IO.Directory.GetFileSystemEntries(data).Select(System.IO.Path.GetFileName).OrderBy(name => name));
+
+        StartSession.Click(TestHost.Get<FrontlineButton>(panel, "closeButton"));
+        Assert.False(TestHost.Get<GameObject>(panel, "settingsHolder").activeSelf);
+    }
+
+    #endregion
 }
