@@ -12,9 +12,8 @@ using static Part029TzSession;
 using static TestHost;
 
 /// <summary>
-/// Part 029's live captions in a remote-support call: turning them on starts the speech service
-/// (the cloud stand-in, which hears nothing) with the call room's transcription settings, and a
-/// peer's translated words, arriving as a call message, become caption lines.
+/// Part 029's live captions in a remote-support call: a peer's translated words, arriving as a call
+/// message, become caption lines (the start's call turns them on and off).
 /// </summary>
 public class Part029CaptionsTests
 {
@@ -77,24 +76,6 @@ public class Part029CaptionsTests
         scene.App.IsConnected = true;
         Player.RunFrames(2);
         return scene;
-    }
-
-    [Fact]
-    public void CaptionsTurnedOnInACall_StartTheSpeechServiceWithTheRoomsTranscriptionSettings()
-    {
-        using var session = new Part029TzSession();
-        CallScene scene = BuildCall();
-        Assert.True(scene.Var("supportCaptions").Value);
-
-        Raise(scene.StartCall);
-        scene.Var("isCaptionsOn").Value = true;
-
-        Assert.True(scene.Captions.isTranslationRequired);
-        Assert.True(scene.Captions.SpeechToTextService.IsServiceWorking());
-
-        scene.Var("isCaptionsOn").Value = false;
-        Assert.False(scene.Captions.isTranslationRequired);
-        Assert.False(scene.Captions.SpeechToTextService.IsServiceWorking());
     }
 
     [Fact]

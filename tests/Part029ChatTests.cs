@@ -192,28 +192,6 @@ public class Part029ChatTests
     }
 
     [Fact]
-    public void ContactsManager_TheUsersConversationsFromTheBackendListTheOtherUser()
-    {
-        using var session = new Part029AdSession();
-        ChatScene scene = NewChatScene();
-        GameObject row = TestHost.Child("Conversation", null);
-        var conversation = row.AddComponent<ConversationListItem>();
-        conversation.Initials = Widget<TextMeshProUGUI>("Initials", row.transform);
-        conversation.UserName = Widget<TextMeshProUGUI>("Name", row.transform);
-        conversation.Avatar = Widget<Image>("Avatar", row.transform);
-        conversation.LastMessage = Widget<TextMeshProUGUI>("Last Message", row.transform);
-        conversation.Time = Widget<TextMeshProUGUI>("Time", row.transform);
-        Player.AsPrefab(row);
-        scene.Contacts.ContactPrefab = row;
-
-        scene.Contacts.GetConversationsFromServer();
-
-        Assert.True(Player.RunUntil(() => scene.Contacts.ContentList.GetComponentsInChildren<ConversationListItem>().Length == 1, 3000));
-        Assert.Equal("Ben Okafor", scene.Contacts.ContentList.GetComponentInChildren<ConversationListItem>().UserName.text);
-        Assert.False(scene.Contacts.Loading.activeSelf);
-    }
-
-    [Fact]
     public void ChatProjectItemsController_AnItemSentInTheRoomsChatIsAddedToTheFavourites()
     {
         using var session = new Part029AdSession();

@@ -19,32 +19,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class Part029RemoteSupportCallTests
 {
-    [Fact]
-    public void CreateMeetingStoresTheRoomJoinsItsMediaRoomAndStartsTheCall()
-    {
-        using (var host = new Part029Host())
-        {
-            var ana = host.SignIn("ana@acme.test");
-            var scene = new Part029CallScene(host);
-            Assert.True(scene.Connect());
-
-            scene.CreateMeetingButton.Click();
-
-            Assert.True(Player.RunUntil(() => scene.Connection != null && scene.Connection.IsInMeeting && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
-            string roomId = scene.Connection.ActiveCallRoom.RoomIdentifier;
-            Assert.Equal(9, roomId.Length);
-            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(roomId).Count == 1, 3000));
-            var stored = host.Backend.Store.Find("rooms", room => (string)room["RoomIdentifier"] == roomId);
-            Assert.Equal(ana.id, (string)stored["CreatedBy"]["_id"]);
-
-            // The call started: its session is logged and the meeting pings the room as a participant.
-            Assert.Equal(roomId, (string)host.Backend.Store.Find("supportSessions", session => true)["RoomIdentifier"]);
-            Assert.True(Player.RunUntil(() => stored["Participants"].HasValues, 3000));
-            Assert.Equal(ana.Email, (string)stored["Participants"].First.First["Email"]);
-            host.AssertNoErrors();
-        }
-    }
-
     /// <summary>A call message as another device sends it on the app socket.</summary>
     private static string CallMessage(MessageId id, string toRoom, string email, string deviceGuid, string data = "")
     {
@@ -479,26 +453,6 @@ public class Part029RemoteSupportCallTests
             System.Threading.Thread.Sleep(200);
             Assert.Equal(rings, toBen.Count);
             host.AssertNoErrors();
-        }
-    }
-
-    [Fact]
-    public void TheStartsMainMenuHoldsTheCallAMeetingCreatedThereJoinsItsMediaRoom()
-    {
-        using (var host = new Part029Host())
-        {
-            host.SignIn("ana@acme.test");
-            Program.RegisterScenes();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-            Player.RunFrames(3);
-            Assert.True(Player.RunUntil(() => SocketNetworkManager.Instance != null && SocketNetworkManager.Instance.isConnected && SocketIONetworkManager.SocketManager.Socket.IsOpen, 3000));
-
-            TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportPageViewer>(), "RemoteSupportCreateMeeting").Click();
-
-            Assert.True(Player.RunUntil(() => Singleton<RemoteConnectionManager>.HasInstance && Singleton<RemoteConnectionManager>.Instance.IsInMeeting
-                                               && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
-            string room = Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.RoomIdentifier;
-            Assert.True(Player.RunUntil(() => host.Sockets.MembersOf(room).Count == 1, 3000));
         }
     }
 }

@@ -77,7 +77,21 @@ public class RemoteSupportJobsTests
                                            && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
         string room = Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.RoomIdentifier;
         Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 1, 3000));
+        // The meeting is stored as the user's, its call logged, and the user pings it as a participant.
+        JObject stored = session.Backend.Store.Find("rooms", found => (string)found["RoomIdentifier"] == room);
+        Assert.Equal((9, "u-ana"), (room.Length, (string)stored["CreatedBy"]["_id"]));
+        Assert.Equal(room, (string)session.Backend.Store.Find("supportSessions", found => true)["RoomIdentifier"]);
+        Assert.True(Player.RunUntil(() => stored["Participants"].HasValues, 3000));
         return room;
+    }
+
+    /// <summary>The other party joins the meeting's room on the socket stand-in, recording the event named.</summary>
+    private static Peer JoinedPeer(StartSession session, string room, string recorded)
+    {
+        var peer = new Peer(session, "", recorded);
+        peer.Manager.Socket.Emit("JoinRoom", room);
+        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        return peer;
     }
 
     [Fact]
@@ -85,9 +99,7 @@ public class RemoteSupportJobsTests
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
-        var peer = new Peer(session, "", "OnRoomMessage");
-        peer.Manager.Socket.Emit("JoinRoom", room);
-        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        Peer peer = JoinedPeer(session, room, "OnRoomMessage");
         peer.Send("OnHeartbeat", room, MessageId.HeartBeat, "OnHeartbeat");
         Assert.True(Player.RunUntil(() => ConferenceApp.Instance.AllVideosData.Count == 2, 3000));
         RemoteViewHolder tile = ConferenceApp.Instance.AllVideosData.Single(video => video.ConnectionId.SID == peer.Sid).RemoteViewHolderRef;
@@ -102,9 +114,16 @@ public class RemoteSupportJobsTests
         Player.RunFrames(2);
         StartSession.Click(TestHost.Get<FrontlineButton>(tile, "drawButton"));
         Player.RunFrames(2);
+        // The video drawn 800 by 450 from the screen's corner, clicked three quarters of the way
+        // across and up: the peer's plain camera (no AR frame) is shown mirrored, so is the point.
+        var video = (RectTransform)tile.VideoHolderRef.transform;
+        video.sizeDelta = new Vector2(800, 450);
+        video.position = new Vector3(400, 225, 0);
+        Player.SetMouse(new Vector2(600, 337.5f));
         StartSession.Click(tile.VideoHolderRef);
 
-        Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == peer.Sid && JObject.Parse((string)message["data"])["RayOutPos"] != null), 3000));
+        Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == peer.Sid
+            && JObject.Parse((string)message["data"])["RayOutPos"] is JToken at && ((float)at["x"], (float)at["y"]) == (0.25f, 0.25f)), 3000));
     }
 
     [Fact]
@@ -112,9 +131,7 @@ public class RemoteSupportJobsTests
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
-        var peer = new Peer(session, "", "OnRoomMessage");
-        peer.Manager.Socket.Emit("JoinRoom", room);
-        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        Peer peer = JoinedPeer(session, room, "OnRoomMessage");
 
         // The call bar's microphone toggle: the user's own tile shows the mute as it changes.
         RemoteViewHolder own = ConferenceApp.Instance.AllVideosData.Single(video => video.RemoteViewHolderRef.IsLocal).RemoteViewHolderRef;
@@ -131,6 +148,10 @@ public class RemoteSupportJobsTests
         TranslationController controller = Object.FindObjectOfType<TranslationController>();
         Assert.True(Player.RunUntil(() => controller.SpeechToTextService.IsServiceWorking(), 3000));
         Assert.True(Player.RunUntil(() => peer.Got("OnRoomMessage", message => (string)message["roomId"] == room && (int)JObject.Parse((string)message["data"])["MessageId"] == 10), 3000));
+
+        // Captions turned off again stop the speech service.
+        StartSession.Click(captions);
+        Assert.True(Player.RunUntil(() => !controller.SpeechToTextService.IsServiceWorking(), 3000));
     }
 
     [Fact]
@@ -138,9 +159,7 @@ public class RemoteSupportJobsTests
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
-        var peer = new Peer(session, "", "OnShareScreenStarted");
-        peer.Manager.Socket.Emit("JoinRoom", room);
-        Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(room).Count == 2, 3000));
+        Peer peer = JoinedPeer(session, room, "OnShareScreenStarted");
         List<string> errors = TestHost.CollectErrors();
 
         // The call bar's screen choice lists this machine's monitor; the user picks it.
@@ -187,9 +206,12 @@ public class RemoteSupportJobsTests
 
         // The approval shows it; OK lists the note in the gallery.
         Assert.True(Player.RunUntil(() => notes.NoteApprovePanel.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>().IsPanelOpen, 3000));
+        StartSession.Type(TestHost.Get<TMPro.TMP_InputField>(notes.NoteApprovePanel, "input"), "Corroded flange");
+        // A second tap on OK adds nothing more.
+        StartSession.Click(notes.NoteApprovePanel.transform.Find("OK").GetComponent<FrontlineButton>());
         StartSession.Click(notes.NoteApprovePanel.transform.Find("OK").GetComponent<FrontlineButton>());
         Assert.True(notes.MediaGalleryPanel.panel.IsPanelOpen);
-        Assert.Equal(8, notes.GetNotesList().Single().sprite.texture.width);
+        Assert.Equal((8, "Corroded flange"), (notes.GetNotesList().Single().sprite.texture.width, notes.GetNotesList().Single().note));
         Assert.Single(notes.MediaGalleryPanel.GetComponentsInChildren<NoteItem>());
     }
 
