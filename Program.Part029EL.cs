@@ -35,7 +35,12 @@ public static partial class Program
         Add<ImmersiveRoomCreationController>(roomManagers);
         Add<ImmersiveRoomLobbyController>(roomManagers);
         Add<ImmersiveRoomAdmissionController>(roomManagers);
-        Add<ImmersiveRoomParticipantsListController>(roomManagers);
+        var participants = Add<ImmersiveRoomParticipantsListController>(roomManagers);
+        // The room's relayed presence messages raise the global events of these names.
+        foreach ((string field, string asset) in new[] { ("onUserJoinImmersiveRoomEvent", "On User Join Immersive Room"), ("onUserLeaveImmersiveRoomEvent", "On User Leave Immersive Room"), ("onImmersiveRoomHeartBeatEvent", "On Immersive Room Heart Beat") })
+        {
+            Wire(participants, field, new ScriptableEventListener<SELVEVIK.Data.Users.AppUserShort>(Asset<ScriptableEvent<SELVEVIK.Data.Users.AppUserShort>>(asset)));
+        }
         Add<ImmersiveRoomLoader>(roomManagers);
 
         Add<JoinMeetingPanel>(canvas.gameObject, "Join Meeting Panel");
