@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Frontline.Data;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.ContextMenu;
 using SELVEVIK.Modules.ImmersiveRoom;
@@ -17,7 +18,8 @@ using Object = UnityEngine.Object;
 /// stand-ins: the rooms page's grid and a room's options, the lobby's Join into the room scene with
 /// another participant in the room, the room's notes and images kept on the backend, the invited
 /// users kept with the room; a virtual room opened on the seed's twin from the virtual room page,
-/// whose member follows the host's procedure.
+/// whose member follows the host's procedure; then the rules they rest on (the rooms page's tabs,
+/// states and options, the room's presence and its objects' saving).
 /// </summary>
 public class ImmersiveRoomJobsStartTests : IDisposable
 {
@@ -94,10 +96,10 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         objects.Event -= onLoaded;
     }
 
-    private JObject StoredRoom(string id, string name, string ownerEmail) =>
+    private JObject StoredRoom(string id, string name, string ownerEmail, bool isPublic = false) =>
         session.Backend.Store.Add("immersiveRooms", new JObject
         {
-            ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = false, ["EnvironmentAddress"] = "Meeting Room Environment",
+            ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = isPublic, ["EnvironmentAddress"] = "Meeting Room Environment",
             ["Owner"] = Backend.Store.Public(session.Backend.Store.UserByEmail(ownerEmail)), ["MeetingStartDate"] = "2024-01-01T00:00:00Z"
         });
 
@@ -230,12 +232,17 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         CallUserItemViewer row = users.GetItemViewsHolderIfVisible(ben).viewer;
         UnityEngine.EventSystems.ExecuteEvents.Execute(row.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
         StartSession.Click(Get<FrontlineButton>(row, "callButton"));
+        Assert.Equal("Select invited users ( 1 selected )", Get<FrontlineButton>(form, "selectInvitedUsersButton").textRef.text);
+        StartSession.Type(Get<FrontlineInputField>(form, "roomNameInputField"), "Seal workshop");
+        StartSession.Click(Get<FrontlineButton>(form, "allowChatButton"));
         StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
 
         Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Any(), 3000));
-        Assert.Equal(new[] { "u-ben" }, session.Backend.Store.All("immersiveRooms").Single()["InvitedUsers"].Select(user => (string)user));
+        JObject stored = session.Backend.Store.All("immersiveRooms").Single();
+        Assert.Equal(new[] { "u-ben" }, stored["InvitedUsers"].Select(user => (string)user));
+        Assert.Equal(("Seal workshop", false, "u-ana"), ((string)stored["RoomName"], (bool)stored["IsChatAllowed"], (string)stored["Owner"]["_id"]));
         // The room stands in the first environment the form offers.
-        Assert.Equal("Meeting Room Environment", (string)session.Backend.Store.All("immersiveRooms").Single()["EnvironmentAddress"]);
+        Assert.Equal("Meeting Room Environment", (string)stored["EnvironmentAddress"]);
         Assert.Empty(Unexpected(errors));
     }
 
@@ -308,4 +315,92 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         // animation's stop reads the active step), and the last step looks for one after it.
         Assert.Empty(Unexpected(errors).Where(error => !error.Contains("ProcedureFlowController.StopAnimation") && error != "ID 0 larger than connections size 0"));
     }
+
+    #region Rules
+
+    /// <summary>
+    /// The rooms page lists the user's own rooms, and on its workspace tab the workspace's public
+    /// ones (another's private room on neither), keeping them on the device; a running meeting shows
+    /// in progress with the thumbnail the backend keeps, one to come does not; another's room offers
+    /// its workspace owner Delete and Duplicate but not Edit.
+    /// </summary>
+    [Fact]
+    public void TheRoomsPage_ListsTheUsersRoomsAndOnItsTabTheWorkspaces_ARunningOneInProgressWithItsThumbnail_AndAnothersRoomCannotBeEdited()
+    {
+        session.Backend.Store.Add("files", new JObject { ["_id"] = "f-hall", ["Data"] = Convert.ToBase64String(new Texture2D(8, 4).EncodeToPNG()) });
+        JObject hall = StoredRoom("r-hall", "Training hall", "ben@acme.test", isPublic: true);
+        hall["MeetingStartDate"] = DateTime.UtcNow.AddHours(-1).ToString("o");
+        hall["ThumbnailUrl"] = session.Backend.Address + "/FileIO/files/f-hall/training-hall.png";
+        StoredRoom("r-mine", "Ana's bench", "ana@acme.test")["MeetingStartDate"] = DateTime.UtcNow.AddDays(1).ToString("o");
+        StoredRoom("r-bens", "Ben's bench", "ben@acme.test");
+        session.SignIn();
+        string[] Shown() => Object.FindObjectsOfType<ImmersiveRoomItemThumbnailViewer>().Select(cell => Get<FrontlineText>(cell, "itemName").text).ToArray();
+
+        Assert.False(Get<FrontlineButton>(Cell("Ana's bench"), "activeStateButton").gameObject.activeSelf);
+        Assert.Equal(new[] { "Ana's bench" }, Shown());
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "workspaceRoomsButton"));
+        ImmersiveRoomItemThumbnailViewer running = Cell("Training hall");
+        Assert.Equal(new[] { "Training hall" }, Shown());
+        Assert.True(Get<FrontlineButton>(running, "activeStateButton").gameObject.activeSelf);
+        Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.RawImage>(running, "thumbnailImage").gameObject.activeSelf
+                                           && Get<UnityEngine.UI.RawImage>(running, "thumbnailImage").texture?.width == 8, 3000));
+        Assert.Equal(new[] { "r-hall", "r-mine" }, ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).OrderBy(id => id));
+
+        StartSession.Click(Get<FrontlineButton>(running, "contextMenuButton"));
+        string[] Options() => Object.FindObjectsOfType<ContextMenuItemViewer>().SelectMany(viewer => viewer.GetComponentsInChildren<FrontlineText>()).Select(text => text.text).ToArray();
+        Assert.True(Player.RunUntil(() => Options().Contains("Duplicate"), 3000));
+        Assert.Equal(new[] { "Delete", "Duplicate" }, Options().Where(option => option != "").OrderBy(option => option));
+    }
+
+    /// <summary>
+    /// In the room, the other participants are listed as they join and leave, the user's device
+    /// beats every fifteen seconds; the room's objects are saved as they change and removed when
+    /// deleted, and the objects this device was editing are released when the user leaves.
+    /// </summary>
+    [Fact]
+    public void InTheRoom_PeersAreListedAsTheyJoinAndLeave_TheDeviceBeatsEveryFifteenSeconds_AndItsObjectsAreSavedDeletedAndReleased()
+    {
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        session.SignIn();
+        List<JObject> seen = Peer("r-pump");
+        Join("Pump hall");
+
+        var participants = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Participant>>>("participantsList");
+        var ben = new SELVEVIK.Data.Users.AppUser { id = "u-ben", Email = "ben@acme.test", Name = "Ben", DeviceGuid = "444555666" };
+        void FromBen(SELVEVIK.Data.ISyncData data) => peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(data) }));
+        FromBen(new JoinImmersiveRoomMessage(ben));
+        Assert.True(Player.RunUntil(() => participants.Value.Any(participant => participant.Email == "ben@acme.test"), 3000));
+        FromBen(new LeaveImmersiveRoomMessage(ben));
+        Assert.True(Player.RunUntil(() => participants.Value.All(participant => participant.Email != "ben@acme.test"), 3000));
+        bool Beat()
+        {
+            lock (seen)
+            {
+                return seen.Any(message => ((string)JObject.Parse((string)message["data"])["$type"]).Contains("ImmersiveRoomHeartBeat"));
+            }
+        }
+        Assert.True(Player.RunUntil(Beat, 3000));
+        Assert.True(Time.time >= 15);
+
+        // The room's objects change as the scene's objects tell: a note changed twice, one this device edits, the first deleted.
+        var sync = Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.ISyncData>>("syncLocalDataEvent");
+        string device = Get<Frontline.ScriptableData.Variables.ScriptableVariable<string>>(Object.FindObjectOfType<ImmersiveRoomPersistenceController>(), "deviceGUID").Value;
+        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-1", Text = "Check the seal" };
+        sync.Event.Invoke(note);
+        note.Text = "Check the seal twice";
+        sync.Event.Invoke(note);
+        sync.Event.Invoke(new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = device });
+        JObject Saved(string id) => session.Backend.Store.Find("sceneObjects", saved => (string)saved["SceneObjectIdentifier"] == id);
+        Assert.True(Player.RunUntil(() => Saved("note-1") != null && Saved("note-2") != null, 3000));
+        Assert.True(Player.RunUntil(() => (string)Saved("note-1")["Text"] == "Check the seal twice", 3000));
+        Assert.Equal("r-pump", (string)Saved("note-1")["ImmersiveRoomId"]);
+        note.IsDeleted = true;
+        sync.Event.Invoke(note);
+        Assert.True(Player.RunUntil(() => Saved("note-1") == null, 3000));
+
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
+        Assert.True(Player.RunUntil(() => Saved("note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
+    }
+
+    #endregion
 }

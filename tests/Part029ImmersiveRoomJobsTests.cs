@@ -169,73 +169,6 @@ public class Part029ImmersiveRoomJobsTests
         return (page, grids);
     }
 
-    [Fact]
-    public void RoomsPage_ListsTheWorkspacesPublicRoomsOrTheUsersPrivateOnes_KeepsThemOnTheDevice_AndOpensAChosenRoomsLobby()
-    {
-        Player.Reset();
-        TestHost.FreshDataFolder();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
-        StoredRoom(backend, "r-hall", "Training hall", "ben@acme.test", true);
-        StoredRoom(backend, "r-mine", "Ana's bench", "ana@acme.test", false);
-        StoredRoom(backend, "r-bens", "Ben's bench", "ben@acme.test", false);
-        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
-        var (_, grids) = NewRoomsPage();
-
-        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
-        Assert.Equal(new[] { "Training hall" }, grids.Last().Select(room => room.RoomName));
-        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = false;
-        Assert.Equal(new[] { "Ana's bench" }, grids.Last().Select(room => room.RoomName));
-        Assert.Equal(new[] { "r-hall", "r-mine" }, ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).OrderBy(id => id));
-
-        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("onImmersiveRoomThumbnailClickedEvent").Event.Invoke(grids.Last()[0]);
-        Assert.True(Player.RunUntil(() => Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomLobbyOpen").Value, 3000));
-        Assert.Equal("r-mine", Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties").Value.RoomId);
-    }
-
-    [Fact]
-    public void Rooms_ACreatedRoomIsSavedAndKept_ADuplicateIsTheUsersNewRoom_AndOnlyTheOwnerDeletesOne()
-    {
-        Player.Reset();
-        TestHost.FreshDataFolder();
-        using BackendHost backend = Part029ELHost.StartBackend();
-        Part029ELHost.SignIn(backend, "ben@acme.test", "acme");
-        StoredRoom(backend, "r-hall", "Training hall", "ana@acme.test", true);
-        Part029ELHost.Asset<ScriptableVariable<bool>>("isWorkspaceRoomsTabOpen").Value = true;
-        var (_, grids) = NewRoomsPage();
-        Assert.True(Player.RunUntil(() => grids.Any(), 3000));
-        var current = Part029ELHost.Asset<ScriptableVariable<ImmersiveRoomProperties>>("currentImmersiveRoomProperties");
-        var settingsOpen = Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomSettingsPanelOpen");
-        settingsOpen.Value = true;
-
-        current.Value = new ImmersiveRoomProperties { RoomId = "r-new", RoomName = "Seal workshop", IsPublic = true };
-        Part029ELHost.Asset<ScriptableEvent>("createImmersiveRoomEvent").Event.Invoke();
-        Assert.True(Player.RunUntil(() => !settingsOpen.Value, 3000));
-        Assert.Equal("u-ben", (string)backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-new")["Owner"]["_id"]);
-
-        ImmersiveRoomPropertiesShortData hall = grids.Last().Single(room => room.RoomId == "r-hall");
-        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("duplicateImmersiveRoomEvent").Event.Invoke(hall);
-        Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Count() == 3, 3000));
-        JObject copy = backend.Store.All("immersiveRooms").Single(r => (string)r["RoomName"] == "Training hall" && (string)r["RoomId"] != "r-hall");
-        Assert.Equal("u-ben", (string)copy["Owner"]["_id"]);
-
-        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(hall);
-        Player.RunFrames(30);
-        Assert.NotNull(backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "r-hall"));
-
-        Assert.True(Player.RunUntil(() => grids.Last().Any(room => room.RoomId == (string)copy["RoomId"]), 3000));
-        ImmersiveRoomPropertiesShortData mine = grids.Last().Single(room => room.RoomId == (string)copy["RoomId"]);
-        // What the device keeps when the page is asked to refresh after the delete.
-        List<string> kept = null;
-        Part029ELHost.Asset<ScriptableEvent>("refreshImmersiveRoomPageEvent").Event += () =>
-            kept = ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms").Select(room => room.RoomId).ToList();
-        Part029ELHost.Asset<ScriptableEvent<ImmersiveRoomPropertiesShortData>>("deleteImmersiveRoomEvent").Event.Invoke(mine);
-        Assert.True(Player.RunUntil(() => kept != null, 3000));
-        Assert.Equal(2, backend.Store.All("immersiveRooms").Count());
-        Assert.DoesNotContain(mine.RoomId, kept);
-        Assert.Contains("r-hall", kept);
-    }
-
     /// <summary>What the socket server stand-in relays on the room's event, as the peers get it.</summary>
     private static List<SocketMessage> RoomEvents(Room room, List<SocketMessage> into)
     {
@@ -255,31 +188,6 @@ public class Part029ImmersiveRoomJobsTests
     private static string Peer(ISyncData data) => JsonConvert.SerializeObject(new SocketMessage { roomId = "room-1", SenderSocketId = "peer-socket", data = data.ToJson() });
 
     [Fact]
-    public void RoomSocket_JoinsTheRoomAndAnnouncesTheUser_BeatsEveryFifteenSeconds_AndPeersJoiningAndLeavingAreListed()
-    {
-        using Room room = NewRoom("ben@acme.test", isHost: false);
-        ApplicationConfig.GetDefaultConferenceAppSocketEndPoint = room.Sockets.Address + "socket.io/";
-        Part029ELHost.NewCallManagers();
-        var events = RoomEvents(room, new List<SocketMessage>());
-        Part029ELHost.Scene<ImmersiveRoomParticipantsListController>("Participants");
-        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
-        Part029ELHost.Scene<ImmersiveRoomSocketNetworkController>("Immersive Room Socket");
-
-        Assert.True(Player.RunUntil(() => room.Sockets.MembersOf("room-1").Any() && events.Count == 1, 3000));
-        Assert.Equal("ben@acme.test", JObject.Parse(events[0].data)["user"]["Email"].ToString());
-        Assert.True(Player.RunUntil(() => events.Count == 2, 3000));
-        Assert.Contains("ImmersiveRoomHeartBeat", JObject.Parse(events[1].data)["$type"].ToString());
-        Assert.True(Time.time >= 15);
-
-        var ana = new AppUserShort { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" };
-        var participants = Part029ELHost.Asset<ScriptableVariable<List<Participant>>>("participantsList");
-        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new JoinImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
-        Assert.True(Player.RunUntil(() => participants.Value.Any(p => p.Email == "ana@acme.test"), 3000));
-        room.Sockets.Emit("room-1", "VirtualRoomEvent", Peer(new LeaveImmersiveRoomMessage(new AppUser { id = "u-ana", Email = "ana@acme.test", Name = "Ana", DeviceGuid = "111222333" })));
-        Assert.True(Player.RunUntil(() => participants.Value.All(p => p.Email != "ana@acme.test"), 3000));
-    }
-
-    [Fact]
     public void Permissions_TheHostsToggleIsSavedWithTheRoom_AndSentToThePeers()
     {
         using Room room = NewRoom("ana@acme.test", isHost: true);
@@ -294,38 +202,6 @@ public class Part029ImmersiveRoomJobsTests
         Assert.True(Player.RunUntil(() => (bool?)room.Backend.Store.Find("immersiveRooms", r => (string)r["RoomId"] == "room-1")["IsChatAllowed"] == true, 3000));
         var message = (ImmersiveRoomPermissionsController.UpdateImmersiveRoomPropertiesMessage)sent.Single();
         Assert.True(message.properties.IsChatAllowed);
-    }
-
-    [Fact]
-    public void Persistence_TheRoomsObjectsLoadOnOpening_ChangesAreSavedOncePerSecond_AndThisDevicesLocksAreReleasedOnLeaving()
-    {
-        using Room room = NewRoom("ana@acme.test", isHost: true);
-        StoredRoom(room.Backend, "room-1", "Pump line walk-through", "ana@acme.test", false);
-        Part029ELHost.Asset<ScriptableVariable<string>>("deviceGUID").Value = "111222333";
-        int loaded = 0;
-        Part029ELHost.Asset<ScriptableEvent>("doneSyncAllSceneObjectsEvent").Event += () => loaded++;
-        var persistence = Part029ELHost.Scene<ImmersiveRoomPersistenceController>("Persistence");
-        Part029ELHost.Asset<ScriptableVariable<bool>>("isImmersiveRoomOpen").Value = true;
-        Assert.True(Player.RunUntil(() => loaded == 1, 3000));
-
-        var sync = Part029ELHost.Asset<ScriptableEvent<ISyncData>>("syncLocalDataEvent");
-        var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-1", Text = "Check the seal" };
-        var locked = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = "111222333" };
-        sync.Event.Invoke(note);
-        note.Text = "Check the seal twice";
-        sync.Event.Invoke(note);
-        sync.Event.Invoke(locked);
-
-        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 2, 3000));
-        JObject saved = room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-1");
-        Assert.Equal(("Check the seal twice", "room-1"), ((string)saved["Text"], (string)saved["ImmersiveRoomId"]));
-
-        note.IsDeleted = true;
-        sync.Event.Invoke(note);
-        Assert.True(Player.RunUntil(() => room.Backend.Store.All("sceneObjects").Count() == 1, 3000));
-
-        Object.Destroy(persistence.gameObject);
-        Assert.True(Player.RunUntil(() => room.Backend.Store.Find("sceneObjects", o => (string)o["SceneObjectIdentifier"] == "note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
     }
 
     private static ISyncData Lobby(string kind, params object[] args) =>

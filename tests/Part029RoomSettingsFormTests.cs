@@ -9,63 +9,17 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Part 029 (subfolders): the immersive room settings form in the main menu the start builds,
-/// filled in by the user and saved to the backend stand-in.
+/// Part 029 (subfolders): the immersive room settings form in the main menu the start builds: an
+/// environment picked from its thumbnails in place of the first (a room filled in and saved is the
+/// start's rooms test).
 /// </summary>
-public class Part029RoomSettingsFormTests : System.IDisposable
+public class Part029RoomSettingsFormTests
 {
-    private Backend.BackendHost backend;
-
-    public void Dispose()
-    {
-        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
-        backend?.Dispose();
-    }
-
-    /// <summary>The main menu the start builds, Ana signed in, the new room form opened from the rooms page.</summary>
-    private ImmersiveRoomSettingsPanelViewer OpenNewRoomForm(out List<string> errors)
-    {
-        backend = Part029ELHost.StartBackend();
-        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
-        Program.RegisterScenes();
-        Part029ELHost.SignIn(backend, "ana@acme.test", "acme");
-        SceneManager.LoadScene(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(5);
-        errors = CollectErrors();
-        Part029ELHost.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "createNewRoomButton").gameObject);
-        Player.RunFrames(3);
-        return Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
-    }
-
-    [Fact]
-    public void ANewRoomsForm_OpensFromTheRoomsPage_AndSavesWhatIsTyped()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        var form = OpenNewRoomForm(out List<string> errors);
-
-        Assert.True(Get<GameObject>(form, "panelHolder").activeSelf);
-        Assert.Equal("New Room", Get<FrontlineText>(form, "settingsTitleText").text);
-        Get<FrontlineInputField>(form, "roomNameInputField").text = "Seal workshop";
-        Get<FrontlineInputField>(form, "roomDescriptionInputField").text = "Replacing the pump seal";
-        Part029ELHost.Click(Get<FrontlineButton>(form, "allowChatButton").gameObject);
-        Player.RunFrames(2);
-        Part029ELHost.Click(Get<FrontlineButton>(form, "saveButton").gameObject);
-
-        Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Any(), 3000));
-        JObject room = backend.Store.All("immersiveRooms").Single();
-        Assert.Equal(("Seal workshop", "Replacing the pump seal", false), ((string)room["RoomName"], (string)room["RoomDescription"], (bool)room["IsChatAllowed"]));
-        Assert.Equal("ana@acme.test", (string)room["Owner"]["Email"]);
-        Assert.True(Player.RunUntil(() => !Get<GameObject>(form, "panelHolder").activeSelf, 3000));
-        Assert.Empty(errors);
-    }
-
     [Fact]
     public void ANewRoomTakesTheFirstEnvironment_UntilAnotherIsPickedFromTheThumbnails()
     {
-        Player.Reset();
-        FreshDataFolder();
-        // The environments the app's addressables catalogue holds under their label.
+        using var session = new StartSession();
+        // Two more environments in the app's addressables catalogue under their label, before the start's own.
         foreach (string name in new[] { "Yard", "Hall" })
         {
             var environment = ScriptableObject.CreateInstance<EnvironmentThumbnailData>();
@@ -73,21 +27,25 @@ public class Part029RoomSettingsFormTests : System.IDisposable
             environment.EnvironmentReference = new UnityEngine.AddressableAssets.AssetReference("env-" + name.ToLowerInvariant());
             UnityEngine.AddressableAssets.Addressables.Register("Environments/" + name, environment, "Environment Thumbnails");
         }
-        var form = OpenNewRoomForm(out List<string> errors);
+        session.SignIn();
+        List<string> errors = CollectErrors();
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "createNewRoomButton"));
+        var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
         var environmentButton = Get<FrontlineButton>(form, "selectEnvironmentButton");
-        Assert.Equal("Environment: Yard", environmentButton.textRef.text);
+        Assert.True(Player.RunUntil(() => environmentButton.textRef.text == "Environment: Yard", 3000));
 
-        Part029ELHost.Click(environmentButton.gameObject);
+        StartSession.Click(environmentButton);
         var panel = Object.FindObjectOfType<SelectEnvironmentPanelViewer>();
         Assert.True(Get<GameObject>(panel, "panelHolder").activeSelf);
-        EnvironmentThumbnailViewer hall = panel.GetComponentsInChildren<EnvironmentThumbnailViewer>().Single(thumbnail => thumbnail.mediaData.EnvironmentName == "Hall");
-        Part029ELHost.Click(Get<FrontlineButton>(hall, "thumbnailButton").gameObject);
+        EnvironmentThumbnailViewer hall = null;
+        Assert.True(Player.RunUntil(() => (hall = panel.GetComponentsInChildren<EnvironmentThumbnailViewer>().SingleOrDefault(thumbnail => thumbnail.mediaData.EnvironmentName == "Hall")) != null, 3000));
+        StartSession.Click(Get<FrontlineButton>(hall, "thumbnailButton"));
         Assert.False(Get<GameObject>(panel, "panelHolder").activeSelf);
         Assert.Equal("Environment: Hall", environmentButton.textRef.text);
-        Part029ELHost.Click(Get<FrontlineButton>(form, "saveButton").gameObject);
+        StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
 
-        Assert.True(Player.RunUntil(() => backend.Store.All("immersiveRooms").Any(), 3000));
-        Assert.Equal("env-hall", (string)backend.Store.All("immersiveRooms").Single()["EnvironmentAddress"]);
+        Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Any(), 3000));
+        Assert.Equal("env-hall", (string)session.Backend.Store.All("immersiveRooms").Single()["EnvironmentAddress"]);
         Assert.Empty(errors);
     }
 }

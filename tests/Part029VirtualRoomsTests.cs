@@ -128,36 +128,6 @@ public class Part029VirtualRoomsTests : System.IDisposable
     }
 
     [Fact]
-    public void CreateForADigitalTwin_StoresTheRoomWithItsProcedure_AndJoinsItAsHost()
-    {
-        using var session = new Part029TzSession();
-        Global<ProcedureVariable>("Active Procedure");
-        Global<Frontline.ScriptableData.Variables.ScriptableFloatVariable>("Animation Camera Tween Time");
-        RoomsScene scene = BuildRooms();
-        var joined = new List<string>();
-        RemoteConnectionInterface.JoinRoomDelegate onJoin = joined.Add;
-        RemoteConnectionInterface.JoinRoomEvent += onJoin;
-        try
-        {
-            var twin = new Procedure { ProcedureIdentifier = "i-seal", ProcedureName = "Replace the pump seal", ProjectRef = "p-pumps" };
-            scene.Page.CreateRoomAndOpen(twin, new Project { ProjectIdentifier = "p-pumps" }, "vr-2002");
-
-            Assert.True(Player.RunUntil(() => joined.Contains("vr-2002"), 3000));
-            JObject room = session.Stored("rooms", "RoomIdentifier", "vr-2002");
-            Assert.Equal("room", (string)room["Kind"]);
-            Assert.Equal("i-seal", (string)room["ProcedureRef"]);
-            Assert.Equal("u-ana", (string)room["CreatedBy"]["_id"]);
-            Assert.True(ApplicationConfig.isVirtualRoomHost);
-            Assert.Equal("vr-2002", ApplicationConfig.activeSupportRoom.RoomIdentifier);
-            Assert.Equal("i-seal", ApplicationConfig.DigitalTwinIdentifier);
-        }
-        finally
-        {
-            RemoteConnectionInterface.JoinRoomEvent -= onJoin;
-        }
-    }
-
-    [Fact]
     public void DigitalTwinDropdown_ListsItsGroupsTwins_LeavesOutThoseWithoutWindowsFiles_AndPicksOne()
     {
         Player.Reset();
