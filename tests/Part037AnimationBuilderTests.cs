@@ -19,18 +19,14 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Part 037: the animation builder in the twin scene the start builds: opening it and the checks
-/// its save makes, its animations on the backend's stand-in (saved, refused for a taken name,
-/// fetched for a procedure), linking a saved animation to the procedure's step and restoring the
-/// procedure, leaving it with a save or discard prompt, the tools placed in the scene, the editor's
-/// state, its panels, and the angle trackers rigs use.
+/// its save makes, leaving it with a save or discard prompt and restoring the procedure, the tools
+/// placed in the scene, the editor's state, its panels, and the angle trackers rigs use (an
+/// animation saved on a step and a taken name refused are the start's procedure test).
 /// </summary>
 public class Part037AnimationBuilderTests : IDisposable
 {
-    private BackendHost backend;
-
     public void Dispose()
     {
-        backend?.Dispose();
         Player.Reset();
     }
 
@@ -51,17 +47,6 @@ public class Part037AnimationBuilderTests : IDisposable
         TwinLoaded();
         // The twin the builder animates, as its loading leaves it.
         ApplicationConfig.LoadedProcedure = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
-    }
-
-    private void SignIn()
-    {
-        backend = StartBackend();
-        ApplicationConfig.ServerEndPoint = backend.Address;
-        ApplicationConfig.ActiveDomain = "acme";
-        ApplicationConfig.RuntimeWorkspace = new Workspace("acme");
-        bool? signedIn = null;
-        LoginNetworkManager.Login("ana@acme.test", "ana-pass-1").Then(ok => signedIn = ok).Fail(_ => signedIn = false);
-        Assert.True(Player.RunUntil(() => signedIn != null, 1200) && signedIn == true);
     }
 
     private static string SaveReason(AnimationBuilderMainPanelViewer panel)
@@ -97,60 +82,6 @@ public class Part037AnimationBuilderTests : IDisposable
         name.text = "Open the valve";
         Assert.Equal("", SaveReason(panel));
         Assert.False(Get<GameObject>(panel, "warningPanel").activeSelf);
-    }
-
-    [Fact]
-    public void Animations_ASavedAnimationIsKept_ASecondOfTheSameNameIsRefusedWith531_AndAProceduresAnimationsAreFetched()
-    {
-        LoadTwin();
-        SignIn();
-        var codes = new List<int>();
-        var valve = new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps", InteractionData = "{}" };
-
-        CustomInteractionsNetworkManager.UpdateUserInteraction(valve, codes.Add);
-        Assert.True(Player.RunUntil(() => codes.Count == 1, 3000));
-        CustomInteractionsNetworkManager.UpdateUserInteraction(new CustomInteractionData { InteractiveStepID = "a-other", ActionName = "Open the valve", ProcedureRef = "i-twin", ProjectRef = "p-pumps" }, codes.Add);
-        Assert.True(Player.RunUntil(() => codes.Count == 2, 3000));
-        Assert.Equal(new[] { 200, 531 }, codes);
-
-        CustomInteractionData fetched = null;
-        CustomInteractionsNetworkManager.GetUserInteractionById("a-valve", found => fetched = found);
-        Assert.True(Player.RunUntil(() => fetched != null, 3000));
-        Assert.Equal("Open the valve", fetched.ActionName);
-
-        // The twin's procedures panel fetches the twin's animations when the twin of the active project becomes active.
-        Program.Asset<ScriptableVariable<Project>>("activeProject").Value = new Project { ProjectIdentifier = "p-pumps" };
-        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProjectRef = "p-pumps" };
-        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = twin;
-        Assert.True(Player.RunUntil(() => twin.customInteractionsData != null, 3000));
-        Assert.Equal("Open the valve", twin.customInteractionsData["a-valve"].ActionName);
-    }
-
-    [Fact]
-    public void ProcedureLink_ASavedAnimationGoesOnTheActiveStep_AndTheProcedureIsFetchedAgain()
-    {
-        LoadTwin();
-        SignIn();
-        var service = Program.Asset<AnimationBuilderProcedureService>("animationBuilderProcedureService");
-        var seal = new Procedure { ProcedureIdentifier = "i-seal", ProjectRef = "p-pumps" };
-        Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value = seal;
-        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-off" };
-        Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value = new Workspace("acme");
-        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
-        Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems").Value = new Dictionary<string, Procedure> { ["i-seal"] = seal };
-        Program.Asset<ScriptableVariable<Stack<NodeHistoryData>>>("activeProcedureHistory").Value = new Stack<NodeHistoryData>();
-        service.ToggleAnimationBuilderVariables(true);
-        bool linked = false;
-
-        service.ConnectAnimationToProcedure(new CustomInteractionData { InteractiveStepID = "a-valve", ActionName = "Open the valve", InteractionData = new InteractionCompoundData().Serialize() }, () => linked = true);
-
-        Assert.True(Player.RunUntil(() => linked, 3000));
-        JObject node = (JObject)backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "i-seal"))["NestedNodes"].Single(n => (string)n["Identifier"] == "n-off");
-        Assert.Equal("a-valve", (string)node["NodeInteractionItems"].Single()["InteractionId"]);
-        Procedure fetched = Program.Asset<ScriptableVariable<Procedure>>("activeProcedure").Value;
-        Assert.NotSame(seal, fetched);
-        Assert.Same(fetched, Program.Asset<ScriptableVariable<Dictionary<string, Procedure>>>("activeProjectItems").Value["i-seal"]);
-        Assert.Equal("a-valve", Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value.NodeInteractionItems.Single().InteractionId);
     }
 
     [Fact]

@@ -140,28 +140,6 @@ public class Part037ProcedureTwinStepTests
     }
 
     [Fact]
-    public void AStepWithoutAnimation_OffersAdd_AndAddOpensTheBuilderForANewAnimationNamedAfterTheStep()
-    {
-        LoadTwinScene();
-        ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { permissionsKeys = new List<string> { PermissionsManager.EDIT_PROCEDURES } };
-        Program.Asset<ScriptableVariable<bool>>("viewUnpublishedData").Value = true;
-        Program.Asset<ScriptableVariable<Node>>("activeProcedureNode").Value = new Node { Identifier = "n-seal", StepHeader = "Replace the seal" };
-        var viewer = Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>();
-        var add = Get<FrontlineButton>(viewer, "addAnimationButton");
-        Assert.True(add.gameObject.activeSelf);
-        Assert.False(Get<FrontlineButton>(viewer, "editAnimationButton").gameObject.activeSelf);
-
-        string name = null;
-        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<string>>("setAnimationNameEvent").Event += header => name = header;
-        add.Click();
-        Player.RunFrames(3);
-        Assert.True(Object.FindObjectOfType<CustomInteractionEditor>(true).gameObject.activeSelf);
-        Assert.True(Program.Asset<ScriptableVariable<bool>>("isCreatingNewAnimation").Value && Program.Asset<ScriptableVariable<bool>>("isEditingProcedureAnimation").Value);
-        // The name goes out for the builder's name field (whose handler the first commit leaves empty).
-        Assert.Equal("Replace the seal", name);
-    }
-
-    [Fact]
     public void TheTwinsProcedureList_SearchShowsMatchesFlat_ClearingGoesBackToTheTree_AndTheArrowOpensAFolder()
     {
         LoadTwinScene();

@@ -84,27 +84,4 @@ public class Part037VideoControllerTests
         Assert.False(scene.Player.isPlaying);
         Assert.Empty(errors);
     }
-
-    [Fact]
-    public void AVideoLoadedWithoutAutoplay_WaitsPaused_AndPlaysOnThePlayFlag()
-    {
-        Player.Reset();
-        VideoPlayer.StandInUrls["https://files.test/manual.mp4"] = new VideoClip { length = 10d, width = 640, height = 480 };
-        VideoScene scene = NewVideoScene();
-
-        scene.LoadRequest.Event("https://files.test/manual.mp4", false);
-        Assert.True(Player.RunUntil(() => scene.ReadyRatios.Count > 0, 3000));
-        Player.RunFrames(3);
-
-        Assert.Equal(0.75f, scene.ReadyRatios[0]);
-        Assert.False(scene.Player.isPlaying);
-        Assert.False(scene.IsPlaying.Value);
-
-        scene.IsPlaying.Value = true;
-        Assert.True(Player.RunUntil(() => scene.Player.isPlaying, 3000));
-        Player.RunFrames(3);
-        Assert.True(scene.Progress.Value > 0f);
-        Assert.Equal(10f, scene.Length.Value);
-        Assert.Equal(0, scene.FinishedCount);
-    }
 }

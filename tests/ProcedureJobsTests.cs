@@ -209,6 +209,8 @@ public class ProcedureJobsTests
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0), part.rotation) < 0.1f, part.eulerAngles.ToString());
         var player = Object.FindObjectOfType<VideoController>()._mediaPlayer;
         Assert.Equal(video, player.url);
+        // The step's video waits paused for the play button.
+        Assert.False(player.isPlaying);
         StartSession.Click(TestHost.Get<FrontlineButton>(InScene<VideoControlsViewer>(Program.DigitalTwinViewerSceneName), "playButton"));
         Assert.True(Player.RunUntil(() => player.isPlaying, 3000));
 
@@ -241,6 +243,8 @@ public class ProcedureJobsTests
         Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-off", 3000));
 
         FrontlineButton add = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "addAnimationButton");
+        // A step without an animation offers Add, not Edit.
+        Assert.False(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "editAnimationButton").gameObject.activeSelf);
         // The popups the user is shown (the popups service's messages).
         var popups = new List<PopupData>();
         Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<PopupData>>("showChoiceMessagePopupEvent").Event += popups.Add;
@@ -270,6 +274,10 @@ public class ProcedureJobsTests
         JObject saved = null;
         Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Pull the seal out")) != null, 3000));
         Assert.Equal((twin, "p-pumps"), ((string)saved["ProcedureRef"], (string)saved["ProjectRef"]));
+        // Its preview clip, rendered from the twin's camera, is uploaded and linked; the local file removed.
+        JObject clip = session.Backend.Store.Find("files", file => (string)file["FileName"] == "Pull the seal out.webm");
+        Assert.Equal((string)clip["_id"], ((string)saved["InteractionPreviewLink"]).Split('/')[^2]);
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Pull the seal out.webm")));
         JToken Step(string id) => session.Backend.Store.Find("items", item => (string)item["ProcedureIdentifier"] == "i-seal")["NestedNodes"].Single(node => (string)node["Identifier"] == id);
         Assert.True(Player.RunUntil(() => Step("n-off")["NodeInteractionItems"]?.Any() == true, 3000));
         Assert.Equal((string)saved["InteractiveStepID"], (string)Step("n-off")["NodeInteractionItems"].Single()["InteractionId"]);
