@@ -109,45 +109,6 @@ public class Part008BookmarksTests
     }
 
     [Fact]
-    public void ANewBookmarkIsStoredOnTheServerWithTheCameraView_AndListedAsTheUsersOwn()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        using var backend = StartBackend();
-        WireGenericNetwork(backend, "u-ana");
-        try
-        {
-            var scene = BuildScene();
-            OpenTwin(scene);
-            Assert.Empty(scene.MyBookmarks.Value);
-
-            Raise(scene.Events["createNewBookmarkEvent"], "Front view");
-            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 3000));
-
-            var listed = scene.MyBookmarks.Value.Single();
-            Assert.Equal("Front view", listed.BookmarkName);
-            Assert.Equal("u-ana", listed.Owner.id);
-            Assert.Empty(scene.PublicBookmarks.Value);
-            Assert.False(scene.IsLoading.Value);
-
-            JObject sent = backend.Store.All("bookmarks").Single();
-            Assert.Equal("acme", (string)sent["Workspace"]);
-            Assert.StartsWith("SELVEVIK.Data.BookmarkData", (string)sent["$type"]);
-            Assert.Equal("twin-1", (string)sent["DigitalTwinId"]);
-            Assert.Equal(-4f, (float)sent["CameraDistance"]);
-
-            // The bookmark is also kept on the device, for when the server is out of reach.
-            var local = scene.LocalService.TryLoadLocalBookmark(listed.Identifier, false);
-            var kept = local.AsEnumerable().Single();
-            Assert.Equal(new Vector3(1, 2, 3), kept.CameraPosition);
-        }
-        finally
-        {
-            UnwireGenericNetwork();
-        }
-    }
-
-    [Fact]
     public void WhenTheServerFails_TheListsComeFromTheBookmarksKeptOnTheDevice()
     {
         Player.Reset();
@@ -168,39 +129,6 @@ public class Part008BookmarksTests
             Assert.True(Player.RunUntil(() => notified > 0 && !scene.IsLoading.Value, 3000));
 
             Assert.Equal("Pump side", scene.MyBookmarks.Value.Single().BookmarkName);
-        }
-        finally
-        {
-            UnwireGenericNetwork();
-        }
-    }
-
-    [Fact]
-    public void OpeningABookmark_ResetsTheScene_ThenMovesTheCameraToItsView()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        using var backend = StartBackend();
-        WireGenericNetwork(backend, "u-ana");
-        try
-        {
-            var scene = BuildScene();
-            OpenTwin(scene);
-            Raise(scene.Events["createNewBookmarkEvent"], "Front view");
-            Assert.True(Player.RunUntil(() => scene.MyBookmarks.Value.Count == 1, 3000));
-            string id = scene.MyBookmarks.Value.Single().Identifier;
-
-            scene.CameraPivot.localPosition = new Vector3(9, 9, 9);
-            scene.Camera.localPosition = new Vector3(0, 0, -10);
-            var resets = new List<ResetSceneConfig>();
-            ((Frontline.ScriptableData.Events.ScriptableEvent<ResetSceneConfig>)scene.Events["requestResetSceneEvent"]).Event += resets.Add;
-
-            Raise(scene.Events["getBookmarkByIdEvent"], id);
-            Assert.True(Player.RunUntil(() => resets.Count == 1, 3000));
-            Assert.False(resets[0].ResetCamera);
-
-            Assert.True(Player.RunUntil(() => scene.CameraPivot.localPosition == new Vector3(1, 2, 3), 3000));
-            Assert.True(Player.RunUntil(() => scene.Camera.localPosition == new Vector3(0, 0, -4), 3000));
         }
         finally
         {

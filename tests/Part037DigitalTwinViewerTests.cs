@@ -382,51 +382,36 @@ public class Part037DigitalTwinViewerTests : IDisposable
         Assert.Equal(new[] { "move pump", "hide valve" }, done);
     }
 
+    /// <summary>
+    /// The twin's exit for a guest (as the guest login leaves the session) who opened a twin of
+    /// another workspace: the exit clears the session's twin and gives the guest back the guest
+    /// workspace.
+    /// </summary>
     [Fact]
-    public void Opening_ATwinLoadedFromTheKnowledgeBaseBecomesTheActiveTwinAndOpens()
+    public void Exit_ClearsTheSessionsTwin_AndGivesAGuestBackTheGuestWorkspace()
     {
-        LoadTwinScene();
-        var twin = new Procedure { ProcedureIdentifier = "i-twin", ProcedureName = "Pump digital twin", ProcedureType = ProcedureTypeEnum.Fusion };
-        var opened = new List<Procedure>();
-        Program.Asset<ScriptableEvent<Procedure>>("openDigitalTwinEvent").Event += opened.Add;
-
-        Program.Asset<ScriptableEvent<Procedure>>("digitalTwinLoadedEvent").Event.Invoke(twin);
-
-        Assert.Same(twin, Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
-        Assert.Same(twin, opened.Single());
-    }
-
-    [Fact]
-    public void Exit_ClosesTheTwinScene_ClearsTheSessionsTwin_AndGivesAGuestBackTheGuestWorkspace()
-    {
-        Player.Reset();
-        FreshDataFolder();
-        Program.RegisterScenes();
-        SceneManager.LoadScene(ApplicationConfig.MainMenuSceneName);
-        Player.RunFrames(3);
-        var guest = new Workspace("demo");
-        Program.Asset<ScriptableVariable<Workspace>>("guestWorkspace").Value = guest;
-        Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value = new Workspace("acme");
+        using var session = new StartSession();
+        session.SignIn();
+        Program.Asset<ScriptableVariable<Workspace>>("guestWorkspace").Value = new Workspace("demo");
         Flag("wasLoggedInAsAGuest").Value = true;
-        SceneManager.LoadScene(Program.DigitalTwinViewerSceneName, LoadSceneMode.Additive);
-        Player.RunFrames(3);
-        // The scene's loader unloads it when the exit raises the unload (DigitalTwinLoadingController.CloseScene).
-        UnityEngine.Events.UnityAction unload = null;
-        unload = () =>
+        foreach (string card in new[] { "Pump maintenance", "Pump digital twin" })
         {
-            SceneManager.UnloadSceneAsync(Program.DigitalTwinViewerSceneName);
-            Functions.OnUnloadData.RemoveListener(unload);
-        };
-        Functions.OnUnloadData.AddListener(unload);
-        Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value = new Procedure { ProcedureIdentifier = "i-twin" };
-        ApplicationConfig.Is3DActive = true;
+            KnowledgeBaseItemViewer Card() => Object.FindObjectsOfType<KnowledgeBaseItemViewer>()
+                .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == card);
+            Assert.True(Player.RunUntil(() => Card() != null, 3000));
+            StartSession.Click(Card().transform.Find("backgroundButton"));
+        }
+        Assert.True(Player.RunUntil(() => GameObject.Find("Housing") != null, 3000));
+        Assert.NotNull(Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
+        var workspaces = new List<string>();
+        Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").OnValueChanged += workspace => workspaces.Add(workspace.Name);
 
-        Find<DigitalTwinMainMenuViewer>().GetComponentsInChildren<FrontlineButton>(true).Single(button => button.name == "exitButton").Click();
+        StartSession.Click(Find<DigitalTwinMainMenuViewer>().GetComponentsInChildren<FrontlineButton>(true).Single(button => button.name == "exitButton"));
 
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
         Assert.Null(Program.Asset<ScriptableVariable<Procedure>>("activeDigitalTwin").Value);
         Assert.False(Flag("isDigitalTwinOpen").Value);
         Assert.False(ApplicationConfig.Is3DActive);
-        Assert.Equal("demo", Program.Asset<ScriptableVariable<Workspace>>("activeWorkspace").Value.Name);
+        Assert.Equal("demo", workspaces.First());
     }
 }

@@ -208,6 +208,8 @@ public class Part037TwinAuthoringStartTests
         Shortcut(KeyCode.D);
         Assert.True(Player.RunUntil(() => Seals() == 2, 3000));
         Assert.True(Player.RunUntil(() => Rows(tree).Contains("Seal Copy"), 3000));
+        // The copy has an id of its own.
+        Assert.Equal(2, pump.GetComponentsInChildren<SELVEVIK.Tools.InteractableObject>().Where(part => part.name.StartsWith("Seal")).Select(part => part.Identifier).Distinct().Count());
 
         // The copy, which the duplication picks, is deleted, and Ctrl+Z brings it back.
         Shortcut(KeyCode.Delete, control: false);

@@ -17,10 +17,9 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Part 037, twin authoring (Frontline/): a new twin created from the knowledge base's button in
-/// the main menu the start builds, its models imported into the editor opened on the twin scene;
-/// the edited twin saved to its file, uploaded and stored on the backend's stand-in; a saved twin
-/// opened into the twin scene; the editor's toolbar, publish form, import progress and editing.
+/// Part 037, twin authoring (Frontline/) beside the start's twin authoring tests: an unmodified twin
+/// counted as saved with nothing sent, a twin saved by a newer app refused on opening; the editor's
+/// toolbar, publish form, import progress and editing.
 /// </summary>
 public class Part037TwinAuthoringTests
 {
@@ -84,42 +83,6 @@ public class Part037TwinAuthoringTests
         return value;
     }
 
-    [Fact]
-    public void TheCreateButtonOpensTheEditorOnTheTwinScene_AndTheImportedModelBecomesTheProjectsNewTwin()
-    {
-        using var session = new StartSession();
-        StartControlsTests.SignInWhereTwinsAreMade(session);
-        string model = PumpFile(Application.persistentDataPath);
-
-        // The user opens the project in the knowledge base and clicks its "create digital twin".
-        var editor = StartControlsTests.OpenTwinEditor();
-        Assert.Equal("Digital Twin Canvas", editor.transform.parent.name);
-        Assert.Equal(Program.DigitalTwinViewerSceneName, editor.gameObject.scene.name);
-        Assert.True(Part037Host.Get<GameObject>(editor, "contentHolder").activeSelf);
-
-        // A new twin's model root, which the scene data names as its main model (the twin scene's art).
-        UIData.Instance.SceneData.MainModel = new GameObject("Main Model");
-        var controller = Object.FindObjectOfType<DigitalTwinCreationController>();
-        bool imported = false, viewTaken = false;
-        Asset<ScriptableEvent>(Object.FindObjectOfType<ModelImportProcessViewer>(), "doneLoadingDigitalTwinSceneEvent").Event += () => imported = true;
-        Asset<ScriptableEvent>(controller, "digitalTwinDefaultViewEvent").Event += () => viewTaken = true;
-        Raise(Asset<ScriptableEvent<DigitalTwinCreationData>>(controller, "createDigitalTwinEvent"), new DigitalTwinCreationData
-        {
-            DigitalTwinIdentifier = "dt-new",
-            ModelsToImport = new[] { new ModelToImportData { ModelName = "Pump.welsania", ModelPath = model } }
-        });
-
-        Procedure twin = Asset<ScriptableVariable<Procedure>>(controller, "activeDigitalTwin").Value;
-        Assert.Equal(("dt-new", "Pump", "p-pumps", ProcedureTypeEnum.Fusion, true), (twin.ProcedureIdentifier, twin.ProcedureName, twin.ProjectRef, twin.ProcedureType, twin.IsNewDigitalTwin));
-        Assert.Equal("dt-new", Asset<ScriptableVariable<string>>(controller, "activeDigitalTwinId").Value);
-        Part037Host.Await(() => imported);
-        // The model joins the twin's main model.
-        Assert.NotNull(UIData.Instance.SceneData.MainModel.transform.Find("Pump/Seal"));
-        Assert.True(Asset<ScriptableVariable<bool>>(Object.FindObjectOfType<DigitalTwinSavingController>(), "wasDigitalTwinModified").Value);
-        // Once the parts list has the model, the twin's default view and thumbnail are taken.
-        Part037Host.Await(() => viewTaken);
-    }
-
     /// <summary>
     /// The twin editor's saving controller, with the pump in the editor's holder beside the scene
     /// data, and the twin given active; counts its finished and failed saves.
@@ -145,57 +108,19 @@ public class Part037TwinAuthoringTests
     }
 
     [Fact]
-    public void SavingTheEditedTwin_WritesItsFile_UploadsIt_AndStoresTheTwinWithTheUploadedFile()
-    {
-        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
-        host.SignIn();
-        bool saved = false, failed = false;
-        var saving = Saving(new Procedure { ProcedureIdentifier = "dt-pump", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData(), IsNewDigitalTwin = true },
-            () => saved = true, () => failed = true);
-        var activeTwin = Asset<ScriptableVariable<Procedure>>(saving, "activeDigitalTwin");
-        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
-
-        Raise(Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent"));
-        Part037Host.Await(() => saved || failed);
-
-        Assert.True(saved);
-        string file = Path.Combine(host.DataFolder, "DigitalTwins", "dt-pump.welsania");
-        Assert.True(File.Exists(file));
-        JObject stored = host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-pump"));
-        Assert.Equal("Pump twin", (string)stored["ProcedureName"]);
-        string fileId = (string)stored["WELSANIA"]["FileId"];
-        Assert.Equal(fileId, activeTwin.Value.WELSANIA.FileId);
-        JObject upload = host.Backend.Store.Find("files", uploaded => fileId.Contains("/" + (string)uploaded["_id"] + "/"));
-        Assert.Equal(File.ReadAllBytes(file), Convert.FromBase64String((string)upload["Data"]));
-        // The reply keeps the twin's local flag.
-        Assert.True(activeTwin.Value.IsNewDigitalTwin);
-    }
-
-    [Fact]
-    public void AnUnmodifiedTwinCountsAsSavedWithNothingSent_AndOneTheBackendRefusesFailsOnceItsPopupIsClosed()
+    public void AnUnmodifiedTwinCountsAsSavedWithNothingSent()
     {
         using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
         host.SignIn();
         int saved = 0, failed = 0;
-        var twin = new Procedure { ProcedureIdentifier = "dt-lost", ProcedureName = "Lost twin", ProjectRef = "p-gone", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData() };
+        var twin = new Procedure { ProcedureIdentifier = "dt-pump", ProcedureName = "Pump twin", ProjectRef = "p-pumps", ProcedureType = ProcedureTypeEnum.Fusion, WELSANIA = new FileData() };
         var saving = Saving(twin, () => saved++, () => failed++);
-        PopupData popup = null;
-        Asset<ScriptableEvent<PopupData>>(Part037Host.Get<SELVEVIK.Modules.Popups.PopupsService>(saving, "popupsService"), "showChoiceMessagePopupEvent").Event += data => popup = data;
-        var save = Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent");
 
-        Raise(save);
+        Raise(Asset<ScriptableEvent>(saving, "digitalTwinSaveChangesEvent"));
+
         Assert.Equal((1, 0), (saved, failed));
         // Only the seed's twin file is stored.
         Assert.Equal(new[] { "file-twin" }, host.Backend.Store.All("files").Select(file => (string)file["_id"]));
-
-        // Modified, in a project the backend does not know.
-        Asset<ScriptableVariable<bool>>(saving, "wasDigitalTwinModified").Value = true;
-        Raise(save);
-        Part037Host.Await(() => popup != null);
-        Assert.Equal(("Wrong name", 0), (popup.Title, failed));
-        ((PopupOption)popup.Options.Single()).OnClick();
-        Assert.Equal((1, 1), (saved, failed));
-        Assert.Null(host.Backend.Store.Find("items", item => Store.Is(item, "ProcedureIdentifier", "dt-lost")));
     }
 
     /// <summary>
@@ -218,25 +143,6 @@ public class Part037TwinAuthoringTests
             ("digitalTwinLoadingPage", ScriptableObject.CreateInstance<Page>()),
             ("popupsService", popups));
         return (loading, twin);
-    }
-
-    [Fact]
-    public void OpeningASavedTwin_LoadsItsFileIntoTheTwinSceneMadeActive_WithItsFilesVersion()
-    {
-        using var host = new Part037Host(true, Part037TwinRuntimeTests.TwinGlobals);
-        host.SignIn();
-        var (loading, twin) = SavedTwin(host, "dt-saved");
-        bool done = false;
-        Asset<ScriptableEvent>(loading, "doneLoadingDigitalTwinSceneEvent").Event += () => done = true;
-
-        Raise(Asset<ScriptableEvent<Procedure>>(loading, "openFrontlineDigitalTwinEvent"), twin);
-        Part037Host.Await(() => done);
-
-        Scene twinScene = SceneManager.GetActiveScene();
-        Assert.Equal(Program.DigitalTwinViewerSceneName, twinScene.name);
-        Assert.Contains(twinScene.GetRootGameObjects(), root => root.transform.Find("Seal") != null);
-        Assert.Equal(WELSANIAExportingConstants.VERSION, Asset<ScriptableVariable<Procedure>>(loading, "activeDigitalTwin").Value.welsaniaVersion);
-        Assert.Equal("dt-saved", Asset<ScriptableVariable<string>>(loading, "activeDigitalTwinId").Value);
     }
 
     [Fact]

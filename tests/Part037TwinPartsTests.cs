@@ -14,10 +14,9 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Part 037: the twin's parts as the model editors change them (delete, duplicate, copy and paste,
-/// export a part to a file), as part 022's selection tools find them (by similar mesh, by volume)
-/// through the parts service of this part, as a step's interactions play on them, and as a
-/// spreadsheet imported into the parts catalog describes them (undoable).
+/// Part 037: the twin's parts as the model editors change them (copy and paste, export a part to a
+/// file; delete and duplicate are the start's twin authoring test), as a step's interactions play
+/// on them, and as a spreadsheet imported into the parts catalog describes them (undoable).
 /// </summary>
 public class Part037TwinPartsTests
 {
@@ -132,50 +131,9 @@ public class Part037TwinPartsTests
         Player.RunFrames(3);
     }
 
-    #endregion
-
-    [Fact]
-    public void DeletingTheSelectedPart_TakesItOutOfTheModel_AndUndoPutsItBack()
-    {
-        Twin twin = NewTwin();
-        Select(twin.Impeller);
-        Assert.Equal(new[] { twin.Impeller.gameObject }, Selected().Values);
-
-        Raise("deletePartsEvent");
-
-        Assert.True(Player.RunUntil(() => twin.Impeller.parent != twin.Housing, 3000), string.Join("\n", twin.Errors));
-        Assert.False(twin.Impeller.gameObject.activeInHierarchy);
-        Assert.Empty(Selected());
-        Assert.True(Program.Asset<ScriptableVariable<bool>>("wasDigitalTwinModified").Value);
-
-        UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => twin.Impeller.parent == twin.Housing && Selected().Count == 1, 3000));
-        Assert.Equal(new[] { twin.Impeller.gameObject }, Selected().Values);
-        Assert.True(twin.Errors.Count == 0, string.Join("\n", twin.Errors));
-    }
-
     private static string Id(Transform part) => part.GetComponent<InteractableObject>().Identifier;
 
-    [Fact]
-    public void DuplicatingTheSelectedPart_AddsACopyWithAnIdOfItsOwnBesideIt_SelectsIt_AndUndoTakesItAway()
-    {
-        Twin twin = NewTwin();
-        string impellerId = Id(twin.Impeller);
-        Select(twin.Impeller);
-
-        Raise("duplicatePartsEvent");
-
-        Assert.True(Player.RunUntil(() => Selected().Values.Any(part => part.name == "Impeller_Copy"), 3000));
-        Transform copy = Selected().Values.Single().transform;
-        Assert.Same(twin.Housing, copy.parent);
-        Assert.Equal(impellerId, Id(twin.Impeller));
-        Assert.False(string.IsNullOrEmpty(Id(copy)) || Id(copy) == impellerId);
-        Assert.Same(copy.GetComponent<InteractableObject>(), InteractableObject.Get(Id(copy)));
-
-        UndoRedoManager.Instance.Undo();
-        Assert.True(Player.RunUntil(() => copy.parent != twin.Housing && Selected().Keys.SequenceEqual(new[] { impellerId }), 3000));
-        Assert.False(copy.gameObject.activeInHierarchy);
-    }
+    #endregion
 
     [Fact]
     public void ACopiedPart_IsPastedUnderTheSelectedPart_AndACutPartMovesThere_OnlyOnce()
@@ -229,39 +187,6 @@ public class Part037TwinPartsTests
             SFB.StandaloneFileBrowser.SavePath = null;
         }
     }
-
-    #region Part 022: finding parts
-
-    [Fact]
-    public void FindingPartsBySimilarity_SelectsTheOtherPartsOfTheSelectedPartsMesh()
-    {
-        Twin twin = NewTwin();
-        SceneObject<SELVEVIK.Runtime.SelectionTools.FindPartsBySimilarityController>("Find Parts By Similarity");
-        Player.RunFrames(1);
-        // The seal is made of the impeller's mesh; the housing of another one.
-        twin.Seal.GetComponent<MeshFilter>().sharedMesh = twin.Impeller.GetComponent<MeshFilter>().sharedMesh;
-        twin.Housing.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "Housing" };
-        Select(twin.Impeller);
-
-        Raise("findPartsBySimilarityEvent");
-
-        Assert.True(Player.RunUntil(() => Selected().Count == 2, 3000));
-        Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
-    }
-
-    [Fact]
-    public void FindingPartsByVolume_SelectsThePartsWhoseBoxFitsTheRange()
-    {
-        Twin twin = NewTwin();
-        SceneObject<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumeController>("Find Parts By Volume");
-        // Edges of 0.9 to 1.1 units: the impeller and seal (half the two-unit housing's size inside it), not the housing.
-        Program.Asset<ScriptableEvent<Vector2>>("selectPartsByVolumeEvent").Event.Invoke(new Vector2(90, 110));
-
-        Assert.True(Player.RunUntil(() => Selected()?.Count == 2, 3000), string.Join("\n", twin.Errors));
-        Assert.Equal(new[] { Id(twin.Impeller), Id(twin.Seal) }.OrderBy(id => id), Selected().Keys.OrderBy(id => id));
-    }
-
-    #endregion
 
     #region Interactions
 

@@ -8,7 +8,8 @@ using ApplicationConfig = SELVEVIK.Static.ApplicationConfig;
 
 /// <summary>
 /// The main menu's flow from a login against the backend stand-in: the knowledge base, a
-/// procedure's first step, the digital twin viewer and back.
+/// procedure's first step and back (the digital twin viewer's opening and exit are the twin
+/// viewer's test).
 /// </summary>
 public class StartScenesTests
 {
@@ -23,7 +24,7 @@ public class StartScenesTests
     /// Signs in through the start's login page, and acts as the user in the main menu it loads.
     /// </summary>
     [Fact]
-    public void AfterALogin_TheMainMenuListsTheKnowledgeBase_OpensAProceduresFirstStep_AndTheTwinViewer_AndComesBack()
+    public void AfterALogin_TheMainMenuListsTheKnowledgeBase_OpensAProceduresFirstStep_AndComesBack()
     {
         using var session = new StartSession(withSocketServer: false);
         session.SignIn();
@@ -46,17 +47,6 @@ public class StartScenesTests
 
         StartSession.Click(preparation.transform.Find("backButton"));
         Player.RunFrames(10);
-        StartSession.Click(Card("Pump digital twin"));
-        Assert.True(Player.RunUntil(() => SceneRefs.instance != null, 3000));
-        Assert.True(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded);
-        // The seed's twin is in the scene.
-        Assert.True(Player.RunUntil(() => GameObject.Find("Housing") != null, 3000));
-
-        // The twin's exit, as its button raises it.
-        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent>("Exit Digital Twin Event").Event.Invoke();
-        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
-        Player.RunFrames(10);
-        Assert.Equal(ApplicationConfig.MainMenuSceneName, SceneManager.GetActiveScene().name);
         Assert.Contains("Replace the pump seal", Cards());
     }
 }
