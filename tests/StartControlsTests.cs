@@ -12,9 +12,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start's scenes as a user meets them: a control whose owner listens to its value change is a
-/// toggle that runs the owner's handler (the side bar's pages), an input field takes typed keys (the
-/// room form's name), and a scene the code loads through the login scene's scene connector comes in
-/// (the twin editor opened from the knowledge base).
+/// toggle that runs the owner's handler (the side bar's pages, only the knowledge base offline), an
+/// input field takes typed keys (the room form's name), and a scene the code loads through the login
+/// scene's scene connector comes in (the twin editor opened from the knowledge base).
 /// </summary>
 public class StartControlsTests
 {
@@ -68,12 +68,17 @@ public class StartControlsTests
         StartSession.Type(Get<FrontlineInputField>(form, "roomNameInputField"), "Pump line walk-through");
         Assert.Equal("Pump line walk-through", Get<ScriptableVariable<string>>(form, "roomName").Value);
 
-        // Back on the knowledge base, the project's "create digital twin" opens the twin editor on
-        // the twin scene, loaded beside the main menu.
-        StartSession.Click(Get<FrontlineButton>(form, "cancelButton"));
+        // Back on the knowledge base (the switch closes the form), the project's "create digital
+        // twin" opens the twin editor on the twin scene, loaded beside the main menu.
         StartSession.Click(Get<FrontlineButton>(sideBar, "KnowledgeBaseToggle"));
         Assert.True(Get<GameObject>(pages, "KnowledgeBasePage").activeSelf);
         Assert.False(Get<FrontlineButton>(sideBar, "VirtualRoomToggle").isOn);
+        Assert.False(Get<ScriptableVariable<bool>>(pages, "isImmersiveRoomSettingsPanelOpen").Value);
+        // Offline only the knowledge base shows.
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        StartSession.Click(Get<FrontlineButton>(sideBar, "VirtualRoomToggle"));
+        Assert.True(Get<GameObject>(pages, "KnowledgeBasePage").activeSelf);
+        Assert.False(Get<GameObject>(pages, "VirtualRoomPage").activeSelf);
         Assert.Equal(Program.DigitalTwinViewerSceneName, OpenTwinEditor().gameObject.scene.name);
         Assert.Equal(SELVEVIK.Static.ApplicationConfig.MainMenuSceneName, SceneManager.GetSceneAt(0).name);
         Assert.DoesNotContain(errors, error => error.Contains("SceneConnector") || error.Contains("ChangeScene"));
