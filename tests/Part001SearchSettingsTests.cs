@@ -27,7 +27,7 @@ public class Part001SearchSettingsTests
     public void TheUserEditsTheSearchSettings_EachChangeIsNotified_AndSelectingAProcedureClosesThePanel()
     {
         Player.Reset();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         // The settings asset as the project holds it: comma-separated words, filtering off.
         var settings = ScriptableObject.CreateInstance<ScriptableSearchSettingsDataVariable>();
         settings.Value = new SearchSettingsData { Separator = ',', IsContextualFilteringEnabled = false };

@@ -29,7 +29,7 @@ public class Part008BookmarksPanelTests
     /// <summary>The twin's bookmarks panel with its list, sharing the controller's variables, opened with two bookmarks of the user's.</summary>
     private static Panel OpenPanel(Backend.BackendHost backend)
     {
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         var panel = new Panel { Twin = Part008BookmarksTests.BuildScene() };
         Part008BookmarksTests.OpenTwin(panel.Twin);
         foreach (string name in new[] { "Front view", "Pump side" })

@@ -34,7 +34,7 @@ public class Part010ArPlacementTests
     public void TheTwinsTargetsPutTheHudInObjectMode_TheUserSwitchesToManualAndPlaces_AndAsksForTheTutorial()
     {
         Player.Reset();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         ARPlacementViewer hud = Component<ARPlacementViewer>("AR Placement");
         Get<RectTransform>(hud, "placementMessagePanel").gameObject.AddComponent<CanvasGroup>();
         foreach (string toggle in new[] { "objectDetectionModeButton", "manualModeButton", "showDebugButton", "autoPlaceToggle" })
@@ -83,7 +83,7 @@ public class Part010ArPlacementTests
     public void TheTutorialOffersTheDefaultTargets_ShowsTheOthersOnRequest_AndContinueHandsOnThePickedOne()
     {
         Player.Reset();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         var pump = new ObjectTargetItem { ObjectTargetName = "Pump", DefaultTracker = true };
         var valve = new ObjectTargetItem { ObjectTargetName = "Valve" };
         PlacementTutorialPanelViewer tutorial = Component<PlacementTutorialPanelViewer>("Placement Tutorial");

@@ -17,8 +17,9 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Immersive rooms (part 029's files E to L): the admission of guests by the host, over the socket
-/// stand-in, run as the room scene holds its controllers.
+/// Immersive rooms (part 029's files E to L): the admission of guests by the host, the host's
+/// permissions and the lobby's asking for the room, over the socket stand-in, run as the room scene
+/// holds its controllers.
 /// </summary>
 public class Part029ImmersiveRoomJobsTests
 {
@@ -158,34 +159,6 @@ public class Part029ImmersiveRoomJobsTests
             ["Workspace"] = "acme", ["RoomId"] = id, ["RoomName"] = name, ["IsPublic"] = isPublic,
             ["Owner"] = Store.Public(backend.Store.UserByEmail(ownerEmail)), ["MeetingStartDate"] = "2024-01-01T00:00:00Z"
         });
-
-    /// <summary>The rooms page as the main menu holds it: the page's controller and the rooms' creation controller.</summary>
-    private static (ImmersiveRoomPageController Page, List<List<ImmersiveRoomPropertiesShortData>> Grids) NewRoomsPage()
-    {
-        var grids = new List<List<ImmersiveRoomPropertiesShortData>>();
-        Part029ELHost.Asset<ScriptableEvent<List<ImmersiveRoomPropertiesShortData>>>("changeImmersiveRoomPageGridDataEvent").Event += grids.Add;
-        Part029ELHost.Scene<ImmersiveRoomCreationController>("Immersive Room Creation");
-        var page = Part029ELHost.Scene<ImmersiveRoomPageController>("Immersive Rooms Page");
-        return (page, grids);
-    }
-
-    /// <summary>What the socket server stand-in relays on the room's event, as the peers get it.</summary>
-    private static List<SocketMessage> RoomEvents(Room room, List<SocketMessage> into)
-    {
-        room.Sockets.EventReceived += (client, name, args) =>
-        {
-            if (name == "VirtualRoomEvent")
-            {
-                lock (into)
-                {
-                    into.Add(JsonConvert.DeserializeObject<SocketMessage>((string)args[0]));
-                }
-            }
-        };
-        return into;
-    }
-
-    private static string Peer(ISyncData data) => JsonConvert.SerializeObject(new SocketMessage { roomId = "room-1", SenderSocketId = "peer-socket", data = data.ToJson() });
 
     [Fact]
     public void Permissions_TheHostsToggleIsSavedWithTheRoom_AndSentToThePeers()

@@ -151,16 +151,6 @@ internal sealed class Part037Host : IDisposable
         }
     }
 
-    /// <summary>The scene's theme manager with the light theme the app ships, as the start's scenes hold it.</summary>
-    public static void NewThemeManager()
-    {
-        var themeObject = new GameObject("UI Theme Manager");
-        themeObject.SetActive(false);
-        Set(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
-        themeObject.SetActive(true);
-        UIThemeManager.SetTheme(UIThemeManager.LightThemeName);
-    }
-
     /// <summary>Adds the component to a new object with its serialized fields set before it wakes, as a scene does.</summary>
     public static T Add<T>(string name, params (string field, object value)[] fields) where T : Component
     {

@@ -97,7 +97,7 @@ public class Part037PartsCatalogTests
     {
         ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace("acme", "Acme Field Service");
         ApplicationConfig.DigitalTwinIdentifier = "i-twin";
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
         TwinLoaded();
@@ -299,7 +299,7 @@ public class Part037PartsCatalogTests
             Assert.True(Player.RunUntil(() => fetched, 3000));
             // A user who may see the CAD assembly keeps the switch.
             ApplicationConfig.ActiveUser = new SELVEVIK.Data.Users.AppUser { canSeeCad = true };
-            Part037Host.NewThemeManager();
+            TestHost.NewThemeManager();
             SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
             Player.RunFrames(2);
             TwinLoaded();
@@ -339,7 +339,7 @@ public class Part037PartsCatalogTests
         Player.Reset();
         FreshDataFolder();
         Program.RegisterScenes();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
         TwinLoaded();

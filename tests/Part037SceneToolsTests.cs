@@ -64,7 +64,7 @@ public class Part037SceneToolsTests
         Player.Reset();
         FreshDataFolder();
         Program.RegisterScenes();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
         // The twin's part, its id set before it wakes, as the model's loading does.

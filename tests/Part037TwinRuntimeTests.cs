@@ -181,7 +181,7 @@ public class Part037TwinRuntimeTests
 
     internal static Twin NewTwin()
     {
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         var highlights = ScriptableObject.CreateInstance<HighlightManager>();
         Part037Host.WireAssets(highlights);
         Player.AddResource("Settings/Highlight Manager", highlights);

@@ -198,7 +198,7 @@ public class Part037UiHelpersTests
     public void Tooltip_ALabelCutShortShowsItsFullTextWhileHovered_AWholeOneNone()
     {
         Player.Reset();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         var tooltipRoot = new GameObject("Tooltip", typeof(RectTransform));
         tooltipRoot.SetActive(false);
         tooltipRoot.AddComponent<VerticalLayoutGroup>();

@@ -106,7 +106,7 @@ public class Part037UiWidgetsTests
     {
         Player.Reset();
         Program.RegisterScenes();
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         UnityEngine.SceneManagement.SceneManager.LoadScene(Program.DigitalTwinViewerSceneName);
         Player.RunFrames(2);
         var panel = SceneRefs.instance.mainProcedurePanel;

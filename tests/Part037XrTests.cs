@@ -21,7 +21,7 @@ public class Part037XrTests
             Part037Host.NamedVariable("Is Procedure Open Variable", false), Part037Host.NamedVariable("Main Model Start Position", Vector3.zero),
             mainModel = (Frontline.ScriptableData.Variables.ScriptableVariable<Transform>)Part037Host.NamedVariable<Transform>("Main Model Transform"),
         });
-        Part037Host.NewThemeManager();
+        TestHost.NewThemeManager();
         var model = new GameObject("Pump");
         mainModel.Value = model.transform;
         var part = new GameObject("Housing");
