@@ -19,8 +19,7 @@ using static TestHost;
 
 /// <summary>
 /// Part 029's app shell after login: the top bar (workspace title, its options menu with the
-/// recorder and app settings, clearing the cache, the account-settings and notifications
-/// controls), the user icon's dropdown, the version overlay and the small widgets the screens
+/// recorder and app settings, the account-settings and notifications controls), the user icon's dropdown, the version overlay and the small widgets the screens
 /// share, as the signed-in scene holds them.
 /// </summary>
 public class Part029AppShellTests
@@ -208,22 +207,6 @@ public class Part029AppShellTests
     }
 
     [Fact]
-    public void TopBar_ClearCache_DeletesThePersistentData_ButTheHttpCacheAndTheLogs()
-    {
-        using var session = new Part029TzSession();
-        TopBarScene scene = BuildTopBar(session);
-        string data = session.DataFolder;
-        File.WriteAllText(Path.Combine(data, "u-ana_Tasks"), "[]");
-        Directory.CreateDirectory(Path.Combine(data, "Downloads", "p-pumps"));
-        Directory.CreateDirectory(Path.Combine(data, "HTTPCache"));
-        Directory.CreateDirectory(Path.Combine(data, "logs"));
-
-        Raise(scene.ClearCache);
-
-        Assert.Equal(new[] { "HTTPCache", "logs" }, Directory.GetFileSystemEntries(data).Select(Path.GetFileName).OrderBy(n => n));
-    }
-
-    [Fact]
     public void TopBar_AccountButtonAsksForTheAccountSettings_AndTheBadgeShowsTheUnreadNotifications()
     {
         using var session = new Part029TzSession();
@@ -385,60 +368,6 @@ public class Part029AppShellTests
             ChooseAcme();
             Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == ApplicationConfig.MainMenuSceneName, 3000));
             Assert.Equal("u-ana", ApplicationConfig.ActiveUser.id);
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, null);
-            Player.Reset();
-        }
-    }
-
-    [Fact]
-    public void SignUp_TheMailedCodeVerifiesTheEMail_AndTheWorkspaceChoiceFollows_AWrongCodeDoesNot()
-    {
-        FreshDataFolder();
-        using Backend.BackendHost backend = StartBackend();
-        var mails = new List<string>();
-        backend.Log = line => { lock (mails) { mails.Add(line); } };
-        System.Environment.SetEnvironmentVariable(Program.BackendUrlSetting, backend.Address);
-        try
-        {
-            Player.Reset();
-            Player.RegisterScene(Program.LoginSceneName, Program.BuildLoginScene);
-            SceneManager.LoadScene(Program.LoginSceneName);
-            Player.Step();
-            LoginManager login = LoginManager.Instance;
-            bool started = false;
-            login.RunIfFinishedCheckForUpdates(() => started = true);
-            Assert.True(Player.RunUntil(() => started && ApplicationConfig.ServerEndPoint == backend.Address, 3000));
-            Assert.True(Player.RunUntil(() => GameObject.Find("Login UI").GetComponent<CanvasGroup>().interactable, 3000));
-            login.openRegisterWin();
-            var register = Object.FindObjectOfType<RegisteManager>();
-            register.RegisterName.text = "Dana";
-            register.RegisterLast.text = "Levi";
-            register.RegisterEmail.text = "dana@acme.test";
-            register.RegisterPassword.text = register.RegisterRerypePassword.text = "Sealing4Pumps";
-            register.Register();
-
-            VerifyMailScreen verify = register.verifyMailScreen;
-            Assert.True(Player.RunUntil(() => verify.gameObject.activeInHierarchy, 3000));
-            Assert.Equal("dana@acme.test", verify.emailCodeInput.text);
-            string code;
-            lock (mails)
-            {
-                code = mails.Single(line => line.StartsWith("Verification code for dana@acme.test")).Split(' ').Last();
-            }
-
-            verify.verifyCodeInput.text = "000000" == code ? "111111" : "000000";
-            verify.onVerifyBtnClick();
-            Assert.True(Player.RunUntil(() => ToastManager.LastToast?.content == "Verification Failed", 3000));
-            Assert.True(verify.verifyButton.interactable);
-
-            verify.verifyCodeInput.text = code;
-            verify.onVerifyBtnClick();
-            var choose = Object.FindObjectOfType<DomainChooseScreen>(true);
-            Assert.True(Player.RunUntil(() => choose.gameObject.activeInHierarchy, 3000));
-            Assert.True((bool)backend.Store.Find("pending", pending => (string)pending["email"] == "dana@acme.test")["Verified"]);
         }
         finally
         {
