@@ -94,7 +94,10 @@ public static partial class Program
         var task = Object.FindObjectOfType<TaskController>(true);
         var comments = Add<CommentConroller>(task.gameObject, "Comment Box");
         comments.Comment = NewInput("Comment", comments.transform);
+        comments.MicrophoneButton = Child("Microphone", comments.transform);
         comments.SendButton = Child("Send", comments.transform);
+        UnityEventTools.AddVoidPersistentListener(comments.Comment.onSelect, comments.Select);
+        UnityEventTools.AddVoidPersistentListener(comments.Comment.onDeselect, comments.OnDeselect);
         UnityEventTools.AddPersistentListener(comments.SendButton.AddComponent<Button>().onClick, comments.Send);
         UnityEventTools.AddPersistentListener(comments.OnSend, task.AddComment);
 
