@@ -74,19 +74,25 @@ public class Part029ProceduresTests
         ApplicationConfig.ActiveProject = new Project { ProjectIdentifier = "p-pumps" };
         Part029Assets assets = NewScene();
 
+        // Each step's record is sent as it is taken; a user's next click comes after it has landed.
+        bool Recorded(int steps) => Player.RunUntil(() => session.Find("procedureSessions", "ProcedureRef", "i-seal")?["DebrifNodeEntries"]?.Count() == steps, 3000);
         Raise(assets.ByName["openProcedureEvent"], SealProcedure());
         Assert.True(Player.RunUntil(() => ActiveStep(assets) == "Check the seal", 3000));
         Assert.True(assets.Variable<bool>("isProcedureOpen").Value);
 
         assets.Variable<string>("nextProcedureNodeId").Value = "n-replace";
+        Assert.True(Recorded(2));
         Raise(assets.ByName["requestNextProcedureNodeEvent"]);
         Assert.Equal("Replace the seal", ActiveStep(assets));
+        Assert.True(Recorded(3));
         Raise(assets.ByName["requestPreviousProcedureNodeEvent"]);
         Assert.Equal("Check the seal", ActiveStep(assets));
 
         assets.Variable<string>("nextProcedureNodeId").Value = "n-done";
+        Assert.True(Recorded(4));
         Raise(assets.ByName["requestNextProcedureNodeEvent"]);
         Assert.Equal("Done", ActiveStep(assets));
+        Assert.True(Recorded(5));
         Raise(assets.ByName["requestNextProcedureNodeEvent"]);
 
         Assert.True(assets.Variable<bool>("isProcedureSummaryVisible").Value);

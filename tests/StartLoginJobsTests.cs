@@ -162,6 +162,41 @@ public class StartLoginJobsTests
     }
 
     [Fact]
+    public void AForgottenPasswordIsSentForReset_AndForgotPasswordOpensItsPageAgainAfterwards()
+    {
+        using var session = new StartSession();
+        var resets = new List<string>();
+        session.Backend.Log = line =>
+        {
+            lock (resets)
+            {
+                resets.Add(line);
+            }
+        };
+        LoginManager login = session.WaitForLoginPage();
+        var inputs = Object.FindObjectOfType<LoginInputViewer>();
+        var forgotPassword = TestHost.Get<FrontlineButton>(inputs, "forgotPasswordButton");
+        StartSession.Type(TestHost.Get<FrontlineInputField>(inputs, "inputField"), "ana@acme.test");
+        StartSession.Click(login.LoginButton);
+        Assert.True(Player.RunUntil(() => forgotPassword.gameObject.activeInHierarchy, 3000));
+
+        for (int request = 1; request <= 2; request++)
+        {
+            StartSession.Click(forgotPassword);
+            Player.Step();
+            Assert.True(login.ForgotEmail.gameObject.activeInHierarchy);
+            if (request == 1)
+            {
+                login.ForgotEmail.text = "";
+                StartSession.Type(login.ForgotEmail, "ana@acme.test");
+            }
+            StartSession.Click(login.ForgotButton);
+            Assert.True(Player.RunUntil(() => resets.Count(line => line == "Password reset mail for ana@acme.test") == request, 3000));
+            Assert.True(inputs.gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
     public void TheLoginsWatchdogEndsWithTheLogin()
     {
         using var session = new StartSession();

@@ -33,6 +33,10 @@ internal static class TestHost
         // The internet check pings, and the call's media socket is, this machine, as the start sets them.
         Environment.SetEnvironmentVariable("FRONTLINE_PING_HOST", "127.0.0.1");
         Environment.SetEnvironmentVariable("FRONTLINE_MEDIA_SOCKET_URL", "http://127.0.0.1:5100/socket.io/");
+        // The stand-ins' servers answer on pool threads while the test's thread runs the frames; on a
+        // machine of two cores the pool would add its threads only slowly, and an answer would miss
+        // a timeout counted in frames.
+        System.Threading.ThreadPool.SetMinThreads(32, 32);
         UnityEngine.StandIn.Player.Resetting += () =>
         {
             SELVEVIK.Static.ApplicationConfig.IsLoggedIn = false;
@@ -43,6 +47,8 @@ internal static class TestHost
             typeof(SELVEVIK.Modules.Popups.PopupsHolder).GetField("hasInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             SELVEVIK.RuntimeManagment.ProcedureModsManager.AvailableProceduresMods = new ThreeDProceduresMod[0];
             SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
+            // A twin's interactions an earlier run asked for and never got no longer hold back a 3D start.
+            typeof(Frontline.Utils.KnowledgeBase.KnowledgebaseUtils).GetProperty("DoneSettingCustomInteractionData").SetValue(null, true);
             foreach (string checkedAtStart in new[] { "versionChecked", "isCheckedForUpdates" })
             {
                 typeof(LoginManager).GetField(checkedAtStart, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
