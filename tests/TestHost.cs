@@ -49,6 +49,8 @@ internal static class TestHost
             SELVEVIK.RuntimeManagment.ProcedureModsManager.ActiveMod = new ThreeDProceduresMod();
             // A twin's interactions an earlier run asked for and never got no longer hold back a 3D start.
             typeof(Frontline.Utils.KnowledgeBase.KnowledgebaseUtils).GetProperty("DoneSettingCustomInteractionData").SetValue(null, true);
+            // The clip encoders that earlier runs' scenes subscribed are gone with their scenes.
+            WebmCreator.OnHaveAllFrames = null;
             foreach (string checkedAtStart in new[] { "versionChecked", "isCheckedForUpdates" })
             {
                 typeof(LoginManager).GetField(checkedAtStart, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
