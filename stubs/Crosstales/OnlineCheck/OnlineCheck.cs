@@ -1,7 +1,7 @@
 // Stand-in for Crosstales OnlineCheck's check of the internet connection. It asks no server: the
 // answer is a setting, online unless a test (or FRONTLINE_ONLINE=false) says otherwise; a reset of the
-// engine stand-in's player brings the setting back. Refresh raises OnOnlineStatusChange when the
-// answer changed since the last check, then OnOnlineCheckComplete.
+// engine stand-in's player brings the setting back and drops the listeners, as a new start. Refresh
+// raises OnOnlineStatusChange when the answer changed since the last check, then OnOnlineCheckComplete.
 using System;
 
 namespace Crosstales.OnlineCheck
@@ -16,6 +16,8 @@ namespace Crosstales.OnlineCheck
             {
                 s_LastAnswer = null;
                 Online = OnlineFromSettings();
+                OnOnlineStatusChange = null;
+                OnOnlineCheckComplete = null;
             };
         }
 
