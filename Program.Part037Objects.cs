@@ -230,7 +230,7 @@ public static partial class Program
         Add<AnimationBuilderToProcedureController>(new GameObject("Animation Builder To Procedure"));
         Add<AnimationBuilderToolCeationController>(new GameObject("Animation Builder Tools"));
         Add<AnimationBuilderMetaDataController>(new GameObject("Animation Builder Metadata"));
-        // The clip encoder lives on with the application: one for every later open of a twin.
+        // The clip encoder lives on with the application; a later open of a twin builds no second one.
         if (!SingletonMonoBehavior<RuntimeInteractionsWebmCreator>.HasInstance)
         {
             new GameObject("Interactions Webm Creator").AddComponent<RuntimeInteractionsWebmCreator>();
