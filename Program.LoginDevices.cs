@@ -40,7 +40,7 @@ public static partial class Program
         pin.VersionIdText = NewText("Version", pinObject.transform);
         pin.PinInput = NewInput("Pin", pinObject.transform);
         pin.PinInputMRTK = Child("Pin MRTK", pinObject.transform).AddComponent<MRTKTMPInputField>();
-        pin.PinInputMRTK.textComponent = NewText("Text", pin.PinInputMRTK.transform);
+        Texts(pin.PinInputMRTK);
         pin.LoginButton = NewButton("Login", pinObject.transform);
         pin.RemoteLoginButton = NewButton("Remote Login", pinObject.transform);
         Wire(pin, "isXrMainUiLocked", SceneAsset<ScriptableVariable<bool>>("Is Xr Main Ui Locked"));

@@ -59,9 +59,9 @@ public static partial class Program
             node.ThisNodeInfo.NodeType = (int)(isStart ? SELVEVIK.Data.Node.Type.Start : SELVEVIK.Data.Node.Type.Step);
             node.ThisNodeInfo.ConnectionsData.Add(new SELVEVIK.Data.ConnectionData { ConnectionName = "Next", IsDefault = true });
             node.StepInfo = Add<Text>(node.gameObject, "Step Info");
-            Trigger(node.gameObject, EventTriggerType.PointerDown, node.OnMopuseD);
-            Trigger(node.gameObject, EventTriggerType.PointerDown, node.GetComponent<SELVEVIK.Tools.Mover>().OnMouseDown);
-            Trigger(node.PrefabItem.gameObject, EventTriggerType.PointerDown, node.PrefabItem.MouseDown);
+            UnityEventTools.AddVoidPersistentListener(Trigger(node.gameObject, EventTriggerType.PointerDown), node.OnMopuseD);
+            UnityEventTools.AddVoidPersistentListener(Trigger(node.gameObject, EventTriggerType.PointerDown), node.GetComponent<SELVEVIK.Tools.Mover>().OnMouseDown);
+            UnityEventTools.AddVoidPersistentListener(Trigger(node.PrefabItem.gameObject, EventTriggerType.PointerDown), node.PrefabItem.MouseDown);
             node.PrefabItem.ThisNodeType = NodeEntryType.Bottom;
             node.PrefabItem.LinePoints = new System.Collections.Generic.List<Vector3>();
             if (!isStart)
@@ -71,8 +71,8 @@ public static partial class Program
                 node.EntryNode.RelatedNode = node;
                 node.EntryNode.ThisNodeType = NodeEntryType.Top;
                 node.EntryNode.LinePoints = new System.Collections.Generic.List<Vector3>();
-                Trigger(node.EntryNode.gameObject, EventTriggerType.PointerEnter, node.EntryNode.MouseEnter);
-                Trigger(node.EntryNode.gameObject, EventTriggerType.PointerExit, node.EntryNode.MouseExit);
+                UnityEventTools.AddVoidPersistentListener(Trigger(node.EntryNode.gameObject, EventTriggerType.PointerEnter), node.EntryNode.MouseEnter);
+                UnityEventTools.AddVoidPersistentListener(Trigger(node.EntryNode.gameObject, EventTriggerType.PointerExit), node.EntryNode.MouseExit);
             }
             foreach (NodeEntryManager point in new[] { node.PrefabItem, node.EntryNode })
             {
@@ -93,15 +93,6 @@ public static partial class Program
         steps.StepMediaList.OnItemRemoved = new UnityEngine.Events.UnityEvent();
         steps.StepMediaList.prefab = Prefab<StepMediaItem>("Step Media Row", row => row.MediaName = Add<Text>(row.gameObject, "Media Name")).gameObject;
         UnityEventTools.AddPersistentListener(Add<Button>(steps.gameObject, "Add Media").onClick, steps.StepMediaList.SelectNewMediaItem);
-    }
-
-    /// <summary>An event trigger's call, as the inspector sets it on the object.</summary>
-    private static void Trigger(GameObject target, EventTriggerType type, UnityEngine.Events.UnityAction call)
-    {
-        var trigger = target.GetComponent<EventTrigger>() ?? target.AddComponent<EventTrigger>();
-        var entry = new EventTrigger.Entry { eventID = type };
-        UnityEventTools.AddVoidPersistentListener(entry.callback, call);
-        trigger.triggers.Add(entry);
     }
 
     /// <summary>

@@ -87,11 +87,10 @@ public static partial class Program
         GameObject video = tile.VideoHolderRef.gameObject;
         var raycaster = video.AddComponent<ChalkBoardRaycaster>();
         raycaster.ThisRawImage = tile.VideoHolderRef;
-        var trigger = video.AddComponent<EventTrigger>();
-        UnityEventTools.AddPersistentListener(Trigger(trigger, EventTriggerType.PointerDown), raycaster.OnMouseD);
-        UnityEventTools.AddPersistentListener(Trigger(trigger, EventTriggerType.PointerClick), raycaster.OnClick);
-        UnityEventTools.AddPersistentListener(Trigger(trigger, EventTriggerType.BeginDrag), raycaster.OnBeginDrag);
-        UnityEventTools.AddVoidPersistentListener(Trigger(trigger, EventTriggerType.EndDrag), raycaster.OnEndDrag);
+        UnityEventTools.AddPersistentListener(Trigger(video, EventTriggerType.PointerDown), raycaster.OnMouseD);
+        UnityEventTools.AddPersistentListener(Trigger(video, EventTriggerType.PointerClick), raycaster.OnClick);
+        UnityEventTools.AddPersistentListener(Trigger(video, EventTriggerType.BeginDrag), raycaster.OnBeginDrag);
+        UnityEventTools.AddVoidPersistentListener(Trigger(video, EventTriggerType.EndDrag), raycaster.OnEndDrag);
         return raycaster;
     }
 
@@ -116,9 +115,10 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(NewButton("Chat", contact.transform).onToggleOn, contact.StartChat);
     }
 
-    /// <summary>The trigger's entry for the event.</summary>
-    private static EventTrigger.TriggerEvent Trigger(EventTrigger trigger, EventTriggerType type)
+    /// <summary>The entry for the event on the object's event trigger (added with the first), as the inspector sets it.</summary>
+    private static EventTrigger.TriggerEvent Trigger(GameObject target, EventTriggerType type)
     {
+        var trigger = target.GetComponent<EventTrigger>() ?? target.AddComponent<EventTrigger>();
         var entry = new EventTrigger.Entry { eventID = type };
         trigger.triggers.Add(entry);
         return entry.callback;

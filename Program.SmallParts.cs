@@ -54,7 +54,7 @@ public static partial class Program
             favorite.iconRef = Add<FrontlineIcon>(favorite.gameObject, "Icon");
         }).transform;
         var search = Part<FrontlineInputField>(bookmarks, "bookmarkSearchInputField");
-        search.textComponent = NewText("Text", search.transform);
+        Texts(search);
         Wire(list, "searchInputField", search);
         Add<BookmarkInfoPanelViewer>(canvas.gameObject, "Bookmark Info Panel");
 

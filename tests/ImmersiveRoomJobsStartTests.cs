@@ -60,12 +60,11 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     }
 
     /// <summary>
-    /// The errors logged but two of other jobs: the login's watchdog, which a sign-in never stops
-    /// (it logs five seconds after), and the headset's knowledge base page, which a room's exit
-    /// shows with no project to title it with.
+    /// The errors logged but one of another job: the headset's knowledge base page, which a room's
+    /// exit shows with no project to title it with.
     /// </summary>
     private static IEnumerable<string> Unexpected(List<string> errors) =>
-        errors.Where(error => error != "Login timed out" && !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened"));
+        errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened"));
 
     private static bool Got(List<JObject> received, string type, string email)
     {

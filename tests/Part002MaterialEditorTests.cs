@@ -178,25 +178,6 @@ public class Part002MaterialEditorTests
         return thumbnail;
     }
 
-    /// <summary>
-    /// The scene's theme manager, with a theme whose palette fills every role.
-    /// </summary>
-    private static void NewThemeManager()
-    {
-        var theme = Asset<Theme>();
-        theme.name = UIThemeManager.LightThemeName;
-        theme.ColorPalette = new ColorPalette();
-        foreach (var field in typeof(ColorPalette).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
-        {
-            var state = new ItemColor { Color = Color.white, contentColor = ContentColor.Dark };
-            field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
-        }
-        var managerObject = new GameObject("UI Theme Manager");
-        managerObject.SetActive(false);
-        SetField(managerObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
-        managerObject.SetActive(true);
-    }
-
     private static Material NewMaterial(string name) => new Material(Shader.Find("Standard")) { name = name };
 
     [Fact]

@@ -55,10 +55,7 @@ public class Part023PopupsTests
     private static (ChoiceMessagePopupViewer viewer, FrontlineButton background) NewPopupScene(Wiring wiring)
     {
         new GameObject("EventSystem", typeof(EventSystem));
-        GameObject themeObject = new GameObject("UI Theme Manager");
-        themeObject.SetActive(false);
-        SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { ScriptableObject.CreateInstance<Theme>() });
-        themeObject.SetActive(true);
+        NewThemeManager();
 
         ScriptableBoolVariable isPopupOpen = ScriptableObject.CreateInstance<ScriptableBoolVariable>();
         Transform canvas = new GameObject("Popups Canvas", typeof(RectTransform), typeof(Canvas)).transform;

@@ -63,26 +63,14 @@ internal static class Part029AdUi
     }
 
     /// <summary>The event system and the theme manager every screen's widgets read (its theme with
-    /// the pointer's hand cursor and a grey palette); the canvas.</summary>
+    /// the pointer's hand cursor); the canvas.</summary>
     public static Transform NewCanvas()
     {
         new GameObject("EventSystem", typeof(EventSystem));
-        GameObject themeObject = new GameObject("UI Theme Manager");
-        themeObject.SetActive(false);
-        var theme = ScriptableObject.CreateInstance<Theme>();
-        Sprite hand = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-        theme.AppIcons = new AppIcons { HandCursor = new IconPrefab { Name = "hand", Image = hand } };
-        theme.ColorPalette = new ColorPalette();
-        foreach (FieldInfo field in typeof(ColorPalette).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            if (field.FieldType == typeof(ColorPaletteItem))
-            {
-                var state = new ItemColor { Color = Color.gray, contentColor = ContentColor.Dark, BorderColor = Color.black };
-                field.SetValue(theme.ColorPalette, new ColorPaletteItem { Normal = state, Hovered = state, Pressed = state, Selected = state, Disabled = state });
-            }
-        }
-        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new List<Theme> { theme });
-        themeObject.SetActive(true);
+        TestHost.NewThemeManager();
+        Theme theme = UIThemeManager.Instance.ActiveTheme;
+        theme.AppIcons ??= new AppIcons();
+        theme.AppIcons.HandCursor = new IconPrefab { Name = "hand", Image = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) };
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
     }
 

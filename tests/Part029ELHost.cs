@@ -153,12 +153,7 @@ internal static class Part029ELHost
         ApplicationConfig.ApplicationToken = "";
         ApplicationConfig.ActiveDomain = "";
         ApplicationConfig.IsLoggedAsGuest = false;
-        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => ApplicationConfig.ServerEndPoint;
-        GenericNetwork.GetApplicationToken = () => ApplicationConfig.ApplicationToken;
-        GenericNetwork.GetDeviceID = () => ApplicationConfig.DeviceId;
-        GenericNetwork.GetActiveWorkspace = () => ApplicationConfig.ActiveDomain;
-        GenericNetwork.GetActiveProjectIdentifier = () => ApplicationConfig.ActiveProject?.ProjectIdentifier;
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
         return backend;
     }
 

@@ -17,10 +17,7 @@ internal static class Part029Ui
     public static Transform NewCanvas()
     {
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-        GameObject themeObject = new GameObject("UI Theme Manager");
-        themeObject.SetActive(false);
-        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes", new System.Collections.Generic.List<Theme> { ScriptableObject.CreateInstance<Theme>() });
-        themeObject.SetActive(true);
+        TestHost.NewThemeManager();
         return new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
     }
 

@@ -114,11 +114,7 @@ internal sealed class Part029TzSession : SignedInSession
     public static Canvas NewCanvas()
     {
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-        GameObject themeObject = new GameObject("UI Theme Manager");
-        themeObject.SetActive(false);
-        TestHost.SetField(themeObject.AddComponent<UIThemeManager>(), "themes",
-            new System.Collections.Generic.List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
-        themeObject.SetActive(true);
+        TestHost.NewThemeManager();
         return new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
     }
 

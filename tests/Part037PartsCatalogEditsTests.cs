@@ -18,10 +18,7 @@ public class Part037PartsCatalogEditsTests
     public void Properties_TheSparePartToggleAndTheOptionChosenAreReported_AndAMixedSelectionShowsNeither()
     {
         Player.Reset();
-        var themes = new GameObject("UI Theme Manager");
-        themes.SetActive(false);
-        SetField(themes.AddComponent<UIThemeManager>(), "themes", new List<Theme> { Resources.Load<Theme>("Themes/" + UIThemeManager.LightThemeName) });
-        themes.SetActive(true);
+        NewThemeManager();
         var spareObject = new GameObject("Spare Part", typeof(RectTransform));
         spareObject.SetActive(false);
         var spare = spareObject.AddComponent<BoolPropertyViewer>();

@@ -24,10 +24,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class Part037TwinAuthoringStartTests
 {
-    /// <summary>
-    /// Each run of the player is a new start of the program: the popups' holder that the run's login
-    /// scene makes is the run's one, whatever an earlier run's holder left in its static flag.
-    /// </summary>
     #region User
 
     /// <summary>A ".welsania" model file of a root and its parts, each a square's mesh, as the editor's export leaves one.</summary>

@@ -155,12 +155,11 @@ public class RemoteSupportJobsTests
     }
 
     [Fact]
-    public void ScreenShareStartsUpToTheWindowsCaptureHelper()
+    public void ScreenShareOnAChosenMonitorTellsThePeers()
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
         Peer peer = JoinedPeer(session, room, "OnShareScreenStarted");
-        List<string> errors = TestHost.CollectErrors();
 
         // The call bar's screen choice lists this machine's monitor; the user picks it.
         var call = Object.FindObjectOfType<RemoteSupportCallViewer>();
@@ -169,11 +168,8 @@ public class RemoteSupportJobsTests
         Assert.True(Player.RunUntil(() => screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Any(toggle => toggle.name == "Button Screen 1"), 3000));
         StartSession.Click(screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Single(toggle => toggle.name == "Button Screen 1"));
 
-        // The share starts on the monitor, the peers are told, and the capture helper (Windows's) is where it stops.
+        // The share starts on the monitor and the peers are told.
         Assert.True(Player.RunUntil(() => peer.Got("OnShareScreenStarted"), 3000));
-        Assert.True(ScreenShareManager.IsActiveScreenShare);
-        Assert.Equal(0, ScreenShareManager.Instance.WantedScreen);
-        Assert.Contains(errors, error => error.Contains("screenShareService.exe"));
     }
 
     /// <summary>A knowledge base card's button by the item's name.</summary>

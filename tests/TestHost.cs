@@ -169,18 +169,15 @@ internal static class TestHost
     public static void Raise(ScriptableObject asset) => ((ScriptableEvent)asset).Event?.Invoke();
 
     /// <summary>
-    /// What the application hands GenericNetwork at start (this device, workspace "acme"), with a
-    /// session of the seed's user on the backend's stand-in, as signing in gives one.
+    /// A session of the seed's user in workspace "acme" on the backend's stand-in, as signing in
+    /// gives one, handed GenericNetwork by the start's UI core layer.
     /// </summary>
     public static void WireGenericNetwork(Backend.BackendHost backend, string userId)
     {
-        string token = backend.Store.NewSession(backend.Store.UserById(userId), "acme");
-        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => backend.Address;
-        GenericNetwork.GetApplicationToken = () => token;
-        GenericNetwork.GetDeviceID = () => "device-7";
-        GenericNetwork.GetActiveWorkspace = () => "acme";
-        GenericNetwork.GetActiveProjectIdentifier = () => null;
+        SELVEVIK.Static.ApplicationConfig.ServerEndPoint = backend.Address;
+        SELVEVIK.Static.ApplicationConfig.ApplicationToken = backend.Store.NewSession(backend.Store.UserById(userId), "acme");
+        SELVEVIK.Static.ApplicationConfig.RuntimeWorkspace = new SELVEVIK.Data.Workspace("acme", "acme");
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
     }
 
     public static void UnwireGenericNetwork()
@@ -355,18 +352,13 @@ internal class SignedInSession : IDisposable
     }
 
     /// <summary>
-    /// The permissions asset the code loads, and GenericNetwork handed the session, as the scene's
-    /// integration layer hands it.
+    /// The permissions asset the code loads, and GenericNetwork handed the session by the scene's
+    /// integration layer.
     /// </summary>
     protected void WireNetwork()
     {
         Player.AddResource("Settings/Permissions Manager", TestHost.NewPermissionsManager());
-        GenericNetwork.RunCoroutine = enumerator => Functions.instance.StartCoroutine(enumerator);
-        GenericNetwork.GetServerEndPoint = () => SELVEVIK.Static.ApplicationConfig.ServerEndPoint;
-        GenericNetwork.GetApplicationToken = () => SELVEVIK.Static.ApplicationConfig.ApplicationToken;
-        GenericNetwork.GetDeviceID = () => SELVEVIK.Static.ApplicationConfig.DeviceID;
-        GenericNetwork.GetActiveWorkspace = () => SELVEVIK.Static.ApplicationConfig.ActiveWorkspace;
-        GenericNetwork.GetActiveProjectIdentifier = () => null;
+        new GameObject("UI Core Integration Layer").AddComponent<UICoreIntegrationLayer>();
     }
 
     public virtual void Dispose()

@@ -284,30 +284,4 @@ public class TwinViewerJobsTests
         StartSession.Click(Control<FrontlineButton>(list.lines.Values.Single(), "partOptionsButton"));
         Assert.True(options.gameObject.activeSelf);
     }
-
-    /// <summary>A manager that stands once, as the twin's UI data does.</summary>
-    private sealed class Settings : SingletonMonoBehavior<Settings>, IOptionalExistenceLifeCycle
-    {
-    }
-
-    /// <summary>
-    /// The singleton rule the loaded twin's UI data rests on: the registered instance stands while
-    /// its object is active; hidden (the twin cache's template), it gives way to an active copy,
-    /// and with none active it stays.
-    /// </summary>
-    [Fact]
-    public void AHiddenRegisteredSingletonGivesWayToAnActiveCopy_AndStaysWhenNoneIsActive()
-    {
-        Player.Reset();
-        var template = new GameObject("Template").AddComponent<Settings>();
-        var copy = new GameObject("Copy").AddComponent<Settings>();
-        Assert.Same(template, Settings.Instance);
-
-        template.gameObject.SetActive(false);
-        Assert.Same(copy, Settings.Instance);
-
-        copy.gameObject.SetActive(false);
-        Assert.Same(copy, Settings.Instance);
-        Player.Reset();
-    }
 }

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): the tweens. A tween waits its delay, reads its start value,
 // then moves its value to the end over its duration (eased, looped) as the frames go by, calling
-// back as it starts, updates, ends a loop, completes and is killed.
+// back as it starts, updates, completes and is killed (on completing).
 using System;
 using DG.Tweening.Core;
 
@@ -17,9 +17,8 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease easeType = Ease.OutQuad;
-        internal bool autoKill = true;
         internal bool isIndependentUpdate;
-        internal TweenCallback onStart, onUpdate, onStepComplete, onComplete, onKill;
+        internal TweenCallback onStart, onUpdate, onComplete, onKill;
 
         internal bool active = true;
         internal bool isPlaying = true;
@@ -66,7 +65,6 @@ namespace DG.Tweening
                 }
                 completedLoops++;
                 position -= duration;
-                onStepComplete?.Invoke();
             }
             if (active)
             {
@@ -120,12 +118,8 @@ namespace DG.Tweening
             isComplete = true;
             isPlaying = false;
             onUpdate?.Invoke();
-            onStepComplete?.Invoke();
             onComplete?.Invoke();
-            if (autoKill)
-            {
-                DoKill();
-            }
+            DoKill();
         }
 
         /// <summary>The value at the time ratio t of loop number loop (yoyo loops of odd number go back).</summary>

@@ -90,13 +90,6 @@ namespace Microsoft.MixedReality.Toolkit.UI
 
         public T GetReceiver<T>() where T : ReceiverBase => (T)m_Receivers.Find(r => r is T);
 
-        public T AddReceiver<T>() where T : ReceiverBase, new()
-        {
-            T receiver = new T();
-            m_Receivers.Add(receiver);
-            return receiver;
-        }
-
         /// <summary>The user's press: a toggle moves to its next dimension, then OnClick is raised.</summary>
         public void TriggerOnClick(bool force = false)
         {

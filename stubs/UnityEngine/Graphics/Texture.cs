@@ -15,13 +15,6 @@ namespace UnityEngine
         R8 = 63,
     }
 
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2,
-    }
-
     public enum TextureWrapMode
     {
         Repeat = 0,
@@ -38,7 +31,6 @@ namespace UnityEngine
 
         public virtual int width { get => m_Width; set => Resize(value, m_Height); }
         public virtual int height { get => m_Height; set => Resize(m_Width, value); }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapModeU { get; set; }
         public TextureWrapMode wrapModeV { get; set; }
         public TextureWrapMode wrapMode
