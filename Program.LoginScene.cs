@@ -168,6 +168,7 @@ public static partial class Program
         FrontlineButton createAccount = NewButton("Create Account", login);
         UnityEventTools.AddPersistentListener(createAccount.onToggleOn, loginManager.openRegisterWin);
         loginManager.RemamberMe = NewButton("Remember Me", login, true);
+        UnityEventTools.AddVoidPersistentListener(((Toggle)loginManager.RemamberMe).onValueChanged, loginManager.SetRemamberMeToggle);
         loginManager.ErrorText = NewText("Error", login);
         loginManager.DomainField = NewInput("Custom Workspace", login);
         loginManager.DomainField.gameObject.SetActive(false);

@@ -79,9 +79,10 @@ public static partial class Program
 
     /// <summary>
     /// The top bar's tasks toggle opens the task list, whose opening fetches the tasks; a row's click
-    /// opens its task, whose comment box sends a comment; the list's add button opens the create-task
-    /// form: its due date, assignee (picked in its assign-to panel), procedures (picked in the
-    /// project browser) and create button.
+    /// opens its task, whose comment box sends a comment and whose add-user icon opens its assign-to
+    /// panel; the list's add button opens the create-task form: its due date, assignee (picked in its
+    /// assign-to panel), procedures (picked in the project browser) and create button. An assign-to
+    /// panel's search lists result rows, whose click picks the row's user.
     /// </summary>
     private static void TaskJobs()
     {
@@ -111,23 +112,32 @@ public static partial class Program
         var assigned = Part<CreateTaskAssignedController>(form, "CreateTaskAssignedController");
         UnityEventTools.AddPersistentListener(assigned.Select.AddComponent<Button>().onClick, form.SelectAssignees);
         var assignTo = Part<TaskAssignTo>(form, "TaskAssignTo");
-        assignTo.ResultPrefab = Prefab<AssigneeController>("Assignee").gameObject;
+        assignTo.ResultPrefab = AssigneeRow();
         assignTo.SearchField = NewInput("Search", assignTo.transform);
         UnityEventTools.AddPersistentListener(assignTo.SearchField.onValueChanged, assignTo.OnSearchstrChange);
         TaskProceduresList procedures = form.TaskProceduresList;
         procedures.ProcedureListObjectPrefab = Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject;
         procedures.SelectProcedurePrefab = Object.FindObjectOfType<SelectProcedurePrefab>(true);
         UnityEventTools.AddPersistentListener(procedures.AddProcedure.AddComponent<Button>().onClick, procedures.OnClickAdd);
+        task.AddUserIcon = Child("AddUserIcon", task.transform);
+        UnityEventTools.AddPersistentListener(task.AddUserIcon.AddComponent<Button>().onClick, task.SelectAssignees);
+        UnityEventTools.AddPersistentListener(task.TaskAssignTo.SearchField.onValueChanged, task.TaskAssignTo.OnSearchstrChange);
     }
+
+    /// <summary>The assign-to panel's result row (a user), whose click picks its user.</summary>
+    private static GameObject AssigneeRow() =>
+        Prefab<AssigneeController>("Assignee", row => UnityEventTools.AddPersistentListener(row.gameObject.AddComponent<Button>().onClick, row.OnClick)).gameObject;
 
     /// <summary>
     /// The settings panel (opened by the user icon's settings button and "App Settings") with a
-    /// toggle and a content viewer per category (the controls whose changes they follow are toggles);
+    /// toggle and a content viewer per category, the toggles in the panel's categories group, so the
+    /// one clicked switches the one before off (the controls whose changes they follow are toggles);
     /// the 3D category's variables are those the settings controller applies and keeps.
     /// </summary>
     private static void SettingsPanel(Canvas canvas)
     {
         var panel = Add<SettingsPanelViewer>(canvas.gameObject, "Settings Panel");
+        var categoryToggles = Part<ToggleGroup>(panel, "categoriesToggleGroup");
         var categories = new Dictionary<string, System.Type>
         {
             ["general"] = typeof(SettingsGeneralContentViewer),
@@ -140,7 +150,9 @@ public static partial class Program
         };
         foreach (KeyValuePair<string, System.Type> category in categories)
         {
-            Wire(panel, category.Key + "Button", NewButton(category.Key + "Button", panel.transform, true));
+            FrontlineButton button = NewButton(category.Key + "Button", panel.transform, true);
+            button.group = categoryToggles;
+            Wire(panel, category.Key + "Button", button);
             var content = (SettingsCategory)Child(category.Key + "Category", panel.transform).AddComponent(category.Value);
             Wire(panel, category.Key + "Category", content);
             if (content is SettingsThreeDContentViewer)

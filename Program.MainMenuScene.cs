@@ -108,7 +108,9 @@ public static partial class Program
         var notes = Add<AddPicNoteMgr>(canvas.gameObject, "Picture Notes");
         foreach (MonoBehaviour panel in new MonoBehaviour[] { Part<AddPicNote>(notes, "AddNotePanel"), Part<ApproveNote>(notes, "NoteApprovePanel"), Part<ViewNotes>(notes, "MediaGalleryPanel") })
         {
-            panel.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+            // Each shown through its canvas group: a closed panel takes no taps.
+            panel.gameObject.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>().autoSetCanvasGroup = true;
+            panel.gameObject.AddComponent<CanvasGroup>().alpha = 0;
             Wire(panel, "noteMgr", notes);
         }
         Add<DigitalTwinLoadingPageViewer>(canvas.gameObject, "Digital Twin Loading Page");
@@ -292,7 +294,7 @@ public static partial class Program
         Part<TaskDueDateController>(task, "TaskDueDateController").gameObject.AddComponent<Button>();
         Wire(Part<TaskProceduresList>(task, "TaskProceduresList"), "ProcedureListObjectPrefab", Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject);
         Wire(Part<TaskCommentsController>(task, "TaskCommentsController"), "CommentListObjectPrefab", Prefab<TaskCommentListObjectController>("Comment").gameObject);
-        Wire(Part<TaskAssignTo>(task, "TaskAssignTo"), "ResultPrefab", Prefab<AssigneeController>("Assignee").gameObject);
+        Wire(Part<TaskAssignTo>(task, "TaskAssignTo"), "ResultPrefab", AssigneeRow());
         Part<CheckboxToggle>(task, "CheckboxToggle");
         Wire(Part<TaskChecklist>(task, "checklist"), "checklistItemPrefab", Prefab<TaskChecklistItem>("Checklist Item", item =>
         {

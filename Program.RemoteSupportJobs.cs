@@ -58,7 +58,8 @@ public static partial class Program
     /// <summary>
     /// The picture notes of a procedure run: the procedure page's top bar opens the add panel and
     /// the gallery ("Back To Procedure"); the add panel takes its picture with its picture taker, the
-    /// approval's OK adds the note and its cancel drops it, and each panel's back closes them; the
+    /// approval's OK adds the note (which the notes' change tells the session manager, freeing the OK
+    /// for the next note) and its cancel drops it, and each panel's back closes them; the
     /// gallery copies its note row per note.
     /// </summary>
     private static void PictureNotesObjects()
@@ -73,6 +74,7 @@ public static partial class Program
         UnityEventTools.AddPersistentListener(NewButton("View Notes", topBar.transform).onToggleOn, notes.ViewNotes);
         UnityEventTools.AddPersistentListener(NewButton("OK", notes.NoteApprovePanel.transform).onToggleOn, notes.NoteApprovePanel.OnOkClick);
         UnityEventTools.AddPersistentListener(NewButton("Cancel", notes.NoteApprovePanel.transform).onToggleOn, notes.NoteApprovePanel.OnCancelClick);
+        UnityEventTools.AddPersistentListener(notes.OnNotesChanged, Object.FindObjectOfType<ProcedureSessionRuntimeManager>(true).NoteApproved);
         UnityEventTools.AddPersistentListener(NewButton("Back", notes.AddNotePanel.transform).onToggleOn, notes.OnAddNoteBackClick);
         UnityEventTools.AddPersistentListener(NewButton("Back", notes.MediaGalleryPanel.transform).onToggleOn, notes.OnViewNotesBackClick);
     }

@@ -181,7 +181,7 @@ public class RemoteSupportJobsTests
         .FirstOrDefault(item => item.GetComponentsInChildren<FrontlineText>(true).First(text => text.name == "itemName").text == name)?.transform.Find("backgroundButton").GetComponent<FrontlineButton>();
 
     [Fact]
-    public void APictureNoteIsTakenInAProcedureAndListed()
+    public void TwoPictureNotesTakenInAProcedureAreListed()
     {
         using var session = new StartSession();
         session.SignIn();
@@ -213,6 +213,15 @@ public class RemoteSupportJobsTests
         Assert.True(notes.MediaGalleryPanel.panel.IsPanelOpen);
         Assert.Equal((8, "Corroded flange"), (notes.GetNotesList().Single().sprite.texture.width, notes.GetNotesList().Single().note));
         Assert.Single(notes.MediaGalleryPanel.GetComponentsInChildren<NoteItem>());
+
+        // A second note in the same run is listed beside the first.
+        StartSession.Click(procedurePage.transform.Find("topBarHolder/Add Note").GetComponent<FrontlineButton>());
+        StartSession.Click(notes.AddNotePanel.GetComponentInChildren<PictureTaker>().openGalleryButton);
+        Assert.True(Player.RunUntil(() => notes.NoteApprovePanel.GetComponent<SELVEVIK.Managers.Panelmanager.Panel>().IsPanelOpen, 3000));
+        StartSession.Type(TestHost.Get<TMPro.TMP_InputField>(notes.NoteApprovePanel, "input"), "Loose bolt");
+        StartSession.Click(notes.NoteApprovePanel.transform.Find("OK").GetComponent<FrontlineButton>());
+        Assert.Equal(new[] { "Corroded flange", "Loose bolt" }, notes.GetNotesList().Select(note => note.note));
+        Assert.Equal(2, notes.MediaGalleryPanel.GetComponentsInChildren<NoteItem>().Length);
     }
 
     [Fact]

@@ -150,7 +150,7 @@ public class StartLoginJobsTests
     }
 
     [Fact]
-    public void AUserSignedInOnce_IsSignedInByTheNextStartWithTheSavedSession()
+    public void AUserSignedInOnce_IsSignedInByTheNextStartWithTheSavedSession_AndSignedOutWithRememberMeOff_IsNotOfferedHerEMail()
     {
         using var session = new StartSession();
         session.SignIn();
@@ -159,6 +159,21 @@ public class StartLoginJobsTests
 
         Assert.True(Player.RunUntil(InMainMenu, 3000));
         Assert.Equal(("ana@acme.test", "acme"), (ApplicationConfig.ActiveUser.Email, ApplicationConfig.ActiveDomain));
+
+        // Signed out from the settings' account page, the next start offers her e-mail with remember
+        // me on; remember me turned off, the start after has no e-mail.
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<UserIconUi>(), "settingsButton"));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<SettingsPanelViewer>(), "accountButton"));
+        StartSession.Click(TestHost.Get<TeldazoButton>(Object.FindObjectOfType<SettingsAccountContentViewer>(), "logoutButton"));
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == Program.LoginSceneName && !ApplicationConfig.IsLoggedIn, 3000));
+        FrontlineInputField Email() => TestHost.Get<FrontlineInputField>(Object.FindObjectOfType<LoginInputViewer>(), "inputField");
+        StartAgain();
+        LoginManager login = session.WaitForLoginPage();
+        Assert.Equal(("ana@acme.test", true), (Email().text, login.RemamberMe.isOn));
+        StartSession.Click(login.RemamberMe);
+        StartAgain();
+        session.WaitForLoginPage();
+        Assert.Equal("", Email().text);
     }
 
     [Fact]

@@ -152,8 +152,18 @@ public class StartMainMenuJobsTests
         Assert.True(Player.RunUntil(() => !(bool)Stored(session, "notifications", "ConnectedTo", "t-seal")["IsUnread"], 3000));
     }
 
+    /// <summary>The user's row the assign-to panel's search lists, clicked, then the panel's OK.</summary>
+    private static void Assign(TaskAssignTo panel, string search, string email)
+    {
+        StartSession.Type(panel.SearchField, search);
+        Func<AssigneeController> row = () => panel.SearchResults.GetComponentsInChildren<AssigneeController>().FirstOrDefault(found => found.user.Email == email);
+        Assert.True(Player.RunUntil(() => row() != null, 3000));
+        StartSession.Click(row().GetComponent<Button>());
+        StartSession.Click(panel.OKBtn);
+    }
+
     [Fact]
-    public void Tasks_OneMadeWithAProcedureAndADueDateIsListed_AndOneCommentedOfflineIsSynced()
+    public void Tasks_OneMadeWithAProcedureADueDateAndAnAssigneeIsListed_ASecondAssigneeIsAdded_AndOneCommentedOfflineIsSynced()
     {
         using var session = new StartSession();
         AddTaskForAna(session);
@@ -174,6 +184,8 @@ public class StartMainMenuJobsTests
         var day = DialogManager.Showing<DialogDatePicker>();
         day.currentDate = new DateTime(2030, 5, 20);
         day.AffirmativeButtonClicked();
+        StartSession.Click(form.CreateTaskAssignedController.Select.GetComponent<Button>());
+        Assign(form.TaskAssignTo, "ben", "ben@acme.test");
         StartSession.Click(form.TaskProceduresList.AddProcedure.GetComponent<Button>());
         ProjectFileManager files = OpenProjectInBrowserFromPicker();
         DoubleClick(Row(files, "Pump manual"));
@@ -184,6 +196,14 @@ public class StartMainMenuJobsTests
         JObject made = Stored(session, "tasks", "HeadLine", "Drain the tank");
         Assert.Equal("i-manual", (string)made["AttachedProcedures"].Single());
         Assert.Equal(new DateTime(2030, 5, 20, 14, 30, 0).ToUniversalTime(), ((DateTime)made["DueDate"]).ToUniversalTime());
+        Assert.Equal("u-ben", (string)made["AssignedTo"].Single()["_id"]);
+
+        // The task opened, its add-user icon adds Ana beside Ben.
+        StartSession.Click(Listed("Drain the tank").GetComponent<Button>());
+        StartSession.Click(TaskController.Instance.AddUserIcon.GetComponent<Button>());
+        Assign(TaskController.Instance.TaskAssignTo, "ana", "ana@acme.test");
+        Assert.True(Player.RunUntil(() => TaskController.Instance.AllUsersIcons.Count == 2, 3000));
+        Assert.Equal(new[] { "u-ben", "u-ana" }, Stored(session, "tasks", "HeadLine", "Drain the tank")["AssignedTo"].Select(user => (string)user["_id"]));
 
         // Offline, a comment on the seal task stays on the device; the list opened again online sends it.
         StartSession.Click(Listed("Replace seal").GetComponent<Button>());
@@ -211,15 +231,23 @@ public class StartMainMenuJobsTests
     }
 
     [Fact]
-    public void Settings_TheUIScaleSetInThePanelIsKeptAfterARestart()
+    public void Settings_ACategoryClickedShowsItsPageAndHidesTheOneBefore_AndTheUIScaleSetThereIsKeptAfterARestart()
     {
         using var session = new StartSession();
         session.SignIn();
         StartSession.Click(TestHost.Get<FrontlineButton>(Named<UserIconUi>("User Icon Dropdown"), "settingsButton"));
         var panel = Object.FindObjectOfType<SettingsPanelViewer>();
         Assert.True(TestHost.Get<GameObject>(panel, "settingsHolder").activeSelf);
-        StartSession.Click(TestHost.Get<FrontlineButton>(panel, "appearanceButton"));
+        GameObject Page(SettingsCategory category) => TestHost.Get<GameObject>(category, "categoryPanel");
+        var general = Object.FindObjectOfType<SettingsGeneralContentViewer>();
         var appearance = Object.FindObjectOfType<SettingsAppearanceContentViewer>();
+        Assert.True(Page(general).activeSelf);
+
+        // The appearance category clicked shows its page and hides the general one; clicked again, it stays.
+        StartSession.Click(TestHost.Get<FrontlineButton>(panel, "appearanceButton"));
+        Assert.Equal((true, false), (Page(appearance).activeSelf, Page(general).activeSelf));
+        StartSession.Click(TestHost.Get<FrontlineButton>(panel, "appearanceButton"));
+        Assert.True(Page(appearance).activeSelf);
         StartSession.Click(TestHost.Get<TeldazoButton>(appearance, "uiScalePlus"));
         Assert.Equal("110%", TestHost.Get<TeldazoText>(appearance, "uiScalePercentsText").text);
 

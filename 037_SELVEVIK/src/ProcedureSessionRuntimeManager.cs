@@ -55,6 +55,11 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
     public static event Action OnNoteApproved;
 
     /// <summary>
+    /// Raises OnNoteApproved; the picture notes' change (a note approved) calls it.
+    /// </summary>
+    public void NoteApproved() => OnNoteApproved?.Invoke();
+
+    /// <summary>
     /// Sessions are sent outside an immersive room, or by the host inside one, so each shared-room
     /// session is sent only once.
     /// </summary>
