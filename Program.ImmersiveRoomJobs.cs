@@ -49,8 +49,9 @@ public static partial class Program
     /// The room scene's: the room's call (the remote-support call the room joins), the room's socket
     /// presence (join, leave, heartbeat, the relay of the room's sync data), the persistence of its
     /// objects on the backend, the host's permissions, the media panel (add a text, media, a
-    /// measurement), and the exit that closes the scene; the toolbar's exit, the presence and the
-    /// exit raise and hear the one exit event.
+    /// measurement), the main buttons and the more options their More opens (the room's info, and
+    /// the settings, whose room category its host gets), and the exit that closes the scene; the
+    /// toolbar's exit, the presence and the exit raise and hear the one exit event.
     /// </summary>
     private static void AddImmersiveRoomJobsRoomObjects(Canvas canvas)
     {
@@ -65,6 +66,8 @@ public static partial class Program
         room.AddComponent<ImmersiveRoomPersistenceController>();
         room.AddComponent<ImmersiveRoomPermissionsController>();
         Add<CanvasGroup>(canvas.gameObject, "Immersive Media Panel").gameObject.AddComponent<ImmersiveMediaPanelViewer>();
+        Add<DigitalTwinMainButtonsViewer>(canvas.gameObject, "Main Buttons");
+        room.AddComponent<MoreOptionsPanelController>();
 
         var exit = Asset<ScriptableEvent>("Exit Digital Twin Event");
         Wire(room.AddComponent<ExitDigitalTwinController>(), "onExitDigitalTwin", new ScriptableEventListener(exit));

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Managers.Panelmanager;
+using SELVEVIK.Modules.ImmersiveRoom;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,7 +18,7 @@ public static partial class Program
     {
         ProjectBrowserJobs();
         TaskJobs();
-        SettingsPanel(canvas);
+        SettingsPanel();
     }
 
     /// <summary>
@@ -121,13 +122,16 @@ public static partial class Program
     }
 
     /// <summary>
-    /// The settings panel (opened by the user icon's settings button and "App Settings") with a
-    /// toggle and a content viewer per category (the controls whose changes they follow are toggles);
-    /// the 3D category's variables are those the settings controller applies and keeps.
+    /// The settings panel (opened by the user icon's settings button and "App Settings", in a twin
+    /// or a room by their more options' "Settings") with a toggle and a content viewer per category
+    /// (the controls whose changes they follow are toggles); the 3D category's variables are those
+    /// the settings controller applies and keeps; the room's category, the room's settings form,
+    /// stands hidden until the panel shows it to the room's host. Its canvas stands at the root: it
+    /// shows over an open twin or room, which hide the main menu's canvas.
     /// </summary>
-    private static void SettingsPanel(Canvas canvas)
+    private static void SettingsPanel()
     {
-        var panel = Add<SettingsPanelViewer>(canvas.gameObject, "Settings Panel");
+        var panel = Add<SettingsPanelViewer>(new GameObject("Settings Canvas", typeof(RectTransform), typeof(Canvas)), "Settings Panel");
         var categories = new Dictionary<string, System.Type>
         {
             ["general"] = typeof(SettingsGeneralContentViewer),
@@ -136,7 +140,7 @@ public static partial class Program
             ["devices"] = typeof(SettingsAudioVideoContentViewer),
             ["captions"] = typeof(SettingsCaptionsContentViewer),
             ["account"] = typeof(SettingsAccountContentViewer),
-            ["immersiveRoom"] = typeof(SettingsCategory)
+            ["immersiveRoom"] = typeof(ImmersiveRoomSettingsPanelViewer)
         };
         foreach (KeyValuePair<string, System.Type> category in categories)
         {
@@ -151,6 +155,11 @@ public static partial class Program
                 {
                     Wire(content, sensitivity + "ScriptableVariable", Asset<ScriptableVariable<float>>(sensitivity));
                 }
+            }
+            if (content is ImmersiveRoomSettingsPanelViewer room)
+            {
+                RoomSettingsForm(room);
+                room.gameObject.SetActive(false);
             }
             Assets(content);
             Blank(content, 1);

@@ -19,15 +19,7 @@ public static partial class Program
     {
         Add<ImmersiveRoomSettingsPanelController>(new GameObject("Immersive Room Settings"));
         GameObject form = Child("Immersive Room Settings Panel", canvas.transform, false);
-        var viewer = form.AddComponent<ImmersiveRoomSettingsPanelViewer>();
-        Part<DropdownInputField>(viewer, "startTimeDropdown");
-        Part<DropdownInputField>(viewer, "endTimeDropdown");
-        Part<FrontlineDropdown>(viewer, "requireAdmissionDropdown").captionText = Child("Caption", form.transform).AddComponent<TMPro.TextMeshProUGUI>();
-        foreach (string toggle in new[] { "selectInvitedUsersButton", "selectEnvironmentButton", "selectDigitalTwinButton", "restrictedAccessButton", "publicRoomButton", "requirePasswordButton",
-            "hasEndDateButton", "allowAddMediaButton", "allowEditMediaButton", "allowChatButton", "allowShowPointer", "allowInvitations", "disableParticipantsMicrophonesButton", "forceParticipantsViewButton" })
-        {
-            Part<FrontlineButton>(viewer, toggle).isToggle = true;
-        }
+        RoomSettingsForm(form.AddComponent<ImmersiveRoomSettingsPanelViewer>());
         form.SetActive(true);
         // The memory helper the settings' quality choice goes through (it lives on with the application).
         if (!SingletonMonoBehavior<MemoryHelper>.HasInstance)
@@ -66,6 +58,23 @@ public static partial class Program
     }
 
     /// <summary>
+    /// The room settings form's controls its code looks for: the time fields, the admission
+    /// dropdown's caption and the toggles (the rooms page's form and the settings panel's room
+    /// category hold one each).
+    /// </summary>
+    private static void RoomSettingsForm(ImmersiveRoomSettingsPanelViewer viewer)
+    {
+        Part<DropdownInputField>(viewer, "startTimeDropdown");
+        Part<DropdownInputField>(viewer, "endTimeDropdown");
+        Part<FrontlineDropdown>(viewer, "requireAdmissionDropdown").captionText = Child("Caption", viewer.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        foreach (string toggle in new[] { "selectInvitedUsersButton", "selectEnvironmentButton", "selectDigitalTwinButton", "restrictedAccessButton", "publicRoomButton", "requirePasswordButton",
+            "hasEndDateButton", "allowAddMediaButton", "allowEditMediaButton", "allowChatButton", "allowShowPointer", "allowInvitations", "disableParticipantsMicrophonesButton", "forceParticipantsViewButton" })
+        {
+            Part<FrontlineButton>(viewer, toggle).isToggle = true;
+        }
+    }
+
+    /// <summary>
     /// The immersive room's: the selected object's controls (delete, reset size, edit) and the
     /// text note's editor, the root its objects stand under, the 3D object's, the text note's, the
     /// image's, the PDF's, the internal model's and the measurement's prefabs by their addressable names, and the highlight (its settings' references, the XR highlight material)
@@ -88,7 +97,7 @@ public static partial class Program
         Addressables.Register("Image Scene Object", Prefab<ImageSceneObject>("Image Scene Object", image =>
         {
             MovableRoomObject(image);
-            image.GetComponentInChildren<UnityEngine.UI.Image>(true).gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
+            Get<UnityEngine.UI.Image>(image, "image").gameObject.AddComponent<UnityEngine.UI.AspectRatioFitter>();
         }).gameObject);
         Addressables.Register("PDF Scene Object", Prefab<PDFSceneObject>("PDF Scene Object", MovableRoomObject).gameObject);
         // The video's: its room player (the video player and its controls, shown once it starts).

@@ -16,14 +16,15 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The immersive rooms from the start, played as the user against the backend and socket
 /// stand-ins: the rooms page's grid and a room's options, the lobby's Join into the room scene with
-/// another participant in the room, the room's notes and images kept on the backend, the invited
+/// another participant in the room, the host's permissions set in the room's settings and heard by a
+/// member, the room's notes and images kept on the backend, the invited
 /// users kept with the room; a virtual room opened on the seed's twin from the virtual room page,
 /// whose member follows the host's procedure; then the rules they rest on (the rooms page's tabs,
 /// states and options, the room's presence and its objects' saving).
 /// </summary>
 public class ImmersiveRoomJobsStartTests : IDisposable
 {
-    private readonly StartSession session = new StartSession();
+    private StartSession session = new StartSession();
     private BestHTTP.SocketIO.SocketManager peer;
 
     public void Dispose()
@@ -118,6 +119,12 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     private static void PickOption(string room, string option)
     {
         StartSession.Click(Get<FrontlineButton>(Cell(room), "contextMenuButton"));
+        PickMenuItem(option);
+    }
+
+    /// <summary>The option picked in the context menu open.</summary>
+    private static void PickMenuItem(string option)
+    {
         ContextMenuItemViewer item = null;
         Assert.True(Player.RunUntil(() => (item = Object.FindObjectsOfType<ContextMenuItemViewer>()
             .FirstOrDefault(viewer => viewer.GetComponentsInChildren<FrontlineText>(true).Any(text => text.text == option))) != null, 3000));
@@ -156,9 +163,11 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     }
 
     [Fact]
-    public void Join_LoadsTheRoomScene_AndTheOtherParticipantSeesTheUserJoinAndLeave()
+    public void Join_LoadsTheRoomScene_TheOtherParticipantSeesTheUserJoinAndLeave_AndTheHostsAddMediaPermissionReachesTheMember()
     {
-        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        JObject room = StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        room["IsAddMediaAllowed"] = true;
+        room["InvitedUsers"] = new JArray("u-ben");
         session.SignIn();
         List<JObject> seen = Peer("r-pump");
         List<string> errors = CollectErrors();
@@ -166,12 +175,51 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Join("Pump hall");
         Assert.NotNull(GameObject.Find("Room Environment Location"));
         Assert.True(Player.RunUntil(() => Got(seen, "JoinImmersiveRoomMessage", "ana@acme.test"), 3000));
+        // The host's settings, from the room's More options: the room's category turns the
+        // members' Add Media off, then on, each sent to the room and kept with it.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainButtonsViewer>(), "moreOptionsButton"));
+        PickMenuItem("Settings");
+        var settings = Object.FindObjectOfType<SettingsPanelViewer>();
+        Assert.True(Get<GameObject>(settings, "settingsHolder").activeInHierarchy);
+        var addMedia = Get<FrontlineButton>(Get<ImmersiveRoomSettingsPanelViewer>(settings, "immersiveRoomCategory"), "allowAddMediaButton");
+        Assert.True(addMedia.gameObject.activeInHierarchy && addMedia.isOn);
+        JObject[] Permissions()
+        {
+            lock (seen)
+            {
+                return seen.Where(message => ((string)JObject.Parse((string)message["data"])["$type"]).Contains("UpdateImmersiveRoomPropertiesMessage")).ToArray();
+            }
+        }
+        bool? Allowed(JObject message) => (bool?)JObject.Parse((string)message["data"])["properties"]["IsAddMediaAllowed"];
+        StartSession.Click(addMedia);
+        Assert.True(Player.RunUntil(() => Permissions().Length == 1 && (bool?)Room("r-pump")["IsAddMediaAllowed"] == false, 3000));
+        JObject kept = (JObject)Room("r-pump").DeepClone();
+        StartSession.Click(addMedia);
+        Assert.True(Player.RunUntil(() => Permissions().Length == 2 && (bool?)Room("r-pump")["IsAddMediaAllowed"] == true, 3000));
+        JObject[] sent = Permissions();
+        Assert.Equal(new bool?[] { false, true }, sent.Select(Allowed));
         Assert.Empty(Unexpected(errors));
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
 
         Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
         Assert.Empty(Unexpected(errors));
+
+        // A member's device: Ben joins the room as it was kept, without Add Media; the host's
+        // messages, relayed by the host's device in the room, bring it back and take it away.
+        peer.Close();
+        session.Dispose();
+        session = new StartSession();
+        session.Backend.Store.Add("immersiveRooms", kept);
+        session.SignIn("ben@acme.test", "ben-pass-1");
+        Peer("r-pump");
+        Join("Pump hall");
+        var memberAddMedia = Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "addMediaButton");
+        Assert.False(memberAddMedia.gameObject.activeSelf);
+        peer.Socket.Emit("VirtualRoomEvent", sent[1].ToString(Newtonsoft.Json.Formatting.None));
+        Assert.True(Player.RunUntil(() => memberAddMedia.gameObject.activeSelf, 3000));
+        peer.Socket.Emit("VirtualRoomEvent", sent[0].ToString(Newtonsoft.Json.Formatting.None));
+        Assert.True(Player.RunUntil(() => !memberAddMedia.gameObject.activeSelf, 3000));
     }
 
     private static string[] Notes() => Object.FindObjectsOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.TextNodeSceneObject>().Select(note => note.TextHolder.text).OrderBy(text => text).ToArray();
@@ -211,7 +259,12 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
         Join("Pump hall");
-        Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>() != null, 3000));
+        Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject image = null;
+        Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && (image = Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>()) != null, 3000));
+        // The picture shows again in its proportions, four by two.
+        var shown = Get<UnityEngine.UI.Image>(image, "image");
+        Assert.True(Player.RunUntil(() => shown.sprite != null, 3000));
+        Assert.Equal(2f, shown.GetComponent<UnityEngine.UI.AspectRatioFitter>().aspectRatio);
         Assert.Empty(Unexpected(errors));
     }
 
