@@ -64,7 +64,8 @@ public static partial class Program
     /// <summary>
     /// The scenes in build order, as the code loads them: 0 login, 1 main menu, 2 the 3D scene (a 3D
     /// procedure, the editor's preview), 3 the immersive room, 4 the digital twin (the twin creation
-    /// loads index 4 and the twin loading loads it by name); the procedure editor by name only.
+    /// loads index 4); the procedure editor by name only. The twin loading loads the twin by name, as
+    /// an asset bundle's scene, outside the build list (build index -1).
     /// </summary>
     public static void RegisterScenes()
     {
@@ -74,6 +75,7 @@ public static partial class Program
         Player.RegisterScene(ImmersiveRoomSceneName, BuildImmersiveRoomScene);
         Player.RegisterScene(DigitalTwinViewerSceneName, BuildDigitalTwinViewerScene);
         Player.RegisterScene(SELVEVIK.Static.ApplicationConfig.EditorSceneName, BuildEditorScene);
+        Player.RegisterSceneOutsideBuild(DigitalTwinViewerSceneName, BuildDigitalTwinViewerScene);
     }
 
     private static GameObject Child(string name, Transform parent, bool active = true)

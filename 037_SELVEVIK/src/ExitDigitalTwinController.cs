@@ -132,10 +132,9 @@ public class ExitDigitalTwinController : MonoBehaviour
 		// Registered before the unload starts so the handler cannot miss the unloaded event.
 		SceneManager.sceneUnloaded += OnDigitalTwinSceneUnloaded;
 		AsyncOperation unloadSceneOperation = null;
-		// Asset-bundle scenes, immersive rooms and the twin viewer scene (which its loading
-		// controller unloads) only raise the unload-data callback; other scenes are unloaded
-		// directly, and only while still loaded and valid.
-		System.Action optAction = Functions.IsSceneAssetBundle(myScene) || isImmersiveRoomOpen.Value || myScene.name == "DigitalTwinViewerScene"
+		// Asset-bundle scenes and immersive rooms only raise the unload-data callback; other
+		// scenes are unloaded directly, and only while still loaded and valid.
+		System.Action optAction = Functions.IsSceneAssetBundle(myScene) || isImmersiveRoomOpen.Value
 			? () => {Functions.OnUnloadData?.Invoke();}
 			: (System.Action)(() =>
 			{

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement.SceneManager). The scenes are those the
-// host registers with Player.RegisterScene (build index = order of registration). A load or unload
+// host registers with Player.RegisterScene (build index = order of registration), and those outside
+// the build list it registers with Player.RegisterSceneOutsideBuild (as an asset bundle's: loaded by
+// name, before a build-list scene of that name, and with build index -1). A load or unload
 // happens at the start of the next frame: loading alone destroys the old scenes' objects (not the
 // DontDestroyOnLoad ones), runs the scene's builder, sends Awake/OnEnable and raises sceneLoaded.
 using System;
@@ -14,6 +16,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly List<(string Name, Action Build)> s_Registered = new List<(string, Action)>();
+        private static readonly List<(string Name, Action Build)> s_Outside = new List<(string, Action)>();
         private static readonly List<Scene> s_Loaded = new List<Scene>();
         private static readonly List<Func<bool>> s_Pending = new List<Func<bool>>();
         private static Scene s_Active;
@@ -68,31 +71,43 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => QueueLoad(IndexOf(sceneName), sceneName, mode, null);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => QueueLoad(ByName(sceneName), sceneName, mode, null);
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => QueueLoad(sceneBuildIndex, "#" + sceneBuildIndex, mode, null);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => QueueLoad(ByIndex(sceneBuildIndex), "#" + sceneBuildIndex, mode, null);
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            return QueueLoad(IndexOf(sceneName), sceneName, mode, new AsyncOperation());
+            return QueueLoad(ByName(sceneName), sceneName, mode, new AsyncOperation());
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
-            return QueueLoad(sceneBuildIndex, "#" + sceneBuildIndex, mode, new AsyncOperation());
+            return QueueLoad(ByIndex(sceneBuildIndex), "#" + sceneBuildIndex, mode, new AsyncOperation());
         }
 
         internal static int IndexOf(string sceneName) => s_Registered.FindIndex(r => Matches(r.Name, sceneName));
 
-        private static AsyncOperation QueueLoad(int index, string what, LoadSceneMode mode, AsyncOperation operation)
+        private static (string Name, Action Build, int BuildIndex)? ByIndex(int index)
         {
-            if (index < 0 || index >= s_Registered.Count)
+            return index >= 0 && index < s_Registered.Count ? (s_Registered[index].Name, s_Registered[index].Build, index) : null;
+        }
+
+        /// <summary>A scene outside the build list of that name first, else the build list's.</summary>
+        private static (string Name, Action Build, int BuildIndex)? ByName(string sceneName)
+        {
+            int outside = s_Outside.FindIndex(r => Matches(r.Name, sceneName));
+            return outside >= 0 ? (s_Outside[outside].Name, s_Outside[outside].Build, -1) : ByIndex(IndexOf(sceneName));
+        }
+
+        private static AsyncOperation QueueLoad((string Name, Action Build, int BuildIndex)? registered, string what, LoadSceneMode mode, AsyncOperation operation)
+        {
+            if (registered == null)
             {
                 Player.LogError($"Scene '{what}' couldn't be loaded because it has not been added to the build settings.");
                 return null;
@@ -104,16 +119,16 @@ namespace UnityEngine.SceneManagement
                     operation.progress = 0.9f;
                     return false;
                 }
-                Load(index, mode);
+                Load(registered.Value, mode);
                 operation?.SetDone();
                 return true;
             });
             return operation;
         }
 
-        private static void Load(int index, LoadSceneMode mode)
+        private static void Load((string Name, Action Build, int BuildIndex) registered, LoadSceneMode mode)
         {
-            Scene scene = new Scene(new SceneData { Name = s_Registered[index].Name, BuildIndex = index });
+            Scene scene = new Scene(new SceneData { Name = registered.Name, BuildIndex = registered.BuildIndex });
             Scene previous = s_Active;
             if (mode == LoadSceneMode.Single)
             {
@@ -129,7 +144,7 @@ namespace UnityEngine.SceneManagement
             Player.BeginDefer();
             try
             {
-                s_Registered[index].Build();
+                registered.Build();
             }
             catch (Exception exception)
             {
@@ -218,16 +233,17 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void Register(string name, Action build)
+        internal static void Register(string name, Action build, bool inBuild = true)
         {
-            int index = s_Registered.FindIndex(r => r.Name == name);
+            List<(string Name, Action Build)> registered = inBuild ? s_Registered : s_Outside;
+            int index = registered.FindIndex(r => r.Name == name);
             if (index >= 0)
             {
-                s_Registered[index] = (name, build);
+                registered[index] = (name, build);
             }
             else
             {
-                s_Registered.Add((name, build));
+                registered.Add((name, build));
             }
         }
 
@@ -235,6 +251,7 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             s_Registered.Clear();
+            s_Outside.Clear();
             s_Pending.Clear();
             s_Loaded.Clear();
             sceneLoaded = null;

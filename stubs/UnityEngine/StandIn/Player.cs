@@ -145,6 +145,9 @@ namespace UnityEngine.StandIn
         /// <summary>Names what a scene holds: SceneManager.LoadScene(name) destroys the old scene's objects and runs this.</summary>
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);
 
+        /// <summary>Names a scene outside the build list, as an asset bundle's: loaded by name only, with build index -1.</summary>
+        public static void RegisterSceneOutsideBuild(string name, Action build) => SceneManager.Register(name, build, false);
+
         /// <summary>Makes the root object and its hierarchy a prefab asset, as a scene's serialized fields name
         /// one: in no scene, never active (its scripts get no messages), left alone by scene loads; Instantiate
         /// copies it into the active scene. Make it a prefab before adding its scripts.</summary>
