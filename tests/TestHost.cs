@@ -37,8 +37,19 @@ internal static class TestHost
         // machine of two cores the pool would add its threads only slowly, and an answer would miss
         // a timeout counted in frames.
         System.Threading.ThreadPool.SetMinThreads(32, 32);
+        // The twins' index (DigitalTwinDataBase) takes its folder once, when first touched: this
+        // run's own, emptied at each start as each test's data folder is a fresh one.
+        string twinsIndex = Path.Combine(Path.GetTempPath(), "FrontlineTests", Guid.NewGuid().ToString("N"));
+        string dataFolder = UnityEngine.StandIn.Player.PersistentDataPath;
+        UnityEngine.StandIn.Player.PersistentDataPath = twinsIndex;
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Frontline.Modules.WELSANIA.DigitalTwinDataBase).TypeHandle);
+        UnityEngine.StandIn.Player.PersistentDataPath = dataFolder;
         UnityEngine.StandIn.Player.Resetting += () =>
         {
+            if (Directory.Exists(twinsIndex))
+            {
+                Directory.Delete(twinsIndex, true);
+            }
             SELVEVIK.Static.ApplicationConfig.IsLoggedIn = false;
             SELVEVIK.Static.ApplicationConfig.IsLoggedAsGuest = false;
             SELVEVIK.Static.ApplicationConfig.ApplicationToken = "";

@@ -14,10 +14,9 @@ namespace Frontline.Modules.WELSANIA
 
         /// <summary>
         /// The index lives in "Digital Twins" (with a space), while digitalTwinsFolder uses
-        /// "DigitalTwins"; the two are different directories. Both follow the data path as it is
-        /// when they are read.
+        /// "DigitalTwins"; the two are different directories.
         /// </summary>
-        private static string dataBasePath => Path.Combine(Application.persistentDataPath,
+        private static readonly string dataBasePath = Path.Combine(Application.persistentDataPath,
             relativePath, dataBaseFileName);
 
         public static string digitalTwinsFolder => Path.Combine(Application.persistentDataPath, "DigitalTwins");
