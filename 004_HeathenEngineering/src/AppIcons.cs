@@ -324,6 +324,11 @@ public class AppIcons {
         Explode,
         Unlock,
         Stop,
+        /// <summary>
+        /// The parts list menu's Hide and Copy name(s) icons, appended after the ones above.
+        /// </summary>
+        Hide,
+        Copy,
     }
 
     /// <summary>
@@ -496,6 +501,8 @@ public class AppIcons {
             case AppIcons.Type.Explode: return explode;
             case AppIcons.Type.Unlock: return unlock;
             case AppIcons.Type.Stop: return stop;
+            case AppIcons.Type.Hide: return hide;
+            case AppIcons.Type.Copy: return copy;
 
             // Covers None and any integer cast to Type that has no case, for example (Type)9999.
             default: return null;
@@ -546,4 +553,6 @@ public class AppIcons {
     public IconPrefab explode;
     public IconPrefab unlock;
     public IconPrefab stop;
+    public IconPrefab hide;
+    public IconPrefab copy;
 }

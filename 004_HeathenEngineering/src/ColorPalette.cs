@@ -45,6 +45,9 @@ public class ColorPalette {
     public ColorPaletteItem DARK_GREY;
     public ColorPaletteItem Cold;
     public ColorPaletteItem BackgroundLight2;
+    public ColorPaletteItem Element;
+    public ColorPaletteItem Normal;
+    public ColorPaletteItem SelectionHighlightingClipper;
 
     /// <summary>
     /// A fully transparent colour used to build the shared Transparent set.
@@ -96,6 +99,13 @@ public class ColorPalette {
         DARK_GREY,
         Cold,
         BackgroundLight2,
+        /// <summary>
+        /// The roles the room settings panel (its thumbnail, its date pickers) and the parts list's
+        /// highlight name, appended after the ones above.
+        /// </summary>
+        Element,
+        Normal,
+        SelectionHighlightingClipper,
         /// <summary>
         /// The input-field roles under the names FrontlineDropdown gives them when enabled and
         /// disabled.
@@ -155,6 +165,9 @@ public class ColorPalette {
             case ColorPalette.Type.DARK_GREY: return DARK_GREY;
             case ColorPalette.Type.Cold: return Cold;
             case ColorPalette.Type.BackgroundLight2: return BackgroundLight2;
+            case ColorPalette.Type.Element: return Element;
+            case ColorPalette.Type.Normal: return Normal;
+            case ColorPalette.Type.SelectionHighlightingClipper: return SelectionHighlightingClipper;
 
             default: return null;
         }

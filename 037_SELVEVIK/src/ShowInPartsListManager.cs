@@ -372,7 +372,7 @@ public class ShowInPartsListManager : MonoBehaviour
     private void SetHighlightColor()
     {
         // Keeps the palette's RGB but forces alpha to 0.2.
-        highlightedColor = new Color(GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.r, GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.g, GetColorPaletteItem(ColorPalette.Type.HighlightPart).Normal.Color.b, 0.2f);
+        highlightedColor = new Color(GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.r, GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.g, GetColorPaletteItem(ColorPalette.Type.SelectionHighlightingClipper).Normal.Color.b, 0.2f);
     }
 
     private void OnSelectionColorChanged(Color color)
@@ -2252,7 +2252,7 @@ public class ShowInPartsListManager : MonoBehaviour
                 Text = () => "Hide",
                 Callback = rightClickMenu.OnHideObjectClicked,
                 IsVisible = () => !NoClickedItems,
-                Icon = AppIcons.Type.EyeOff
+                Icon = AppIcons.Type.Hide
             },
             new ContextMenuItemData
             {
@@ -2324,7 +2324,7 @@ public class ShowInPartsListManager : MonoBehaviour
                     ToastManager.ShowInstantly("Name copied to clipboard", 2);
                 },
                 IsVisible = () => !MultiplePartsSelected && !NoClickedItems,
-                Icon = AppIcons.Type.Duplicate
+                Icon = AppIcons.Type.Copy
             },
             new ContextMenuItemData
             {
@@ -2335,7 +2335,7 @@ public class ShowInPartsListManager : MonoBehaviour
                     ToastManager.ShowInstantly("Names copied to clipboard", 2);
                 },
                 IsVisible = () => MultiplePartsSelected && !NoClickedItems,
-                Icon = AppIcons.Type.Duplicate
+                Icon = AppIcons.Type.Copy
             },
             new ContextMenuItemData
             {

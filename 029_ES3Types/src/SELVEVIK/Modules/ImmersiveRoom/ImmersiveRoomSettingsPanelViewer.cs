@@ -791,7 +791,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             // such as a RenderTexture. A null texture clears the sprite and makes the image
             // transparent.
             thumbnailPreviewImage.sprite = texture == null ? null : Sprite.Create((Texture2D)texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
-            thumbnailPreviewImage.color = texture == null ? Color.clear : UIThemeManager.GetColorPaletteItem(ColorPalette.Type.WhiteAttention).Normal.Color;
+            thumbnailPreviewImage.color = texture == null ? Color.clear : UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Element).Normal.Color;
             thumbnailButton.textRef.text = texture == null ? "Upload thumbnail" : "";
             removeThumbnailButton.gameObject.SetActive(texture != null);
 
@@ -1300,7 +1300,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         /// </summary>
         private void EditMeetingStartDate()
         {
-            Color normalStateColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
+            Color normalStateColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Normal).Normal.Color;
 
             // Compares the stored date, not its local conversion, to the local date. A start in
             // the past opens the picker on today.
@@ -1314,7 +1314,7 @@ namespace SELVEVIK.Modules.ImmersiveRoom
         /// </summary>
         private void EditMeetingEndDate()
         {
-            Color normalStateColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Main).Normal.Color;
+            Color normalStateColor = UIThemeManager.GetColorPaletteItem(ColorPalette.Type.Normal).Normal.Color;
 
             // Date is taken before ToLocalTime, so this is midnight of the UTC day shifted to
             // local time. That can land on the previous or next local day.
