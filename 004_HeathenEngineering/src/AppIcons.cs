@@ -325,10 +325,12 @@ public class AppIcons {
         Unlock,
         Stop,
         /// <summary>
-        /// The parts list menu's Hide and Copy name(s) icons, appended after the ones above.
+        /// The parts list menu's Hide and Copy name(s) icons and the AR menu's Place AR icon,
+        /// appended after the ones above.
         /// </summary>
         Hide,
         Copy,
+        Ar_stage_place,
     }
 
     /// <summary>
@@ -503,6 +505,7 @@ public class AppIcons {
             case AppIcons.Type.Stop: return stop;
             case AppIcons.Type.Hide: return hide;
             case AppIcons.Type.Copy: return copy;
+            case AppIcons.Type.Ar_stage_place: return arStagePlace;
 
             // Covers None and any integer cast to Type that has no case, for example (Type)9999.
             default: return null;
@@ -555,4 +558,5 @@ public class AppIcons {
     public IconPrefab stop;
     public IconPrefab hide;
     public IconPrefab copy;
+    public IconPrefab arStagePlace;
 }

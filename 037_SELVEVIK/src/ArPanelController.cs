@@ -34,13 +34,13 @@ public class ArPanelController : MonoBehaviour {
             },
             new ContextMenuItemData() {
                 Text = () => isHidingMesh.Value ? "Show Model" : "Hide Model",
-                Icon = AppIcons.Type.ModelVisibility,
+                Icon = AppIcons.Type.Hide,
                 Callback = () => ToggleMixedRealityState(!isHidingMesh.Value),
                 IsVisible = () => isArOpen.Value && !isPlacingAr.Value
             },
             new ContextMenuItemData() {
                 Text = () => isPlacingAr.Value ? "Cancel placement" : "Place AR",
-                Icon = AppIcons.Type.Xr,
+                Icon = AppIcons.Type.Ar_stage_place,
                 Callback = () => OnPlaceArToggle(!isPlacingAr.Value),
                 IsVisible = () => isArOpen.Value && !isPlacingAr.Value
             }
