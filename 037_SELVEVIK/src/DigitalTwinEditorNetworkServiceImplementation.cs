@@ -93,6 +93,8 @@ public class DigitalTwinEditorNetworkServiceImplementation : DigitalTwinEditorNe
         }
         else // (No thumbnail image)
         {
+            // A removed thumbnail leaves the procedure without a cover image.
+            projectInfo.coverImg = null;
             SendProcedureToServer(projectInfo,activeWorkspace);
         }
     }
