@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
@@ -6,6 +7,7 @@ using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.Module.DigitalTwinEditor;
 using SELVEVIK.Modules.MaterialEditor;
+using SELVEVIK.Modules.ObjectTargetEditor.Scripts.Controllers;
 using Teldazo.Modules.WELSANIA;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -20,9 +22,9 @@ public static partial class Program
     /// <summary>
     /// The main menu's: the knowledge base's create button and the creation controller, with the
     /// twin editor it opens on the twin scene's canvas (the toolbar, the publish form, the import
-    /// progress popup, the saving controller and the model import, the upload page the new twin's
-    /// models are picked on, and the saving flow the toolbar's Save starts; the twin scene holds
-    /// the model editing).
+    /// progress popup, the saving controller and the model import, the object targets' controllers,
+    /// the upload page the new twin's models are picked on, and the saving flow the toolbar's Save
+    /// starts; the twin scene holds the model editing).
     /// </summary>
     private static void AddPart037TwinAuthoringMainMenuObjects(Canvas canvas)
     {
@@ -44,6 +46,10 @@ public static partial class Program
                 Add<ModelImportProcessViewer>(editor.gameObject, "Model Import Progress"),
                 Add<DigitalTwinSavingController>(editor.gameObject, "Digital Twin Saving"),
                 Add<ModelImportController>(editor.gameObject, "Model Import"),
+                // The object targets category's: the twin's targets, the chosen one, its edits.
+                Add<ObjectTargetItemController>(editor.gameObject, "Object Target Items"),
+                Add<EditorObjectTargetItemSelectedController>(editor.gameObject, "Object Target Selection"),
+                Add<EditorObjectTargetItemDataModificationController>(editor.gameObject, "Object Target Edits"),
                 uploadPage,
                 savingFlow
             })
@@ -51,11 +57,14 @@ public static partial class Program
                 Assets(part);
                 Blank(part, 0);
             }
-            // The save's steps, one after the other: the twin's file, then its materials.
+            // The save's steps, one after the other: the twin's file, its settings, its materials,
+            // then its object targets.
             Wire(Asset<QueuedInvokerService>("digitalTwinSaveQueueService"), "InvokersList", new List<ScriptableEventInvoker>
             {
                 new ScriptableEventInvoker(Asset<ScriptableEvent>("digitalTwinSaveChangesEvent")),
-                new ScriptableEventInvoker(Asset<ScriptableEvent>("materialEditorSaveChangesEvent"))
+                new ScriptableEventInvoker(Asset<ScriptableEvent>("digitalTwinEditorSaveComponentEvent")),
+                new ScriptableEventInvoker(Asset<ScriptableEvent>("materialEditorSaveChangesEvent")),
+                new ScriptableEventInvoker(Asset<ScriptableEvent>("onObjectTargetEditorSaveChangesEvent"))
             });
         }).gameObject);
     }
@@ -63,10 +72,10 @@ public static partial class Program
     /// <summary>
     /// The twin scene's: the twin editor's menu (its settings, materials, metadata, hotspots and
     /// object target categories, one toggle each), with part 002's material editor panel as its
-    /// materials category (the picked parts' materials, and my materials with its add button), and
-    /// the material editor's selection, parts, categories and add-and-remove controllers, joined to
-    /// the twin's material loader and controller on one asset per value where their fields name
-    /// the value differently.
+    /// materials category (the picked parts' materials, my materials with its add button, and the
+    /// edited material's properties), and the material editor's selection, parts, categories,
+    /// add-and-remove, modification and property editor controllers, joined to the twin's material
+    /// loader and controller on one asset per value where their fields name the value differently.
     /// </summary>
     private static void AddPart037TwinAuthoringTwinObjects(Canvas canvas)
     {
@@ -79,10 +88,25 @@ public static partial class Program
             toggle.group = menuGroup;
             Wire(menu, button, toggle);
         }
-        Wire(menu, "settingsCategory", Add<DigitalTwinEditorCategory>(menuObject, "Settings"));
+        // The settings category: the twin's name and description, its thumbnail, default view and
+        // position, slicer and part names switches, background colour and roles; the colour's
+        // listener writes it into the twin.
+        var settings = Add<DigitalTwinEditorSettingsCategoryViewer>(menuObject, "Settings");
+        Wire(menu, "settingsCategory", settings);
+        CategoryPanel(settings);
+        Get<FrontlineButton>(settings, "slicerButton").isToggle = true;
+        Get<FrontlineButton>(settings, "showPartsNamesButton").isToggle = true;
+        Add<DigitalTwinBackgroundController>(new GameObject("Digital Twin Background"));
         Wire(menu, "metadataCategory", Add<DigitalTwinEditorCategory>(menuObject, "Metadata"));
         Wire(menu, "hotspotsCategory", Add<HotSpotsCategoryViewer>(menuObject, "Hotspots"));
-        Wire(menu, "objectTargetCategory", Add<DigitalTwinEditorCategory>(menuObject, "Object Targets"));
+        // The object targets category: its create button, the targets' list and the chosen
+        // target's item (its name, shape and parts, default and procedures-only switches).
+        var objectTargets = Add<ObjectTargetCategoryViewer>(menuObject, "Object Targets");
+        Wire(menu, "objectTargetCategory", objectTargets);
+        var objectTarget = Part<ObjectTargetItemViewer>(objectTargets, "objectTargetItemViewer");
+        Get<FrontlineButton>(objectTarget, "defaultTrackerButton").isToggle = true;
+        Get<FrontlineButton>(objectTarget, "enableOnlyInProceduresButton").isToggle = true;
+        CategoryPanel(objectTargets);
         var materials = Add<SELVEVIK.MaterialEditorPanelViewer>(menuObject, "Materials");
         Wire(menu, "materialsCategory", materials);
         GameObject materialsContent = Child("Materials Content", materials.transform);
@@ -99,7 +123,14 @@ public static partial class Program
             Wire(item, "applyMaterialEvent", new ScriptableEventInvoker<LocalUIMaterialData>(Asset<ScriptableEvent<LocalUIMaterialData>>("onUIApplyMaterialEvent")));
             Wire(item, "selectMaterialEvent", new ScriptableEventInvoker<LocalUIMaterialData, bool>(Asset<ScriptableEvent<LocalUIMaterialData, bool>>("onSelectionMaterialSelectedEvent")));
             Wire(item, "selectionMaterialResetOverrideEvent", new ScriptableEventInvoker<LocalUIMaterialData>(Asset<ScriptableEvent<LocalUIMaterialData>>("onSelectionMaterialResetOverrideEvent")));
+            Wire(item, "onRequestMaterialEditEvent", new ScriptableEventInvoker<LocalUIMaterialData>(Asset<ScriptableEvent<LocalUIMaterialData>>("requestMaterialEditEvent")));
         });
+        // The edited material's properties: its colour (the picker), metallic, smoothness and emission.
+        var properties = Add<MaterialPropertyEditorViewer>(materialsContent, "Material Properties");
+        foreach (string slider in new[] { "metallicSliderViewer", "smoothnessSliderViewer", "emissionSliderViewer" })
+        {
+            Part<PropertySliderViewer>(properties, slider);
+        }
         var selection = Add<MaterialSelectionPanelViewer>(materialsContent, "Selection");
         Wire(selection, "materialItemPrefab", thumbnail);
         GameObject selectionContent = Child("Selection Content", selection.transform);
@@ -133,5 +164,24 @@ public static partial class Program
         Wire(addAndRemove, "materialDataDictionary", localMaterials);
         Wire(addAndRemove, "addPartToMaterialEventInvoker", new ScriptableEventInvoker<LocalMaterialData, HashSet<(int, string)>>(partsAdded));
         Wire(addAndRemove, "removePartsFromMaterialEventInvoker", new ScriptableEventInvoker<LocalMaterialData, HashSet<(int, string)>>(partsRemoved));
+        // A material's rename and property edits, and the edits its thumbnail asks for.
+        Wire(editor.AddComponent<MaterialEditorDataMaterialModificationController>(), "materialDataDictionary", localMaterials);
+        Wire(editor.AddComponent<MaterialEditorPropertyEditorController>(), "materialDataDictionary", localMaterials);
+    }
+
+    /// <summary>
+    /// A category's panel, which it shows and hides, holding the controls its fields name, as the
+    /// category's art does.
+    /// </summary>
+    private static void CategoryPanel(DigitalTwinEditorCategory category)
+    {
+        GameObject panel = Child(category.name + " Content", category.transform);
+        Wire(category, "categoryPanel", panel);
+        Assets(category);
+        Blank(category, 0);
+        foreach (Transform control in category.transform.Cast<Transform>().Where(control => control != panel.transform).ToList())
+        {
+            control.SetParent(panel.transform, false);
+        }
     }
 }

@@ -18,9 +18,11 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Part 037's twin authoring from the start, as a signed-in user against the backend's stand-in: a
-/// twin created in the knowledge base from two model files, saved, published and opened again; a
-/// part picked in its tree duplicated, deleted and the deletion undone; a part's material changed in
-/// the material editor; a save the backend refuses; a model's MQTT sensor on a broker run here.
+/// twin created in the knowledge base from two model files, named in its settings, saved, published
+/// and opened again; its thumbnail and background colour changed; an object target made in its
+/// category; a part picked in its tree duplicated, deleted and the deletion undone; a part's
+/// material changed, renamed and recoloured in the material editor; a save the backend refuses; a
+/// model's MQTT sensor on a broker run here.
 /// </summary>
 public class Part037TwinAuthoringStartTests
 {
@@ -145,12 +147,12 @@ public class Part037TwinAuthoringStartTests
     /// The toolbar's Save, then its Publish at the version the form offers, so the knowledge base
     /// lists the twin; returns the twin as the backend stores it.
     /// </summary>
-    private static Newtonsoft.Json.Linq.JObject SaveAndPublish(StartSession session)
+    private static Newtonsoft.Json.Linq.JObject SaveAndPublish(StartSession session, string name = "Pump")
     {
         var toolbar = Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>();
         StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
         Newtonsoft.Json.Linq.JObject stored = null;
-        Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump")) != null
+        Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == name)) != null
             && session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
         StartSession.Click(Get<FrontlineButton>(toolbar, "publishButton"));
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinItemPublishFormViewer>(), "publishButton"));
@@ -159,11 +161,11 @@ public class Part037TwinAuthoringStartTests
     }
 
     /// <summary>The program started again, the twin opened from the pump project's card; returns its parts tree once it lists the parts.</summary>
-    private static SceneObjectsListManager Reopen(StartSession session)
+    private static SceneObjectsListManager Reopen(StartSession session, string name = "Pump")
     {
         Restart(session);
         OpenCard("Pump maintenance");
-        OpenCard("Pump");
+        OpenCard(name);
         SceneObjectsListManager tree = null;
         Assert.True(Player.RunUntil(() => (tree = Object.FindObjectOfType<SceneObjectsListManager>()) != null && tree.holders.Keys.Any(part => part.name == "Stem"), 3000));
         return tree;
@@ -184,16 +186,101 @@ public class Part037TwinAuthoringStartTests
         using var session = new StartSession();
         SceneObjectsListManager tree = CreateTwin(session);
         Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
+        // The settings category names the twin after its first file; a cleared name is refused
+        // and the typed one taken, with the typed description.
+        var settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>();
+        var name = Get<FrontlineInputField>(settings, "itemNameInputField");
+        Assert.Equal("Pump", name.text);
+        StartSession.Type(name, "\b");
+        Assert.Equal("Digital twin must have a name", Get<FrontlineText>(settings, "itemNameErrorText").text);
+        Assert.True(Get<FrontlineText>(settings, "itemNameErrorText").gameObject.activeInHierarchy);
+        StartSession.Type(name, "Pump Station");
+        StartSession.Type(Get<FrontlineInputField>(settings, "itemDescriptionInputField"), "The station's feed pump and its valve.");
+        Assert.False(Get<FrontlineText>(settings, "itemNameErrorText").gameObject.activeInHierarchy);
 
-        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
+        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session, "Pump Station");
+        Assert.Equal("The station's feed pump and its valve.", (string)stored["ProcedureDescription"]);
         Assert.Equal(("p-pumps", 3), ((string)stored["ProjectRef"], (int)stored["ProcedureType"]));
         string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", (string)stored["ProcedureIdentifier"] + ".welsania");
         Newtonsoft.Json.Linq.JObject upload = session.Backend.Store.Find("files", uploaded => ((string)stored["WELSANIA"]["FileId"]).Contains("/" + (string)uploaded["_id"] + "/"));
         Assert.Equal(File.ReadAllBytes(file), System.Convert.FromBase64String((string)upload["Data"]));
 
-        tree = Reopen(session);
+        tree = Reopen(session, "Pump Station");
         Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
         Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
+        settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>(true);
+        Assert.Equal(("Pump Station", "The station's feed pump and its valve."),
+            (Get<FrontlineInputField>(settings, "itemNameInputField").text, Get<FrontlineInputField>(settings, "itemDescriptionInputField").text));
+    }
+
+    [Fact]
+    public void ATwinsThumbnailChangedAndRemoved_AndItsBackgroundColourChanged_AreSaved()
+    {
+        using var session = new StartSession();
+        CreateTwin(session);
+        var settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>();
+        var preview = Get<FrontlineCustomImage>(settings, "thumbnailPreviewImage");
+        // The twin's first thumbnail, taken from the camera when the models are in.
+        Assert.True(Player.RunUntil(() => preview.sprite != null, 3000));
+        Newtonsoft.Json.Linq.JObject Stored() => session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump");
+        byte[] Cover() => System.Convert.FromBase64String((string)session.Backend.Store.Find("files", file => ((string)Stored()["coverImg"]).Contains("/" + (string)file["_id"] + "/"))["Data"]);
+        void Save(System.Func<bool> saved)
+        {
+            StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>(), "saveButton"));
+            Assert.True(Player.RunUntil(() => Stored() != null && saved(), 3000));
+            Player.RunFrames(5);
+        }
+
+        // The user's own 6x3 picture as the thumbnail (its buttons shown on hovering the
+        // thumbnail), and a dark blue background picked.
+        string picturePath = Path.Combine(Path.GetTempPath(), "FrontlineTests", System.Guid.NewGuid().ToString("N") + ".png");
+        Directory.CreateDirectory(Path.GetDirectoryName(picturePath));
+        File.WriteAllBytes(picturePath, new Texture2D(6, 3).EncodeToPNG());
+        ExecuteEvents.Execute(Get<FrontlineButton>(settings, "thumbnailPreviewButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        StandaloneFileBrowser.OpenPaths = new[] { picturePath };
+        StartSession.Click(Get<FrontlineButton>(settings, "uploadCustomThumbnailButton"));
+        Assert.Equal(6, preview.sprite.texture.width);
+        StartSession.Click(Get<FrontlineButton>(settings, "changeColorButton"));
+        RuntimeInspectorNamespace.ColorPicker.Instance.PickColor(new Color32(0, 0, 128, 255));
+        RuntimeInspectorNamespace.ColorPicker.Instance.Submit();
+        Save(() => !string.IsNullOrEmpty((string)Stored()["coverImg"]));
+        var cover = new Texture2D(1, 1);
+        Assert.True(cover.LoadImage(Cover()));
+        Assert.Equal((6, 3), (cover.width, cover.height));
+        Assert.Equal(new[] { 0, 0, 0.502 }, Stored()["ThreeDSettings"]["BackgroundColor"].Values<double>().Select(value => System.Math.Round(value, 3)));
+
+        // The thumbnail removed: the placeholder shows, and the twin is saved without one.
+        StartSession.Click(Get<FrontlineButton>(settings, "removeThumbnailButton"));
+        Assert.True(Get<FrontlineCustomImage>(settings, "placeholderThumbnailImage").gameObject.activeInHierarchy);
+        Save(() => string.IsNullOrEmpty((string)Stored()["coverImg"]));
+    }
+
+    [Fact]
+    public void AnObjectTargetCreatedAndRenamedInItsCategory_IsSavedWithTheTwin()
+    {
+        // The workspace may use the object target system.
+        using var session = new StartSession(seed: store => ((Newtonsoft.Json.Linq.JArray)store.Workspace("acme")["Permissions"]).Add("new_object_target_system"));
+        SceneObjectsListManager tree = CreateTwin(session);
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorMenuViewer>(), "objectTargetButton"));
+        var category = Object.FindObjectOfType<SELVEVIK.Module.DigitalTwinEditor.ObjectTargetCategoryViewer>();
+        var target = Get<ObjectTargetItemViewer>(category, "objectTargetItemViewer");
+
+        // A new target, the seal picked in the tree as its shape, renamed.
+        StartSession.Click(Get<FrontlineButton>(category, "createNewButton"));
+        var name = Get<FrontlineInputField>(target, "itemNameInputField");
+        Assert.True(Player.RunUntil(() => name.gameObject.activeInHierarchy && name.text == "Object Target 1", 3000));
+        Pick(Row(tree, "Seal"));
+        StartSession.Click(Get<FrontlineButton>(target, "useSelectionShapePartsButton"));
+        Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.Image>(target, "shapePreviewImage").sprite != null, 3000));
+        StartSession.Type(name, "Seal Target\n");
+        Assert.Equal(new[] { "Seal Target (Base)" }, Get<TMPro.TMP_Dropdown>(category, "objectTargetListDropdown").options.Select(option => option.text));
+
+        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
+        string sealId = tree.holders.Keys.Single(part => part.name == "Seal").GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier;
+        Newtonsoft.Json.Linq.JObject targets = null;
+        Assert.True(Player.RunUntil(() => (targets = session.Backend.Store.Find("objectTargets", saved => (string)saved["Model"] == (string)stored["ProcedureIdentifier"])) != null, 3000));
+        Newtonsoft.Json.Linq.JToken saved = targets["Items"].Single();
+        Assert.Equal(("Seal Target", sealId), ((string)saved["ObjectTargetName"], (string)saved["TargetPartsId"].Single()));
     }
 
     [Fact]
@@ -253,6 +340,7 @@ public class Part037TwinAuthoringStartTests
 
         // The seal, picked in the tree, shows its steel; a new material of my materials is used on it.
         Pick(Row(tree, "Seal"));
+        Assert.True(Player.RunUntil(() => Thumbnails("Selection").Length > 0, 3000));
         Assert.Equal(new[] { "Steel" }, Thumbnails("Selection").Select(item => item.UIMaterialData.Name));
         StartSession.Click(GameObject.Find("Add New Material").transform);
         Assert.True(Player.RunUntil(() => Thumbnails("My Materials").Length == 1, 3000));
@@ -263,15 +351,27 @@ public class Part037TwinAuthoringStartTests
         Assert.True(Player.RunUntil(() => seal.StartMaterials.Single().name == "New Material", 3000));
         string sealId = seal.Identifier;
 
+        // The material renamed on its thumbnail, and a brass colour picked in its properties (the
+        // thumbnail clicked).
+        StartSession.Type(Get<FrontlineInputField>(made, "nameInputField"), "Brass\n");
+        StartSession.Click(Get<FrontlineButton>(made, "thumbnailButton"));
+        var properties = Object.FindObjectOfType<MaterialPropertyEditorViewer>();
+        Assert.NotNull(properties);
+        StartSession.Click(Get<FrontlineButton>(properties, "colorPickerButton"));
+        var brass = new Color32(181, 166, 66, 255);
+        RuntimeInspectorNamespace.ColorPicker.Instance.PickColor(brass);
+        RuntimeInspectorNamespace.ColorPicker.Instance.Submit();
+        Assert.True(Player.RunUntil(() => seal.StartMaterials.Single().name == "Brass" && ((Color32)seal.StartMaterials.Single().color).Equals(brass), 3000));
+
         Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
         string materials = (string)session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"] && (string)list["State"] == "publish")["localMaterialDataListAsString"];
-        Assert.Contains("\"New Material\"", materials);
+        Assert.Contains("\"Brass\"", materials);
         Assert.Contains(sealId, materials);
 
         tree = Reopen(session);
         seal = tree.holders.Keys.Single(part => part.name == "Seal" && part.activeInHierarchy).GetComponent<SELVEVIK.Tools.InteractableObject>();
         Assert.Equal(sealId, seal.Identifier);
-        Assert.Equal("New Material", seal.StartMaterials.Single().name);
+        Assert.Equal(("Brass", brass), (seal.StartMaterials.Single().name, (Color32)seal.StartMaterials.Single().color));
     }
 
     [Fact]
