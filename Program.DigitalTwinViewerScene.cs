@@ -139,7 +139,10 @@ public static partial class Program
             // The spare part and visibility switches are toggles.
             Get<FrontlineButton>(Get<BoolPropertyViewer>(info, "isItSparePartViewer"), "sparePartToggle").isToggle = true;
             Get<FrontlineButton>(info, "isVisibleButton").isToggle = true;
-            Part<PartsCatalogWarningBeforeClosingViewer>(editor, "warningBeforeClosingViewer");
+            // The warning an exit while editing opens: its "Close without saving" raises the
+            // event the editor hears.
+            Wire(Part<PartsCatalogWarningBeforeClosingViewer>(editor, "warningBeforeClosingViewer"), "onCloseWithoutSavingEventInvoker",
+                new ScriptableEventInvoker(Asset<ScriptableEvent>("onCloseWithoutSavingEvent")));
             var saved = Part<PartsCatalogSaveConfirmationViewer>(editor, "saveConfirmationViewer");
             Wire(saved, "title", Add<TMPro.TextMeshProUGUI>(saved.gameObject, "Title"));
             Add<UnityEngine.UI.VerticalLayoutGroup>(saved.gameObject, "Content");

@@ -37,11 +37,12 @@ public static partial class Program
         customButton.textRef = NewText("Label", customButton.transform);
         menu.CustomButtonPrefab = customButton.gameObject;
 
-        // The device's components, a toggle each, whose press the manager hears.
+        // The device's components, a toggle each, whose press the manager hears: the row's click
+        // turns its Toggle (the state the row reads) before the press reaches the manager.
         var components = Add<ComponentsManager>(menuObject, "Components");
         components.ComponentParent = Child("List", components.transform).transform;
         var componentRow = Child("Component Row", components.transform, false).AddComponent<UIToggle>();
-        componentRow.ToggleRef = componentRow;
+        componentRow.ToggleRef = componentRow.gameObject.AddComponent<Toggle>();
         componentRow.ButtonHeader = Child("Header", componentRow.transform).AddComponent<Text>();
         UnityEventTools.AddPersistentListener(componentRow.OnPressed, components.OnComponentPressed);
         components.ComponentPrefab = componentRow.gameObject;

@@ -27,6 +27,12 @@ public static partial class Program
         var menu = canvas.GetComponentInChildren<DigitalTwinMainMenuViewer>(true);
         Wire(menu, "displayPartsList", Asset<ScriptableVariable<bool>>("supportPartsCatalog"));
         Wire(menu, "displayHotSpots", Asset<ScriptableVariable<bool>>("supportHotSpots"));
+        // The menu's places in the viewer and in the editor, which it moves to as the twin editor
+        // closes and opens: each shares its transform as the variable of its name.
+        foreach (string place in new[] { "digitalTwinMainMenuPositionInViewer", "digitalTwinMainMenuPositionInEditor" })
+        {
+            Wire(Child(place, canvas.transform).AddComponent<ShareMyTransform>(), "sharedTransform", Asset<ScriptableVariable<Transform>>(place));
+        }
         PartsTools(canvas, refs);
         BookmarkForms(canvas);
         MoreOptions(canvas, refs);

@@ -251,7 +251,7 @@ public static partial class Program
         foreach (FieldInfo field in Serialized(owner.GetType()))
         {
             Type type = field.FieldType;
-            if (field.GetValue(owner) as Object != null || type.IsAbstract)
+            if (field.GetValue(owner) as Object != null || type.IsAbstract || leftEmpty.TryGetValue(field.DeclaringType, out string[] empty) && empty.Contains(field.Name))
             {
                 continue;
             }
@@ -280,6 +280,15 @@ public static partial class Program
             }
         }
     }
+
+    /// <summary>
+    /// The references the scenes leave empty, by the class that declares them: what a control
+    /// follows once its code sets it (a toggle's object or script to mirror), not art.
+    /// </summary>
+    private static readonly Dictionary<Type, string[]> leftEmpty = new Dictionary<Type, string[]>
+    {
+        [typeof(SELVEVIK.UI.UIToggle)] = new[] { "SyncToGameobjectActiveState", "SyncToScript" },
+    };
 
     /// <summary>
     /// An input field's text and placeholder (the project's texts, as the code reads them), as the

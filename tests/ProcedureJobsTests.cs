@@ -221,19 +221,18 @@ public class ProcedureJobsTests
     }
 
     /// <summary>
-    /// From the twin opened from the knowledge base: its procedures panel (unpublished shown) runs
-    /// the seal procedure, and its step's Add animation opens the builder, where an animation is
+    /// From the seed's twin opened from the knowledge base: its procedures panel (unpublished shown)
+    /// runs the seal procedure, and its step's Add animation opens the builder, where an animation is
     /// given a view, named, its waypoints previewed and saved on the step; back in the procedure the
-    /// next step's animation may not take that name (531).
+    /// next step's animation may not take that name (531), and renamed it is saved on that step.
     /// </summary>
     [Fact]
     public void AnAnimationMadeForAStepFromTheTwin_IsPreviewedAndSavedOnTheStep_AndATakenNameIsRefused()
     {
         using var session = SignedIn();
-        string twin = PutUpPumpTwin(session);
-        OpenCards("Pump maintenance", "Pump twin");
+        OpenCards("Pump maintenance", "Pump digital twin");
         // The twin's menu once its model has loaded.
-        Assert.True(Player.RunUntil(() => SELVEVIK.Tools.InteractableObject.Get("g-Seal") != null && Object.FindObjectOfType<DigitalTwinMainMenuViewer>() != null, 3000));
+        Assert.True(Player.RunUntil(() => SELVEVIK.Tools.InteractableObject.Get("seal") != null && Object.FindObjectOfType<DigitalTwinMainMenuViewer>() != null, 3000));
         StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "proceduresToggle"));
         var procedures = Object.FindObjectOfType<DigitalTwinProcedurePanelViewer>(true);
         StartSession.Click(TestHost.Get<FrontlineButton>(procedures, "viewUnpublishedToggle"));
@@ -273,7 +272,7 @@ public class ProcedureJobsTests
 
         JObject saved = null;
         Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Pull the seal out")) != null, 3000));
-        Assert.Equal((twin, "p-pumps"), ((string)saved["ProcedureRef"], (string)saved["ProjectRef"]));
+        Assert.Equal(("i-twin", "p-pumps"), ((string)saved["ProcedureRef"], (string)saved["ProjectRef"]));
         // Its preview clip, rendered from the twin's camera, is uploaded and linked; the local file removed.
         JObject clip = session.Backend.Store.Find("files", file => (string)file["FileName"] == "Pull the seal out.webm");
         Assert.Equal((string)clip["_id"], ((string)saved["InteractionPreviewLink"]).Split('/')[^2]);
@@ -296,6 +295,15 @@ public class ProcedureJobsTests
         Assert.True(Player.RunUntil(() => popups.Any(popup => popup.Title == "Saving failed"), 3000));
         Assert.Equal("- Interaction with the same name already exists", popups.Last().Description);
         Assert.Single(session.Backend.Store.All("userInteractions"));
-        Assert.Null(Step("n-seal")["NodeInteractionItems"]);
+        Assert.Empty(Step("n-seal")["NodeInteractionItems"]);
+
+        // Renamed, it is saved and linked to the step.
+        var name = TestHost.Get<FrontlineInputField>(main, "interactionNameInputField");
+        name.text = "";
+        StartSession.Type(name, "Seat the new seal");
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+        Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Seat the new seal")) != null, 3000));
+        Assert.True(Player.RunUntil(() => Step("n-seal")["NodeInteractionItems"].Any(), 3000));
+        Assert.Equal((string)saved["InteractiveStepID"], (string)Step("n-seal")["NodeInteractionItems"].Single()["InteractionId"]);
     }
 }

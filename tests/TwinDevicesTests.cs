@@ -25,9 +25,10 @@ public class TwinDevicesTests
     }
 
     /// <summary>
-    /// The device menu enters the twin's device: its components ("Seal kit", "Fasteners") and its
-    /// locations listed; the pointer over the menu widens it, its operations button opens the
-    /// operations panel with the device's custom button "Run pump", which turns on and off.
+    /// The device menu enters the twin's device: its components ("Seal kit", "Fasteners") listed, a
+    /// component's row turning on and off with its parts' highlight, and its locations listed; the
+    /// pointer over the menu widens it, its operations button opens the operations panel with the
+    /// device's custom button "Run pump", which turns on and off.
     /// </summary>
     [Fact]
     public void TheTwinsDeviceListsItsComponentsAndLocations_AndItsCustomButtonActs()
@@ -42,7 +43,19 @@ public class TwinDevicesTests
         DeviceUI menu = Object.FindObjectOfType<DeviceUI>();
         Assert.Same(pump, menu.ActiveDevice);
 
-        Assert.Equal(new[] { "Seal kit", "Fasteners" }, menu.transform.Find("Components/List").GetComponentsInChildren<SELVEVIK.UI.UIToggle>().Select(row => row.ButtonHeader.text));
+        SELVEVIK.UI.UIToggle[] rows = menu.transform.Find("Components/List").GetComponentsInChildren<SELVEVIK.UI.UIToggle>();
+        Assert.Equal(new[] { "Seal kit", "Fasteners" }, rows.Select(row => row.ButtonHeader.text));
+        // The seal kit's row turns on with its part's highlight, and off with it on a second click.
+        var highlighted = TestHost.Get<System.Collections.Generic.HashSet<GameObject>>(SELVEVIK.Managers.HighlightManager.Instance, "highlightedObjs");
+        GameObject seal = GameObject.Find("Seal");
+        StartSession.Click(rows[0]);
+        Assert.True(Player.RunUntil(() => rows[0].ToggleRef.isOn && highlighted.Contains(seal), 3000));
+        Player.RunFrames(90);
+        StartSession.Click(rows[0]);
+        Assert.True(Player.RunUntil(() => !rows[0].ToggleRef.isOn && !highlighted.Contains(seal), 3000));
+        // The row's sync (once a second) leaves it off.
+        Player.RunFrames(90);
+        Assert.False(rows[0].ToggleRef.isOn);
         Assert.Equal(new[] { "1. Inlet", "2. Outlet" }, SceneRefs.instance.hotSpotsPanel.transform.Find("Hotspots List").GetComponentsInChildren<FrontlineButton>(true).Select(row => row.textRef.text));
 
         ExecuteEvents.Execute(menu.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);

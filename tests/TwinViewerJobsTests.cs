@@ -136,13 +136,26 @@ public class TwinViewerJobsTests
 
     private static IEnumerable<string> Selected() => Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Dictionary<string, GameObject>>>("selectedPartsGameObject").Value.Values.Select(part => part.name).OrderBy(name => name);
 
+    /// <summary>The part clicked with the right button, as the engine hands it to it; the part's menu opens.</summary>
+    private static void RightClickPart(GameObject part)
+    {
+        part.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        Player.PressMouseButton(1);
+        Player.Step();
+        Player.ReleaseMouseButton(1);
+        Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<ContextMenuItemViewer>().Length > 0, 3000));
+    }
+
     /// <summary>
-    /// The parts list's tools on the twin's parts: a bolt picked, "Select similar parts" adds the
-    /// other bolt (the same mesh); "Select by volume" opens its panel, whose range picks the parts
-    /// of that size (the impeller and the seal).
+    /// The parts tree and the parts tools on the twin's parts: the tree lists the pump once, the one
+    /// on screen, whose row's eye hides it and shows it again; a bolt picked, "Select similar parts"
+    /// adds the other bolt (the same mesh) and the part's menu's "X-Ray selected parts" makes both
+    /// see-through; "Select by volume" opens its panel, whose range picks the parts of that size
+    /// (the impeller and the seal); the housing picked, its menu's "Explode Selected Parts" and the
+    /// explode panel's slider move its parts out.
     /// </summary>
     [Fact]
-    public void PartsAreFoundBySimilarityAndByVolume()
+    public void TheTreeListsThePartsOnScreenOnce_AndThePartsToolsActOnThem()
     {
         using var session = new StartSession();
         session.SignIn();
@@ -152,8 +165,25 @@ public class TwinViewerJobsTests
         Assert.Equal(new[] { "Bolt A" }, Selected());
         StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "partsCatalogToggle"));
 
+        var tree = Object.FindObjectOfType<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        SELVEVIK.Lists.SceneObjects.SceneObjectListItem[] Rows() => tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>();
+        Assert.True(Player.RunUntil(() => Rows().Length > 0, 3000));
+        // Opened down to the picked bolt.
+        Assert.Equal(new[] { "Pump", "Housing", "Bolt A", "Bolt B" }, Rows().Select(row => row.ItemName.text));
+        GameObject housing = pump.transform.Find("Housing").gameObject;
+        int layer = housing.layer;
+        StartSession.Click(Rows()[0].visibilityToggle);
+        Assert.True(Player.RunUntil(() => housing.layer != layer, 3000));
+        StartSession.Click(Rows()[0].visibilityToggle);
+        Assert.True(Player.RunUntil(() => housing.layer == layer, 3000));
+
         PickTool("Select similar parts");
         Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Bolt A", "Bolt B" }), 3000));
+        var bolt = GameObject.Find("Bolt B").GetComponent<MeshRenderer>();
+        Material steel = bolt.sharedMaterial;
+        RightClickPart(GameObject.Find("Bolt A"));
+        PickOption("X-Ray selected parts");
+        Assert.True(Player.RunUntil(() => bolt.sharedMaterial != steel && bolt.sharedMaterial.color.a < 1, 3000));
 
         PickTool("Select by volume");
         var panel = Object.FindObjectOfType<SELVEVIK.Runtime.SelectionTools.FindPartsByVolumePanelViewer>();
@@ -164,6 +194,14 @@ public class TwinViewerJobsTests
         Assert.True(Player.RunUntil(() => Selected().SequenceEqual(new[] { "Impeller", "Seal" }), 3000));
         StartSession.Click(Control<FrontlineButton>(panel, "closeButton"));
         Assert.False(Control<GameObject>(panel, "panelHolder").activeSelf);
+
+        ClickPart(housing);
+        Transform seal = housing.transform.Find("Seal");
+        Vector3 fitted = seal.position;
+        RightClickPart(housing);
+        PickOption("Explode Selected Parts");
+        Control<UnityEngine.UI.Slider>(Object.FindObjectOfType<ExplodeSettingsPanelViewer>(), "xSlider").value = 1;
+        Assert.True(Player.RunUntil(() => seal.position != fitted, 3000));
     }
 
     private static SELVEVIK.Modules.Bookmarks.BookmarkItemViewer[] Bookmarks() =>
@@ -234,10 +272,11 @@ public class TwinViewerJobsTests
 
     /// <summary>
     /// The twin's "more options" menu (its main buttons) offers "Edit digital twin" to a user who
-    /// may edit the parts catalog: it opens the parts catalog editor over the twin.
+    /// may edit the parts catalog: it opens the parts catalog editor over the twin; the menu's Exit
+    /// then closes the editor, without saving, and the twin.
     /// </summary>
     [Fact]
-    public void TheMoreOptionsMenuOpensThePartsCatalogEditor()
+    public void TheMoreOptionsMenuOpensThePartsCatalogEditor_AndExitWhileEditingClosesIt()
     {
         using var session = new StartSession();
         session.SignIn();
@@ -249,6 +288,15 @@ public class TwinViewerJobsTests
         Transform editor = Object.FindObjectOfType<PartsCatalogEditor>().transform;
         Assert.Same(SceneRefs.instance.mainCanvas.transform, editor.parent);
         Assert.Same(editor, Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<Transform>>("digitalTwinEditorTransform").Value);
+
+        // Once the editor has read the twin's parts catalog, the menu's Exit asks first; closing
+        // without saving closes the editor and the twin, and the main menu shows again.
+        Assert.True(Player.RunUntil(() => PartsCatalogLists.AreGroupsInteractable, 3000));
+        StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "exitButton"));
+        var warning = Object.FindObjectOfType<PartsCatalogWarningBeforeClosingViewer>();
+        StartSession.Click(Control<FrontlineButton>(warning, "closeWithoutSavingBtn"));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded && MainMenuCanvas().gameObject.activeInHierarchy, 3000));
+        Assert.False(Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isDigitalTwinEditorOpen").Value);
     }
 
     /// <summary>

@@ -1596,8 +1596,8 @@ public partial class ProcedureFlowController : MonoBehaviour
         }
 
         // Node code runs and object targets activate only on steps with no interaction of any
-        // kind (a step saved without an interaction list has none).
-        if(activeProcedureNode.Value?.customInteraction == null && (activeProcedureNode.Value?.NodeInteractionItems?.Count ?? 0) == 0)
+        // kind.
+        if(activeProcedureNode.Value?.customInteraction == null && activeProcedureNode.Value?.NodeInteractionItems?.Count == 0)
         {
             try
             {
@@ -2664,8 +2664,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             Node lastNode = data.HistoryData.Last().node;
             foreach (var history in data.HistoryData)
             {
-                // A step saved without an interaction list has none to play.
-                foreach (var interaction in (history.node.NodeInteractionItems ?? new List<InteractionItem>()).Where(item =>
+                foreach (var interaction in history.node.NodeInteractionItems.Where(item =>
                              item.InteractionIouiRef != null))
                 {
                     // Multiplying the length by 999 pushes time past the end, so every item
