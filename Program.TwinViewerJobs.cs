@@ -45,16 +45,18 @@ public static partial class Program
             Object.FindObjectOfType<SELVEVIK.UIDataUIManager>(true).gameObject,
             slicer.gameObject,
             hotspots,
-            TwinDeviceMenu(canvas));
+            TwinDeviceMenu(canvas),
+            // After the slicer: the menu hears the slicer's variable after the slicer does.
+            menu.gameObject);
     }
 
     /// <summary>
     /// The scene's part that sets itself up from the scene's model and device when it starts (the
     /// subsystems and their list with the main device, the UI data manager, the slicer over the
-    /// main model, the hotspots over the device's locations) waits, inactive, for the twin's
-    /// loading to finish (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then
-    /// the scene's, and a new twin (the creation raises the event once the scene is up) gets the
-    /// frame's.
+    /// main model, the hotspots over the device's locations, and the twin's main menu, which mirrors
+    /// the slicer's state) waits, inactive, for the twin's loading to finish
+    /// (doneLoadingDigitalTwinSceneEvent): a loaded twin's own UI data is then the scene's, and a
+    /// new twin (the creation raises the event once the scene is up) gets the frame's.
     /// </summary>
     private static void StartWithTheTwin(SceneRefs refs, GameObject frame, System.Action beforeStart, params GameObject[] twinParts)
     {

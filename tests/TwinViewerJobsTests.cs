@@ -100,6 +100,13 @@ public class TwinViewerJobsTests
         Assert.True(Player.RunUntil(() => slicer.Activated, 3000));
         Assert.Same(pump, slicer.targetModel);
         Assert.True(slicer.crossSection.gameObject.activeSelf);
+        // The second click turns it off, and it stays off.
+        Player.RunFrames(3);
+        Assert.True(Control<FrontlineButton>(menu, "slicerToggle").isOn);
+        StartSession.Click(Control<FrontlineButton>(menu, "slicerToggle"));
+        Player.RunFrames(3);
+        Assert.False(slicer.Activated);
+        Assert.False(slicer.crossSection.gameObject.activeSelf);
 
         StartSession.Click(Control<FrontlineButton>(menu, "hotSpotsToggle"));
         HotSpotsPanel panel = SceneRefs.instance.hotSpotsPanel;
