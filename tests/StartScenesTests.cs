@@ -21,13 +21,15 @@ public class StartScenesTests
         UnityEngine.Object.FindObjectsOfType<KnowledgeBaseItemViewer>().First(item => Name(item) == name).transform.Find("backgroundButton");
 
     /// <summary>
-    /// Signs in through the start's login page, and acts as the user in the main menu it loads.
+    /// Signs in through the start's login page, and acts as the user in the main menu it loads; a
+    /// procedure's row shows the date of its last update.
     /// </summary>
     [Fact]
     public void AfterALogin_TheMainMenuListsTheKnowledgeBase_OpensAProceduresFirstStep_AndComesBack()
     {
         using var session = new StartSession(withSocketServer: false);
         session.SignIn();
+        List<string> errors = TestHost.CollectErrors();
 
         Assert.True(Player.RunUntil(() => Cards().Contains("Pump maintenance"), 3000));
         Assert.Equal(new[] { "Owner's drafts", "Pump maintenance" }, Cards().OrderBy(name => name));
@@ -36,6 +38,8 @@ public class StartScenesTests
         Assert.True(Player.RunUntil(() => Cards().Contains("Daily checks"), 3000));
         StartSession.Click(Card("Daily checks"));
         Assert.True(Player.RunUntil(() => Cards().Contains("Replace the pump seal"), 3000));
+        Assert.Equal("07/03/2024", Card("Replace the pump seal").parent.Find("lastModificationTime").GetComponent<FrontlineText>().text);
+        Assert.DoesNotContain(errors, error => error.StartsWith("Failed to parse 'procedure.LastUpdate'"));
         StartSession.Click(Card("Replace the pump seal"));
         Player.RunFrames(10);
         var preparation = UnityEngine.Object.FindObjectOfType<ItemLoadingPageViewer>();
