@@ -3,6 +3,7 @@ using System.Linq;
 using Frontline.Modules.WELSANIA;
 using InnovationJam.UI.ScriptableData;
 using SELVEVIK.Tools;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -274,8 +275,8 @@ public static partial class Program
     }
 
     /// <summary>
-    /// Part 029 T-Z: the tasks page (the list under its adapter, the task panel with its parts, the
-    /// picture attachment and the delete dialog), the user icon's dropdown and the version overlay
+    /// Part 029 T-Z: the tasks page (the list under its adapter, the task panel with its parts and
+    /// its back, the picture attachment and the delete dialog), the user icon's dropdown and the version overlay
     /// beside the top bar, the captions controller, the virtual-room page with the remote
     /// connection interface, and the headset's knowledge base page.
     /// </summary>
@@ -291,6 +292,8 @@ public static partial class Program
         GameObject taskPanel = Child("Task", canvas.transform);
         var task = taskPanel.AddComponent<TaskController>();
         task.panel = taskPanel.AddComponent<SELVEVIK.Managers.Panelmanager.Panel>();
+        UnityEventTools.AddPersistentListener(task.panel.OnClose, task.OnClose);
+        UnityEventTools.AddPersistentListener(Add<Button>(taskPanel, "Back").onClick, task.OnBackClick);
         Part<TaskDueDateController>(task, "TaskDueDateController").gameObject.AddComponent<Button>();
         Wire(Part<TaskProceduresList>(task, "TaskProceduresList"), "ProcedureListObjectPrefab", Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject);
         Wire(Part<TaskCommentsController>(task, "TaskCommentsController"), "CommentListObjectPrefab", Prefab<TaskCommentListObjectController>("Comment").gameObject);
@@ -301,7 +304,8 @@ public static partial class Program
             Part<TaskDueDateController>(item, "DueDate").gameObject.AddComponent<Button>();
             Part<TaskProceduresList>(item, "procedureList");
         }));
-        Wire(Part<TaskSubtasksList>(task, "subTasks"), "linePrefab", Prefab<TaskSubtaskLine>("Sub Task Line"));
+        Wire(Part<TaskSubtasksList>(task, "subTasks"), "linePrefab", Prefab<TaskSubtaskLine>("Sub Task Line", line =>
+            UnityEventTools.AddPersistentListener(line.gameObject.AddComponent<Button>().onClick, line.OnClick)));
         Part<UserIconUi>(task, "UserIconPrefab").gameObject.SetActive(false);
         task.lockBtn = Add<Button>(taskPanel, "Lock");
         task.lockBtn.gameObject.AddComponent<Image>();

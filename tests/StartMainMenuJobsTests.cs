@@ -288,11 +288,12 @@ public class StartMainMenuJobsTests
 
     /// <summary>
     /// The user's tasks (those given to her and those she gave) listed newest first, a sub-task kept
-    /// under its task and Ben's own left out; the list kept on the device serves while the backend is
-    /// gone, where a new task is kept dirty; the form sends none without a header.
+    /// under its task and Ben's own left out; the task panel's back leads from a sub-task to its task,
+    /// then closes it; the list kept on the device serves while the backend is gone, where a new task
+    /// is kept dirty; the form sends none without a header.
     /// </summary>
     [Fact]
-    public void Tasks_AreListedNewestFirst_AndOfflineComeFromTheDevice_WhereANewOneIsKeptDirty_ButNoneWithoutAHeader()
+    public void Tasks_AreListedNewestFirst_BackLeadsFromASubTaskToItsTask_AndOfflineComeFromTheDevice_WhereANewOneIsKeptDirty_ButNoneWithoutAHeader()
     {
         using var session = new StartSession();
         AddTask(session, "t-seal", "Replace seal", "ben@acme.test", "ana@acme.test", 2);
@@ -307,6 +308,15 @@ public class StartMainMenuJobsTests
         Assert.Equal(new[] { "Check oil", "Replace seal" }, Listed());
         Assert.Equal("Assigned by Ben", list.ListContent.GetComponentsInChildren<TaskListObjectController>()[1].SubHeader.text);
         Assert.Equal("Drain the old oil", Assert.Single(list.taskIds["t-oil"].subTasks).HeadLine);
+        TaskController task = TaskController.Instance;
+        Button back = task.transform.Find("Back").GetComponent<Button>();
+        StartSession.Click(list.ListContent.GetComponentsInChildren<TaskListObjectController>()[0].GetComponent<Button>());
+        StartSession.Click(task.GetComponentInChildren<TaskSubtaskLine>().GetComponent<Button>());
+        Assert.Equal("Drain the old oil", task.Headline.text);
+        StartSession.Click(back);
+        Assert.Equal(("Check oil", true), (task.Headline.text, task.panel.IsPanelOpen));
+        StartSession.Click(back);
+        Assert.False(task.panel.IsPanelOpen || task.IsOpen);
         StartSession.Click(Named<Button>("Add Task"));
         CreateTaskController form = CreateTaskController.Instance;
         StartSession.Click(form.CreateButton);
