@@ -325,12 +325,13 @@ public class AppIcons {
         Unlock,
         Stop,
         /// <summary>
-        /// The parts list menu's Hide and Copy name(s) icons and the AR menu's Place AR icon,
-        /// appended after the ones above.
+        /// The parts list menu's Hide and Copy name(s) icons and the AR menu's Place AR and Open AR
+        /// icons, appended after the ones above.
         /// </summary>
         Hide,
         Copy,
         Ar_stage_place,
+        VisibleOff,
     }
 
     /// <summary>
@@ -506,6 +507,7 @@ public class AppIcons {
             case AppIcons.Type.Hide: return hide;
             case AppIcons.Type.Copy: return copy;
             case AppIcons.Type.Ar_stage_place: return arStagePlace;
+            case AppIcons.Type.VisibleOff: return visibleOff;
 
             // Covers None and any integer cast to Type that has no case, for example (Type)9999.
             default: return null;
@@ -559,4 +561,5 @@ public class AppIcons {
     public IconPrefab hide;
     public IconPrefab copy;
     public IconPrefab arStagePlace;
+    public IconPrefab visibleOff;
 }

@@ -29,7 +29,7 @@ public class ArPanelController : MonoBehaviour {
             new ContextMenuItemData() {
                 // This item has no IsVisible, so it stays available whether or not AR is open.
                 Text = () => isArOpen.Value ? "Close AR" : "Open AR",
-                Icon = AppIcons.Type.EyeOff,
+                Icon = AppIcons.Type.VisibleOff,
                 Callback = () => isArOpen.Value = !isArOpen.Value
             },
             new ContextMenuItemData() {
