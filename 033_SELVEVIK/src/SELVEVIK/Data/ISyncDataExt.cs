@@ -74,9 +74,9 @@ namespace SELVEVIK.Data
         }
 
         /// <summary>
-        /// A type is allowed when it is a value type, a string, a sync type or a type under the
-        /// project's SELVEVIK or Frontline namespaces (the room's properties a host sends stand in
-        /// Frontline.Data). Arrays and generics are allowed when their parts are.
+        /// A type is allowed when it is a value type, a string, a sync type or a type under a
+        /// SELVEVIK namespace or Frontline.Data (where the room's properties a host sends stand).
+        /// Arrays and generics are allowed when their parts are.
         /// </summary>
         private static bool IsKnownType(Type type)
         {
@@ -102,7 +102,7 @@ namespace SELVEVIK.Data
                    || type == typeof(string)
                    || typeof(ISyncData).IsAssignableFrom(type)
                    || typeof(IPersistentSyncData).IsAssignableFrom(type)
-                   || (type.Namespace != null && (type.Namespace.StartsWith("SELVEVIK") || type.Namespace.StartsWith("Frontline")));
+                   || (type.Namespace != null && (type.Namespace.StartsWith("SELVEVIK") || type.Namespace.StartsWith("Frontline.Data")));
         }
     }
 }
