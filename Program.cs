@@ -253,7 +253,8 @@ public static partial class Program
         foreach (FieldInfo field in Serialized(owner.GetType()))
         {
             Type type = field.FieldType;
-            if (field.GetValue(owner) as Object != null || type.IsAbstract || leftEmpty.TryGetValue(field.DeclaringType, out string[] empty) && empty.Contains(field.Name))
+            if (field.GetValue(owner) as Object != null || type.IsAbstract
+                || (leftEmpty.TryGetValue(field.DeclaringType, out string[] empty) && empty.Contains(field.Name)))
             {
                 continue;
             }

@@ -155,7 +155,7 @@ public class RemoteSupportJobsTests
     }
 
     [Fact]
-    public void ScreenShareOnAChosenMonitorTellsThePeers()
+    public void ScreenSharePickedFromTheCallBarsScreenListTellsThePeers()
     {
         using var session = new StartSession();
         string room = CreateMeeting(session);
@@ -168,7 +168,7 @@ public class RemoteSupportJobsTests
         Assert.True(Player.RunUntil(() => screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Any(toggle => toggle.name == "Button Screen 1"), 3000));
         StartSession.Click(screens.GetComponentsInChildren<UnityEngine.UI.Toggle>().Single(toggle => toggle.name == "Button Screen 1"));
 
-        // The share starts on the monitor and the peers are told.
+        // The share starts and the peers are told.
         Assert.True(Player.RunUntil(() => peer.Got("OnShareScreenStarted"), 3000));
     }
 
