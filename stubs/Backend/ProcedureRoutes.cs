@@ -129,7 +129,8 @@ namespace Backend
             }
             item["_id"] = old?["_id"] ?? Store.NewId();
             item["DateCreated"] = old?["DateCreated"] ?? item["DateCreated"] ?? Store.Now();
-            item["LastUpdate"] = Store.Now();
+            // An item's LastUpdate in Unix milliseconds, as the knowledge base's rows read it.
+            item["LastUpdate"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
             item["Workspace"] = call["ws"];
             old?.Remove();
             call.Store.Add("items", item);
@@ -241,7 +242,7 @@ namespace Backend
             foreach (JObject item in copies)
             {
                 item[field] = value;
-                item["LastUpdate"] = Store.Now();
+                item["LastUpdate"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
             }
             return Reply.Ok();
         }
