@@ -137,6 +137,10 @@ public static partial class Program
         viewer.backMediaButtons = new System.Collections.Generic.List<FrontlineButton> { Add<FrontlineButton>(media, "Back") };
         viewer.OnLoadAttachment = new UnityEngine.Events.UnityEvent();
         StepVideo(viewer);
+        // The GIF panel's image, which the full-screen switch fits to its parent.
+        viewer.GifPlayerPanel = Add<ProGifPlayerPanel>(media, "Gif Player Panel");
+        viewer.GifPlayerPanel.m_GifRawImage = Add<RawImage>(viewer.GifPlayerPanel.gameObject, "Gif Raw Image");
+        viewer.GifPlayerPanel.m_GifRawImage.gameObject.AddComponent<RectTransformModifier>();
         media.SetActive(true);
 
         // The animation builder shows over the twin's UI, which its main UI switch makes

@@ -56,6 +56,13 @@ public class TwinViewerJobsTests
         var menu = Object.FindObjectOfType<DigitalTwinMainMenuViewer>();
         Assert.True(TestHost.Get<FrontlineButton>(menu, "partsCatalogToggle").gameObject.activeSelf && TestHost.Get<FrontlineButton>(menu, "hotSpotsToggle").gameObject.activeSelf);
         Assert.Equal(",", TestHost.Get<FrontlineInputField>(Object.FindObjectOfType<SELVEVIK.Runtime.SearchSettings.SearchSettingsPanelViewer>(true), "separatorInputField").text);
+        // Escape in the twin logs nothing.
+        List<string> errors = TestHost.CollectErrors();
+        Player.PressKey(KeyCode.Escape);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Escape);
+        Player.RunFrames(3);
+        Assert.Empty(errors);
 
         StartSession.Click(TestHost.Get<FrontlineButton>(menu, "exitButton"));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded && MainMenuCanvas().gameObject.activeInHierarchy, 3000));
