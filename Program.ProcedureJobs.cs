@@ -146,6 +146,16 @@ public static partial class Program
         // The animation builder shows over the twin's UI, which its main UI switch makes
         // non-interactable (SetMainUI's FusionUI, the twin's canvas group): its own group stays usable.
         Object.FindObjectOfType<CustomInteractionEditor>(true).gameObject.AddComponent<CanvasGroup>().ignoreParentGroups = true;
+        // Its save blocks the UI until the step's link has arrived: the blocker, a panel over the UI
+        // (on a canvas sorted above the twin's) that takes the clicks, shows for the block event its
+        // save raises (their fields name one asset, "blockUIEvent").
+        var blockerCanvas = new GameObject("UI Blocker Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+        blockerCanvas.sortingOrder = 1;
+        var blocker = Add<Image>(blockerCanvas.gameObject, "UI Blocker");
+        blocker.rectTransform.anchorMin = Vector2.zero;
+        blocker.rectTransform.anchorMax = Vector2.one;
+        blocker.rectTransform.sizeDelta = Vector2.zero;
+        blocker.gameObject.AddComponent<UIBlockerPanel>();
     }
 
     /// <summary>

@@ -223,8 +223,9 @@ public class ProcedureJobsTests
     /// <summary>
     /// From the seed's twin opened from the knowledge base: its procedures panel (unpublished shown)
     /// runs the seal procedure, and its step's Add animation opens the builder, where an animation is
-    /// given a view, named, its waypoints previewed and saved on the step; back in the procedure the
-    /// next step's animation may not take that name (531), and renamed it is saved on that step.
+    /// given a view, named, its waypoints previewed and saved on the step (the builder's Exit refused
+    /// while the save runs); back in the procedure the step offers Edit, the next step's animation
+    /// may not take that name (531), and renamed it is saved on that step.
     /// </summary>
     [Fact]
     public void AnAnimationMadeForAStepFromTheTwin_IsPreviewedAndSavedOnTheStep_AndATakenNameIsRefused()
@@ -269,6 +270,8 @@ public class ProcedureJobsTests
         StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<AnimationBuilderPreviewPanelViewer>(), "playPauseToggle"));
         Assert.True(Player.RunUntil(() => previewed > 0, 3000));
         StartSession.Click(TestHost.Get<FrontlineButton>(main, "saveInteractionButton"));
+        // Exit while the save runs is refused: the blocker over the UI takes the click.
+        StartSession.Click(TestHost.Get<FrontlineButton>(main, "exitButton"));
 
         JObject saved = null;
         Assert.True(Player.RunUntil(() => (saved = session.Backend.Store.Find("userInteractions", found => (string)found["ActionName"] == "Pull the seal out")) != null, 3000));
@@ -281,12 +284,14 @@ public class ProcedureJobsTests
         Assert.True(Player.RunUntil(() => Step("n-off")["NodeInteractionItems"]?.Any() == true, 3000));
         Assert.Equal((string)saved["InteractiveStepID"], (string)Step("n-off")["NodeInteractionItems"].Single()["InteractionId"]);
 
-        // Back to the procedure (its prompt answered: nothing more to save) and on to the next step.
+        // Once the step's link has come back the blocker goes, and Exit (nothing more to save, no
+        // prompt) goes back to the procedure, its step offering Edit, not Add; then on to the next step.
+        Assert.True(Player.RunUntil(() => !Object.FindObjectOfType<UIBlockerPanel>(true).gameObject.activeSelf, 3000));
         StartSession.Click(TestHost.Get<FrontlineButton>(main, "exitButton"));
-        FrontlineButton Discard() => Object.FindObjectOfType<SELVEVIK.Modules.Popups.ChoiceMessagePopupViewer>()?.GetComponentsInChildren<FrontlineButton>().FirstOrDefault(button => button.textRef.text == "Discard");
-        Assert.True(Player.RunUntil(() => Discard() != null, 3000));
-        StartSession.Click(Discard());
         Assert.True(Player.RunUntil(() => !builder.gameObject.activeInHierarchy, 3000));
+        Assert.True(Player.RunUntil(() => TestHost.Get<FrontlineButton>(Object.FindObjectOfType<ProcedureToAnimationBuilderViewer>(), "editAnimationButton").gameObject.activeSelf, 3000));
+        Assert.False(add.gameObject.activeSelf);
+        Assert.Empty(popups);
         StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
         Assert.True(Player.RunUntil(() => ActiveNode.Value?.Identifier == "n-seal", 3000));
         MakeAnimation("Pull the seal out");

@@ -1,6 +1,10 @@
 // Stand-in for Unity's uGUI event system (UnityEngine.EventSystems.ExecuteEvents): sends an event to
-// the enabled components of a GameObject (or of the first of its parents) that handle it.
+// the enabled components of a GameObject (or of the first of its parents) that handle it. A pointer
+// event does not reach a UI object that a panel over it takes (the engine's raycast hits the panel
+// first): a raycast target filling a canvas sorted above the object's.
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -24,6 +28,10 @@ namespace UnityEngine.EventSystems
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             List<T> handlers = GetEventList<T>(target);
+            if (handlers.Count > 0 && eventData is PointerEventData && Covered(target))
+            {
+                handlers.Clear();
+            }
             foreach (T handler in handlers)
             {
                 try
@@ -49,6 +57,22 @@ namespace UnityEngine.EventSystems
                 }
             }
             return null;
+        }
+
+        /// <summary>Whether an active raycast target filling its canvas, sorted above the object's, is over it.</summary>
+        private static bool Covered(GameObject target)
+        {
+            Canvas under = target.GetComponentInParent<Canvas>()?.rootCanvas;
+            return under != null && Object.FindObjectsOfType<Graphic>().Any(panel => panel.raycastTarget && panel.isActiveAndEnabled && panel.canvas != null
+                && panel.canvas.rootCanvas.sortingOrder > under.sortingOrder && Fills(panel.rectTransform, panel.canvas.transform)
+                && !panel.GetComponentsInParent<CanvasGroup>().Any(group => group.enabled && !group.blocksRaycasts));
+        }
+
+        /// <summary>Whether the rectangle stretches over its parent's, and so on up to the canvas.</summary>
+        private static bool Fills(RectTransform rect, Transform canvas)
+        {
+            return rect == canvas || rect.anchorMin == Vector2.zero && rect.anchorMax == Vector2.one && rect.sizeDelta == Vector2.zero
+                && rect.parent is RectTransform parent && Fills(parent, canvas);
         }
 
         private static List<T> GetEventList<T>(GameObject go) where T : IEventSystemHandler
