@@ -137,10 +137,6 @@ public static partial class Program
         viewer.backMediaButtons = new System.Collections.Generic.List<FrontlineButton> { Add<FrontlineButton>(media, "Back") };
         viewer.OnLoadAttachment = new UnityEngine.Events.UnityEvent();
         StepVideo(viewer);
-        // The GIF panel's image, which the full-screen switch fits to its parent.
-        viewer.GifPlayerPanel = Add<ProGifPlayerPanel>(media, "Gif Player Panel");
-        viewer.GifPlayerPanel.m_GifRawImage = Add<RawImage>(viewer.GifPlayerPanel.gameObject, "Gif Raw Image");
-        viewer.GifPlayerPanel.m_GifRawImage.gameObject.AddComponent<RectTransformModifier>();
         media.SetActive(true);
 
         // The animation builder shows over the twin's UI, which its main UI switch makes
@@ -161,7 +157,7 @@ public static partial class Program
     /// <summary>
     /// The media viewer's video holder: the video player and its controller, which loads the video
     /// the viewer asks for (its loading request is the controller's), and the controls' display and
-    /// play and mute toggles.
+    /// play and mute toggles; and its GIF panel with the image its full-screen switch refits.
     /// </summary>
     private static void StepVideo(NodeMediaViewer viewer)
     {
@@ -175,5 +171,9 @@ public static partial class Program
         display.AddComponent<RawImage>();
         Wire(viewer.VideoControlsViewer, "videoDisplayRect", display.GetComponent<RectTransform>());
         Toggles(viewer.VideoControlsViewer, "playButton", "videoScreenPlayButton", "muteToggle");
+        // The GIF panel's image, which the full-screen switch fits to its parent.
+        viewer.GifPlayerPanel = Add<ProGifPlayerPanel>(viewer.gameObject, "Gif Player Panel");
+        viewer.GifPlayerPanel.m_GifRawImage = Add<RawImage>(viewer.GifPlayerPanel.gameObject, "Gif Raw Image");
+        viewer.GifPlayerPanel.m_GifRawImage.gameObject.AddComponent<RectTransformModifier>();
     }
 }
