@@ -3,6 +3,7 @@ using System.Linq;
 using Frontline.Modules.WELSANIA;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
+using Frontline.ScriptableData.Utils;
 using Frontline.ScriptableData.Variables;
 using SELVEVIK.Data.MaterialEditor;
 using SELVEVIK.Module.DigitalTwinEditor;
@@ -80,6 +81,11 @@ public static partial class Program
     private static void AddPart037TwinAuthoringTwinObjects(Canvas canvas)
     {
         GameObject menuObject = Child("Digital Twin Editor Menu", canvas.transform);
+        // The menu wakes with the editor (its object target category takes the twin's targets into
+        // editor mode, away from the player's placement list); awake, it follows the editor itself.
+        var editorOpen = Asset<ScriptableVariable<bool>>("isDigitalTwinEditorOpen");
+        menuObject.SetActive(editorOpen.Value);
+        editorOpen.Connect(Object.FindObjectOfType<SceneRefs>(true), open => menuObject.SetActive(open));
         var menu = menuObject.AddComponent<DigitalTwinEditorMenuViewer>();
         var menuGroup = menuObject.AddComponent<ToggleGroup>();
         foreach (string button in new[] { "digitalTwinSettingsButton", "materialsButton", "metadataButton", "hotspotsButton", "objectTargetButton" })

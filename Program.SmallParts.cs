@@ -60,11 +60,13 @@ public static partial class Program
 
         // Parts 010 and 016: the object target player (the twin's targets from the server or the
         // device, a tracker per target from the prefab library), its AR HUD and placement tutorial.
+        // The data managers come first, so they listen (from their Start) before the player's Start
+        // asks for the twin's targets.
         GameObject targets = new GameObject("Object Targets");
-        var player = Add<PlayerObjectTargetController>(targets);
         Add<ObjectTargetLocalDataManager>(targets);
         Wire(Add<ObjectTargetNetworkDataManager>(targets), "requestDataByObjectTargetItemEvent",
             new ScriptableEventListener<string>(Asset<ScriptableEvent<string>>("requestObjectTargetItemsByIDEvent")));
+        var player = Add<PlayerObjectTargetController>(targets);
         Add<ObjectTargetInteractableObjectIntegrator>(targets);
         GameObject tracker = new GameObject("ObjectTrackingManager");
         var manager = tracker.AddComponent<ObjectTrackingManager>();

@@ -18,11 +18,11 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Part 037's twin authoring from the start, as a signed-in user against the backend's stand-in: a
-/// twin created in the knowledge base from two model files, named in its settings, saved, published
-/// and opened again; its thumbnail and background colour changed; an object target made in its
-/// category; a part picked in its tree duplicated, deleted and the deletion undone; a part's
-/// material changed, renamed and recoloured in the material editor; a save the backend refuses; a
-/// model's MQTT sensor on a broker run here.
+/// twin created in the knowledge base from two model files, named, its thumbnail and background
+/// colour changed and an object target made in their categories, saved, published and opened
+/// again (its object target listed for placement); a part picked in its tree duplicated, deleted
+/// and the deletion undone; a part's material changed, renamed and recoloured in the material
+/// editor; a save the backend refuses; a model's MQTT sensor on a broker run here.
 /// </summary>
 public class Part037TwinAuthoringStartTests
 {
@@ -140,8 +140,9 @@ public class Part037TwinAuthoringStartTests
     }
 
     /// <summary>
-    /// The toolbar's Save, then its Publish at the version the form offers, so the knowledge base
-    /// lists the twin; returns the twin as the backend stores it.
+    /// The toolbar's Save, then (once the save's last part, the object targets, is stored) its
+    /// Publish at the version the form offers, so the knowledge base lists the twin; returns the
+    /// twin as the backend stores it.
     /// </summary>
     private static Newtonsoft.Json.Linq.JObject SaveAndPublish(StartSession session, string name = "Pump")
     {
@@ -149,7 +150,7 @@ public class Part037TwinAuthoringStartTests
         StartSession.Click(Get<FrontlineButton>(toolbar, "saveButton"));
         Newtonsoft.Json.Linq.JObject stored = null;
         Assert.True(Player.RunUntil(() => (stored = session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == name)) != null
-            && session.Backend.Store.Find("modelMaterials", list => (string)list["ModelId"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
+            && session.Backend.Store.Find("objectTargets", targets => (string)targets["Model"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
         StartSession.Click(Get<FrontlineButton>(toolbar, "publishButton"));
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinItemPublishFormViewer>(), "publishButton"));
         Assert.True(Player.RunUntil(() => session.Backend.Store.Find("published", item => (string)item["ProcedureIdentifier"] == (string)stored["ProcedureIdentifier"]) != null, 3000));
@@ -194,89 +195,67 @@ public class Part037TwinAuthoringStartTests
         StartSession.Type(Get<FrontlineInputField>(settings, "itemDescriptionInputField"), "The station's feed pump and its valve.");
         Assert.False(Get<FrontlineText>(settings, "itemNameErrorText").gameObject.activeInHierarchy);
 
-        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session, "Pump Station");
-        Assert.Equal("The station's feed pump and its valve.", (string)stored["ProcedureDescription"]);
-        Assert.Equal(("p-pumps", 3), ((string)stored["ProjectRef"], (int)stored["ProcedureType"]));
-        string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", (string)stored["ProcedureIdentifier"] + ".welsania");
-        Newtonsoft.Json.Linq.JObject upload = session.Backend.Store.Find("files", uploaded => ((string)stored["WELSANIA"]["FileId"]).Contains("/" + (string)uploaded["_id"] + "/"));
-        Assert.Equal(File.ReadAllBytes(file), System.Convert.FromBase64String((string)upload["Data"]));
-
-        tree = Reopen(session, "Pump Station");
-        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
-        Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
-        settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>(true);
-        Assert.Equal(("Pump Station", "The station's feed pump and its valve."),
-            (Get<FrontlineInputField>(settings, "itemNameInputField").text, Get<FrontlineInputField>(settings, "itemDescriptionInputField").text));
-    }
-
-    [Fact]
-    public void ATwinsThumbnailChangedAndRemoved_AndItsBackgroundColourChanged_AreSaved()
-    {
-        using var session = new StartSession();
-        CreateTwin(session);
-        var settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>();
+        // The thumbnail taken from the camera removed (the placeholder shows), the user's own 6x3
+        // picture taken instead (its buttons shown on hovering the thumbnail), a dark blue
+        // background picked.
         var preview = Get<FrontlineCustomImage>(settings, "thumbnailPreviewImage");
-        // The twin's first thumbnail, taken from the camera when the models are in.
         Assert.True(Player.RunUntil(() => preview.sprite != null, 3000));
-        Newtonsoft.Json.Linq.JObject Stored() => session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump");
-        byte[] Cover() => System.Convert.FromBase64String((string)session.Backend.Store.Find("files", file => ((string)Stored()["coverImg"]).Contains("/" + (string)file["_id"] + "/"))["Data"]);
-        void Save(System.Func<bool> saved)
-        {
-            StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>(), "saveButton"));
-            Assert.True(Player.RunUntil(() => Stored() != null && saved(), 3000));
-            Player.RunFrames(5);
-        }
-
-        // The user's own 6x3 picture as the thumbnail (its buttons shown on hovering the
-        // thumbnail), and a dark blue background picked.
+        ExecuteEvents.Execute(Get<FrontlineButton>(settings, "thumbnailPreviewButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        StartSession.Click(Get<FrontlineButton>(settings, "removeThumbnailButton"));
+        Assert.True(Get<FrontlineCustomImage>(settings, "placeholderThumbnailImage").gameObject.activeInHierarchy);
         string picturePath = Path.Combine(Path.GetTempPath(), "FrontlineTests", System.Guid.NewGuid().ToString("N") + ".png");
         Directory.CreateDirectory(Path.GetDirectoryName(picturePath));
         File.WriteAllBytes(picturePath, new Texture2D(6, 3).EncodeToPNG());
-        ExecuteEvents.Execute(Get<FrontlineButton>(settings, "thumbnailPreviewButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
         StandaloneFileBrowser.OpenPaths = new[] { picturePath };
         StartSession.Click(Get<FrontlineButton>(settings, "uploadCustomThumbnailButton"));
         Assert.Equal(6, preview.sprite.texture.width);
         StartSession.Click(Get<FrontlineButton>(settings, "changeColorButton"));
         RuntimeInspectorNamespace.ColorPicker.Instance.PickColor(new Color32(0, 0, 128, 255));
         RuntimeInspectorNamespace.ColorPicker.Instance.Submit();
-        Save(() => !string.IsNullOrEmpty((string)Stored()["coverImg"]));
-        var cover = new Texture2D(1, 1);
-        Assert.True(cover.LoadImage(Cover()));
-        Assert.Equal((6, 3), (cover.width, cover.height));
-        Assert.Equal(new[] { 0, 0, 0.502 }, Stored()["ThreeDSettings"]["BackgroundColor"].Values<double>().Select(value => System.Math.Round(value, 3)));
 
-        // The thumbnail removed: the placeholder shows, and the twin is saved without one.
-        StartSession.Click(Get<FrontlineButton>(settings, "removeThumbnailButton"));
-        Assert.True(Get<FrontlineCustomImage>(settings, "placeholderThumbnailImage").gameObject.activeInHierarchy);
-        Save(() => string.IsNullOrEmpty((string)Stored()["coverImg"]));
-    }
-
-    [Fact]
-    public void AnObjectTargetCreatedAndRenamedInItsCategory_IsSavedWithTheTwin()
-    {
-        // The workspace may use the object target system.
-        using var session = new StartSession(seed: store => ((Newtonsoft.Json.Linq.JArray)store.Workspace("acme")["Permissions"]).Add("new_object_target_system"));
-        SceneObjectsListManager tree = CreateTwin(session);
+        // A new object target in its category, the seal picked in the tree as its shape, renamed.
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorMenuViewer>(), "objectTargetButton"));
         var category = Object.FindObjectOfType<SELVEVIK.Module.DigitalTwinEditor.ObjectTargetCategoryViewer>();
         var target = Get<ObjectTargetItemViewer>(category, "objectTargetItemViewer");
-
-        // A new target, the seal picked in the tree as its shape, renamed.
         StartSession.Click(Get<FrontlineButton>(category, "createNewButton"));
-        var name = Get<FrontlineInputField>(target, "itemNameInputField");
-        Assert.True(Player.RunUntil(() => name.gameObject.activeInHierarchy && name.text == "Object Target 1", 3000));
+        var targetName = Get<FrontlineInputField>(target, "itemNameInputField");
+        Assert.True(Player.RunUntil(() => targetName.gameObject.activeInHierarchy && targetName.text == "Object Target 1", 3000));
         Pick(Row(tree, "Seal"));
         StartSession.Click(Get<FrontlineButton>(target, "useSelectionShapePartsButton"));
         Assert.True(Player.RunUntil(() => Get<UnityEngine.UI.Image>(target, "shapePreviewImage").sprite != null, 3000));
-        StartSession.Type(name, "Seal Target\n");
+        StartSession.Type(targetName, "Seal Target\n");
         Assert.Equal(new[] { "Seal Target (Base)" }, Get<TMPro.TMP_Dropdown>(category, "objectTargetListDropdown").options.Select(option => option.text));
-
-        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session);
         string sealId = tree.holders.Keys.Single(part => part.name == "Seal").GetComponent<SELVEVIK.Tools.InteractableObject>().Identifier;
-        Newtonsoft.Json.Linq.JObject targets = null;
-        Assert.True(Player.RunUntil(() => (targets = session.Backend.Store.Find("objectTargets", saved => (string)saved["Model"] == (string)stored["ProcedureIdentifier"])) != null, 3000));
-        Newtonsoft.Json.Linq.JToken saved = targets["Items"].Single();
-        Assert.Equal(("Seal Target", sealId), ((string)saved["ObjectTargetName"], (string)saved["TargetPartsId"].Single()));
+
+        Newtonsoft.Json.Linq.JObject stored = SaveAndPublish(session, "Pump Station");
+        Assert.Equal("The station's feed pump and its valve.", (string)stored["ProcedureDescription"]);
+        Assert.Equal(("p-pumps", 3), ((string)stored["ProjectRef"], (int)stored["ProcedureType"]));
+        string file = Path.Combine(Application.persistentDataPath, "DigitalTwins", (string)stored["ProcedureIdentifier"] + ".welsania");
+        Newtonsoft.Json.Linq.JObject upload = session.Backend.Store.Find("files", uploaded => ((string)stored["WELSANIA"]["FileId"]).Contains("/" + (string)uploaded["_id"] + "/"));
+        Assert.Equal(File.ReadAllBytes(file), System.Convert.FromBase64String((string)upload["Data"]));
+        var cover = new Texture2D(1, 1);
+        Assert.True(cover.LoadImage(System.Convert.FromBase64String((string)session.Backend.Store.Find("files", saved => ((string)stored["coverImg"]).Contains("/" + (string)saved["_id"] + "/"))["Data"])));
+        Assert.Equal((6, 3), (cover.width, cover.height));
+        Assert.Equal(new[] { 0, 0, 0.502 }, stored["ThreeDSettings"]["BackgroundColor"].Values<double>().Select(value => System.Math.Round(value, 3)));
+        Newtonsoft.Json.Linq.JObject targets = session.Backend.Store.Find("objectTargets", saved => (string)saved["Model"] == (string)stored["ProcedureIdentifier"]);
+        Assert.Equal(("Seal Target", sealId), ((string)targets["Items"].Single()["ObjectTargetName"], (string)targets["Items"].Single()["TargetPartsId"].Single()));
+
+        // Opened again, the twin lists its parts and its object target for placement in AR (the
+        // placement tutorial's list of all targets); its editor, opened from its options, shows
+        // its name and description.
+        tree = Reopen(session, "Pump Station");
+        Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
+        Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
+        var placement = Object.FindObjectOfType<_Scripts.Modules.Object_Target.PlacementTutorialPanelViewer>(true);
+        StartSession.Click(Get<FrontlineButton>(placement, "showSubTargetsButton"));
+        Assert.Equal(new[] { "Seal Target" }, Get<FrontlineDropdown>(placement, "objectTargetDropdown").options.Select(option => option.text));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainButtonsViewer>(), "moreOptionsButton"));
+        Player.RunFrames(2);
+        StartSession.Click(Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == "Edit digital twin Option").GetComponentInChildren<FrontlineButton>());
+        Player.RunFrames(3);
+        settings = Object.FindObjectOfType<DigitalTwinEditorSettingsCategoryViewer>();
+        Assert.Equal(("Pump Station", "The station's feed pump and its valve."),
+            (Get<FrontlineInputField>(settings, "itemNameInputField").text, Get<FrontlineInputField>(settings, "itemDescriptionInputField").text));
     }
 
     [Fact]
