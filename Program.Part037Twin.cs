@@ -72,7 +72,7 @@ public static partial class Program
 
     /// <summary>
     /// The twin scene's: the twin editor's menu (its settings, materials, metadata, hotspots and
-    /// object target categories, one toggle each), with part 002's material editor panel as its
+    /// object target categories, one toggle each; awake while the editor is open), with part 002's material editor panel as its
     /// materials category (the picked parts' materials, my materials with its add button, and the
     /// edited material's properties), and the material editor's selection, parts, categories,
     /// add-and-remove, modification and property editor controllers, joined to the twin's material
