@@ -67,7 +67,9 @@ public static partial class Program
         room.AddComponent<ImmersiveRoomPermissionsController>();
         Add<CanvasGroup>(canvas.gameObject, "Immersive Media Panel").gameObject.AddComponent<ImmersiveMediaPanelViewer>();
         Add<DigitalTwinMainButtonsViewer>(canvas.gameObject, "Main Buttons");
-        room.AddComponent<MoreOptionsPanelController>();
+        // On its own object, as in the twin scene: with the twin open first, the twin's copy is
+        // the menu and this one destroys its object.
+        Add<MoreOptionsPanelController>(new GameObject("More Options Panel"));
 
         var exit = Asset<ScriptableEvent>("Exit Digital Twin Event");
         Wire(room.AddComponent<ExitDigitalTwinController>(), "onExitDigitalTwin", new ScriptableEventListener(exit));

@@ -37,6 +37,10 @@ public static partial class Program
         roomManager.SceneRoot = Asset<Frontline.ScriptableData.ScriptableTransformVariable>("Immersive Room Root Transform").Value;
         roomManager.RoomSceneObjectsHolders = new System.Collections.Generic.List<SceneObjectHolder>();
         roomManager.selectedObjectHolders = new System.Collections.Generic.List<SceneObjectHolder>();
+        // Its two fields of the scene's cameras name the one list, the twin's when the room opens over it.
+        var cameras = Asset<Frontline.ScriptableData.Variables.ScriptableVariable<System.Collections.Generic.List<SELVEVIK.RuntimeManagment.camera>>>("cameras");
+        Wire(roomManager, "sceneCamerasListVariable", cameras);
+        Wire(roomManager, "sceneCameraListVariable", cameras);
         // Part 029 T-Z, ImmersiveUserAvatarsManager: this user's place sent to the room, an avatar
         // (its head target, name and model importer) per peer's socket id under the room's root.
         var avatars = new GameObject("Immersive User Avatars Manager").AddComponent<ImmersiveUserAvatarsManager>();
