@@ -319,12 +319,15 @@ public static partial class Program
         Add<VirtualRoomPageController>(roomsPage.gameObject);
         new GameObject("Remote Connection Interface").AddComponent<RemoteConnectionInterface>();
 
-        // The headset's knowledge base page around its list, shown with the knowledge base page:
-        // its type filters, the open folder's go back, and its loading overlay while the project
-        // loading pipeline fetches the project's items (the pipeline's events).
+        // The headset's knowledge base page around its list, on a page of its own: its type
+        // filters, the open folder's go back, and its loading overlay while the project loading
+        // pipeline fetches the project's items (the pipeline's events). Not on the desktop's
+        // knowledge base page, which the pipeline opens at every twin's and room's exit with no
+        // project active, while the headset's page titles its bar with the project its projects
+        // page keeps active.
         GameObject xrKnowledgeBase = Child("XR Knowledge Base Page", canvas.transform);
         var xrPageVisibility = xrKnowledgeBase.AddComponent<Frontline.PagesSystem.PageVisibilityViewer>();
-        Wire(xrPageVisibility, "myPages", new List<SELVEVIK.Data.Page> { Asset<SELVEVIK.Data.Page>("knowledgeBasePage") });
+        Wire(xrPageVisibility, "myPages", new List<SELVEVIK.Data.Page> { Asset<SELVEVIK.Data.Page>("xrKnowledgeBasePage") });
         Wire(xrPageVisibility, "content", Child("Content", xrKnowledgeBase.transform, false).transform);
         var xrKnowledgeBasePage = xrKnowledgeBase.AddComponent<XRKnowledgeBasePageViewer>();
         Wire(xrKnowledgeBasePage, "LoadingDataUI", Child("LoadingDataUI", xrKnowledgeBase.transform, false));
