@@ -111,7 +111,7 @@ public class BackendRoutesTests : IDisposable
         JObject stored = Stored("projects", "ProjectName", "Compressors");
         Assert.Equal(((string)stored["ProjectIdentifier"], "acme", "u-ana"), (made.ProjectIdentifier, (string)stored["Workspace"], (string)stored["ProjectOwner"]["_id"]));
         Assert.Equal(new[] { "Compressors", "Owner's drafts", "Pump maintenance" }, projects.Select(project => project.ProjectName).OrderBy(name => name));
-        Assert.Equal(4, projects.Single(project => project.ProjectIdentifier == "p-pumps").NumberOfProcedures);
+        Assert.Equal(5, projects.Single(project => project.ProjectIdentifier == "p-pumps").NumberOfProcedures);
         Assert.Equal("Daily checks", folders.Single().FolderName);
     }
 

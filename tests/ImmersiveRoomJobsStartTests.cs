@@ -5,6 +5,7 @@ using Frontline.Data;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.ContextMenu;
 using SELVEVIK.Modules.ImmersiveRoom;
+using SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -18,7 +19,7 @@ using Object = UnityEngine.Object;
 /// stand-ins: the rooms page's grid and a room's options, the lobby's Join into the room scene with
 /// another participant in the room, the host's permissions set in the room's settings and heard by a
 /// member, the room's notes and images kept on the backend, the invited
-/// users kept with the room; a virtual room opened on the seed's twin from the virtual room page,
+/// users kept with the room; a room with the seed's twin, picked in its form; a virtual room opened on the seed's twin from the virtual room page,
 /// whose member follows the host's procedure; then the rules they rest on (the rooms page's tabs,
 /// states and options, the room's presence and its objects' saving).
 /// </summary>
@@ -59,13 +60,6 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => session.Sockets.MembersOf(roomId).Count == others + 1, 3000));
         return received;
     }
-
-    /// <summary>
-    /// The errors logged but one of another job: the headset's knowledge base page, which a room's
-    /// exit shows with no project to title it with.
-    /// </summary>
-    private static IEnumerable<string> Unexpected(List<string> errors) =>
-        errors.Where(error => !error.Contains("XRKnowledgeBasePageViewer.OnPageOpened"));
 
     private static bool Got(List<JObject> received, string type, string email)
     {
@@ -158,7 +152,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         PickOption("Pump hall B", "Delete");
         Assert.True(Player.RunUntil(() => Room("r-pump") == null, 3000));
         Assert.Equal("Pump hall B", (string)session.Backend.Store.All("immersiveRooms").Single()["RoomName"]);
-        Assert.Empty(Unexpected(errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -197,12 +191,12 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Permissions().Length == 2 && (bool?)Room("r-pump")["IsAddMediaAllowed"] == true, 3000));
         JObject[] sent = Permissions();
         Assert.Equal(new bool?[] { false, true }, sent.Select(Allowed));
-        Assert.Empty(Unexpected(errors));
+        Assert.Empty(errors);
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
 
         Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));
-        Assert.Empty(Unexpected(errors));
+        Assert.Empty(errors);
 
         // A member's device: Ben joins the room as it was kept, without Add Media; the host's
         // messages, relayed by the host's device in the room, bring it back and take it away.
@@ -264,7 +258,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         var shown = Get<UnityEngine.UI.Image>(image, "image");
         Assert.True(Player.RunUntil(() => shown.sprite != null, 3000));
         Assert.Equal(2f, shown.GetComponent<UnityEngine.UI.AspectRatioFitter>().aspectRatio);
-        Assert.Empty(Unexpected(errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -295,7 +289,88 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.Equal(("Seal workshop", false, "u-ana"), ((string)stored["RoomName"], (bool)stored["IsChatAllowed"], (string)stored["Owner"]["_id"]));
         // The room stands in the first environment the form offers.
         Assert.Equal("Meeting Room Environment", (string)stored["EnvironmentAddress"]);
-        Assert.Empty(Unexpected(errors));
+        Assert.Empty(errors);
+    }
+
+    /// <summary>The form's twin list: the project's row opened, then the twin's row picked.</summary>
+    private static void PickRoomsTwin(string project, string twin)
+    {
+        var list = Object.FindObjectOfType<WorkspaceDigitalTwinList>();
+        foreach (string name in new[] { project, twin })
+        {
+            RecyclableItemHolderViewer row = null;
+            Assert.True(Player.RunUntil(() => (row = list.GetComponentsInChildren<RecyclableItemHolderViewer>()
+                .FirstOrDefault(found => Get<FrontlineText>(found.GetComponentInChildren<WorkspaceItemViewer>(), "itemName").text == name)) != null, 3000));
+            StartSession.Click(Get<FrontlineButton>(row, "backgroundButton"));
+        }
+    }
+
+    [Fact]
+    public void ARoomWithTheTwinPickedInItsForm_OpensWithTheTwin_ItsNoteReachesTheMember_AndItsExitGoesBackToTheRooms()
+    {
+        session.SignIn();
+        List<string> errors = CollectErrors();
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomsPageViewer>(), "createNewRoomButton"));
+        var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
+        StartSession.Type(Get<FrontlineInputField>(form, "roomNameInputField"), "Pump hall");
+        StartSession.Click(Get<FrontlineButton>(form, "selectDigitalTwinButton"));
+        PickRoomsTwin("Pump maintenance", "Pump in the room");
+        StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
+        JObject room = null;
+        Assert.True(Player.RunUntil(() => (room = session.Backend.Store.All("immersiveRooms").FirstOrDefault()) != null, 3000));
+        Assert.Equal("i-pump-room", (string)room["ConnectedDigitalTwinId"]);
+
+        // The member in the room sees the host join; the twin's parts stand in the room.
+        List<JObject> seen = Peer((string)room["RoomId"]);
+        Join("Pump hall");
+        Assert.True(SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded);
+        Assert.NotNull(GameObject.Find("Housing"));
+        Assert.NotNull(GameObject.Find("Room Environment Location"));
+        Assert.True(Player.RunUntil(() => Got(seen, "JoinImmersiveRoomMessage", "ana@acme.test"), 3000));
+
+        // A note placed is kept and reaches the member.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "addMediaButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveMediaPanelViewer>(), "addTextButton"));
+        var editor = Object.FindObjectOfType<TextAndDrawEditor>();
+        StartSession.Type(Get<TMPro.TMP_InputField>(editor, "textInputField"), "Check the seal");
+        StartSession.Click(Get<FrontlineButton>(editor, "doneButton"));
+        JObject note = null;
+        Assert.True(Player.RunUntil(() => (note = session.Backend.Store.Find("sceneObjects", o => (string)o["Text"] == "Check the seal")) != null, 3000));
+        bool NoteSent()
+        {
+            lock (seen)
+            {
+                return seen.Any(message => (string)JObject.Parse((string)message["data"])["Text"] == "Check the seal");
+            }
+        }
+        Assert.True(Player.RunUntil(NoteSent, 3000));
+
+        // The twin's Exit Room goes back to the rooms page, and the member is told.
+        var exit = Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "exitButton");
+        Assert.Equal("Exit Room", exit.textRef.text);
+        StartSession.Click(exit);
+        Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
+        Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded && !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
+        Cell("Pump hall");
+        // The room's reset of the twin (VirtualMeetingRoomManager.Awake) turns the x-ray off on
+        // the twin's material manager, whose Start (which finds its variables) has not run yet.
+        Assert.Empty(errors.Where(error => !error.Contains("MaterialManager.SetXrayTo")));
+
+        // The member's device: Ben, invited, joins the room as kept, the twin and the note in it,
+        // and the host in the room sees him join.
+        peer.Close();
+        session.Dispose();
+        session = new StartSession();
+        room["InvitedUsers"] = new JArray("u-ben");
+        session.Backend.Store.Add("immersiveRooms", (JObject)room.DeepClone());
+        session.Backend.Store.Add("sceneObjects", (JObject)note.DeepClone());
+        session.SignIn("ben@acme.test", "ben-pass-1");
+        List<JObject> host = Peer((string)room["RoomId"]);
+        errors = CollectErrors();
+        Join("Pump hall");
+        Assert.NotNull(GameObject.Find("Housing"));
+        Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Got(host, "JoinImmersiveRoomMessage", "ben@acme.test"), 3000));
+        Assert.Empty(errors.Where(error => !error.Contains("MaterialManager.SetXrayTo")));
     }
 
     private static JObject Sent(List<JObject> received, string type)
@@ -365,7 +440,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Sent(member, "DISCONNECT") != null && !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
         // The procedure flow's errors aside: the twin's opening closes the procedure none runs (its
         // animation's stop reads the active step), and the last step looks for one after it.
-        Assert.Empty(Unexpected(errors).Where(error => !error.Contains("ProcedureFlowController.StopAnimation") && error != "ID 0 larger than connections size 0"));
+        Assert.Empty(errors.Where(error => !error.Contains("ProcedureFlowController.StopAnimation") && error != "ID 0 larger than connections size 0"));
     }
 
     #region Rules

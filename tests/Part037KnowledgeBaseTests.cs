@@ -148,8 +148,8 @@ public class Part037KnowledgeBaseTests
             NetworkService(viewUnpublished: true).GetItemById("i-seal", "demo").Fail(err => failure = err);
 
             Assert.True(Player.RunUntil(() => published != null && all != null && folders != null && failure != null, 3000));
-            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, published.Keys.OrderBy(k => k));
-            Assert.Equal(new[] { "i-draft", "i-manual", "i-seal", "i-twin" }, all.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-manual", "i-pump-room", "i-seal", "i-twin" }, published.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-draft", "i-manual", "i-pump-room", "i-seal", "i-twin" }, all.Keys.OrderBy(k => k));
             Assert.Equal("Daily checks", folders["f-checks"].FolderName);
             // The item is not in that workspace: the server's "not found".
             Assert.Equal(532, Assert.IsType<HTTPResponse>(failure).StatusCode);
@@ -191,14 +191,14 @@ public class Part037KnowledgeBaseTests
             pipeline.LoadProject(pumps);
             Assert.True(Player.RunUntil(() => succeeded == 1, 3000));
             Assert.Same(pumps, Program.Asset<ScriptableVariable<Project>>("activeProject").Value);
-            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-manual", "i-pump-room", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(new[] { "f-checks" }, folders.Value.Keys);
 
             backend.Dispose();
             items.Value = null;
             pipeline.LoadProject(pumps);
             Assert.True(Player.RunUntil(() => failed == 1 && items.Value != null, 3000));
-            Assert.Equal(new[] { "i-manual", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "i-manual", "i-pump-room", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(1, succeeded);
         }
         finally

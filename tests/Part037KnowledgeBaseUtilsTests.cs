@@ -49,9 +49,9 @@ public class Part037KnowledgeBaseUtilsTests
 
         var folders = Asset<ScriptableVariable<Dictionary<string, Folder>>>(panel, "projectFolders").Value;
         var items = Asset<ScriptableVariable<Dictionary<string, Procedure>>>(panel, "projectItems").Value;
-        Assert.Equal(new[] { "i-draft", "i-manual", "i-oring", "i-seal", "i-twin" }, items.Keys.OrderBy(id => id));
+        Assert.Equal(new[] { "i-draft", "i-manual", "i-oring", "i-pump-room", "i-seal", "i-twin" }, items.Keys.OrderBy(id => id));
         Assert.Equal((3, 1), (folders["f-checks"].NumberOfItems, folders["f-seals"].NumberOfItems));
-        Assert.Equal(5, ApplicationConfig.ProjectProcedures.Count);
+        Assert.Equal(6, ApplicationConfig.ProjectProcedures.Count);
     }
 
     [Fact]
