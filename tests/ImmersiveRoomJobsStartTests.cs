@@ -352,9 +352,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => Got(seen, "LeaveImmersiveRoomMessage", "ana@acme.test"), 3000));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded && !SceneManager.GetSceneByName(Program.DigitalTwinViewerSceneName).isLoaded, 3000));
         Cell("Pump hall");
-        // The room's reset of the twin (VirtualMeetingRoomManager.Awake) turns the x-ray off on
-        // the twin's material manager, whose Start (which finds its variables) has not run yet.
-        Assert.Empty(errors.Where(error => !error.Contains("MaterialManager.SetXrayTo")));
+        Assert.Empty(errors);
 
         // The member's device: Ben, invited, joins the room as kept, the twin and the note in it,
         // and the host in the room sees him join.
@@ -370,7 +368,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Join("Pump hall");
         Assert.NotNull(GameObject.Find("Housing"));
         Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Got(host, "JoinImmersiveRoomMessage", "ben@acme.test"), 3000));
-        Assert.Empty(errors.Where(error => !error.Contains("MaterialManager.SetXrayTo")));
+        Assert.Empty(errors);
     }
 
     private static JObject Sent(List<JObject> received, string type)

@@ -112,11 +112,14 @@ namespace UnityEngine.SceneManagement
                 Player.LogError($"Scene '{what}' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
-                        s_Pending.Add(() =>
+            // An asynchronous load takes a frame of loading before its scene can activate.
+            bool loaded = operation == null;
+            s_Pending.Add(() =>
             {
-                if (operation != null && !operation.allowSceneActivation)
+                if (operation != null && (!loaded || !operation.allowSceneActivation))
                 {
                     operation.progress = 0.9f;
+                    loaded = true;
                     return false;
                 }
                 Load(registered.Value, mode);
