@@ -19,8 +19,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Part 037's twin authoring from the start, as a signed-in user against the backend's stand-in: a
 /// twin created in the knowledge base from two model files, named, its thumbnail and background
-/// colour changed and an object target made in their categories, saved, published and opened
-/// again (its object target listed for placement); a part picked in its tree duplicated, deleted
+/// colour changed and an object target made in their categories, saved, published, saved again
+/// with its thumbnail removed, and opened again (its object target listed for placement); a part picked in its tree duplicated, deleted
 /// and the deletion undone; a part's material changed, renamed and recoloured in the material
 /// editor; a save the backend refuses; a model's MQTT sensor on a broker run here.
 /// </summary>
@@ -239,6 +239,12 @@ public class Part037TwinAuthoringStartTests
         Assert.Equal(new[] { 0, 0, 0.502 }, stored["ThreeDSettings"]["BackgroundColor"].Values<double>().Select(value => System.Math.Round(value, 3)));
         Newtonsoft.Json.Linq.JObject targets = session.Backend.Store.Find("objectTargets", saved => (string)saved["Model"] == (string)stored["ProcedureIdentifier"]);
         Assert.Equal(("Seal Target", sealId), ((string)targets["Items"].Single()["ObjectTargetName"], (string)targets["Items"].Single()["TargetPartsId"].Single()));
+        // The thumbnail removed in the settings, the twin is saved again without one.
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorMenuViewer>(), "digitalTwinSettingsButton"));
+        ExecuteEvents.Execute(Get<FrontlineButton>(settings, "thumbnailPreviewButton").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        StartSession.Click(Get<FrontlineButton>(settings, "removeThumbnailButton"));
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinEditorActionsPanelViewer>(), "saveButton"));
+        Assert.True(Player.RunUntil(() => string.IsNullOrEmpty((string)session.Backend.Store.Find("items", item => (string)item["ProcedureName"] == "Pump Station")["coverImg"]), 3000));
 
         // Opened again, the twin lists its parts and its object target for placement in AR (the
         // placement tutorial's list of all targets); its editor, opened from its options, shows
