@@ -326,6 +326,7 @@ public static partial class Program
         [typeof(ScheduleCreationFormViewer)] = new[] { "requiredPasswordToggle", "requiredHostAdmissionToggle" },
         [typeof(SettingsCategory)] = new[] { "categoryButton" },
         [typeof(DigitalTwinEditorCategory)] = new[] { "categoryButton" },
+        [typeof(MaterialsCategoryViewer)] = new[] { "categoryButton" },
         // The panels hand these to their categories as the category buttons those listen to.
         [typeof(SettingsPanelViewer)] = new[] { "generalButton", "threeDButton", "appearanceButton", "devicesButton", "captionsButton", "accountButton",
             "immersiveRoomButton", "reportAnIssueButton" },

@@ -296,8 +296,10 @@ public class TwinViewerJobsTests
         session.SignIn();
         OpenTwin();
         StartSession.Click(Control<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainButtonsViewer>(), "moreOptionsButton"));
+        List<string> errors = TestHost.CollectErrors();
         PickOption("Edit digital twin");
         Assert.True(Player.RunUntil(() => Object.FindObjectOfType<PartsCatalogEditor>() != null, 3000));
+        Assert.Empty(errors);
         Assert.True(Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("isDigitalTwinEditorOpen").Value);
         Transform editor = Object.FindObjectOfType<PartsCatalogEditor>().transform;
         Assert.Same(SceneRefs.instance.mainCanvas.transform, editor.parent);

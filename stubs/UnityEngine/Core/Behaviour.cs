@@ -36,7 +36,8 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy;
+        /// <summary>From its OnEnable to its OnDisable, as in the engine: not yet in its Awake.</summary>
+        public bool isActiveAndEnabled => m_EnableSent && m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy;
 
         internal virtual void SendOnEnable() { }
 

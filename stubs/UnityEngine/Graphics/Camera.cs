@@ -70,7 +70,7 @@ namespace UnityEngine
         #region Cameras in the scene
 
         /// <summary>The first enabled camera tagged "MainCamera", or null.</summary>
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
 
         /// <summary>The camera rendering now: none, since nothing renders.</summary>
         public static Camera current => null;
