@@ -54,6 +54,11 @@ namespace SELVEVIK.Runtime.SearchSettings
         {
             this.In(1).Frames().Call(() =>
             {
+                if (!currentSearchSettingsData.Value.IsContextualFilteringEnabled)
+                {
+                    return;
+                }
+
                 // Only deselected parts that are in the unfiltered set are greyed out again.
                 foreach (var part in partsList.Intersect(unfilteredPartsIDList.Value))
                 {
