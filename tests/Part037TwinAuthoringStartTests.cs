@@ -332,12 +332,20 @@ public class Part037TwinAuthoringStartTests
         Assert.True(Player.RunUntil(() => seal.StartMaterials.Single().name == "New Material", 3000));
         string sealId = seal.Identifier;
 
+        // A second new material's colour picker opened, a colour tried and cancelled.
+        StartSession.Click(GameObject.Find("Add New Material").transform);
+        Assert.True(Player.RunUntil(() => Thumbnails("My Materials").Length == 2, 3000));
+        StartSession.Click(Get<FrontlineButton>(Thumbnails("My Materials").Single(item => item != made), "thumbnailButton"));
+        var properties = Object.FindObjectOfType<MaterialPropertyEditorViewer>();
+        Assert.NotNull(properties);
+        StartSession.Click(Get<FrontlineButton>(properties, "colorPickerButton"));
+        RuntimeInspectorNamespace.ColorPicker.Instance.PickColor(new Color32(0, 128, 0, 255));
+        RuntimeInspectorNamespace.ColorPicker.Instance.Cancel();
+
         // The material renamed on its thumbnail, and a brass colour picked in its properties (the
         // thumbnail clicked).
         StartSession.Type(Get<FrontlineInputField>(made, "nameInputField"), "Brass\n");
         StartSession.Click(Get<FrontlineButton>(made, "thumbnailButton"));
-        var properties = Object.FindObjectOfType<MaterialPropertyEditorViewer>();
-        Assert.NotNull(properties);
         StartSession.Click(Get<FrontlineButton>(properties, "colorPickerButton"));
         var brass = new Color32(181, 166, 66, 255);
         RuntimeInspectorNamespace.ColorPicker.Instance.PickColor(brass);

@@ -236,8 +236,8 @@ public class MaterialPropertyEditorViewer : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the colour captured at the first edit; the session is not reset here, so the record
-    /// stays open.
+    /// Restores the colour captured at the first edit, then ends the session so the next edit starts
+    /// a fresh record.
     /// </summary>
     void OnColorCancel(Color32 color)
     {
@@ -255,6 +255,8 @@ public class MaterialPropertyEditorViewer : MonoBehaviour
         colorPreviewImage.color = originalColor;
 
         SetEditColorIcon(originalColor);
+
+        ResetFirstEdit();
     }
 
     /// <summary>
