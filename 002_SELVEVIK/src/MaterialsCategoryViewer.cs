@@ -93,6 +93,16 @@ public class MaterialsCategoryViewer : MonoBehaviour
     /// </summary>
     protected void InstantiateCategoryMaterial()
     {
+        foreach (MaterialItemThumbnailViewer oldThumbnail in materialItemThumbnailViewers)
+        {
+            if (oldThumbnail)
+            {
+                Destroy(oldThumbnail.gameObject);
+            }
+        }
+
+        materialItemThumbnailViewers.Clear();
+
         //Adds all items to the holder
         foreach (LocalUIMaterialData localuiMaterialData in categoryData.materials)
         {
@@ -117,8 +127,9 @@ public class MaterialsCategoryViewer : MonoBehaviour
 
         // Only Custom and TearOff categories match their content visibility to the button state
         // here.
-        if (newCategoryData.categoryType == LocalUICategoryData.CATEGORY_TYPE.Custom ||
-            categoryData.categoryType == LocalUICategoryData.CATEGORY_TYPE.TearOff)
+        if (categoryButton &&
+            (newCategoryData.categoryType == LocalUICategoryData.CATEGORY_TYPE.Custom ||
+            categoryData.categoryType == LocalUICategoryData.CATEGORY_TYPE.TearOff))
         {
             ToggleCategoryState(categoryButton.isOn);
         }
