@@ -343,10 +343,10 @@ namespace SELVEVIK
 
         public void ToggleNo3DPartHolder(bool state)
         {
-            // Removing first, then adding only when hiding the holder that was hidden already,
-            // means showing the holder leaves the thumbnail deaf to every event.
+            // Removing first, then adding again whenever the holder is hidden, means showing the
+            // holder leaves the thumbnail deaf to every event until it is hidden again.
             UninitializeEvents();
-            if (!state && !no3DPartHolder.activeSelf)
+            if (!state)
             {
                 InitializeEvents();
             }
