@@ -27,17 +27,20 @@ namespace SELVEVIK.Modules.MaterialEditor
 
         private void Start()
         {
-            // Both dictionaries and categories are reset before the handlers run so the first fill
+            // Categories are reset before the handlers run so the first fill
             // starts from empty lists.
             uiMaterialCategoriesList = new List<LocalUICategoryData>();
 
             localMaterialsCategory.Value = new LocalUICategoryData("My Materials", LocalUICategoryData.CATEGORY_TYPE.SHARED_TO_PARENT);
             workSpaceMaterialsCategory.Value = new LocalUICategoryData("Shared Materials", LocalUICategoryData.CATEGORY_TYPE.DEFAULT);
 
-            // Replacing the local dictionary here discards any previous contents; the local
-            // category is then filled from this empty dictionary and grows through later change
+            // The local dictionary is only created when missing so existing contents are kept; the
+            // local category is then filled from it and grows through later change
             // events.
-            guidToMaterialDataDictionary.Value = new Dictionary<string, LocalMaterialData>();
+            if (guidToMaterialDataDictionary.Value == null)
+            {
+                guidToMaterialDataDictionary.Value = new Dictionary<string, LocalMaterialData>();
+            }
 
             OnWorkSpaceMaterialDataDictionaryChanged(workSpaceMaterialDataDictionary.Value);
             // Handlers are called by hand because Start runs after OnEnable subscribed, and values
