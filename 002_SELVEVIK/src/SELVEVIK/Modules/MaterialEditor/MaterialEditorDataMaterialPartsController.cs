@@ -126,6 +126,7 @@ namespace SELVEVIK.Modules.MaterialEditor
                         // step that follows.
                         LocalMaterialData workSpaceMaterialData =
                             AddWorkSpaceReference(materialID, new HashSet<(int instanceID, string part)>());
+                        if (workSpaceMaterialData == null) return;
                         ApplyMaterialWithUndo(workSpaceMaterialData, selectionMaterialPartsData);
                     });
         }
@@ -140,10 +141,9 @@ namespace SELVEVIK.Modules.MaterialEditor
             Dictionary<Material, HashSet<(int, string)>> partsToApply =
                 new Dictionary<Material, HashSet<(int, string)>>(selectionMaterialPartsData.parts);
 
-            // Do reads the live selection dictionary each time it runs, while Undo uses the
-            // snapshot.
+            // Do and Undo both use the snapshot, so redo acts on the same selection as undo.
             new GenericActionCommand()
-                .OnDo(() => ApplyMaterial(material, selectionMaterialPartsData.parts))
+                .OnDo(() => ApplyMaterial(material, partsToApply))
                 .OnUndo(() => UndoApplyMaterial(material, partsToApply))
                 .Execute();
         }
