@@ -78,9 +78,9 @@ namespace SELVEVIK.Modules.MaterialEditor
         {
             return () =>
             {
-                // A non-standard workspace entry becomes null after the cast and is passed on as
-                // such rather than showing the notice.
+                // A non-standard workspace entry is treated as missing and shows the notice.
                 workSpaceMaterialDataDictionary.Value.LookUp(uiMaterialData.Guid)
+                    .Where(data => data is LocalStandardMaterialData)
                     .Select(data => data as LocalStandardMaterialData)
                     .Match(onMaterialEditEvent.Invoke, ShowErrorMessage(uiMaterialData));
             };
