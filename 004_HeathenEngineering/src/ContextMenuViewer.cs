@@ -115,6 +115,7 @@ public class ContextMenuViewer : Viewer<ContextMenuData, ContextMenuEvents>, IPo
         if (data.UseMouseLocation && data.ClickedUIElement == null)
         {
 			// Sets the position of the context menu to the mouse position when the button is clicked.
+            uiTarget = null;
             MoveToMousePosition();
         }
         else if(data.UseMouseLocation == false)
@@ -253,6 +254,7 @@ public class ContextMenuViewer : Viewer<ContextMenuData, ContextMenuEvents>, IPo
     {
         uiTarget = uiElement;
         var (closePoint, closestPointPosition) = GetCornerThatClosestToScreenEdges(uiElement);
+        var elementPixelHeight = uiElement.rect.height * parentCanvas.scaleFactor;
 
         // Corner indices follow GetWorldCorners: 0 bottom left, 1 top left, 2 top right, 3 bottom
         // right.
@@ -264,14 +266,14 @@ public class ContextMenuViewer : Viewer<ContextMenuData, ContextMenuEvents>, IPo
                 {
                     // An element near the top shifts the target down by its height; one near the
                     // bottom shifts it up.
-                    MoveToPosition(closestPointPosition - uiElement.sizeDelta.y * Vector2.up);
+                    MoveToPosition(closestPointPosition - elementPixelHeight * Vector2.up);
                     break;
                 }
             // open down
             case 0: // bottom left
             case 3: // bottom right
                 {
-                    MoveToPosition(closestPointPosition + uiElement.sizeDelta.y * Vector2.up);
+                    MoveToPosition(closestPointPosition + elementPixelHeight * Vector2.up);
                     break;
                 }
         }
@@ -336,7 +338,7 @@ public class ContextMenuViewer : Viewer<ContextMenuData, ContextMenuEvents>, IPo
             return;
         }
 
-        if (isToggle && EventSystem.current.currentSelectedGameObject == uiTarget.gameObject)
+        if (isToggle && uiTarget != null && EventSystem.current.currentSelectedGameObject == uiTarget.gameObject)
         {
             return;
         }
