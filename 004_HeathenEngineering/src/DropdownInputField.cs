@@ -111,7 +111,7 @@ public class DropdownInputField : MonoBehaviour
 
     void HighlightAndScrollToOption(int index)
     {
-        dropdown.value = index;
+        dropdown.SetValueWithoutNotify(index);
         // Scrolling waits until the end of the frame so that the list opened by Show has its
         // layout.
         StartCoroutine(ScrollToHighlightedOption(index));
