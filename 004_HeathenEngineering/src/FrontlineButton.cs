@@ -134,8 +134,14 @@ public class FrontlineButton : Toggle, IUIPrefab
         var isPointerInsideProperty = GetType().GetProperty("isPointerInside", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
     }
 
+    UnityAction<bool> buttonValueListener;
+    UnityAction<bool> toggleValueListener;
+    Action buttonClickedHandler;
+    Action<bool> toggleValueHandler;
+
     void SetEvents()
     {
+        RemoveModeEvents();
         if (isToggle)
         {
             InitToggleEvents();
@@ -146,21 +152,31 @@ public class FrontlineButton : Toggle, IUIPrefab
         }
     }
 
+    void RemoveModeEvents()
+    {
+        if (buttonValueListener != null) base.onValueChanged.RemoveListener(buttonValueListener);
+        if (toggleValueListener != null) base.onValueChanged.RemoveListener(toggleValueListener);
+        clicked -= buttonClickedHandler;
+        onValueChanged -= toggleValueHandler;
+    }
+
     void InitButtonEvents()
     {
         // In button mode every Toggle value change counts as one click, whichever way isOn
         // flipped.
-        base.onValueChanged.AddListener((value) => clicked?.Invoke());
+        buttonValueListener = (value) => clicked?.Invoke();
+        base.onValueChanged.AddListener(buttonValueListener);
         // Buttons reuse onToggleOn as their click UnityEvent.
-        clicked += () => onToggleOn?.Invoke();
+        buttonClickedHandler = () => onToggleOn?.Invoke();
+        clicked += buttonClickedHandler;
     }
 
     void InitToggleEvents()
     {
-        // Added listeners are never removed, so calling SetToggle or SetButton again stacks more
-        // handlers on base.onValueChanged.
-        base.onValueChanged.AddListener((value) => onValueChanged?.Invoke(value));
-        onValueChanged += (value) =>
+        // SetEvents removes the previous mode's listeners before these are added.
+        toggleValueListener = (value) => onValueChanged?.Invoke(value);
+        base.onValueChanged.AddListener(toggleValueListener);
+        toggleValueHandler = (value) =>
         {
             if (value)
             {
@@ -175,6 +191,7 @@ public class FrontlineButton : Toggle, IUIPrefab
             // changes.
             DoStateTransition(currentSelectionState, false);
         };
+        onValueChanged += toggleValueHandler;
     }
 
     protected override void Start()
