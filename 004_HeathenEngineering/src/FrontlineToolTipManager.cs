@@ -135,13 +135,13 @@ public class FrontlineToolTipManager : SingletonMonoBehavior<FrontlineToolTipMan
 
 	private void Update()
 	{
-		// Runs every frame and hides the tooltip once the element is inactive or the mouse is
-		// outside it.
+		// Runs every frame and hides the tooltip once the element is inactive, or once the mouse
+		// is outside it (the MRTK pointer's focus, for a tooltip opened externally).
 		if (currentUiElement == null || currentUiElement.gameObject == null) return;
 
 		if (currentUiElement.gameObject.activeInHierarchy 
-		    && RectTransformUtility.RectangleContainsScreenPoint(currentUiElement, Input.mousePosition,
-			    currentUiElement.GetRootCanvas().worldCamera))
+		    && (openExternally ? IsMRTKElementFocused() : RectTransformUtility.RectangleContainsScreenPoint(currentUiElement, Input.mousePosition,
+			    currentUiElement.GetRootCanvas().worldCamera)))
 			return;
 		
 		Hide();
