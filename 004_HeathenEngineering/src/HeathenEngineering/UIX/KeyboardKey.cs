@@ -24,6 +24,7 @@ namespace HeathenEngineering.UIX
         public FrontlineButton attachedButton;
 
         private bool IsMouseDown = false;
+        private Coroutine repeatRoutine;
 
 
 
@@ -93,9 +94,12 @@ namespace HeathenEngineering.UIX
         public void OnPointerDown(PointerEventData eventData)
         {
             IsMouseDown = true;
-            // Every pointer-down starts a new coroutine; the loop presses immediately, then waits
-            // InvokeEvery seconds, e.g. 0.3 gives about three presses per second.
-            if (isContinuous) StartCoroutine(OnMouseD());
+            // Every pointer-down replaces any running repeat coroutine; the loop presses
+            // immediately, then waits InvokeEvery seconds, e.g. 0.3 gives about three presses per
+            // second.
+            if (repeatRoutine != null) StopCoroutine(repeatRoutine);
+            repeatRoutine = null;
+            if (isContinuous) repeatRoutine = StartCoroutine(OnMouseD());
 
         }
 
