@@ -89,7 +89,8 @@ namespace SELVEVIK.ContextMenu
         { 
             // Closing first clears any previous menu and runs its close callback before the new
             // callback is stored.
-            Instance.CloseContextMenu();
+            if (Instance.contextMenu != null) Instance.contextMenu.transform.DOKill();
+            Instance.CloseContextMenuDesktop();
             Instance.onContextMenuCloseEvent = onContextMenuClosed;
             Instance.contextMenuCanvas.gameObject.SetActive(true);
             // options must not be null; ToList would throw on it.
