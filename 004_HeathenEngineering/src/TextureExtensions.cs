@@ -22,7 +22,7 @@ public static class TextureExtensions
         RenderTexture previous = RenderTexture.active;
         RenderTexture.active = rt;
 
-        Texture2D resizedTexture = new Texture2D(newWidth, newHeight, source.format, false);
+        Texture2D resizedTexture = new Texture2D(newWidth, newHeight, TextureFormat.RGBA32, false);
         resizedTexture.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
         resizedTexture.Apply();
 
