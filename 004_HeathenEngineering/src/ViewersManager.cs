@@ -33,7 +33,10 @@ public class ViewersManager : SingletonMonoBehavior<ViewersManager>, IOptionalEx
 
     protected override void OnAwake()
     {
-        PopulateDictionary();
+        if (!initialized)
+        {
+            PopulateDictionary();
+        }
         base.OnAwake();
     }
 
