@@ -244,10 +244,17 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.Equal("Check the seal", (string)session.Backend.Store.Find("sceneObjects", o => o["Text"] != null)["Text"]);
         Assert.EndsWith("/seal.png", (string)session.Backend.Store.Find("sceneObjects", o => o["FileSchema"] != null)["FileSchema"]["FileId"]);
 
-        // The other participant's note, relayed to the room.
+        // The other participant's note, relayed to the room; one he added and deleted at once
+        // before it does not stay.
+        var removed = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Ben's removed note", ImmersiveRoomId = "r-pump" };
+        peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(removed) }));
+        removed.IsDeleted = true;
+        peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(removed) }));
         var note = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Ben's note", ImmersiveRoomId = "r-pump" };
         peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = "r-pump", SenderSocketId = "ben-socket", data = SELVEVIK.Data.ISyncDataExt.ToJson(note) }));
         Assert.True(Player.RunUntil(() => Notes().Contains("Ben's note"), 3000));
+        Player.RunFrames(2);
+        Assert.DoesNotContain("Ben's removed note", Notes());
 
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
         Assert.True(Player.RunUntil(() => !SceneManager.GetSceneByName(Program.ImmersiveRoomSceneName).isLoaded, 3000));

@@ -137,6 +137,9 @@ namespace Teldazo.Data.ImmersiveRoom
         #region Api
 
         private const string immersiveRoomRootTransform = "Immersive Room Root Transform";
+
+        private static readonly Dictionary<string, AsyncOperationHandle<GameObject>> loadingHandles =
+            new Dictionary<string, AsyncOperationHandle<GameObject>>();
         protected abstract string AddressableName { get; }
 
         public override string ImmersiveRoomId { get; set; }
@@ -206,6 +209,23 @@ namespace Teldazo.Data.ImmersiveRoom
 
         private void CreateNewSceneObject()
         {
+            // A load still in progress takes this record too, so it is applied, or the object
+            // removed, once the load completes.
+            if (loadingHandles.TryGetValue(SceneObjectIdentifier, out AsyncOperationHandle<GameObject> loading) &&
+                loading.IsValid() && !loading.IsDone)
+            {
+                if (IsDeleted)
+                {
+                    loading.Completed += _ => SceneObjectData.RemoveSceneObject(SceneObjectIdentifier);
+                }
+                else
+                {
+                    loading.Completed += OnLoadingAddressableCompleted;
+                }
+
+                return;
+            }
+
             // A deletion for an object never loaded here needs nothing done.
             if (IsDeleted)
             {
@@ -220,6 +240,7 @@ namespace Teldazo.Data.ImmersiveRoom
 
             // Registered at once so a deletion arriving mid-load can still release the handle.
             SceneObjectData.AddSceneObjectHandle(SceneObjectIdentifier, loadingGameObjectHandle);
+            loadingHandles[SceneObjectIdentifier] = loadingGameObjectHandle;
 
             loadingGameObjectHandle.Completed += OnLoadingAddressableCompleted;
         }
