@@ -56,6 +56,11 @@ public class Part006TurboJpegTests
         Assert.Equal(aFrame.Length, aPixels.Length);
         AssertPixel(Red, aPixels, 4, 10);
         AssertPixel(Blue, aPixels, Height - 4, 50);
+
+        // A small frame at full quality, whose JPEG (headers included) is larger than its pixels.
+        byte[] aSmallJpeg = TurboJPEGLib.TurboJPEG_compress(new byte[8 * 8 * 3], 8, 8, new TurboJPEGLib.CompressionProperties { Quality = 100 });
+        Assert.NotNull(aSmallJpeg);
+        Assert.True(aSmallJpeg.Length > 8 * 8 * 3);
     }
 
     [Fact]

@@ -172,6 +172,17 @@ namespace Evvelor
         }
 
         /// <summary>
+        /// Helper function which computes the worst-case size in bytes of a JPEG image with
+        /// the given dimensions: both dimensions padded to 16-pixel blocks, 6 bytes per pixel,
+        /// plus 2048 bytes for headers.
+        /// </summary>
+        private static int TurboJPEG_getCompressBufferSize(int width, int height)
+        {
+            long size = (((long)width + 15) & ~15L) * (((long)height + 15) & ~15L) * 6 + 2048;
+            return (int)Math.Min(size, int.MaxValue);
+        }
+
+        /// <summary>
         /// Compresses the given image data buffer (srcbuf) using the given width, 
         /// height and (de-) compression properties.
         /// 
@@ -223,13 +234,14 @@ namespace Evvelor
 
             IntPtr srcbufptr = Marshal.AllocHGlobal(srcbuf.Length);
             Marshal.Copy(srcbuf, 0, srcbufptr, srcbuf.Length);
-            // The destination buffer holds width * height * 3 bytes. For 640 x 480 that is 921,600
-            // bytes, and its size is passed to the native call as dstsize.
-            IntPtr dstbufptr = Marshal.AllocHGlobal(width * height * 3);
+            // The destination buffer holds the worst-case JPEG size for the given dimensions, and
+            // its size is passed to the native call as dstsize.
+            int dstsize = TurboJPEG_getCompressBufferSize(width, height);
+            IntPtr dstbufptr = Marshal.AllocHGlobal(dstsize);
 
             // The native call returns the compressed length in bytes. A value of zero or less is
             // treated as failure.
-            int jpgsize = TurboJPEG_compress(srcbufptr, srcbuf.Length, dstbufptr, width * height * 3, width, height, props.Quality, (int)props.ColorSpace);
+            int jpgsize = TurboJPEG_compress(srcbufptr, srcbuf.Length, dstbufptr, dstsize, width, height, props.Quality, (int)props.ColorSpace);
 
             // The native copy of the source is no longer needed once the call returns, so it is
             // freed on both the success and failure paths.
@@ -381,9 +393,10 @@ namespace Evvelor
 
                 IntPtr srcbufptr = Marshal.AllocHGlobal(srcbuf.Length);
                 Marshal.Copy(srcbuf, 0, srcbufptr, srcbuf.Length);
-                IntPtr dstbufptr = Marshal.AllocHGlobal(width * height * 3);
+                int dstsize = TurboJPEG_getCompressBufferSize(width, height);
+                IntPtr dstbufptr = Marshal.AllocHGlobal(dstsize);
 
-                int jpgsize = TurboJPEG_compress(srcbufptr, srcbuf.Length, dstbufptr, width * height * 3, width, height, props.Quality, (int)props.ColorSpace);
+                int jpgsize = TurboJPEG_compress(srcbufptr, srcbuf.Length, dstbufptr, dstsize, width, height, props.Quality, (int)props.ColorSpace);
 
                 Marshal.FreeHGlobal(srcbufptr);
 
