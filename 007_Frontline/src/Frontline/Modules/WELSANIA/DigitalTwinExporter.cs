@@ -60,12 +60,17 @@ namespace Frontline.Modules.WELSANIA
                     // data that has already gone into the mesh file.
                     var savedData = NullifyMeshes(exportingData);
 
-                    DigitalTwinExporterIOUtils.SaveSceneData(exportingData);
-                    DigitalTwinExporterEnvironmentUtils.SaveEnvironmentSettings(exportingData);
-
-                    // Restore must run before any await, otherwise the live scene would show
-                    // objects with no meshes for a frame.
-                    RestoreMeshes(savedData);
+                    try
+                    {
+                        DigitalTwinExporterIOUtils.SaveSceneData(exportingData);
+                        DigitalTwinExporterEnvironmentUtils.SaveEnvironmentSettings(exportingData);
+                    }
+                    finally
+                    {
+                        // Restore must run before any await, otherwise the live scene would show
+                        // objects with no meshes for a frame.
+                        RestoreMeshes(savedData);
+                    }
 
                     await UniTask.Yield();
 
@@ -115,7 +120,7 @@ namespace Frontline.Modules.WELSANIA
         /// <summary>
         /// Groups every filter and its collider under the mesh they share, so one Mesh key restores
         /// all of its users. Inactive children are included. A filter whose sharedMesh is already
-        /// null would be a null dictionary key and throw.
+        /// null is skipped.
         /// </summary>
         private static Dictionary<Mesh, Dictionary<MeshFilter, MeshCollider>> NullifyMeshes(DigitalTwinExportingData data)
         {
@@ -124,7 +129,7 @@ namespace Frontline.Modules.WELSANIA
 
             foreach (var filter in filters)
             {
-                if (filter == null)
+                if (filter == null || filter.sharedMesh == null)
                     continue;        
 
                 if (!meshFiltersAndCollidersByMeshDictionary.TryGetValue(filter.sharedMesh, out Dictionary<MeshFilter, MeshCollider> meshFiltersAndCollider))
