@@ -30,9 +30,8 @@ namespace Frontline.Modules.WELSANIA
             }
             
             CachePath(path, cancellationToken);
-            var cache = CachedDigitalTwins[path];
-            // The pattern also matches a missing entry when the path is blank, since CachePath
-            // skips blank paths and leaves no entry to find.
+            if (string.IsNullOrWhiteSpace(path) || !CachedDigitalTwins.TryGetValue(path, out var cache)) return Option.None;
+            // Blank paths are skipped by CachePath and leave no entry, so they return None above.
             if (cache is {Cache: null}) return Option.None;
             
             // The clone is registered as an instance of this cache entry, so the template lives as
