@@ -66,12 +66,21 @@ public class Part037TwinAuthoringStartTests
 
     /// <summary>
     /// Signed in, the user opens the pump project, presses the knowledge base's create button,
-    /// picks the pump's and the valve's model files on the upload page and creates the twin; returns
-    /// the parts tree once it holds the imported parts.
+    /// picks the pump's and the valve's model files on the upload page (and between them, where
+    /// named, an empty model file that does not load) and creates the twin; returns the parts tree
+    /// once it holds the imported parts.
     /// </summary>
-    private static SceneObjectsListManager CreateTwin(StartSession session, System.Action<GameObject> pumpAuthored = null)
+    private static SceneObjectsListManager CreateTwin(StartSession session, System.Action<GameObject> pumpAuthored = null, string emptyModel = null)
     {
-        string[] models = { ModelFile("Pump", new[] { "Housing", "Seal" }, pumpAuthored), ModelFile("Valve", new[] { "Body", "Stem" }) };
+        var models = new List<string> { ModelFile("Pump", new[] { "Housing", "Seal" }, pumpAuthored), ModelFile("Valve", new[] { "Body", "Stem" }) };
+        var modelNames = new List<string> { "Pump.welsania", "Valve.welsania" };
+        if (emptyModel != null)
+        {
+            string emptyPath = Path.Combine(Path.GetDirectoryName(models[0]), emptyModel);
+            File.WriteAllBytes(emptyPath, new byte[0]);
+            models.Insert(1, emptyPath);
+            modelNames.Insert(1, emptyModel);
+        }
         session.SignIn();
         OpenCard("Pump maintenance");
         var create = Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinCreationViewer>(true), "createDigitalTwinButton");
@@ -80,10 +89,10 @@ public class Part037TwinAuthoringStartTests
 
         Assert.True(Player.RunUntil(() => Object.FindObjectOfType<DigitalTwinItemUploadPageViewer>() != null, 3000));
         var page = Object.FindObjectOfType<DigitalTwinItemUploadPageViewer>();
-        StandaloneFileBrowser.OpenPaths = models;
+        StandaloneFileBrowser.OpenPaths = models.ToArray();
         StartSession.Click(Get<TeldazoButton>(page, "openFileDialogButton"));
         Player.RunFrames(2);
-        Assert.Equal(new[] { "Pump.welsania", "Valve.welsania" }, Get<GameObject>(page, "uploadedFilesParent").GetComponentsInChildren<DigitalTwinUploadItemViewer>()
+        Assert.Equal(modelNames, Get<GameObject>(page, "uploadedFilesParent").GetComponentsInChildren<DigitalTwinUploadItemViewer>()
             .Select(item => Get<TeldazoText>(item, "fileNameText").text));
         StartSession.Click(Get<TeldazoButton>(page, "createButton"));
 
@@ -181,7 +190,8 @@ public class Part037TwinAuthoringStartTests
     public void ATwinCreatedFromTwoModelFiles_IsSaved_Uploaded_AndOpensAgainFromTheKnowledgeBase()
     {
         using var session = new StartSession();
-        SceneObjectsListManager tree = CreateTwin(session);
+        // An empty model file picked with them fails to load; the valve after it still loads.
+        SceneObjectsListManager tree = CreateTwin(session, emptyModel: "Gear.welsania");
         Assert.Equal(new[] { "Body", "Housing", "Seal", "Stem" }, MeshParts(tree));
         // The settings category names the twin after its first file; a cleared name is refused
         // and the typed one taken, with the typed description.

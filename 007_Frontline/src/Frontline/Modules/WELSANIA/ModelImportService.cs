@@ -78,6 +78,7 @@ namespace Frontline.Modules.WELSANIA
                 // Snapshot of the loaded count, so the wait below can tell when this model has
                 // finished loading.
                 var currentImportedModel = importedModels;
+                var failed = false;
                 
                 // Files ending in ".welsania" (any letter case) open as packaged digital twins; every
                 // other extension goes to the generic model loader.
@@ -95,14 +96,19 @@ namespace Frontline.Modules.WELSANIA
                         Debug.LogError(modelToImport.ModelPath);
                         Debug.LogError(e);
                         // A failed model lowers the target count so the finished check can still
-                        // be reached; importedModels is not advanced, so the wait below keeps
-                        // waiting on this model.
+                        // be reached; the failed flag lets the wait below move on to the next model.
                         modelsCount--;
+                        failed = true;
+
+                        if (importedModels == modelsCount)
+                        {
+                            OnLoadModelsFinished(data, deferred, importedModelsList);
+                        }
                     });
                 
                 // Models load one at a time: the next request starts only after this one's success
-                // handler has raised importedModels.
-                await UniTask.WaitWhile(() => currentImportedModel == importedModels);
+                // handler has raised importedModels or its failure handler has run.
+                await UniTask.WaitWhile(() => currentImportedModel == importedModels && !failed);
             }
 
             void OnModelLoaded(GameObject model)
