@@ -51,9 +51,9 @@ namespace Teldazo.Modules.WELSANIA
 
         /// <summary>
         /// Extensions are stored without the dot; matching strips the dot and lowercases the path's
-        /// extension, so mixed-case entries here only match through the file dialog filter.
+        /// extension, and the set compares case-insensitively, so mixed-case entries also match.
         /// </summary>
-        private readonly HashSet<string> supportedFilesExtensions = new HashSet<string>
+        private readonly HashSet<string> supportedFilesExtensions = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase)
         {
             "welsania",
             "CATPart",
