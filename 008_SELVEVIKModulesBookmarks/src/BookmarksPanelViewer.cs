@@ -359,7 +359,7 @@ namespace SELVEVIK.Modules.Bookmarks
 
 		private void OnMyBookmarksButtonClicked(bool state)
 		{
-			if (state && !isDigitalTwinEditorOpen.Value)
+			if (state && !isDigitalTwinEditorOpen.Value && myBookmarksButton.gameObject.activeSelf)
 			{
 				newBookmarkButton.gameObject.SetActive(true);
 			}
