@@ -304,14 +304,16 @@ public partial class PlayerObjectTargetController : MonoBehaviour
         foreach (var objectTargetItem in newObjectTargetItemList)
         {
             // An existing integrator holding a different item gets the new item; an equal one
-            // falls to the create branch, which adds the same id to the dictionary again.
+            // is left as is.
             allObjectTargetLegacyIntegrators.Value
                 .LookUp(objectTargetItem.ObjectTargetItemId)
-                .Where(related => !related.MyObjectTargetItem.Equals(objectTargetItem))
                 .Match(
                     relatedObject =>
                     {
-                        SetTargetItem(objectTargetItem, relatedObject);
+                        if (!relatedObject.MyObjectTargetItem.Equals(objectTargetItem))
+                        {
+                            SetTargetItem(objectTargetItem, relatedObject);
+                        }
                     },
                     () =>
                     {
