@@ -90,6 +90,7 @@ public class PlayerObjectTargetViewer : MonoBehaviour
             return;
         }
 
+        OnObjectTargetItemsChanged(objectTargetItemList.Value);
         InitEvents();
     }
 
