@@ -26,7 +26,10 @@ namespace Frontline.ScriptableData.Variables
         /// </summary>
         public void OnBeforeSerialize()
         {
-            _values = Value.Values.ToList();
+            if (Value != null)
+            {
+                _values = Value.Values.ToList();
+            }
         }
 
         public void OnAfterDeserialize()
@@ -37,9 +40,9 @@ namespace Frontline.ScriptableData.Variables
 
             foreach (var LibraryItem in _values)
             {
-                // A clashing name gets one suffix; for example a second "Pump" becomes
+                // A clashing name gets the suffix until it is unique; for example a second "Pump" becomes
                 // "Pump_new_". This renames the item itself.
-                if (Value.ContainsKey(LibraryItem.name))
+                while (Value.ContainsKey(LibraryItem.name))
                 {
                     LibraryItem.name = LibraryItem.name + "_new_";
                 }
