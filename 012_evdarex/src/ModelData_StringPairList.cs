@@ -247,6 +247,7 @@ public class ModelData_StringPairList : IDisposable, IEnumerable<ModelData_Strin
   }
 
   public ModelData_StringPairList.ModelData_StringPairListNode AddBefore(ModelData_StringPairList.ModelData_StringPairListNode node, ModelData_StringPair value) {
+    ValidateNode(node);
     // insertNode places the value before node and returns the new element's iterator.
     return new ModelData_StringPairList.ModelData_StringPairListNode(insertNode(node.iter, value), this);
   }
@@ -264,6 +265,7 @@ public class ModelData_StringPairList : IDisposable, IEnumerable<ModelData_Strin
   }
 
   public ModelData_StringPairList.ModelData_StringPairListNode AddAfter(ModelData_StringPairList.ModelData_StringPairListNode node, ModelData_StringPair value) {
+    ValidateNode(node);
     // Inserts before the successor. With no successor, at Last, it appends instead. Example: for
     // A,B, AddAfter(A,X) inserts before B and gives A,X,B.
     if (node == this.Last) {
