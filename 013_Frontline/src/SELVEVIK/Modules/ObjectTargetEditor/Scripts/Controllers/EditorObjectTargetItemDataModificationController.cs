@@ -190,6 +190,10 @@ namespace SELVEVIK.Modules.ObjectTargetEditor.Scripts.Controllers
                 // objectTargetItemList. That lookup throws if the id is not present.
                 var lastDefaultTracker = this.objectTargetItemDictionary[targetItem.ObjectTargetItemId];
                 lastDefaultTracker.DefaultTracker = newObjectTargetItemPropertyChangeData.NewDefaultTracker;
+                if (lastDefaultTracker.DefaultTracker)
+                {
+                    this.SetObjectTargetMainModel(lastDefaultTracker);
+                }
                 // A non-active item has no editor view, so it is saved straight away instead of
                 // going through the property change event.
                 this.requestLocalSaveItemEvent?.Invoke(lastDefaultTracker);
@@ -200,7 +204,7 @@ namespace SELVEVIK.Modules.ObjectTargetEditor.Scripts.Controllers
             }
 
             // This reads the flag value that was just assigned above.
-            if (targetItem.DefaultTracker)
+            if (targetItem == this.activeObjectTargetItem.Value && targetItem.DefaultTracker)
             {
                 this.SetObjectTargetMainModel();
             }
@@ -282,10 +286,15 @@ namespace SELVEVIK.Modules.ObjectTargetEditor.Scripts.Controllers
 
         private void SetObjectTargetMainModel()
         {
+            this.SetObjectTargetMainModel(this.activeObjectTargetItem.Value);
+        }
+
+        private void SetObjectTargetMainModel(ObjectTargetItem item)
+        {
             this.GetMainModelGameObject().Match(mainModel =>
             {
                 this.GetInteractableId(mainModel).Match(
-                    interactableId => { this.activeObjectTargetItem.Value.AffectedPartsId = new List<string> { interactableId }; },
+                    interactableId => { item.AffectedPartsId = new List<string> { interactableId }; },
                     () =>
                     {
                         Debug.LogError("Error: No interactable id found");
@@ -424,13 +433,23 @@ namespace SELVEVIK.Modules.ObjectTargetEditor.Scripts.Controllers
 
             if (isOutline)
             {
+                var previousShape = this.activeObjectTargetItem.Value.TargetPreviewImage;
                 this.objectTargetShapeTexture.Value = snapshot;
                 this.activeObjectTargetItem.Value.TargetPreviewImage = snapshot;
+                if (previousShape != null && previousShape != snapshot)
+                {
+                    Destroy(previousShape);
+                }
             }
             else
             {
+                var previousAffected = this.activeObjectTargetItem.Value.AffectedPartsPreviewImage;
                 this.objectTargetAffectedPartsTexture.Value = snapshot;
                 this.activeObjectTargetItem.Value.AffectedPartsPreviewImage = snapshot;
+                if (previousAffected != null && previousAffected != snapshot)
+                {
+                    Destroy(previousAffected);
+                }
             }
         }
 
