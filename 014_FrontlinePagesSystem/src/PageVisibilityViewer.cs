@@ -98,6 +98,8 @@ namespace Frontline.PagesSystem
                 if(!isOpen) return;
                 
                 PageClosedEvent?.Invoke();
+                if (canvasGroup)
+                    canvasGroup.DOKill();
                 if (changeVisibilityMethod == ChangeVisibilityMethod.ChangeCanvasGroupAlpha)
                     ChangeCanvasGroupVisibility(false);
                 else
