@@ -60,6 +60,10 @@ public class Part016ObjectTargetsTests
         Raise(events["saveObjectTargetItemsEvent"], new List<ObjectTargetItem> { valve });
         Assert.Equal(1, failed);
         Assert.Contains(MaterialUI.ToastManager.Toasts, toast => toast.content.Contains("missing target's shapes"));
+        // With the shape's picture but not the affected parts' the save is refused as well.
+        valve.TargetPreviewImage = Picture(Color.red);
+        Raise(events["saveObjectTargetItemsEvent"], new List<ObjectTargetItem> { valve });
+        Assert.Equal(2, failed);
 
         valve.TargetPreviewImage = Picture(Color.red);
         valve.AffectedPartsPreviewImage = Picture(Color.blue);

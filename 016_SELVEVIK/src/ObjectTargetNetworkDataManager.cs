@@ -177,9 +177,9 @@ public partial class ObjectTargetNetworkDataManager : MonoBehaviour
 
     private bool IsDataValidForSave(List<ObjectTargetItem> upStreamDataListToSave)
     {
-        // Only the target preview image is required; a missing affected parts image is not checked
-        // here and fails later at EncodeToPNG.
-        if (upStreamDataListToSave.Any(item => item.TargetPreviewImage == null))
+        // Both the target and the affected parts preview images are required, since each is
+        // encoded with EncodeToPNG during upload.
+        if (upStreamDataListToSave.Any(item => item.TargetPreviewImage == null || item.AffectedPartsPreviewImage == null))
         {
             ToastManager.Show("One or more Object Targets are missing target's shapes");
             return false;
