@@ -56,8 +56,8 @@ public class ObjectTrackingManagerLegacyIntegrator : MonoBehaviour
 
     private void InitObjectTrackingManager(ObjectTargetItem objectTargetItem)
     {
-        // Old part copies are cleared first, but Destroy only takes effect at the end of the
-        // frame, so they are still children while the rest of this method runs.
+        // Old part copies are cleared first; they are detached before Destroy, so they are no
+        // longer children while the rest of this method runs.
         CleanChildren(targetPartsParent);
         
         // The listener builds the hidden part copies and hands them back through SetTargetParts,
@@ -72,6 +72,12 @@ public class ObjectTrackingManagerLegacyIntegrator : MonoBehaviour
         SetObjectTrackingManagerRootTransform(objectTargetItem.AffectedPartsId);
         ResetMyObjectTrackingManager();
         // Registration is skipped when the ID is empty, and OnDestroy then removes that same key.
+        if (!string.IsNullOrEmpty(myObjectTargetItemId) &&
+            allObjectTargetLegacyIntegrators.Value.TryGetValue(myObjectTargetItemId, out var registered) &&
+            registered == this)
+        {
+            allObjectTargetLegacyIntegrators.Value.Remove(myObjectTargetItemId);
+        }
         myObjectTargetItemId = objectTargetItem.ObjectTargetItemId;
         if (string.IsNullOrEmpty(myObjectTargetItemId))
         {
@@ -179,8 +185,10 @@ public class ObjectTrackingManagerLegacyIntegrator : MonoBehaviour
 
     private void CleanChildren(GameObject parent)
     {
-        foreach (Transform child in parent.transform)
+        for (int i = parent.transform.childCount - 1; i >= 0; i--)
         {
+            Transform child = parent.transform.GetChild(i);
+            child.SetParent(null, false);
             Destroy(child.gameObject);
         }
     }
