@@ -351,11 +351,12 @@ namespace _Scripts.Modules.Object_Target
         
         void OnEditorModeChanged(bool onIsEditorMode)
         {
-            // Editor mode detaches every listener; leaving it removes them before adding them
+            // Editor mode detaches every listener except this one; leaving it removes them before adding them
             // again, so handlers are never subscribed twice.
             if(onIsEditorMode)
             {
                 DeInitEvents();
+                isEditorMode.OnValueChanged += OnEditorModeChanged; // Scriptable input
             }
             else
             {
