@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 public static class CADImporter
@@ -206,11 +207,26 @@ public static class CADImporter
             newCollider.cookingOptions = collider.cookingOptions;
         }
 
+        //keep the other children where they are
+        var siblings = new List<(Transform transform, Vector3 position, Quaternion rotation)>();
+        foreach (Transform child in parent.transform)
+        {
+            if (child != renderer.transform)
+            {
+                siblings.Add((child, child.position, child.rotation));
+            }
+        }
+
         //move child up
-        parent.transform.localPosition += renderer.transform.localPosition;
+        parent.transform.localPosition += parent.transform.localRotation * Vector3.Scale(parent.transform.localScale, renderer.transform.localPosition);
         // Rotations are combined by quaternion product; the order matters, because swapping the
         // operands gives a different result.
         parent.transform.localRotation *= renderer.transform.localRotation;
+
+        foreach (var sibling in siblings)
+        {
+            sibling.transform.SetPositionAndRotation(sibling.position, sibling.rotation);
+        }
 
         //destroy old mesh renderer
         UnityEngine.Object.Destroy(renderer.gameObject);
