@@ -86,8 +86,8 @@ internal class UnityG_MaterialHelper
         else if (theSource.HasProperty("_Shininess"))
         {
             var aShininess = theSource.GetFloat("_Shininess");
-            // _Shininess is passed through unscaled.
-            aTargetMaterial.SetShininess(aShininess);
+            // _Shininess is scaled from [0, 1] to [0, 128] as well.
+            aTargetMaterial.SetShininess(aShininess * 128.0f);
         }
         
         var aTargetAppearance = new ModelData_Appearance(aTargetMaterial);
