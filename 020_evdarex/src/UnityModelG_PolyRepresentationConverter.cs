@@ -21,8 +21,8 @@ class UnityModelG_PolyRepresentationConverter
     {
       // All mesh arrays are copied here on the main thread so conversion can run elsewhere.
       myDescriptor = theMesh.GetSubMesh(theSubMeshIndex);
-      // false means indices come without baseVertex applied; handlers add it back.
-      myIndices = theMesh.GetIndices(theSubMeshIndex, false);
+      // true means indices come with baseVertex applied, so they address the whole mesh.
+      myIndices = theMesh.GetIndices(theSubMeshIndex, true);
       myTopology = theMesh.GetTopology(theSubMeshIndex);
     }
   }
