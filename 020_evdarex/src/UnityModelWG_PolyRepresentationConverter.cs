@@ -698,8 +698,8 @@ namespace evdarex
           }
         }
 
-        // Each point references itself, so the index list is 0 to aCount-1, one point per vertex.
-        aIndices.Add(i);
+        // Each point references itself, so the index list is the vertex just added, one point per vertex.
+        aIndices.Add(theMeshData.myVertices.Count - 1);
       }
       
       theMeshData.myIndicesList.Add(aIndices);
