@@ -104,9 +104,9 @@ namespace evdarex
                 aScale = new Vector3(aScale.x, aScale.z, aScale.y);
             }
 
-            // The matrix includes the local scale, so the rotation part read below is scale times
-            // rotation, not a pure rotation.
-            aTransform.SetTRS(aPosition, aRotation, aScale);
+            // The matrix excludes the local scale, so the rotation part read below is a pure
+            // rotation.
+            aTransform.SetTRS(aPosition, aRotation, Vector3.one);
 
             aTransformation.SetRotationPart(
                 aTransform.m00, aTransform.m01, aTransform.m02,
