@@ -18,7 +18,7 @@ UnityEngine.GameObject aRes=null;
 using(myStatus){using (Base_ProgressScope aPSRoot = new Base_ProgressScope (myStatus )) {using (new Base_ProgressScope (aPSRoot ,30.0f )) {try {UnityModelWG_PolyRepresentationConverter.RecalculateMesh (theModel ,myParameters );
 }catch (System.Exception anEx ){UnityEngine.Debug.LogWarning ("Exeption: " +anEx .GetType ()+ "\nMessage: \n" +anEx .Message + "\nStackTrace: \n" + anEx .StackTrace );
 myStatus.Cancel ();
-}}if (myStatus.WasCanceled ())return null ;
+}}if (myStatus.WasCanceled ()){myStatus=null;return null ;}
 using (Base_ProgressScope aPS = new Base_ProgressScope (aPSRoot ,-1.0f )) {UnityModelWG_ModelConverter anObjFactory = new UnityModelWG_ModelConverter (myParameters ,aPS ,theObjectsDictionary );
 try {aRes=anObjFactory.Convert (theModel );
 if(null != aRes) {string aName=theName;
@@ -34,7 +34,7 @@ Unity_Thread.ExecuteInMainThread(aMethodOnMainThread);
 }}
 catch (System.Exception anEx ){UnityEngine.Debug.LogWarning ("Exeption: " +anEx .GetType ()+ "\nMessage: \n" +anEx .Message + "\nStackTrace: \n" + anEx .StackTrace );
 myStatus.Cancel ();
-}}}}return aRes;
+}}}}myStatus=null;return aRes;
 }
 
  public void PerformAsync (ModelData_Model theModel ,string theName = "Unnamed model" ,Unity_ObjectFactory.AsyncEndCallback theCallback = null ,System.Collections.Generic.Dictionary<UnityEngine.GameObject,ModelData_SceneGraphElement> theAssociativeDictionary = null ) {

@@ -22,7 +22,7 @@ namespace evdarex
             }
 
             // The status is disposed when the run ends, including one supplied by the caller, so
-            // reusing it for a second run needs a new status.
+            // the field is cleared and a second run makes a new status.
             using (myProgressStatus)
             {
                 myProgressStatus.SetObserversNotifyingThread();
@@ -57,11 +57,13 @@ namespace evdarex
                         // in progress is always completed first.
                         if (myProgressStatus.WasCanceled())
                         {
+                            myProgressStatus = null;
                             return null;
                         }
                     }
                 }
             }
+            myProgressStatus = null;
             return aModel;
         }
 
