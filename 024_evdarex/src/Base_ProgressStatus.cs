@@ -331,7 +331,7 @@ public class Base_ProgressStatus : IDisposable {
   }
 
   private void SwigDirectorMethodChangedValue(IntPtr theStatus) {
-    ChangedValue(new evdarex.Base_ProgressStatus(theStatus, true));
+    ChangedValue(new evdarex.Base_ProgressStatus(theStatus, false));
   }
 
   /// <summary>
@@ -347,7 +347,7 @@ public class Base_ProgressStatus : IDisposable {
   }
 
   private void SwigDirectorMethodCompleted(IntPtr theStatus) {
-    Completed(new evdarex.Base_ProgressStatus(theStatus, true));
+    Completed(new evdarex.Base_ProgressStatus(theStatus, false));
   }
 
   [evdarex.EvdaRexCorePINVOKE.MonoPInvokeCallback(typeof(SwigDelegateObserver_1_Dispatcher))]
@@ -358,7 +358,7 @@ public class Base_ProgressStatus : IDisposable {
   }
 
   private void SwigDirectorMethodCanceled(IntPtr theStatus) {
-    Canceled(new evdarex.Base_ProgressStatus(theStatus, true));
+    Canceled(new evdarex.Base_ProgressStatus(theStatus, false));
   }
 
   [evdarex.EvdaRexCorePINVOKE.MonoPInvokeCallback(typeof(SwigDelegateObserver_2_Dispatcher))]
