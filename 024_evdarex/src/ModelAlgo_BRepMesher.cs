@@ -65,9 +65,9 @@ public class ModelAlgo_BRepMesher : IDisposable {
 
   public ModelAlgo_BRepMesherParameters Parameters() {
     IntPtr cPtr = EvdaRexCorePINVOKE.evdarex_ModelAlgo_BRepMesher_Parameters(swigCPtr);
-    // The returned parameters own their native pointer and free it on their own Dispose, apart
-    // from this mesher.
-    return new ModelAlgo_BRepMesherParameters(cPtr, true);
+    // The returned parameters do not own their native pointer; the mesher keeps it and frees it
+    // with itself.
+    return new ModelAlgo_BRepMesherParameters(cPtr, false);
   }
 
   public void Compute(ModelData_Model theModel, bool theEnforceAddition) {
