@@ -58,15 +58,15 @@ public class ModelData_Box2d : IDisposable {
 
   public ModelData_Point2d MinCorner() {
     IntPtr tmp = EvdaRexCorePINVOKE.evdarex_ModelData_Box2d_MinCorner__SWIG_0(swigCPtr);
-    // The returned point is marked owning, so disposing or finalizing it frees the native object
-    // it wraps.
-    ModelData_Point2d ret = new ModelData_Point2d(tmp, true);
+    // The returned point refers to the box's own corner and is not owning, so disposing or
+    // finalizing it leaves the native object to the box.
+    ModelData_Point2d ret = new ModelData_Point2d(tmp, false);
     return ret;
   }
 
   public ModelData_Point2d MaxCorner() {
     IntPtr tmp = EvdaRexCorePINVOKE.evdarex_ModelData_Box2d_MaxCorner__SWIG_0(swigCPtr);
-    ModelData_Point2d ret = new ModelData_Point2d(tmp, true);
+    ModelData_Point2d ret = new ModelData_Point2d(tmp, false);
     return ret;
   }
 
