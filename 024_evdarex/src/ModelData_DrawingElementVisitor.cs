@@ -29,6 +29,8 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
   private SwigDelegateModelData_DrawingElementVisitor_6_Dispatcher swigDelegate6dispatcher;
   private SwigDelegateModelData_DrawingElementVisitor_7_Dispatcher swigDelegate7dispatcher;
   private SwigDelegateModelData_DrawingElementVisitor_8_Dispatcher swigDelegate8dispatcher;
+  // Handles passed to the native side, one per delegate slot, released after the native object is deleted.
+  private GCHandle[] swigGCHandles = new GCHandle[9];
   
   /// <summary>
   /// Each Apply overload handles one element kind and is called from native code with a wrapper
@@ -93,6 +95,9 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
           // cannot delete the native object twice.
           swigCMemOwn = false;
           EvdaRexCorePINVOKE.delete_evdarex_ModelData_DrawingElementVisitor_csharp(swigCPtr);
+          for (int i = 0; i < swigGCHandles.Length; i++) {
+            if (swigGCHandles[i].IsAllocated) swigGCHandles[i].Free();
+          }
         }
         // The handle is zeroed whether or not this wrapper owned the object. After that, any later
         // Dispose does nothing, and getCPtr returns a zero handle for this instance.
@@ -125,6 +130,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       // the delegate is collected, the dispatcher's Target is null and the call throws a
       // NullReferenceException.
       GCHandle gcHandle0 = GCHandle.Alloc(swigDelegate0, GCHandleType.Weak);
+      swigGCHandles[0] = gcHandle0;
       swigMethodHandle0 = GCHandle.ToIntPtr(gcHandle0);
     }
     IntPtr swigMethodHandle1 = IntPtr.Zero;
@@ -132,6 +138,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate1 = new SwigDelegateModelData_DrawingElementVisitor_1(SwigDirectorMethodApply__SWIG_1);
       swigDelegate1dispatcher = new SwigDelegateModelData_DrawingElementVisitor_1_Dispatcher(SwigDirectorApply__SWIG_1_Dispatcher);
       GCHandle gcHandle1 = GCHandle.Alloc(swigDelegate1, GCHandleType.Weak);
+      swigGCHandles[1] = gcHandle1;
       swigMethodHandle1 = GCHandle.ToIntPtr(gcHandle1);
     }
     IntPtr swigMethodHandle2 = IntPtr.Zero;
@@ -139,6 +146,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate2 = new SwigDelegateModelData_DrawingElementVisitor_2(SwigDirectorMethodApply__SWIG_2);
       swigDelegate2dispatcher = new SwigDelegateModelData_DrawingElementVisitor_2_Dispatcher(SwigDirectorApply__SWIG_2_Dispatcher);
       GCHandle gcHandle2 = GCHandle.Alloc(swigDelegate2, GCHandleType.Weak);
+      swigGCHandles[2] = gcHandle2;
       swigMethodHandle2 = GCHandle.ToIntPtr(gcHandle2);
     }
     IntPtr swigMethodHandle3 = IntPtr.Zero;
@@ -146,6 +154,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate3 = new SwigDelegateModelData_DrawingElementVisitor_3(SwigDirectorMethodApply__SWIG_3);
       swigDelegate3dispatcher = new SwigDelegateModelData_DrawingElementVisitor_3_Dispatcher(SwigDirectorApply__SWIG_3_Dispatcher);
       GCHandle gcHandle3 = GCHandle.Alloc(swigDelegate3, GCHandleType.Weak);
+      swigGCHandles[3] = gcHandle3;
       swigMethodHandle3 = GCHandle.ToIntPtr(gcHandle3);
     }
     IntPtr swigMethodHandle4 = IntPtr.Zero;
@@ -153,6 +162,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate4 = new SwigDelegateModelData_DrawingElementVisitor_4(SwigDirectorMethodApply__SWIG_4);
       swigDelegate4dispatcher = new SwigDelegateModelData_DrawingElementVisitor_4_Dispatcher(SwigDirectorApply__SWIG_4_Dispatcher);
       GCHandle gcHandle4 = GCHandle.Alloc(swigDelegate4, GCHandleType.Weak);
+      swigGCHandles[4] = gcHandle4;
       swigMethodHandle4 = GCHandle.ToIntPtr(gcHandle4);
     }
     IntPtr swigMethodHandle5 = IntPtr.Zero;
@@ -160,6 +170,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate5 = new SwigDelegateModelData_DrawingElementVisitor_5(SwigDirectorMethodApply__SWIG_5);
       swigDelegate5dispatcher = new SwigDelegateModelData_DrawingElementVisitor_5_Dispatcher(SwigDirectorApply__SWIG_5_Dispatcher);
       GCHandle gcHandle5 = GCHandle.Alloc(swigDelegate5, GCHandleType.Weak);
+      swigGCHandles[5] = gcHandle5;
       swigMethodHandle5 = GCHandle.ToIntPtr(gcHandle5);
     }
     IntPtr swigMethodHandle6 = IntPtr.Zero;
@@ -167,6 +178,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate6 = new SwigDelegateModelData_DrawingElementVisitor_6(SwigDirectorMethodApply__SWIG_6);
       swigDelegate6dispatcher = new SwigDelegateModelData_DrawingElementVisitor_6_Dispatcher(SwigDirectorApply__SWIG_6_Dispatcher);
       GCHandle gcHandle6 = GCHandle.Alloc(swigDelegate6, GCHandleType.Weak);
+      swigGCHandles[6] = gcHandle6;
       swigMethodHandle6 = GCHandle.ToIntPtr(gcHandle6);
     }
     IntPtr swigMethodHandle7 = IntPtr.Zero;
@@ -174,6 +186,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate7 = new SwigDelegateModelData_DrawingElementVisitor_7(SwigDirectorMethodApply__SWIG_7);
       swigDelegate7dispatcher = new SwigDelegateModelData_DrawingElementVisitor_7_Dispatcher(SwigDirectorApply__SWIG_7_Dispatcher);
       GCHandle gcHandle7 = GCHandle.Alloc(swigDelegate7, GCHandleType.Weak);
+      swigGCHandles[7] = gcHandle7;
       swigMethodHandle7 = GCHandle.ToIntPtr(gcHandle7);
     }
     IntPtr swigMethodHandle8 = IntPtr.Zero;
@@ -181,6 +194,7 @@ public abstract class ModelData_DrawingElementVisitor : global::System.IDisposab
       swigDelegate8 = new SwigDelegateModelData_DrawingElementVisitor_8(SwigDirectorMethodApply__SWIG_8);
       swigDelegate8dispatcher = new SwigDelegateModelData_DrawingElementVisitor_8_Dispatcher(SwigDirectorApply__SWIG_8_Dispatcher);
       GCHandle gcHandle8 = GCHandle.Alloc(swigDelegate8, GCHandleType.Weak);
+      swigGCHandles[8] = gcHandle8;
       swigMethodHandle8 = GCHandle.ToIntPtr(gcHandle8);
     }
     // Pairs are passed in slot order 0 to 8. Slot N must stay matched to swigMethodTypesN,
