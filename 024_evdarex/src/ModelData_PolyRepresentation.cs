@@ -52,10 +52,11 @@ public class ModelData_PolyRepresentation : ModelData_Representation {
   }
 
   /// <summary>
-  /// Unlike the other solid-based overloads, these last two do not check for a pending native
-  /// exception after construction.
+  /// Like the other solid-based overloads, this one rethrows a pending native exception after
+  /// construction; the shape-based overload below does not check for one.
   /// </summary>
   public ModelData_PolyRepresentation(ModelData_BRepRepresentation theRef) : this(EvdaRexCorePINVOKE.new_evdarex_ModelData_PolyRepresentation__SWIG_3(ModelData_BRepRepresentation.getCPtr(theRef)), true) {
+    if (EvdaRexCorePINVOKE.SWIGPendingException.Pending) throw EvdaRexCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
   public ModelData_PolyRepresentation(ModelData_PolyShape theNode) : this(EvdaRexCorePINVOKE.new_evdarex_ModelData_PolyRepresentation__SWIG_4(ModelData_PolyShape.getCPtr(theNode)), true) {
