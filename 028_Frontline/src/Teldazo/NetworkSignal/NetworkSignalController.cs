@@ -228,7 +228,7 @@ namespace Teldazo.NetworkSignal
             yield return networkSpeedCheck.SpeedTestEnumerator(downloadTestSize, string.Empty);
 
             // If speed is low, timeout, should not proceed to check ping
-            if (!statusReport[DOWNLOAD_SPEED].status) yield break;
+            if (!statusReport.TryGetValue(DOWNLOAD_SPEED, out var speedResult) || !speedResult.status) yield break;
             
             yield return networkPingCheck.CheckPingEnumerator();
         }
