@@ -33,6 +33,11 @@ public class Part029UiHelpersTests
         Assert.Equal(tiles[0].anchoredPosition.x + 200, tiles[2].anchoredPosition.x, 3);
         Assert.Equal(tiles[0].anchoredPosition.x + 50, tiles[3].anchoredPosition.x, 3);
         Assert.Equal(tiles[0].anchoredPosition.y - 100, tiles[3].anchoredPosition.y, 3);
+
+        // A hidden tile takes no cell: the five shown keep their places.
+        Widget<RectTransform>("Hidden Tile", grid.transform).gameObject.SetActive(false);
+        LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)grid.transform);
+        Assert.Equal(tiles[0].anchoredPosition.x + 50, tiles[3].anchoredPosition.x, 3);
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public class AdaptiveGrid : LayoutGroup
 
     private bool TryCalculatedSizes()
     {
-        childCount = transform.childCount;
+        childCount = rectChildren.Count;
         // With no children, nothing is laid out.
         if (childCount == 0) return false;
         CalculateGridSize();
