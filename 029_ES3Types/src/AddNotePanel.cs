@@ -27,6 +27,11 @@ public class AddNotePanel : MonoBehaviour
 
     public void OnPicTakeClick()
     {
+        if (camTex != null)
+        {
+            camTex.Stop();
+            Destroy(camTex);
+        }
         camTex        = new WebCamTexture();
         picImg.texture = camTex;
         camTex.Play();
@@ -35,6 +40,18 @@ public class AddNotePanel : MonoBehaviour
     
     void Update()
     {
+    }
+
+    private void OnEnable()
+    {
+        if (camTex != null)
+            camTex.Play();
+    }
+
+    private void OnDisable()
+    {
+        if (camTex != null)
+            camTex.Stop();
     }
     IEnumerator adjustCamPicSz()
     {
