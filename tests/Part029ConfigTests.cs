@@ -85,6 +85,14 @@ public class Part029ConfigTests
         Assert.Equal(3, nextLanguage.Value);
         Assert.Equal(1.25f, heard);
 
+        // A file without one category's entry still brings back the categories after it.
+        var saved = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+        saved.Remove("appearanceSettingsData");
+        File.WriteAllText(file, saved.ToString());
+        var (older, _, olderLanguage) = NewSettings("u-ana");
+        older.LoadSettings();
+        Assert.Equal(3, olderLanguage.Value);
+
         // Another user's sign-in finds no file of its own and keeps its values.
         var (other, otherScale, _) = NewSettings("u-ben");
         other.LoadSettings();

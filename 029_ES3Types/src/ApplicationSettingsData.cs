@@ -86,7 +86,10 @@ public class ApplicationSettingsData : ScriptableObject
     {
         return (fieldInfo, categorySettingsData) =>
         {
-            categorySettingsData.Deserialize(dict[fieldInfo.Name]);
+            if (dict.TryGetValue(fieldInfo.Name, out var value))
+            {
+                categorySettingsData.Deserialize(value);
+            }
         };
     }
 
