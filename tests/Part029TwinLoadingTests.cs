@@ -88,6 +88,14 @@ public class Part029TwinLoadingTests
         saveLocal.Value = true;
         bool done = false;
         ((ScriptableEvent)scene.LoaderAssets["doneLoadingDigitalTwinSceneEvent"]).Event += () => done = true;
+        string local = Path.Combine(Application.persistentDataPath, "f-pump");
+
+        // A download the backend refuses leaves nothing in the cache, so the next open downloads.
+        bool failed = false;
+        scene.Loader.OnLoadFailed.AddListener(() => failed = true);
+        TestHost.Raise(scene.LoaderAssets["loadAssetBundleEvent"], new FileData { _id = "f-pump", FileName = "Pump Station", FileId = session.Backend.Address + "/FileIO/files/f-gone/pump.twin" });
+        Assert.True(Player.RunUntil(() => failed, 3000));
+        Assert.False(File.Exists(local));
 
         TestHost.Raise(scene.LoaderAssets["loadAssetBundleEvent"], new FileData { _id = "f-pump", FileName = "Pump Station", FileId = session.Backend.Address + "/FileIO/files/f-pump/pump.twin" });
 
@@ -95,7 +103,6 @@ public class Part029TwinLoadingTests
         Assert.NotNull(GameObject.Find("Pump Model"));
         Assert.Equal("Pump Station", SceneManager.GetActiveScene().name);
         Assert.Equal(2, SceneManager.sceneCount);
-        string local = Path.Combine(Application.persistentDataPath, "f-pump");
         Assert.Equal(twin, File.ReadAllBytes(local));
         Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(local + "MeshData"));
         Assert.True(ApplicationConfig.IsSeperatedMeshes);

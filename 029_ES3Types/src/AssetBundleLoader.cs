@@ -159,11 +159,17 @@ public class AssetBundleLoader : MonoBehaviour
 
     public async void Load(FileData fileData, bool isFromImmersive)
     {
-        // Any earlier load is cancelled before the source is replaced. Its coroutines and scene
-        // completion callback see the old token and stop or unload.
+        // Any earlier load is cancelled before the source is replaced. Its coroutine and request are
+        // stopped, and its scene completion callback sees the old token and unloads.
         if (wasLoadingCanceled != null)
         {
             wasLoadingCanceled.Cancel();
+            if (catchCoroutine != null)
+            {
+                StopCoroutine(catchCoroutine);
+                catchCoroutine = null;
+            }
+            AbortWebRequest();
         }
 
         wasLoadingCanceled = new CancellationTokenSource();
@@ -326,6 +332,11 @@ public class AssetBundleLoader : MonoBehaviour
         if (webRequest.result == UnityWebRequest.Result.ConnectionError || webRequest.result == UnityWebRequest.Result.ProtocolError)
         {
             Debug.Log(webRequest.error);
+            ResetWebRequestAndDownloadHandler();
+            if (File.Exists(localPath))
+            {
+                File.Delete(localPath);
+            }
             OnLoadFailed.Invoke();
         }
         else
@@ -427,7 +438,7 @@ public class AssetBundleLoader : MonoBehaviour
                 yield return ClearMemoryTemporaryEnumerator();
                 // A cancel that arrives after the bundle has loaded but before the scene starts
                 // stops the load here. The bundle is left for the cancel path to unload.
-                if (wasLoadingCanceled.IsCancellationRequested)
+                if (wasLoadingCanceled != null && wasLoadingCanceled.IsCancellationRequested)
                 {
                     yield break;
                 }
@@ -569,7 +580,7 @@ public class AssetBundleLoader : MonoBehaviour
             var loadingScene = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scenePath, LoadAdditive ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
 
 
-            var token = wasLoadingCanceled.Token;
+            var token = wasLoadingCanceled?.Token ?? CancellationToken.None;
             // If the load was cancelled while the scene was loading, the scene is unloaded as soon
             // as it completes. The captured token belongs to this load, not a later one.
             loadingScene.completed += CheckForCancellation(scenePath, token);
