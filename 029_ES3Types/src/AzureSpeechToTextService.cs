@@ -151,6 +151,14 @@ public class AzureSpeechToTextService : ISpeechToTextService
         {
             Debug.Log("Azure STT service loop cancelled");
         }
+        catch (Exception ex)
+        {
+            Debug.LogException(ex);
+            if (!ct.IsCancellationRequested)
+            {
+                StopService();
+            }
+        }
     }
 
     private async Task RunLanguageDetectionAsync(CancellationToken ct)
@@ -166,7 +174,17 @@ public class AzureSpeechToTextService : ISpeechToTextService
         // recognized language
         detector.Recognized += (s, e) =>
         {
+            if (e.Result.Reason != ResultReason.RecognizedSpeech)
+            {
+                return;
+            }
+
             var langResult = AutoDetectSourceLanguageResult.FromResult(e.Result);
+            if (string.IsNullOrEmpty(langResult.Language))
+            {
+                return;
+            }
+
             // The first recognised phrase fixes the language; later events only set the completed
             // task again.
             speechLanguage = langResult.Language;
@@ -229,6 +247,11 @@ public class AzureSpeechToTextService : ISpeechToTextService
                     lastState = SpeechToTextState.Off;
                     // A change to Off ends the loop for good; recognition resumes only after a new
                     // StartService.
+                    if (!ct.IsCancellationRequested)
+                    {
+                        StopService();
+                    }
+
                     return;
 
                 case SpeechToTextState.Recording:

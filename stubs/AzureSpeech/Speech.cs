@@ -14,6 +14,12 @@ namespace Microsoft.CognitiveServices.Speech
         CancelledByUser = 3
     }
 
+    public enum ResultReason
+    {
+        NoMatch = 0,
+        RecognizedSpeech = 3
+    }
+
     public class SpeechConfig
     {
         protected SpeechConfig(string authorizationToken, string region)
@@ -52,7 +58,10 @@ namespace Microsoft.CognitiveServices.Speech
         {
             Text = text;
             Language = language;
+            Reason = string.IsNullOrEmpty(text) ? ResultReason.NoMatch : ResultReason.RecognizedSpeech;
         }
+
+        public ResultReason Reason { get; private set; }
 
         public string Text { get; private set; }
 
