@@ -49,7 +49,7 @@ public class BreadcrumbsItem : Selectable, IUIPrefab
 	{
 		UIThemeManager.AddThemeableItem(this);
 		// Text colour is forced so DoStateTransition's palette colour wins over theme updates.
-		name.forceColor = true;
+		Name.forceColor = true;
 		ApplyStyle();
 		base.Start();
 	}
@@ -110,14 +110,14 @@ public class BreadcrumbsItem : Selectable, IUIPrefab
 		}
 
 		// Non-interactable items hide the chevron and keep only the coloured text.
-		if (interactable)
+		if (icon != null && interactable)
 		{
 			if (!icon.gameObject.activeSelf)
 				icon.gameObject.SetActive(true);
 			icon.fillColor = paletteColor;
 			icon.SetVerticesDirty();
 		}
-		else
+		else if (icon != null)
 		{
 			if (icon.gameObject.activeSelf)
 				icon.gameObject.SetActive(false);
@@ -146,7 +146,7 @@ public class BreadcrumbsItem : Selectable, IUIPrefab
 	public override void OnPointerUp(PointerEventData eventData)
 	{
 		// A click fires only when the pointer is released while still over the item.
-		if (isHover)
+		if (isHover && IsInteractable())
 		{
 			OnClicked?.Invoke();
 		}
