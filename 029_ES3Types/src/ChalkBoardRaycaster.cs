@@ -173,8 +173,8 @@ public class ChalkBoardRaycaster : MonoBehaviour, IMixedRealityPointerHandler
         // Converts the local point to texture pixels and clamps it to 0..width. With a rect
         // starting at x = -400 and width 800, a 1920-wide texture and local x 0, this gives 960,
         // which is 0.5 after division.
-        int xS = (int)Mathf.Clamp(0, (((localPosition.x - canvasRect.x) * ThisRawImage.texture.width) / canvasRect.width), ThisRawImage.texture.width);
-        int yS = (int)Mathf.Clamp(0, (((localPosition.y - canvasRect.y) * ThisRawImage.texture.height) / canvasRect.height), ThisRawImage.texture.height);
+        int xS = (int)Mathf.Clamp((((localPosition.x - canvasRect.x) * ThisRawImage.texture.width) / canvasRect.width), 0, ThisRawImage.texture.width);
+        int yS = (int)Mathf.Clamp((((localPosition.y - canvasRect.y) * ThisRawImage.texture.height) / canvasRect.height), 0, ThisRawImage.texture.height);
 
         float xPer = (float)xS / ThisRawImage.texture.width;
         float yPer = (float)yS / ThisRawImage.texture.height;
@@ -205,8 +205,8 @@ public class ChalkBoardRaycaster : MonoBehaviour, IMixedRealityPointerHandler
 
         Debug.Log($"marker screenpos {localPosition}, mouse: {(Vector2)pointer.Pointer.Position} , Rect {RectTransformRef.rect.x}");
 
-        int xS = (int)Mathf.Clamp(0, (((localPosition.x - canvasRect.x) * ThisRawImage.texture.width) / canvasRect.width), ThisRawImage.texture.width);
-        int yS = (int)Mathf.Clamp(0, (((localPosition.y - canvasRect.y) * ThisRawImage.texture.height) / canvasRect.height), ThisRawImage.texture.height);
+        int xS = (int)Mathf.Clamp((((localPosition.x - canvasRect.x) * ThisRawImage.texture.width) / canvasRect.width), 0, ThisRawImage.texture.width);
+        int yS = (int)Mathf.Clamp((((localPosition.y - canvasRect.y) * ThisRawImage.texture.height) / canvasRect.height), 0, ThisRawImage.texture.height);
 
         float xPer = (float)xS / ThisRawImage.texture.width;
         float yPer = (float)yS / ThisRawImage.texture.height;
@@ -227,6 +227,7 @@ public class ChalkBoardRaycaster : MonoBehaviour, IMixedRealityPointerHandler
                 flipXY = false;
         }
         else if (SELVEVIK.Singleton<RemoteConnectionManager>.Instance.ActiveView != null &&
+                SELVEVIK.Singleton<RemoteConnectionManager>.Instance.ActiveView.ActiveArFrameInformation != null &&
                 SELVEVIK.Singleton<RemoteConnectionManager>.Instance.ActiveView.ActiveArFrameInformation.SupportArSystemType == SupportArSystemType.MobileAR &&
                 !IsLocalMarking)
         {
@@ -243,6 +244,7 @@ public class ChalkBoardRaycaster : MonoBehaviour, IMixedRealityPointerHandler
         else if (SupportARManager.Instance.SupportArSystemType == SupportArSystemType.ARHeadset)
         {
             xPer = Mathf.Abs(1 - xPer);
+            flipXY = false;
         }
         else
         {
