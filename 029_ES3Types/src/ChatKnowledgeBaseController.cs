@@ -98,7 +98,10 @@ public class ChatKnowledgeBaseController : FrontlineUIController
     private void PopulateFavorites()
     {
         if (openProjectCoroutine != null)
+        {
             StopCoroutine(openProjectCoroutine);
+            setChatKnowledgeBaseLoadingStateEvent.Invoke(false);
+        }
 
         isViewFavorites = true;
         GetController<FavoritsAndRecentlyViewdController>().GetAllFavoritesItems(favorites =>
@@ -164,6 +167,8 @@ public class ChatKnowledgeBaseController : FrontlineUIController
         }
 
         setChatKnowledgeBaseLoadingStateEvent.Invoke(false);
+
+        failed |= folders == null || items == null;
 
         // Also treated as a failure when both lists are empty; empty lists are drawn so the old
         // view is cleared.
@@ -305,7 +310,11 @@ public class ChatKnowledgeBaseController : FrontlineUIController
     /// </summary>
     public void ClosePanel()
     {
-        if (openProjectCoroutine != null) StopCoroutine(openProjectCoroutine);
+        if (openProjectCoroutine != null)
+        {
+            StopCoroutine(openProjectCoroutine);
+            setChatKnowledgeBaseLoadingStateEvent.Invoke(false);
+        }
         viewerData.IsPanelOpen = false;
         viewer.Draw(viewerData);
 
