@@ -120,8 +120,8 @@ public class ChatNetworkManager
 
                 if (res.IsSuccess)
                 {
-                    InteractiveIO responseData = JsonConvert.DeserializeObject<InteractiveIO>(res.DataAsText);
-                    ((Deferred)deferred).Resolve(responseData);
+                    ChatMessage responseData = JsonConvert.DeserializeObject<ChatMessage>(res.DataAsText);
+                    deferred.Resolve(responseData);
                 }
                 else
                 {
@@ -150,8 +150,8 @@ public class ChatNetworkManager
 
                 if (res.IsSuccess)
                 {
-                    InteractiveIO responseData = JsonConvert.DeserializeObject<InteractiveIO>(res.DataAsText);
-                    ((Deferred)deferred).Resolve(responseData);
+                    ChatMessage responseData = JsonConvert.DeserializeObject<ChatMessage>(res.DataAsText);
+                    deferred.Resolve(responseData);
                 }
                 else
                 {
