@@ -157,6 +157,10 @@ public class ChatSocketManager : MonoBehaviour
         }
 
         SocketIONetworkManager.SocketManager.Socket.On("fromServer/GetOlderMessages", OnGotOlderMessages);
+        if (GetOlderMessagesCoroutine != null)
+        {
+            StopCoroutine(GetOlderMessagesCoroutine);
+        }
         GetOlderMessagesCoroutine = StartCoroutine(WaitForGetOlderMessages());
 
         var getOlderMessages = new GetOlderMessagesRequest
@@ -295,6 +299,9 @@ public class ChatSocketManager : MonoBehaviour
     /// </summary>
     public void LeaveChat()
     {
+        SocketIONetworkManager.SocketManager.Socket.Off("fromServer/initiateConversation", OnConnectedToChat);
+        SocketIONetworkManager.SocketManager.Socket.Off("fromServer/addMessage", OnMessageAdded);
+        SocketIONetworkManager.SocketManager.Socket.Off("fromServer/CheckConnectivity");
         if (CheckConnectivityCoroutine != null)
         {
             StopCoroutine(CheckConnectivityCoroutine);

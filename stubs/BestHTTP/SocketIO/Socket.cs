@@ -42,6 +42,22 @@ namespace BestHTTP.SocketIO
             On(NameOf(type), callback);
         }
 
+        /// <summary>Removes every handler of the event.</summary>
+        public void Off(string eventName)
+        {
+            m_Handlers.Remove(eventName);
+        }
+
+        /// <summary>Removes one handler of the event.</summary>
+        public void Off(string eventName, SocketIOCallback callback)
+        {
+            List<SocketIOCallback> handlers;
+            if (m_Handlers.TryGetValue(eventName, out handlers))
+            {
+                handlers.Remove(callback);
+            }
+        }
+
         public Socket Emit(string eventName, params object[] args)
         {
             Manager.Transport.Emit(eventName, args);
