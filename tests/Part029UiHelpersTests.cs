@@ -73,19 +73,19 @@ public class Part029UiHelpersTests
         row.IsVisableEvent.AddListener(reports.Add);
         rowObject.SetActive(true);
         rowObject.transform.localPosition = new Vector3(0, -100, 0);
-        // The code's flag reads false while the row is inside the view.
+        // The row starts visible and stays inside the view: nothing changes, nothing is reported.
         Player.RunFrames(70);
-        Assert.Equal(new[] { false }, reports);
+        Assert.Empty(reports);
         Player.RunFrames(70);
-        Assert.Equal(new[] { false }, reports);
+        Assert.Empty(reports);
 
         scroll.content.localPosition = new Vector3(0, 400, 0);
         Player.RunFrames(70);
-        Assert.Equal(new[] { false, true }, reports);
+        Assert.Equal(new[] { false }, reports);
 
         scroll.content.localPosition = Vector3.zero;
         Player.RunFrames(70);
-        Assert.Equal(new[] { false, true, false }, reports);
+        Assert.Equal(new[] { false, true }, reports);
     }
 
     [Fact]

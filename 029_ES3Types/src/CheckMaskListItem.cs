@@ -41,9 +41,9 @@ public class CheckMaskListItem : MonoBehaviour
         bool inSight = !(((posInScrollView.y > Self.rect.height / 2) || (posInScrollView.y < -ContentHolder.viewport.rect.height)));
 
         // The event fires only when the visibility changes.
-        if (IsVisable != !inSight)
+        if (IsVisable != inSight)
         {
-            IsVisable = !inSight; 
+            IsVisable = inSight; 
             IsVisableEvent.Invoke(IsVisable);
         }
 
