@@ -117,7 +117,7 @@ public static partial class Program
         assignTo.SearchField = NewInput("Search", assignTo.transform);
         UnityEventTools.AddPersistentListener(assignTo.SearchField.onValueChanged, assignTo.OnSearchstrChange);
         TaskProceduresList procedures = form.TaskProceduresList;
-        procedures.ProcedureListObjectPrefab = Prefab<TaskProcedureListObjectController>("Procedure Row").gameObject;
+        procedures.ProcedureListObjectPrefab = Prefab<TaskProcedureListObjectController>("Procedure Row", row => UnityEventTools.AddPersistentListener(row.DeleteIcon.AddComponent<Button>().onClick, row.DeleteProcedure)).gameObject;
         procedures.SelectProcedurePrefab = Object.FindObjectOfType<SelectProcedurePrefab>(true);
         UnityEventTools.AddPersistentListener(procedures.AddProcedure.AddComponent<Button>().onClick, procedures.OnClickAdd);
         task.AddUserIcon = Child("AddUserIcon", task.transform);

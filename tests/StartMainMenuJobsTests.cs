@@ -216,6 +216,16 @@ public class StartMainMenuJobsTests
         StartSession.Click(tasksToggle);
         StartSession.Click(tasksToggle);
         Assert.True(Player.RunUntil(() => Stored(session, "tasks", "TaskDataIdentifier", "t-seal")["AttachedComments"].Any(comment => (string)comment["Body"] == "Seal is cracked"), 3000));
+
+        // With the tank's task open, a procedure added to a new task's form and taken out again
+        // leaves the form's list empty and the open task with its procedure.
+        StartSession.Click(Listed("Drain the tank").GetComponent<Button>());
+        StartSession.Click(Named<Button>("Add Task"));
+        StartSession.Click(form.TaskProceduresList.AddProcedure.GetComponent<Button>());
+        DoubleClick(Row(OpenProjectInBrowserFromPicker(), "Pump manual"));
+        StartSession.Click(form.TaskProceduresList.AllTaskProcedureListObjectControllers.Single().DeleteIcon.GetComponent<Button>());
+        Assert.Equal(("Task Procedures (0)", 0), (form.TaskProceduresList.Headline.text, form.TaskProceduresList.GetAttachedProcedures().Count));
+        Assert.False(Player.RunUntil(() => !Stored(session, "tasks", "HeadLine", "Drain the tank")["AttachedProcedures"].Any(), 300));
     }
 
     /// <summary>The picker the form opened: the project's row, then its procedures.</summary>

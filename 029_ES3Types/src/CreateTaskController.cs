@@ -191,13 +191,12 @@ public class CreateTaskController : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the procedure from the active task in TaskController and saves that task.
+    /// The form's procedure list has already taken the procedure's row out; its view is refreshed
+    /// so the header counts what is left. No task is saved: the form's task is not made yet.
     /// </summary>
     public void OnRemoveProcedure(SELVEVIK.Data.Procedure procedure)
     {
-        TaskController.Instance.ActiveTask.AttachedProcedures.Remove(procedure);
-        TaskController.Instance.ActiveTask.AttachedProceduresIds.Remove(procedure.ProcedureIdentifier);
-        TaskController.Instance.UpdateTask();
+        TaskProceduresList.SetView();
         
     }
     
