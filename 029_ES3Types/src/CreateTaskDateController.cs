@@ -20,7 +20,8 @@ public class CreateTaskDateController : MonoBehaviour
         DueDate = DateTime.MinValue;
 
         DueDateText.gameObject.SetActive(false);
-        DueDateFullDate.gameObject.SetActive(false);
+        if (DueDateFullDate)
+            DueDateFullDate.gameObject.SetActive(false);
         SelectButton.SetActive(true);
     }
 
