@@ -31,8 +31,8 @@ public class CreateTaskProjectItem : MonoBehaviour
                 + (project.NumberOfProcedures > 1 ? "s" : "");
         }
         
-        int lastUpdated = 0;
-        int.TryParse(project.ProjectLastUpdate, out lastUpdated);
+        long lastUpdated = 0;
+        long.TryParse(project.ProjectLastUpdate, out lastUpdated);
         
         // The stored value is divided by 10000 before conversion, so "16000000000000" becomes
         // 1600000000; text that fails to parse leaves 0 and shows the zero time from
