@@ -124,8 +124,24 @@ public class DCCManager : MonoBehaviour
 	
 	void OnEnable()
 	{
+		// Culling still running from before OnDisable gets its x-ray and highlight listeners back;
+		// a setup started below adds its own.
+		if (IsRunning)
+		{
+			if (MaterialManager.OnXrayStateDetailed == null) MaterialManager.OnXrayStateDetailed = new UnityEvent<Collider, bool>();
+			MaterialManager.OnXrayStateDetailed.RemoveListener(OnXrayStateDetailed);
+			MaterialManager.OnXrayStateDetailed.AddListener(OnXrayStateDetailed);
+			if (XRHighlight.OnHighlightStateDetailed == null) XRHighlight.OnHighlightStateDetailed = new UnityEvent<Collider, bool>();
+			XRHighlight.OnHighlightStateDetailed.RemoveListener(OnHighlightStateDetailed);
+			XRHighlight.OnHighlightStateDetailed.AddListener(OnHighlightStateDetailed);
+		}
+
 		if (AssetBundleLoader.Instance)
 		{
+			AssetBundleLoader.Instance.OnLoadSceneDone.RemoveListener(SetupScene);
+			AssetBundleLoader.Instance.OnLoadSceneDone.AddListener(SetupScene);
+			AssetBundleLoader.Instance.OnCloseEvent.RemoveListener(DisableDCC);
+			AssetBundleLoader.Instance.OnCloseEvent.AddListener(DisableDCC);
 			Register();
 		}
 	}
@@ -164,7 +180,9 @@ public class DCCManager : MonoBehaviour
 	{
 		if (AssetBundleLoader.Instance)
 		{
+			AssetBundleLoader.Instance.OnLoadSceneDone.RemoveListener(SetupScene);
 			AssetBundleLoader.Instance.OnLoadSceneDone.AddListener(SetupScene);
+			AssetBundleLoader.Instance.OnCloseEvent.RemoveListener(DisableDCC);
 			AssetBundleLoader.Instance.OnCloseEvent.AddListener(DisableDCC);
 			
 			if(StartOnPlay && !IsRunning && ApplicationConfig.IsDigitalTwinOpen)
