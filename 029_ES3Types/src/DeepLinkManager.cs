@@ -239,7 +239,9 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
         // stop being a prefab 
         transform.SetParent(null);
         DontDestroyOnLoad(gameObject);
+#if UNITY_STANDALONE_WIN
         handle = GetActiveWindow();
+#endif
     }
 
     void handleWinLink()
@@ -259,7 +261,7 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
         Debug.Log($">>>DeepLinkManager.HandleDelayedLinks(): isOrigInstance = {isOrigInstance}");
         foreach (var link in delayedLinks)
         {
-            Debug.Log(">>>DeepLinkManager.HandleDelayedLinks(): link = \n" + link);
+            Debug.Log(">>>DeepLinkManager.HandleDelayedLinks(): handling a delayed link");
             handleDeeplink(link);
         }
 
@@ -279,13 +281,13 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
         Debug.Log(">>>DeepLinkManager.Instance_LinkActivated()");
         var linkString = linkActivation.ToString();
 
-        Debug.Log(">>>DeepLinkManager.Instance_LinkActivated(): got deeplink:   " + linkString);
+        Debug.Log(">>>DeepLinkManager.Instance_LinkActivated(): got deeplink");
         linkActivated(linkString);
     }
 
     public void linkActivated(string uristr)
     {
-        Debug.Log($">>> DeepLinkManager.linkActivated():  uristr:  {uristr},   isOrigInstance: {isOrigInstance}");
+        Debug.Log($">>> DeepLinkManager.linkActivated():  isOrigInstance: {isOrigInstance}");
 
         if (!isOrigInstance)
         {
@@ -356,7 +358,6 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
                 string oldLinkHref = (string)o["url"];
 
                 linkActivated(baseUrl + oldLinkHref);
-                UnityEngine.Debug.Log(baseUrl + oldLinkHref);
             },
             (err) =>
             {
@@ -414,8 +415,7 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
 
     public async UniTaskVoid handleDeeplinkTask(string uristr)
     {
-        Debug.Log(">>> DeepLinkManager.handleDeeplink(): Handling deeplink " + uristr);
-        Debug.Log(">>> DeepLinkManager.handleDeeplink():  origLink: " + origLink );
+        Debug.Log(">>> DeepLinkManager.handleDeeplink(): Handling deeplink");
 
         var uri = new Uri(uristr);
         if (uri.Segments.Length > 2)
@@ -1269,7 +1269,7 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
             {
                 string gotDeepLink = PlayerPrefs.GetString(REMOTE_DEEP_LINK_PREF);
                 PlayerPrefs.DeleteKey(REMOTE_DEEP_LINK_PREF);
-                Debug.Log(">>> DeepLinkManager.ListenToDeepLinksFromOtherInstances(): Got remote deep link " + gotDeepLink);
+                Debug.Log(">>> DeepLinkManager.ListenToDeepLinksFromOtherInstances(): Got remote deep link");
                 string[] parts = gotDeepLink.Split(new string[]{REMOTE_DEEP_LINK_DELIMITER}, StringSplitOptions.None);
                 if (parts.Length == 2)
                 {
@@ -1300,8 +1300,10 @@ public class DeepLinkManager : SingletonMonoBehavior<DeepLinkManager>, IApplicat
     /// </summary>
     void BringToFront()
     {
+#if UNITY_STANDALONE_WIN
         ShowWindow(handle, 5 /* SHOW_WINDOW */);
         SetForegroundWindow(handle);
+#endif
     }
 
     #endregion
