@@ -91,12 +91,8 @@ public class DeviceManager : MonoBehaviour
 
 		SetDeviceExtractState.Invoke(AllDevices[ActiveDeviceId].HasExtract);
 
-		// Locations are only ever switched off here, so a device with locations leaves the
-		// previous state unchanged.
-		if (AllDevices[ActiveDeviceId].DeviceLocations.Length == 0)
-		{
-			SetDeviceLocationsState.Invoke(false);
-		}
+		// Locations are shown only for a device that has any.
+		SetDeviceLocationsState.Invoke(AllDevices[ActiveDeviceId].DeviceLocations.Length > 0);
 
 		// Moves the camera to the device's main view over 2 seconds.
 		RuntimeSceneManager.MoveCamTopoition(ActiveDevice.MainLocation.Position, ActiveDevice.MainLocation.ZDistance, 2f);
@@ -175,7 +171,8 @@ public class DeviceManager : MonoBehaviour
 		// Order: isolation is left and X-ray is switched off before parts go back to place.
 		// SetXrayState needs a DeviceMaterialManager on the device.
 		SetMainDeviceIso(false);
-		SetXrayState(false);
+		if (ActiveDevice.DeviceMaterialManager)
+			SetXrayState(false);
 		ExtractManager.Instance.ResetAllExtractTools();
 		this.RuntimeSceneManager.SetPartIso(false);
 	}
