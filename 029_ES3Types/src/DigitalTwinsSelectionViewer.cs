@@ -29,6 +29,7 @@ public class DigitalTwinsSelectionViewer : Viewer<DigitalTwinsSelectionData, Dig
     private HashSet<string> openedProjects = new HashSet<string>();
     public override void Draw(DigitalTwinsSelectionData data)
     {
+        openedProjects.Clear();
         foreach (Transform child in content)
         {
             Destroy(child.gameObject);
