@@ -28,6 +28,11 @@ public class DownloadNewAppPrompt : PopupController
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
+    protected void OnDisable()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     protected void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         OpenPopup();
