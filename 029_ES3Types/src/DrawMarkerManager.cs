@@ -51,13 +51,12 @@ public class DrawMarkerManager : MarkerManager
             {
                 // Every new point is projected at the camera-space depth of the marker's origin,
                 // so the stroke stays in one depth plane.
-                var Dis = SupportARManager.Instance.RaycastCamera.transform.TransformPoint(ThisMarkerInfo.MarkerPos).z;
+                var Dis = SupportARManager.Instance.RaycastCamera.transform.InverseTransformPoint(ThisMarkerInfo.MarkerPos).z;
                 var pos = new Vector2();
                 pos.x = ChalkBoardRaycaster.ActiveChalkBoardRaycaster.LastMousePos.x * SupportARManager.Instance.RaycastCamera.pixelWidth;
                 pos.y = ChalkBoardRaycaster.ActiveChalkBoardRaycaster.LastMousePos.y * SupportARManager.Instance.RaycastCamera.pixelHeight;
-                // This subtracts from a pixel value, not a 0..1 fraction, so a pixel y of 300
-                // becomes -299.
-                pos.y = 1 - pos.y;
+                // The y axis is flipped within the pixel height of the camera.
+                pos.y = SupportARManager.Instance.RaycastCamera.pixelHeight - pos.y;
                 var ray = SupportARManager.Instance.RaycastCamera.ScreenPointToRay(pos);
                 var newPoint = ray.GetPoint(Dis);
                 Debug.Log("Drawing " + newPoint);
