@@ -39,6 +39,7 @@ public class EncoderController
     public List<QueuedEncoderFrame> QueuedFrames = new List<QueuedEncoderFrame>();
     public static DebugLogProvider Logger;
     string LastSID = "";
+    private readonly object encoderLock = new object();
     public UnityTask EncoderTask;
 
     #region Public
@@ -98,10 +99,18 @@ public class EncoderController
         IsEncoderOn = state;
         if (state == false)
         {
-            if (VP8EncoderFull != null)
+            lock (encoderLock)
             {
-                VP8EncoderFull.Stop();
-                VP8EncoderFull = null;
+                lock (QueuedFrames)
+                {
+                    QueuedFrames.RemoveAll(q => q != null && q.RequestedRes == ConferenceApp.RequestedRes.Full);
+                }
+
+                if (VP8EncoderFull != null)
+                {
+                    VP8EncoderFull.Stop();
+                    VP8EncoderFull = null;
+                }
             }
 
             if (VP8EncoderScreenShare != null)
@@ -275,6 +284,7 @@ public class EncoderController
     /// </summary>
     public void EncodeCurrentFrame()
     {
+        lock (encoderLock)
         if (QueuedFrames.Count > 0)
         {
             QueuedEncoderFrame frame;
