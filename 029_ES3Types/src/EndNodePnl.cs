@@ -24,6 +24,7 @@ public class EndNodePnl : MonoBehaviour
     private void Init() {
         TryGetComponent(out canvas);
         TryGetComponent(out panel);
+        startOverButton.clicked-=onStartOverClick;
         startOverButton.clicked+=onStartOverClick;
     }
 
