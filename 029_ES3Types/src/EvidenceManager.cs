@@ -44,13 +44,13 @@ public class EvidenceManager : SingletonMonoBehavior<EvidenceManager>, IApplicat
 
     public void OnHighResRequest(ConnectionId sid)
     {
-        // This log reads VirtualCamera.Instance before the null check below runs.
-        Debug.Log($" OnHighResRequest {sid} {VirtualCamera.Instance.ProcessCamera}");
         if (VirtualCamera.Instance == null)
         {
             Debug.LogError("virtual camera is null");
             return;
         }
+        // This log reads VirtualCamera.Instance after the null check above has run.
+        Debug.Log($" OnHighResRequest {sid} {VirtualCamera.Instance.ProcessCamera}");
 
         // A request that arrives while a capture is running is dropped and not queued.
         if (IsInTransmissionRoutine)
@@ -88,7 +88,7 @@ public class EvidenceManager : SingletonMonoBehavior<EvidenceManager>, IApplicat
         IsInTransmissionRoutine = true;
         var img = VirtualCamera.Instance.VirtualCameraBackground;
         Debug.Log($" img.texture {img.texture} {img.texture.GetType().ToString()}");
-        var tex2D = new Texture2D(img.texture.width, img.texture.height, TextureFormat.RGBA32, false);
+        Texture2D tex2D = null;
 
         var f = new SupportARFrameInformation();
         // Only WebCamTexture and RenderTexture sources are sent; any other texture type sends
@@ -126,6 +126,8 @@ public class EvidenceManager : SingletonMonoBehavior<EvidenceManager>, IApplicat
         }
 
 
+        if (tex2D != null)
+            Destroy(tex2D);
         IsInTransmissionRoutine = false;
 
         yield return null;
