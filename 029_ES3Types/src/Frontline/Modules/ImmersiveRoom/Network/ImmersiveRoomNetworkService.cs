@@ -200,9 +200,15 @@ namespace Frontline.Modules.ImmersiveRoom.Network
                 var allProjectsData = new Dictionary<Project, List<Procedure>>();
                 int count = 0;
 
+                if (allProjects.Count == 0)
+                {
+                    deferred.Resolve(new List<ProjectShortData>());
+                    return;
+                }
+
                 foreach (var project in allProjects)
                 {
-                    NetworkManager.GetAllProcedures(project.ProjectIdentifier).Then((List<Procedure> proceduresList) =>
+                    Action<List<Procedure>> onProcedures = (List<Procedure> proceduresList) =>
                     {
                         count++;
                         if (proceduresList.Any(p => p.ProcedureType == ProcedureTypeEnum.AugmentedVideo))
@@ -228,7 +234,8 @@ namespace Frontline.Modules.ImmersiveRoom.Network
                                     }).ToList()
                             }).ToList());
                         }
-                    }).Fail(() => count++);
+                    };
+                    NetworkManager.GetAllProcedures(project.ProjectIdentifier).Then(onProcedures).Fail(() => onProcedures(new List<Procedure>()));
                 }
             });
         }
