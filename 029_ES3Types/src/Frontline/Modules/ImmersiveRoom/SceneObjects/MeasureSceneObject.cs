@@ -61,6 +61,7 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
                 for(int i = 0; i < points.Count; i++)
                 {
                     UpdatePointPosition(i, data.Points[i]);
+                    pointObjects[i].transform.localPosition = data.Points[i];
                 }
             }
 
@@ -345,6 +346,10 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
             {
                 Destroy(lineTextObjects[index - 1].Item1);
                 lineTextObjects.RemoveAt(index - 1);
+            }
+            if (index > 0 && index < this.points.Count)
+            {
+                UpdatePointPosition(index, points[index]);
             }
             UpdateLineRenderer();
 
