@@ -63,7 +63,7 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
     {
       // Init can run again on data updates; once the model exists it is never instantiated a
       // second time.
-      if (loadedObject != null)
+      if (loadedObject != null || (loadModelHandle.IsValid() && !loadModelHandle.IsDone))
       {
         return;
       }
