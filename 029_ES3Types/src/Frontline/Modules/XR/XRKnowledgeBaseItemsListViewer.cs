@@ -135,13 +135,13 @@ namespace Frontline.Modules.XR
         }
 
         /// <summary>
-        /// This only rebuilds the folder list and does not refresh the view; the refresh comes from
-        /// the items rebuild that follows it.
+        /// This rebuilds the folder list and refreshes the view so the row count matches it.
         /// </summary>
         private void OnActiveProjectFoldersChanged(Dictionary<string, Folder> folders)
         {
             var currentFolderId = GetCurrentFolderIdentifier();
             foldersList = folders.Values.Where(f => f.ParentFolder == currentFolderId).ToList();
+            RefreshList(null);
         }
 
         /// <summary>
