@@ -108,7 +108,8 @@ public class FrontlineExporter : MonoBehaviour
 
     public void GetMeshes(GameObject holder)
     {
-        // This overload skips Init, so PathToMeshes keeps whatever value it had before.
+        // Init refreshes PathToMeshes from the global mesh path before loading.
+        Init();
         GetMesh(holder.GetComponentsInChildren<MeshFilter>(true));
     }
 
