@@ -11,11 +11,20 @@ public class IPersistentDataListConverter : JsonConverter
 {
     public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
     {
-        var obj = new JObject();
-        // Writes the whole value as a JSON string nested in a "sceneObject" property, so the
-        // output does not have the array shape ReadJson expects.
-        obj.Add("sceneObject", JsonConvert.SerializeObject(value));
-        obj.WriteTo(writer);
+        var arr = new JArray();
+        // Writes each item as an object carrying its "$type", in the array shape ReadJson expects.
+        foreach (var item in (List<IPersistentSyncData>)value)
+        {
+            if (item == null)
+            {
+                arr.Add(JValue.CreateNull());
+                continue;
+            }
+            var jItem = JObject.FromObject(item, serializer);
+            jItem["$type"] = item.GetType().AssemblyQualifiedName;
+            arr.Add(jItem);
+        }
+        arr.WriteTo(writer);
     }
 
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
