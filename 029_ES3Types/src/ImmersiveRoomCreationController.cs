@@ -167,7 +167,7 @@ public class ImmersiveRoomCreationController : MonoBehaviour
         }
 
         // The loaded result is not used.
-        ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms");
+        if (ES3.KeyExists("AllImmersiveRooms")) ES3.Load<List<ImmersiveRoomPropertiesShortData>>("AllImmersiveRooms");
     }
 
     private void OnImmersiveRoomSaved()
