@@ -175,7 +175,7 @@ public class ImmersiveRoomInfoPanelViewer : MonoBehaviour
     /// branch shows the countdown.
     /// </summary>
     void UpdateRoomTime() {
-        var timeNow = DateTime.Now;
+        var timeNow = DateTime.UtcNow;
         if (HasRoomMeetingStarted(timeNow))
             CountTimeUntilOpen();
         else if (!HasRoomMeetingStarted(timeNow))
@@ -190,7 +190,7 @@ public class ImmersiveRoomInfoPanelViewer : MonoBehaviour
         // If the end date has already passed, the meeting is given one more hour. For example,
         // opening at 14:00 UTC with an end of 12:00 moves the end to 15:00.
         if (currentImmersiveRoomProperties.Value.HasEndDate &&
-            currentImmersiveRoomProperties.Value.MeetingEndDate < DateTime.Now) {
+            currentImmersiveRoomProperties.Value.MeetingEndDate < DateTime.UtcNow) {
             currentImmersiveRoomProperties.Value.MeetingEndDate = DateTime.Now.ToUniversalTime().AddHours(1);
         }
 

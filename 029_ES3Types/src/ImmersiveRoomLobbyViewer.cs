@@ -236,7 +236,7 @@ public class ImmersiveRoomLobbyViewer : MonoBehaviour
         currentImmersiveRoomProperties.Value.MeetingStartDate = DateTime.Now.ToUniversalTime();
         
         // The new end date is one hour from now, converted to UTC.
-        if (currentImmersiveRoomProperties.Value.HasEndDate && currentImmersiveRoomProperties.Value.MeetingEndDate < DateTime.Now) {
+        if (currentImmersiveRoomProperties.Value.HasEndDate && currentImmersiveRoomProperties.Value.MeetingEndDate < DateTime.UtcNow) {
             currentImmersiveRoomProperties.Value.MeetingEndDate = DateTime.Now.AddHours(1).ToUniversalTime();
         }
         
