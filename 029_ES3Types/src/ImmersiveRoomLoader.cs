@@ -179,6 +179,11 @@ public class ImmersiveRoomLoader : MonoBehaviour
         {
             currentRoomLoadingCancellationToken.Cancel();
         }
+        while (onLoadSceneEventsQueue.TryDequeue(out UnityAction staleCallback))
+        {
+            AssetBundleLoader.Instance.OnLoadSceneDone.RemoveListener(staleCallback);
+            digitalTwinLoadingProgressEvent -= OnLoadingDigitalTwinValueChanged;
+        }
         currentRoomLoadingCancellationToken = new CancellationTokenSource();
 
         if (needDigitalTwin)
@@ -424,6 +429,8 @@ public class ImmersiveRoomLoader : MonoBehaviour
             else if (operationHandle.Status != AsyncOperationStatus.Succeeded)
             {
                 Debug.LogError("Failed to load environment");
+                TryReleaseEnvironmentHandle();
+                OpenImmersiveRoom();
             }
             else
             {
