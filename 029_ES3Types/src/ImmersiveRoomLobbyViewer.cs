@@ -328,7 +328,7 @@ public class ImmersiveRoomLobbyViewer : MonoBehaviour
     /// </summary>
     void UpdateRoomParticipantsCount() => roomUserCountText.text = "There are " + (UsersCount > 0 ? UsersCount.ToString() : "no") + " users in the room";
 
-    bool HasRoomMeetingStarted(DateTime currentTime) => currentTime < currentImmersiveRoomProperties.Value.MeetingStartDate;
+    bool HasRoomMeetingStarted(DateTime currentTime) => currentTime < currentImmersiveRoomProperties.Value.MeetingStartDate.ToLocalTime();
     
     void CountTimeUntilOpen() {
         // The start date is converted to local time before it is subtracted from local now, so
