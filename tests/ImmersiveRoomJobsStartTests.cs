@@ -487,7 +487,8 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     /// <summary>
     /// In the room, the other participants are listed as they join and leave, the user's device
     /// beats every fifteen seconds; the room's objects are saved as they change and removed when
-    /// deleted, and the objects this device was editing are released when the user leaves.
+    /// deleted (also just before the user leaves), and the objects this device was editing are
+    /// released when the user leaves.
     /// </summary>
     [Fact]
     public void InTheRoom_PeersAreListedAsTheyJoinAndLeave_TheDeviceBeatsEveryFifteenSeconds_AndItsObjectsAreSavedDeletedAndReleased()
@@ -522,16 +523,22 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         note.Text = "Check the seal twice";
         sync.Event.Invoke(note);
         sync.Event.Invoke(new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-2", Text = "Editing", EditByDeviceGuid = device });
+        var last = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { SceneObjectIdentifier = "note-3", Text = "Drain the pump" };
+        sync.Event.Invoke(last);
         JObject Saved(string id) => session.Backend.Store.Find("sceneObjects", saved => (string)saved["SceneObjectIdentifier"] == id);
-        Assert.True(Player.RunUntil(() => Saved("note-1") != null && Saved("note-2") != null, 3000));
+        Assert.True(Player.RunUntil(() => Saved("note-1") != null && Saved("note-2") != null && Saved("note-3") != null, 3000));
         Assert.True(Player.RunUntil(() => (string)Saved("note-1")["Text"] == "Check the seal twice", 3000));
         Assert.Equal("r-pump", (string)Saved("note-1")["ImmersiveRoomId"]);
         note.IsDeleted = true;
         sync.Event.Invoke(note);
         Assert.True(Player.RunUntil(() => Saved("note-1") == null, 3000));
 
+        // A note deleted just before the user leaves is removed as well.
+        last.IsDeleted = true;
+        sync.Event.Invoke(last);
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<ImmersiveRoomViewer>(), "exitButton"));
         Assert.True(Player.RunUntil(() => Saved("note-2")["EditByDeviceGuid"]?.Type == JTokenType.Null, 3000));
+        Assert.True(Player.RunUntil(() => Saved("note-3") == null, 3000));
     }
 
     #endregion

@@ -62,6 +62,7 @@ public class ImmersiveRoomPersistenceController : MonoBehaviour
         syncLocalDataEvent -= OnSyncLocalData;
         // Runs after unsubscribing so no new data can be queued while the release is sent.
         UnlockLockedData();
+        DeleteDataIfNeeded();
     }
     
     void Init()
