@@ -29,10 +29,12 @@ public class InputFieldEvents : MonoBehaviour
         if (InputFieldGo.caretPosition - InputFieldGo.selectionAnchorPosition != 0) //we have selection
         {
             string str = InputFieldGo.text;
-            // The closing tag goes in first at the caret, so the anchor index stays valid when it
-            // comes before the caret.
-            str = str.Insert(InputFieldGo.caretPosition, "</b>");
-            str = str.Insert(InputFieldGo.selectionAnchorPosition, "<b>");
+            // The closing tag goes in first at the selection end, so the start index stays valid
+            // whichever way the selection was made.
+            int selStart = Mathf.Min(InputFieldGo.caretPosition, InputFieldGo.selectionAnchorPosition);
+            int selEnd = Mathf.Max(InputFieldGo.caretPosition, InputFieldGo.selectionAnchorPosition);
+            str = str.Insert(selEnd, "</b>");
+            str = str.Insert(selStart, "<b>");
             InputFieldGo.text = str;
         }
     }
