@@ -72,7 +72,7 @@ public class InteractionsManager : MonoBehaviour
         if (DeviceManager.ActiveDevice.InteractionModule.UseToggleGroups) {
             foreach (GameObject toggle in OperationButtons) {
                 // check if in same group 
-                if (toggle.GetComponent<UIToggle>() && toggle.GetComponent<UIToggle>().ToggleGroupId == OperationButtons[id].GetComponent<UIToggle>().Id && toggle != OperationButtons[id]) {
+                if (toggle.GetComponent<UIToggle>() && toggle.GetComponent<UIToggle>().ToggleGroupId == OperationButtons[id].GetComponent<UIToggle>().ToggleGroupId && toggle != OperationButtons[id]) {
 
                     // toggle the toggle off
                     toggle.GetComponent<UIToggle>().ToggleRef.isOn = false;

@@ -119,9 +119,9 @@ namespace SELVEVIK.UI
         foreach (GameObject operationButton in OperationButtons)
         {
           UIToggle toggle = operationButton.GetComponent<UIToggle>();
-          // Any other toggle whose group id equals this button's Id is switched off and its
-          // OnToggleOff invoked, even when this one is being turned off.
-          if (toggle != null && toggle.ToggleGroupId == OperationButtons[id].GetComponent<UIToggle>().Id &&
+          // Any other toggle in this button's group is switched off and its OnToggleOff invoked,
+          // even when this one is being turned off.
+          if (toggle != null && toggle.ToggleGroupId == OperationButtons[id].GetComponent<UIToggle>().ToggleGroupId &&
               operationButton != OperationButtons[id])
           {
             toggle.ToggleRef.isOn = false;
