@@ -257,9 +257,10 @@ public class KnowledgeBaseController : FrontlineUIController
 
         while (!string.IsNullOrEmpty(folderId) && folderId != "root")
         {
-            path.Add(folderId);
+            // Each ancestor goes in right after the project, so the top folder ends up first.
+            path.Insert(2, folderId);
             if (!allProjectFolders.Value.TryGetValue(folderId, out folder)) break;
-            folderId = folder.ProjectRef;
+            folderId = folder.ParentFolder;
         }
     }
 
@@ -845,18 +846,20 @@ public class KnowledgeBaseController : FrontlineUIController
         var counter = 0f;
 
         // Waits up to about 120 seconds of frame time for the project list. If it is still null
-        // after that, the foreach below throws and IsProjectsLoaded stays false, so waiting
-        // navigations never resume.
+        // after that, the previously loaded projects are kept.
         while (counter < 120f && projects == null)
         {
             counter += Time.deltaTime;
             yield return null;
         }
 
-        projectsController.InitProjects(projects);
+        if (projects != null)
+        {
+            projectsController.InitProjects(projects);
 
-        allProjects.Clear();
-        foreach (var project in projects) allProjects[project.ProjectIdentifier] = project;
+            allProjects.Clear();
+            foreach (var project in projects) allProjects[project.ProjectIdentifier] = project;
+        }
         callback?.Invoke();
         // Set only after the callback has run, so NavigateToItemAfterProjectsWasLoaded resumes
         // only once allProjects holds the new list.
@@ -877,7 +880,7 @@ public class KnowledgeBaseController : FrontlineUIController
 
         // Cached data is drawn first so the page is usable offline. The callback runs here and may
         // run again below when network data arrives, so callers must tolerate a second call.
-        if (folders != null || items != null)
+        if (folders != null && items != null)
         {
             PopulateItemsAndFolders(callback, folders, items, foldersController);
         }
