@@ -41,7 +41,6 @@ public class KnowledgeBaseFoldersController : FrontlineUIController
             .Fail(() =>
             {
                 Debug.LogError("Failed to get folders from the server.");
-                callback?.Invoke(null);
             })
             .Finally(() =>
                      {
@@ -94,6 +93,7 @@ public class KnowledgeBaseFoldersController : FrontlineUIController
         catch (Exception e)
         {
             Debug.LogError($"Failed to deserialize remote folders json.\nError: {e}\nJson: {serverFolders}");
+            return null;
         }
 
         try
