@@ -260,23 +260,25 @@ public class KnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, KnowledgeBa
             };
 
             // Called each iteration with a growing index, so old children past the current item
-            // are hidden; when Projects is empty the loop never runs and nothing is hidden.
+            // are hidden; when Projects is empty the call after the loop hides them.
             HideExtraObjects(contentGrid.transform, currentIndex, contentCount);
             itemPrefab.Draw(itemData); 
 
             KnowledgeBaseItemEvents itemEvents = itemPrefab.GetEvents();
-            // These use +=, so every redraw of a reused card adds another handler and one click is
-            // forwarded once per redraw.
-            itemEvents.OnItemChosen += (identifier, isFolder, isProject) =>
+            // Assigned with = so a reused card never collects duplicate forwarding handlers
+            // across redraws.
+            itemEvents.OnItemChosen = (identifier, isFolder, isProject) =>
             {
                 events?.OnItemChosen?.Invoke(identifier, isFolder, isProject);
             };
             
-            itemEvents.OnContextMenu += (identifier) =>
+            itemEvents.OnContextMenu = (identifier) =>
             {
                 events?.OnContextMenu?.Invoke(identifier);
             };
         }
+
+        HideExtraObjects(contentGrid.transform, currentIndex, contentCount);
     }
 
     /// <summary>
