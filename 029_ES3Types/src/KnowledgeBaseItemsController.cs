@@ -142,6 +142,7 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
     public void GetAllItems(Action<List<Procedure>> callback, bool showUnpublished)
     {
         string localProceduresPath = LocalPath;
+        var serverItemsDelivered = false;
 
         (showUnpublished ? NetworkManager.GetAllProcedures(ApplicationConfig.ActiveProject.ProjectIdentifier) : NetworkManager.GetAllPublishProcedures(ApplicationConfig.ActiveProject.ProjectIdentifier))
             .Then((List<Procedure> allProcedures) =>
@@ -164,6 +165,7 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
                     SaveLocalItems(filteredList);
                 }
 
+                serverItemsDelivered = true;
                 callback?.Invoke(GetFilteredByPlatformList(filteredList));
             }).Fail(() =>
             {
@@ -173,15 +175,13 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
                 callback?.Invoke(null);
             }).Finally(() =>
             {
-                if (ApplicationConfig.IsLoggedAsGuest)
+                if (ApplicationConfig.IsLoggedAsGuest || serverItemsDelivered)
                 {
                     return;
                 }
 
                 // Uses the path captured before the request, so the cache of the project and user
-                // at call time is read even if the active project changed meanwhile. On success
-                // this also replaces the list just fetched with the file content, and the callback
-                // is invoked a second time.
+                // at call time is read even if the active project changed meanwhile.
                 TryLoadLocalItems(localProceduresPath);
                 callback?.Invoke(GetFilteredByPlatformList(ApplicationConfig.ProjectProcedures));
             });

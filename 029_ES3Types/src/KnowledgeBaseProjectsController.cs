@@ -29,9 +29,9 @@ public class KnowledgeBaseProjectsController : FrontlineUIController
             return;
         }
 
-        // On a successful fetch the callback can fire twice, once from Then with server data and
-        // once from Finally with the cached list. On failure it gets null, then the cache. Guests
-        // get exactly one call.
+        // On a successful fetch the callback fires once from Then with server data. On failure it
+        // gets null, then the cache. Guests get exactly one call.
+        var serverProjectsDelivered = false;
         ProjectNetworkManager.GetAllProjects()
             .Then(projects =>
             {
@@ -43,6 +43,7 @@ public class KnowledgeBaseProjectsController : FrontlineUIController
                     SaveProjects(localProjectsPath, projects);
                 }
 
+                serverProjectsDelivered = true;
                 callback?.Invoke(projects);
             })
             .Fail(() =>
@@ -54,7 +55,7 @@ public class KnowledgeBaseProjectsController : FrontlineUIController
             {
                 // Finally runs after both success and failure. For guests it stops here, so only
                 // the server result or null reaches them.
-                if (ApplicationConfig.IsLoggedAsGuest) 
+                if (ApplicationConfig.IsLoggedAsGuest || serverProjectsDelivered) 
                     return;
 
                 var localProjects = TryLoadLocalProjects(localProjectsPath);
