@@ -847,7 +847,7 @@ public void SetNewTargetQualityINPUT(string newVal) {
     /// <summary>
     /// The list is copied before iteration so that log calls made while building the string cannot
     /// change the collection being enumerated. The header is added only when startIdx is 0, and it
-    /// reads ApplicationConfig.ActiveUser.Email, so it needs an active user at that point.
+    /// reads ApplicationConfig.ActiveUser.Email when a user is active.
     /// </summary>
     public string GetLogsString(int startIdx = 0, bool stacks = false, bool updateLastIdx = false) {
         var logsDataLocal = new List<LogData>(logsData);
@@ -855,7 +855,7 @@ public void SetNewTargetQualityINPUT(string newVal) {
         if (startIdx == 0) {
             var timestamp = DateTime.Now.ToString(GetTimeFormat(false));
             var serverType = ApplicationConfig.IsProd() ? "PROD" : "DEV";
-            sb.AppendLine("Logs of user " + ApplicationConfig.ActiveUser.Email + " on " +
+            sb.AppendLine("Logs of user " + ApplicationConfig.ActiveUser?.Email + " on " +
                           ApplicationConfig.getDeviceType() + ", domain " + ApplicationConfig.ActiveDomain + ", " + serverType +
                           ", generated at " + timestamp);
             sb.AppendLine(GetDeviceInfo());
