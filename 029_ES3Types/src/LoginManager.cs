@@ -698,7 +698,7 @@ public class LoginManager : MonoBehaviour
                 .Fail(obj =>
                 {
                     HTTPResponse resObj = (HTTPResponse)obj;
-                    if (resObj.StatusCode == 429)
+                    if (resObj != null && resObj.StatusCode == 429)
                     {
                         OnLoginUsingTokenToManyUsers(user, resObj);
                     }
@@ -740,6 +740,7 @@ public class LoginManager : MonoBehaviour
             // Resets the input to the email step and clears any typed password before the session
             // list is shown.
             SetInputToEmail(user.Email, true);
+            currentUserEmail = user.Email;
 
             tooManyUsersPanel.ShowPanel();
             tooManyUsersPanel.setFromData(user.Email, usersResponse);
