@@ -202,9 +202,17 @@ public class LoginQrPinController : SingletonMonoBehavior<LoginQrPinController>,
         // Errors that are not HTTP responses give a null body, and the generic lock message is
         // then used.
         HTTPResponse response = error as HTTPResponse;
-        LoginNetworkManager.QrLoginResponseData res = response != null
-            ? JsonConvert.DeserializeObject<LoginNetworkManager.QrLoginResponseData>(response.DataAsText)
-            : null;
+        LoginNetworkManager.QrLoginResponseData res = null;
+        try
+        {
+            res = response != null
+                ? JsonConvert.DeserializeObject<LoginNetworkManager.QrLoginResponseData>(response.DataAsText)
+                : null;
+        }
+        catch (System.Exception)
+        {
+            res = null;
+        }
         BadLogin(res);
     }
     void BadLogin(LoginNetworkManager.QrLoginResponseData res)
