@@ -36,7 +36,7 @@ public class LookAtAdvance : MonoBehaviour
                 }
                 if (RotateX)
                 {
-                    rotation.x = Mathf.Atan2(Dir.y, Dir.z) * Mathf.Rad2Deg;
+                    rotation.x = Mathf.Atan2(-Dir.y, Dir.z) * Mathf.Rad2Deg;
                 }
                 if (RotateY)
                 {

@@ -35,7 +35,7 @@ namespace SELVEVIK.Tools
 
                 if (RotateX)
                 {
-                    Rot.x = Mathf.Atan2(dir.y, dir.z) * Mathf.Rad2Deg;
+                    Rot.x = Mathf.Atan2(-dir.y, dir.z) * Mathf.Rad2Deg;
                 }
 
                 if (RotateY)
