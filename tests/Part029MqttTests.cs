@@ -96,6 +96,17 @@ public class Part029MqttTests
 
             Assert.True(Player.RunUntil(() => received != null, 3000));
             Assert.Equal("{\"valve\": \"Gre\"}", received);
+
+            // Two messages in a row each reach the script with their own payload, in order.
+            var texts = new System.Collections.Generic.List<string>();
+            mqtt.OnStringEvent.AddListener(texts.Add);
+            Task.Run(async () =>
+            {
+                await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("1.5"));
+                await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("2.5"));
+            }).Wait();
+            Assert.True(Player.RunUntil(() => texts.Count == 2, 3000));
+            Assert.Equal(new[] { "1.5", "2.5" }, texts);
         }
         finally
         {

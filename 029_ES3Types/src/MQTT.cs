@@ -15,6 +15,7 @@ using System.Text;
 public class MQTT : MonoBehaviour
 {
     public string payload = "";
+    private readonly Queue<string> pendingPayloads = new Queue<string>();
 
     public string UserName;
     public string Password;
@@ -105,13 +106,15 @@ public class MQTT : MonoBehaviour
         // Drops every character outside printable ASCII 0x20–0x7E, including newlines and
         // non-ASCII letters. For example, "Grüße" becomes "Gre".
         payload = SanitizeJsonString(payload); // bad charaters remover
-        // Compute runs 0.1 s later and reads payload at that time, so a message arriving in
-        // between overwrites the earlier one first.
+        pendingPayloads.Enqueue(payload);
+        // Compute runs 0.1 s later and takes this message's payload from the queue, in order.
         Invoke("Compute",0.1f);
         
     }
     public void Compute()
     {
+        if (pendingPayloads.Count > 0)
+            payload = pendingPayloads.Dequeue();
         string ComputeScript = ParseCode(OnMessageCompute);
         Debug.Log($"msg received" + payload + "\n" + ComputeScript, this.gameObject);
         FLCodeEngineManager.JintEngine.Execute(ComputeScript);
