@@ -208,6 +208,7 @@ public class MQTTManager: SingletonMonoBehavior<MQTTManager>, ISingletonLifeCycl
         Debug.Log($"OnDisconnected - code: {code}, reason: '{reason}'");
         if (Clients.ContainsKey(client.Options.Host))
         {
+            Clients[client.Options.Host].IsConnected = false;
             Clients[client.Options.Host].Listners.ForEach(x => x.OnDisconnected(client, code, reason));
         }
     }
