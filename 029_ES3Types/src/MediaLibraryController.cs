@@ -177,6 +177,8 @@ public class MediaLibraryController : MonoBehaviour
         // Without a UIData in the scene, no custom items are added and listeners are not notified.
         if (uiData == null) return;
         
+        threeDMediaDataList.Value.RemoveAll(data => data.category == MediaCategoryType.CustomItems && !data.isUsed);
+        
         foreach (var virtualRoomItem in uiData.ModelItemLibrary.SelectMany(t => t.VirtualRoomLibItems))
         {
             ThreeDMediaData mediaData = ConvertToThreeDMediaData(virtualRoomItem);
@@ -197,7 +199,11 @@ public class MediaLibraryController : MonoBehaviour
         data.tags = new List<string>();
         
         // Deleting a custom item destroys its library holder object, not a placed scene object.
-        data.OnDelete += () => Destroy(item.gameObject);
+        data.OnDelete += () =>
+        {
+            Destroy(item.gameObject);
+            RemoveToolFromList(data);
+        };
         
         return data;
     }
@@ -244,9 +250,14 @@ public class MediaLibraryController : MonoBehaviour
         
         var result = await locationsLoadingHandle.Task;
         
-        // Counts down in OnAddressableLoaded; with zero locations nothing decrements it, so
-        // isLoadingAddressables stays true.
+        // Counts down in OnAddressableLoaded; with zero locations nothing would decrement it, so
+        // loading ends here at once.
         loadedItemsCount = result.Count;
+        if (loadedItemsCount == 0)
+        {
+            isLoadingAddressables = false;
+            threeDMediaDataList.Notify();
+        }
         
         foreach (IResourceLocation location in result)
         {
@@ -524,9 +535,10 @@ public class MediaLibraryController : MonoBehaviour
 
     private uPromise.Promise<FileSchema> UploadFile(FileInfo fileInfo)
     {
-        isUploading.Value = true;
         // Reads the whole file into memory on the calling thread before sending.
-        return NetworkManager.SendFileToServer(File.ReadAllBytes(fileInfo.FullName), fileInfo.Name,
+        var fileBytes = File.ReadAllBytes(fileInfo.FullName);
+        isUploading.Value = true;
+        return NetworkManager.SendFileToServer(fileBytes, fileInfo.Name,
             null, UpdateUploadProgress);
     }
 
