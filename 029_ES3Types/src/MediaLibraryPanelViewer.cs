@@ -341,9 +341,9 @@ public class MediaLibraryPanelViewer : MonoBehaviour
         
         foreach (var category in categories)
         {
-            // Only categories with a hit are shown. With an empty query that means every category
-            // that has at least one thumbnail.
-            category.CategoryPanel.SetActive(hasFoundAnySearchResults[category]);
+            // While searching, only categories with a hit are shown. Without a query, only the
+            // selected category's panel is shown.
+            category.CategoryPanel.SetActive(isSearchActive ? hasFoundAnySearchResults[category] : category.CategoryButton.isOn);
         }
         nothingFoundHolder.SetActive(!hasSearchResults);
     }
@@ -414,13 +414,13 @@ public class MediaCategory
 
     private void ToggleCategory(bool isActive)
     {
+        // Only the button that turns on becomes the active category.
+        if (isActive)
+            mediaLibraryViewer.SetActiveCategoryBool(this);
         if (isActive && ApplicationConfig.IsMobile())
         {
             mediaLibraryViewer.SetContentView();
         }
         CategoryPanel.SetActive(isActive);
-        // Called for both on and off changes, so the last button to report any change becomes
-        // active, not necessarily the one that is on.
-        mediaLibraryViewer.SetActiveCategoryBool(this);
     }
 }
