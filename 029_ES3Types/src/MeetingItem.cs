@@ -26,10 +26,10 @@ public class MeetingItem : MonoBehaviour
     {
         MeetingName.text = RoomDataRef.RoomName;
         MeetingDetails.text = "Meeting ID: " + RoomDataRef.RoomIdentifier;
-        // Month and day come from StartDate as stored, while the time shifts by the local standard
-        // offset; BaseUtcOffset ignores daylight saving, so for UTC+2 with DST active 10:00 shows
-        // as 12:00, not 13:00.
-        Date.text = RoomDataRef.StartDate.ToString("MMM") + " " + RoomDataRef.StartDate.ToString("dd") + "      " +  RoomDataRef.StartDate.AddHours(TimeZoneInfo.Local.BaseUtcOffset.TotalHours).ToString("HH:mm");
+        // Month, day and time all come from StartDate converted from UTC to local time,
+        // including daylight saving, so for UTC+2 with DST active 10:00 shows as 13:00.
+        DateTime localStart = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(RoomDataRef.StartDate, DateTimeKind.Utc), TimeZoneInfo.Local);
+        Date.text = localStart.ToString("MMM") + " " + localStart.ToString("dd") + "      " +  localStart.ToString("HH:mm");
     }
 
     public void StartMeeting()
