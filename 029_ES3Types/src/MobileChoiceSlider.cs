@@ -148,9 +148,7 @@ public class MobileChoiceSlider : MonoBehaviour ,IPointerDownHandler,IPointerUpH
         {
             OnChoseLeft?.Invoke();
             Debug.Log("LEFT");
-            rootScrollbar.value = .5f;
-            moveToCenterCoroutine = null;
-            isDragging = false;
+            moveToCenterCoroutine = StartCoroutine(MoveToCenter());
         }
         else
         {
@@ -252,6 +250,7 @@ public class MobileChoiceSlider : MonoBehaviour ,IPointerDownHandler,IPointerUpH
         state = State.Waiting;
         isSliding = false;
         isDragging = true;
+        choosenOption = Option.None;
         var currentPos = (Vector2)cardTransform.transform.position;
         // Stored so later drag positions keep the card where it was grabbed.
         downPosition = currentPos - eventData.position;
