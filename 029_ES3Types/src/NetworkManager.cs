@@ -53,9 +53,8 @@ public class NetworkManager : MonoBehaviour
 
         Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
         {
-            // Only network errors are checked, so an HTTP error body that is not empty is parsed
-            // as if it were a procedure list.
-            if (webRequest.isNetworkError)
+            // Network errors and HTTP error statuses reject with the request error.
+            if (webRequest.isNetworkError || webRequest.isHttpError)
             {
                 def.Reject(webRequest.error);
             }
@@ -88,9 +87,9 @@ public class NetworkManager : MonoBehaviour
 
         Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
         {
-            // Same handling as GetAllProcedures: network errors and empty bodies reject, and any
-            // other body is parsed as JSON.
-            if (webRequest.isNetworkError)
+            // Same handling as GetAllProcedures: network errors, HTTP errors and empty bodies
+            // reject, and any other body is parsed as JSON.
+            if (webRequest.isNetworkError || webRequest.isHttpError)
             {
                 def.Reject(webRequest.error);
             }
@@ -120,6 +119,11 @@ public class NetworkManager : MonoBehaviour
 
         var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveDomain}/{projectID}/Delete"), HTTPMethods.Get, (req, res) =>
         {
+            if (res == null)
+            {
+                def.Reject(req.Exception?.Message ?? "Null response");
+                return;
+            }
             if (res.IsSuccess)
             {
                 def.Resolve(res.DataAsText);
@@ -158,7 +162,7 @@ public class NetworkManager : MonoBehaviour
     public static Promise<string> RenameProcedure(string procedureId,string newName)
     {
         var def = new Deferred<string>();
-        var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveDomain}/RenameProcedure/{procedureId}/{newName}"), HTTPMethods.Put, (req, res) =>
+        var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveDomain}/RenameProcedure/{procedureId}/{Uri.EscapeDataString(newName)}"), HTTPMethods.Put, (req, res) =>
         {
             if (res.IsSuccess)
             {

@@ -269,7 +269,7 @@ namespace SELVEVIK.NetworkManager
                                                                 ApplicationConfig.ServerEndPoint,
                                                                 ApplicationConfig.ActiveWorkspace,
                                                                 procedureId,
-                                                                newName)),
+                                                                Uri.EscapeDataString(newName))),
                                                                 HTTPMethods.Put,
                                                                 (req, res) =>
                                                                 {
@@ -301,6 +301,11 @@ namespace SELVEVIK.NetworkManager
                                                                 HTTPMethods.Get,
                                                                 (req, res) =>
                                                                 {
+                                                                    if (res == null)
+                                                                    {
+                                                                        deferred.Reject(req.Exception?.Message ?? "Null response");
+                                                                        return;
+                                                                    }
                                                                     if (res.IsSuccess)
                                                                     {
                                                                         deferred.Resolve(res.DataAsText);
@@ -920,9 +925,8 @@ namespace SELVEVIK.NetworkManager
 
             Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
             {
-                // Only network errors are checked, so an HTTP error body that is not empty is parsed
-                // as if it were a procedure list.
-                if (webRequest.isNetworkError)
+                // Network errors and HTTP error statuses reject with the request error.
+                if (webRequest.isNetworkError || webRequest.isHttpError)
                 {
                     def.Reject(webRequest.error);
                 }
@@ -956,9 +960,9 @@ namespace SELVEVIK.NetworkManager
 
             Instance.ProcessUnityWebRequestAction(www, (webRequest) =>
             {
-                // Same handling as GetAllProcedures: network errors and empty bodies reject, and any
-                // other body is parsed as JSON.
-                if (webRequest.isNetworkError)
+                // Same handling as GetAllProcedures: network errors, HTTP errors and empty bodies
+                // reject, and any other body is parsed as JSON.
+                if (webRequest.isNetworkError || webRequest.isHttpError)
                 {
                     def.Reject(webRequest.error);
                 }
