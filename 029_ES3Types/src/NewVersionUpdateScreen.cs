@@ -73,6 +73,8 @@ public class NewVersionUpdateScreen : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             UnityEngine.Debug.Log(www.error);
+            message.text = "Download failed";
+            UpdateButton.SetActive(true);
         }
         else
         {
