@@ -67,9 +67,10 @@ public class NoteItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
     public void OnPointerUp(PointerEventData eventData)
     {
+        bool wasDown = isPointerDown;
         isPointerDown = false;
-        // After leaving the item isPointerDown is false, yet pointer up can still run this click.
-        if (!longPressTriggered)
+        // After leaving the item isPointerDown is false, so pointer up skips this click.
+        if (!longPressTriggered && wasDown)
         {
             OnClick();
         }        
