@@ -274,6 +274,7 @@ public class RemoteSupportUsersRecycledList : OSA<BaseParamsWithPrefab, AppUserV
         {
             data.ResetItems(allData.Value);
             isSearching = false;
+            searchText = "";
             return;
         }
         
@@ -318,6 +319,7 @@ public class RemoteSupportUsersRecycledList : OSA<BaseParamsWithPrefab, AppUserV
         string[] idsToExclude = idsToIgnore.Union(dialingUsers.Keys).ToArray();
         
         IsFetching = true;
+        bool wasSearching = isSearching;
         UserNetworkManager
             .GetSupportARUsersPagedWithSearch(0, count, searchText, idsToExclude)
             .Then(list => newItems = list)
@@ -326,7 +328,7 @@ public class RemoteSupportUsersRecycledList : OSA<BaseParamsWithPrefab, AppUserV
                 Debug.LogError($"Can't get users. with page size: {count}:\n" + ((HTTPResponse)err).Message);
                 failed = true;
             })
-            .Finally(() => OnGetSupportARUsersResolved(newItems, failed, isSearching));
+            .Finally(() => OnGetSupportARUsersResolved(newItems, failed, wasSearching));
     }
 
     private void OnGetSupportARUsersResolved(List<AppUser> newItems, bool failed, bool wasSearching)
@@ -416,7 +418,7 @@ public class RemoteSupportUsersRecycledList : OSA<BaseParamsWithPrefab, AppUserV
         yield return RefreshBuffer;
 
         // After the 2 s buffer this polls again every 30 s until stopped.
-        yield return StartCoroutine(RefreshUsersListStatusCoroutine());
+        yield return RefreshUsersListStatusCoroutine();
     }
     
     IEnumerator RefreshUsersListStatusCoroutine()
