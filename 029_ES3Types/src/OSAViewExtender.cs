@@ -63,6 +63,7 @@ public class OSAViewExtender : MonoBehaviour, IMixedRealityTouchHandler, IMixedR
         if (!IsDragActive)
         {
             StartDragPoint = pos;
+            LastDragPoint = pos;
             return;
         }
 
@@ -94,7 +95,7 @@ public class OSAViewExtender : MonoBehaviour, IMixedRealityTouchHandler, IMixedR
 
     public void OnTouchEnd()
     {
-        // Start and last points are not cleared; the next press overwrites the start point.
+        // Start and last points are not cleared; the next press overwrites both.
         IsDragActive = false;
     }
 
