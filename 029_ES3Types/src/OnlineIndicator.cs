@@ -38,13 +38,13 @@ public class OnlineIndicator : MonoBehaviour
     }
     private void CheckNetwork()
     {
-        // A live socket manager decides first; device reachability is only consulted when the
-        // socket state already matches IsOnline or no manager exists.
-        if (SocketNetworkManager.Instance && IsOnline != SocketNetworkManager.Instance.isConnected)
+        // A live socket manager decides; device reachability is only consulted when
+        // no manager exists.
+        if (SocketNetworkManager.Instance)
         {
             IsOnline = SocketNetworkManager.Instance.isConnected;
         }
-        else if (IsOnline != (Application.internetReachability != NetworkReachability.NotReachable))
+        else
         {
             IsOnline = (Application.internetReachability != NetworkReachability.NotReachable);
         }
