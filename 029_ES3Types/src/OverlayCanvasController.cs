@@ -18,6 +18,7 @@ public class OverlayCanvasController : FrontlineUIController
     private LoadingBarData loadingBarData;
     private LoadingToastPopupViewer loadingToastViewer;
     private Coroutine loadingTextUpdateCoroutine;
+    private Func<bool> activeEndCondition;
     
     [SerializeField] private ScriptableEventListener<LoadingToastRequestData> OnLoadingRequestEvent;
     [SerializeField] private ScriptableEventListener CloseLoadingScreenEvent;
@@ -84,8 +85,9 @@ public class OverlayCanvasController : FrontlineUIController
             Text = requestData.Message
         };
         // The cancel handler is set right away, outside the dispatcher, and is cleared only when
-        // the end condition is met.
+        // the end condition of the latest request is met.
         loadingToastViewer.GetEvents().OnCancel = requestData.OnCancel;
+        activeEndCondition = requestData.EndCondition;
         
         // Drawing and coroutine work are queued through the dispatcher, which allows requests
         // raised off the main thread.
@@ -129,6 +131,11 @@ public class OverlayCanvasController : FrontlineUIController
     {
         Functions.instance.ExecuteByCondition(endCondition, () =>
         {
+            if (endCondition != activeEndCondition)
+            {
+                return;
+            }
+
             CloseAllPanels();
             if (loadingTextUpdateCoroutine != null)
             {
