@@ -136,6 +136,7 @@ public class PagesController : TeldazoUIController
                     }
                     break;
                 case PageName.KnowledgeBase:
+                    pagePanelViewer.Draw(lastPage);
                     scheduledMeetingViewer.Draw(new ScheduledMeetingsPanelData()
                     {
                         PanelIsOpen = false,
@@ -220,8 +221,8 @@ public class PagesController : TeldazoUIController
                         ChangeStateImmediately = true,
                         ShowOpener = false
                     });
+                    yield break;
                 }
-                yield break;
             }
         }
 
