@@ -99,13 +99,13 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
             SingletonMonoBehavior<PopupWindowsManager>.Instance.content);
         SingletonMonoBehavior<PopupWindowsManager>.Instance.currentPopup.Draw(data);
         var popupEvents = SingletonMonoBehavior<PopupWindowsManager>.Instance.currentPopup.GetEvents();
-        // The callback runs before the popup is destroyed, so it can still read popup state or
-        // open a follow-up popup, which ClosePopup would then hide via CloseCanvas.
+        // The popup is closed before the callback runs, so the callback can open a follow-up
+        // popup that stays open.
         popupEvents.OnConfirmationButtonClicked += value =>
         {
-            confirmationCallback?.Invoke();
-
             ClosePopup();
+
+            confirmationCallback?.Invoke();
         };
         popupEvents.OnCloseButtonClicked += ClosePopup;
 
@@ -120,8 +120,8 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
         Action<string> confirmationCallback, Func<string, bool> inputValidation, string defaultString = "",
         string buttonText = "ok", Func<Vector3> getWorldSpacePosition = null, int charactersLimit = 70, bool forceConfirm = false)
     {
-        // OpenCustomizedPopup sets the flag again from its own forceConfirm, which is not passed
-        // here, so it always ends up true.
+        // OpenCustomizedPopup sets the flag again from its own forceConfirm, so it is passed
+        // through here.
         SingletonMonoBehavior<PopupWindowsManager>.Instance.canCloseByClickingOutside = !forceConfirm;
         OpenCustomizedPopup(
             new GeneralMessagePopupData
@@ -139,7 +139,8 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
                 GetWorldSpacePosition = getWorldSpacePosition,
                 InputValidation = inputValidation
             },
-            confirmationCallback
+            confirmationCallback,
+            forceConfirm
         );
     }
 
@@ -164,7 +165,8 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
                 GetWorldSpacePosition = getWorldSpacePosition,
                 InputValidation = inputValidation
             },
-            confirmationCallback
+            confirmationCallback,
+            forceConfirm
         );
     }
 
@@ -187,9 +189,9 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
         var popupEvents = SingletonMonoBehavior<PopupWindowsManager>.Instance.currentPopup.GetEvents();
         popupEvents.OnConfirmationButtonClicked += value =>
         {
-            confirmationCallback?.Invoke(value);
-
             ClosePopup();
+
+            confirmationCallback?.Invoke(value);
         };
         popupEvents.OnCloseButtonClicked += onClosePopup;
         popupEvents.OnCloseButtonClicked += ClosePopup;
@@ -300,6 +302,7 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
     /// </summary>
     public static void OpenChooseTimePopup(DateTime time, Color accentColor, Action<DateTime> callback, Action onClosePopup = null)
     {
+        bool canvasWasOpen = SingletonMonoBehavior<PopupWindowsManager>.Instance.canvasGroup.blocksRaycasts;
         OpenCanvas();
 
         Button newRaycastBlocker = Instantiate(SingletonMonoBehavior<PopupWindowsManager>.Instance.backgroundButton, SingletonMonoBehavior<PopupWindowsManager>.Instance.content);
@@ -323,6 +326,10 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
         SingletonMonoBehavior<PopupWindowsManager>.Instance.chooseTimePopup.OnHide += () =>
         {
             Destroy(newRaycastBlocker.gameObject);
+            if (!canvasWasOpen)
+            {
+                CloseCanvasAfterPicker();
+            }
         };
         // Opens on the hour dial first.
         SingletonMonoBehavior<PopupWindowsManager>.Instance.chooseTimePopup.OnHoursClicked();
@@ -339,6 +346,7 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
 
     public static void OpenChooseDatePopup(int year, int month, int day, Color accentColor, Action<DateTime> callback, Action onClosePopup = null)
     {
+        bool canvasWasOpen = SingletonMonoBehavior<PopupWindowsManager>.Instance.canvasGroup.blocksRaycasts;
         OpenCanvas();
 
         Button newRaycastBlocker = Instantiate(SingletonMonoBehavior<PopupWindowsManager>.Instance.backgroundButton, SingletonMonoBehavior<PopupWindowsManager>.Instance.content);
@@ -357,6 +365,10 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
         SingletonMonoBehavior<PopupWindowsManager>.Instance.chooseDatePopup.OnHide += () =>
         {
             Destroy(newRaycastBlocker.gameObject);
+            if (!canvasWasOpen)
+            {
+                CloseCanvasAfterPicker();
+            }
         };
         if (SELVEVIK.Static.ApplicationConfig.IsMobile())
         {
@@ -411,6 +423,18 @@ public class PopupWindowsManager : SingletonMonoBehavior<PopupWindowsManager>, I
         SingletonMonoBehavior<PopupWindowsManager>.Instance.canvasGroup.alpha = 1;
         SingletonMonoBehavior<PopupWindowsManager>.Instance.canvasGroup.interactable = true;
         SingletonMonoBehavior<PopupWindowsManager>.Instance.canvasGroup.blocksRaycasts = true;
+    }
+
+    private static void CloseCanvasAfterPicker()
+    {
+        var instance = SingletonMonoBehavior<PopupWindowsManager>.Instance;
+        if (instance.currentPopup != null || instance.currentCustomPopup != null || instance.incomingCallInstance != null)
+        {
+            return;
+        }
+
+        instance.canCloseByClickingOutside = true;
+        CloseCanvas();
     }
 
     private static void CloseCanvas()
