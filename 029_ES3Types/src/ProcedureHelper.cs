@@ -101,7 +101,7 @@ public class ProcedureHelper : SingletonMonoBehavior<ProcedureHelper>, IApplicat
 
     public static bool CheckIsTheActiveProcedure(Procedure procedure)
     {
-        return ApplicationConfig.ActiveProcedure != null && ApplicationConfig.ActiveProcedure.id != procedure.id;
+        return ApplicationConfig.ActiveProcedure != null && ApplicationConfig.ActiveProcedure.id == procedure.id;
     }
 
     public static void SetApplicationConfigData(Procedure procedure)
