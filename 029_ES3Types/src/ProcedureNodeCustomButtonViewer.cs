@@ -54,10 +54,11 @@ public class ProcedureNodeCustomButtonViewer : MonoBehaviour
 
         if (state)
         {
-            // The label is read at the active interaction index, not at the item that matched the
-            // string-event check, so the index must be within the item list.
-            var customButtonText = activeProcedureNode.Value?.NodeInteractionItems?[activeInteractionIndex.Value]
-                .StringInteractionParams.Text;
+            // The label is read from the first item that matched the string-event check.
+            var customButtonText = activeProcedureNode.Value?.NodeInteractionItems?
+                .FirstOrDefault(item => item != null && item.InteractionIouiRef != null &&
+                                        item.InteractionIouiRef.IsStringEvent())
+                ?.StringInteractionParams.Text;
             // An empty or missing label falls back to "Continue".
             continueButton.textRef.text = customButtonText.IsNullOrEmpty() ? "Continue" : customButtonText;
         }
