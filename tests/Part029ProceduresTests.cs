@@ -100,6 +100,10 @@ public class Part029ProceduresTests
         Assert.True(Player.RunUntil(() => (string)session.Find("procedureSessions", "ProcedureRef", "i-seal")?["AbandonedNode"] == "completed", 3000));
         Assert.Equal(new[] { "n-start", "n-check", "n-replace", "n-check", "n-done" },
             session.Find("procedureSessions", "ProcedureRef", "i-seal")["DebrifNodeEntries"].Select(entry => (string)entry["NodeRef"]["Identifier"]));
+
+        // A restart runs the procedure again from its first step.
+        Raise(assets.ByName["restartProcedureEvent"]);
+        Assert.Equal("Check the seal", ActiveStep(assets));
     }
 
     [Fact]

@@ -225,7 +225,7 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
 
     /// <summary>
     /// Reset runs before activeProcedure is replaced, so it clears input values on the previously
-    /// active procedure's nodes. It throws if no procedure was active before.
+    /// active procedure's nodes. When no procedure was active before, there are none to clear.
     /// </summary>
     public IEnumerator ActivateProcedure(Procedure p, bool saveLocal = true, Dictionary<string, FrontlineDigitalTwinMap> maps = null)
     {
@@ -547,9 +547,8 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
         }
         Reset();
         activeProcedureNode.SetWithoutNotify(activeProcedure.NestedNodes.Find(node => node.NodeType == 0));
-        // NextStep here pushes the start node into history and advances; OnProcedureOpened then
-        // calls NextStep again, so two steps are advanced overall.
-        NextStep();
+        // OnProcedureOpened calls NextStep, which pushes the start node into history and advances
+        // one step.
         OnProcedureOpened();
     }
 
@@ -701,7 +700,7 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
     /// </summary>
     public Node PeekNextNode(Node node, int connectionId)
     {
-        Stack<NestedProcedureData> savedPinPStack = new Stack<NestedProcedureData>(PinPStack);
+        Stack<NestedProcedureData> savedPinPStack = new Stack<NestedProcedureData>(PinPStack.Reverse());
         Procedure savedProcedure = activeProcedure;
         Node nextNode = GetNextNode(node, connectionId);
         PinPStack = savedPinPStack;
@@ -941,9 +940,12 @@ public partial class ProcedureRuntimeManager : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        foreach (Node node in activeProcedure.NestedNodes.Where(node => node.InputParams != null))
+        if (activeProcedure != null)
         {
-            node.InputParams.Value = null;
+            foreach (Node node in activeProcedure.NestedNodes.Where(node => node.InputParams != null))
+            {
+                node.InputParams.Value = null;
+            }
         }
         PinPStack.Clear();
         RefreshProceduresMap();
