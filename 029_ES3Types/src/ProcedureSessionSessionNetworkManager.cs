@@ -15,14 +15,14 @@ public class ProcedureSessionSessionNetworkManager
         var def = new Deferred<ProcedureSession>();
         var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveDomain}/UpdateProcedureSession"), HTTPMethods.Put, (req, res) =>
         {
-            if (res.IsSuccess)
+            if (res != null && res.IsSuccess)
             {
                 var result = JsonConvert.DeserializeObject<ProcedureSession>(res.DataAsText);
                 def.Resolve(result);
             }
             else
             {
-                def.Reject(res.DataAsText);
+                def.Reject(res != null ? res.DataAsText : req.State.ToString());
             }
         });
         // The body is the whole session serialized as JSON, and the server's JSON reply becomes
@@ -44,14 +44,14 @@ public class ProcedureSessionSessionNetworkManager
         // called.
         var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveDomain}/{ApplicationConfig.ActiveProject.ProjectIdentifier}/GetAllProcedureSessions"), HTTPMethods.Get, (req, res) =>
         {
-            if (res.IsSuccess)
+            if (res != null && res.IsSuccess)
             {
                 var result = JsonConvert.DeserializeObject<List<ProcedureSession>>(res.DataAsText);
                 def.Resolve(result);
             }
             else
             {
-                def.Reject(res.DataAsText);
+                def.Reject(res != null ? res.DataAsText : req.State.ToString());
             }
         });
 
@@ -68,13 +68,13 @@ public class ProcedureSessionSessionNetworkManager
 
         var request = new HTTPRequest(new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveDomain}/{projectID}/Delete"), HTTPMethods.Get, (req, res) =>
         {
-            if (res.IsSuccess)
+            if (res != null && res.IsSuccess)
             {
                 def.Resolve(res.DataAsText);
             }
             else
             {
-                def.Reject(res.DataAsText);
+                def.Reject(res != null ? res.DataAsText : req.State.ToString());
             }
         });
 
@@ -98,15 +98,15 @@ public class ProcedureSessionSessionNetworkManager
 
         var request = new HTTPRequest(new Uri(url), HTTPMethods.Put, (req, res) =>
         {
-            if (res.IsSuccess)
+            if (res != null && res.IsSuccess)
             {
                 // Success resolves only true; the response body is ignored.
                 def.Resolve(true);
             }
             else
             {
-                Debug.LogError($"UpdateSupportSession failed, {res.StatusCode}, {res.DataAsText}");
-                def.Reject(res.DataAsText);
+                Debug.LogError($"UpdateSupportSession failed, {res?.StatusCode}, {res?.DataAsText}, {req.State}");
+                def.Reject(res != null ? res.DataAsText : req.State.ToString());
             }
         });
         request.SetHeader("Content-Type", "application/json");

@@ -25,13 +25,13 @@ namespace SELVEVIK.NetworkManager {
                 new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveWorkspace}/UpdateProcedureSession"),
                 HTTPMethods.Put,
                 (req, res) => {
-                    if (res.IsSuccess) {
+                    if (res != null && res.IsSuccess) {
                         // A malformed body throws inside the callback, so the promise is neither
                         // resolved nor rejected.
                         var options = JsonConvert.DeserializeObject<ProcedureSession>(res.DataAsText);
                         deferred.Resolve(options);
                     } else {
-                        deferred.Reject(res.DataAsText);
+                        deferred.Reject(res != null ? res.DataAsText : req.State.ToString());
                     }
                 });
             req.SetHeader("Content-Type", "application/json");
@@ -59,11 +59,11 @@ namespace SELVEVIK.NetworkManager {
                     $"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveWorkspace}/{ApplicationConfig.ActiveProject.ProjectIdentifier}/GetAllProcedureSessions"),
                 HTTPMethods.Get,
                 (req, res) => {
-                    if (res.IsSuccess) {
+                    if (res != null && res.IsSuccess) {
                         var options = JsonConvert.DeserializeObject<List<ProcedureSession>>(res.DataAsText);
                         deferred.Resolve(options);
                     } else {
-                        deferred.Reject(res.DataAsText);
+                        deferred.Reject(res != null ? res.DataAsText : req.State.ToString());
                     }
                 });
             if ( ! string.IsNullOrEmpty(ApplicationConfig.ApplicationToken)) {
@@ -84,10 +84,10 @@ namespace SELVEVIK.NetworkManager {
                 new Uri($"{ApplicationConfig.ServerEndPoint}/ProcedureSessions/{ApplicationConfig.ActiveWorkspace}/{projectID}/Delete"),
                 HTTPMethods.Get,
                 (req, res) => {
-                    if (res.IsSuccess) {
+                    if (res != null && res.IsSuccess) {
                         deferred.Resolve(res.DataAsText);
                     } else {
-                        deferred.Reject(res.DataAsText);
+                        deferred.Reject(res != null ? res.DataAsText : req.State.ToString());
                     }
                 });
             if ( ! string.IsNullOrEmpty(ApplicationConfig.ApplicationToken)) {
