@@ -118,7 +118,9 @@ public class ProcedureToolInteractionController : MonoBehaviour {
         foreach (var instanceAmount in toolInstanceCount) {
             interactionTools[instanceAmount.Key] = new List<GameObject>();
             LoadInteractionTool(instanceAmount.Key).Completed += toolAsset => {
-                OnAssetLoaded(toolAsset, instanceAmount.Key, instanceAmount.Value);
+                if (toolAsset.Status == AsyncOperationStatus.Succeeded) {
+                    OnAssetLoaded(toolAsset, instanceAmount.Key, instanceAmount.Value);
+                }
                 // Fires once, after the last of the distinct tool ids has loaded, whatever order
                 // they arrive in.
                 if (++loadedAddressablesCount >= toolInstanceCount.Count) {
