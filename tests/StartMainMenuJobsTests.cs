@@ -73,6 +73,8 @@ public class StartMainMenuJobsTests
     {
         using var session = new StartSession();
         session.SignIn();
+        // A folder whose parent is not among the project's folders leaves the rest listed.
+        session.Backend.Store.Add("folders", new JObject { ["Workspace"] = "acme", ["FolderIdentifier"] = "f-stray", ["FolderName"] = "Stray", ["ParentFolder"] = "f-elsewhere", ["ProjectRef"] = "p-pumps" });
         ProjectFileManager files = OpenProjectInBrowser();
 
         StartSession.Click(Named<Button>("New Folder"));

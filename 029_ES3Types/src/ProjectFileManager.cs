@@ -29,6 +29,7 @@ public class ProjectFileManager : MonoBehaviour
 
     public List<ProcedureListItem> ProcedureList = new List<ProcedureListItem>();
     public List<ListItemBase> SelectedItems = new List<ListItemBase>();
+    private readonly List<ProcedureListItem> shownProcedureItems = new List<ProcedureListItem>();
 
     public List<Procedure> AllProcedures;
     public bool ForceUpdateOnStart;
@@ -186,7 +187,7 @@ public class ProjectFileManager : MonoBehaviour
         }
         else
         {
-            foreach (var item in ProcedureList)
+            foreach (var item in shownProcedureItems)
             {
                 // ProcedureTags must not be null, or the search throws.
                 if (item.ThisProcedure.ProcedureName.ToLower().Contains(filter) || item.ThisProcedure.ProcedureTags.ToLower().Contains(filter))
@@ -258,8 +259,8 @@ public class ProjectFileManager : MonoBehaviour
             LoadingDataUI.gameObject.SetActive(true);
         }
 
-        // When the toggle is on, the unpublished list is fetched. Only this path writes the
-        // offline cache; the published path only reads it.
+        // When the toggle is on, the unpublished list is fetched, otherwise the published one.
+        // Both paths write the offline cache.
         if (ViewUnpublished && ViewUnpublished.isOn)
         {
             GetAllProcedures(pathToOfflineProcedures);
@@ -301,6 +302,9 @@ public class ProjectFileManager : MonoBehaviour
                 }
                 UpdateAllFolders();
                 PopulateProcedureList();
+
+                var allProceduresJson = JsonConvert.SerializeObject(SELVEVIK.Static.ApplicationConfig.ProjectProcedures);
+                UnifiedIO.File.WriteText(pathToOfflineProcedures, allProceduresJson);
             }).Fail(o =>
         {
             ToastManager.Show("Procedure refresh failed");
@@ -490,6 +494,7 @@ public class ProjectFileManager : MonoBehaviour
 
                 listItem.gameObject.SetActive(true);
 
+                shownProcedureItems.Add(listItem);
                 listItem.transform.SetParent(Prefab.transform.parent, false);
                 ContentCounter++;
                 // Requires each prefab to have a child named "ID" with a Text component, otherwise
@@ -519,6 +524,7 @@ public class ProjectFileManager : MonoBehaviour
 
     private void ClearAllProcedureList()
     {
+        shownProcedureItems.Clear();
         foreach (ProcedureListItem p in ProcedureList.Where(p => p))
         {
             p.gameObject.SetActive(false);
@@ -734,15 +740,16 @@ public class ProjectFileManager : MonoBehaviour
 
                 if (filter.Depth == -1)
                 {
-                    if (pair.Value.FOlderRef.ParentFolder == "" || pair.Value.FOlderRef.ParentFolder == "root")
+                    if (pair.Value.FOlderRef.ParentFolder == "" || pair.Value.FOlderRef.ParentFolder == "root" ||
+                        !temporaryDirectionary.ContainsKey(filter.FOlderRef.ParentFolder))
                     {
                         filter.Depth = 0;
                         continue;
                     }
 
-                    // This indexer throws KeyNotFoundException when the parent id is not in the
-                    // folder list. The loop below checks ContainsKey before each step, but this
-                    // first lookup does not.
+                    // A folder whose parent id is not in the folder list is treated as top-level
+                    // above, so this lookup always finds the parent. The loop below checks
+                    // ContainsKey before each step.
                     FolderLevel parrent = temporaryDirectionary[filter.FOlderRef.ParentFolder];
 
                     pair.Value.ParentLevel = parrent;

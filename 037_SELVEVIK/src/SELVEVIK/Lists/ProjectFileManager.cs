@@ -906,15 +906,16 @@ namespace SELVEVIK.Lists
                 List<FolderLevel> ListOFNoneLevelFolders = new List<FolderLevel>();
                 if (fa.Depth == -1)
                 {
-                    if (pair.Value.FOlderRef.ParentFolder == "" || pair.Value.FOlderRef.ParentFolder == "root")
+                    if (pair.Value.FOlderRef.ParentFolder == "" || pair.Value.FOlderRef.ParentFolder == "root" ||
+                        !FoldersTreeData.ContainsKey(fa.FOlderRef.ParentFolder))
                     {
                         fa.Depth = 0;
                     }
                     else
                     {
-                        // The direct parent is looked up with the indexer, so a parent id missing
-                        // from AllFolders throws here. Ancestors further up are checked with
-                        // ContainsKey below.
+                        // A folder whose parent id is not in AllFolders is treated as top-level
+                        // above, so this lookup always finds the parent. Ancestors further up are
+                        // checked with ContainsKey below.
                         FolderLevel Parent = FoldersTreeData[fa.FOlderRef.ParentFolder];
                         pair.Value.ParentLevel = Parent;
                         ListOFNoneLevelFolders.Add(fa);
