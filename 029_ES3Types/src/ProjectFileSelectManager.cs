@@ -55,13 +55,19 @@ public class ProjectFileSelectManager : Panel
         if (!SearchInput)
             return;
 
-        // Clearing the search restores each folder's open state but leaves procedure visibility as
-        // the filter left it.
+        // Clearing the search restores each folder's open state and shows each procedure whose
+        // folder is open.
         if (SearchInput.text == "")
         {
             foreach (ListItemHeader I in AllFolders)
             {
                 I.SetSearchState(false);
+            }
+
+            foreach (ProjectFileListItem I in AllProcedures)
+            {
+                ListItemHeader header = I.transform.parent.GetComponent<ListItemHeader>();
+                I.gameObject.SetActive(header ? header.IsOpen : true);
             }
         }
         else

@@ -98,6 +98,12 @@ namespace SELVEVIK.Lists.Project_Files
                 {
                     header.SetSearchState(false);
                 }
+
+                foreach (var io in AllProcedures)
+                {
+                    ListItemHeader header = io.transform.parent.GetComponent<ListItemHeader>();
+                    io.gameObject.SetActive(header ? header.IsOpen : true);
+                }
             }
             else
             {
