@@ -31,9 +31,13 @@ public class ProjectNetworkManager : MonoBehaviour
         HTTPMethods method = HTTPMethods.Put;
         HTTPRequest request = new HTTPRequest(new Uri(String.Format("{0}/ProjectManagment/{1}/UpdateProject", ApplicationConfig.ServerEndPoint, ApplicationConfig.ActiveDomain)), method, (HTTPRequest req, HTTPResponse res) =>
         {
-            // A response that fails or never arrives would leave res null here, so the promise is
-            // only settled when a response object exists.
-            if (res.IsSuccess)
+            // A response that fails or never arrives leaves res null here, so that case rejects
+            // the promise.
+            if (res == null)
+            {
+                deferred.Reject();
+            }
+            else if (res.IsSuccess)
             {
                 Project proj = JsonConvert.DeserializeObject<Project>(res.DataAsText);
                 deferred.Resolve(proj);
@@ -196,7 +200,11 @@ public class ProjectNetworkManager : MonoBehaviour
         HTTPMethods method = HTTPMethods.Get;
         HTTPRequest request = new HTTPRequest(new Uri(String.Format("{0}/ProjectManagment/{1}/{2}/Delete", ApplicationConfig.ServerEndPoint, ApplicationConfig.ActiveDomain, projectID)), method, (HTTPRequest req, HTTPResponse res) =>
         {
-            if (res.IsSuccess)
+            if (res == null)
+            {
+                deferred.Reject();
+            }
+            else if (res.IsSuccess)
             {
                 deferred.Resolve(res.DataAsText);
             }
@@ -285,7 +293,11 @@ public class ProjectNetworkManager : MonoBehaviour
         // spelling from the method name.
         HTTPRequest request = new HTTPRequest(new Uri(String.Format("{0}/ProjectManagment/{1}/{2}/GetProjectCollborators", ApplicationConfig.ServerEndPoint, ApplicationConfig.ActiveDomain, ApplicationConfig.ActiveProject.ProjectIdentifier)), method, (HTTPRequest req, HTTPResponse res) =>
         {
-            if (res.IsSuccess)
+            if (res == null)
+            {
+                deferred.Reject();
+            }
+            else if (res.IsSuccess)
             {
                 List<Collaborator> userList = JsonConvert.DeserializeObject<List<Collaborator>>(res.DataAsText);
                 deferred.Resolve(userList);
@@ -458,8 +470,9 @@ public class ProjectNetworkManager : MonoBehaviour
 
         List<Procedure> procedureList = new List<Procedure>();
 
-        // A rejected project listing is not forwarded, so this promise then never settles.
-        GetAllProjects().Then((List<Project> projects) => CheckProcedures(procedureIdList, deferred, procedureList, projects));
+        // A rejected project listing is forwarded, so this promise then rejects with the same reason.
+        GetAllProjects().Then((List<Project> projects) => CheckProcedures(procedureIdList, deferred, procedureList, projects))
+            .Fail((err) => deferred.Reject(err));
 
         return deferred.Promise;
     }
