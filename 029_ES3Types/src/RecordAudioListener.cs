@@ -24,14 +24,19 @@ public class RecordAudioListener : MonoBehaviour
     public void PlayAudio()
     {
         var source = GetComponent<AudioSource>();
+        float[] samples;
+        lock (AudioSourceData)
+        {
+            samples = AudioSourceData.ToArray();
+            // Cleared once copied so the next recording starts from empty.
+            AudioSourceData.Clear();
+        }
 
         // Length is the total interleaved float count, but AudioClip.Create wants samples per
         // channel, so stereo data gives a clip twice as long.
-        source.clip = AudioClip.Create("AudioClip", AudioSourceData.Count, ChannelSize, SampleRate, false);
-        source.clip.SetData(AudioSourceData.ToArray(), 0);
+        source.clip = AudioClip.Create("AudioClip", samples.Length, ChannelSize, SampleRate, false);
+        source.clip.SetData(samples, 0);
         source.Play();
-        // Cleared after playback so the next recording starts from empty.
-        AudioSourceData.Clear();
 
     }
 
@@ -39,7 +44,10 @@ public class RecordAudioListener : MonoBehaviour
     {
         if(DoRecord)
         {
-            AudioSourceData.AddRange(data);
+            lock (AudioSourceData)
+            {
+                AudioSourceData.AddRange(data);
+            }
             ChannelSize = channels;
         }
     }
