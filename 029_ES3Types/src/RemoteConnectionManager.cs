@@ -177,6 +177,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
     {
         RemoteConnectionInterface.LeaveRoomEvent -= EndCallAndSkipCallback;
         SocketNetworkManager.OnMessage -= SocketNetworkManagerOnOnMessage;
+        SocketNetworkManager.OnSocketConnected -= SocketNetworkManagerOnOnSocketConnected;
         RemoteViewHolder.onTalk -= OnTalkState;
         createMeetingEvent -= new Action(CreateMeeting);
         isRemoteSupportMinimized.OnValueChanged -= SetControlStateFalse;
@@ -228,7 +229,8 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
         try
         {
             // If the socket is not yet connected, the message handler is attached later through
-            // OnSocketConnected, so Init runs exactly once on either path.
+            // OnSocketConnected; Init replaces the handler, so it is attached once on either path
+            // and after each reconnect.
             if (SocketNetworkManager.m_socketManager != null && SocketNetworkManager.Instance.isConnected)
             {
                 Init();
@@ -530,12 +532,13 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
         {
             if (VARIABLE.uiObject.transform != view.transform)
             {
-                // Inside this loop, currentVideoInFullscreen ends up pointing at the last
-                // non-selected view rather than at the view passed in.
+                // Inside this loop, currentVideoInFullscreen points at each non-selected view in
+                // turn; it is set back to the view passed in after the loop.
                 currentVideoInFullscreen.Value = VARIABLE.RemoteViewHolderRef;
                 VARIABLE.RemoteViewHolderRef.UpdateFullscreen();
             }
         }
+        currentVideoInFullscreen.Value = view;
 
     }
 
@@ -627,6 +630,7 @@ public class RemoteConnectionManager : Singleton<RemoteConnectionManager>
 
     public void Init()
     {
+        SocketNetworkManager.OnMessage -= SocketNetworkManagerOnOnMessage;
         SocketNetworkManager.OnMessage += SocketNetworkManagerOnOnMessage;
     }
     
