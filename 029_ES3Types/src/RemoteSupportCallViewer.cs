@@ -162,12 +162,16 @@ public class RemoteSupportCallViewer : SingletonMonoBehavior<RemoteSupportCallVi
         participantsToggle.onValueChanged += val => isParticipantsPanelOpen.Value = val;
         captionsToggle.onValueChanged += val => isCaptionsOn.Value = val;
 
+        if (BluetoothToggle)
+        {
+            BluetoothToggle.onValueChanged += SetBluetoothState;
+        }
+
         // These buttons are only wired when not running on a headset.
         if (!ApplicationConfig.IsHeadset())
         {
             minimizeButton.clicked += OnMinimizeClicked;
             settingsToggle.onValueChanged += ToggleSettingsPanel;
-            BluetoothToggle.onValueChanged += SetBluetoothState;
             moreOptionsToggle.onValueChanged += OnMoreOptionsClicked;
             chooseScreenToggle.onValueChanged += val => screensPanel.SetActive(val);
         }
@@ -696,9 +700,9 @@ public class RemoteSupportCallViewer : SingletonMonoBehavior<RemoteSupportCallVi
             videosPanel.transform.SetSiblingIndex(0);
         }
 
-        // Leaving or entering fullscreen always ends the minimised state, set without notify so
+        // Entering fullscreen ends the minimised state, set without notify so
         // SetMinimizedState does not run again.
-        if (isRemoteSupportMinimized.Value)
+        if (isFullscreen && isRemoteSupportMinimized.Value)
         {
             isRemoteSupportMinimized.SetWithoutNotify(false);
         }
