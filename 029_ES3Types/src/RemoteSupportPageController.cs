@@ -96,7 +96,7 @@ public class RemoteSupportPageController : FrontlineUIController
         viewer = GetViewer<RemoteSupportPageViewer>();
         viewer.Draw(new RemoteSupportPageData
         {
-            DeviceId = Functions.StringToInt(SystemInfo.deviceUniqueIdentifier, true)
+            DeviceId = ApplicationConfig.DeviceGUID
         });
 
         RemoteSupportPageEvents events = viewer.GetEvents();
@@ -236,7 +236,7 @@ public class RemoteSupportPageController : FrontlineUIController
         }
 
         acceptingCall = true;
-        StartCoroutine(CreateRemoteSupportIntegrator(() =>
+        StartCoroutine(RunThen(CreateRemoteSupportIntegrator(() =>
         {
             if (!Singleton<RemoteConnectionManager>.HasInstance)
             {
@@ -244,7 +244,7 @@ public class RemoteSupportPageController : FrontlineUIController
                 return;
             }
             JoinRoom(callingMessage);
-        }));
+        }), () => acceptingCall = false));
 
         // Set right away, before the integrator coroutine finishes, so repeated requests in the
         // meantime stay within the cool-down.
@@ -366,11 +366,11 @@ public class RemoteSupportPageController : FrontlineUIController
         }
 
         creatingMeeting = true;
-        StartCoroutine(CreateRemoteSupportIntegrator(() =>
+        StartCoroutine(RunThen(CreateRemoteSupportIntegrator(() =>
         {
             createMeetingEvent.Invoke();
             creatingMeeting = false;
-        }));
+        }), () => creatingMeeting = false));
     }
 
     public void CreateMeeting(string meetingId, string password)
@@ -469,6 +469,12 @@ public class RemoteSupportPageController : FrontlineUIController
                 OnCallEnded();
             }
         }
+    }
+
+    private IEnumerator RunThen(IEnumerator routine, Action after)
+    {
+        yield return routine;
+        after();
     }
 
     private void OnCallStarted()
@@ -583,7 +589,7 @@ public class RemoteSupportPageController : FrontlineUIController
             return;
         }
 
-        string deviceId = Functions.StringToInt(SystemInfo.deviceUniqueIdentifier, true);
+        string deviceId = ApplicationConfig.DeviceGUID;
         PopupWindowsManager.OpenNumberInputPopup("Enter meeting ID", "", showMyDeviceIDTitle ? deviceId : "", "Meeting ID",
             id => JoinMeeting(id, showMyDeviceIDTitle, getWorldSpacePosition),
             s => s.Length == ROOM_ID_LENGTH,
@@ -632,7 +638,7 @@ public class RemoteSupportPageController : FrontlineUIController
 
     private void OpenPasswordPopup(string meetingId, bool showMyDeviceIDTitle, Func<Vector3> getWorldSpacePosition = null)
     {
-        string deviceId = Functions.StringToInt(SystemInfo.deviceUniqueIdentifier, true);
+        string deviceId = ApplicationConfig.DeviceGUID;
         PopupWindowsManager.OpenNumberInputPopup("Enter password", "", showMyDeviceIDTitle ? deviceId : "", "Password",
             password => JoinMeetingWithPassword(meetingId, password),
             s => s.Length == PASSWORD_LENGTH,
