@@ -86,13 +86,19 @@ public class RemoteSupportPageViewer : Viewer<RemoteSupportPageData, RemoteSuppo
             return;
         }
 
-        // Runs after Start has destroyed this button, so this line depends on that object still
-        // being reachable.
-        UsersListButton.gameObject.SetActive(false);
+        // May run after Start has destroyed this button, so it is only hidden while it still
+        // exists.
+        if (UsersListButton != null)
+        {
+            UsersListButton.gameObject.SetActive(false);
+        }
         SetButtonDisabledStyle(RemoteSupportCallADevice);
-        // Unlike the call and schedule buttons, this one is optional, so styling it assumes it is
-        // assigned in the scene.
-        SetButtonDisabledStyle(RemoteSupportCreateMeeting);
+        // Unlike the call and schedule buttons, this one is optional, so it is only styled when it
+        // is assigned in the scene.
+        if (RemoteSupportCreateMeeting)
+        {
+            SetButtonDisabledStyle(RemoteSupportCreateMeeting);
+        }
         SetButtonDisabledStyle(scheduleMeetingButton);
     }
 
