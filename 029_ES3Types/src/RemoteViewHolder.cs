@@ -2150,7 +2150,7 @@ public class RemoteViewHolder : MonoBehaviour
         // The scroll wheel adds 0.1 to the scale per scroll unit. A two-finger pinch then adjusts
         // the scale by 0.01 per pixel of change in finger distance, where spreading the fingers
         // zooms in.
-        float scalef = VideoRectTransform.localScale.x;
+        float scalef = Mathf.Abs(VideoRectTransform.localScale.x);
         scalef += ((PointerEventData)eventData).scrollDelta.y * 0.1f;
         SetVideoScale(((PointerEventData)eventData).position, scalef);
 
