@@ -155,7 +155,10 @@ using SELVEVIK.Static;
                 }
             }
 
-            projectItemViewer.Draw(projectItemData);
+            if (projectItemViewer)
+            {
+                projectItemViewer.Draw(projectItemData);
+            }
         }
 
         /// <summary>
