@@ -67,6 +67,18 @@ public class Part029StartProcedurePanelTests
         Click(runIn3D);
         Assert.Equal("p-pump-3d", Assert.Single(opened).ProcedureIdentifier);
         Assert.False(Get<GameObject>(panel, "startBtns").activeSelf);
+
+        // A procedure whose first link no longer resolves still runs the one model that does.
+        ApplicationConfig.ActiveProcedure = new Procedure
+        {
+            ProcedureIdentifier = "i-bolts", ProcedureName = "Tighten the pump bolts", ProcedureType = ProcedureTypeEnum.REGULAR,
+            AllowRun = Procedure.RunProcedureInEnum.both, ThreeDModelsConnected = new List<string> { "p-gone", "p-pump-3d" },
+        };
+        ((Variable<bool>)assets["isProcedureOpen"]).Value = false;
+        ((Variable<bool>)assets["isProcedureOpen"]).Value = true;
+        Assert.True(Player.RunUntil(() => runIn3D.interactable, 3000));
+        Click(runIn3D);
+        Assert.Equal("p-pump-3d", opened[1].ProcedureIdentifier);
     }
     [Fact]
     public void TheMainMenusPanel_StartsWithTheFirstProcedureOpened_AndOffersItsRun()

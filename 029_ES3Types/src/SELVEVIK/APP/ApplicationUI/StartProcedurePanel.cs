@@ -260,8 +260,8 @@ namespace SELVEVIK.APP.ApplicationUI
                 // Also runs on failure (null result), so the button state is re-evaluated either
                 // way.
                 Fetch3DProcedures((List<Procedure> res) => {
-                    Update3DBtn();
                     InitDropDown(false);
+                    Update3DBtn();
                 });
             }
         }
@@ -291,9 +291,14 @@ namespace SELVEVIK.APP.ApplicationUI
             {
                 try
                 {
-                    // With no dropdown choice to honour, the first link is used. Index errors from
-                    // a stale dropdown fall back to the first link too.
-                    if (IsSingleModel() || ApplicationConfig.ActiveProcedure.ThreeDModelsConnected.Count == 1 || proceduresMap.Count == 0)
+                    // With a single resolved link, that link is used; otherwise, with no dropdown
+                    // choice to honour, the first link is used. Index errors from a stale dropdown
+                    // fall back to the first link too.
+                    if (IsSingleModel())
+                    {
+                        identifier = ApplicationConfig.ActiveProcedure.ThreeDModelsConnected.First(model => proceduresMap.ContainsKey(model));
+                    }
+                    else if (ApplicationConfig.ActiveProcedure.ThreeDModelsConnected.Count == 1 || proceduresMap.Count == 0)
                     {
                         identifier = ApplicationConfig.ActiveProcedure.ThreeDModelsConnected[0];
                     }
