@@ -64,7 +64,16 @@ namespace SELVEVIK.Modules.ImmersiveRoom
 
         private void OnDestroy()
         {
-            // Releasing here unloads assets that the shared list may still reference.
+            // Loaded entries are taken out of the shared list before their assets are unloaded.
+            foreach (var handle in loadThumbnailsHandles)
+            {
+                handle.Completed -= OnThumbnailLoaded;
+                if (handle.IsValid() && handle.Status == AsyncOperationStatus.Succeeded)
+                {
+                    environmentThumbnails.Value.Remove(handle.Result);
+                }
+            }
+            environmentThumbnails.Notify();
             loadThumbnailsHandles.ForEach(Addressables.Release);
             loadThumbnailsHandles.Clear();
         }
