@@ -138,23 +138,22 @@ public class SceneConnector : MonoBehaviour
     private void ChangeSceneRegular(ChangeSceneData data)
     {
         SceneManager.LoadScene(data.SceneId, data.IsAdditive ? LoadSceneMode.Additive : LoadSceneMode.Single);
-        // LoadScene completes on the next frame, so this callback runs before the new scene is
-        // actually loaded.
-        data.SceneLoadedCallback?.Invoke();
+        // LoadScene completes on the next frame, so this callback is queued and runs once the new
+        // scene is loaded.
+        AddDelayedAction(data.SceneId, data.SceneLoadedCallback == null ? null : new UnityAction(data.SceneLoadedCallback));
     }
 
     IEnumerator ChangeSceneAsync(ChangeSceneData data)
     {
+        // Before loading build index 2, an already loaded copy of that index is unloaded once.
+        if (data.SceneId == 2 && SceneManager.GetSceneByBuildIndex(data.SceneId).isLoaded)
+        {
+            SceneManager.UnloadSceneAsync(data.SceneId);
+        }
+
         AsyncOperation load = SceneManager.LoadSceneAsync(data.SceneId, data.IsAdditive ? LoadSceneMode.Additive : LoadSceneMode.Single);
         while (!load.isDone)
         {
-            // While loading build index 2, an unload of that same index is requested every frame
-            // until the load finishes.
-            if (data.SceneId == 2)
-            {
-                SceneManager.UnloadSceneAsync(data.SceneId);
-            }
-
             data.ProgressCallback?.Invoke(load.progress);
             yield return null;
         }
