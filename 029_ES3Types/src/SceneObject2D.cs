@@ -281,8 +281,9 @@ public abstract class SceneObject2D<T> : SceneObject<T> where T : SceneObjectDat
             if (leanSelectable.IsSelected)
             {
                 leanSelectable.Deselect();
-                DeselectFn();
             }
+
+            DeselectFn();
         }
         catch (Exception e)
         {
@@ -455,9 +456,8 @@ public abstract class SceneObject2D<T> : SceneObject<T> where T : SceneObjectDat
     {
         if (!isSelected || immersiveRoomPlacementType.Value != (int)PlacementType.TwoD) return;
 
-        // 1 - mask is arithmetic, not a bitwise inverse, so it is not the complement of
-        // raycastLayerMask.
-        RayCast(1 - raycastLayerMask, hit =>
+        // Bitwise inverse, so every layer except those in raycastLayerMask is tested.
+        RayCast(~raycastLayerMask.value, hit =>
         {
             IsDragging = true;
             blockCameraMovement.Value = true;
