@@ -159,11 +159,11 @@ public class ScheduleCreationFormViewer : Viewer<ScheduleCreationFormData, Sched
         if (!string.IsNullOrEmpty(data.MeetingPassword))
         {
             meetingPassword.text = "Meeting Password: " + data.MeetingPassword;
+            meetingPassword.gameObject.SetActive(true);
         }
         else
         {
-            // Once hidden, it is not shown again by a later Draw that has a password, because this
-            // branch never reactivates it.
+            // Hidden when there is no password; a later Draw that has a password shows it again.
             meetingPassword.gameObject.SetActive(false);
         }
 
