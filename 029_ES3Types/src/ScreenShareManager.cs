@@ -123,13 +123,10 @@ public class ScreenShareManager : MonoBehaviour
         var screenRatio = (float)ActualScreens[WantedScreen].Bounds.Width / ActualScreens[WantedScreen].Bounds.Height;
 
 
-        var height = 0;
         var width = maxWidth;
         // For a 1920x1080 monitor and maxWidth 1280, the ratio is 1.777, so height comes out as
-        // 720.
-        if (ActualScreens[WantedScreen].Bounds.Width >= ActualScreens[WantedScreen].Bounds.Height)
-            height = Mathf.RoundToInt(width / screenRatio);
-        else height = Mathf.RoundToInt(width * screenRatio);
+        // 720; a portrait monitor's ratio is below one, so its height comes out above the width.
+        var height = Mathf.RoundToInt(width / screenRatio);
 
         UpdateRTDetails(width, height);
 
