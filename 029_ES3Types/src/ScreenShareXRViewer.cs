@@ -60,6 +60,7 @@ public class ScreenShareXRViewer : MonoBehaviour
     {
         IsOpen = true;
         ActiveView = view;
+        LastScreenShareFrame = Time.realtimeSinceStartupAsDouble;
 
         SerState(true);
 
