@@ -243,6 +243,7 @@ public class SelectInvitedUsersPanelViewer : OSA<BaseParamsWithPrefab, AppUserVi
         {
             data.ResetItems(allData.Value);
             isSearching = false;
+            searchText = "";
             return;
         }
 
@@ -299,14 +300,19 @@ public class SelectInvitedUsersPanelViewer : OSA<BaseParamsWithPrefab, AppUserVi
                 failed = true;
             }).Finally(() =>
             {
-                // If the search text changed in the meantime the wait never ends, and the newer
-                // fetch replaces this coroutine.
-                if (curSearch == searchText)
-                    isFetching = false;
+                // If the search text changed in the meantime the result is dropped below; a newer
+                // fetch, if any, replaces this coroutine.
+                isFetching = false;
             });
 
         while (isFetching)
             yield return null;
+
+        if (curSearch != searchText)
+        {
+            activeSearchCoroutine = null;
+            yield break;
+        }
 
         idsToIgnore.AddRange(newItems.Select(user => user.id));
 
@@ -388,7 +394,7 @@ public class SelectInvitedUsersPanelViewer : OSA<BaseParamsWithPrefab, AppUserVi
     private IEnumerator OnScrollListCoroutine()
     {
         yield return RefreshBuffer;
-        yield return StartCoroutine(RefreshUsersListStatusCoroutine());
+        yield return RefreshUsersListStatusCoroutine();
     }
 
     IEnumerator RefreshUsersListStatusCoroutine()
