@@ -198,10 +198,10 @@ public class SettingsPanelViewer : MonoBehaviour
             isSettingsPanelOpen.Value = state;
         }
 
-        if (state)
+        if (state && activeSettingsCategory.Value)
         {
-            // Assumes an active category exists; on desktop the default is set in Awake before
-            // this can run with true.
+            // On desktop the default is set in Awake before this can run with true; on mobile the
+            // active category may still be empty, and then the category list is shown.
             activeSettingsCategory.Value.TogglePanel(true);
         }
     }
