@@ -108,7 +108,7 @@ public class SettingsThreeDContentViewer : SettingsCategory
 					return;
 				}
 
-				screenResolutionScriptableVariable.Value = resolutions[val];
+				screenResolutionScriptableVariable.Value = GetDistinctResolutions(resolutions)[val];
 			});
 		SetResolutionsList();
 		enableTooltipsToggle.onValueChanged += ToggleTooltips;
@@ -330,11 +330,11 @@ public class SettingsThreeDContentViewer : SettingsCategory
 
 		List<TMP_Dropdown.OptionData> dataLists = new List<TMP_Dropdown.OptionData>();
 		resolutionDropdown.ClearOptions();
-		foreach (UnityEngine.Resolution res in resolutions.Where(res => !CheckIfResExist(res, resolutions)))
+		foreach (UnityEngine.Resolution res in GetDistinctResolutions(resolutions))
 		{
 			if (res.width == Screen.width && res.height == Screen.height)
 			{
-				currentResIndex = resolutions.Count;
+				currentResIndex = dataLists.Count;
 			}
 
 			dataLists.Add(new TMP_Dropdown.OptionData(res.width + "x" + res.height));
@@ -342,6 +342,20 @@ public class SettingsThreeDContentViewer : SettingsCategory
 
 		resolutionDropdown.AddOptions(dataLists);
 		resolutionDropdown.value = currentResIndex;
+	}
+
+	private List<UnityEngine.Resolution> GetDistinctResolutions(IList<UnityEngine.Resolution> all)
+	{
+		List<UnityEngine.Resolution> distinct = new List<UnityEngine.Resolution>();
+		foreach (UnityEngine.Resolution res in all)
+		{
+			if (!CheckIfResExist(res, distinct))
+			{
+				distinct.Add(res);
+			}
+		}
+
+		return distinct;
 	}
 
 	private bool CheckIfResExist(UnityEngine.Resolution res, List<UnityEngine.Resolution> resolutions)
