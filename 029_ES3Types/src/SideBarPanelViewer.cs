@@ -89,6 +89,10 @@ public class SideBarPanelViewer : Viewer<SideBarPanelData, SideBarEvents>
             return;
         }
         
+        KnowledgeBaseToggle.interactable = true;
+        RemoteSupportToggle.interactable = true;
+        VirtualRoomToggle.interactable = true;
+
         if (data.page != null)
         {
             switch (data.page)
