@@ -121,7 +121,8 @@ public class SupportARInvitationsManager
         callingList.LookUp(user.Email).Match(data =>
         {
             manager.StopCoroutine(data.callingCoroutine);
-            // The entry stays in callingList after acceptance, so HowManyCalling still counts it.
+            // The entry stays in callingList after acceptance; HowManyCalling counts only entries
+            // still dialing.
             data.participantData.IsDialing = false;
             participantsList.Notify();
         }, () =>
@@ -137,6 +138,7 @@ public class SupportARInvitationsManager
         callingList.LookUp(user.Email).Match(data =>
         {
             OnCallEnded?.Invoke(user.Email);
+            data.participantData.IsDialing = false;
             // Falls back to StopCallDevice when the e-mail is not a pending user call, so any
             // other rejection ends a device call in progress.
             manager.StopCallUser(user.Email, user.id);
@@ -238,9 +240,10 @@ public class SupportARInvitationsManager
         callingList.LookUp(email).Do(data =>
         {
             manager.StopCoroutine(data.callingCoroutine);
-            // onStopAction sends the missed-call notification, so it runs on every stop, including
-            // one made after the call was accepted.
-            data.onStopAction?.Invoke();
+            // onStopAction sends the missed-call notification, so it runs only while the user is
+            // still dialing.
+            if (data.participantData.IsDialing)
+                data.onStopAction?.Invoke();
             participantsList.Value.Remove(data.participantData);
             participantsList.Notify();
             callingList.Remove(email);
@@ -261,7 +264,7 @@ public class SupportARInvitationsManager
 
     public int HowManyCalling()
     {
-        return callingList.Count;
+        return callingList.Values.Count(data => data.participantData.IsDialing);
     }
 
     public bool IsCallingUser(string username)
