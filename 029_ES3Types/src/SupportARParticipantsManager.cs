@@ -136,6 +136,7 @@ public class SupportARParticipantsManager
             if (participant.Email == ApplicationConfig.ActiveUser.Email) self = participant;
 
             participantsKeys.Add((key, participant.Email));
+            devicesIds.Add(key);
             participantsList.Value.Add(participant);
         }
 
