@@ -155,8 +155,11 @@ public class SupportRoomSchedualeSetup : Panel
     {
         DialogManager.ShowDatePicker(ActiveRoom.StartDate.Year, ActiveRoom.StartDate.Month, ActiveRoom.StartDate.Day, (time) =>
         {
-            // Keeps the current hour and minute and drops seconds when the date changes.
+            // Keeps the current hour and minute and drops seconds when the date changes; the end
+            // moves by the same number of days.
+            var previousDate = ActiveRoom.StartDate.Date;
             this.ActiveRoom.StartDate = new DateTime(time.Year, time.Month, time.Day, ActiveRoom.StartDate.Hour, ActiveRoom.StartDate.Minute, 0);
+            ActiveRoom.EndDate = ActiveRoom.EndDate.AddDays((ActiveRoom.StartDate.Date - previousDate).Days);
             this.Date.text = ActiveRoom.StartDate.ToString("d");
         }, themeColor);
     }
@@ -179,8 +182,8 @@ public class SupportRoomSchedualeSetup : Panel
 
         DialogManager.ShowTimePicker(ActiveRoom.EndDate, (time) =>
         {
-            // Only hour and minute change; the end keeps its own date and is not moved to a
-            // changed start date.
+            // Only hour and minute change; the end keeps its own date, which follows changes
+            // of the start date.
             ActiveRoom.EndDate = new DateTime(ActiveRoom.EndDate.Year, ActiveRoom.EndDate.Month, ActiveRoom.EndDate.Day, time.Hour, time.Minute, 0);
             WasEndDateSet = true;
             this.EndTime.text = ActiveRoom.EndDate.ToString("HH:mm");
@@ -222,6 +225,7 @@ public class SupportRoomSchedualeSetup : Panel
 
         PasswordInputField.text = GenerateRoomPassword();
 
+        ActiveRoom = new SupportRoomData("", Functions.GetRandom10DigitsNumber(9), Functions.GetRandom10DigitsNumber(6), false, "");
         ActiveRoom.StartDate = DateTime.Now;
         ActiveRoom.EndDate = DateTime.Now.AddMinutes(30);
 
@@ -285,9 +289,12 @@ public class SupportRoomSchedualeSetup : Panel
         ActiveRoom.StartDate = ActiveRoom.StartDate.ToUniversalTime();
         ActiveRoom.EndDate = ActiveRoom.EndDate.ToUniversalTime();
 
-        ActiveRoom.CreatedBy = ApplicationConfig.ActiveUser;
+        if (this.IsNew)
+        {
+            ActiveRoom.CreatedBy = ApplicationConfig.ActiveUser;
 
-        ActiveRoom.DateCreated = DateTime.Now;
+            ActiveRoom.DateCreated = DateTime.Now;
+        }
         ActiveRoom.Password = PasswordInputField.text;
         ActiveRoom.TimeZone = TimeZone.text;
         ActiveRoom.LastUpdate = DateTime.UtcNow;
@@ -338,6 +345,8 @@ public class SupportRoomSchedualeSetup : Panel
     {
         Reset();
         ActiveRoom = room;
+        ActiveRoom.StartDate = ActiveRoom.StartDate.ToLocalTime();
+        ActiveRoom.EndDate = ActiveRoom.EndDate.ToLocalTime();
         IsNew = false;
         UpdateInfo();
         ButtnActionName.text = "Update";
@@ -349,6 +358,21 @@ public class SupportRoomSchedualeSetup : Panel
         TimeZoneDiff = TimeZoneOptionsRef.Find(option => option.name == room.TimeZone).offset;
 
         OpenPanel();
+    }
+
+    /// <summary>
+    /// A loaded room is edited in local time; closing the panel, saved or not, leaves its times in
+    /// UTC again, as the schedule list keeps them.
+    /// </summary>
+    public override void ClosePanel(bool cb)
+    {
+        if (IsPanelOpen && !IsNew)
+        {
+            ActiveRoom.StartDate = ActiveRoom.StartDate.ToUniversalTime();
+            ActiveRoom.EndDate = ActiveRoom.EndDate.ToUniversalTime();
+        }
+
+        base.ClosePanel(cb);
     }
 
     public void CreateNewMeeting()
