@@ -57,6 +57,13 @@ public class Part029SupportRoomScheduleListTests
         Assert.True(Player.RunUntil(() => list.AllMeetings.Count == 1, 3000));
         Assert.Equal(new[] { "MeetingItem Pump review (moved)" }, Items().Select(row => row.name));
         Assert.Equal("1", list.NumberOfMeetingsToday.text);
+
+        // The meeting deleted from its row stays kept here, marked, until the server has deleted it.
+        Items().Single().DeleteMeeting();
+        MaterialUI.DialogManager.Showing<MaterialUI.DialogAlert>().AffirmativeButtonClicked();
+        Assert.True((bool)JArray.Parse(ES3.Load<string>(ana.id + "Scheduale")).Single()["IsDeleted"]);
+        Assert.True(Player.RunUntil(() => host.Backend.Store.Find("rooms", room => (string)room["RoomIdentifier"] == "482913") == null
+            && !JArray.Parse(ES3.Load<string>(ana.id + "Scheduale")).Any(), 3000));
         host.AssertNoErrors();
     }
 }

@@ -43,8 +43,8 @@ public class SupportRoomScheduleList : Panel
     private string saveId = "Scheduale";
 
     /// <summary>
-    /// Rebuilds every item from AllMeetings sorted by start date. Meetings already ended are not
-    /// shown but stay in AllMeetings and are still saved.
+    /// Rebuilds every item from AllMeetings sorted by start date. Meetings already ended or pending
+    /// deletion are not shown but stay in AllMeetings and are still saved.
     /// </summary>
     public void CreateList()
     {
@@ -53,7 +53,7 @@ public class SupportRoomScheduleList : Panel
         var ts = DateTime.UtcNow;
         foreach (var allMeeting in AllMeetings)
         {
-            if (ts <= allMeeting.EndDate)
+            if (ts <= allMeeting.EndDate && !allMeeting.IsDeleted)
             {
                 AddNewMeeting(allMeeting);
             }
@@ -72,14 +72,18 @@ public class SupportRoomScheduleList : Panel
         m.RoomDataRef.IsDeleted = true;
 
         Destroy(m.gameObject);
-        // Removed by RoomIdentifier rather than by reference; if no entry matches, FirstOrDefault
-        // gives null and Remove leaves the list unchanged.
-        AllMeetings.Remove(AllMeetings.FirstOrDefault(e => e.RoomIdentifier == m.RoomDataRef.RoomIdentifier));
-
-        DeleteRoomFunc(m.RoomDataRef.RoomIdentifier)
-            .Then(() => { m.RoomDataRef.IsDirty = false; });
 
         var s = $"{ApplicationConfig.ActiveUser.id}{saveId}";
+        DeleteRoomFunc(m.RoomDataRef.RoomIdentifier)
+            .Then(() =>
+            {
+                m.RoomDataRef.IsDirty = false;
+                // Removed by RoomIdentifier rather than by reference; if no entry matches, FirstOrDefault
+                // gives null and Remove leaves the list unchanged.
+                AllMeetings.Remove(AllMeetings.FirstOrDefault(e => e.RoomIdentifier == m.RoomDataRef.RoomIdentifier));
+                ES3.Save(s, JsonConvert.SerializeObject(AllMeetings));
+            });
+
         // An empty list removes the saved key, so Start then skips loading and syncing.
         if (AllMeetings.Count > 0)
             ES3.Save(s, JsonConvert.SerializeObject(AllMeetings));
@@ -138,10 +142,12 @@ public class SupportRoomScheduleList : Panel
     public void RefreshList()
     {
         // Replaces the local list with the server's, dropping any local entries the server did not
-        // return.
+        // return unless they still hold pending changes, which are kept in place of the server copy.
         GetRoomsByDateFunc(DateTime.UtcNow).Then(list =>
         {
-            AllMeetings = list;
+            var pending = AllMeetings.Where(e => e.IsDirty).ToList();
+            AllMeetings = list.Where(e => pending.All(p => p.RoomIdentifier != e.RoomIdentifier))
+                .Concat(pending).ToList();
             CreateList();
         });
     }
@@ -216,7 +222,7 @@ public class SupportRoomScheduleList : Panel
 
 
     /// <summary>
-    /// Counts every entry in AllMeetings, ended or not, unlike UpdateTodayMeetings.
+    /// Counts every entry in AllMeetings not pending deletion, ended or not, unlike UpdateTodayMeetings.
     /// </summary>
     public void UpdateMeetings()
     {
@@ -226,7 +232,8 @@ public class SupportRoomScheduleList : Panel
 
             foreach (var allMeeting in AllMeetings)
             {
-                nm++;
+                if (!allMeeting.IsDeleted)
+                    nm++;
             }
 
             NumberOfMeetingsToday.text = nm.ToString();
@@ -244,7 +251,7 @@ public class SupportRoomScheduleList : Panel
             {
                 // Past meetings give a negative span and are counted too. For example, a meeting
                 // that started 2 h ago gives -2 and is counted.
-                if ((d.StartDate - DateTime.UtcNow).TotalHours < 24)
+                if (!d.IsDeleted && (d.StartDate - DateTime.UtcNow).TotalHours < 24)
                 {
                     nm++;
                 }
