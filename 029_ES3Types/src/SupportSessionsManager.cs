@@ -118,7 +118,7 @@ public class SupportSessionsManager : MonoBehaviour
 	/// </summary>
 	public void ReportProcedureEvent(bool isStarted, bool sendToServer = true)
 	{
-		if(activeSession != null && isStarted)
+		if(activeSession != null && isStarted && activeProcedure.Value != null)
 		{
 			if (!activeSession.ProceduresViewed.Contains(activeProcedure.Value.ProcedureIdentifier))
 			{
