@@ -160,8 +160,6 @@ public class SwitchWorkspacePanel : DomainChooseScreen
                 PlayerPrefs.SetString("LastDomainDisplay", activeWorkspace.Value.DisplayName);
                 PlayerPrefs.Save();
 
-                SceneConnector.Instance.ChangeScene(1, false, null, false, null, null, true);
-
                 OnWorkspaceChanged?.Invoke();
             })
             .Fail((response) => { Debug.LogError(((HTTPResponse) response).Message); })
