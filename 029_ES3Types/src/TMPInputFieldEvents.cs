@@ -42,10 +42,12 @@ public class TMPInputFieldEvents : MonoBehaviour
         if (InputFieldGo.caretPosition - InputFieldGo.selectionAnchorPosition != 0)
         {
             string txt = InputFieldGo.text;
-            // Inserts the closing tag first because caret after anchor keeps the anchor index
-            // valid, e.g. anchor 2, caret 5.
-            txt = txt.Insert(InputFieldGo.caretPosition, "</b>");
-            txt = txt.Insert(InputFieldGo.selectionAnchorPosition, "<b>");
+            int start = Mathf.Min(InputFieldGo.caretPosition, InputFieldGo.selectionAnchorPosition);
+            int end = Mathf.Max(InputFieldGo.caretPosition, InputFieldGo.selectionAnchorPosition);
+            // Inserts the closing tag first because the end follows the start, which keeps the start
+            // index valid, e.g. start 2, end 5.
+            txt = txt.Insert(end, "</b>");
+            txt = txt.Insert(start, "<b>");
             InputFieldGo.text = txt;
         }
     }
