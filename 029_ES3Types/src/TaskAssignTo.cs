@@ -128,7 +128,7 @@ public class TaskAssignTo : MonoBehaviour
 
     public void DestroyList()
     {
-        var item = SearchResults.GetComponentsInChildren<AssigneeController>();
+        var item = SearchResults.GetComponentsInChildren<AssigneeController>(true);
         foreach (var t in item)
         {
             GameObject.Destroy(t.gameObject);
