@@ -56,8 +56,9 @@ public class TaskAttachImage : MonoBehaviour
         catch (Exception e)
         {
             Debug.LogError("Failed to load image\n" + e.Message);
-            // After a failed load the upload still runs with null bytes.
+            // After a failed load nothing is uploaded.
             Failed();
+            return;
         }
         
         NetworkManager.SendFileToServer(photoByteArray, Path.GetFileName(path), UploadComment, null, true, OnlyVisualChange).Fail(() =>
