@@ -55,12 +55,13 @@ public class TaskCommentListObjectController : MonoBehaviour
         {
             //get the first image          
             id = Comment.Attachments[0];
+            var requested = id;
             ImageContainer.SetActive(true);
             TasksNetworkManager.GetImageFromServer(Comment.Attachments[0], Image, (sprite) =>
             {
                 // The sprite is set only if the first attachment is still the requested id; the
                 // spinner is hidden either way.
-                if (Comment.Attachments.Count > 0 && Comment.Attachments[0] == id)
+                if (Comment.Attachments != null && Comment.Attachments.Count > 0 && Comment.Attachments[0] == requested)
                 {
                     Image.sprite = sprite;
                 }
