@@ -478,8 +478,12 @@ public class Part029TasksTests
         using var session = new Part029TzSession();
         AddTask(session, "t-oil", "Check oil", "u-ana", new[] { "u-ana" }, DateTime.UtcNow.AddDays(-1));
         AddTask(session, "t-oil-1", "Drain the old oil", "u-ana", new[] { "u-ana" }, DateTime.UtcNow, "t-oil");
+        AddTask(session, "t-belt", "Check belt", "u-ana", new[] { "u-ana" }, DateTime.UtcNow.AddDays(-2));
+        AddTask(session, "t-belt-1", "Tighten the belt", "u-ana", new[] { "u-ana" }, DateTime.UtcNow, "t-belt");
         TasksScene scene = Build(session);
-        LoadList(scene, 1);
+        // The panel's close reaches the controller, as the scene wires it.
+        scene.TaskPanel.OnClose.AddListener(scene.Task.OnClose);
+        LoadList(scene, 2);
 
         Open(scene, "Check oil");
         Assert.Equal("Sub Tasks (1)", Get<TextMeshProUGUI>(scene.SubTasks, "title").text);
@@ -493,6 +497,16 @@ public class Part029TasksTests
         Assert.True(scene.TaskPanel.IsPanelOpen);
         scene.Task.OnBackClick();
         Assert.False(scene.TaskPanel.IsPanelOpen);
+
+        // Closed while a sub-task is shown, then another task's sub-task: back returns to that task.
+        Open(scene, "Check oil");
+        Get<Transform>(scene.SubTasks, "linesContainer").GetComponentInChildren<TaskSubtaskLine>().OnClick();
+        scene.TaskPanel.ClosePanel();
+        Open(scene, "Check belt");
+        Get<Transform>(scene.SubTasks, "linesContainer").GetComponentInChildren<TaskSubtaskLine>().OnClick();
+        Assert.Equal("Tighten the belt", scene.Task.Headline.text);
+        scene.Task.OnBackClick();
+        Assert.Equal("Check belt", scene.Task.Headline.text);
     }
 
     [Fact]

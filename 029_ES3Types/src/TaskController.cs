@@ -91,6 +91,7 @@ public class TaskController : MonoBehaviour
     {
         IsOpen = false;
         ActiveTask = null;
+        subTasksStack.Clear();
     }
 
     public void OnBackClick()
