@@ -38,7 +38,8 @@ public class TaskDueDateController : MonoBehaviour
         if (taskDueDate.Subtract(DateTime.Now).Days < -3650)
         {
             DueDate.text = "Not Set";
-            DueDateFullDate.text = "";
+            if(DueDateFullDate)
+                DueDateFullDate.text = "";
             if (callCb)
             {
                 // Clearing the date is still reported when a callback is wanted, so the task's due
