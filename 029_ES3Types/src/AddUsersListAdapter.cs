@@ -58,7 +58,7 @@ public class AddUsersList : OSA<BaseParamsWithPrefab, SlotsViewsHolder>
     }
 
     protected override void Start() {
-        Data = new SimpleDataHelper<AppUser>(this);
+        if (Data == null) { Data = new SimpleDataHelper<AppUser>(this); }
 
         searchField.onValueChanged.AddListener((string val) => { OnSearch(); });
 

@@ -38,7 +38,8 @@ public class TaskListAdapter : OSA<BaseParamsWithPrefab, MyListItemViewsHolder>
     protected override void Start()
     {
         // Created before base.Start so Data exists before the adapter begins querying items.
-        Data = new SimpleDataHelper<MyListItemModel>(this);
+        if (Data == null)
+            Data = new SimpleDataHelper<MyListItemModel>(this);
         base.Start();
     }
 

@@ -41,7 +41,8 @@ public class TimeZoneListAdapter : OSA<BaseParamsWithPrefab, SimpleStringViewsHo
     protected override void Start()
     {
         // Created before base.Start so Data exists before the adapter begins querying items.
-        Data = new SimpleDataHelper<SimpleStringModel>(this);
+        if (Data == null)
+            Data = new SimpleDataHelper<SimpleStringModel>(this);
         base.Start();
     }
 
