@@ -58,8 +58,8 @@ public class TestMic : MonoBehaviour
         Debug.Log(string.Format(" {0} min {1} max{2}", Microphone.devices[Deviceid], minFreq, maxFreq));
 
         // Loops a 10 s buffer at the device maximum rate; a maxFreq of 0 means the device reports
-        // any rate, and then Microphone.Start picks its own default.
-        source.clip = Microphone.Start(Microphone.devices[Deviceid], true, 10, maxFreq);
+        // any rate, and then Freq is used instead.
+        source.clip = Microphone.Start(Microphone.devices[Deviceid], true, 10, maxFreq == 0 ? Freq : maxFreq);
         source.Play();
 
     }
