@@ -62,6 +62,9 @@ public class StartMainMenuJobsTests
         Assert.True(projects.GetComponent<Panel>().IsPanelOpen);
         Func<ProjectUIListItem> pumps = () => projects.GetComponentsInChildren<ProjectUIListItem>().FirstOrDefault(row => row.ProjectName.text == "Pump maintenance");
         Assert.True(Player.RunUntil(() => pumps() != null, 3000));
+        // The user opens the project once the main menu's knowledge base has its projects (which
+        // leaves no project or folder active), as a user sees the menu loaded.
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<KnowledgeBaseController>(true).IsProjectsLoaded, 3000));
         StartSession.Click(pumps().GetComponent<Button>());
         var files = Object.FindObjectOfType<ProjectFileManager>();
         Assert.True(Player.RunUntil(() => files != null && Row(files, "Daily checks") != null && Row(files, "Pump manual") != null, 3000));
