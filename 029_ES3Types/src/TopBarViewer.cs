@@ -226,7 +226,8 @@ public class TopBarViewer : Viewer<TopBarData, TopBarEvents>
     private void SetContactUsButtonVisibility()
     {
         // The contact button is shown only to guests, and only when external links are enabled.
-        contactUsButton.gameObject.SetActive(supportExternalLinks.Value && ApplicationConfig.IsLoggedAsGuest);
+        if (contactUsButton)
+            contactUsButton.gameObject.SetActive(supportExternalLinks.Value && ApplicationConfig.IsLoggedAsGuest);
     }
 
     private void OnContactUsButtonClicked()
