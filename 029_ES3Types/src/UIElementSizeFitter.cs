@@ -38,10 +38,10 @@ public class UIElementSizeFitter : MonoBehaviour
         }
         else
         {
-            // Height is also divided by pixels per unit: 540 at 100 gives 5.4, before the y offset
+            // Height uses the same canvas-unit size as width: 540 stays 540, before the y offset
             // is subtracted.
             layoutElement.preferredHeight =
-                smallestScreenSize / rootCanvas.referencePixelsPerUnit - offsets.y;
+                smallestScreenSize - offsets.y;
         }
         
         // Rebuilt 10 frames later so the parent layouts pick up the new preferred size.
