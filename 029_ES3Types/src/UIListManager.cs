@@ -39,6 +39,7 @@ public class UIListManager : MonoBehaviour
             ItemObj.transform.localScale = Vector3.one;
             ItemObj.transform.localPosition = Vector3.zero;
             ItemObj.gameObject.SetActive(true);
+            Locations.Add(ItemObj);
             UIButton ItemButton = ItemObj.GetComponent<UIButton>();
             ItemButton.Id = i;
             ItemButton.ButtonHeader.text = ButtonList[i];
@@ -47,8 +48,8 @@ public class UIListManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears only objects in Locations; items made by CreatelocationList are not added there, so
-    /// they survive a reset.
+    /// Clears only objects in Locations; items made by CreatelocationList are added there, so
+    /// a reset removes them.
     /// </summary>
     public void ResetList()
     {
