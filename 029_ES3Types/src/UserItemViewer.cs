@@ -33,6 +33,7 @@ public class UserItemViewer : MonoBehaviour
             userImage.sprite = sprite.Item1;
         });
         
+        userButton.clicked -= OnItemClicked;
         userButton.clicked += OnItemClicked;
         
         userData = data;
