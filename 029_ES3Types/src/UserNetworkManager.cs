@@ -26,8 +26,8 @@ public class UserNetworkManager
     }
 
     /// <summary>
-    /// Rejects with the raw response body; a transport failure leaves res null, which the callback
-    /// does not check, so it never reaches the rejection with a useful reason.
+    /// Rejects with the raw response body; a transport failure leaves res null and rejects with
+    /// "fail".
     /// </summary>
     public static Promise<bool> ResetPassword(string username)
     {
@@ -38,6 +38,11 @@ public class UserNetworkManager
         data.email = username;
         var req = new HTTPRequest(new Uri(url), HTTPMethods.Post, (req, res) =>
         {
+            if (res == null)
+            {
+                deferred.Reject("fail");
+                return;
+            }
             if (res.IsSuccess)
             {
                 deferred.Resolve(true);
