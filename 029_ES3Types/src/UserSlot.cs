@@ -33,11 +33,11 @@ public class UserSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         // Events are reset before subscribing so a reused slot never sends the invitation twice.
         emailInvitationButton.ResetEvents();
         emailInvitationButton.clicked += OnSendEmailClicked;
-        // When a click handler is passed, the e-mail subscription made above is removed again, and
-        // OnClick itself is never stored.
+        // When a click handler is passed, it replaces the e-mail subscription made above.
         if (OnClick != null)
         {            
             emailInvitationButton.ResetEvents();
+            emailInvitationButton.clicked += () => OnClick(user);
         }
             
     }
