@@ -119,12 +119,19 @@ public class VP8Decoder : DecoderBase
 
                         IsNewFrameAvailable = true;
                     }
+                }, (Exception ex) =>
+                {
+                    Debug.LogError("Failed to convert " + ex.Message);
                 });
                 // This is set once conversion has been started, which can be before
                 // LastDecodedData holds the new frame.
                 IsDoneDecode = true;
 
                 IsDecodingFrame = false;
+            }, (Exception ex) =>
+            {
+                IsDecodingFrame = false;
+                Debug.LogError("Failed to decode " + ex.Message);
             });
         }
         catch (Exception e)
