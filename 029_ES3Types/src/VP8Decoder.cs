@@ -52,6 +52,11 @@ public class VP8Decoder : DecoderBase
 					decoder.Height = height;
 					decoder.Start();
 					
+					TargetWidth = Mathf.FloorToInt(width * Scale);
+					TargetHeight = Mathf.FloorToInt(height * Scale);
+					TargetWidth -= (TargetWidth % 2);
+					TargetHeight -= (TargetHeight % 2);
+					
 					Debug.Log("reinit decoder " + width + " " + height);
 				}
 			}
