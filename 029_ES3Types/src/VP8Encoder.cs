@@ -40,6 +40,8 @@ public class VP8Encoder : Encoderbase
 		{
 			// but we reflesh the timer now.
 			ForceKeyFrameAfterXFramesCounter = 0;
+			encoder.ForceKeyFrame = true;
+			ForceKeyFrame = false;
 		}
 		else if (Encoderbase.DoForceKeyFrameAfterXFrames)
 		{
@@ -84,5 +86,7 @@ public class VP8Encoder : Encoderbase
 	public override void Stop()
 	{
 		encoder?.Stop();
+		encoder?.Destroy();
+		ImageConverter?.Destroy();
 	}
 }
