@@ -12,6 +12,11 @@ public class VirtualRoomConferenceAppController : MonoBehaviour
     {
     }
 
+    private void OnDestroy()
+    {
+        UnregisterEvents();
+    }
+
     public void Setup()
     {
         // Reuses the instance already cached; only the first call reads ConferenceApp.Instance.
@@ -19,8 +24,8 @@ public class VirtualRoomConferenceAppController : MonoBehaviour
         {
             globalConferenceApp = ConferenceApp.Instance;
         }
-        // Each call adds the handlers again, so calling Setup twice makes every join or leave run
-        // twice.
+        // Handlers are removed before being added, so calling Setup again does not add them twice.
+        UnregisterEvents();
         RegisterEvents();
     }
 
