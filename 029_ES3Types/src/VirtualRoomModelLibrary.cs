@@ -34,6 +34,7 @@ public class VirtualRoomModelLibrary : MonoBehaviour
         // Destroy is deferred to the end of the frame, so the list is cleared at once to drop
         // references to the destroyed items.
         AllVirtualRoomMediaLibraryUiItems.Clear();
+        AllVirtualRoomLibItems.Clear();
 
 
         if (!VirtualMeetingRoomManager.Instance.uiDataRef)
@@ -48,8 +49,7 @@ public class VirtualRoomModelLibrary : MonoBehaviour
             CreateItem(virtualRoomLibItem, AllVirtualRoomMediaLibraryUiItems.Count);
         }
 
-        // The library list is only added to here, never cleared, so calling Init again adds the
-        // same items to it a second time.
+        // The library list is cleared above and refilled here, so it stays in step with the UI list.
         VirtualMeetingRoomManager.Instance.uiDataRef.AllVirtualRoomLibItems = AllVirtualRoomLibItems;
     }
 
