@@ -111,6 +111,12 @@ public class Part029VirtualRoomsTests : System.IDisposable
         Assert.True(Player.RunUntil(() => !scene.Conference.IsInMeeting, 3000));
         Assert.True(scene.App.IsAppMute);
         Assert.Null(scene.Media.m_socketManager);
+
+        // A room without a procedure is joined too.
+        AddRoom(session, "vr-1002", "");
+        scene.Page.JoinVirtualRoom("vr-1002");
+        Assert.True(Player.RunUntil(() => scene.Conference.IsInMeeting, 3000));
+        Assert.Equal("vr-1002", scene.Media.ActiveRoom);
     }
 
     [Fact]

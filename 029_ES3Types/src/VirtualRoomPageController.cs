@@ -67,9 +67,12 @@ public class VirtualRoomPageController : FrontlineUIController
             Procedure procedure = data.procedure;
             VirtualRoomData roomData = data.room;
 
-            // LoadProcedure reads procedure.ProjectRef at once, so a null procedure from the
-            // server throws here despite the save flag.
-            LoadProcedure(procedure, procedure != null);
+            // LoadProcedure reads procedure.ProjectRef at once, so it is called only when the
+            // server sent a procedure.
+            if (procedure != null)
+            {
+                LoadProcedure(procedure, procedure != null);
+            }
 
             SupportRoomData room = new SupportRoomData(roomData.RoomName, roomData.RoomIdentifier, roomData.Password, false, "");
             room.RoomToken = roomData.RoomToken;
