@@ -89,13 +89,14 @@ public class VoiceCommandsViewer : MonoBehaviour
     
     private void OnVoiceCommandsChanged(Dictionary<string, KeyWordControl> keywords)
     {
+        ClearList();
         ShowVoiceCommands();
     }
 
     public void ShowVoiceCommands()
     {
-        // Once any button exists the list is never rebuilt, so later keyword changes are ignored
-        // until the list is cleared.
+        // Once any button exists the list is not rebuilt here; a keyword change clears the list
+        // first so it is rebuilt.
         if (CommandButtons.Count > 0)
         {
             return;
