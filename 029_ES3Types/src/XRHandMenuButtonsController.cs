@@ -16,13 +16,14 @@ public abstract class XRHandMenuButtonsController : MonoBehaviour
     protected HashSet<string> buttonsToRemove = new();
 
     /// <summary>
-    /// Removal on destroy is sent only as a left-hand request, including for right-hand buttons.
+    /// Removal on destroy is sent as both a left-hand and a right-hand request for every tracked button.
     /// </summary>
     private void OnDestroy()
     {
         foreach (string buttonName in buttonsToRemove)
         {
             handMenuService.RemoveButtonFromLeftHand(buttonName);
+            handMenuService.RemoveButtonFromRightHand(buttonName);
         }
     }
     
