@@ -50,7 +50,12 @@ public class XRMainMenuViewer : MonoBehaviour {
     private void OnIncomingCall(bool state) {
         // An incoming call always hides the menu. When the call ends, the menu comes back only if
         // it was open before.
-        SetMenuState(!state && isMainMenuOpen);
+        if(state) {
+            contentHolder.SetActive(false);
+            return;
+        }
+
+        SetMenuState(isMainMenuOpen);
     }
 
     private void OnCallDeclined() {
