@@ -60,8 +60,8 @@ public class XRProcedureMediaPanelViewer : MonoBehaviour {
     }
 
     private void OnSettingsPanelOpenChanged(bool state) {
-        // Closing settings reopens the panel even when the node has no media.
-        isProcedureMediaPanelOpen.Value = !state;
+        // Closing settings reopens the panel only when the node has media.
+        isProcedureMediaPanelOpen.Value = !state && DoesCurrentNodeHaveMedia();
     }
 
     private void SetMediaPanelVisibility(bool state) {
