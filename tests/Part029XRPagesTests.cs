@@ -206,6 +206,10 @@ public class Part029XRPagesTests
         Assert.True(Get<GameObject>(media, "contentHolder").activeSelf);
         input.onEndEdit.Invoke("4.2 bar");
         Assert.Equal(("4.2 bar", 1), (node.InputParams.Value, inputs));
+        // Back on the step after another, the field shows the typed value, not an empty hint.
+        Var<Node>("activeProcedureNode").Value = new Node { Identifier = "n-2", StepHeader = "Next" };
+        Var<Node>("activeProcedureNode").Value = node;
+        Assert.Equal("4.2 bar", input.text);
         Get<FrontlineButton>(media, "closeButton").Click();
         Assert.False(Get<GameObject>(media, "contentHolder").activeSelf);
 

@@ -185,9 +185,10 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
         if (!userInputField || data.InputParams?.Value == null)
             return;
         
-        // For barcode, number and text the field text is overwritten below, so the stored value is
-        // shown only for picture inputs.
+        // For barcode, number and text the field text is overwritten below only when no value is
+        // stored yet.
         var hasDefaultValue = !string.IsNullOrEmpty(data.InputParams.DefaultValue);
+        var hasStoredValue = !string.IsNullOrEmpty(data.InputParams.Value);
         
         userInputField.text = data.InputParams.Value;
         
@@ -199,13 +200,15 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
                 userInputField.placeholder.GetComponent<FrontlineText>().text = "Enter barcode number...";
                 // With a default the hint goes into the field text itself, e.g. default "42" gives
                 // "Enter barcode number... (default: 42)"; without one the field is empty.
-                userInputField.text = hasDefaultValue ? "Enter barcode number... (default: " + data.InputParams.DefaultValue + ")" : "";
+                if (!hasStoredValue)
+                    userInputField.text = hasDefaultValue ? "Enter barcode number... (default: " + data.InputParams.DefaultValue + ")" : "";
                 break;
             case inputTypeEnum.NUMBER:
                 userInputField.gameObject.SetActive(true);
                 userInputField.contentType = TMP_InputField.ContentType.IntegerNumber;
                 userInputField.placeholder.GetComponent<FrontlineText>().text = "Enter number...";
-                userInputField.text = hasDefaultValue ? $"Enter number... (default: " + data.InputParams.DefaultValue + ")" : "";
+                if (!hasStoredValue)
+                    userInputField.text = hasDefaultValue ? $"Enter number... (default: " + data.InputParams.DefaultValue + ")" : "";
                 break;
             case inputTypeEnum.IMAGE:
                 // Without a picture taker the method returns with the picture input still hidden.
@@ -235,7 +238,8 @@ public sealed class XRProcedureNodeViewer : BaseProcedureNodeViewer
                 userInputField.contentType = TMP_InputField.ContentType.Standard;
                 userInputField.placeholder.gameObject.SetActive(true);
                 userInputField.placeholder.GetComponent<FrontlineText>().text = "Enter text...";
-                userInputField.text = hasDefaultValue ? "Enter text... (default: " + data.InputParams.DefaultValue + ")" : "";
+                if (!hasStoredValue)
+                    userInputField.text = hasDefaultValue ? "Enter text... (default: " + data.InputParams.DefaultValue + ")" : "";
                 break;
             default:
                 // An unknown input type throws, so the rest of the node drawing after the inputs
