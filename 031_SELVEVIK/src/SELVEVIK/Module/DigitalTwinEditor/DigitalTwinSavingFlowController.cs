@@ -55,7 +55,7 @@ namespace SELVEVIK.Module.DigitalTwinEditor
 
         private void OnSaveBeforeClosing()
         {
-            // The flag is never cleared, so every later save also closes.
+            // The flag is cleared again once the save chain finishes or fails.
             closeAfterSaving = true;
             SaveNextComponent();
         }
@@ -67,6 +67,7 @@ namespace SELVEVIK.Module.DigitalTwinEditor
             hidePartsCatalogSaveConfirmationEvent.Invoke();
             openMessagePopupEvent.Invoke("Save Failed", "Failed to save changes", null);
             digitalTwinSaveQueueService.ResetQueueToDefault();
+            closeAfterSaving = false;
         }
         
         private void FinishedSaving()
@@ -74,6 +75,7 @@ namespace SELVEVIK.Module.DigitalTwinEditor
             // The catalog component is saved last, and it learns whether to close afterwards.
             savePartsCatalogComponentEvent.Invoke(closeAfterSaving);
             digitalTwinSaveQueueService.ResetQueueToDefault();
+            closeAfterSaving = false;
         }
     }
 }
