@@ -80,6 +80,8 @@ public abstract class CategorySettingsData
                     continue;
 
                 ScriptableObject dataSO = field.GetValue(this) as ScriptableObject;
+                if (dataSO == null)
+                    continue;
                 JsonUtility.FromJsonOverwrite(json: fieldJson, objectToOverwrite: dataSO);
                 // Notify is invoked after overwriting so listeners see the loaded values.
                 dataSO.GetType().GetMethod("Notify", BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.Instance).Invoke(dataSO, null) ;               
