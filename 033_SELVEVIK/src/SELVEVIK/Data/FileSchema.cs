@@ -42,9 +42,9 @@ namespace SELVEVIK.Data
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             FileSchema schema = (FileSchema)value;
-            // WriteValue takes the schema as a plain value instead of writing its fields as an
-            // object.
-            writer.WriteValue(schema);
+            // The schema's fields are written as an object by a plain serializer, so this
+            // converter is not called again for the same value.
+            JObject.FromObject(schema, new JsonSerializer()).WriteTo(writer);
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
@@ -64,9 +64,13 @@ namespace SELVEVIK.Data
                 // enum value.
                 Enum.TryParse((string)jsonData["FileType"], out fileSchema.FileType);
                 fileSchema.FileExtension = (string)jsonData["FileExtension"];
-                // Only these fields are read; size, dates, owner, project and parent folder keep
-                // their defaults.
+                // Missing size and date fields keep their defaults.
                 fileSchema.ThumbnailFileAddress = (string)jsonData["ThumbnailFileAddress"];
+                fileSchema.ParentFolder = (string)jsonData["ParentFolder"];
+                fileSchema.Size = (float?)jsonData["Size"] ?? 0f;
+                fileSchema.DateCreated = (DateTime?)jsonData["DateCreated"] ?? default(DateTime);
+                fileSchema.AddedBy = (string)jsonData["AddedBy"];
+                fileSchema.ProjectRef = (string)jsonData["ProjectRef"];
 
 
 
