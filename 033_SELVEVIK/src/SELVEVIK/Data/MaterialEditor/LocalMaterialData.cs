@@ -111,11 +111,11 @@ namespace SELVEVIK.Data.MaterialEditor
         public StandardMaterialData data;
 
         /// <summary>
-        /// Gets a new guid, and material stays null here, so GetMaterial and Name's material side
-        /// are unusable until it is assigned.
+        /// Gets a new guid and keeps the given material as the one to mutate.
         /// </summary>
         public LocalStandardMaterialData(Material material) : base(System.Guid.NewGuid().ToString())
         {
+            this.material = material;
             data = new StandardMaterialData(material);
         }
 
