@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using SELVEVIK.Runtime.JsonUtils;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace SELVEVIK.Data.ObjectTarget
@@ -97,13 +98,12 @@ namespace SELVEVIK.Data.ObjectTarget
         /// <param name="item"></param>
         public bool Equals(ObjectTargetItem item)
         {
-            // The lists are compared by reference, so two items with equal but separate part lists
-            // are not equal; CanBeSelected, CanBeVerified and ModifiedDate are not compared at
-            // all.
+            // The part id lists are compared by content and order; CanBeSelected, CanBeVerified
+            // and ModifiedDate are not compared at all.
             return ObjectTargetItemId == item.ObjectTargetItemId &&
             ObjectTargetName == item.ObjectTargetName &&
-            AffectedPartsId == item.AffectedPartsId &&
-            TargetPartsId == item.TargetPartsId &&
+            PartsIdEqual(AffectedPartsId, item.AffectedPartsId) &&
+            PartsIdEqual(TargetPartsId, item.TargetPartsId) &&
             InitialCameraViewPosition == item.InitialCameraViewPosition &&
             InitialCameraViewRotation == item.InitialCameraViewRotation &&
             DefaultTracker == item.DefaultTracker &&
@@ -111,6 +111,13 @@ namespace SELVEVIK.Data.ObjectTarget
             AffectedPartsPreviewImageLink == item.AffectedPartsPreviewImageLink &&
             TargetPreviewImageLink == item.TargetPreviewImageLink &&
             Math.Abs(ViewDistance - item.ViewDistance) <= Mathf.Epsilon;
+        }
+
+        private static bool PartsIdEqual(List<string> a, List<string> b)
+        {
+            if (a == b) return true;
+            if (a == null || b == null) return false;
+            return a.SequenceEqual(b);
         }
 
         /// <summary>
