@@ -233,7 +233,7 @@ public class AnimationBuilderMainPanelViewer : Viewer<AnimationBuilderMainPanelD
             return;
 
         transform.DOScaleX(scaleValue, 0.2f);
-        GetComponent<LayoutElement>().ignoreLayout = state;
+        GetComponent<LayoutElement>().ignoreLayout = !state;
         isOpen = state;
 
     }
