@@ -35,6 +35,12 @@ public class AnimationBuilderMetaDataController : MonoBehaviour
 
     private void SampleHiddenParts(List<InteractableObjectHolder> rootHolders)
     {
+        if (HasMetadata)
+        {
+            animationBuilderEditorMetadata.Value.HiddenParts?.Clear();
+            animationBuilderEditorMetadata.Value.IsolatedParts?.Clear();
+        }
+
         foreach (var rootHolder in rootHolders)
         {
             CollectHiddenParts(rootHolder, false);
