@@ -42,11 +42,12 @@ public class AnimationBuilderMovementControlsViewer : MonoBehaviour
     private void OnEnable()
     {
         currentPartIsHidden.OnValueChanged += OnCurretPartIsHiddenChanged;
+        hidePartToggle.SetIsOnWithoutNotify(currentPartIsHidden.Value);
     }
 
     /// <summary>
-    /// Resyncs the hide toggle before unsubscribing, since changes made while disabled would
-    /// otherwise be missed.
+    /// Resyncs the hide toggle before unsubscribing; it is resynced again on enable, since changes
+    /// made while disabled would otherwise be missed.
     /// </summary>
     private void OnDisable()
     {
