@@ -131,7 +131,7 @@ public class AnimationBuilderPreviewPanelViewer : Viewer<AnimationBuilderPreview
         // the rest hidden but kept.
         int waypointCount = waypointsTimePercentages.Count;
 
-        int waypointsExistingCount = Mathf.Min(waypointCount, currentWaypointsCount);
+        int waypointsExistingCount = Mathf.Min(waypointCount, waypointsIndicatorsHolder.childCount);
         
         // reuse existing waypoint indicators
         for (int i = 0; i < waypointsExistingCount; i++)
