@@ -282,7 +282,7 @@ public class AnimationBuilderSelectionGroup : MonoBehaviour
 
         foreach (InteractionSelectedPartsListLine line in lines)
         {
-            line.OnGroupClicked += () => selectGroupButton.SetIsOnWithoutNotify(true);
+            line.OnGroupClicked += OnLineGroupClicked;
             line.onPartRemoved += OnLineRemoved;
 
             line.SetGroupState(true, wasAnimated: false);
@@ -303,6 +303,11 @@ public class AnimationBuilderSelectionGroup : MonoBehaviour
         {
             DeleteGroup();
         }
+    }
+
+    private void OnLineGroupClicked()
+    {
+        selectGroupButton.SetIsOnWithoutNotify(true);
     }
 
     private void SelectGroup(bool state)
@@ -366,6 +371,8 @@ public class AnimationBuilderSelectionGroup : MonoBehaviour
             // Skips lines whose objects were already destroyed elsewhere.
             if (!line.IsNull())
             {
+                line.OnGroupClicked -= OnLineGroupClicked;
+                line.onPartRemoved -= OnLineRemoved;
                 var wasPartAnimated = interactionEditor.WasPartAnimated(line.relatedItem);
                 line.SetGroupState(false, wasAnimated: wasPartAnimated);
                 line.transform.parent = ungroupedContentPanel;
