@@ -42,7 +42,7 @@ public class ArPanelController : MonoBehaviour {
                 Text = () => isPlacingAr.Value ? "Cancel placement" : "Place AR",
                 Icon = AppIcons.Type.Ar_stage_place,
                 Callback = () => OnPlaceArToggle(!isPlacingAr.Value),
-                IsVisible = () => isArOpen.Value && !isPlacingAr.Value
+                IsVisible = () => isArOpen.Value
             }
         };
     }
