@@ -16,14 +16,15 @@ public class AutoHideScrollBar : MonoBehaviour, IBeginDragHandler, IEndDragHandl
     private CanvasGroup horizontalScrollCanvasGroup;
 
     /// <summary>
-    /// With OnDesktopDevices off, the component removes itself. Start still finishes this frame, so
-    /// the bars are hidden at least once.
+    /// With OnDesktopDevices off, the component removes itself. Start returns at once, so the bars
+    /// keep their current look.
     /// </summary>
     void Start()
     {
         if (!OnDesktopDevices)
         {
             Destroy(this);
+            return;
         }
         
         scrollRect = GetComponent<ScrollRect>();
