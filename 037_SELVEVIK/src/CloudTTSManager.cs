@@ -494,8 +494,8 @@ public class CloudTTSManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Both this and ToggleTTSSubSystem(bool) listen to the same variable; if that one runs first
-    /// it empties lastText and nothing is replayed here.
+    /// Both this and ToggleTTSSubSystem(bool) listen to the same variable, and that one empties
+    /// lastText; the text is taken before the delayed call, so it is still replayed.
     /// </summary>
     void OnTTSActiveChanged(bool isActive)
     {
@@ -505,7 +505,10 @@ public class CloudTTSManager : MonoBehaviour
         if (isActive)
         {
             if (!string.IsNullOrEmpty(lastText))
-                Functions.instance.CallInXFrames(() => { SayText(lastText, isActive); }, 1);
+            {
+                string textToSay = lastText;
+                Functions.instance.CallInXFrames(() => { SayText(textToSay, isActive); }, 1);
+            }
         }
     }
 
