@@ -132,10 +132,10 @@ public class CueLineManager : MonoBehaviour
     private void UpdateLines()
     {
         counter = 0;
-        NumberOfActiveLines = AlLineRenderers.Where(o => o.lineRendererRef.gameObject.activeInHierarchy).Count();
+        NumberOfActiveLines = AlLineRenderers.Where(o => o.lineRendererRef && o.lineRendererRef.gameObject.activeInHierarchy).Count();
         foreach (var lineRen in AlLineRenderers)
         {
-            if (lineRen.lineRendererRef.gameObject.activeInHierarchy)
+            if (lineRen.lineRendererRef && lineRen.lineRendererRef.gameObject.activeInHierarchy)
             {
                 if (lineRen.lineRendererRef)
                 {
