@@ -47,8 +47,9 @@ public class DigitalTwinEditorUndoRedoService : ScriptableObject
 
         foreach (var c in editorCachedUndoCommands)
         {
+            var undoCountBefore = UndoRedoManager.GetUndoStackAsList().Count;
             c.Execute();
-            await WaitForCommandExecutionToFinish();
+            await WaitForCommandExecutionToFinish(undoCountBefore);
         }
         
         // The Stack constructor pushes in list order, so the list's last item ends on top.
@@ -57,10 +58,15 @@ public class DigitalTwinEditorUndoRedoService : ScriptableObject
         ClearCache();
     }
 
-    private static UniTask WaitForCommandExecutionToFinish()
+    /// <summary>
+    /// Waits until this command is on the undo stack (it grew past undoCountBefore) and the top can
+    /// be undone; an earlier command left on top does not count.
+    /// </summary>
+    private static UniTask WaitForCommandExecutionToFinish(int undoCountBefore)
     {
         // Also stops waiting if the manager is gone, so the loop cannot hang after teardown.
-        return UniTask.WaitUntil(() => !UndoRedoManager.HasInstance || UndoRedoManager.Instance.CanUndo);
+        return UniTask.WaitUntil(() => !UndoRedoManager.HasInstance ||
+                                       (UndoRedoManager.GetUndoStackAsList().Count > undoCountBefore && UndoRedoManager.Instance.CanUndo));
     }
 
     private void OnExitDigitalTwin()
