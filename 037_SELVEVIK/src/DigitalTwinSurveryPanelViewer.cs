@@ -34,8 +34,8 @@ public class DigitalTwinSurveryPanelViewer : MonoBehaviour
 
     private void Awake()
     {
-        // Skip hides the panel directly without raising the submit event.
-        skipButton.clicked += () => TogglePanelVisibility(false);
+        // Skip hides the panel through the variable without raising the submit event.
+        skipButton.clicked += () => isProcedureSurveyVisible.Value = false;
         submitButton.clicked += OnSubmitClicked;
 
         ScreenSizeManager.Instance.onOrientationChanged += ToggleMobileView;
