@@ -115,8 +115,8 @@ public class Part037ProcedurePlayerTests
         Assert.True(survey.transform.Find("contentHolder").gameObject.activeSelf);
         var questions = survey.GetComponentsInChildren<DigitalTwinSurveyQuestionViewer>();
         Assert.Equal(2, questions.Length);
+        // The second question is left as it shows, at three stars.
         questions[0].slider.value = 5;
-        questions[1].slider.value = 2;
         Click(survey.transform.Find("submitButton").gameObject);
         Player.RunFrames(10);
         Click(summary.transform.Find("endProcedure").gameObject);
@@ -124,7 +124,7 @@ public class Part037ProcedurePlayerTests
 
         var session = backend.Store.All("procedureSessions").Single(found => (string)found["AbandonedNode"] == "completed");
         Assert.Equal(5, (int)session["AppFeedbackScore"]);
-        Assert.Equal(2, (int)session["InstructionsFeedbackScore"]);
+        Assert.Equal(3, (int)session["InstructionsFeedbackScore"]);
         Assert.Equal("Quality Survey", (string)session["DebrifNodeEntries"].Last["NodeRef"]["StepHeader"]);
         Assert.False(survey.transform.Find("contentHolder").gameObject.activeSelf);
         Assert.False(summary.transform.Find("contentHolder").gameObject.activeSelf);

@@ -23,9 +23,10 @@ public class DigitalTwinSurveyQuestionViewer : MonoBehaviour
     {
         slider.onValueChanged.AddListener(DrawStars);
         // OnEnable runs before Start, so the first reset to 3 happens before these listeners exist
-        // and is not reported.
+        // and is reported explicitly below.
         slider.onValueChanged.AddListener((value) => { OnValueChanged?.Invoke(value); });
         DrawStars(slider.value);
+        OnValueChanged?.Invoke(slider.value);
     }
 
     private void OnEnable()
