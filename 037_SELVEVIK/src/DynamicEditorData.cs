@@ -70,6 +70,16 @@ public class TransformData
     [RuntimeInspectorButton("Set", false, ButtonVisibility.InitializedObjects | ButtonVisibility.UninitializedObjects)]
     public void SetTransform()
     {
+        if (!SceneObjectsListManager.Instance)
+        {
+            ToastManager.Show("Select Gameobject in parts list", null);
+            return;
+        }
+        if (SceneObjectsListManager.Instance.ActiveGO.Count == 0)
+        {
+            ToastManager.Show("No Gameobject Selected", null);
+            return;
+        }
         Position = SceneObjectsListManager.Instance.ActiveGO[0].transform.localPosition;
         Rotation = SceneObjectsListManager.Instance.ActiveGO[0].transform.localEulerAngles;
         Scale = SceneObjectsListManager.Instance.ActiveGO[0].transform.localScale;
