@@ -51,6 +51,7 @@ public class EnumPropertyViewer : PartsCatalogPropertyViewer<string>
             Destroy(option.gameObject);
         }
         optionsList.Clear();
+        toggles.Clear();
     }
 
     private Dictionary<string, (Toggle, GameObject)> toggles = new Dictionary<string, (Toggle, GameObject)>();
