@@ -192,7 +192,11 @@ public class ExplodeViewSynchronizer : MonoBehaviour
 
         // The sender ignores its own echo, so its local state is not set again.
         if (CanSyncData)
+        {
+            if (!data.IsOpen)
+                explodeViewSyncMessage = Option.None;
             return;
+        }
 
         // The explode is only restarted for a new identifier; repeated updates for the same
         // selection only change level and multiplier.
