@@ -45,7 +45,7 @@ public class FrontlineTooltip : MonoBehaviour, IPointerEnterHandler, IPointerDow
 		if (frontlineText != null && showFullText)
 			tooltipMessage = frontlineText.text;
 
-		if (IsTextFullyVisible())
+		if (frontlineText != null && IsTextFullyVisible())
 			return;
 
 		if (!string.IsNullOrEmpty(tooltipMessage))
