@@ -62,7 +62,7 @@ namespace FrostweepGames.VoicePro
                     data[i] *= multiFactor;
                 }
 
-                localVolume += sample;
+                localVolume += sample * sample;
 
                 if ((sample - Recorder.SystemAudioLevel) > threshold)
                 {
