@@ -63,9 +63,9 @@ public class FullscreenMediaViewer : MonoBehaviour, IPointerClickHandler
     private void ShowExitFullscreenTooltip(bool isFullscreen)
     {
         // On exit, only a pending hide timer is killed before returning.
-        if (delayedCall != null && !isFullscreen)
+        if (!isFullscreen)
         {
-            delayedCall.Kill();
+            delayedCall?.Kill();
             return;
         }
 
