@@ -198,7 +198,7 @@ namespace FusionSDK {
             OnSelectedPartsChanged(null);
 
             startTime = 0;
-            endTime = 0;
+            endTime = 1.0f;
             highlightType = InteractionHighlightData.HighlightType.NONE;
 
             viewerData.HighlightDuration = 1.0f;
