@@ -100,8 +100,7 @@ public class GoogleCloudNetworkManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// On a network or HTTP error the error is only logged and the deferred is never resolved, so
-	/// callers waiting on the promise get no callback.
+	/// On a network or HTTP error the error is logged and the deferred is rejected with it.
 	/// </summary>
 	public IEnumerator ProcessVoice(Deferred<AudioClip> pro, string req, string identifier) {
 		// The setting FRONTLINE_TTS_URL points the service at another host (this machine, for the
@@ -125,6 +124,7 @@ public class GoogleCloudNetworkManager : MonoBehaviour {
 		if (_webRequest.isNetworkError || _webRequest.isHttpError)
 		{
 			Debug.Log(_webRequest.error);
+			pro.Reject(_webRequest.error);
 		}
 		else
 		{
@@ -150,7 +150,7 @@ public class GoogleCloudNetworkManager : MonoBehaviour {
 		// Falls back to a full synthesis just to read the clip length in seconds.
 		SyntisizeVoice(content, language, voiceConfig, ssml, pitch, speakingRate, sampleRateHertz).Then(clip => {
 			deferred.Resolve(clip.length);
-		});
+		}).Fail(error => deferred.Reject(error));
 		return deferred.Promise;
 	}
 
