@@ -174,13 +174,16 @@ public class InteractableObjectIntegrationServiceImplementation : InteractableOb
             }
             else
             {
-                // Parts without ColorableObject are grouped under the null key.
+                // Parts without ColorableObject have no material key and are not listed.
                 AddOrUpdateMaterialList(null, guidList => guidList.Add(obj.Identifier));
             }
 
             void AddOrUpdateMaterialList(Material material,  System.Action<List<string>> updateFunction)
             {
-                // Dictionary keys cannot be null, so the null-material branch throws here.
+                // Dictionary keys cannot be null, so a null material is skipped here.
+                if (material == null)
+                    return;
+
                 if (materials.ContainsKey(material))
                 {
                     updateFunction(materials[material]);
