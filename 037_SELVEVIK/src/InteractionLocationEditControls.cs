@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using SELVEVIK;
 using SELVEVIK.ContextMenu;
 using SELVEVIK.Tools;
@@ -397,7 +398,11 @@ public class InteractionLocationEditControls : MonoBehaviour{
         if (waypointEditor != currentWaypointEditor)
         {
             OnPrevWaypointEditorUnset(currentWaypointEditor);
+            if (currentWaypointEditor != null)
+                currentWaypointEditor.OnEditStateChanged -= OnDoneClicked;
             currentWaypointEditor = waypointEditor;
+            if (currentWaypointEditor != null)
+                currentWaypointEditor.OnEditStateChanged += OnDoneClicked;
             OnNewWaypointEditorSet(currentWaypointEditor);
         }
     }
@@ -593,8 +598,8 @@ public class InteractionLocationEditControls : MonoBehaviour{
 
 	private bool TryParseVector3(string value, out Vector3 result)
 	{
-		// Expects the "(x, y, z)" form written by CopyValues. Parsing uses the current culture, so
-		// a culture with comma decimals yields the wrong part count and fails.
+		// Expects the "(x, y, z)" form written by CopyValues. Parsing uses the invariant culture,
+		// so a dot is always read as the decimal separator.
 		var values = value.Trim('(', ')').Split(',');
 		if (values.Length != 3)
 		{
@@ -602,9 +607,9 @@ public class InteractionLocationEditControls : MonoBehaviour{
 			return false;
 		}
 
-		if (!float.TryParse(values[0], out var x) ||
-		    !float.TryParse(values[1], out var y) ||
-		    !float.TryParse(values[2], out var z))
+		if (!float.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x) ||
+		    !float.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y) ||
+		    !float.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var z))
 		{
 			result = Vector3.zero;
 			return false;
