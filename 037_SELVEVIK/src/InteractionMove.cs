@@ -203,9 +203,9 @@ public class InteractionMove : InteractionBase
 
                 if (startLoc != null && finishLoc != null)
                 {
-                    // The segment's elapsed time is divided by its animationTime, so a zero-time
-                    // segment after the first can divide by zero.
-                    var lerpedLoc = SerializedTransform.Lerp(startLoc, finishLoc, timeElapsed / segmentAnimTime);
+                    // The segment's elapsed time is divided by its animationTime; a zero-time
+                    // segment goes straight to its finish.
+                    var lerpedLoc = SerializedTransform.Lerp(startLoc, finishLoc, segmentAnimTime > 0 ? timeElapsed / segmentAnimTime : 1f);
                     var startRotation = Quaternion.Euler(startLoc.euler);
                     
                     // The render is forced only at the ends, where playback often stops.
