@@ -677,9 +677,10 @@ public class InteractionMoveEditor : InteractionEditor<InteractionCompoundData>
         {
             foreach (var moveSegment in data.moveSegments)
             {
-                // This writes the world position, while other segment updates use the pivot's
-                // local position.
-                moveSegment.targetLocation.position = part.transform.position;
+                // This writes the pivot's local position, as other segment updates do.
+                moveSegment.targetLocation.position = manager.partsSelectEditor.movables.ContainsKey(part)
+                    ? manager.partsSelectEditor.movables[part].Pivot.transform.localPosition
+                    : part.transform.localPosition;
             }
         }
         else
