@@ -220,7 +220,7 @@ public class InteractionMoveWaypointEditor : MonoBehaviour
 
         foreach (var part in selectedParts)
         {
-            if (nextWaypointData.objectLocations.ContainsKey(part))
+            if (nextWaypointData.objectLocations.ContainsKey(part) && objectLocations.ContainsKey(part))
             {
                 // Only parts that already have a location in the next waypoint are adjusted; parts
                 // new to this waypoint leave the next one untouched.
@@ -274,10 +274,10 @@ public class InteractionMoveWaypointEditor : MonoBehaviour
                 var partAngleAxis = objectLocations[part];
                 Quaternion qWorldDefault = Quaternion.Euler(partAngleAxis.euler.getVector());
                 // With a previous waypoint, the part's reference orientation is that waypoint's
-                // rotation rather than this one's. The lookup assumes every part found here also
-                // has an entry there.
-                if (previousWaypointLocations != null)
-                    qWorldDefault = Quaternion.Euler(GetPreviousWaypointLocations()[part].euler.getVector());
+                // rotation rather than this one's. Parts with no entry there keep this one's
+                // rotation.
+                if (previousWaypointLocations != null && previousWaypointLocations.TryGetValue(part, out var previousLocation))
+                    qWorldDefault = Quaternion.Euler(previousLocation.euler.getVector());
 
                 interactionEditor.manager.partsSelectEditor.movables[part].Pivot.SetFullTransform(
                     objectLocations[part], qWorldDefault, resetPosition || previousWaypointLocations == null);
