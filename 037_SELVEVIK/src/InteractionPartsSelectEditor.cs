@@ -446,6 +446,7 @@ public class InteractionPartsSelectEditor : MonoBehaviour
     {
         foreach (var original in globalCADOrignalPositions)
         {
+            if (original.Key.IsNull()) continue;
             globalOrignalPositions[original.Key] = original.Value;
         }
         globalCADOrignalPositions.Clear();
@@ -662,10 +663,11 @@ public class InteractionPartsSelectEditor : MonoBehaviour
 
     void OnDestroy()
     {
-        // The edit-mode flag set in Awake is cleared here, but button and parts-list handlers are
+        // The edit-mode flag set in Awake is cleared here, but button handlers are
         // not unsubscribed.
         ApplicationConfig.interactionEditMode = false;
         isAnimationHideAtEnd.OnValueChanged -= OnHideAtEndToggle;
+        isPartsListOpen.OnValueChanged -= TogglePartsCatalogButton;
         isMediaLibraryPanelOpen.OnValueChanged -= OnIsMediaLibraryPanelOpen;
         interactableToolCreated -= OnInteractableToolCreated;
     }
