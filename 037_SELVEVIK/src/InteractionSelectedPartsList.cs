@@ -508,7 +508,7 @@ public class InteractionSelectedPartsList : MonoBehaviour
     private void SetGroupPartsButtonState()
     {
         groupPartsButton.interactable = GetCheckedPartsCount() > 1;
-        groupPartsButton.interactable = Count > 1;
+        groupPartsButton.interactable &= Count > 1;
     }
 
     public void OnEditWaypoint(bool state)
