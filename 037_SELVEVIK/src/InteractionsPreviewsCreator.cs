@@ -175,6 +175,7 @@ public class InteractionsPreviewsCreator : MonoBehaviour
                     zeroState.ResetLocation();
                 }
             }
+            Restore();
         }
 
         IEnumerator CreateWebmPreview(InteractiveIOUI interactiveIOUI)
