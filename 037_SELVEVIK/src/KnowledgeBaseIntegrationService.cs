@@ -87,11 +87,11 @@ public class KnowledgeBaseIntegrationService : Frontline.ScriptableData.Services
         }
     
         // The scene is always tinted, even with no active twin. The color is saved to the twin
-        // only when one is active.
+        // only when one is active and has 3D settings.
         RenderSettings.skybox.SetColor("_Color", color);
         RenderSettings.fogColor = color;
         
-        if (activeDigitalTwin.Value == null)
+        if (activeDigitalTwin.Value == null || activeDigitalTwin.Value.ThreeDSettings == null)
             return;
     
         activeDigitalTwin.Value.ThreeDSettings.BackgroundColor = 
