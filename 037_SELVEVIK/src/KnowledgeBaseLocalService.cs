@@ -150,11 +150,14 @@ public class KnowledgeBaseLocalService : ScriptableObject, IKnowledgeBaseStorage
             string jsonString = UnifiedIO.File.ReadAllText(path);
             try
             {
+                if (!jsonString.TrimStart().StartsWith("[", StringComparison.Ordinal))
+                {
+                    throw new JsonSerializationException("Cache file is not a JSON array");
+                }
                 if (UnifiedIO.File.Exists(path))
                 {
-                    // The list reader is fire-and-forget, so its exceptions do not reach the catch
-                    // below. Only a synchronous failure before its first await falls through to
-                    // the dictionary parse.
+                    // The list reader is fire-and-forget and rejects the promise itself on
+                    // failure. A file that is not a JSON array falls through to the dictionary parse.
                     TryDeserializeAsList(getIdentifier, deferred, path).Forget();
                 }
             }
@@ -196,6 +199,8 @@ public class KnowledgeBaseLocalService : ScriptableObject, IKnowledgeBaseStorage
     public async UniTaskVoid TryDeserializeAsList<T>(Func<T, string> getIdentifier, uPromise.Deferred<Dictionary<string, T>> deferred, string filePath)
     {
         var allItems = new Dictionary<string, T>(StringComparer.Ordinal);
+        try
+        {
         using (var fileStream = System.IO.File.OpenRead(System.IO.Path.Combine(Application.persistentDataPath, filePath)))
         using (var streamReader = new System.IO.StreamReader(fileStream))
         using (var reader = new JsonTextReader(streamReader))
@@ -240,6 +245,11 @@ public class KnowledgeBaseLocalService : ScriptableObject, IKnowledgeBaseStorage
             }
 
             deferred.Resolve(allItems);
+        }
+        }
+        catch (Exception e)
+        {
+            deferred.Reject(e);
         }
     }
 
