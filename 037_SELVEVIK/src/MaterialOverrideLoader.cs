@@ -121,6 +121,7 @@ public class MaterialOverrideLoader : MonoBehaviour
 
     private void OnMaterialDataLoaded(MaterialEditorRemoteData obj)
     {
+        ClearDictionaries();
         foreach (var workspaceMaterialData in obj.WorkspaceMaterialDataList)
         {
             workSpaceMaterialDataDictionary.Value[workspaceMaterialData.Guid] = workspaceMaterialData;
