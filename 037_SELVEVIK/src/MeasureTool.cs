@@ -147,8 +147,8 @@ public class MeasureTool : MonoBehaviour
         isMeasuring = false;
         isStartPoint = true;
         isMeasureEnd = false;
-        startPoint.SetActive(false);
-        endPoint.SetActive(false);
+        startPoint?.SetActive(false);
+        endPoint?.SetActive(false);
         UpdateLine();
         // Assumes currCam is already set; calling StopMeasure before any Update has run throws
         // here.
