@@ -194,7 +194,7 @@ public class MemoryHelper : SingletonMonoBehavior<MemoryHelper>, IApplicationExi
                 {
                     // A material shared by several renderers is handled once, so its textures are
                     // not shrunk repeatedly.
-                    if (!matsAlreadyProcessed.Contains(mat))
+                    if (mat != null && !matsAlreadyProcessed.Contains(mat))
                     {
                         matsAlreadyProcessed.Add(mat);
                         foreach (var propName in mats)
@@ -374,7 +374,7 @@ public class MemoryHelper : SingletonMonoBehavior<MemoryHelper>, IApplicationExi
         {
             if (ApplicationConfig.AllSceneRoots[i] != null)
             {
-                Destroy(ApplicationConfig.AllSceneRoots[i]);
+                Destroy(ApplicationConfig.AllSceneRoots[i].gameObject);
             }
         }
 
