@@ -261,13 +261,17 @@ public class MobileMicRecorder : MicrophoneInterface
         {
             Debug.Log($"MobileMicrophoneRecorder: StopRecording");
             Microphone.End(DeviceName);
+            AudioListnerExtender.OnLoopback.RemoveListener(LoopbackCaptureOnDataAvailable);
             IsRecording = false;
 
             OnEnd?.Invoke();
             
-            // _lastPosition and the reference buffer are not reset here, so a restart resumes from
-            // stale state.
+            // _lastPosition and the reference buffer are reset here, so a restart begins from a
+            // clean state.
             _buffer?.Clear();
+            _lastPosition = 0;
+            LoopbackCaptureBuffer.Clear();
+            WasDelayAdded = false;
         }
     }
 
