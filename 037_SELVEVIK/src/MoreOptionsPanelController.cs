@@ -243,14 +243,14 @@ public class MoreOptionsPanelController : MonoBehaviour
     {
         ResetScene(new ResetSceneConfig { ForceCadList = true });
 
+        // Remembers whether this call turned unpublished data on, so closing only reverts a
+        // change made here, not a user's own setting.
+        didInvertUnpublishedData |= !viewUnpublishedData.Value;
+        viewUnpublishedData.Value = true;
+
         // The editor prefab is created only once; later calls reuse the existing instance.
         if (digitalTwinEditorTransform.Value == null)
         {
-            // Remembers whether this call turned unpublished data on, so closing only reverts a
-            // change made here, not a user's own setting.
-            didInvertUnpublishedData = !viewUnpublishedData.Value;
-            viewUnpublishedData.Value = true;
-            
             Instantiate(SceneRefs.instance.PartsCatalogEditorPrefab, SceneRefs.instance.mainCanvas.transform);
             // Relies on the prefab filling digitalTwinEditorTransform as it is instantiated; if it
             // does not, this line dereferences null.
