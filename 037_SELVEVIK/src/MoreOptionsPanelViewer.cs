@@ -127,7 +127,7 @@ public class MoreOptionsPanelViewer : MonoBehaviour
 
         // Initial value only; after this, isProcedureOpen changes alone drive it through
         // ToggleSupportResetScene.
-        supportResetScene.Value = isProcedureOpen.Value == false || isEditingPartsCatalog.Value == false;
+        supportResetScene.Value = isProcedureOpen.Value == false && isEditingPartsCatalog.Value == false;
         
         // Applies the current state once, since OnValueChanged only fires on later changes.
         OnEditPartsCatalog(isEditingPartsCatalog.Value);
