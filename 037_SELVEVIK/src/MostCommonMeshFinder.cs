@@ -30,7 +30,7 @@ public class MostCommonMeshFinder : MonoBehaviour
                 }
                 
                 var mf = go.GetComponent<MeshFilter>();
-                if (mf != null)
+                if (mf != null && mf.sharedMesh != null)
                 {
                     // Counting is by mesh name, so different meshes sharing a name are counted
                     // together.
