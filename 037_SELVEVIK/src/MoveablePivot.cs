@@ -218,7 +218,8 @@ public class MoveablePivot : MonoBehaviour
     }
 
     /// <summary>
-    /// Passing the current edit state flips it: in edit mode it leaves, otherwise it enters.
+    /// Passing the current edit state re-applies it: in edit mode it stays, otherwise objects stay
+    /// under control.
     /// </summary>
     public void TogglePivotEditMode(bool notifyGlobally = true)
     {
@@ -369,7 +370,7 @@ public class MoveablePivot : MonoBehaviour
         // Only acts after StartEditPivot, so repeated calls do not reset the tracker.
         if (!rotationTrackingState) return;
         rotationTrackingState = false;
-        rotationTracker.enabled = rotationTrackingState;
+        rotationTracker.enabled = true;
         rotationTracker.ReSetTracker();
         if (MeshRenderer)
         {
