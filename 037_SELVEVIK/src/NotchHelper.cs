@@ -82,9 +82,9 @@ public class NotchHelper : MonoBehaviour
         rectTransform.offsetMax = Vector3.zero;
         rectTransform.offsetMin = Vector3.zero;
 
-        // Pixel sizes are divided by the edge's world scale, capped at 0.1, to turn them into
-        // local units. A scale of 0 here would divide by zero.
-        float adjScaleX = Mathf.Min(0.1f, topEdge.transform.lossyScale.x), adjScaleY = Mathf.Min(0.1f, topEdge.transform.lossyScale.y);
+        // Pixel sizes are divided by the edge's world scale, kept at 0.1 or above, to turn them into
+        // local units.
+        float adjScaleX = Mathf.Max(0.1f, topEdge.transform.lossyScale.x), adjScaleY = Mathf.Max(0.1f, topEdge.transform.lossyScale.y);
 
         RectTransform edge = (topEdge.transform as RectTransform);
         edge.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, topHide / adjScaleY);
@@ -152,8 +152,8 @@ public class NotchHelper : MonoBehaviour
     }
 
     public bool IsEnabled() {
-        // Fitting only runs while forceEnable and isEnabled are both true.
-        if (!forceEnable) { return false; }
+        // Fitting runs while isEnabled is true, or always when forceEnable is set.
+        if (forceEnable) { return true; }
         return isEnabled; 
     }
 
