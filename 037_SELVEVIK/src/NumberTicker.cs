@@ -127,6 +127,7 @@ public class NumberTicker : MonoBehaviour
         {
             float newVal = float.Parse(value);
             Value = newVal;
+            UpdateText();
         }
         catch(Exception e)
         {
