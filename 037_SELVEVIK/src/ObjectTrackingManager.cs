@@ -286,6 +286,7 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
     public void ActivateBounds()
     {
         BoundsControl boundsControl = BoundsTransform.GetComponent<BoundsControl>();
+        BoundsControl = boundsControl;
         if (!boundsControl)
         {
             BoundsControl = BoundsTransform.AddComponent<BoundsControl>();
@@ -301,7 +302,10 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
                 BoundsControl.CalculationMethod = Microsoft.MixedReality.Toolkit.UI.BoundsControlTypes.BoundsCalculationMethod.RendererOnly;
             }
 
-            BoundsOverride.enabled = false;
+            if (BoundsOverride)
+            {
+                BoundsOverride.enabled = false;
+            }
 
             BoundsControl.Active = false;
             Invoke(nameof(SetColliderOff), 0.5f);
@@ -808,7 +812,7 @@ public class ObjectTrackingManager : MonoBehaviour, IMixedRealityPointerHandler
         UpdatedTrackingDistance += ManipulateStateDelta.z * -FrontBackMulti;
         UpdatedrackingCameraPosOffset += new Vector3(0, ManipulateStateDelta.y * -UpDownMulti, 0);
 
-        Vector3 pos = new Vector3(0, 0, UpdatedTrackingDistance);
+        Vector3 pos = new Vector3(0, 0, UpdatedTrackingDistance < 0 ? UpdatedTrackingDistance : -UpdatedTrackingDistance);
 
         InitCameraRef.transform.localPosition = pos;
         InitCameraRef.transform.parent.localPosition = UpdatedrackingCameraPosOffset;
