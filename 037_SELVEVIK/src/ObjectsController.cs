@@ -130,7 +130,7 @@ public class ObjectsController : MonoBehaviour
         // this component itself.
         if (control != prevControl)
         {
-            prevControl = control;
+            SetOffsetsIfControlChanged();
             // Set control for children
             foreach (ObjectsController child in transform.GetComponentsInChildren<ObjectsController>())
             {
@@ -177,6 +177,7 @@ public class ObjectsController : MonoBehaviour
                     Debug.LogError("Cant add the object '" + parent.name + "' to the list because its parent is already in the list.");
                     controlledObjects.Remove(parent);
                 }
+                i = Math.Min(i, controlledObjects.Count);
             }
         }
     }
