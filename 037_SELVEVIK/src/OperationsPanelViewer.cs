@@ -89,6 +89,7 @@ public class OperationsPanelViewer : MonoBehaviour
         // child of the content; both must line up for the current device.
         var customButton = customButtons[customButtonId];
         customButton.IsOn = state;
+        HandleActiveOperations(customButton, state);
         // Redrawing with IsOn already set updates the label.
         contentTransform.transform.GetChild(customButtonId).GetComponent<Viewer<CustomButton, OperationsCustomButtonEvents>>()
             .Draw(customButton);
