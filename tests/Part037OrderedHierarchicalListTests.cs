@@ -49,5 +49,10 @@ public class Part037OrderedHierarchicalListTests
         Assert.Equal("brakes", Visible(list));
         Assert.Equal(1, list.TotalCount);
         Assert.False(list.Remove(fuel));
+
+        // A removed item is gone by its identifier too: one made again under that name is listed.
+        Assert.False(list.Contains(Item("engine")));
+        list.Insert(0, Item("engine", true));
+        Assert.Equal("engine brakes", Visible(list));
     }
 }

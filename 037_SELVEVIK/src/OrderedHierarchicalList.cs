@@ -184,6 +184,7 @@ public class OrderedHierarchicalList<T> : IList<T> where T : ICollapsable
         visibleData.Clear();
         allData.Clear();
         dataMap.Clear();
+        parentWaitingList.Clear();
     }
 
     /// <summary>
@@ -216,6 +217,7 @@ public class OrderedHierarchicalList<T> : IList<T> where T : ICollapsable
 
         allData.Remove(item);
         visibleData.Remove(item);
+        dataMap.Remove(item.Identifier);
 
         while (i < allData.Count && allData[i].Indent > indent)
         {
@@ -408,7 +410,7 @@ public class OrderedHierarchicalList<T> : IList<T> where T : ICollapsable
     {
         AddItemToData(child, parent, allData);
 
-        if (!parent.IsCollapsed)
+        if (!parent.IsCollapsed && visibleData.Contains(parent))
         {
             AddItemToData(child, parent, visibleData);
         }
@@ -435,7 +437,7 @@ public class OrderedHierarchicalList<T> : IList<T> where T : ICollapsable
                 visibleData.Remove(child);
             }
 
-            if (!item.IsCollapsed)
+            if (!item.IsCollapsed && visibleData.Contains(item))
             {
                 int index = visibleData.IndexOf(item) + 1;
 
