@@ -1,5 +1,6 @@
 using System.Linq;
 using System.IO;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SELVEVIK.Tools;
 using UnityEngine;
@@ -148,7 +149,7 @@ public class Part037PartsCatalogTests
 
             UndoRedoManager.Instance.Undo();
             Assert.Equal("S-7", seal.ObjectData.Number);
-            Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-seal"));
+            Assert.Equal("S-7", PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID);
             Player.RunFrames(3);
             UndoRedoManager.Instance.Redo();
             Assert.Equal("S-8", PartsCatalogLists.DataCollection["g-seal"].MetaData.CatalogID);
@@ -191,10 +192,12 @@ public class Part037PartsCatalogTests
             var info = editor.GetComponentInChildren<PartsCatalogInfoPanelViewer>(true);
             // The command runs once it is validated, off the frame that made it.
             void Done() => Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 3000));
+            // With no catalog from the server, the editor's catalog is generated from the model.
+            string entry = JsonConvert.SerializeObject(PartsCatalogLists.DataCollection["g-seal"]);
             void Undone()
             {
                 UndoRedoManager.Instance.Undo();
-                Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-seal"));
+                Assert.Equal(entry, JsonConvert.SerializeObject(PartsCatalogLists.DataCollection["g-seal"]));
                 Player.RunFrames(3);
             }
             void Type(string viewer, string text)
@@ -261,10 +264,10 @@ public class Part037PartsCatalogTests
             Assert.True(Player.RunUntil(() => UndoRedoManager.Instance.CanUndo, 3000));
             Assert.True(PartsCatalogLists.IsPartGrouped("g-pump", true));
 
-            // One undo takes the press back: the assembly has no catalog entry again.
+            // One undo takes the press back: the assembly is no longer grouped.
             Player.RunFrames(3);
             UndoRedoManager.Instance.Undo();
-            Assert.False(PartsCatalogLists.DataCollection.ContainsKey("g-pump"));
+            Assert.False(PartsCatalogLists.IsPartGrouped("g-pump", true));
             Assert.False(UndoRedoManager.Instance.CanUndo);
         }
         finally

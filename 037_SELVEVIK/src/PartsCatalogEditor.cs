@@ -157,7 +157,7 @@ public partial class PartsCatalogEditor : MonoBehaviour
 
         var downloadedCollection = PartsCatalogLists.DataCollection;
         if (downloadedCollection == null || downloadedCollection.Count == 0)
-            PartsCatalogLists.DataCollection = (lastSavedCollection != null ? lastSavedCollection : PartsCatalogLists.GenerateDataCollectionFromObject(model));
+            PartsCatalogLists.DataCollection = (lastSavedCollection != null && lastSavedCollection.Count > 0 ? lastSavedCollection : PartsCatalogLists.GenerateDataCollectionFromObject(model));
 
         // Groups are made interactable before PopulateObjectsData so the populated objects pick up
         // that state; OnDestroy turns it off again.
