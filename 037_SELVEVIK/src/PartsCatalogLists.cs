@@ -37,7 +37,7 @@ public static class PartsCatalogLists
             Option.Do(GlobalScriptableData.GetScriptableVariable<Workspace>("Active Workspace"),
                       ws => activeWorkspace = ws);
 
-            return activeWorkspace.Value;
+            return activeWorkspace != null ? activeWorkspace.Value : default;
         }
     }
     public static string mainModelIdentifier;
@@ -425,7 +425,7 @@ public static class PartsCatalogLists
         result =>
         {
             Debug.LogError($"Failed to get parts catalog data. Model id = {modelId}");
-            switch (result.StatusCode)
+            switch (result?.StatusCode)
             {
                 // 532 and 533 only add specific log text; every error path still calls onFail.
                 case 532:
@@ -503,7 +503,7 @@ public static class PartsCatalogLists
         },
         res =>
         {
-            switch (res.StatusCode)
+            switch (res?.StatusCode)
             {
                 case 532:
                     Debug.LogError($"Model with id '{modelId}' does not exists.");
@@ -591,6 +591,7 @@ public static class PartsCatalogLists
             onFail: () =>  // Fail
             {
                 isLoading = false;
+                mainModelIdentifier = modelId;
                 LoadListsLocally();
                 onFinished?.Invoke();
             }
