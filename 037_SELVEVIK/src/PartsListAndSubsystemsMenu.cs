@@ -147,6 +147,7 @@ public class PartsListAndSubsystemsMenu : MonoBehaviour, IPointerClickHandler, I
         });
 
         partsListPanel.OnClose.AddListener(OnSubPanelClose);
+        subSystemsPanel.OnClose.AddListener(delegate { IsSubsystemPanelOpen = false; });
         subSystemsPanel.OnClose.AddListener(OnSubPanelClose);
         // Closing the outer panel closes both children and reports both lists as hidden, so
         // listeners never see a list as shown while the menu is closed.
