@@ -328,8 +328,9 @@ public class PivotsManager : MonoBehaviour
     {
         selectedObjects.Remove(unSelected);
 
-        // The part is dropped from every group list too, though its GroupId is left as it is.
+        // The part is dropped from every group list too, and its GroupId is cleared.
         groupIdToMovedByPivots.Values.ForEach(list => list.Remove(unSelected));
+        unSelected.GroupId = NO_GROUP_ID;
         if (selectedObjects.Count == 0)
             DisableMoveGizmos();
     }
