@@ -76,8 +76,9 @@ public class PlacementSettingsViewer : MonoBehaviour
     
     private void ToggleContinuousTracking(bool state)
     {
-        // Assumes an active tracking manager exists; OnEnable only syncs the button when one does.
-        ObjectTrackingManager.ActiveObjectTrackingManager.IsContinousTracking = state;
+        // Only applied when an active tracking manager exists; OnEnable only syncs the button when one does.
+        if (ObjectTrackingManager.ActiveObjectTrackingManager)
+            ObjectTrackingManager.ActiveObjectTrackingManager.IsContinousTracking = state;
     }
     
     private void ToggleContinuousTrackingButton(bool state)
