@@ -36,9 +36,9 @@ public class PlayTTSViewer : MonoBehaviour
 
     private void OnEndNodeChanged(bool state)
     {
-        // Hides the toggle directly on the end node, without going through Draw; Draw applies the
-        // same end-node rule together with the active flag.
-        playToggle.gameObject.SetActive(state == false);
+        // Sets the toggle's visibility directly, without going through Draw, using the same
+        // end-node and active-flag rule that Draw applies.
+        playToggle.gameObject.SetActive(state == false && isTTSActive.Value);
     }
 
     private void OnTTSStateChanged(CloudTTSManager.TTSState state)
