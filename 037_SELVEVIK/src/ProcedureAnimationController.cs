@@ -393,9 +393,8 @@ public class ProcedureAnimationController : MonoBehaviour
     {
         if (!isProcedureAnimationPlaying.Value)
         {
-            isProcedureAnimationPlaying.Value = true;
             activeProcedureNodeTime.Value = 0;
-            StartCoroutine(PlayStepSlider());
+            isProcedureAnimationPlaying.Value = true;
         }
         else
         {
