@@ -133,10 +133,10 @@ public class ProcedureCameraService : ScriptableObject {
             return;
         GameObject cameraLocation = null;
         float zDistance = 0;
-        // Requires a node, interaction items and an in-range index. The reference check reads item
-        // 0, not the item at the active index.
+        // Requires a node, interaction items and an in-range index. The reference check reads the
+        // item at the active index.
         if (activeProcedureNode.Value != null &&activeProcedureNode.Value.NodeInteractionItems!=null && activeProcedureNode.Value.NodeInteractionItems.Count>activeInteractionIndex.Value
-            && activeProcedureNode.Value.NodeInteractionItems[0].InteractionIouiRef) {
+            && activeProcedureNode.Value.NodeInteractionItems[activeInteractionIndex.Value].InteractionIouiRef) {
             cameraLocation = activeProcedureNode.Value.NodeInteractionItems[activeInteractionIndex.Value]
                 .InteractionIouiRef.CameraLocation;
             zDistance = activeProcedureNode.Value.NodeInteractionItems[activeInteractionIndex.Value]
