@@ -2147,8 +2147,8 @@ public partial class ProcedureFlowController : MonoBehaviour
             ActivateProcedureSameMode(origProc);
             PlayLastAnimationFrame();
             nextStepIndex = 0;
-            // This early exit leaves nextNodeLock set, so a later NextNodeIE is rejected until the
-            // flag is cleared elsewhere, such as by TryActivateNodeObjectTarget.
+            // The lock is released before this early exit, so the reopened procedure can advance.
+            nextNodeLock = false;
             yield break;
         }
 
@@ -2707,8 +2707,8 @@ public partial class ProcedureFlowController : MonoBehaviour
     }
 
     /// <summary>
-    /// Replays history to rebuild the scene. Stack.ToList lists the newest step first, so the
-    /// newest is fast-forwarded first and the oldest is played last.
+    /// Replays history to rebuild the scene. The stack lists the newest step first, so it is
+    /// reversed: the oldest is fast-forwarded first and the newest is played last.
     /// </summary>
     private void ReplayNodeHistory()
     {
@@ -2718,7 +2718,7 @@ public partial class ProcedureFlowController : MonoBehaviour
             return;
         }
 
-        List<string> identifiers = activeProcedureHistory.Value.ToList()
+        List<string> identifiers = activeProcedureHistory.Value.Reverse()
             .Select(historyItem => historyItem.node)
             .ToList()
             .Select(node => node.Identifier)
@@ -2744,7 +2744,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
     /// <summary>
     /// Runs a step to its end without animation, or to its start when isBack is set, and records
-    /// the active node in history, not the replayed node.
+    /// the replayed node in history.
     /// </summary>
     public void FakePlayStep(string identifier, bool isBack = false)
     {
@@ -2798,7 +2798,7 @@ public partial class ProcedureFlowController : MonoBehaviour
 
             if (isBack == false)
             {
-                NodeHistoryData d = new NodeHistoryData(activeProcedureNode.Value, activeProcedure.Value,
+                NodeHistoryData d = new NodeHistoryData(node, activeProcedure.Value,
                     nestedProcedureStack.Value);
                 activeProcedureHistory.Value.Push(d);
             }
