@@ -78,8 +78,8 @@ public class XRProcedureNavigationViewer : MonoBehaviour {
 
         // A node with no outgoing connections shows "End" with the apply icon instead of "Next
         // Step".
-        nextButton.textRef.text = data.ConnectionsData.Count > 0 ? "Next Step" : "End";
-        nextButton.iconRef.Icon = data.ConnectionsData.Count > 0 ? AppIcons.Type.NextStep : AppIcons.Type.CheckMark;
+        nextButton.textRef.text = data.ConnectionsData?.Count is > 0 ? "Next Step" : "End";
+        nextButton.iconRef.Icon = data.ConnectionsData?.Count is > 0 ? AppIcons.Type.NextStep : AppIcons.Type.CheckMark;
         var nodeState = DetermineNodeState();
         switch(nodeState) {
             case NodeState.EndNode:
@@ -126,11 +126,11 @@ public class XRProcedureNavigationViewer : MonoBehaviour {
             return NodeState.NotActiveOrNotAllowed;
         }
 
-        if(activeProcedureNode.Value.ConnectionsData.Count > 1) {
+        if(activeProcedureNode.Value.ConnectionsData?.Count > 1) {
             return NodeState.MultipleConnections;
         }
 
-        if(activeProcedureNode.Value.ConnectionsData.Count > 0) {
+        if(activeProcedureNode.Value.ConnectionsData?.Count is > 0) {
             return NodeState.HasNextNode;
         }
 

@@ -346,11 +346,11 @@ public class ProcedurePlayerViewer : MonoBehaviour {
         if (!ProcedureModsManager.ActiveMod.Features.ALLOW_NEXT_SKIP)
             return NodeState.NotActiveOrNotAllowed;
 
-        // Assumes the active node and its ConnectionsData are both non-null.
-        if (activeProcedureNode.Value.ConnectionsData.Count > 1)
+        // Assumes the active node is non-null; a null ConnectionsData counts as no connections.
+        if (activeProcedureNode.Value.ConnectionsData?.Count > 1)
             return NodeState.MultipleConnections;
 
-        if (activeProcedureNode.Value.ConnectionsData.Count != 0)
+        if (activeProcedureNode.Value.ConnectionsData?.Count is > 0)
             return NodeState.HasNextNode;
 
         return NodeState.Default;
