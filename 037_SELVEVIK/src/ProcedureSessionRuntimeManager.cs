@@ -98,7 +98,7 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
     {
         // The string-input refresh runs only after the upload succeeds; on a failed upload the
         // callback gets null and nothing is updated.
-        SetInputMedia(activeProcedureNode.Value, sprite, (_, _) => UpdateNodeStringInput());
+        SetInputMedia(activeProcedureNode.Value, sprite, (_, session) => UpdateNodeInput(activeProcedureNode.Value, session));
     }
 
     private void UpdateNodeStringInput()
@@ -180,9 +180,9 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
             if(!item.WasSynced)
                 SentSessionToServer(item);
 
-            // Skips the video upload when no video file id exists yet and a local video id is set
-            // (non-empty).
-            if (string.IsNullOrEmpty(item.VideoFileId) && item.LocalVideoFileId != "")
+            // Skips the video upload when a video file id already exists or no local video id is
+            // set.
+            if (!string.IsNullOrEmpty(item.VideoFileId) || string.IsNullOrEmpty(item.LocalVideoFileId))
                 continue;
 
             // The local video file is looked up by the session id as its file name.
@@ -194,11 +194,10 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
 
             NetworkManager.SendFileToServer(File.ReadAllBytes(item.ProcedureSessionId), item.ProcedureName).Then(data =>
             {
-                // The upload result is matched back to its session by the returned FileName, which
-                // must equal the ProcedureSessionId.
-                var s = AllLocalSessions.Find(s => s.ProcedureSessionId == data.FileName);
-                s.VideoFileId = data.FileId;
-                SentSessionToServer(s);
+                // The upload result is stored on the session it was sent for; the returned
+                // FileName is the procedure name, which does not identify the session.
+                item.VideoFileId = data.FileId;
+                SentSessionToServer(item);
                 SaveAllSessions();
             }).
                 Progress(o => Debug.Log(o));
@@ -349,10 +348,10 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
         }
         Debug.LogWarning("Node " + node.Identifier + " not found");
     }
-    private void SetInputMedia(Node node, FileSchema FileSchema)
+    private void SetInputMedia(Node node, FileSchema FileSchema, ProcedureSession session)
     {
-        activeProcedureSession.Value.inputMedia[node] = new ProcedureSessionMediaEntry(FileSchema, "Input of Node " + node.Identifier);
-        UpdateSessionMedia();
+        session.inputMedia[node] = new ProcedureSessionMediaEntry(FileSchema, "Input of Node " + node.Identifier);
+        UpdateSessionMedia(session);
     }
     public void SetInputMedia(Node node, Sprite sprite, UnityAction<FileSchema, ProcedureSession> cb)
     {
@@ -363,19 +362,20 @@ public class ProcedureSessionRuntimeManager : MonoBehaviour
             {
                 var id = FileSchema.FileId;
                 Debug.Log($"Uploaded input texture, got id: {id}");
+                if (session == null) return;
                 cb?.Invoke(FileSchema, session);
-                SetInputMedia(node, FileSchema);
+                SetInputMedia(node, FileSchema, session);
                 SentSessionToServer(session);
             }
         });
     }
-    private void UpdateSessionMedia()
+    private void UpdateSessionMedia(ProcedureSession session)
     {
-        Debug.Log(string.Format("Updating session media {0} inputs", activeProcedureSession.Value.inputMedia.Count));
-        activeProcedureSession.Value.SessionMedia.Clear();
-        foreach (var item in activeProcedureSession.Value.inputMedia)
+        Debug.Log(string.Format("Updating session media {0} inputs", session.inputMedia.Count));
+        session.SessionMedia.Clear();
+        foreach (var item in session.inputMedia)
         {
-            activeProcedureSession.Value.SessionMedia.Add(item.Value);
+            session.SessionMedia.Add(item.Value);
         }
     }
     public void UploadMediaToSession(string fileName, Sprite sprite, UnityAction<FileSchema> cb)
