@@ -28,6 +28,11 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
 
     protected bool IsSearching => (searchedItems != null);
 
+    private int GetVisibleCount()
+    {
+        return IsSearching ? searchedItems.Count : DataCollection.Count;
+    }
+
     /// <summary>
     /// A new holder is drawn and wired straight away.
     /// </summary>
@@ -73,7 +78,7 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
     {
         Functions.instance.ExecuteByCondition(() => IsInitialized, () =>
         {
-            ResetItems(DataCollection.Count);
+            ResetItems(GetVisibleCount());
             Refresh();
         });
     }
@@ -100,7 +105,7 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
             return;
         }
         
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
@@ -111,15 +116,16 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
             DataCollection.Add(item, parentID);
         }
 
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
     public void Remove(TData data)
     {
         DataCollection.Remove(data);
+        searchedItems?.Remove(data);
 
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
@@ -128,9 +134,10 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
         foreach (var item in data)
         {
             DataCollection.Remove(item);
+            searchedItems?.Remove(item);
         }
 
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
@@ -143,7 +150,7 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
     {
         DataCollection.CollapseItem(data.Identifier, includeChildren);
 
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
@@ -156,7 +163,7 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
             return;
         }
         
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
     }
 
@@ -164,14 +171,15 @@ public abstract class RecycleHierarchyList<TData, TEvents> : OSA<Com.TheFallenGa
     {
         DataCollection.OpenItemPath(data.Identifier);
         
-        ScrollToItem(data);
-        
-        ResetItems(DataCollection.Count);
+        ResetItems(GetVisibleCount());
         Refresh();
+        
+        ScrollToItem(data);
     }
     
     public void Clear() {
         DataCollection.Clear();
+        searchedItems?.Clear();
         RefreshList();
     }
 
