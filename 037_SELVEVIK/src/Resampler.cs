@@ -42,8 +42,8 @@ public class Resampler
             for (int i = 0; i < numTargetSamples; i++)
             {
                 // Integer multiply comes before the divide, so the index stays exact at ratio
-                // multiples; the product can overflow for long inputs.
-                int sampleIndex = i * originalSampleRate / targetSampleRate * 2;
+                // multiples; the product is taken in 64 bits so long inputs stay in range.
+                int sampleIndex = (int) ((long) i * originalSampleRate / targetSampleRate) * 2;
                 resampledSamples[i * 2] = samples[sampleIndex];
                 resampledSamples[i * 2 + 1] = samples[sampleIndex + 1];
             }
@@ -61,7 +61,7 @@ public class Resampler
             for (int i = 0; i < numTargetSamples; i++)
             {
                 // Fractional ratios floor the index, so upsampling repeats samples.
-                int sampleIndex = i * originalSampleRate / targetSampleRate;
+                int sampleIndex = (int) ((long) i * originalSampleRate / targetSampleRate);
                 resampledSamples[i] = samples[sampleIndex];
             }
 
