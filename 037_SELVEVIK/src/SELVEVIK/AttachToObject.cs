@@ -107,9 +107,9 @@ namespace SELVEVIK {
                         var attachedRotation = IsWorldSpace ? this.AttachedToObject.transform.eulerAngles : this.AttachedToObject.transform.localEulerAngles;
 
                         if (XEnable) {
-                            // The X channel reads the target's z angle, not its x angle.
-                            var accumalatedVar = attachedRotation.z - AccumalatedDiff.x;
-                            AccumalatedDiff.x = attachedRotation.z;
+                            // The X channel reads the target's x angle.
+                            var accumalatedVar = attachedRotation.x - AccumalatedDiff.x;
+                            AccumalatedDiff.x = attachedRotation.x;
                             // Euler angles jump at the 0/360 boundary; a change beyond ±180 is
                             // wrapped, e.g. 359 to 1 gives -358, corrected to +2.
                             if (Mathf.Abs(accumalatedVar) > this.MaxValue) {
