@@ -199,7 +199,7 @@ namespace SELVEVIK.Data
 
         public void CheckConnection()
         {
-            if (!string.IsNullOrEmpty(Static.ApplicationConfig.ActiveUser.UserName))
+            if (!string.IsNullOrEmpty(Static.ApplicationConfig.ActiveUser?.UserName))
             {
                 isConnected = true;
             }
