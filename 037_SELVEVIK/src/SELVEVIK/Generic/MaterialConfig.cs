@@ -116,7 +116,7 @@ namespace SELVEVIK.Generic
                         {
                             if (!enabledKeywords.Contains(keyword))
                             {
-                                oppositeKeywords[keyword] = false;
+                                if (!oppositeKeywords.ContainsKey(keyword)) oppositeKeywords[keyword] = false;
                                 material.EnableKeyword(keyword);
                             }
                         }
