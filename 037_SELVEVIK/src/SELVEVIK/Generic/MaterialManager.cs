@@ -175,15 +175,14 @@ namespace SELVEVIK.Generic
             }
             renderersWithMaterials = new Dictionary<Renderer, List<Material>>(0);
 
-            // Every manager that is destroyed with Materials set also empties the shared list,
-            // including entries from other managers.
+            // A manager destroyed with Materials set also unloads them; the shared x-ray list lost
+            // only this manager, above.
             if (Materials == null) return;
             for (int i = Materials.Count - 1; i >= 0; i--)
             {
                 Resources.UnloadAsset(Materials[i]);
             }
             Materials = new List<Material>(0);
-            currentXRays.Clear();
 
 
         }
@@ -226,7 +225,7 @@ namespace SELVEVIK.Generic
 
             // The default is the main device's first filtered object, or the scene's main model
             // when that filter is empty.
-            GameObject go = SingletonMonoBehavior<UIData>.Instance.SceneData.MainDevice?.DeviceMaterialManager.GameObjectsFilter.Count != 0
+            GameObject go = (SingletonMonoBehavior<UIData>.Instance.SceneData.MainDevice?.DeviceMaterialManager.GameObjectsFilter.Count ?? 0) != 0
                 ? SingletonMonoBehavior<UIData>.Instance.SceneData.MainDevice?.DeviceMaterialManager.GameObjectsFilter[0]
                 : SingletonMonoBehavior<UIData>.Instance.SceneData.MainModel;
 
