@@ -117,7 +117,8 @@ namespace SELVEVIK {
             }
 
             var extractForwardScript = meshObject.GetComponent<ForwardMouseEvents>();
-            if (extractForwardScript == null) {
+            var addedHere = extractForwardScript == null;
+            if (addedHere) {
                 extractForwardScript = meshObject.AddComponent<ForwardMouseEvents>();
             }
 
@@ -126,7 +127,9 @@ namespace SELVEVIK {
             }
 
             extractForwardScript.ForwadMouseEventsGameObject = this.gameObject;
-            forwardMouseScripts.Add(extractForwardScript);
+            if (addedHere) {
+                forwardMouseScripts.Add(extractForwardScript);
+            }
         }
 
         private void RemoveForwardEvents() {
@@ -192,6 +195,10 @@ namespace SELVEVIK {
                 return null;
             }
             activatorObjectScript.ForceActivatorOn = forceActivatorOn;
+
+            if (activeProcedureActivators == null) {
+                GetStaticScriptableItems();
+            }
 
             // An object is never listed twice, but listeners are notified even when nothing
             // changed.
