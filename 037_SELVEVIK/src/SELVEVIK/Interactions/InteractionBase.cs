@@ -32,7 +32,7 @@ namespace SELVEVIK.Interactions
 
         public string Serialize() => JsonConvert.SerializeObject(this, jsonSettings);
         public static InteractionBaseData Deserialize(string jsonData) =>
-            JsonConvert.DeserializeObject<InteractionCompoundData>(jsonData, jsonSettings);
+            JsonConvert.DeserializeObject<InteractionBaseData>(jsonData, jsonSettings);
 
         public virtual List<GameObject> GetSelected()
         {
