@@ -10,7 +10,7 @@ using SELVEVIK;
 /// The base for project browser rows: selection with Ctrl multi-select, colours, drag and drop, and
 /// right click, all through ProjectFileManager.
 /// </summary>
-public class ListItemBase : MonoBehaviour, IPointerClickHandler, IEventSystemHandler, IPointerEnterHandler, IPointerExitHandler
+public class ListItemBase : MonoBehaviour, IPointerClickHandler, IEventSystemHandler, IPointerEnterHandler, IPointerExitHandler, IDropHandler, IDragHandler, IEndDragHandler
 {
     public Text[] ItemTexts;
     public TextMeshProUGUI Filename;

@@ -9,7 +9,7 @@ namespace SELVEVIK.Lists
     /// <summary>
     /// Shared selection, hover, drag and right-click logic for rows in the project file view.
     /// </summary>
-    public class ListItemBase : MonoBehaviour, IPointerClickHandler
+    public class ListItemBase : MonoBehaviour, IPointerClickHandler, IDropHandler, IDragHandler, IEndDragHandler
     {
 
         public Text[]          ItemTexts;
