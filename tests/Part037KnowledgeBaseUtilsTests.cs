@@ -75,6 +75,12 @@ public class Part037KnowledgeBaseUtilsTests
         Assert.Equal("Pull seal", twin.customInteractionsData["step-seal"].ActionName);
         Assert.Equal(new[] { "step-open", "step-seal" }, twin.customInteractionsData.Keys.OrderBy(step => step));
         Assert.Equal(2, LocalCache.Load<List<CustomInteractionData>>(LocalCache.customInteractionsFile).Reduce(() => null).Count);
+
+        // A twin with no interactions of its own takes none of the cached twin's.
+        var manual = new Procedure { ProcedureIdentifier = "i-manual", ProjectRef = "p-pumps" };
+        Asset<ScriptableVariable<Procedure>>(panel, "activeModel").Value = manual;
+        Part037Host.Await(() => KnowledgebaseUtils.DoneSettingCustomInteractionData);
+        Assert.Null(manual.customInteractionsData);
     }
     /// <summary>
     /// The start's main menu holds the twin's procedures controller: the twin the knowledge base

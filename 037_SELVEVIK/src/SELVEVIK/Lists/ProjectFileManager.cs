@@ -439,9 +439,9 @@ namespace SELVEVIK.Lists
                 FolderUpGridGO.transform.SetSiblingIndex(0);
             }
 
-            for (int i = indexOffset; i < sortedFolders.Count; i++)
+            for (int i = 0; i < sortedFolders.Count; i++)
             {
-                sortedFolders[i].transform.SetSiblingIndex(i);
+                sortedFolders[i].transform.SetSiblingIndex(i + indexOffset);
             }
 
             List<ProcedureListItem> sortedProcedures = ProcedureList.OrderBy(item => item.ThisProcedure.DateCreated).ToList();
@@ -460,9 +460,9 @@ namespace SELVEVIK.Lists
                 indexOffset = 1;
                 FolderUpGridGO.transform.SetSiblingIndex(0);
             }
-            for (int i = indexOffset; i < sortedFolders.Count; i++)
+            for (int i = 0; i < sortedFolders.Count; i++)
             {
-                sortedFolders[i].transform.SetSiblingIndex(i);
+                sortedFolders[i].transform.SetSiblingIndex(i + indexOffset);
             }
            
             List<ProcedureListItem> sortedProcedures = ProcedureList.OrderBy(item => item.ThisProcedure.LastUpdate).ToList();
@@ -516,9 +516,11 @@ namespace SELVEVIK.Lists
             {
                 if (ApplicationConfig.LoadedProcedure.customInteractionsData == null)
                 {
-                    // Cached interactions are applied first. The server response below then
-                    // replaces them and refreshes the cache.
-                    LocalCache.Load<List<CustomInteractionData>>("customInteractions").Do(SetCustomInteractionsData);
+                    // Cached interactions of this procedure are applied first. The server response
+                    // below then replaces them and refreshes the cache.
+                    LocalCache.Load<List<CustomInteractionData>>("customInteractions")
+                        .Select(list => list.FindAll(data => data.ProcedureRef == ApplicationConfig.LoadedProcedure.ProcedureIdentifier))
+                        .Do(SetCustomInteractionsData);
                 }
                 CustomInteractionsNetworkManager.GetAllProcedureInteractions(ApplicationConfig.LoadedProcedure.ProcedureIdentifier, ApplicationConfig.LoadedProcedure.ProjectRef,
                     (customInteractionsData) =>

@@ -259,12 +259,14 @@ namespace Frontline.Utils.KnowledgeBase
 
             DoneSettingCustomInteractionData = false;
 
-            // The cached list is used only when the procedure has no interactions yet. The network
-            // request below runs either way and overwrites the result when it returns.
+            // The cached list is used only when the procedure has no interactions yet, and only
+            // its own entries are taken from it. The network request below runs either way and
+            // overwrites the result when it returns.
             if (activeModel.customInteractionsData is null)
             {
                 SELVEVIK.FunctionalPatterns.Option
-                    .Do<List<CustomInteractionData>>(LocalCache.Load<List<CustomInteractionData>>("customInteractions"), SetCustomInteractionsData(activeModel));
+                    .Do<List<CustomInteractionData>>(SELVEVIK.FunctionalPatterns.Option.Select(LocalCache.Load<List<CustomInteractionData>>("customInteractions"),
+                        list => list.FindAll(data => data.ProcedureRef == activeModel.ProcedureIdentifier)), SetCustomInteractionsData(activeModel));
             }
 
             CustomInteractionsNetworkManager.GetAllProcedureInteractions(activeModel.ProcedureIdentifier, activeModel.ProjectRef, (customInteractionsData) =>
