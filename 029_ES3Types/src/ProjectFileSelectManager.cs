@@ -158,10 +158,11 @@ public class ProjectFileSelectManager : Panel
         g.transform.localScale = Vector3.one;
 
         AllProcedures.Add(mbListItem);
-        // This assumes the parent has a ListItemHeader; for the root folder the parent is
-        // ListContentBase, which then needs one too.
-        var show = g.transform.parent.GetComponent<ListItemHeader>().IsOpen;
-        g.SetActive(show);
+        // For the root folder the parent is ListContentBase, which may have no ListItemHeader;
+        // its items are then shown and the header steps below are skipped.
+        var parentHeader = g.transform.parent.GetComponent<ListItemHeader>();
+        g.SetActive(!parentHeader || parentHeader.IsOpen);
+        if (!parentHeader) return;
 
         // Makes a header restore to closed after a search.
         g.transform.parent.GetComponent<ListItemHeader>().PreSearchState = false;

@@ -188,8 +188,14 @@ namespace SELVEVIK.Lists.Project_Files
 	        button.transform.localScale = Vector3.one;
 	        AllProcedures.Add(probRef);
             
-	        bool isOpen = button.transform.parent.GetComponent<ListItemHeader>().IsOpen;
+	        ListItemHeader parentHeader = button.transform.parent.GetComponent<ListItemHeader>();
+	        bool isOpen = !parentHeader || parentHeader.IsOpen;
 	        button.SetActive(isOpen);
+
+	        if (!parentHeader)
+	        {
+		        return;
+	        }
 
 	        button.transform.parent.GetComponent<ListItemHeader>().PreSearchState = false;
 
