@@ -187,6 +187,7 @@ namespace SELVEVIK.Lists.SceneObjects
             animationBuilderToolAddedEvent -= OnAnimationBuilderToolAdded;
             animationBuilderToolRemovedEvent -= OnAnimationBuilderToolRemoved;
             SELVEVIK.Managers.HighlightManager.Instance.OnHighlight -= OnHighlight;
+            RuntimeSceneManager.Instance.onVisibilityChanged -= OnVisibilityChanged;
         }
 
         protected override void Start()
@@ -568,6 +569,8 @@ namespace SELVEVIK.Lists.SceneObjects
         {
             if (updateAllInteractables)
             {
+                List<InteractableObjectHolder> shownItems = ItemsToShow;
+                ItemsToShow = new List<InteractableObjectHolder>();
                 foreach (InteractableObjectHolder holder in RuntimeSceneManager.Instance.allSceneInteractableObjects)
                 {
                     holder.ThisInteractableObject.HasPartName = true;
@@ -582,7 +585,7 @@ namespace SELVEVIK.Lists.SceneObjects
                 }
                 // The walk here only refreshes holder state; the items collected are discarded and
                 // the displayed data is not reset.
-                ItemsToShow.Clear();
+                ItemsToShow = shownItems;
             }
 
             // Only item views active in the hierarchy are redrawn; recycled hidden views update
@@ -652,9 +655,8 @@ namespace SELVEVIK.Lists.SceneObjects
                     // first root holder only because wasSearching is reset at once.
                     if (wasSearching)
                     {
-                        // Assigning isPausingSlicer turns the slicer back on only when the search
-                        // had turned it off.
-                        isSlicerOn.Value = isPausingSlicer;
+                        // The slicer is turned back on only when the search had turned it off.
+                        if (isPausingSlicer) isSlicerOn.Value = true;
                         isPausingSlicer = false;
                         wasSearching = false;
                         foreach (InteractableObjectHolder selectedHolder in SelectedHolderRef)
@@ -1292,9 +1294,9 @@ namespace SELVEVIK.Lists.SceneObjects
 
         private void ResetSearch()
         {
-            // Setting the text without notifying skips OnSearch, so IsSearching stays as it was
-            // until the next search.
+            // Setting the text without notifying skips OnSearch, so IsSearching is cleared here.
             SearchField.SetTextWithoutNotify("");
+            IsSearching = false;
         }
 
         public void HighlightElement(GameObject gameObjectToHighlight, bool state, bool updateList = true)
