@@ -106,12 +106,13 @@ namespace SELVEVIK.Managers
             FileName.text = "";
             Type.text = "";
             SetFileTypeTexture("none");
+            ThisFileSchema = default(FileSchema);
             OnUpdateAttachment.Invoke();
         }
 
         /// <summary>
-        /// Same reset as ClearAttachment but without raising OnUpdateAttachment, for refilling the
-        /// panel without signalling a change.
+        /// Clears the shown fields as ClearAttachment does, but keeps ThisFileSchema and raises no
+        /// OnUpdateAttachment, for refilling the panel without signalling a change.
         /// </summary>
         public void ClearData()
         {
