@@ -192,9 +192,9 @@ namespace SELVEVIK.Managers
             bool refreshUI = true)
         {
             ClearToBeDestroyed();
-            // With ignoreIfHighlighted set, nothing is done, not even the event. Only null options
-            // or options with that flag cleared highlight.
-            if (options == null || !options.ignoreIfHighlighted)
+            // With ignoreIfHighlighted set, an object that is already highlighted is skipped, not
+            // even the event fires. Otherwise the object is highlighted.
+            if (options == null || !options.ignoreIfHighlighted || !HighlightedObjects.ContainsKey(go))
             {
                 highlightedObjs.Add(go);
                 OnHighlight?.Invoke(go, color, options, true, refreshUI);
@@ -257,8 +257,14 @@ namespace SELVEVIK.Managers
             }
 
             // A component waiting in toBeDestroyed is already marked for destruction and must not
-            // be re-enabled. In that case it is still non-null and is not replaced here, so it is
-            // the one that gets configured below.
+            // be re-enabled or configured. The call is retried one frame later, once it is gone
+            // and a new component can be added.
+            if (xrHighlight && toBeDestroyed.Contains(xrHighlight))
+            {
+                Functions.instance.CallInXFrames(() => { HighlightSimple(go, color, options, overlayWeight); }, 1);
+                return;
+            }
+
             if (xrHighlight && !toBeDestroyed.Contains(xrHighlight))
             {
                 xrHighlight.IsAROpenWithoutMeshes = isArOpen.Value && isHidingMesh.Value;
