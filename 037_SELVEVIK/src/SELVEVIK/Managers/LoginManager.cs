@@ -101,6 +101,13 @@ namespace SELVEVIK.Managers
         /// </summary>
         private void SetRememberMe()
         {
+            if (RemamberMe && !RemamberMe.isOn)
+            {
+                PlayerPrefs.SetString("IsRememberMe", "false");
+                PlayerPrefs.DeleteKey("LastUserName");
+                DeleteLocalKeys();
+                return;
+            }
             PlayerPrefs.SetString("IsRememberMe", "true");
             PlayerPrefs.SetString("LastDomain", ApplicationConfig.ActiveWorkspace);
             PlayerPrefs.SetString("LastUserName", UserName.text);
