@@ -84,7 +84,7 @@ public class Panel : MonoBehaviour
         ForceRebultUI();
         // The IsPanelOpen check keeps a reopened panel from being added to history twice, so it
         // must come before IsPanelOpen is set.
-        if (AddToHistory && !IsPanelOpen) {
+        if (AddToHistory && !IsPanelOpen && PanelManager != null) {
             PanelManager.AddPanelHistory(this);
         }
         IsPanelOpen = true;
@@ -104,7 +104,8 @@ public class Panel : MonoBehaviour
     public virtual void ClosePanel() {
         // History is updated only while open, so closing an already closed panel leaves history
         // and OnClose untouched.
-        if (AddToHistory && IsPanelOpen) {
+        CheckSetPanelHistory();
+        if (AddToHistory && IsPanelOpen && PanelManager != null) {
             PanelManager.OnClosedPanel(this);
         } 
         if (UsePlayAnim && PlayAnimObject != null) {

@@ -106,9 +106,8 @@ namespace SELVEVIK.Managers.Panelmanager {
 				CheckSetPanelHistory();
 			}
 
-			if (AddToHistory) {
-				// This needs PanelManager.Instance, which is only set in PanelManager.Start, so
-				// the reference can still be null.
+			if (AddToHistory && PanelManagerInstance) {
+				// Skipped while PanelManager.Instance is not set yet.
 				PanelManagerInstance.AddPanelHistory(this);
 			}
 
@@ -168,7 +167,8 @@ namespace SELVEVIK.Managers.Panelmanager {
 			// preventDuplicateCbs test never blocks the callback.
 			bool wasPanelOpen = isPanelOpen;
 
-			if (AddToHistory) {
+			CheckSetPanelHistory();
+			if (AddToHistory && PanelManagerInstance) {
 				PanelManagerInstance.OnClosedPanel(this);
 			}
 			isPanelOpen = false;
