@@ -20,7 +20,9 @@ namespace SELVEVIK.Managers.Panels{
 
 		public void OnTextChanged()
 		{
-			// ActiveProcedure must be set before the input fields raise this event.
+			// Nothing is written until ActiveProcedure is set.
+			if (ProcedureIoSceneM.ActiveProcedure == null)
+				return;
 			ProcedureIoSceneM.ActiveProcedure.ProcedureName = ProcedureName.text;
 			ProcedureIoSceneM.ActiveProcedure.ProcedureTags = ProcedureTags.text;
 			if(ProcedureIoSceneM.ProcedureNameHeader)
@@ -40,10 +42,12 @@ namespace SELVEVIK.Managers.Panels{
 
 		public void UpdateDetails()
 		{
-			// Setting the text can raise OnTextChanged, which writes the same values straight
-			// back.
-			ProcedureName.text = ProcedureIoSceneM.ActiveProcedure.ProcedureName;
-			ProcedureTags.text = ProcedureIoSceneM.ActiveProcedure.ProcedureTags;
+			// Setting the text can raise OnTextChanged, which writes the field values back,
+			// so both values are read before either field is set.
+			string procedureName = ProcedureIoSceneM.ActiveProcedure.ProcedureName;
+			string procedureTags = ProcedureIoSceneM.ActiveProcedure.ProcedureTags;
+			ProcedureName.text = procedureName;
+			ProcedureTags.text = procedureTags;
 			if(ProcedureIoSceneM.ProcedureNameHeader)
 				ProcedureIoSceneM.ProcedureNameHeader.text = ProcedureName.text;
 		}
