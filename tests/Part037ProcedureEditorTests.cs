@@ -392,6 +392,8 @@ public class Part037ProcedureEditorTests
         editor.AddNewNode(1);
         Player.RunFrames(2);
         Assert.Equal(3, editor.AllSceneNodes.Count);
+        // Nodes added within the same second still get identifiers of their own.
+        Assert.Equal(3, editor.AllSceneNodes.Select(node => node.ThisNodeInfo.Identifier).Distinct().Count());
         // A step's exit (one more, as its side panel adds one) is labelled with its connection's name and follows a rename.
         NodeUI step = editor.AllSceneNodes.Last();
         step.ThisNodeInfo.ConnectionsData.Add(new ConnectionData { ConnectionName = "Next" });

@@ -523,10 +523,9 @@ namespace SELVEVIK.Managers
             node.gameObject.SetActive(true);
 
             node.ProcedureIoSceneM = this;
-            // The identifier comes from the current Unix time, so two nodes created within the
-            // same time unit get the same identifier and FindNodeByIdentifier returns only the
-            // first one.
-            node.ThisNodeInfo.Identifier = Functions.DatetimetoUnix(DateTime.Now).ToString();
+            // The identifier comes from the current Unix time, stepped forward while another
+            // node already uses that value.
+            node.ThisNodeInfo.Identifier = NewNodeIdentifier();
             
 
             AddNode(node);
@@ -552,7 +551,7 @@ namespace SELVEVIK.Managers
             node.gameObject.SetActive(true);
 
             node.ProcedureIoSceneM = this;
-            node.ThisNodeInfo.Identifier = Functions.DatetimetoUnix(DateTime.Now).ToString();
+            node.ThisNodeInfo.Identifier = NewNodeIdentifier();
 
             AddNode(node);
 
@@ -563,6 +562,16 @@ namespace SELVEVIK.Managers
             {
                 RedoUndoManager.Instance.AddHistoryPoint("Node Added");
             }
+        }
+
+        private string NewNodeIdentifier()
+        {
+            var stamp = Functions.DatetimetoUnix(DateTime.Now);
+            while (FindNodeByIdentifier(stamp.ToString()) != null)
+            {
+                stamp++;
+            }
+            return stamp.ToString();
         }
 
         public void OnCanvasPress()
@@ -647,11 +656,11 @@ namespace SELVEVIK.Managers
 
                         targetPosition.y -= AutoArrangenextStepDistance;
                         FoundNode.transform.position = targetPosition;
-                    }
 
-                    // Recursion runs even when the child was already arranged, so a cycle in the
-                    // connections never ends.
-                    AutoArrangeNode(FoundNode);
+                        // Recursion runs only for a child arranged just now, so a cycle in the
+                        // connections ends.
+                        AutoArrangeNode(FoundNode);
+                    }
                 }
             }
         }
