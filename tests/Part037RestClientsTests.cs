@@ -112,6 +112,10 @@ public class Part037RestClientsTests
         UserNetworkManager.Login("ana@acme.test", "wrong").Fail(_ => refused = true);
         Part037Host.Await(() => refused);
         Assert.True(string.IsNullOrEmpty(ApplicationConfig.RuntimeApplicationToken));
+        // Without a session a model's procedures are refused, not read from the error's body.
+        bool listRefused = false;
+        UserNetworkManager.GetModelRelatedProceduresAndFolders("p-pumps", "m-pump", true).Fail(_ => listRefused = true);
+        Part037Host.Await(() => listRefused);
 
         host.SignIn();
         Assert.False(string.IsNullOrEmpty(ApplicationConfig.RuntimeApplicationToken));

@@ -886,9 +886,9 @@ public class UserNetworkManager
         string urlPostfix = unpublished ? "get-all-procedures-and-folders-for-model" : "get-all-published-procedures-and-folders-for-model";
         var uwrRequest = NetworkManager.GenerateUnityWebRequest($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveWorkspace}/{projectIdentifier}/{modelIdentifier}/{urlPostfix}");
         NetworkManager.Instance.ProcessUnityWebRequestAction(uwrRequest, (webRequest) => {
-                // Only network errors are rejected here; HTTP error statuses fall through to
-                // the body checks.
-                if ( webRequest.isNetworkError) {
+                // Network errors and HTTP error statuses are rejected here before the body
+                // checks.
+                if ( webRequest.isNetworkError || webRequest.isHttpError) {
                     deferred.Reject(webRequest.error);
                     return;
                 }
@@ -909,7 +909,7 @@ public class UserNetworkManager
         string urlPostfix = unPublished ? "GetAllProcedures" : "GetAllPublishProcedures";
         var uwrRequest = NetworkManager.GenerateUnityWebRequest(string.Format($"{ApplicationConfig.ServerEndPoint}/ProcedureManagment/{ApplicationConfig.ActiveWorkspace}/{projectIdentifier}/{urlPostfix}"));
         NetworkManager.Instance.ProcessUnityWebRequestAction(uwrRequest, (webRequest) => {
-                if ( webRequest.isNetworkError) {
+                if ( webRequest.isNetworkError || webRequest.isHttpError) {
                     deferred.Reject(webRequest.error);
                     return;
                 }
