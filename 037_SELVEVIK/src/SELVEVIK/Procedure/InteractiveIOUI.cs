@@ -707,9 +707,9 @@ namespace SELVEVIK.Procedure
                 {
                     bool isSameGo = false;
                     var genericBinding = ReleventPlayableDirector.GetGenericBinding(osc);
-                    // Only a Component binding is matched against the object here, so an
-                    // activation track bound to a GameObject is muted along with the other tracks.
-                    if (genericBinding is Component comp && comp.gameObject == obj)
+                    // A Component binding is matched through its GameObject, and a GameObject
+                    // binding is matched directly.
+                    if ((genericBinding is Component comp && comp.gameObject == obj) || (genericBinding is GameObject bindingGo && bindingGo == obj))
                     {
                         isSameGo = true;
                     }
