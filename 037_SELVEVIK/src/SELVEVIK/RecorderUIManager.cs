@@ -55,8 +55,8 @@ namespace SELVEVIK {
         }
 
         private void OnDestroy() {
-            // Throws if no RecorderManager was found, since it is never null-checked here.
-            if (this.recorderManager.IsRecording) {
+            // Skipped if no RecorderManager was found.
+            if (this.recorderManager != null && this.recorderManager.IsRecording) {
                 this.StopCapture();
             }
         }
