@@ -187,11 +187,12 @@ namespace SELVEVIK.RuntimeManagment
 
         private void HighlightSubsystem(bool state)
         {
-            // Elements without an InteractableObject throw here, because GetComponent returns null
-            // before HolderRef is read.
+            // Elements without an InteractableObject are skipped before HolderRef is read.
             var elementsToHighlightInformation = DeviceElements
                 .Where((element) => element != null)
-                .Select((go) => go.GetComponent<SELVEVIK.Tools.InteractableObject>().HolderRef)
+                .Select((go) => go.GetComponent<SELVEVIK.Tools.InteractableObject>())
+                .Where((interactable) => interactable != null)
+                .Select((interactable) => interactable.HolderRef)
                 .Where( (ioh) =>  ioh != null)
                 .ToList();
             
@@ -214,7 +215,7 @@ namespace SELVEVIK.RuntimeManagment
             // InvokeIsolateSubsystem see the new state.
             IsIsolated = state;
                 
-            // Unlike highlighting, elements without an InteractableObject are skipped here.
+            // As with highlighting, elements without an InteractableObject are skipped here.
             var elementsToHighlightInformation = DeviceElements
                 .Where((go) => go != null)
                 .Select((go) => go.GetComponent<SELVEVIK.Tools.InteractableObject>())

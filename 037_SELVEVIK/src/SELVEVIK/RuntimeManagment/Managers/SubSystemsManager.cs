@@ -186,7 +186,9 @@ namespace SELVEVIK.RuntimeManagment.Managers
         private void HighlightSubsystem(Device device, bool state)
         {
             List<GameObject> devices = device.DeviceElements.Where(element => element != null)
-                .Select((go) => go.GetComponent<InteractableObject>().HolderRef)
+                .Select((go) => go.GetComponent<InteractableObject>())
+                .Where(io => io != null)
+                .Select(io => io.HolderRef)
                 .Where(ioh => ioh != null)
                 .Select(x => x.GameObjectRef).ToList();
             onHighlightStateChange.Invoke(devices, state);
