@@ -31,7 +31,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
     {
         /// <summary>
         /// The most recently awakened DeviceUI. Awake destroys the game object of any earlier
-        /// instance, so only one referenced instance survives.
+        /// non-main instance, so only one referenced instance survives.
         /// </summary>
         public static DeviceUI instance;
         public bool IsMainMenu = false;
@@ -164,8 +164,8 @@ namespace SELVEVIK.RuntimeManagment.Managers
         private void Awake()
         {
             // The newest instance wins. The previous one's whole game object is destroyed, not
-            // just its component.
-            if (instance != null)
+            // just its component, unless it is the main menu.
+            if (instance != null && !instance.IsMainMenu)
             {
                 Destroy(instance.gameObject);
             }
@@ -183,8 +183,8 @@ namespace SELVEVIK.RuntimeManagment.Managers
             }
 
 
-            // Wraps OnProcedureState so OnProcedureOpenChanged can forward through a parameterless
-            // callback. It always passes true, whatever the changed value.
+            // Wraps OnProcedureState so OnProcedureOpenChanged can forward through parameterless
+            // callbacks, one for each state.
             OnProcedureOpenCallback += () => { OnProcedureState(true); };
             OnProcedureCloseCallback += () => { OnProcedureState(false); };
             if (this.subSystemsButton != null)
@@ -378,16 +378,16 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
         private void OnProcedureOpenChanged(bool state)
         {
-            this.OnProcedureOpenCallback?.Invoke();
+            if (state) this.OnProcedureOpenCallback?.Invoke();
+            else this.OnProcedureCloseCallback?.Invoke();
         }
 
         private void OnEnable()
         {
             if (ActiveDevice)
             {
-                // Registers this menu for GetById. Only menus whose device is already set when
-                // enabled get registered, and a later enable replaces the entry for the same
-                // device.
+                // Registers this menu for GetById. ActivateDevice also registers it, and a later
+                // enable replaces the entry for the same device.
                 deviceUIs[ActiveDevice] = this;
             }
 
@@ -516,6 +516,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             
             activated = true;
             ActiveDevice = activatedDevice;
+            deviceUIs[ActiveDevice] = this;
 
             if (DeviceViewPanel)
             {
@@ -1036,7 +1037,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
         }
         
         /// <summary>
-        /// Maps each device to its enabled menu and is filled in OnEnable. It is static, so it
+        /// Maps each device to its menu and is filled in OnEnable and ActivateDevice. It is static, so it
         /// spans all menus.
         /// </summary>
         private static Dictionary<Device, DeviceUI> deviceUIs = new Dictionary<Device, DeviceUI>();
