@@ -105,7 +105,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
         {
             GameObject partGameObject;
             if (part.interactable == null)
-                partGameObject = part.interactable.gameObject;
+                partGameObject = part.GameObjectRef;
             else
                 partGameObject = part.interactable.GetMyGroupParent().gameObject;
 
@@ -119,8 +119,8 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
             if (partObjectHolder.interactable == null)
             {
-                partGameObject = partObjectHolder.interactable.gameObject;
-                partHolder = partObjectHolder.interactable.HolderRef;
+                partGameObject = partObjectHolder.GameObjectRef;
+                partHolder = partObjectHolder;
             }
             else
             {
@@ -333,7 +333,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 // Some commands report CanUndo as false for a few frames after Do
                 // (PartClickedCommand re-enables after 2 frames). Waiting here keeps the next
                 // command from running while the previous one is still settling.
-                if (!UndoRedoManager.Instance.CanUndo)
+                if (UndoRedoManager.GetUndoStackAsList().Count > 0 && !UndoRedoManager.Instance.CanUndo)
                 {
                     yield return new WaitUntil(() => UndoRedoManager.Instance.CanUndo);
                 }
@@ -417,7 +417,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
         /// An undo that came from the room is not synced back, which prevents echoing it to other
         /// clients.
         /// </summary>
-        protected void OnUndo()
+        protected override void OnUndo()
         {
             if (isRemote)
                 return;
@@ -678,10 +678,13 @@ namespace SELVEVIK.RuntimeManagment.Managers
         {
             CanUndoRedo = false;
             manager.OnPartClicked(clickedPart, additive, clickInPartsList, true, false, multiSelect);
-            var state = clickedPart.ParentHolder.IsSelected;
-            var list = new List<string>();
-            list.Add(clickedPart.interactable.ObjectData.GameobjectGUID);
-            InvokePartsSelectedEvent(state, list);
+            if (clickedPart != null)
+            {
+                var state = clickedPart.ParentHolder.IsSelected;
+                var list = new List<string>();
+                list.Add(clickedPart.interactable.ObjectData.GameobjectGUID);
+                InvokePartsSelectedEvent(state, list);
+            }
 
             // Undo and redo stay blocked until 2 frames after the click has been processed.
             Tools.Functions.instance.CallInXFrames(() => CanUndoRedo = true, 2);
@@ -846,6 +849,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
             SceneObjectsListManager.ForceSpareParts = state;
             SELVEVIK.RuntimeManagment.Extract.ExtractManager.Instance.ResetAllExtractTools();
             ShowInPartsListManager.Instance.ShowAllParts();
+            unselectAllPartsCommand.Do();
             callback?.Invoke(state);
             ShowInPartsListManager.Instance.OnSparePartsOnlyChanged?.Invoke(state);
         }
