@@ -34,6 +34,10 @@ namespace SELVEVIK.RuntimeManagment.Managers
         public HidePartsCommand(List<InteractableObjectHolder> clickedItems, bool unselect = true)
         {
             DigitalTwinUndoRedoController.SetURCommandData(out selectedParts, out isolatedParts, out hiddenParts);
+            if (clickedItems != null)
+            {
+                selectedParts = new List<InteractableObjectHolder>(clickedItems);
+            }
             this.unselect = unselect;
             InitOriginalVisibility();
         }
