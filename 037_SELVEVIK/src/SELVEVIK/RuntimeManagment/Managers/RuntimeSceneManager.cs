@@ -106,6 +106,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
 
         private Dictionary<GameObject, int> origLayers = new Dictionary<GameObject, int>();
         private int isoPartNewLayer;
+        private bool isApplyingReceivedReset;
 
         private Dictionary<Renderer, Material[]> origMats = new Dictionary<Renderer, Material[]>();
         private Dictionary<Material, Material> replacementMats = new Dictionary<Material, Material>();
@@ -551,10 +552,13 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 UndoRedoManager.TryToClear();
             }
 
-            // Every reset is broadcast to the shared room, including resets triggered by a
-            // received ResetSceneSync. Remote receivers never reset the camera, because
+            // Local resets are broadcast to the shared room. Resets triggered by a received
+            // ResetSceneSync are not sent again. Remote receivers never reset the camera, because
             // OnDataReceived forces ResetCamera to false.
-            sendVirtualRoomData.Invoke(new ResetSceneSync(invokeOnReset: config.InvokeOnReset));
+            if (!isApplyingReceivedReset)
+            {
+                sendVirtualRoomData.Invoke(new ResetSceneSync(invokeOnReset: config.InvokeOnReset));
+            }
         }
 
         /// <summary>
@@ -876,7 +880,15 @@ namespace SELVEVIK.RuntimeManagment.Managers
             {
                 resetSceneConfig.InvokeOnReset = invokeOnReset;
                 resetSceneConfig.ResetCamera = false;
-                RuntimeSceneManager.Instance.ResetScene(resetSceneConfig);
+                RuntimeSceneManager.Instance.isApplyingReceivedReset = true;
+                try
+                {
+                    RuntimeSceneManager.Instance.ResetScene(resetSceneConfig);
+                }
+                finally
+                {
+                    RuntimeSceneManager.Instance.isApplyingReceivedReset = false;
+                }
             }
         }
     }
