@@ -95,7 +95,10 @@ namespace SELVEVIK.RuntimeManagment.Managers
             {
                 DigitalTwinUndoRedoController.SetPartLayer(part.interactable, part, "hidden");
             }
-            SceneObjectsListManager.Instance.RetrieveDataAndUpdate();
+            if (SceneObjectsListManager.Instance)
+            {
+                SceneObjectsListManager.Instance.RetrieveDataAndUpdate();
+            }
         }
     }
 }
