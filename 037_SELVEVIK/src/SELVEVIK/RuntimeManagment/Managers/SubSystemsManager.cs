@@ -365,7 +365,11 @@ namespace SELVEVIK.RuntimeManagment.Managers
             if (activatedDevice.highlightOnEnter)
                 HighlightSubsystem(activatedDevice, true);
             if (activatedDevice.CoverXrayOnEnter)
-                ToggleXRay(true);
+                xRaySubsystemCommandFactory.Execute(new XRaySubsystemCommandConfig()
+                {
+                    activeDevice = activatedDevice.DeviceMaterialManager == null ? mainDevice : activatedDevice,
+                    isXRayOn = true
+                });
 
             // OnDeviceEnter runs one frame later, after isolation, highlight and X-ray for
             // entering have been applied.
