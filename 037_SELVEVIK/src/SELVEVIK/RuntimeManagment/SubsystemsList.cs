@@ -315,6 +315,8 @@ namespace SELVEVIK.RuntimeManagment
             // and its parent id is 1.
             void AddAllSubsystemsRecursively(SELVEVIK.RuntimeManagment.Device device, string Id, string parentId = "")
             {
+                if (device == null) return;
+
                 if (populatedDevice.Contains(device))
                 {
                     Debug.LogError($"Device {device.DeviceName} Has a cyclic device reference! this is a wrong user configuration");
@@ -347,8 +349,7 @@ namespace SELVEVIK.RuntimeManagment
 
         private void AddSubSystem(SELVEVIK.RuntimeManagment.Device device, string Id, string parentId)
         {
-            // A null subdevice gets no row, but its null entry still reaches the cycle check
-            // first.
+            // A null subdevice gets no row.
             if (device == null) return;
 
             var data = new SubSystemItemData()
