@@ -234,6 +234,7 @@ namespace SELVEVIK.RuntimeManagment.VR {
         
         private void OnDebugButtonClicked(bool state)
         {
+            DebugImageState = !state;
             ToggleDebugImageState();
         }
         
@@ -480,8 +481,8 @@ namespace SELVEVIK.RuntimeManagment.VR {
                 {
                     showDebugButton.isOn = true;
                 }
-                // OnDebugButtonClicked ignores its argument and toggles, so each call here and
-                // below flips the shared debug state instead of setting it.
+                // OnDebugButtonClicked sets the shared debug state to its argument, so each call
+                // here and below pushes that value to all managers.
                 this.OnDebugButtonClicked(showDebugButton.isOn);
             }
             if (isVisionLibDebugOnVariable)
