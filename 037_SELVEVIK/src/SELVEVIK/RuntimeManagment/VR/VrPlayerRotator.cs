@@ -22,6 +22,7 @@ namespace SELVEVIK.RuntimeManagment.VR
         public UnityEventBool OnRoatateState;
 
         public bool IsRotateing;
+        Coroutine RotateRoutine;
 
         // Start is called before the first frame update
         void Start()
@@ -40,7 +41,14 @@ namespace SELVEVIK.RuntimeManagment.VR
 
             ActiveDir = dir;
 
-            StartCoroutine(Rotate(dir));
+            // A turn still in its last step carries on in the new direction.
+            if (RotateRoutine != null)
+            {
+                OnRoatateState.Invoke(true);
+                return;
+            }
+
+            RotateRoutine = StartCoroutine(Rotate(dir));
         }
         IEnumerator Rotate(float dir)
         {
@@ -59,12 +67,13 @@ namespace SELVEVIK.RuntimeManagment.VR
             while (IsRotateing)
             {
                 OnRoatate.Invoke();
-                iTween.RotateAdd(Rotator, iTween.Hash("Y", dir * RotateAmount, "time", RotateTime, "space", Space.Self));
+                iTween.RotateAdd(Rotator, iTween.Hash("Y", ActiveDir * RotateAmount, "time", RotateTime, "space", Space.Self));
                 // Waits 10% longer than the tween, so each step finishes before the next is added.
                 yield return new WaitForSeconds(RotateTime * Time.timeScale * 1.1f);
             }
 
             VRPlayer.transform.parent = Rotator.transform.parent;
+            RotateRoutine = null;
         }
         public void OnRorateEnd(float dir)
         {
