@@ -302,8 +302,8 @@ namespace SELVEVIK.RuntimeManagment
             Vector2 oldTouch1Pos = (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) / screenSize;
             Vector2 oldTouch2Pos = (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition) / screenSize;
 
-            // This is old spread minus new spread. It is positive when the fingers move together.
-            var zoom = (oldTouch1Pos - oldTouch2Pos).magnitude - (touch1Pos - touch2Pos).magnitude;
+            // This is new spread minus old spread. It is positive when the fingers move apart.
+            var zoom = (touch1Pos - touch2Pos).magnitude - (oldTouch1Pos - oldTouch2Pos).magnitude;
             isCameraZooming.SetWithoutNotify(Mathf.Abs(zoom) > 0);
             // The amount is scaled by 0.01 and by CamPinchMulti, then by Updatezoom_speed inside
             // SetLerpiZoom.

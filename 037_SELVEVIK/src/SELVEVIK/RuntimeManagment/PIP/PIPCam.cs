@@ -100,7 +100,7 @@ namespace SELVEVIK.RuntimeManagment.PIP
                         float touchDeltaMag = (touchZero.position - touchOne.position).magnitude;
 
                         // Find the difference in the distances between each frame.
-                        float deltaMagnitudeDiff = (prevTouchDeltaMag - touchDeltaMag) * CamPinchMulti;
+                        float deltaMagnitudeDiff = (touchDeltaMag - prevTouchDeltaMag) * CamPinchMulti;
 
                         // Otherwise change the field of view based on the change in distance between the touches.
                         RelatedCam.OuterZoomInput(deltaMagnitudeDiff);
