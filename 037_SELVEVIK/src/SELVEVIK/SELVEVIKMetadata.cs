@@ -72,9 +72,15 @@ namespace SELVEVIK
         public Dictionary<string, string> GetProperties()
         {
             Dictionary<string, string> PropertiesDictionary = new Dictionary<string, string>();
-            // Dictionary.Add throws on a duplicate key or a null key, so the list must have
-            // unique, non-null keys before this is called.
-            Properties.ForEach(property => PropertiesDictionary.Add(property.key, property.value));
+            // Dictionary keys must be non-null. Where a key repeats, the first entry wins, as in
+            // GetProperty.
+            Properties.ForEach(property =>
+            {
+                if (!PropertiesDictionary.ContainsKey(property.key))
+                {
+                    PropertiesDictionary.Add(property.key, property.value);
+                }
+            });
             return PropertiesDictionary;
         }
 
