@@ -198,6 +198,10 @@ namespace SELVEVIK
                 // The wrap mode is set to None so a looping director finishes at the end of its
                 // current pass, which the coroutine detects. The original mode is restored when
                 // the stop completes.
+                if (IsStopping)
+                {
+                    return;
+                }
                 OriginalWrapMode = MainLoopAnimation.extrapolationMode;
                 MainLoopAnimation.extrapolationMode = DirectorWrapMode.None;
                 IsStopping = true;
