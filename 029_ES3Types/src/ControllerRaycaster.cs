@@ -186,6 +186,11 @@ public class ControllerRaycaster : MonoBehaviour
                             ExecuteEvents.ExecuteHierarchy(raycastResultList[0].gameObject, eventData, ExecuteEvents.pointerEnterHandler);
                         }
                     }
+                    else if (LastUiGameObject && ProcessUIEvents)
+                    {
+                        ExecuteEvents.ExecuteHierarchy(LastUiGameObject.gameObject, eventData, ExecuteEvents.pointerExitHandler);
+                        LastUiGameObject = null;
+                    }
 
                 }
                 else if (LastUiGameObject && ProcessUIEvents)//Reset for exiting the button

@@ -74,7 +74,7 @@ namespace SELVEVIK.Tools
             // pointed at the hand camera, which makes screen positions from that camera line up
             // with the hand ray.
             foreach (var c in allCanvases)
-                if(c.renderMode == RenderMode.WorldSpace)
+                if(c != null && c.renderMode == RenderMode.WorldSpace)
                     c.worldCamera = RaycastCam;
             if (Physics.Raycast(RaycastCam.transform.position, RaycastCam.transform.forward,out var hit,MaxDistance,(int)RuntimeSceneManager.Instance.ActiveCameraLayerMask))
             {
@@ -140,6 +140,12 @@ namespace SELVEVIK.Tools
                                 ExecuteEvents.pointerEnterHandler);
 
                         }
+                    }
+                    else if (LastUiGameObject)
+                    {
+                        ExecuteEvents.ExecuteHierarchy(LastUiGameObject, eventDataCurrentPosition,
+                            ExecuteEvents.pointerExitHandler);
+                        LastUiGameObject = null;
                     }
                 }
                 else
