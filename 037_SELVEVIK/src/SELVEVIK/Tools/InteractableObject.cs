@@ -286,15 +286,13 @@ namespace SELVEVIK.Tools
         private void OnDestroy()
         {
             // Objects with an empty id are not removed from the registry here.
-            if (Identifier != "")
+            if (Identifier != "" && GuidToInteractableObjectDictionary.TryGetValue(Identifier, out var registered) && ReferenceEquals(registered, this))
             {
                 GuidToInteractableObjectDictionary.Remove(Identifier);
             }
             groupParent = null;
-            // These are static, so destroying any one instance clears the global hovered object
-            // and removes every subscriber to hover changes.
+            // This is static, so destroying any one instance clears the global hovered object.
             currentHoveredObject = null;
-            onHoveredObjectChanged = null;
             ClearHolder();
             isRepeatingSync = false;
         }
@@ -506,6 +504,8 @@ namespace SELVEVIK.Tools
             if (ApplicationConfig.IsMobile())
                 SetCurrentHoveredObject(this);
 
+            if (DoForwardMouseEvents) return;
+
             if (!ApplicationConfig.IsWaitingForInteraction) return;
             if (!ProcedureModsManager.ActiveMod.Features.AWAIT_USER_INPUT) return;
 
@@ -536,6 +536,8 @@ namespace SELVEVIK.Tools
             OnMouseUpForward();
             if (ApplicationConfig.IsMobile() && currentHoveredObject == this)
                 SetCurrentHoveredObject(null);
+
+            if (DoForwardMouseEvents) return;
 
 
             if (!ApplicationConfig.IsWaitingForInteraction) return;
@@ -853,7 +855,7 @@ namespace SELVEVIK.Tools
         {
             if (DoForwardMouseEvents)
             {
-                OnMouseDown();
+                ForwardEventTo.SendMessage("OnMouseDownEvent", SendMessageOptions.DontRequireReceiver);
                 ForwardEventTo.SendMessage("OnPointerDown", eventData, SendMessageOptions.DontRequireReceiver);
             }
             else
@@ -882,7 +884,7 @@ namespace SELVEVIK.Tools
         {
             if (DoForwardMouseEvents)
             {
-                OnMouseUp();
+                ForwardEventTo.SendMessage("OnMouseUpEvent", SendMessageOptions.DontRequireReceiver);
                 ForwardEventTo.SendMessage("OnPointerUp", eventData, SendMessageOptions.DontRequireReceiver);
             }
             else
