@@ -321,8 +321,8 @@ namespace SELVEVIK.Tools
                 return false;
             }
 
-            // Screen coordinates in pixels; a point behind the camera can still land inside the
-            // bounds.
+            // Screen coordinates in pixels; a point behind the camera (negative z) counts as out
+            // of bounds.
             var ScreenPoint = MainViewCamera.WorldToScreenPoint(MenuSelf.position);
 
             if (DebugScreenPos)
@@ -331,7 +331,7 @@ namespace SELVEVIK.Tools
             }
 
             IsInBounds = true;
-            if (ScreenPoint.x < MenuBoundsCalculated.x || ScreenPoint.x > MenuBoundsCalculated.width
+            if (ScreenPoint.z < 0 || ScreenPoint.x < MenuBoundsCalculated.x || ScreenPoint.x > MenuBoundsCalculated.width
                                                        || ScreenPoint.y < MenuBoundsCalculated.y ||
                                                        ScreenPoint.y > MenuBoundsCalculated.height)
             {
