@@ -32,8 +32,9 @@ public class PlayAnim : MonoBehaviour
     public bool ResetAfterComplete;
     void Start()
     {
-        // Without an Animation component the script removes itself, since every method needs one.
-        var animation = transform.GetComponent<Animation>();
+        // Without an Animation component on the animated model the script removes itself, since
+        // every method needs one.
+        var animation = (isDiffrentModel ? DiffModel : gameObject).GetComponent<Animation>();
         if (animation == null)
         {
             Debug.LogWarning("No Animation component found");
@@ -167,6 +168,7 @@ public class PlayAnim : MonoBehaviour
                 DiffModel.transform.GetComponent<Animation>()[DiffModel.transform.GetComponent<Animation>().clip.name].time = AnimTime;
                 DiffModel.transform.GetComponent<Animation>().Play();
                 isopend = false;
+                StopAllCoroutines();
                 StartCoroutine(CheckAnimTime());
             }
             else
@@ -219,21 +221,22 @@ public class PlayAnim : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks closed and samples frame zero on this object only, even when DiffModel is used.
+    /// Marks closed and samples frame zero on the animated model, DiffModel when it is used.
     /// </summary>
     public void SampleReset()//AnimTime 0
     {
         isopend = false;
         AnimTime = 0;
 
-        var animation = transform.GetComponent<Animation>();
+        GameObject sampleTarget = isDiffrentModel ? DiffModel : gameObject;
+        var animation = sampleTarget.GetComponent<Animation>();
         if (animation == null)
             return;
 
         var clip = animation.clip;
         if (clip == null)
             return;
-        clip.SampleAnimation(gameObject, 0);
+        clip.SampleAnimation(sampleTarget, 0);
     }
 
 
@@ -254,14 +257,15 @@ public class PlayAnim : MonoBehaviour
     public void GoToEnd()
     {
 
-        var animation = transform.GetComponent<Animation>();
+        GameObject sampleTarget = isDiffrentModel ? DiffModel : gameObject;
+        var animation = sampleTarget.GetComponent<Animation>();
         if (animation == null)
             return;
 
         var clip = animation.clip;
         if (clip == null)
             return;
-        clip.SampleAnimation(gameObject, AnimTime);
+        clip.SampleAnimation(sampleTarget, AnimTime);
     }
     /// <summary>
     /// t is a fraction of the clip, e.g. t = 0.5 on a 2 second clip samples 1 second.

@@ -58,7 +58,8 @@ namespace SELVEVIK.Tools
             {
                     // An object that starts open begins at the end of its clip, so Close plays the
                     // whole clip in reverse.
-                    AnimTime = transform.GetComponent<Animation>()[transform.GetComponent<Animation>().clip.name].length;
+                    Animation startAnim = isDiffrentModel ? DiffModel.transform.GetComponent<Animation>() : transform.GetComponent<Animation>();
+                    AnimTime = startAnim[startAnim.clip.name].length;
             }
         }
 
@@ -132,6 +133,7 @@ namespace SELVEVIK.Tools
                             anim.Play();
                             // Marked open only when a clip actually plays.
                             isopend = true;
+                            StopAllCoroutines();
                             StartCoroutine(CheckAnimTime());
                         }
                     }
@@ -167,6 +169,7 @@ namespace SELVEVIK.Tools
                         AnimTime;
                     DiffModel.transform.GetComponent<Animation>().Play();
                     isopend = false;
+                    StopAllCoroutines();
                     StartCoroutine(CheckAnimTime());
                 }
                 else
@@ -177,6 +180,7 @@ namespace SELVEVIK.Tools
                         transform.GetComponent<Animation>().clip.name].time = AnimTime;
                     transform.GetComponent<Animation>().Play();
                     isopend = false;
+                    StopAllCoroutines();
                     StartCoroutine(CheckAnimTime());
                 }
 
@@ -246,8 +250,9 @@ namespace SELVEVIK.Tools
         {
             isopend = false;
             AnimTime = 0f;
-            // Samples this object's clip, even when DiffModel is the one animating.
-            transform.GetComponent<Animation>().clip.SampleAnimation(gameObject, 0);
+            // Samples the clip of whichever model is animating.
+            GameObject sampleTarget = isDiffrentModel ? DiffModel : gameObject;
+            sampleTarget.GetComponent<Animation>().clip.SampleAnimation(sampleTarget, 0);
         }
     }
 }
