@@ -316,6 +316,14 @@ public class Part037ProcedureEditorTests
         Player.RunFrames(30);
         Assert.Equal(0f, scrub.AnimTime);
         Assert.True(director.time <= 0);
+
+        // Its toggle opens it, and a second toggle closes it again.
+        scrub.Toggle();
+        Player.RunFrames(30);
+        Assert.Equal(0.25f, scrub.AnimTime);
+        scrub.Toggle();
+        Player.RunFrames(30);
+        Assert.Equal(0f, scrub.AnimTime);
     }
 
     [Fact]

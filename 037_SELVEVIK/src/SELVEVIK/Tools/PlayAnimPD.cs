@@ -57,14 +57,15 @@ namespace SELVEVIK.Tools
                 PlayDir = 1;
                 StartCoroutine(UpdatePdTime());
             }
+            isopend = true;
         }
         /// <summary>
-        /// Only plays backward when not already open; from the open state it just clears the flag,
+        /// Only plays backward when open, then clears the flag,
         /// so the next open restarts forward from the current time.
         /// </summary>
         public void Close()
         {
-            if (!isopend)
+            if (isopend)
             {
                 PlayDir = -1;
                 StartCoroutine(UpdatePdTime());
@@ -79,9 +80,9 @@ namespace SELVEVIK.Tools
             float dir = PlayDir;
             while (dir == PlayDir && AnimTime >= 0 && AnimTime <= Duration)
             {
-                // Dividing by timeScale cancels the game's time scaling, so playback runs at real
-                // speed; a timeScale of zero would divide by zero.
-                AnimTime += (Time.deltaTime * PlayDir) / Time.timeScale;
+                // Unscaled delta time ignores the game's time scaling, so playback runs at real
+                // speed, even when the time scale is zero.
+                AnimTime += Time.unscaledDeltaTime * PlayDir;
                 PDRef.time = AnimTime;
                 PDRef.Evaluate();
                 yield return new WaitForEndOfFrame();
