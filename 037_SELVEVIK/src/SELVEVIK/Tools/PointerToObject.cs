@@ -188,7 +188,7 @@ namespace SELVEVIK.Tools
             positionConstraint.AddSource(source);
             // The offset keeps the look-at object at its current spot relative to the proximate
             // object, so it follows that object without snapping onto it.
-            positionConstraint.translationOffset = -(LookAtObject.position - proximateObject.position);
+            positionConstraint.translationOffset = LookAtObject.position - proximateObject.position;
             positionConstraint.constraintActive = true;
             positionConstraint.locked = true;
         }
@@ -320,6 +320,11 @@ namespace SELVEVIK.Tools
             {
                 CameraRef = null;
             }
+
+            if (!CameraRef)
+            {
+                SetcamRef();
+            }
         }
 
         private void CalculateCenterIfNeeded()
@@ -338,11 +343,11 @@ namespace SELVEVIK.Tools
             {
                 reltivePos = CameraRef.WorldToViewportPoint(center);
 
-                // A point behind the camera projects mirrored, so negating it makes the clamped
-                // marker stick to the correct edge.
+                // A point behind the camera projects mirrored, so mirroring it around the centre
+                // makes the clamped marker stick to the correct edge.
                 if (Vector3.Dot(CameraRef.transform.forward, center - CameraRef.transform.position) < 0f)
                 {
-                    reltivePos = -reltivePos;
+                    reltivePos = new Vector3(1f - reltivePos.x, 1f - reltivePos.y, -reltivePos.z);
                 }
             }
             else
@@ -354,9 +359,11 @@ namespace SELVEVIK.Tools
         private bool CheckIfInView()
         {
             // This range test is in viewport units; in screen-space mode reltivePos is in pixels,
-            // so almost any on-screen point counts as off view.
-            bool isInView = reltivePos.x >= 0f && reltivePos.x <= 1f && 
-                reltivePos.y >= 0f && reltivePos.y <= 1f;
+            // so the camera's pixel size is used as the range.
+            float maxX = DoUseViewport ? 1f : CameraRef.pixelWidth;
+            float maxY = DoUseViewport ? 1f : CameraRef.pixelHeight;
+            bool isInView = reltivePos.x >= 0f && reltivePos.x <= maxX && 
+                reltivePos.y >= 0f && reltivePos.y <= maxY;
 
             if (hideBehindCam && DoUseViewport)
             {
