@@ -66,6 +66,11 @@ namespace SELVEVIK.Tools
                 }
             }
 
+            if (t == null)
+            {
+                return null;
+            }
+
             foreach (int i in tmpList)
             {
                 // An out-of-range index is logged and skipped, leaving t at the last valid level,
