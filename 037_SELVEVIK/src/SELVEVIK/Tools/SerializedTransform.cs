@@ -57,12 +57,12 @@ namespace SELVEVIK.Tools
         {
             useAngleAxis = toCopy.useAngleAxis;
             isLocal = toCopy.isLocal;
-            // These assignments share the same vector objects as the source, so later setVector
-            // calls on either instance change both.
-            position = toCopy.position;
-            euler = toCopy.euler;
-            scale = toCopy.scale;
-            axis = toCopy.axis;
+            // These copy the vector values, so later setVector calls on either instance
+            // do not affect the other.
+            position.setVector(toCopy.position.getVector());
+            euler.setVector(toCopy.euler.getVector());
+            scale.setVector(toCopy.scale.getVector());
+            axis.setVector(toCopy.axis.getVector());
             angle = toCopy.angle;
         }
         #endregion
@@ -208,7 +208,7 @@ namespace SELVEVIK.Tools
             t_Out.scale.setVector(Vector3.Lerp(start.scale.getVector(), end.scale.getVector(), t));
 
             t_Out.isLocal = start.isLocal;
-            t_Out.useAngleAxis = start.useAngleAxis;
+            t_Out.useAngleAxis = start.useAngleAxis || useAngleAxis;
 
             return t_Out;
         }
