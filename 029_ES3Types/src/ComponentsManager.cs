@@ -11,6 +11,7 @@ public class ComponentsManager : MonoBehaviour
     public bool CreateListOnStart = false;
     public Device ActiveDevice;
 
+    private Device listedDevice;
 
     public void OnComponentPressed(int id)
     {
@@ -36,6 +37,7 @@ public class ComponentsManager : MonoBehaviour
         // Old toggles are removed and every part turned off before rebuilding, so the list order
         // matches the component indexes.
         ResetList();
+        listedDevice = ActiveDevice;
         for (int i = 0; i < ActiveDevice.DeviceCompenents.Length; i++)
         {
             GameObject comp = Instantiate(ComponentPrefab);
@@ -60,8 +62,12 @@ public class ComponentsManager : MonoBehaviour
 
     public void ResetList()
     {
-        // Needs ActiveDevice set, since it walks all its components.
+        // Turns off the parts of the device the list was built for, which ActiveDevice may no
+        // longer be.
+        Device current = ActiveDevice;
+        ActiveDevice = listedDevice != null ? listedDevice : current;
         TurnOffAllComponents();
+        ActiveDevice = current;
         foreach (var comp in Components)
         {
             Destroy(comp.gameObject);

@@ -21,6 +21,8 @@ namespace SELVEVIK.UI
     public Device ActiveDevice;
     public Color HighlightColor = Color.white;
 
+    private Device listedDevice;
+
     public void OnComponentPressed(int id)
     {
       // The toggle's current isOn is read after the press, so it already holds the new state.
@@ -54,6 +56,7 @@ namespace SELVEVIK.UI
     {
       // Turns the old device's parts off before the old toggles are destroyed.
       ResetList();
+      listedDevice = ActiveDevice;
 
       for (int i = 0; i < ActiveDevice.DeviceCompenents.Length; i++)
       {
@@ -100,7 +103,10 @@ namespace SELVEVIK.UI
     {
       // Must run before the toggles are destroyed, since it works by index over the device's
       // components.
+      Device current = ActiveDevice;
+      ActiveDevice = listedDevice != null ? listedDevice : current;
       TurnOffAllComponents();
+      ActiveDevice = current;
       foreach (UIToggle c in Components)
       {
         Destroy(c.gameObject);
