@@ -287,7 +287,7 @@ namespace SELVEVIK.UI
 
       if (automaticallyCycleHotspotsButton.isOn)
       {
-        CycleThroughHotspots(true);
+        CycleThroughHotspots(show);
       }
     }
 
@@ -361,12 +361,11 @@ namespace SELVEVIK.UI
 
     public void CreateLocationsList()
     {
-      // Reset before ResetList, so OnMoveFromLocation fires for location 0 and not for the
-      // location that was last active.
+      // Reset after ResetList, so OnMoveFromLocation fires for the location that was last active
+      // and not for location 0.
+      ResetList();
       ActiveHotSpot = 0;
 
-
-      ResetList();
       if (!ActiveDevice.Value)
       {
         Debug.Log("No active device");
