@@ -100,8 +100,9 @@ namespace SELVEVIK.UI
                     InteractionEditorUI.Show(false);
                     break;
                 case UIMode.InteractionEditor:
-                    // The model editor group is left as it was here.
+                    // The model editor group is hidden here too.
                     SetCanvasGroup(FusionUI, false);
+                    if (ModelEditorUI != null) SetCanvasGroup(ModelEditorUI, false);
                     InteractionEditorUI.Show(true);   
                     break;
             }
