@@ -22,7 +22,7 @@ namespace SELVEVIK.UI
         }
 
         /// <summary>
-        /// Spawned items are never added to Locations, so ResetList does not remove them; each
+        /// Spawned items are added to Locations, so ResetList removes them; each
         /// item's Id is its index in ButtonList.
         /// </summary>
         public void CreatelocationList(List<string> ButtonList)
@@ -36,6 +36,7 @@ namespace SELVEVIK.UI
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = Vector3.zero;
                 go.gameObject.SetActive(true);
+                Locations.Add(go);
 
                 var ib = go.GetComponent<UIButton>();
                 ib.Id = i;
