@@ -130,10 +130,12 @@ namespace SELVEVIK.UI
                     if (ToggleRef.isOn != SyncToGameobjectActiveState.activeSelf)
                     {
                         ToggleRef.isOn = SyncToGameobjectActiveState.activeSelf;
+                        changed = true;
                     }
                 }
                 else if (PanelRef)
                 {
+                    changed = PanelRef.IsPanelOpen != SyncToGameobjectActiveState.activeSelf;
                     PanelRef.SetState(SyncToGameobjectActiveState.activeSelf);
                 }
             }
