@@ -56,19 +56,24 @@ public class Part037RoomsTests
         Assert.True(Player.RunUntil(() => !Part037TwinRuntimeTests.Holder(twin.Impeller).IsVisible, 3000));
         Assert.True(Part037TwinRuntimeTests.Holder(twin.Seal).IsVisible);
 
+        // The other user's hiding of the parts it names (not what is selected here), and then its
+        // showing of them again, apply here too.
+        void Hide(bool setHidden) => other.Socket.Emit("VirtualRoomEvent", new JObject
+        {
+            ["EventType"] = "OBJECT_ISOLATE", ["roomId"] = "room-1", ["senderId"] = "other-user", ["sendTo"] = new JArray(),
+            ["guids"] = new JArray(sealId), ["isIsolated"] = false, ["setHidden"] = setHidden
+        }.ToString());
+        Hide(true);
+        Assert.True(Player.RunUntil(() => !Part037TwinRuntimeTests.Holder(twin.Seal).IsVisible, 3000));
+        Hide(false);
+        Assert.True(Player.RunUntil(() => Part037TwinRuntimeTests.Holder(twin.Seal).IsVisible, 3000));
+
         received.Clear();
         socket.SendHide(new List<string> { sealId }, true);
         Assert.True(Player.RunUntil(() => received.Exists(e => (string)e["EventType"] == "OBJECT_ISOLATE"), 3000));
         JObject hide = received.Find(e => (string)e["EventType"] == "OBJECT_ISOLATE");
         Assert.Equal((sealId, true, "room-1"), ((string)hide["guids"][0], (bool)hide["setHidden"], (string)hide["roomId"]));
 
-        // Another user's hiding hides the parts it names, not what is selected here.
-        other.Socket.Emit("VirtualRoomEvent", new JObject
-        {
-            ["EventType"] = "OBJECT_ISOLATE", ["roomId"] = "room-1", ["senderId"] = "other-user", ["sendTo"] = new JArray(),
-            ["guids"] = new JArray(sealId), ["isIsolated"] = false, ["setHidden"] = true
-        }.ToString());
-        Assert.True(Player.RunUntil(() => !Part037TwinRuntimeTests.Holder(twin.Seal).IsVisible, 3000));
         other.Close();
     }
 }

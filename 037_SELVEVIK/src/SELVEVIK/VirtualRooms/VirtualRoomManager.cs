@@ -895,6 +895,24 @@ namespace SELVEVIK.VirtualRooms
                 }
                 catch (Exception e) { Debug.LogError(e); }
 
+                try
+                {
+                    ShowInPartsListManager.instance.OnIsolateParts -= SendIsolateLocal;
+                    ShowInPartsListManager.instance.OnSparePartsOnlyChanged -= SendSparePartsOnlyLocal;
+                    ShowInPartsListManager.instance.OnHideCommand -= OnHideHoldersLocal;
+                    ShowInPartsListManager.onXraySelectedPartsEvent -= OnXrayPartsLocal;
+                    ShowInPartsListManager.OnShowAll -= OnShowAllLocal;
+                    ShowInPartsListManager.OnMakeAllSolid -= OnMakeAllSolidLocal;
+                    if (UndoRedoManager.HasInstance)
+                    {
+                        UndoRedoManager.Instance.OnCommandExecuted -= OnSendURCommandLocal;
+                    }
+                    DigitalTwinUndoRedoController.OnSendCommandBuffer -= OnSendURCommandBufferLocal;
+                    MetaDataViewer.onPanelOpen -= OnMetaDataPanelLocal;
+                    onMetadataPanelClosed -= OnMetaDataPanelLocal;
+                }
+                catch (Exception e) { Debug.LogError(e); }
+
                 InteractionsManager.OnOperationToggle -= OnOperationActionHost;
 
                 onCustomButtonPressedEvent -= OnCustomBtnLocal;
@@ -1231,7 +1249,8 @@ namespace SELVEVIK.VirtualRooms
                 }
             }
 
-            HidePartsCommand command = new HidePartsCommand(holders, true);
+            // A hide message with setHidden false shows the parts again.
+            IPersistantSyncDataCommand command = setHidden ? new HidePartsCommand(holders, true) : new ShowPartsCommand(holders);
             command.Execute();
 
             ignoreIsolateCb = false;
@@ -1575,7 +1594,7 @@ namespace SELVEVIK.VirtualRooms
 
                         var lRoot = root.transform.InverseTransformPoint(vrMan.LeftHandControllerTransform().position + new Vector3(0, -0.3f, 0));
 
-                        var lRootR = root.transform.InverseTransformDirection(vrMan.LeftHandControllerTransform().eulerAngles + new Vector3(90, 0, 0));
+                        var lRootR = (Quaternion.Inverse(root.transform.rotation) * Quaternion.Euler(vrMan.LeftHandControllerTransform().eulerAngles + new Vector3(90, 0, 0))).eulerAngles;
 
                         leftHandST.position.setVector(lRoot);
                         leftHandST.euler.setVector(lRootR);
@@ -1586,7 +1605,7 @@ namespace SELVEVIK.VirtualRooms
 
                         var lRoot = root.transform.InverseTransformPoint(vrMan.RightHandControllerTransform().position + new Vector3(0, -0.3f, 0));
 
-                        var lRootR = root.transform.InverseTransformDirection(vrMan.RightHandControllerTransform().eulerAngles + new Vector3(90, 0, 0));
+                        var lRootR = (Quaternion.Inverse(root.transform.rotation) * Quaternion.Euler(vrMan.RightHandControllerTransform().eulerAngles + new Vector3(90, 0, 0))).eulerAngles;
 
                         rightHandST.position.setVector(lRoot);
                         rightHandST.euler.setVector(lRootR);
@@ -1597,7 +1616,7 @@ namespace SELVEVIK.VirtualRooms
                         cameraST.SetFromTransform(vrMan.CameraTransform());
 
                         var camT = root.transform.InverseTransformPoint(vrMan.CameraTransform().position);
-                        var camR = root.transform.InverseTransformDirection(vrMan.CameraTransform().eulerAngles);
+                        var camR = (Quaternion.Inverse(root.transform.rotation) * vrMan.CameraTransform().rotation).eulerAngles;
 
                         t.position.setVector(camT);
                         t.euler.setVector(camR);
@@ -1614,8 +1633,8 @@ namespace SELVEVIK.VirtualRooms
             }
             else
             {
-                isLeftHandPointing = vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.Both
-                    || vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.LeftHand;
+                isLeftHandPointing = vrMan != null && (vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.Both
+                    || vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.LeftHand);
             }
 
             if (rightHandST == null)
@@ -1624,8 +1643,8 @@ namespace SELVEVIK.VirtualRooms
             }
             else
             {
-                isRightHandPointing = vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.Both
-                    || vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.RightHand;
+                isRightHandPointing = vrMan != null && (vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.Both
+                    || vrMan.handPointState == UserAvatarManager.AvatarHandsPointState.RightHand);
             }
 
             sockMan.SendUserChanged(t, pointerTransform, leftHandST, rightHandST, isRightHandPointing, isLeftHandPointing);
