@@ -171,10 +171,7 @@ namespace SELVEVIK.VirtualRooms
             {
                 eventQueue[senderId] = new();
             }
-            if (!eventQueue[senderId].ContainsKey(eventType))
-            {
-                eventQueue[senderId][eventType] = eventArg;
-            }
+            eventQueue[senderId][eventType] = eventArg;
         }
 
         private IEnumerator ProcessEventsLoop()
@@ -184,18 +181,20 @@ namespace SELVEVIK.VirtualRooms
             {
                 try
                 {
+                    eventsProcessed = 0;
                     var copy = CopyEventQueue();
                     eventQueue.Clear();
                     foreach (var senderEvents in copy)
                     {
                         foreach (var e in senderEvents.Value)
                         {
-                            ProcessEvent(e.Key, e.Value);
-                            if (++eventsProcessed > eventsPerFrame)
+                            if (eventsProcessed >= eventsPerFrame)
                             {
-                                eventsProcessed = 0;
-                                break;
+                                AddToEventQueue(senderEvents.Key, e.Key, e.Value); //keep for next frame
+                                continue;
                             }
+                            eventsProcessed++;
+                            ProcessEvent(e.Key, e.Value);
                         }
                     }
                 }
