@@ -19,7 +19,7 @@ namespace SELVEVIK.VirtualRooms
         {
             // Registered in Start, so isOn changes made before Start do not update the colour
             // until the updateImage call below.
-            toggle.onValueChanged.AddListener((v) => { updateImage(); });
+            toggle.onValueChanged.AddListener((v) => { updateImage(); OnToggleChanged?.Invoke(v); });
             updateImage();
         }
 
