@@ -243,7 +243,7 @@ public class SELVEVIKButton : Selectable, IPointerEnterHandler, IPointerExitHand
         isPresseing = false;
         if (!isHover) return;
 
-        if(toggleGroup != null && toggleGroup.allowSwitchOff || !isOn)
+        if(!isToggle || toggleGroup == null || toggleGroup.allowSwitchOff || !isOn)
 		{
             isOn = !isOn;
         }
