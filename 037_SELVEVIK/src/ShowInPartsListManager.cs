@@ -961,8 +961,8 @@ public class ShowInPartsListManager : MonoBehaviour
         HashSet<InteractableObjectHolder> prevClickedItems = new HashSet<InteractableObjectHolder>(clickedItems);
 
         // Shift-style range selection in the catalog spans from the first selected item to the
-        // clicked one, adding only new items. It assumes at least one item is already selected.
-        if (isMultiSelect && isItHoverOnPartsCatalog)
+        // clicked one, adding only new items. It applies only when an item is already selected.
+        if (isMultiSelect && isItHoverOnPartsCatalog && clickedItems.Count > 0)
         {
             List<InteractableObjectHolder> objRange = SceneObjectsListManager.Instance.GetRange(clickedItems[0], clickedPart);
             if (objRange == null)
@@ -2036,8 +2036,8 @@ public class ShowInPartsListManager : MonoBehaviour
 
     private void HandleSelectPreviousSiblingKey()
     {
-        // Shift plus the sibling key also satisfies IsSelectSiblingClick, so both the previous and
-        // the next sibling commands run in the same frame.
+        // Shift plus the sibling key selects the previous sibling; HandleSelectSiblingKey skips
+        // the next sibling while Shift is held.
         if (IsSelectPreviousSiblingClick())
         {
             new GoToSiblingCommand(true).Execute();
@@ -2046,7 +2046,7 @@ public class ShowInPartsListManager : MonoBehaviour
 
     private void HandleSelectSiblingKey()
     {
-        if (IsSelectSiblingClick())
+        if (IsSelectSiblingClick() && !IsShiftClicked())
         {
             new GoToSiblingCommand().Execute();
         }
