@@ -42,7 +42,7 @@ public class ShrinkFitter : MonoBehaviour
 
         // A positive value means the rect overhangs the parent's right edge. The width is reduced
         // by that amount, or grown when the value is negative.
-        float rightMarginFromParent = rect.xMax - parentRect.xMax;
+        float rightMarginFromParent = rectTrans.localPosition.x + rect.xMax - parentRect.xMax;
 
         if (rightMarginFromParent != 0)
         {
