@@ -35,9 +35,9 @@ public class StandaloneMicRecorder : MicrophoneInterface
         int numBuffers = 0;
         AudioSettings.GetDSPBufferSize(out bufferLength, out numBuffers);
 
-        // The division is floored before the multiply, so any DSP buffer shorter than one second
-        // gives 0 ms; for example, 1024 samples at 48000 Hz gives floor(0.021) * 1000 = 0.
-        Latency = Mathf.FloorToInt((float) bufferLength / (float) outputSampleRate) * 1000;
+        // The buffer duration is converted to milliseconds before flooring; for example, 1024
+        // samples at 48000 Hz gives floor(21.3) = 21.
+        Latency = Mathf.FloorToInt((float) bufferLength / (float) outputSampleRate * 1000);
 
         // These static settings must be assigned before the EchoCancellation instance is
         // constructed, because the constructor is expected to read them.
@@ -77,6 +77,7 @@ public class StandaloneMicRecorder : MicrophoneInterface
         catch (Exception e)
         {
             Debug.LogError(e);
+            Recorder = null;
         }
 
         var _waveFormat = new WaveFormat(16000, 16, 1);
@@ -98,10 +99,11 @@ public class StandaloneMicRecorder : MicrophoneInterface
         }
         catch (Exception e) {
             Debug.LogError($" _loopbackCapture issue {e}");
+            _loopbackCapture = null;
         }
 
-        // This flag is set even when either capture failed, so StopRecording can later reach a
-        // null or uninitialized recorder.
+        // This flag is set even when either capture failed; a failed recorder is left null and
+        // StopRecording skips it.
         IsRecording = true;
 
         if (DebugAudio)
@@ -208,16 +210,18 @@ public class StandaloneMicRecorder : MicrophoneInterface
         if (IsRecording)
         {
             // Handlers are detached before Stop so no callbacks arrive into disposed objects.
-            _loopbackCapture.DataAvailable -= LoopbackCaptureOnDataAvailable;
-            Recorder.DataAvailable -= RecorderDataAvailable;
+            if (_loopbackCapture != null)
+                _loopbackCapture.DataAvailable -= LoopbackCaptureOnDataAvailable;
+            if (Recorder != null)
+                Recorder.DataAvailable -= RecorderDataAvailable;
 
             IsRecording = false;
 
-            _loopbackCapture.Stop();
-            _loopbackCapture.Dispose();
+            _loopbackCapture?.Stop();
+            _loopbackCapture?.Dispose();
             
-            Recorder.Stop();
-            Recorder.Dispose();
+            Recorder?.Stop();
+            Recorder?.Dispose();
         }
     }
 
