@@ -23,6 +23,11 @@ public class TTSIcon : MonoBehaviour
         OnTTSActiveStateChanged(isTTSActive.Value);
     }
 
+    void OnDestroy()
+    {
+        isTTSActive.OnValueChanged -= OnTTSActiveStateChanged;
+    }
+
     void OnTTSActiveStateChanged(bool isTTSActive)
     {
         // Sets the toggle without notify so this sync does not write the flag back and loop.
