@@ -175,6 +175,7 @@ public class ToggleHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     void OnDisable()
     {
         SetHoverState(false);
+        Toggle.onValueChanged.RemoveListener(OnToggleChange);
     }
 
     void SetHoverState(bool state)
@@ -188,14 +189,12 @@ public class ToggleHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     {
         InitIfNeeded();
         
-        // Disabled settings are applied first, and the hover or on/off pass below then runs on top
-        // of them.
-        if (!isInteractive)
+        // Enabled disabled settings take the place of the hover or on/off pass below.
+        if (!Toggle.interactable && disabledSettings != null && disabledSettings.enabled)
         {
             ApplySettings(disabledSettings);
         }
-
-        if (isHovered) {
+        else if (isHovered) {
             ApplySettings(hoverSettings);
         }
         else {
@@ -257,7 +256,9 @@ public class ToggleHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     {
         if (bg != null)
         {
-            bg.color = settings.onBgColor;
+            if (settings.onBgColor != Color.clear || isOffSettings) {
+                bg.color = settings.onBgColor;
+            }
             if (settings.onBg != null || isOffSettings) {
                 bg.sprite = settings.onBg;
             }
@@ -302,8 +303,7 @@ public class ToggleHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     void OnEnable()
     {
         InitIfNeeded();
-        // The listener is added on every enable and never removed here, so each enable adds one
-        // more.
+        // The listener is added on every enable and removed again in OnDisable.
         Toggle.onValueChanged.AddListener(OnToggleChange);
         OnToggleChange(Toggle.isOn);
         UpdateUI();
@@ -338,7 +338,7 @@ public class ToggleHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
         if (toggle != null && toggle.interactable != isInteractive)
         {
             isInteractive = toggle.interactable;
-            if (!isInteractive) UpdateUI();
+            UpdateUI();
         }
     }
 
