@@ -73,13 +73,9 @@ public class UIHOverlapResolver : MonoBehaviour
     }
 
     /// <summary>
-    /// Any direction other than UP compares x distance, so DOWN measures horizontally.
+    /// Measured vertically for both move directions.
     /// </summary>
-    float Distance => moveDirection switch
-    {
-        Direction.UP => Mathf.Abs(myRectTransform.position.y - targetRectTransform.position.y),
-        _ => Mathf.Abs(myRectTransform.position.x - targetRectTransform.position.x),
-    };
+    float Distance => Mathf.Abs(myRectTransform.position.y - targetRectTransform.position.y);
 
     bool IsTargetActive => prevTargetAlpha > 0f && prevTargetActiveState;
 
@@ -141,7 +137,7 @@ public class UIHOverlapResolver : MonoBehaviour
     {
         if (IsOverlap) return;
 
-        myRectTransform.localPosition -= myRectTransform.up * jumpHeight;
+        myRectTransform.position -= myRectTransform.up * jumpHeight;
         // Stores the height after moving so the move itself is not seen next frame as an outside
         // position change.
         myPrevHeight = myRectTransform.position.y;
@@ -152,7 +148,7 @@ public class UIHOverlapResolver : MonoBehaviour
     {
         if (!IsOverlap) return;
 
-        myRectTransform.localPosition += myRectTransform.up * jumpHeight;
+        myRectTransform.position += myRectTransform.up * jumpHeight;
         myPrevHeight = myRectTransform.position.y;
         isJumped = true;
     }
