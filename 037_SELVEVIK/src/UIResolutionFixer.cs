@@ -21,16 +21,19 @@ public class UIResolutionFixer : SingletonMonoBehavior<UIResolutionFixer>, IAppl
         RescaleCanvases();
         SceneManager.activeSceneChanged += OnSceneChanged;
         initialScreenResolution = Screen.currentResolution;
+        initialScreenResolution.width = Screen.width;
+        initialScreenResolution.height = Screen.height;
     }
 
     private void Update()
     {
         // Compares with the stored resolution every frame, so a resize is handled on the next
         // frame.
-        if (initialScreenResolution.height != Screen.currentResolution.height ||
-            initialScreenResolution.width != Screen.currentResolution.width)
+        if (initialScreenResolution.height != Screen.height ||
+            initialScreenResolution.width != Screen.width)
         {
-            initialScreenResolution = Screen.currentResolution;
+            initialScreenResolution.width = Screen.width;
+            initialScreenResolution.height = Screen.height;
             RescaleCanvases();
         }
     }
@@ -48,7 +51,7 @@ public class UIResolutionFixer : SingletonMonoBehavior<UIResolutionFixer>, IAppl
     {
         // For example a 3840-wide screen gives a factor of 2, and a 1280-wide screen gives about
         // 0.667.
-        var scaleFactor = Screen.currentResolution.width / baseScaleFactor;
+        var scaleFactor = Screen.width / baseScaleFactor;
         Debug.Log("Rescaling canvases by " + scaleFactor);
         foreach (var canvasScaler in canvasScalers)
         {
