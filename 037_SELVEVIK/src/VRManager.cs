@@ -399,10 +399,6 @@ public class VRManager : MonoBehaviour
         {
             MrtkCameraGameObject.transform.eulerAngles = new Vector3(0, VRPosition.transform.eulerAngles.y, 0);
         }
-
-        // This then resets the local position and rotation to zero, which overrides the placement
-        // above.
-        ResetPlayerLocation();
     }
 
     public void ResetPlayerLocation()
@@ -469,6 +465,12 @@ public class VRManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return DeinitMixedRealityToolkit();
         yield return new WaitForEndOfFrame();
+
+        if (XRGeneralSettings.Instance.Manager.isInitializationComplete)
+        {
+            XRGeneralSettings.Instance.Manager.StopSubsystems();
+            XRGeneralSettings.Instance.Manager.DeinitializeLoader();
+        }
 
         if(TempCamera)
         {

@@ -43,6 +43,10 @@ namespace UnityEngine.XR.Management
         public virtual bool Initialize() => true;
 
         public virtual bool Start() => true;
+
+        public virtual bool Stop() => true;
+
+        public virtual bool Deinitialize() => true;
     }
 
     public sealed class XRManagerSettings : ScriptableObject
@@ -63,6 +67,16 @@ namespace UnityEngine.XR.Management
         }
 
         public void StartSubsystems() => activeLoader?.Start();
+
+        public void StopSubsystems() => activeLoader?.Stop();
+
+        /// <summary>Deinitializes the active loader; the manager is then uninitialized again.</summary>
+        public void DeinitializeLoader()
+        {
+            activeLoader?.Deinitialize();
+            activeLoader = null;
+            isInitializationComplete = false;
+        }
     }
 
     public sealed class XRGeneralSettings : ScriptableObject
