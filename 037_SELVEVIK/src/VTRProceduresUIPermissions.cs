@@ -77,7 +77,10 @@ public class VTRProceduresUIPermissions : VTRDataPermisision
     {
         warningOKButtons?.ForEach(button =>
         {
-            button.interactable = RoamFree;
+            if (button != null)
+            {
+                button.interactable = RoamFree;
+            }
         });
         SubSystemsManager.Instance.mainUIs.ForEach(dUi =>
         {
@@ -118,7 +121,10 @@ public class VTRProceduresUIPermissions : VTRDataPermisision
     {
         warningOKButtons.ForEach(button =>
         {
-            button.interactable = true;
+            if (button != null)
+            {
+                button.interactable = true;
+            }
         });
         SubSystemsManager.Instance.mainUIs.ForEach(dUi =>
         {
