@@ -99,8 +99,8 @@ public class VTRVideoPermissions : VTRDataPermisision
 
     public void OnDestroy()
     {
-        // During teardown the manager may already be gone, so the unsubscribe is skipped then.
-        if (synchronizer != null)
+        // The plain reference check also holds for a destroyed manager, so the handler is removed during teardown too.
+        if (!ReferenceEquals(synchronizer, null))
         {
             videoSlider.OnValueChanged -= synchronizer.SetSliderDelta;
         }
