@@ -33,8 +33,8 @@ public class Vector3FullRotationSlider : Vector3Slider
     {          
         // Rebuilds the rotation from the start rotation plus the accumulated angle about the axis,
         // then applies the same offset the base class uses.
-        Quaternion q = rotationOffset * FullRotation.startRotation * Quaternion.AngleAxis(FullRotation.fullAngle, 
-            FullRotation.rotationAxis);
+        Quaternion q = FullRotation.startRotation * Quaternion.AngleAxis(FullRotation.fullAngle, 
+            FullRotation.rotationAxis) * rotationOffset;
         SetVector(q.eulerAngles);
     }
 
