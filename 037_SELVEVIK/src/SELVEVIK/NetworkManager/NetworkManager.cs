@@ -55,14 +55,14 @@ namespace SELVEVIK.NetworkManager
                                                                 HTTPMethods.Put,
                                                                 (req, res) =>
                                                                 {
-                                                                    if (res.IsSuccess)
+                                                                    if (res != null && res.IsSuccess)
                                                                     {
                                                                         var resProj = JsonConvert.DeserializeObject<Procedure>(res.DataAsText);
                                                                         deferred.Resolve(resProj);
                                                                     }
                                                                     else
                                                                     {
-                                                                        deferred.Reject(res.DataAsText);
+                                                                        deferred.Reject(res != null ? res.DataAsText : "Null response");
                                                                     }
                                                                 });
             request.SetHeader("Content-Type", "application/json");
@@ -244,13 +244,13 @@ namespace SELVEVIK.NetworkManager
                                                                 HTTPMethods.Put,
                                                                 (req, res) =>
                                                                 {
-                                                                    if (res.IsSuccess)
+                                                                    if (res != null && res.IsSuccess)
                                                                     {
                                                                         deferred.Resolve(res.DataAsText);
                                                                     }
                                                                     else
                                                                     {
-                                                                        deferred.Reject(res.DataAsText);
+                                                                        deferred.Reject(res != null ? res.DataAsText : "Null response");
                                                                     }
                                                                 });
             if (!string.IsNullOrEmpty(ApplicationConfig.ApplicationToken))
@@ -273,13 +273,13 @@ namespace SELVEVIK.NetworkManager
                                                                 HTTPMethods.Put,
                                                                 (req, res) =>
                                                                 {
-                                                                    if (res.IsSuccess)
+                                                                    if (res != null && res.IsSuccess)
                                                                     {
                                                                         deferred.Resolve(res.DataAsText);
                                                                     }
                                                                     else
                                                                     {
-                                                                        deferred.Reject(res.DataAsText);
+                                                                        deferred.Reject(res != null ? res.DataAsText : "Null response");
                                                                     }
                                                                 });
             if (!string.IsNullOrEmpty(ApplicationConfig.ApplicationToken))
@@ -352,7 +352,7 @@ namespace SELVEVIK.NetworkManager
                 // Request and wait for the desired page.
                 webRequest.downloadHandler = new DownloadHandlerBuffer();
                 yield return webRequest.SendWebRequest();
-                if (webRequest.isNetworkError)
+                if (webRequest.isNetworkError || webRequest.isHttpError)
                 {
                     Debug.Log(webRequest.error);
                     deferred.Reject();
@@ -370,14 +370,14 @@ namespace SELVEVIK.NetworkManager
             var request = new HTTPRequest(new Uri(ApplicationConfig.ServerEndPoint + "/FileIO/GetFileDetails/" + ApplicationConfig.ActiveWorkspace + "/" + fileID), HTTPMethods.Get,
                                             (req, res) =>
                                             {
-                                                if (res.IsSuccess)
+                                                if (res != null && res.IsSuccess)
                                                 {
                                                     var fileSchema = JsonConvert.DeserializeObject<FileSchema>(res.DataAsText);
                                                     deferred.Resolve(fileSchema);
                                                 }
                                                 else
                                                 {
-                                                    deferred.Reject(res.DataAsText);
+                                                    deferred.Reject(res != null ? res.DataAsText : "Null response");
                                                 }
                                             });
             if (!string.IsNullOrEmpty(ApplicationConfig.ApplicationToken))
