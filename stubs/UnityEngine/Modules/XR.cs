@@ -43,10 +43,6 @@ namespace UnityEngine.XR.Management
         public virtual bool Initialize() => true;
 
         public virtual bool Start() => true;
-
-        public virtual bool Stop() => true;
-
-        public virtual bool Deinitialize() => true;
     }
 
     public sealed class XRManagerSettings : ScriptableObject
@@ -68,12 +64,14 @@ namespace UnityEngine.XR.Management
 
         public void StartSubsystems() => activeLoader?.Start();
 
-        public void StopSubsystems() => activeLoader?.Stop();
+        /// <summary>The stand-in's subsystems run nothing, so there is nothing to stop.</summary>
+        public void StopSubsystems()
+        {
+        }
 
-        /// <summary>Deinitializes the active loader; the manager is then uninitialized again.</summary>
+        /// <summary>Lets go of the active loader; the manager is then uninitialized again.</summary>
         public void DeinitializeLoader()
         {
-            activeLoader?.Deinitialize();
             activeLoader = null;
             isInitializationComplete = false;
         }
