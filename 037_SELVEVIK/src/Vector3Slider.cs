@@ -263,6 +263,13 @@ public class Vector3Slider : MonoBehaviour
     #region utilities
     
     private Coroutine followTargetCo = null;
+
+    // Deactivation stops the coroutine, so its handle no longer refers to a running loop.
+    private void OnDisable()
+    {
+        followTargetCo = null;
+    }
+
     public void SetFollowTarget(bool follow)
     {
         // Coroutines cannot start on an inactive object, so the request is ignored while the
