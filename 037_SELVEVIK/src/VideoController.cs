@@ -82,10 +82,14 @@ public class VideoController : MonoBehaviour{
     }
 
     /// <summary>
-    /// The VideoPlayer callbacks are not removed here, so calling InitEvents again adds them a
-    /// second time.
+    /// The VideoPlayer callbacks are removed here too, so calling InitEvents again adds them only
+    /// once.
     /// </summary>
     private void CleanUpEvents() {
+        PlayingPlayer.started -= OnPlayingStart;
+        PlayingPlayer.loopPointReached -= OnPlayingFinish;
+        PlayingPlayer.prepareCompleted -= OnPlayerPrepared;
+        PlayingPlayer.errorReceived -= OnPlayerError;
         onVideoLoadingRequest -= OnLoadVideoRequest;
         videoVolume.OnValueChanged -= OnVolumeChanged;
         isVideoMuted.OnValueChanged -= OnMuteStateChanged;
