@@ -76,6 +76,14 @@ public class VideoControlsViewer : MonoBehaviour, IPointerEnterHandler, IEventSy
         originalMaxOffset = videoDisplayRect.offsetMax;
         originalMinOffset = videoDisplayRect.offsetMin;
 
+        muteToggle.onValueChanged -= OnMuteButton;
+        isVideoPlaying.OnValueChanged -= UpdateButtonState;
+        rewindButton.clicked -= OnRewindVideo;
+        playButton.onValueChanged -= OnPlayStateChanged;
+        videoSeekSlider.onValueChanged.RemoveListener(ToggleRewindMode);
+        onVideoFinished -= OnVideoFinished;
+        onVideoReadyToPlay -= OnVideoReadyToPlay;
+
         muteToggle.onValueChanged += OnMuteButton;
         isVideoPlaying.OnValueChanged += UpdateButtonState;
         rewindButton.clicked += OnRewindVideo;
@@ -84,8 +92,14 @@ public class VideoControlsViewer : MonoBehaviour, IPointerEnterHandler, IEventSy
         videoSeekSlider.onValueChanged.AddListener(ToggleRewindMode);
         onVideoFinished += OnVideoFinished;
         onVideoReadyToPlay += OnVideoReadyToPlay;
-        requestToggleVideoEvent.Connect(this, ToggleScreenPlay);
+        if (!toggleRequestConnected)
+        {
+            requestToggleVideoEvent.Connect(this, ToggleScreenPlay);
+            toggleRequestConnected = true;
+        }
     }
+
+    private bool toggleRequestConnected;
 
     /// <summary>
     /// When the slider reaches 1 the video counts as finished and the rewind button shows. The next
@@ -289,9 +303,9 @@ public class VideoControlsViewer : MonoBehaviour, IPointerEnterHandler, IEventSy
             _wasPlayingOnScrub = false;
         }
 
-        // Set justReleasedSlider to true when the user releases the slider
+        // Set justReleasedSlider when the release sent a seek, so playback can catch up first
         timeSinceLastSliderRelease = 0f;
-        justReleasedSlider = true;
+        justReleasedSlider = Mathf.Abs(videoSeekSlider.value - _setVideoSeekSliderValue) > SLIDER_SENSETIVITY;
     }
 
     private void AdjustVideoDisplay()
@@ -533,6 +547,7 @@ public class VideoControlsViewer : MonoBehaviour, IPointerEnterHandler, IEventSy
         CleanUpEvents();
 
         isInteractingWithVideo = Instantiate(isInteractingWithVideo);
+        isInteractingWithVideo.OnValueChanged += SetFadeOffIfNoInteraction;
         isVideoPlaying = newVariables.isVideoPlaying;
         videoMuted = newVariables.isVideoMuted;
         videoVolume = newVariables.videoVolume;
