@@ -63,9 +63,8 @@ public class VirtualRoomVRManager : MonoBehaviour
         {
             cameraTransform = valveSystem.VrCameras[0].transform;
         }
-        // This throws if nobody has subscribed yet, because the event is invoked without a null
-        // check.
-        OnSetValveComponent.Invoke();
+        // Nothing is notified if nobody has subscribed yet.
+        OnSetValveComponent?.Invoke();
     }
 
     /// <summary>
