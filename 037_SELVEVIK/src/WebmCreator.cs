@@ -31,6 +31,9 @@ using Frontline.ScriptableData;
 
         static void Clear()
         {
+            foreach (var texture in texturesArray)
+                if (texture != null)
+                    GameObject.Destroy(texture);
             texturesArray.Clear();
         }
 
@@ -91,6 +94,7 @@ using Frontline.ScriptableData;
 
         static void CreateInteractionSnapshotsArray(InteractiveIOUI interaction, Camera camera)
         {
+            Clear();
             if (interaction == null || camera == null)
                 return;
             // The duration can come from InteractionLength, but without a director no frames are
@@ -130,20 +134,29 @@ using Frontline.ScriptableData;
 
         static void CreateInteractionSnapshotsArray(InteractionBase interaction, camera camera)
         {
-            // Set before the early returns, so if any of them is taken the flag stays true.
+            // Set before the early returns, each of which clears it again.
             InteractionBase.CreatingPreview = true;
             if (interaction == null || camera == null)
+            {
+                InteractionBase.CreatingPreview = false;
                 return;
+            }
             var duration = interaction.GetInteractionTime();
             if (duration < 0)
+            {
+                InteractionBase.CreatingPreview = false;
                 return;
+            }
             int frames = Mathf.RoundToInt(duration * FPS);
             // A zero duration uses a step of 1 so the loop still captures exactly one frame at
             // time 0 instead of dividing by zero frames.
             float stepTime = duration == 0 ? 1 : duration / frames;
             (SerializedTransform cameraPosition, float cameraFov) = interaction.GetCameraStartLocation();
             if (cameraPosition == null)
+            {
+                InteractionBase.CreatingPreview = false;
                 return;
+            }
             Clear();
             
             var currentState = camera.GetState();
