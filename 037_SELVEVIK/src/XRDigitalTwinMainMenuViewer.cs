@@ -187,12 +187,12 @@ public class XRDigitalTwinMainMenuViewer : MonoBehaviour
     }
 
     /// <summary>
-    /// The support flag alone drives visibility here, while DrawInitState also requires extract to
-    /// be enabled, so the two paths can disagree.
+    /// The support flag drives visibility here together with extract being enabled, matching
+    /// DrawInitState.
     /// </summary>
     private void HandleXrayEvents()
     {
-        ScriptableDataUtils.Connect(supportXRay, this, SetXRayToggleVisibility);
+        ScriptableDataUtils.Connect(supportXRay, this, x => SetXRayToggleVisibility(IsExtractEnabled() && x));
         ScriptableDataUtils.Connect(isXRayOn, this, SetXRayToggleState);
         SetXRayToggleState(isXRayOn.Value);
         xRayToggle.onValueChanged += SetXRayState;
