@@ -299,8 +299,7 @@ public class XRHighlight : MonoBehaviour
                         if (IsXray) SELVEVIK.Generic.MaterialManager.OnXrayStateDetailed?.Invoke(d.ColliderRef, true);
                         else OnHighlightStateDetailed?.Invoke(d.ColliderRef, true);
                     }
-                    // Moves non-X-ray highlights to layer 0; the Unhighlight shown never sets
-                    // InitialLayer back.
+                    // Moves non-X-ray highlights to layer 0; Unhighlight sets InitialLayer back.
                     if (!IsXray)
                     {
                         d.g.layer = 0;
@@ -524,8 +523,20 @@ public class XRHighlight : MonoBehaviour
 
     private static readonly int OverlayWeightProperty = Shader.PropertyToID("_OverlayWeight");
 
+    private static readonly List<Material> hoverChangedMaterials = new List<Material>();
+
     private void ChangeHoverState(bool isHovered)
     {
+        if (!isHovered)
+        {
+            foreach (var changed in hoverChangedMaterials)
+            {
+                if (changed != null) changed.SetFloat(OverlayWeightProperty, 0);
+            }
+            hoverChangedMaterials.Clear();
+            return;
+        }
+
         if (Highlighted)
         {
             return;
@@ -541,6 +552,7 @@ public class XRHighlight : MonoBehaviour
         {
             var alpha = mat.color.a;
             mat.SetFloat(OverlayWeightProperty, alpha);
+            hoverChangedMaterials.Add(mat);
         }
     }
 
@@ -653,6 +665,10 @@ public class XRHighlight : MonoBehaviour
             {
                 HighlightData d = AllHighlightData[objRenderer];
                 objRenderer.sharedMaterials = d.Mats;
+                if (!IsXray)
+                {
+                    d.g.layer = d.InitialLayer;
+                }
                 if (turnOffColliders && d.ColliderRef)
                 {
                     d.ColliderRef.enabled = d.IsColliderOn;
@@ -664,10 +680,6 @@ public class XRHighlight : MonoBehaviour
                 }
 
             }
-            // Runs even when the renderer was skipped above, so a held renderer loses its tracking
-            // entry as soon as one holder unhighlights.
-            AllHighlightData.Remove(objRenderer);
-            AllHighlightDataCounters.Remove(objRenderer);
         }
     }
 
@@ -677,6 +689,12 @@ public class XRHighlight : MonoBehaviour
         OnHoveredStateChanged -= ChangeHoverState;
         // Restores colliders as well as materials, because the object is going away.
         Unhighlight(true);
+        foreach (var objRenderer in renderers)
+        {
+            if (AllHighlightDataCounters.TryGetValue(objRenderer, out var count) && count > 0) continue;
+            AllHighlightData.Remove(objRenderer);
+            AllHighlightDataCounters.Remove(objRenderer);
+        }
     }
 
 
