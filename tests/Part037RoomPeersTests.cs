@@ -159,5 +159,11 @@ public class Part037RoomPeersTests
         Assert.False(TestHost.Get<FrontlineButton>(panel, "PointerButton").gameObject.activeSelf);
         Asset<ScriptableVariable<bool>>("isMicrophoneDisabled").Value = true;
         Assert.False(mic.gameObject.activeSelf);
+
+        // A room opened while the pointer is not allowed and the microphones are off offers neither.
+        inRoom.Value = false;
+        inRoom.Value = true;
+        Assert.False(TestHost.Get<FrontlineButton>(panel, "PointerButton").gameObject.activeSelf);
+        Assert.False(mic.gameObject.activeSelf);
     }
 }

@@ -30,9 +30,9 @@ public class XRImmersiveRoomSidePanel : MonoBehaviour
     private void SetImmersiveButtonsState(bool value)
     {
         ShowParticipentsPanel.gameObject.SetActive(value);
-        ToggleMic.gameObject.SetActive(value);
+        ToggleMic.gameObject.SetActive(value && !isMicrophoneDisabled.Value);
         ShowRoomInfoButton.gameObject.SetActive(value);
-        PointerButton.gameObject.SetActive(value);
+        PointerButton.gameObject.SetActive(value && isPointerAllowed.Value);
     }
 
     private void InitEvents()
@@ -43,7 +43,7 @@ public class XRImmersiveRoomSidePanel : MonoBehaviour
         PointerButton.onValueChanged += TogglePointerOnValueChanged;
         ScriptableDataUtils.Connect(isImmersiveRoomOpen, this, SetImmersiveButtonsState);
         // The pointer and microphone rules overwrite the same GameObjects that
-        // SetImmersiveButtonsState sets, so whichever variable changed last wins.
+        // SetImmersiveButtonsState sets whenever their own variables change.
         ScriptableDataUtils.Connect(isPointerAllowed, this, x => PointerButton.gameObject.SetActive(x));
         ScriptableDataUtils.Connect(isMicrophoneDisabled, this, x => ToggleMic.gameObject.SetActive(!x));
         ScriptableDataUtils.Connect(isPointerShowing, this, x => PointerButton.SetIsOnWithoutNotify(x));
