@@ -126,6 +126,18 @@ public class Part037HeadsetTests
         TestHost.Get<FrontlineButton>(lobby, "start2DProcedureButton").Click();
         Assert.Equal(string.Empty, connected.Value);
         Assert.Equal(new[] { procedure, procedure }, opened);
+
+        // A lobby in French alone keeps French, whichever language the last lobby's dropdown held;
+        // a lobby whose default is its first language selects that one.
+        var language = Asset<ScriptableVariable<MultiLanguage.Language>>("procedureSelectedLanguage");
+        languages.value = 1;
+        var frenchStep = new Node();
+        frenchStep.StepHeaderMulti["FR"] = "Fermer le capot";
+        service.OpenProcedureLobby(new Procedure { ProcedureIdentifier = "p-cover", ProcedureName = "Close the cover", DefaultLanguage = "FR", NestedNodes = new List<Node> { frenchStep } });
+        Assert.Equal(MultiLanguage.Language.FRENCH, language.Value);
+        procedure.DefaultLanguage = "EN-US";
+        service.OpenProcedureLobby(procedure);
+        Assert.Equal(MultiLanguage.Language.ENGLISH_US, language.Value);
     }
 
     [Fact]

@@ -168,6 +168,7 @@ public class XRProcedureLobbyViewer : MonoBehaviour
         {
             GameObject disableGameobject = languageDropdown.gameObject;
             disableGameobject.SetActive(false);
+            languageDropdown.onValueChanged = new TMP_Dropdown.DropdownEvent();
             // KeyToLanguage indexing throws if DefaultLanguage has no entry.
             procedureSelectedLanguage.Value = MultiLanguage.KeyToLanguage[data.DefaultLanguage];
         }
@@ -178,6 +179,8 @@ public class XRProcedureLobbyViewer : MonoBehaviour
             // is not among the available languages.
             languageDropdown.value =
                 data.AvailableLanguages.IndexOf(MultiLanguage.KeyToLanguage[data.DefaultLanguage]);
+            if (data.AvailableLanguages.Count > 1 && languageDropdown.value >= 0)
+                procedureSelectedLanguage.Value = data.AvailableLanguages[languageDropdown.value];
         }
         else
         {
