@@ -299,7 +299,8 @@ public class XRHighlight : MonoBehaviour
                         if (IsXray) SELVEVIK.Generic.MaterialManager.OnXrayStateDetailed?.Invoke(d.ColliderRef, true);
                         else OnHighlightStateDetailed?.Invoke(d.ColliderRef, true);
                     }
-                    // Moves non-X-ray highlights to layer 0; Unhighlight sets InitialLayer back.
+                    // Moves non-X-ray highlights to layer 0; the Unhighlight shown never sets
+                    // InitialLayer back.
                     if (!IsXray)
                     {
                         d.g.layer = 0;
@@ -665,10 +666,6 @@ public class XRHighlight : MonoBehaviour
             {
                 HighlightData d = AllHighlightData[objRenderer];
                 objRenderer.sharedMaterials = d.Mats;
-                if (!IsXray)
-                {
-                    d.g.layer = d.InitialLayer;
-                }
                 if (turnOffColliders && d.ColliderRef)
                 {
                     d.ColliderRef.enabled = d.IsColliderOn;
@@ -680,6 +677,10 @@ public class XRHighlight : MonoBehaviour
                 }
 
             }
+            // Runs even when the renderer was skipped above, so a held renderer loses its tracking
+            // entry as soon as one holder unhighlights.
+            AllHighlightData.Remove(objRenderer);
+            AllHighlightDataCounters.Remove(objRenderer);
         }
     }
 
@@ -689,12 +690,6 @@ public class XRHighlight : MonoBehaviour
         OnHoveredStateChanged -= ChangeHoverState;
         // Restores colliders as well as materials, because the object is going away.
         Unhighlight(true);
-        foreach (var objRenderer in renderers)
-        {
-            if (AllHighlightDataCounters.TryGetValue(objRenderer, out var count) && count > 0) continue;
-            AllHighlightData.Remove(objRenderer);
-            AllHighlightDataCounters.Remove(objRenderer);
-        }
     }
 
 
