@@ -32,7 +32,14 @@ GROUP = re.compile(r'<!-- (.*) -->')
 def first_commit_files():
     git = lambda *a: subprocess.run(('git',) + a, cwd=ROOT, capture_output=True, text=True, check=True).stdout
     first = git('rev-list', '--max-parents=0', 'HEAD').split()[-1]
-    return {p for p in git('ls-tree', '-r', '--name-only', first).splitlines() if p.endswith('.cs')}
+    files = {p for p in git('ls-tree', '-r', '--name-only', first).splitlines() if p.endswith('.cs')}
+    # The first commit's files have moved since (out of its numbered folders): follow the renames.
+    for line in git('log', '--reverse', '--format=', '--name-status', '-M', '-l0', '--diff-filter=R', 'HEAD').splitlines():
+        status, *paths = line.split('\t')
+        if paths and paths[0] in files:
+            files.discard(paths[0])
+            files.add(paths[1])
+    return files
 
 
 def load(path=PROPS):
@@ -84,7 +91,7 @@ def write_readme(groups):
     total = sum(len(v) for v in groups.values())
     lines = [start, '', f'{total} files are left out, in {len(groups)} groups (why: the first thing each misses).', '']
     for r in sorted(groups, key=lambda r: (-len(groups[r]), r)):
-        names = ', '.join(f.split('/src/', 1)[0][:3] + ':' + f.rsplit('/', 1)[-1][:-3] for f in sorted(groups[r]))
+        names = ', '.join(f.split('/', 1)[1][:-3] for f in sorted(groups[r]))
         lines.append(f'- {unesc(r)} ({len(groups[r])}): {names}')
     lines += ['', end]
     head, rest = text.split(start, 1)
