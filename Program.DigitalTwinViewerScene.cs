@@ -148,7 +148,7 @@ public static partial class Program
             Add<UnityEngine.UI.VerticalLayoutGroup>(saved.gameObject, "Content");
         }).gameObject;
 
-        // Parts 001, 008, 010, 016 (issue 16): the search settings panel, the bookmarks panels, the
+        // Parts 001, 008, 010, 016: the search settings panel, the bookmarks panels, the
         // object target player with its AR HUD and placement tutorial.
         AddSmallPartsTwinObjects(canvas);
         // Part 037 S-Z: the VR manager with the headset's twin menus, the assembly selection.

@@ -137,7 +137,7 @@ public static partial class Program
         // The rooms grid, the lobby with its Join, the environment.
         AddImmersiveRoomJobsMainMenuObjects(canvas);
 
-        // Parts 025 and 032 (issue 16): the participants list, the procedures' script engine.
+        // Parts 025 and 032: the participants list, the procedures' script engine.
         AddSmallPartsMainMenuObjects(canvas);
         AddKnowledgeBaseOpeningSpeechAndDebug();
         // Part 037 twin authoring: the create button and controller, the twin editor it opens.

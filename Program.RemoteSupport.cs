@@ -211,7 +211,7 @@ public static partial class Program
         AddPart029SubCallObjects(root, canvas);
         // Part 029 E-L: the call's contact list.
         AddPart029ELCallObjects(connection, canvas);
-        // Issue 38: the drawings' prefab, the feed's picture, the screen choice.
+        // The remote-support jobs: the drawings' prefab, the feed's picture, the screen choice.
         AddRemoteSupportJobsCallObjects(root);
 
         foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The objects the remote-support jobs run on beyond the call's own (issue 38): the marking surface
+/// The objects the remote-support jobs run on beyond the call's own: the marking surface
 /// on a peer's video, the chat's openers, the picture notes' openers and camera, and the screen
 /// share manager.
 /// </summary>

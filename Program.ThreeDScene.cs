@@ -50,7 +50,7 @@ public static partial class Program
         media.SetActive(true);
         new GameObject("TTS Cache").AddComponent<SELVEVIK.TTSCache>();
 
-        // Part 032 (issue 16): the procedures' script engine.
+        // Part 032: the procedures' script engine.
         FLCodeObjects();
         // Part 037 S-Z: the static interactions.
         AddPart037SZThreeDObjects();

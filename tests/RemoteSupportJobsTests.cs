@@ -11,7 +11,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The remote-support jobs of issue 38 from the start, a signed-in user against the backend and
+/// The remote-support jobs from the start, a signed-in user against the backend and
 /// socket stand-ins, the other party a socket client of the socket stand-in: a marker clicked onto
 /// a peer's video, a chat message, a picture note, captions and screen share.
 /// </summary>
