@@ -56,9 +56,9 @@ namespace Frontline.Modules.WELSANIA
 
         private string[] HandleUnsupportedFiles(string[] paths)
         {
-            var ofldtFiles = paths.Where(path => path.EndsWith(".welsania"));
-            var ofldtPaths = ofldtFiles.Bind(DigitalTwinImporterIOUtils.ValidateWelsaniaVersion);
-            var unsupportedFiles = ofldtFiles.Except(ofldtPaths);
+            var welsaniaFiles = paths.Where(path => path.EndsWith(".welsania"));
+            var welsaniaPaths = welsaniaFiles.Bind(DigitalTwinImporterIOUtils.ValidateWelsaniaVersion);
+            var unsupportedFiles = welsaniaFiles.Except(welsaniaPaths);
 
             if (unsupportedFiles.Any())
             {
