@@ -95,14 +95,14 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     this.onPlayTTSClickedListener += new System.Action<bool>(this.OnSpeechToTextToggled);
     this.nodeOptionsChoice = new int?();
     this.ProcedureWasLoaded = false;
-    this.currentIdentifier = (string) null;
+    this.currentIdentifier = null;
     this.reloading = false;
     this.StopCoroutine(ref this.loadVirtualRoomStateDataCoroutine);
     this.StopCoroutine(ref this.updateVideoCoroutine);
     this.StopCoroutine(ref this.sendVideoDataCoroutine);
     this.isPaused = false;
     this.sliderChanged = false;
-    this.initData = (VirtualRoomInitData) null;
+    this.initData = null;
     this.InitAllNodesData(this.projectItems.Value);
     this.isTTSActive.OnValueChanged += new System.Action<bool>(this.OnTTSActiveChanged);
     this.projectItems.OnValueChanged += new System.Action<System.Collections.Generic.Dictionary<string, SELVEVIK.Data.Procedure>>(this.InitAllNodesData);
@@ -172,13 +172,12 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   {
     if (!this.manager.isHost)
       return;
-    Debug.Log((object) "Send Input Image", (UnityEngine.Object) this.manager);
+    Debug.Log("Send Input Image", this.manager);
     this.socketManager.SendInputImage(sprite);
   }
 
   public void LoadInputImage(Sprite sprite)
   {
-    int num = this.manager.isHost ? 1 : 0;
   }
 
   public void OnSetHost(string userId)
@@ -189,7 +188,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       return;
     // Only the user who becomes host starts broadcasting video state. Every other user just stops
     // both loops.
-    this.sendVideoDataCoroutine = (Option<Coroutine>) ((MonoBehaviour) this.manager).StartCoroutine(this.SendVideoDataCoroutine());
+    this.sendVideoDataCoroutine = (Option<Coroutine>) this.manager.StartCoroutine(this.SendVideoDataCoroutine());
   }
 
   public void OnSendSetHost(string userId)
@@ -200,14 +199,14 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       return;
     this.StopCoroutine(ref this.sendVideoDataCoroutine);
     this.StopCoroutine(ref this.updateVideoCoroutine);
-    this.updateVideoCoroutine = (Option<Coroutine>) ((MonoBehaviour) this.manager).StartCoroutine(this.SetVideoState());
+    this.updateVideoCoroutine = (Option<Coroutine>) this.manager.StartCoroutine(this.SetVideoState());
   }
 
   private void ClearData()
   {
     this.playedNodes.Clear();
     this.playedNodesIsBack.Clear();
-    this.currentIdentifier = (string) null;
+    this.currentIdentifier = null;
     this.loadingProcedure = false;
     this.reloading = false;
     this.StopCoroutine(ref this.loadVirtualRoomStateDataCoroutine);
@@ -262,7 +261,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       this.SendCustomInteractions();
       this.SendInitData();
       this.socketManager.SendProcedure();
-      this.sendVideoDataCoroutine = (Option<Coroutine>) ((MonoBehaviour) this.manager).StartCoroutine(this.SendVideoDataCoroutine());
+      this.sendVideoDataCoroutine = (Option<Coroutine>) this.manager.StartCoroutine(this.SendVideoDataCoroutine());
       if (!this.ProcedureWasLoaded)
         this.manager.UIMan.VTRProcedureFollowHostIsOn();
       if (!this.isCameraLocked.Value)
@@ -276,7 +275,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     {
       this.reloading = false;
       this.loadingProcedure = false;
-      this.updateVideoCoroutine = (Option<Coroutine>) ((MonoBehaviour) this.manager).StartCoroutine(this.SetVideoState());
+      this.updateVideoCoroutine = (Option<Coroutine>) this.manager.StartCoroutine(this.SetVideoState());
     }
     this.ProcedureWasLoaded = true;
   }
@@ -285,8 +284,8 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   {
     if (!VirtualRoomManager.IsVirtualRoomRunning())
       return;
-    foreach (ZeroStateManager componentsInChild in ((Component) this.manager).gameObject.FindObjectsOfType<ZeroStateManager>())
-      componentsInChild.ResetState();
+    foreach (ZeroStateManager zeroStateManager in this.manager.gameObject.FindObjectsOfType<ZeroStateManager>())
+      zeroStateManager.ResetState();
     this.manager.resetAfterFollowEnded = true;
     // The follow-host UI is switched off only if a procedure had actually started.
     if (this.ProcedureWasLoaded)
@@ -295,7 +294,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     {
       this.ClearData();
       this.LoadCamStartPosition();
-      Debug.Log((object) "Send Procedure End", (UnityEngine.Object) this.manager);
+      Debug.Log("Send Procedure End", this.manager);
       this.StopCoroutine(ref this.sendVideoDataCoroutine);
       this.StopCoroutine(ref this.updateVideoCoroutine);
       this.StopCoroutine(ref this.loadVirtualRoomStateDataCoroutine);
@@ -325,7 +324,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     }
     else
     {
-      Debug.Log((object) "Send Pause State", (UnityEngine.Object) this.manager);
+      Debug.Log("Send Pause State", this.manager);
       this.socketManager.SendPauseState(new ProcedurePauseStateData()
       {
         IsPaused = false
@@ -340,14 +339,14 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     this.playedNodes.Add(node.Identifier);
     // The send is deferred one frame so that the node time and state read in
     // SendVirtualRoomStateData belong to the new node.
-    SELVEVIK.Tools.Functions.instance.CallInXFrames((Action) (() => this.SendVirtualRoomStateData()), 1);
+    SELVEVIK.Tools.Functions.instance.CallInXFrames(() => this.SendVirtualRoomStateData(), 1);
   }
 
   private void OnCameraStateChanged(bool procedureCameraIsAttached)
   {
     if (!VirtualRoomManager.IsVirtualRoomRunning() || !this.manager.isHost)
       return;
-    Debug.Log((object) "Send Camera Attachment Toggle", (UnityEngine.Object) this.manager);
+    Debug.Log("Send Camera Attachment Toggle", this.manager);
     this.socketManager.SendProcedureCameraAttachedToggle(procedureCameraIsAttached);
   }
 
@@ -356,7 +355,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     // Only attached participants mirror the host's camera toggle.
     if (this.manager.isHost || this.State != ProcedureSyncState.AttachToHost)
       return;
-    Debug.Log((object) string.Format("Host toggle camera to state: {0}. Sync with host.", (object) state), (UnityEngine.Object) this.manager);
+    Debug.Log(string.Format("Host toggle camera to state: {0}. Sync with host.", state), this.manager);
     this.isCameraLocked.Value = state;
   }
 
@@ -364,10 +363,10 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   {
     if (!this.manager.isHost)
       return;
-    Debug.Log((object) "Send Room Data (On User Joined)", (UnityEngine.Object) this.manager);
+    Debug.Log("Send Room Data (On User Joined)", this.manager);
     // Called in sequence, one frame apart. Project data must arrive before init and state data so
     // the participant can resolve the procedure identifier.
-    SELVEVIK.Tools.Functions.instance.CallSequence(1, new Action(this.SendProjectData), new Action(this.SendInitData), new Action(this.SendCustomInteractions), (Action) (() => this.SendVirtualRoomStateData(false, true)));
+    SELVEVIK.Tools.Functions.instance.CallSequence(1, new Action(this.SendProjectData), new Action(this.SendInitData), new Action(this.SendCustomInteractions), () => this.SendVirtualRoomStateData(false, true));
   }
 
   private void SendCustomInteractions()
@@ -382,10 +381,10 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     VirtualRoomInitData data = new VirtualRoomInitData()
     {
       IsProcedureCameraAttached = this.isCameraLocked.Value,
-      CameraManagerLocation = new SerializedTransform((Transform) this.cameraManager.transform, true, false),
+      CameraManagerLocation = new SerializedTransform(this.cameraManager.transform, true, false),
       CameraDistance = -this.cameraManager.MainCamera.transform.localPosition.z
     };
-    Debug.Log((object) "Send Init Data", (UnityEngine.Object) this.manager);
+    Debug.Log("Send Init Data", this.manager);
     this.socketManager.SendInitData(data);
   }
 
@@ -393,7 +392,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   {
     if (this.manager.isHost)
       return;
-    Debug.Log((object) (!state ? "Host played the procedure. Sync with host" : "Host paused the procedure. Sync with host"), (UnityEngine.Object) this.manager);
+    Debug.Log(!state ? "Host played the procedure. Sync with host" : "Host paused the procedure. Sync with host", this.manager);
     // A paused host stops the animation here, and a resumed host replays the active step.
     if (state)
       this.isProcedureAnimationPlaying.Value = false;
@@ -408,12 +407,12 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     this.SendVirtualRoomStateData(true, false);
     // These one-shot flags stay true for ten frames, long enough to be included in the send above,
     // and are then reset so the next send does not repeat them.
-    Functions.instance.CallInXFrames((Action) (() =>
+    Functions.instance.CallInXFrames(() =>
     {
       this.MediaState.IsWarningOkPressed = false;
       this.MediaState.IsAttachmentChanged = false;
       this.MediaState.IsPDFMaximized = false;
-    }), 10);
+    }, 10);
   }
 
   public void OnVideoStateChanged(bool isVideoPlaying, bool isVideoMute, float sliderDelta)
@@ -433,9 +432,9 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     while (true)
     {
       // Sends every second, but only while the active node has at least one video file.
-      if (syncObject.activeProcedureNode.Value != null && syncObject.activeProcedureNode.Value.NodeMediaFilesRefs.Any<FileSchema>((Func<FileSchema, bool>) (file => file.FileType == fileTypeEnum.video)))
+      if (syncObject.activeProcedureNode.Value != null && syncObject.activeProcedureNode.Value.NodeMediaFilesRefs.Any<FileSchema>(file => file.FileType == fileTypeEnum.video))
         syncObject.SendVideoData();
-      yield return (object) wait;
+      yield return wait;
     }
   }
 
@@ -458,10 +457,10 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
 
   private Action PrepareProjectItemsToSend()
   {
-    Action callback = (Action) (() => {});
+    Action callback = () => {};
     // Each node contributes an action from PrepareToSyncInVirtualRoom. The actions are combined
     // here and run after the project data is sent.
-    this.projectItems.Value.Values.ForEach<SELVEVIK.Data.Procedure>((Action<SELVEVIK.Data.Procedure>) (procedure => procedure.NestedNodes.ForEach((Action<SELVEVIK.Data.Node>) (node => callback += node.PrepareToSyncInVirtualRoom()))));
+    this.projectItems.Value.Values.ForEach<SELVEVIK.Data.Procedure>(procedure => procedure.NestedNodes.ForEach(node => callback += node.PrepareToSyncInVirtualRoom()));
     return callback;
   }
 
@@ -473,7 +472,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       ProjectProcedures = this.projectItems.Value.Values.ToList<SELVEVIK.Data.Procedure>(),
       ProjectKey = SELVEVIK.Static.ApplicationConfig.ProjectKey
     };
-    Debug.Log((object) string.Format("Send Project Data. ProjectProcedures count: {0}", (object) this.projectItems.Value.Count), (UnityEngine.Object) this.manager);
+    Debug.Log(string.Format("Send Project Data. ProjectProcedures count: {0}", this.projectItems.Value.Count), this.manager);
     this.socketManager.SendProjectData(projectData);
     if (callback == null)
       return;
@@ -506,7 +505,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       NeedToConfirmPopups = needToConfirmPopups,
       NodeOptionsChoice = this.nodeOptionsChoice
     };
-    Debug.Log((object) "Send Room State Data", (UnityEngine.Object) this.manager);
+    Debug.Log("Send Room State Data", this.manager);
     this.socketManager.SendVirtualRoomState(data);
     // A node option choice is sent once and then cleared, so participants display it a single
     // time.
@@ -519,20 +518,20 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       return;
     if (data == null)
       return;
-    Debug.Log((object) string.Format("Load project data that was sent by host. ProjectProcedures Count: {0}", (object) data.ProjectProcedures), (UnityEngine.Object) this.manager);
+    Debug.Log(string.Format("Load project data that was sent by host. ProjectProcedures Count: {0}", data.ProjectProcedures), this.manager);
     SELVEVIK.Static.ApplicationConfig.ProjectProcedures = data.ProjectProcedures;
     SELVEVIK.Static.ApplicationConfig.RuntimeProjectRef = data.ProjectKey;
     // Procedure identifiers from the host must be unique, because ToDictionary throws on a
     // duplicate key.
-    this.projectItems.Value = data.ProjectProcedures.ToDictionary<SELVEVIK.Data.Procedure, string, SELVEVIK.Data.Procedure>((Func<SELVEVIK.Data.Procedure, string>) (p => p.ProcedureIdentifier), (Func<SELVEVIK.Data.Procedure, SELVEVIK.Data.Procedure>) (p => p));
-    SELVEVIK.Tools.Functions.instance.CallInXFrames((Action) (() =>
+    this.projectItems.Value = data.ProjectProcedures.ToDictionary<SELVEVIK.Data.Procedure, string, SELVEVIK.Data.Procedure>(p => p.ProcedureIdentifier, p => p);
+    SELVEVIK.Tools.Functions.instance.CallInXFrames(() =>
     {
       // Deferred one frame so the panel sees the new project items. It is skipped when no
       // procedure panel exists.
-      if (!((UnityEngine.Object) this.manager.procedurePanel != (UnityEngine.Object) null))
+      if (!(this.manager.procedurePanel != null))
         return;
       this.manager.procedurePanel.InitProcedureList();
-    }), 1);
+    }, 1);
   }
 
   public void LoadProcedure(string procedureIdentifier, ThreeDProceduresMod mode)
@@ -543,9 +542,9 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     }
     else
     {
-      Debug.Log((object) "Loading Procedure", (UnityEngine.Object) this.manager);
+      Debug.Log("Loading Procedure", this.manager);
       this.currentIdentifier = procedureIdentifier;
-      this.projectItems.Value.LookUp<string, SELVEVIK.Data.Procedure>(procedureIdentifier).Do<SELVEVIK.Data.Procedure>((Action<SELVEVIK.Data.Procedure>) (procedure =>
+      this.projectItems.Value.LookUp<string, SELVEVIK.Data.Procedure>(procedureIdentifier).Do<SELVEVIK.Data.Procedure>(procedure =>
       {
         this.LoadProcedureRecursively(procedure);
         // loadingProcedure stays true until the procedure opens and CallOnceProcedureOpened runs
@@ -555,15 +554,15 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
         if (!this.loadingProcedure)
           return;
         ProcedureModsManager.ActiveMod = mode;
-        this.CallOnceProcedureOpened = (UnityAction) (() =>
+        this.CallOnceProcedureOpened = () =>
         {
           // Participants prepare node data here, after opening. InitAllNodesData does this only on
           // the host.
-          procedure.NestedNodes.ForEach((Action<SELVEVIK.Data.Node>) (n => n.ProcessNodeData()));
+          procedure.NestedNodes.ForEach(n => n.ProcessNodeData());
           this.loadingProcedure = false;
-          this.CallOnceProcedureOpened = (UnityAction) null;
-        });
-      }));
+          this.CallOnceProcedureOpened = null;
+        };
+      });
     }
   }
 
@@ -574,12 +573,12 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   /// </summary>
   private void LoadProcedureRecursively(SELVEVIK.Data.Procedure targetProcedure, SELVEVIK.Data.Procedure current = null, List<string> identifiers = null)
   {
-    if (targetProcedure == (SELVEVIK.Data.Procedure) null)
+    if (targetProcedure == null)
       return;
-    if (current == (SELVEVIK.Data.Procedure) null)
+    if (current == null)
       current = targetProcedure;
     if (identifiers == null)
-      identifiers = targetProcedure.NestedNodes.Select<SELVEVIK.Data.Node, string>((Func<SELVEVIK.Data.Node, string>) (node => node.Identifier)).ToList<string>();
+      identifiers = targetProcedure.NestedNodes.Select<SELVEVIK.Data.Node, string>(node => node.Identifier).ToList<string>();
     for (int index = 0; index < current.NestedNodes.Count; ++index)
     {
       if (!identifiers.Contains(current.NestedNodes[index].Identifier))
@@ -588,24 +587,24 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
         identifiers.Add(current.NestedNodes[index].Identifier);
       }
       if (!string.IsNullOrEmpty(current.NestedNodes[index].InnerProcedureRef))
-        this.projectItems.Value.LookUp<string, SELVEVIK.Data.Procedure>(current.NestedNodes[index].InnerProcedureRef).Do<SELVEVIK.Data.Procedure>((Action<SELVEVIK.Data.Procedure>) (procedure => this.LoadProcedureRecursively(targetProcedure, procedure)));
+        this.projectItems.Value.LookUp<string, SELVEVIK.Data.Procedure>(current.NestedNodes[index].InnerProcedureRef).Do<SELVEVIK.Data.Procedure>(procedure => this.LoadProcedureRecursively(targetProcedure, procedure));
     }
   }
 
   public void EndProcedure()
   {
     // Deferred one frame so the cleanup runs after the current close handling.
-    SELVEVIK.Tools.Functions.instance.CallInXFrames((Action) (() =>
+    SELVEVIK.Tools.Functions.instance.CallInXFrames(() =>
     {
-      Debug.Log((object) "Procedure End", (UnityEngine.Object) this.manager);
+      Debug.Log("Procedure End", this.manager);
       if (this.CallOnceProcedureDeactivated != null)
-        this.CallOnceProcedureDeactivated = (Action) null;
+        this.CallOnceProcedureDeactivated = null;
       if (this.CallOnceProcedureOpened != null)
-        this.CallOnceProcedureOpened = (UnityAction) null;
+        this.CallOnceProcedureOpened = null;
       this.StopCoroutine(ref this.loadVirtualRoomStateDataCoroutine);
       this.LoadCamStartPosition();
       this.ClearData();
-    }), 1);
+    }, 1);
   }
 
   public void OnVirtualRoomData(VirtualRoomStateData data)
@@ -618,18 +617,18 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       this.StopCoroutine(ref this.loadVirtualRoomStateDataCoroutine);
     // A new load starts only when no load coroutine is held. Updates that arrive while one is
     // running are dropped, unless the check above cancelled the running load first.
-    this.loadVirtualRoomStateDataCoroutine.Reduce((Action) (() =>
+    this.loadVirtualRoomStateDataCoroutine.Reduce(() =>
     {
-      Debug.Log((object) "Start Load Room Data", (UnityEngine.Object) this.manager);
-      this.loadVirtualRoomStateDataCoroutine = (Option<Coroutine>) ((MonoBehaviour) this.manager).StartCoroutine(this.OnVirtualRoomDataCoroutine(data));
-    }));
+      Debug.Log("Start Load Room Data", this.manager);
+      this.loadVirtualRoomStateDataCoroutine = (Option<Coroutine>) this.manager.StartCoroutine(this.OnVirtualRoomDataCoroutine(data));
+    });
   }
 
   private IEnumerator OnVirtualRoomDataCoroutine(VirtualRoomStateData data)
   {
     VirtualRoomProcedureSynchronizer syncObject = this;
-    Debug.Log((object) "Loading Room Data");
-    yield return (object) syncObject.WaitForLoadingOrReloading(data);
+    Debug.Log("Loading Room Data");
+    yield return syncObject.WaitForLoadingOrReloading(data);
     syncObject.SyncProcedurePosition(data);
     if (data.NeedToConfirmPopups)
       syncObject.FakeConfirmPopups(data);
@@ -655,10 +654,10 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     }
     else
     {
-      this.manager.OnFollowRequest((string) null, false, true);
+      this.manager.OnFollowRequest(null, false, true);
       this.cameraManager.MoveToLocation(this.initData.CameraManagerLocation.position.getVector(), this.initData.CameraManagerLocation.euler.getVector(), this.initData.CameraDistance);
     }
-    this.initData = (VirtualRoomInitData) null;
+    this.initData = null;
   }
 
   private void DisplayChoice(int? choice)
@@ -683,7 +682,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       this.ReloadProcedure(data.ProcedureIdentifier, data.mode);
     // Position and media sync must wait until both flags clear. Otherwise steps would be replayed
     // on a procedure that is not open yet.
-    yield return (object) new WaitWhile((Func<bool>) (() => this.reloading || this.loadingProcedure));
+    yield return new WaitWhile(() => this.reloading || this.loadingProcedure);
   }
 
   private void SyncProcedurePosition(VirtualRoomStateData data)
@@ -753,7 +752,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
       catch (Exception)
       {
       }
-      yield return (object) wait;
+      yield return wait;
     }
   }
 
@@ -780,14 +779,14 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     this.reloading = true;
     // The actual load is deferred until CallOnceProcedureDeactivated is invoked. Until then,
     // reloading stays true and blocks state sends and incoming loads.
-    this.CallOnceProcedureDeactivated = (Action) (() =>
+    this.CallOnceProcedureDeactivated = () =>
     {
       this.LoadProcedure(identifier, mode);
-      this.CallOnceProcedureDeactivated = (Action) null;
-    });
+      this.CallOnceProcedureDeactivated = null;
+    };
     // Clearing the identifier stops SendVirtualRoomStateData until LoadProcedure sets it again.
-    this.currentIdentifier = (string) null;
-    Debug.Log((object) "Reloading Procedure", (UnityEngine.Object) this.manager);
+    this.currentIdentifier = null;
+    Debug.Log("Reloading Procedure", this.manager);
   }
 
   public void OnVideoData(bool isVideoPlaying, bool isVideoMute, float sliderDelta)
@@ -804,7 +803,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
   public void SetSliderDelta(float delta)
   {
     // Only the host records slider moves. Participants take theirs from OnVideoData.
-    if (!((UnityEngine.Object) this.manager != (UnityEngine.Object) null) || !this.manager.isHost)
+    if (!(this.manager != null) || !this.manager.isHost)
       return;
     this.MediaState.VideoSliderDelta = delta;
   }
@@ -834,7 +833,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
     // The first init data wins, and later messages are dropped until Initialize consumes it.
     if (this.initData != null)
       return;
-    Debug.Log((object) "Init data", (UnityEngine.Object) this.manager);
+    Debug.Log("Init data", this.manager);
     // The sync state is derived from whether this user currently follows the host.
     this.State = !this.manager.IsAttachedToHost ? ProcedureSyncState.FreeRoam : ProcedureSyncState.AttachToHost;
     this.initData = data;
@@ -842,7 +841,7 @@ public class VirtualRoomProcedureSynchronizer : ScriptableObject
 
   private void StopCoroutine(ref Option<Coroutine> option)
   {
-    option.Do<Coroutine>((Action<Coroutine>) (c => ((MonoBehaviour) this.manager).StopCoroutine(c)));
+    option.Do<Coroutine>(c => this.manager.StopCoroutine(c));
     // Emptying the slot is what lets OnVirtualRoomData start the next load coroutine.
     option = (Option<Coroutine>) (Coroutine) null;
   }
