@@ -35,7 +35,7 @@ public class Part029KnowledgeBaseTests
         theme.AppIcons.HandCursor = new IconPrefab { Name = "hand", Image = cursor };
         theme.AppIcons.InputFieldCursor = new IconPrefab { Name = "beam", Image = cursor };
         Program.RegisterScenes();
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene(ChangeSceneData.MAIN_SCENE);
         Assert.True(Player.RunUntil(() => Cards().Contains("Pump maintenance"), 3000));
         return backend;
     }

@@ -39,7 +39,7 @@ public class Part037ProcedurePlayerTests
         ApplicationConfig.RuntimeWorkspace = workspace;
         Program.Asset<Frontline.ScriptableData.ScriptableWorkspaceDataVariable>("Active Workspace").Value = workspace;
         ApplicationConfig.IsLoggedIn = true;
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene(ChangeSceneData.MAIN_SCENE);
         return backend;
     }
 
