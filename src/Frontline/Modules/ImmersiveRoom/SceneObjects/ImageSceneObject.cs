@@ -52,9 +52,9 @@ namespace Frontline.Modules.ImmersiveRoom.SceneObjects
                     float canvasScale = canvas != null ? canvas.scaleFactor : 1f;
                     boxCollider.size = new Vector3(image.rectTransform.rect.width * canvasScale, image.rectTransform.rect.height*canvasScale, 0.01f);
 
-                    OnLocalCreated();
-
                     isLoaded = true;
+
+                    OnLocalCreated();
                 });
             }
             catch(System.Exception ex)
