@@ -317,9 +317,9 @@ public class ObjectTargetItemViewer : MonoBehaviour
 	{
 		// Below 1 m the distance is shown in centimetres. For example, 0.5 shows as "50.00 cm" and
 		// 1.5 as "1.50 m". The invariant culture keeps the decimal point a dot in every locale.
-		string text = ((!(distance < 1f)) ? " m" : " cm");
-		float num = ((!(distance < 1f)) ? distance : (distance * 100f));
-		distanceText.text = num.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + text;
+		string unit = ((!(distance < 1f)) ? " m" : " cm");
+		float shownDistance = ((!(distance < 1f)) ? distance : (distance * 100f));
+		distanceText.text = shownDistance.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture) + unit;
 	}
 
 	/// <summary>
@@ -339,7 +339,7 @@ public class ObjectTargetItemViewer : MonoBehaviour
 		ValidateVertexCount();
 		// A distance at or below 0.1 is reset to defaultDistance (1 m) before the shape parts are
 		// set.
-		if ((double)FrontlineviewDistanceSlider.value <= 0.1)
+		if (FrontlineviewDistanceSlider.value <= 0.1)
 		{
 			FrontlineviewDistanceSlider.value = defaultDistance;
 		}
@@ -351,14 +351,13 @@ public class ObjectTargetItemViewer : MonoBehaviour
 	{
 		// The null-conditional operators make this false when there is no active item or no part
 		// list, and the button is then hidden.
-		bool flag = activeObjectTargetItem.Value?.TargetPartsId?.Count > 0;
-		selectedShapePartButton.gameObject.SetActive(flag);
-		if (!flag)
+		bool hasShapeParts = activeObjectTargetItem.Value?.TargetPartsId?.Count > 0;
+		selectedShapePartButton.gameObject.SetActive(hasShapeParts);
+		if (!hasShapeParts)
 		{
 			return;
 		}
-		FrontlineText textRef = selectedShapePartButton.textRef;
-		textRef.text = integrationService.GetNames(activeObjectTargetItem.Value.TargetPartsId).Where((List<string> names) => names.Count > 0).Select(GetShapePartDisplayName)
+		selectedShapePartButton.textRef.text = integrationService.GetNames(activeObjectTargetItem.Value.TargetPartsId).Where((List<string> names) => names.Count > 0).Select(GetShapePartDisplayName)
 			.WhereNot(string.IsNullOrEmpty)
 			.Reduce(() => "No part selected");
 	}
@@ -392,16 +391,15 @@ public class ObjectTargetItemViewer : MonoBehaviour
 
 	private void SetSelectedPartButton()
 	{
-		bool flag = activeObjectTargetItem.Value.AffectedPartsId.Count > 0;
-		selectedTargetPartHolder.gameObject.SetActive(flag);
-		if (!flag)
+		bool hasAffectedParts = activeObjectTargetItem.Value.AffectedPartsId.Count > 0;
+		selectedTargetPartHolder.gameObject.SetActive(hasAffectedParts);
+		if (!hasAffectedParts)
 		{
 			return;
 		}
-		FrontlineText textRef = selectedPartButton.textRef;
 		// Only the first name of each non-empty group is shown, unlike the shape button, which
 		// adds a "+n" count.
-		textRef.text = (from names in integrationService.GetNames(activeObjectTargetItem.Value.AffectedPartsId).Where((List<string> names) => names.Count > 0)
+		selectedPartButton.textRef.text = (from names in integrationService.GetNames(activeObjectTargetItem.Value.AffectedPartsId).Where((List<string> names) => names.Count > 0)
 			select names[0]).Reduce(() => "No part selected");
 	}
 
@@ -429,7 +427,7 @@ public class ObjectTargetItemViewer : MonoBehaviour
 		}
 		else
 		{
-			shapePreviewImage.sprite = ConvertTextureToSprite((Texture2D)(object)texture);
+			shapePreviewImage.sprite = ConvertTextureToSprite((Texture2D)texture);
 			viewDistanceSliderHolder.SetActive(texture != null);
 		}
 	}
@@ -439,7 +437,7 @@ public class ObjectTargetItemViewer : MonoBehaviour
 		// A null texture keeps the previous affected-parts preview instead of clearing it.
 		if (!(texture == null))
 		{
-			affectedPartsPreviewImage.sprite = ConvertTextureToSprite((Texture2D)(object)texture);
+			affectedPartsPreviewImage.sprite = ConvertTextureToSprite((Texture2D)texture);
 		}
 	}
 
