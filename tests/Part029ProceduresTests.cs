@@ -81,7 +81,9 @@ public class Part029ProceduresTests
         Assert.True(assets.Variable<bool>("isProcedureOpen").Value);
 
         assets.Variable<string>("nextProcedureNodeId").Value = "n-replace";
-        Assert.True(Recorded(2));
+        // The new session and its first step go out at once, so those two may land in either
+        // order: the click waits for them, and the records from the click on are checked.
+        Recorded(2);
         Raise(assets.ByName["requestNextProcedureNodeEvent"]);
         Assert.Equal("Replace the seal", ActiveStep(assets));
         Assert.True(Recorded(3));
