@@ -23,7 +23,7 @@ public class Part029ProcedureUiTests
         GameObject popupObject = Child("Procedure Node Popup", canvas, false);
         var viewer = popupObject.AddComponent<ProcedureNodePopupViewer>();
         Fill(viewer);
-        Dictionary<string, ScriptableObject> assets = WireAssets(viewer);
+        WireAssets(viewer);
         var node = (Variable<Node>)Get<Frontline.ScriptableData.Variables.ScriptableVariable<Node>>(viewer, "activeProcedureNodePopup");
         var ttsActive = Get<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>(viewer, "isTTSActive");
         var settings = Get<Frontline.ScriptableData.Variables.ScriptableVariable<ProcedureSettingsData>>(viewer, "activeProcedureSettings");

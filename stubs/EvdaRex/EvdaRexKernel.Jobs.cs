@@ -329,7 +329,6 @@ namespace evdarex
         internal static IntPtr NewScope(HandleRef theParent, float theScale)
         {
             EvdaRexNativeObject aParent = Obj(theParent);
-            float aMin = aParent != null && aParent.Type == "Base_ProgressScope" ? To<float>(aParent["Min"]) : 0f;
             float aMax = aParent != null && aParent.Type == "Base_ProgressScope" ? To<float>(aParent["Max"]) : 100f;
             float aValue = To<float>(aParent?["Value"]);
             float aScale = float.IsNaN(theScale) ? aMax - aValue : theScale;
