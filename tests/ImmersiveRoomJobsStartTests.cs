@@ -243,6 +243,9 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Assert.True(Player.RunUntil(() => session.Backend.Store.All("sceneObjects").Count() == 2, 3000));
         Assert.Equal("Check the seal", (string)session.Backend.Store.Find("sceneObjects", o => o["Text"] != null)["Text"]);
         Assert.EndsWith("/seal.png", (string)session.Backend.Store.Find("sceneObjects", o => o["FileSchema"] != null)["FileSchema"]["FileId"]);
+        // The placed picture shows once it has downloaded.
+        Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject placed = null;
+        Assert.True(Player.RunUntil(() => (placed = Object.FindObjectOfType<Frontline.Modules.ImmersiveRoom.SceneObjects.ImageSceneObject>()) != null && Get<UnityEngine.UI.Image>(placed, "image").sprite != null, 3000));
 
         // The other participant's note, relayed to the room; one he added and deleted at once
         // before it does not stay.
