@@ -264,7 +264,9 @@ public class Part037TwinAuthoringStartTests
         Assert.Equal(Program.DigitalTwinViewerSceneName, SceneManager.GetActiveScene().name);
         var placement = Object.FindObjectOfType<_Scripts.Modules.Object_Target.PlacementTutorialPanelViewer>(true);
         StartSession.Click(Get<FrontlineButton>(placement, "showSubTargetsButton"));
-        Assert.Equal(new[] { "Seal Target" }, Get<FrontlineDropdown>(placement, "objectTargetDropdown").options.Select(option => option.text));
+        // The twin's object targets arrive after it opens, and the list follows them.
+        var placementTargets = Get<FrontlineDropdown>(placement, "objectTargetDropdown");
+        Assert.True(Player.RunUntil(() => placementTargets.options.Select(option => option.text).SequenceEqual(new[] { "Seal Target" }), 3000));
         StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainButtonsViewer>(), "moreOptionsButton"));
         Player.RunFrames(2);
         StartSession.Click(Object.FindObjectsOfType<ContextMenuItemViewer>().Single(item => item.name == "Edit digital twin Option").GetComponentInChildren<FrontlineButton>());
