@@ -132,7 +132,7 @@ public class AnimationBuilderMetaDataController : MonoBehaviour
         List<AnimationGroupData> animationGroups = new List<AnimationGroupData>();
         var currentInteraction = JsonConvert.DeserializeObject<InteractionCompoundData>(
             currentCustomInteractionData.Value.InteractionData,
-            new JsonSerializerSettings() {TypeNameHandling = TypeNameHandling.All});
+            new JsonSerializerSettings() {TypeNameHandling = TypeNameHandling.All, SerializationBinder = SELVEVIK.Data.KnownTypesBinder.Instance});
         if (currentInteraction == null) return;
 
         var allMovement = currentInteraction.GetAllMoveData();

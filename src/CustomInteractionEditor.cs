@@ -708,7 +708,8 @@ public class CustomInteractionEditor : MonoBehaviour
               interactionEditData.InteractionData,
               new JsonSerializerSettings
               {
-                  TypeNameHandling = TypeNameHandling.All
+                  TypeNameHandling = TypeNameHandling.All,
+                  SerializationBinder = SELVEVIK.Data.KnownTypesBinder.Instance
               } );
 
           animationBuilderEditorMetadata.Value = interactionData.EditorMetadata ?? new AnimationBuilderMetadata();

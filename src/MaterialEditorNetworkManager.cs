@@ -115,7 +115,8 @@ public static partial class MaterialEditorNetworkManager
     {
         JsonSerializerSettings settings = new JsonSerializerSettings()
         {
-            TypeNameHandling = TypeNameHandling.All
+            TypeNameHandling = TypeNameHandling.All,
+            SerializationBinder = KnownTypesBinder.Instance
         };
         return JsonConvert.DeserializeObject<T>(data, settings);
     }

@@ -16,7 +16,8 @@ namespace SELVEVIK.Data
     {
         private static readonly JsonSerializerSettings settings = new()
                                                                   {
-                                                                      TypeNameHandling = TypeNameHandling.All
+                                                                      TypeNameHandling = TypeNameHandling.All,
+                                                                      SerializationBinder = KnownTypesBinder.Instance
                                                                   };
 
         /// <summary>

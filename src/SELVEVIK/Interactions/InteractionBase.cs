@@ -25,7 +25,8 @@ namespace SELVEVIK.Interactions
         // Polymorphic Deserialization settings, shared for all derived classes
         static JsonSerializerSettings jsonSettings = new JsonSerializerSettings
         {
-            TypeNameHandling = TypeNameHandling.All
+            TypeNameHandling = TypeNameHandling.All,
+            SerializationBinder = SELVEVIK.Data.KnownTypesBinder.Instance
         };
 
         public abstract InteractionBase GetInteraction();

@@ -27,7 +27,7 @@ namespace SELVEVIK.Modules.Bookmarks
         
         private void OnEnable()
         {
-            jsonSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All };
+            jsonSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, SerializationBinder = KnownTypesBinder.Instance };
             
         }
         

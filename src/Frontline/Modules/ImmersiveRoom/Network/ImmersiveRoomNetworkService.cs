@@ -24,6 +24,7 @@ namespace Frontline.Modules.ImmersiveRoom.Network
         private static readonly JsonSerializerSettings jsonSerializerSettings = new()
         {
             TypeNameHandling = TypeNameHandling.All,
+            SerializationBinder = KnownTypesBinder.Instance,
         };
 
         [SerializeField] private ScriptableVariable<Workspace> activeWorkspace;
