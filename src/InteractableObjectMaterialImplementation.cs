@@ -56,14 +56,14 @@ public class InteractableObjectMaterialImplementation : Frontline.ScriptableData
         {
             var sharedMaterials = renderer.sharedMaterials;
             
-            if (sharedMaterials.Length < interactable.StartMaterials.Length)
+            if (sharedMaterials.Length > interactable.StartMaterials.Length)
             {
                 Debug.LogError("Not enough materials to reverse in interactable object ");
             }
        
-            // Each slot is copied from StartMaterials by index, so StartMaterials must hold at
-            // least as many entries as the renderer has slots.
-            for (int i = 0; i < sharedMaterials.Length; i++)
+            // Each slot is copied from StartMaterials by index; slots past the last start material
+            // keep what they hold.
+            for (int i = 0; i < Mathf.Min(sharedMaterials.Length, interactable.StartMaterials.Length); i++)
             {
                 sharedMaterials[i] = interactable.StartMaterials[i];
                 renderer.sharedMaterials = sharedMaterials;
