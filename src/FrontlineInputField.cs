@@ -212,8 +212,13 @@ public class FrontlineInputField : TMP_InputField, IUIPrefab
             ((FrontlineText)m_Placeholder).ApplyStyle();
         }
 
-        // Unlike DoStateTransition, a missing palette entry is not checked here and throws.
+        // As in DoStateTransition, a missing palette entry leaves the state colors as they are.
         var paletteItem = UIThemeManager.GetColorPaletteItem(BackgroundColor);
+        if (paletteItem == null)
+        {
+            return;
+        }
+
         colors = new ColorBlock
         {
             colorMultiplier = colors.colorMultiplier,
