@@ -548,7 +548,8 @@ namespace SELVEVIK.Modules.Bookmarks
             RequestResetScene();
             // Waits two frames after the reset request before moving the camera and reapplying
             // sync data, so the restored state is applied after the reset rather than overwritten
-            // by it.
+            // by it. canSyncLocalData stays false until then, so the restored objects are not
+            // broadcast again as new changes.
             this.In(2f).Frames().Call(() =>
             {
                 if (moveCamera)
@@ -556,9 +557,8 @@ namespace SELVEVIK.Modules.Bookmarks
                     MoveCameraToOriginalPosition(originalParentPosition, originalParentRotation, originalPosition);
                 }
                 UpdateCurrentSyncData(originalSyncData);
-
+                canSyncLocalData.Value = true;
             });
-            canSyncLocalData.Value = true;
             
         }
         private void DoLoadBookmark(BookmarkData bookmark, bool moveCamera = true)
