@@ -558,9 +558,9 @@ public class VideoControlsViewer : MonoBehaviour, IPointerEnterHandler, IEventSy
         onVideoFinished = new ScriptableEventListener(newVariables.onVideoFinished);
         onVideoStart = new ScriptableEventListener(newVariables.onVideoStart);
 
-        onResetVideo = new ScriptableEventInvoker(newVariables.onResetVideo, true);
+        onResetVideo = new ScriptableEventInvoker(newVariables.onResetVideo);
         onVideoSliderChanged = new ScriptableEventInvoker<float>(newVariables.onVideoSliderChanged);
-        onRewindVideo = new ScriptableEventInvoker(newVariables.onRewindVideo, true);
+        onRewindVideo = new ScriptableEventInvoker(newVariables.onRewindVideo);
 
         videoDisplayRect.GetComponent<RawImage>().texture = newVariables.renderTexture;
 

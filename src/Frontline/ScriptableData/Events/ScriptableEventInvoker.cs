@@ -25,16 +25,16 @@ namespace Frontline.ScriptableData.Events
 			_event = @event;
 		}
 
-		public ScriptableEventInvoker(ScriptableEventInvoker copyFrom, bool resetEvents = true)
+		public ScriptableEventInvoker(ScriptableEventInvoker copyFrom, bool resetEvents = false)
 		{
 			// The asset is shared, not copied, so resetting here clears the handlers for every
-			// holder of this asset.
+			// holder of this asset; it is done only when the caller asks for it.
 			_event = copyFrom._event;
 			if (resetEvents)
 				_event.Event = null;
 		}
 
-		public ScriptableEventInvoker(ScriptableEventListener copyFrom, bool resetEvents = true)
+		public ScriptableEventInvoker(ScriptableEventListener copyFrom, bool resetEvents = false)
 		{
 			_event = copyFrom._event;
 			if (resetEvents)
@@ -73,7 +73,7 @@ namespace Frontline.ScriptableData.Events
 			_event = @event;
 		}
 
-		public ScriptableEventInvoker(ScriptableEventInvoker<T> copyFrom, bool resetEvents = true)
+		public ScriptableEventInvoker(ScriptableEventInvoker<T> copyFrom, bool resetEvents = false)
 		{
 			_event = copyFrom._event;
 			if (resetEvents)
@@ -119,7 +119,7 @@ namespace Frontline.ScriptableData.Events
 			_event = @event;
 		}
 
-		public ScriptableEventInvoker(ScriptableEventInvoker<T1, T2> copyFrom, bool resetEvents = true)
+		public ScriptableEventInvoker(ScriptableEventInvoker<T1, T2> copyFrom, bool resetEvents = false)
 		{
 			_event = copyFrom._event;
 			if (resetEvents)
