@@ -21,8 +21,7 @@ namespace Frontline.ScriptableData{
         private List<ScriptableObject> globalScriptableData = new List<ScriptableObject>();
 
         /// <summary>
-        /// Reads the serialized list, which OnEnable empties after indexing, so this only finds
-        /// assets still in that list.
+        /// Reads the serialized list, which OnEnable indexes by name.
         /// </summary>
         public static bool IsGlobal(ScriptableObject scriptableObject) {
             return LoadSettings().globalScriptableData.Contains(scriptableObject);
@@ -161,9 +160,6 @@ namespace Frontline.ScriptableData{
             // Builds the name index; a later entry with the same name overwrites an earlier one.
             foreach (var scriptableObject in globalScriptableData)
                 allScriptableObjects[scriptableObject.name] = scriptableObject;
-            // Clearing the serialized list after indexing leaves the dictionary as the only lookup
-            // source until the next enable.
-            globalScriptableData.Clear();
         }
         
         /// <summary>
