@@ -78,6 +78,7 @@ namespace SELVEVIK.Modules.Popups
 			// Resetting to false first closes and clears any popup already showing before the new
 			// one is drawn.
 			isPopupOpen.Value = false;
+			inputField.text = string.Empty;
 			title.text = data.Title;
 			description.text = data.Description;
 			description.RemoveLinks();
@@ -139,7 +140,6 @@ namespace SELVEVIK.Modules.Popups
 
 		private void Close()
 		{
-			inputField.text = string.Empty;
 			isPopupOpen.Value = false;
 		}
 
@@ -154,10 +154,10 @@ namespace SELVEVIK.Modules.Popups
 					return;
 				}
 
-				buttonAction?.Invoke();
-				// Close runs after the action, so an action that opens a new popup will have it
-				// reset straight away.
+				// Close runs before the action, so an action that opens a new popup keeps it open;
+				// the typed text stays in the field for the action to read.
 				Close();
+				buttonAction?.Invoke();
 			};
 		}
 
