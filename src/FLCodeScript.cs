@@ -28,13 +28,13 @@ public class FLCodeScript : MonoBehaviour
 
     private void Start()
     {
+        // The component is bound as "S" plus its instance ID with the minus sign removed, e.g. ID
+        // -1234 becomes S1234. This happens before OnScriptStart runs, so that script can use _this.
+        FLCodeEngineManager.JintEngine.SetValue($"S{this.GetInstanceID()}".Replace("-",""), JsValue.FromObject(FLCodeEngineManager.JintEngine, this));
         if(!OnScriptStart.IsNullOrEmpty())
         {
             FLCodeEngineManager.JintEngine.Execute(ParseCode(OnScriptStart));
         }
-        // The component is bound as "S" plus its instance ID with the minus sign removed, e.g. ID
-        // -1234 becomes S1234. This happens after OnScriptStart runs.
-        FLCodeEngineManager.JintEngine.SetValue($"S{this.GetInstanceID()}".Replace("-",""), JsValue.FromObject(FLCodeEngineManager.JintEngine, this));
         
     } 
 
