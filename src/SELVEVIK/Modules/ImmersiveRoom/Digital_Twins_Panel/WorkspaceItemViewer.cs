@@ -59,7 +59,8 @@ namespace SELVEVIK.Modules.ImmersiveRoom.Digital_Twins_Panel
             itemIcon.Icon = data.IsProject ? AppIcons.Type.Folder : AppIcons.Type.thumbnail;
             itemIcon.ApplyStyle();
             
-            // The folder icon is used as the fallback when an item is not mirrored.
+            // The mirrored badge shows only on a mirrored item.
+            isMirroredIcon.gameObject.SetActive(data.IsMirrored);
             isMirroredIcon.Icon = data.IsMirrored ? AppIcons.Type.restore_site_icon : AppIcons.Type.Folder;
             isMirroredIcon.ApplyStyle();
         }
