@@ -463,9 +463,12 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             // on the day the user sees. Without this, a time near midnight could move to the
             // neighbouring day.
             originalDate = originalDate.ToLocalTime();
-            // TimeSpan.Parse throws on text it cannot read, such as "25:99". Nothing here catches
-            // that.
-            TimeSpan time = TimeSpan.Parse(timeString);
+            // Only an hours:minutes time of day is read, such as "9:30" or "09:30". A bare number
+            // or text it cannot read, such as "25:99", keeps the stored date as it is.
+            if (!TimeSpan.TryParseExact(timeString, @"h\:mm", System.Globalization.CultureInfo.InvariantCulture, out TimeSpan time))
+            {
+                return originalDate;
+            }
 
             // originalDate.Date is midnight of the local day. Adding the parsed span gives that
             // day at the chosen time, for example 03/05 + 09:30 gives 03/05 09:30 local.
