@@ -190,9 +190,8 @@ namespace SELVEVIK.Modules.ImmersiveRoom
 
         private void Update()
         {
-            // Runs every frame, even while the panel is hidden, so Ctrl+Enter saves and syncs
-            // whatever data is currently loaded.
-            if (HotkeyManager.IsKeyDown(HotKey.Control) && HotkeyManager.IsKeyDown(HotKey.Enter))
+            // Ctrl+Enter saves and syncs the note only while the panel is shown for editing.
+            if (canvasGroup.interactable && HotkeyManager.IsKeyDown(HotKey.Control) && HotkeyManager.IsKeyDown(HotKey.Enter))
             {
                 OnDoneEditing();
             }
