@@ -363,13 +363,13 @@ public abstract class SchedulePanelController : FrontlineUIController
             { 
                 meeting.IsDirty = true;
 
-                // The error is cast to HTTPResponse; status 532 drops the meeting locally instead
-                // of keeping it for retry.
-                if (((HTTPResponse)err).StatusCode == 532)
+                // Status 532 drops the meeting locally instead of keeping it for retry; any other
+                // failure, or no answer at all, keeps the dirty edit stored for the next sync.
+                if ((err as HTTPResponse)?.StatusCode == 532)
                 {
                     allMeetings.Remove(meeting);
-                    SaveLocalMeetings();
                 }
+                SaveLocalMeetings();
             })
             .Finally(DrawList);
 
