@@ -456,9 +456,9 @@ public class InteractionMoveEditor : InteractionEditor<InteractionCompoundData>
             InteractionMoveWaypointEditor waypoint = Instantiate(waypointEditorPrefab, waypointEditorHolder);
             waypoint.interactionEditor = this;
             waypoint.SetName(origWaypoint.DuplicateName());
-            // The location and visibility dictionaries are copied shallowly. Keys are copied, but
-            // the SerializedTransform values stay shared with the original waypoint.
-            waypoint.objectLocations = new Dictionary<GameObject, SerializedTransform>(origWaypoint.objectLocations);
+            // Each SerializedTransform is copied, so editing the duplicate leaves the original
+            // waypoint's poses as they are.
+            waypoint.objectLocations = origWaypoint.objectLocations.ToDictionary(pair => pair.Key, pair => new SerializedTransform(pair.Value));
             waypoint.objectVisibility = new Dictionary<GameObject, bool>(origWaypoint.objectVisibility);
             waypoint.SetDuration(origWaypoint.GetDuration());
             
