@@ -94,6 +94,12 @@ public class Part001SearchSettingsTests
         service.ReversePartMaterials(seal.Identifier);
         Assert.Same(sealMaterial, seal.GetComponent<MeshRenderer>().sharedMaterial);
         Assert.True(seal.GetComponent<Collider>().enabled);
+        // A renderer with more slots than recorded start materials gets back those it has.
+        seal.GetComponent<MeshRenderer>().sharedMaterials = new[] { sealMaterial, sealMaterial };
+        service.GrayOutPart(seal.Identifier);
+        service.ReversePartMaterials(seal.Identifier);
+        Assert.Same(sealMaterial, seal.GetComponent<MeshRenderer>().sharedMaterials[0]);
+        Assert.True(seal.GetComponent<Collider>().enabled);
 
         // A deleted part leaves the material editor's record and comes back with its undo.
         service.RegisterMaterialsToMaterialEditor(new[] { seal.Identifier, "", "no-such-part" });
