@@ -314,6 +314,15 @@ public class Part004UIBaseTests
 
         Assert.Equal("first line second line", field.text);
         Assert.False(menuCanvas.gameObject.activeSelf);
+
+        // A field whose background role the theme lacks is enabled and restyled without an error.
+        List<string> errors = CollectErrors();
+        UIThemeManager.Instance.ActiveTheme.ColorPalette.Cold = null;
+        field.BackgroundColor = ColorPalette.Type.Cold;
+        field.gameObject.SetActive(false);
+        field.gameObject.SetActive(true);
+        field.ApplyStyle();
+        Assert.Empty(errors);
     }
 
     [Fact]
