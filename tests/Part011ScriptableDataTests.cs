@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Frontline.ScriptableData;
 using Frontline.ScriptableData.Events;
 using Frontline.ScriptableData.Services;
@@ -124,9 +125,13 @@ public class Part011ScriptableDataTests
         Assert.Equal(new[] { "shared" }, heardShared);
         Assert.Equal(new[] { "unique" }, heardUnique);
 
+        // An invoker copied from another keeps the asset's listeners.
+        new ScriptableEventInvoker<string>(new ScriptableEventInvoker<string>(shared)).Invoke("copied");
+        Assert.Equal(new[] { "shared", "copied" }, heardShared);
+
         new ScriptableEventListener<string>(sharedListener);
         new ScriptableEventInvoker<string>(shared).Invoke("after copy");
-        Assert.Equal(new[] { "shared" }, heardShared);
+        Assert.Equal(new[] { "shared", "copied" }, heardShared);
     }
 
     [Fact]
@@ -173,6 +178,16 @@ public class Part011ScriptableDataTests
         Assert.True(GlobalScriptableData.TryToGetScriptableEventInvoker("Request Send Logs Event", out var requestSendLogs));
         requestSendLogs.Invoke();
         Assert.True(sent);
+
+        // Disabled and enabled again, as on a script reload, the settings still hold their assets.
+        GlobalScriptableData settings = GlobalScriptableData.LoadSettings();
+        foreach (string message in new[] { "OnDisable", "OnEnable" })
+        {
+            typeof(GlobalScriptableData).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(settings, null);
+        }
+        Assert.True(GlobalScriptableData.TryToGetScriptableVariable<bool>("Is Procedure Open Variable", out var again));
+        Assert.Same(isProcedureOpen, again);
+        Assert.True(GlobalScriptableData.IsGlobal(again));
     }
 
     [Fact]
