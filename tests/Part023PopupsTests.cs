@@ -164,6 +164,23 @@ public class Part023PopupsTests
         Assert.False(acknowledged);
         Assert.False(viewer.gameObject.activeSelf);
 
+        // An option that asks for confirmation: the confirmation popup stays shown with its own buttons.
+        Player.Step();
+        bool removed = false;
+        wiring.Service.ShowMultiChoiceMessage("Remove step", "Remove this step?", null,
+            new PopupOption("Cancel", () => { }),
+            new PopupOption("Remove", () => wiring.Service.ShowMultiChoiceMessage("Are you sure?", "The step cannot be restored.", null,
+                new PopupOption("No", () => { }), new PopupOption("Yes", () => removed = true))));
+        Click(Options(viewer)[1]);
+        Assert.True(viewer.gameObject.activeSelf);
+        Assert.True(background.gameObject.activeSelf);
+        Assert.Equal("Are you sure?", Text(viewer, "Title"));
+        Player.Step();
+        Assert.Equal(new[] { "No", "Yes" }, Options(viewer).Select(b => b.textRef.text));
+        Click(Options(viewer)[1]);
+        Assert.True(removed);
+        Assert.False(viewer.gameObject.activeSelf);
+
         // The holder left its canvas and outlives a scene load; the canvas does not.
         Player.RegisterScene("Next", () => { });
         SceneManager.LoadScene("Next");
@@ -211,7 +228,16 @@ public class Part023PopupsTests
 
         Click(rename);
         Assert.Equal("Pumps", renamed);
-        Assert.Equal(string.Empty, input.text);
         Assert.False(viewer.gameObject.activeSelf);
+
+        // The next input popup starts with an empty field.
+        wiring.Service.ShowInputPopup(new InputPopupData
+        {
+            Title = "Rename",
+            CancelText = "Cancel",
+            Options = new List<PopupOptionBase> { new InputPopupOption("Rename", text => renamed = text) }
+        });
+        Assert.True(viewer.gameObject.activeSelf);
+        Assert.Equal(string.Empty, input.text);
     }
 }
