@@ -214,13 +214,20 @@ public class Part029InteractionHelpersTests
         var script = Part029ELHost.Inactive<FLCodeScript>("Door Script");
         var opened = new List<string>();
         script.OnStringEvent.AddListener(opened.Add);
-        script.OnScriptStart = "var frames = 0;";
+        script.OnEvents.Add(new UnityEvent());
+        var started = Record(("started", script.OnEvents[0]));
+        script.OnScriptStart = "var frames = 0; _this.ExecuteEvent(0);";
         script.OnScriptUpdate = "frames++; if (frames == 3) { _this.ExecuteStringEvent('opened after ' + frames); }";
         script.gameObject.SetActive(true);
 
-        Player.RunFrames(5);
+        // The start code reaches its own component through _this too.
+        Player.Step();
+        Assert.Equal(new[] { "started" }, started);
+
+        Player.RunFrames(4);
 
         Assert.Equal(new[] { "opened after 3" }, opened);
+        Assert.Equal(new[] { "started" }, started);
     }
 
     [Fact]
