@@ -95,6 +95,8 @@ internal sealed class Part029CallScene
             Button(popup, "callButton");
             TestHost.SetField(popup, "deviceIdInputField", Input(popup.transform));
         }, canvas.transform);
+        // The main menu's context menu, which a scheduled meeting's more-options button opens.
+        typeof(Program).GetMethod("ContextMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         Page = host.Add<RemoteSupportPageController>("Remote Support Page Controller");
         var schedule = host.Add<ScheduleController>("Schedule Controller");
         var schedulePanel = host.Add<RemoteSupportSchedulePanelController>("Remote Support Schedule Panel Controller");

@@ -90,6 +90,28 @@ public class Part029SchedulingTests
             Assert.True(Player.RunUntil(() => host.Backend.Store.Find("rooms", room => (string)room["RoomIdentifier"] == id) != null, 3000));
             // Kept as sent; the list the server answered meanwhile may already stand in its place.
             Assert.True(Player.RunUntil(() => SavedAll().All(meeting => !meeting.IsDirty && !meeting.IsScheduled), 3000));
+            SettleNetwork();
+
+            // Renamed offline from its row's menu: the edit is kept as unsent, and the list opened
+            // again shows it.
+            host.Backend.Stop();
+            TestHost.Get<FrontlineButton>(Object.FindObjectsOfType<ScheduledMeetingItemViewer>().Single(), "moreOptionsButton").Click();
+            Player.Step();
+            Object.FindObjectsOfType<ContextMenuItemViewer>().Single(option => option.name == "View \\ Edit Option").GetComponentInChildren<FrontlineButton>().Click();
+            Player.Step();
+            var form = Object.FindObjectOfType<ScheduleCreationFormViewer>();
+            var topic = TestHost.Get<FrontlineInputField>(form, "meetingTopicInputField");
+            topic.Select();
+            topic.TypeKeys("Pump review");
+            Player.Step();
+            TestHost.Get<FrontlineButton>(form, "createButton").Click();
+            Assert.True(Player.RunUntil(() => Saved().IsDirty, 3000));
+            Assert.Equal("Pump review", Saved().RoomName);
+            scene.SchedulesPanel.gameObject.SetActive(false);
+            scene.SchedulesPanel.gameObject.SetActive(true);
+            Player.Step();
+            var item = Object.FindObjectsOfType<ScheduledMeetingItemViewer>().Single();
+            Assert.Equal("Pump review", TestHost.Get<FrontlineText>(item, "meetingTitle").text);
         }
     }
 }
