@@ -239,8 +239,8 @@ public class TwinViewerJobsTests
 
     /// <summary>
     /// Two bookmarks made on the twin (the front view and the outlet's, reached through the
-    /// hotspots), searched by name, one opened (the camera goes back to its view) and the other
-    /// deleted from its options menu, on the backend too.
+    /// hotspots), searched by name, one opened (the camera goes back to its view) and the opening
+    /// undone, and the other deleted from its options menu, on the backend too.
     /// </summary>
     [Fact]
     public void TwoBookmarksAreMade_Searched_Opened_AndOneDeleted()
@@ -265,6 +265,20 @@ public class TwinViewerJobsTests
         Assert.True(Player.RunUntil(() => Bookmarks().Select(Name).SequenceEqual(new[] { "Front view" }), 3000));
         StartSession.Click(Control<FrontlineButton>(Bookmarks().Single(), "bookmarkButton"));
         Assert.True(Player.RunUntil(() => Vector3.Distance(rig.position, front) < 0.01f, 3000));
+        // Ctrl+Z undoes the opening: only the undo goes out as sync data, syncing stays off while the
+        // outlet's view is restored, and is on again once it is.
+        var canSync = Program.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<bool>>("canSyncLocalData");
+        Assert.True(canSync.Value);
+        var sent = new List<SELVEVIK.Data.ISyncData>();
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.ISyncData>>("syncLocalDataEvent").Event += sent.Add;
+        Player.PressKey(KeyCode.LeftControl);
+        Player.PressKey(KeyCode.Z);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Z);
+        Player.ReleaseKey(KeyCode.LeftControl);
+        Assert.False(canSync.Value);
+        Assert.True(Player.RunUntil(() => canSync.Value && Vector3.Distance(rig.position, outlet) < 0.01f, 3000));
+        Assert.True(((SELVEVIK.Data.BookmarkSyncMessage)Assert.Single(sent)).UndoBookmark);
 
         search.text = "";
         Assert.True(Player.RunUntil(() => Bookmarks().Length == 2, 3000));
