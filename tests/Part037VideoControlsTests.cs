@@ -10,8 +10,9 @@ using static Part037SzHost;
 
 /// <summary>
 /// Part 037: a step's video overlay (VideoControlsViewer) over its player (VideoController), as the
-/// media panel pairs them on the shared video variables: play, seek, volume and mute, and the
-/// controls fading while the video plays.
+/// media panel pairs them on the shared video variables: play, seek, volume and mute, the
+/// controls fading while the video plays, and the rewind of a pair given its own variables as a
+/// room's video is.
 /// </summary>
 public class Part037VideoControlsTests
 {
@@ -78,5 +79,20 @@ public class Part037VideoControlsTests
         // Nobody touches the controls while it plays: they fade out and stop taking clicks.
         var controlsGroup = TestHost.Get<CanvasGroup>(controls, "controlsHolderCanvasGroup");
         Assert.True(Player.RunUntil(() => controlsGroup.alpha == 0f && !controlsGroup.interactable, 3000));
+
+        // Given their own variables as a room's video gets them, the pair still rewinds: paused and
+        // dragged to the end, the video's rewind control plays it again from the start.
+        TestHost.Get<RectTransform>(controls, "videoDisplayRect").gameObject.AddComponent<RawImage>();
+        controls.MakeUnique(controller.MakeUnique());
+        TestHost.Get<FrontlineButton>(controls, "playButton").Click();
+        Assert.True(Player.RunUntil(() => !controller._mediaPlayer.isPlaying, 30));
+        controls.OnVideoSliderDown();
+        seekSlider.value = 1f;
+        controls.OnVideoSliderUp();
+        var rewind = TestHost.Get<FrontlineButton>(controls, "rewindButton");
+        Assert.True(rewind.gameObject.activeSelf);
+        Assert.Equal(10d, controller._mediaPlayer.time, 1);
+        rewind.Click();
+        Assert.True(controller._mediaPlayer.isPlaying && controller._mediaPlayer.time == 0d, "The rewind control did not play the video again from the start.");
     }
 }
