@@ -47,6 +47,10 @@ public class Part029TwinSelectionTests : System.IDisposable
         Assert.True(Player.RunUntil(() => Rows(list).Any(row => row.Text == "Pump maintenance"), 3000));
         Part029ELHost.Click(Rows(list).Single(row => row.Text == "Pump maintenance").Button);
         Player.RunFrames(2);
+        // Rows of items not mirrored (the project's, the twin's) show no mirrored badge.
+        GameObject Badge(string name) => Get<FrontlineIcon>(list.GetComponentsInChildren<WorkspaceItemViewer>().Single(row => Get<FrontlineText>(row, "itemName").text == name), "isMirroredIcon").gameObject;
+        Assert.False(Badge("Pump maintenance").activeSelf, "The project's row shows the mirrored badge.");
+        Assert.False(Badge("Pump walkthrough").activeSelf, "A twin not mirrored shows the mirrored badge.");
         Part029ELHost.Click(Rows(list).Single(row => row.Text == "Pump walkthrough").Button);
         Player.RunFrames(2);
         Assert.False(list.gameObject.activeSelf);
