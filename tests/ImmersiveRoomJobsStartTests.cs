@@ -144,8 +144,12 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         var name = Get<FrontlineInputField>(form, "roomNameInputField");
         name.text = "Pump hall B";
         Player.RunFrames(2);
+        // A bare number typed as the start time keeps the meeting's start as it was.
+        var startTime = Get<FrontlineInputField>(Get<DropdownInputField>(form, "startTimeDropdown"), "inputField");
+        StartSession.Type(startTime, new string('\b', startTime.text.Length) + "9\n");
         StartSession.Click(Get<FrontlineButton>(form, "saveButton"));
         Assert.True(Player.RunUntil(() => (string)Room("r-pump")["RoomName"] == "Pump hall B", 3000));
+        Assert.Equal("2024-01-01T00:00:00Z", (string)Room("r-pump")["MeetingStartDate"]);
 
         PickOption("Pump hall B", "Duplicate");
         Assert.True(Player.RunUntil(() => session.Backend.Store.All("immersiveRooms").Count() == 2, 3000));
