@@ -115,6 +115,16 @@ public class Part029RoomSceneObjectsTests
         Assert.Equal("Check the seal twice", (string)sent[sent.Count - 1]["Text"]);
         Assert.Equal("Check the seal twice", Object.FindObjectOfType<TextNodeSceneObject>().TextHolder.text);
         Assert.Equal(0f, editor.GetComponent<CanvasGroup>().alpha);
+
+        // Ctrl+Enter with the editor closed sends the note no more.
+        int sentCount = sent.Count;
+        Player.PressKey(KeyCode.LeftControl);
+        Player.PressKey(KeyCode.Return);
+        Player.Step();
+        Player.ReleaseKey(KeyCode.Return);
+        Player.ReleaseKey(KeyCode.LeftControl);
+        Player.Step();
+        Assert.Equal(sentCount, sent.Count);
         Assert.Empty(errors);
     }
 
