@@ -381,6 +381,27 @@ public class Part037AnimationBuilderTests : IDisposable
         remove.Click();
         Assert.False(waypoint.CameraDataSegment.IsCameraMove);
         Assert.False(remove.gameObject.activeSelf);
+
+        // The start opened from its row and the part turned with the rotation handle (the pivot
+        // turned between the handle's begin-drag and drop), then the waypoint duplicated: leaving
+        // the start rebuilds the waypoint's turn from the start's new pose, and the copy keeps its own.
+        List<InteractionMoveWaypointEditor> waypoints = Program.Asset<ScriptableVariable<List<InteractionMoveWaypointEditor>>>("waypointEditorsVariableList").Value;
+        InteractionMoveWaypointEditor start = waypoints[0];
+        Get<FrontlineButton>(start.GetComponent<WaypointViewer>(), "editButton").Click();
+        Player.RunFrames(2);
+        Assert.Same(start, Program.Asset<ScriptableVariable<InteractionMoveWaypointEditor>>("currentWaypointEditorsVariable").Value);
+        (float angle, Vector3 axis) = (waypoint.objectLocations[part].angle, waypoint.objectLocations[part].axis.getVector());
+        SceneRefs.instance.rteRotationHandle.ActualBeginDrag.Invoke();
+        builder.PivotsManager.SelectedPivot.transform.localRotation = Quaternion.Euler(0, 90, 0);
+        Player.Step();
+        SceneRefs.instance.rteRotationHandle.Drop.Invoke(SceneRefs.instance.rteRotationHandle);
+        Get<FrontlineButton>(waypoint.GetComponent<WaypointViewer>(), "duplicateButton").Click();
+        Player.RunFrames(3);
+        InteractionMoveWaypointEditor copy = waypoints[2];
+        Assert.Same(copy, Program.Asset<ScriptableVariable<InteractionMoveWaypointEditor>>("currentWaypointEditorsVariable").Value);
+        Assert.NotEqual(angle, waypoint.objectLocations[part].angle);
+        Assert.Equal((angle, axis), (copy.objectLocations[part].angle, copy.objectLocations[part].axis.getVector()));
+
         // A new animation starts with an empty parts list (its lines gone before the scene is).
         Program.Asset<ScriptableEvent>("setEditorStartStateEvent").Event.Invoke();
         Player.Step();
