@@ -459,12 +459,13 @@ namespace SELVEVIK.RuntimeManagment.Managers
             SetLoadIconActiveState(true);
             var pathToFile = Functions.GetPersistedFilename(attachment._id);
 
-            // When a copy of the file is already saved locally, the loader is hidden and no
-            // playback request is sent.
+            // When a copy of the file is already saved locally, the loader is hidden and the
+            // local copy is played.
+            var source = attachment.FileId;
             if (System.IO.File.Exists(pathToFile))
             {
                 SetLoadIconActiveState(false);
-                return;
+                source = pathToFile;
             }
 
             VideoControlsViewer.gameObject.SetActive(true);
@@ -481,7 +482,7 @@ namespace SELVEVIK.RuntimeManagment.Managers
                 Debug.LogError("Failed to get default " + e);
             }
 
-            videoLoadingRequestEvent.Invoke(attachment.FileId, val);
+            videoLoadingRequestEvent.Invoke(source, val);
         }
 
         void LoadPdfAttachment(FileSchema attachment)
