@@ -1448,12 +1448,12 @@ namespace SELVEVIK.RuntimeManagment.VR {
 
                         }
                     break;
-                    // The mobile AR and other system types only change the ray point here;
-                    // raycastedPos keeps its last value, which is the starting far point on the
-                    // first pass.
+                    // Mobile AR casts the same ray from the touch point; the other system types
+                    // keep raycastedPos at its last value, the starting far point on the first
+                    // pass.
                     case SupportXrSystemType.MobileAR : 
                         raycastPos = RaycastMousePos;
-                        break;
+                        goto case SupportXrSystemType.A6;
                     case SupportXrSystemType.ImageOnly :
                         break;
                     
