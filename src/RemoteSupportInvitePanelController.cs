@@ -35,6 +35,7 @@ public class RemoteSupportInvitePanelController : MonoBehaviour
     {
         endRemoteSupportCallEvent -= OnEndMeeting;
         startRemoteSupportCallEvent -= Reset;
+        if (usersList && manager) manager.OnParticipantSlotEndDialing -= usersList.OnStopDialing;
     }
 
     void Init()
@@ -44,12 +45,9 @@ public class RemoteSupportInvitePanelController : MonoBehaviour
         usersList.OnCallUser = manager.CallUser;
         usersList.OnSendUserEmail += manager.SendInvitationLink;
         searchUsersInputField.onValueChanged += usersList.Search;
-        // This lambda is never unsubscribed, so the manager keeps a reference to this panel after
-        // it is destroyed.
-        manager.OnParticipantSlotEndDialing += (id) =>
-        {
-            usersList.OnStopDialing(id);
-        };
+        // Removed in OnDestroy, so the manager keeps no reference to this panel after it is
+        // destroyed.
+        manager.OnParticipantSlotEndDialing += usersList.OnStopDialing;
 
     }
     void Reset()
