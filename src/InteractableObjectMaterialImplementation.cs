@@ -50,9 +50,9 @@ public class InteractableObjectMaterialImplementation : Frontline.ScriptableData
             return;
         }
         
-        // Only a MeshRenderer is restored here, while greying accepts any Renderer; the collider
-        // is re-enabled only inside this branch.
-        if (interactable.gameObject.TryGetComponent(out MeshRenderer renderer))
+        // Any Renderer is restored, as greying accepts any; the collider is re-enabled only
+        // inside this branch.
+        if (interactable.gameObject.TryGetComponent(out Renderer renderer))
         {
             var sharedMaterials = renderer.sharedMaterials;
             
