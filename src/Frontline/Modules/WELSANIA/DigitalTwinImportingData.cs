@@ -49,10 +49,9 @@ namespace Frontline.Modules.WELSANIA
             Path = path;
             welsaniaVersion = DigitalTwinImporterIOUtils.GetWelsaniaVersion(Path);
             Debug.Log($"WELSANIA version: {welsaniaVersion}, current version: {WELSANIAExportingConstants.VERSION}");
-            (SceneSize, GameObjectsCount) = DigitalTwinImporterIOUtils.GetSceneSize(Path);
-            // ExtractedScenePath is assigned after GameObjectsCount, so Settings.path gets the
-            // value from before this assignment.
+            // ExtractedScenePath is assigned before GameObjectsCount, so Settings.path gets it.
             ExtractedScenePath = DigitalTwinImporterIOUtils.TempPath(path);
+            (SceneSize, GameObjectsCount) = DigitalTwinImporterIOUtils.GetSceneSize(Path);
 
             IsFirstJsonLoading = true;
             IsLoadingMeshes = false;
