@@ -358,7 +358,7 @@ public partial class ObjectTargetNetworkDataManager : MonoBehaviour
             
             onComplete.Invoke();
             
-        }, null, resolution: 512, isCached:true);
+        }, () => { objectTargetItem.TargetPreviewImage = new Texture2D(1, 1); onComplete.Invoke(); }, resolution: 512, isCached:true);
     }
 
     /// <summary>
@@ -406,6 +406,6 @@ public partial class ObjectTargetNetworkDataManager : MonoBehaviour
             
             onComplete.Invoke();
             
-        }, null, resolution: 512, isCached:true);
+        }, () => { objectTargetItem.AffectedPartsPreviewImage = new Texture2D(1, 1); onComplete.Invoke(); }, resolution: 512, isCached:true);
     }
 }
