@@ -82,11 +82,12 @@ class UnityModelG_PolyRepresentationConverter
        var aTopology = aMeshDataItem.myTopology;
         switch (aTopology)
         {
-          // Any other topology leaves aPolyShape null, and SetName below would then throw.
+          // A submesh of any other topology (quads) is skipped.
           case MeshTopology.Triangles:aPolyShape = TrianglesHandler(aMeshDataItem, aMeshData, theContext); break;
           case MeshTopology.LineStrip: aPolyShape = LineStripHandler(aMeshDataItem, aMeshData, theContext); break;
           case MeshTopology.Lines: aPolyShape = LinesHandler(aMeshDataItem, aMeshData, theContext); break;
           case MeshTopology.Points: aPolyShape = PointsHandler(aMeshDataItem, aMeshData, theContext); break;
+          default: continue;
         }
 
         string aPolySetName = aMeshData.myName;
