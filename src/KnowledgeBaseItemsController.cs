@@ -652,8 +652,9 @@ public partial class KnowledgeBaseItemsController : FrontlineUIController
         }
         else if (isProcedureOpen.Value)
         {
-            // Only the close event is raised here; callback is not invoked in this branch.
+            // The procedure closes as the event is raised, so the callback runs right after it.
             closeProcedureEvent.Invoke();
+            callback?.Invoke();
         }
         else
         {
