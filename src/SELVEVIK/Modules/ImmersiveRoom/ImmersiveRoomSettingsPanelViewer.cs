@@ -1029,8 +1029,9 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             roomNameInputField.text = roomName.Value;
             roomDescriptionInputField.text = roomDescription.Value;
 
-            // The password field is filled only if the toggle is already on. At this point that
-            // reflects the state from before SetRequirePasswordToggleState runs further down.
+            // The toggle follows the stored password first, so the field is filled and shown
+            // only for a room that has one.
+            SetRequirePasswordToggleState(!roomPassword.Value.IsNullOrEmpty());
             if (requirePasswordButton.isOn)
             {
                 roomPasswordInputField.text = roomPassword.Value;
@@ -1080,7 +1081,6 @@ namespace SELVEVIK.Modules.ImmersiveRoom
             // The environment data converts implicitly to bool here. A null selection hides the
             // button.
             SetDeleteSelectedEnvironmentButtonVisibility(selectedEnvironmentData.Value);
-            SetRequirePasswordToggleState(!roomPassword.Value.IsNullOrEmpty());
 
             // Runs the environment handler once with the current selection so the button text,
             // stored address and thumbnail match it even when no change event has fired.
