@@ -312,8 +312,9 @@ public class TaskListController : MonoBehaviour
                     });
             }
 
-            // Only when online, because offline serverTaskIds does not reflect the server.
-            if (IsOnline && !serverTaskIds.Contains(task.TaskDataIdentifier))
+            // Only when online, because offline serverTaskIds does not reflect the server; a
+            // dirty task is not on the server yet and is being synced above.
+            else if (IsOnline && !serverTaskIds.Contains(task.TaskDataIdentifier))
             {
                 task.IsDirty = false;
                 task.IsDeleted = true;
