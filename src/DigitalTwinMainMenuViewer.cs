@@ -111,12 +111,12 @@ public class DigitalTwinMainMenuViewer : MonoBehaviour
       isImmersiveRoomOpen.OnValueChanged += OnImmersiveRoomStateChanged;
       isHostInImmersiveRoom.OnValueChanged += OnImmersiveRoomStateChanged;
       isProcedureOpen.OnValueChanged += OnProcedureOpenStateChanged;
-      // Called once by hand because the subscription only fires on later changes; the exit label
-      // and visibility must match the current room state.
-      OnImmersiveRoomStateChanged(isImmersiveRoomOpen.Value);
       isMainMenuVisible.OnValueChanged += ToggleMenuVisibility;
       // Subscribed first so that setting true here actually activates the right menu root.
       isMainMenuVisible.Value = true;
+      // Called once by hand because the subscription only fires on later changes; the exit label
+      // and visibility must match the current room state, so it runs after the menu is shown.
+      OnImmersiveRoomStateChanged(isImmersiveRoomOpen.Value);
       // menuScaler is fetched after the toggle lambdas are built; they only dereference it when
       // clicked, so this order works, but Start also reads it.
       TryGetComponent(out menuScaler);
