@@ -178,11 +178,8 @@ public class KnowledgeBaseProjectLoadingPipeline : ScriptableObject
     
     private void OnDigitalTwinMapsLoadedSuccess(Dictionary<string, FrontlineDigitalTwinMap> loadedMaps)
     {
-        // An empty result keeps the current maps instead of clearing them.
-        if (loadedMaps.Count > 0)
-        {
-            activeProjectDigitalTwinMaps.Value = loadedMaps;
-        }
+        // An empty result clears the maps, so none of the previous project's stay.
+        activeProjectDigitalTwinMaps.Value = loadedMaps;
     }
     
     public bool ItemsFilter(Procedure item)
