@@ -150,7 +150,7 @@ public class ObjectsController : MonoBehaviour
         // object once.
         controlledObjects = controlledObjects.Distinct().ToList();
 
-        foreach (var obj in controlledObjects)
+        foreach (var obj in controlledObjects.Where(o => o))
         {
             controlledObjectsOriginalState[obj] = obj.activeSelf;
         }
@@ -167,7 +167,8 @@ public class ObjectsController : MonoBehaviour
         // It might cause recursion when changing a child's transform
         for (int i = controlledObjects.Count - 1; i >= 0; --i)
         {
-            var parents = controlledObjects.Where(o => o != controlledObjects[i]
+            // An empty slot, as a new one added in the inspector, has no transform and is skipped.
+            var parents = controlledObjects.Where(o => o && controlledObjects[i] && o != controlledObjects[i]
                                                         && o.transform.IsChildOf(controlledObjects[i].transform)).ToList();
 
             if (parents.Count > 0)
