@@ -157,9 +157,9 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
     }
 
     /// <summary>
-    /// Drains the stack newest first, so the last requested draw runs first and older ones run
-    /// after it. Yielding an enumerator nests it, so each draw finishes before the next is popped.
-    /// The layout is rebuilt once, a frame after the last draw.
+    /// Drains the stack newest first: the last requested draw runs and the older ones waiting
+    /// under it are dropped. Yielding an enumerator nests it, so each draw finishes before the next
+    /// is popped. The layout is rebuilt once, a frame after the last draw.
     /// </summary>
     IEnumerator Draw()
     {
@@ -174,6 +174,7 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
         while (drawCallStack.Count > 0)
         {
             IEnumerator coroutine = drawCallStack.Pop();
+            drawCallStack.Clear();
             yield return coroutine;
         }
         yield return null;
