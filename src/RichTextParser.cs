@@ -100,6 +100,8 @@ public class RichTextParser : MonoBehaviour
         ListAndBullets = ListAndBullets.OrderBy((lists => lists.Location)).ToList<BulletsAndLists>();
 
         int olCount = 0;
+        // The count of each enclosing list, put back when a nested list closes.
+        Stack<int> olCounts = new Stack<int>();
         List<string> Tags = new List<string>();
         int StartSkip = 0;
 
@@ -109,8 +111,9 @@ public class RichTextParser : MonoBehaviour
             switch (tag.Key)
             {
                 case "<ul>":
-                    // The ordered-list counter resets on any opening list, so a list nested inside
-                    // an ol restarts the outer numbering when the outer list resumes.
+                    // The ordered-list counter resets on any opening list and the outer count is
+                    // kept, so the outer numbering resumes when a nested list closes.
+                    olCounts.Push(olCount);
                     olCount = 0;
                     Tags.Add("<ul>");
                     break;
@@ -120,10 +123,12 @@ public class RichTextParser : MonoBehaviour
                     if (Tags.Count > 0 && Tags[Tags.Count - 1] == "<ul>")
                     {
                         Tags.RemoveAt(Tags.Count - 1);
+                        olCount = olCounts.Pop();
                     }
                     break;
 
                 case "<ol>":
+                    olCounts.Push(olCount);
                     olCount = 0;
                     Tags.Add("<ol>");
                     break;
@@ -131,6 +136,7 @@ public class RichTextParser : MonoBehaviour
                     if (Tags.Count > 0 && Tags[Tags.Count - 1] == "<ol>")
                     {
                         Tags.RemoveAt(Tags.Count - 1);
+                        olCount = olCounts.Pop();
                     }
                     break;
                 case "<li>":
