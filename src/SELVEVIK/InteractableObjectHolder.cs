@@ -297,7 +297,7 @@ namespace SELVEVIK
         }
 
         // check if isolation is needed, in about case
-        bool NeedToIsolate()
+        internal bool NeedToIsolate()
         {
             foreach (InteractableObjectHolder holder in RuntimeSceneManager.Instance.allSceneInteractableObjects)
             {

@@ -432,8 +432,9 @@ namespace SELVEVIK.Lists.SceneObjects {
           }
         
         private static void IsolateThisHolderOrShowAllHolders(InteractableObjectHolder holder, bool? needToIsolate = null, bool refreshList = false) {
-            // needToIsolate null leaves the choice between isolating and showing all to the
-            // holder.
+            // needToIsolate null is decided here from this holder's state, and the decision is
+            // what the room receives.
+            needToIsolate ??= holder.NeedToIsolate();
             holder.IsolateThisHolderOrShowAllHolders(needToIsolate, SceneObjectsListManager.Instance);
 
             if (refreshList) {
@@ -443,7 +444,7 @@ namespace SELVEVIK.Lists.SceneObjects {
             }
 
             TryGetSyncEvent().Do(invoker => {
-                invoker.Invoke(new IsolateThisHolderOrShowAllHoldersSyncData(holder.interactable));
+                invoker.Invoke(new IsolateThisHolderOrShowAllHoldersSyncData(holder.interactable, needToIsolate));
             });
         }
         
@@ -451,6 +452,7 @@ namespace SELVEVIK.Lists.SceneObjects {
         {
             [JsonConverter(typeof(InteractableObjectConverter))]
             public InteractableObject InteractableObject;
+            public bool? NeedToIsolate;
     
             public string ImmersiveRoomId { get; set; }
             public string SceneObjectIdentifier { get; set; }
@@ -458,16 +460,18 @@ namespace SELVEVIK.Lists.SceneObjects {
             public bool IsExtracting { get; set; }
             public bool IsDeleted { get; set; }
 
-            public IsolateThisHolderOrShowAllHoldersSyncData(InteractableObject interactableObject) {
+            public IsolateThisHolderOrShowAllHoldersSyncData(InteractableObject interactableObject, bool? needToIsolate) {
                 InteractableObject = interactableObject;
+                NeedToIsolate = needToIsolate;
                 SceneObjectIdentifier = AsyncActionsId.IsolateThisHolderOrShowAllHolders + interactableObject.Identifier;
                 
             }
     
             public void OnDataReceived() {
                 if (InteractableObject.HolderRef != null){
-                    // Passes null so the receiver makes the same toggle choice for its own state.
-                    IsolateThisHolderOrShowAllHolders(InteractableObject.HolderRef, null, true);
+                    // Passes the sender's decision, so the receiver does the same whatever its
+                    // own state.
+                    IsolateThisHolderOrShowAllHolders(InteractableObject.HolderRef, NeedToIsolate, true);
                 }
             }
         }
