@@ -147,6 +147,12 @@ public class MQTT : MonoBehaviour
 
     void OnDestroy()
     {
+        // The shared clients outlive this component, so it leaves their listener and topic lists.
+        foreach (MQTTClientHolder holder in MQTTManager.Clients.Values)
+        {
+            holder.Listners.Remove(this);
+            foreach (TopicListener topic in holder.Topics.Values) topic.Listeners.Remove(this);
+        }
         client?
             .CreateDisconnectPacketBuilder()
             .WithReasonCode(DisconnectReasonCodes.NormalDisconnection)
