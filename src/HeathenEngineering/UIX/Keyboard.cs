@@ -145,9 +145,9 @@ namespace HeathenEngineering.UIX
                 OnKeyboardSeleted.Invoke(t.gameObject.GetComponent<InputFieldExtander>().CustomKeyboardLocation);
             else
                 OnKeyboardSeleted.Invoke(t.gameObject);
-            // Free-text types show the full keyboard and numeric or PIN types show the keypad.
-            // Alphanumeric also gets the keypad. Any content type not listed throws, so a new enum
-            // value must be added here.
+            // Free-text and alphanumeric types show the full keyboard and numeric or PIN types
+            // show the keypad. Any content type not listed throws, so a new enum value must be
+            // added here.
             switch (t.contentType)
             {
                 case TMP_InputField.ContentType.Standard:
@@ -156,13 +156,13 @@ namespace HeathenEngineering.UIX
                 case TMP_InputField.ContentType.EmailAddress:
                 case TMP_InputField.ContentType.Password:
                 case TMP_InputField.ContentType.Custom:
+                case TMP_InputField.ContentType.Alphanumeric:
                     KeypadHolder.SetActive(false);
                     RegularKeyboardHolder.SetActive(true);
                     break;
                 case TMP_InputField.ContentType.IntegerNumber:
                 case TMP_InputField.ContentType.DecimalNumber:
                 case TMP_InputField.ContentType.Pin:
-                case TMP_InputField.ContentType.Alphanumeric:     
                     KeypadHolder.SetActive(true);
                     RegularKeyboardHolder.SetActive(false);
                     break;
@@ -188,13 +188,13 @@ namespace HeathenEngineering.UIX
                 case InputField.ContentType.EmailAddress:
                 case InputField.ContentType.Password:
                 case InputField.ContentType.Custom:
+                case InputField.ContentType.Alphanumeric:
                     KeypadHolder.SetActive(false);
                     RegularKeyboardHolder.SetActive(true);
                     break;
                 case InputField.ContentType.IntegerNumber:
                 case InputField.ContentType.DecimalNumber:
                 case InputField.ContentType.Pin:  
-                case InputField.ContentType.Alphanumeric: 
                     KeypadHolder.SetActive(true);
                     RegularKeyboardHolder.SetActive(false);
                     break;
