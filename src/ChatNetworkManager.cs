@@ -13,8 +13,7 @@ public class ChatNetworkManager
 
 
     /// <summary>
-    /// The target is declared as ChatMessage while the response is parsed as InteractiveIO and
-    /// resolved through the untyped Deferred.
+    /// The response is parsed as the ChatMessage the promise declares.
     /// </summary>
     public static Promise<ChatMessage> GetAllConversations()
     {
@@ -27,8 +26,8 @@ public class ChatNetworkManager
 
                 if (res.IsSuccess)
                 {
-                    InteractiveIO responseData = JsonConvert.DeserializeObject<InteractiveIO>(res.DataAsText);
-                    ((Deferred)deferred).Resolve(responseData);
+                    ChatMessage responseData = JsonConvert.DeserializeObject<ChatMessage>(res.DataAsText);
+                    deferred.Resolve(responseData);
                 }
                 else
                 {
