@@ -49,23 +49,16 @@ public class HelpdeskManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Refreshes only on open. Closing does not bring the button back until the next
-    /// UpdateShowState, for example from ShowBtn.
+    /// Refreshes on open and on close, so closing brings the button back.
     /// </summary>
     private void OnRemoteSupportOpenChanged(bool state)
     {
-        if (state)
-        {
-            UpdateShowState();
-        }
+        UpdateShowState();
     }
 
     private void OnProcedureOpenChanged(bool state)
     {
-        if (state)
-        {
-            UpdateShowState();
-        }
+        UpdateShowState();
     }
     
     public void OnHelpdeskClicked() // button
