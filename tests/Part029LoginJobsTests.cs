@@ -206,7 +206,7 @@ public class Part029LoginJobsTests
     }
 
     [Fact]
-    public void Helpdesk_TheButtonHidesWhileAProcedureOpens_ComesBackWhenAskedFor_AndOpensTheHelpdesk()
+    public void Helpdesk_TheButtonHidesWhileAProcedureOrCallIsOpen_ComesBackWhenItClosesOrIsAskedFor_AndOpensTheHelpdesk()
     {
         Player.Reset();
         var procedureOpen = ScriptableObject.CreateInstance<Frontline.ScriptableData.ScriptableBoolVariable>();
@@ -226,6 +226,12 @@ public class Part029LoginJobsTests
         procedureOpen.Value = true;
         Assert.False(small.gameObject.activeSelf);
         procedureOpen.Value = false;
+        Assert.True(small.gameObject.activeSelf);
+        remoteSupportOpen.Value = true;
+        Assert.False(small.gameObject.activeSelf);
+        remoteSupportOpen.Value = false;
+        Assert.True(small.gameObject.activeSelf);
+        helpdesk.ShowBtn(false);
         Assert.False(small.gameObject.activeSelf);
         helpdesk.ShowBtn(true);
         Assert.True(small.gameObject.activeSelf);
