@@ -110,5 +110,14 @@ public class Part001SearchSettingsTests
         service.HighLightPart(seal.Identifier);
         Player.RunFrames(3);
         Assert.Contains(seal.gameObject, SELVEVIK.Managers.HighlightManager.Instance.HighlightedGameObjects);
+
+        // A skinned part comes back as a mesh part does.
+        Object.DestroyImmediate(seal.GetComponent<MeshRenderer>());
+        var skinned = seal.gameObject.AddComponent<SkinnedMeshRenderer>();
+        skinned.sharedMaterial = sealMaterial;
+        service.GrayOutPart(seal.Identifier);
+        service.ReversePartMaterials(seal.Identifier);
+        Assert.Same(sealMaterial, skinned.sharedMaterial);
+        Assert.True(seal.GetComponent<Collider>().enabled);
     }
 }
