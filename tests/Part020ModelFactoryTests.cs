@@ -203,6 +203,11 @@ public class Part020ModelFactoryTests
         Mesh aQuad = Quad();
         MeshObject("Base", aRoot.transform, aQuad, aGreen);
         MeshObject("Arm", aRoot.transform, aQuad, aGreen).transform.localPosition = new Vector3(0, 0.5f, 0);
+        // A submesh of quads, which no handler converts, is left out and the rest of its part is kept.
+        Mesh aLid = Quad();
+        aLid.subMeshCount = 2;
+        aLid.SetIndices(new[] { 0, 1, 2, 3 }, MeshTopology.Quads, 1);
+        MeshObject("Lid", aRoot.transform, aLid, aGreen);
         Unity_ModelFactory aFactory = null;
         List<string> aRefusals = LicenceMessages(() => aFactory = new Unity_ModelFactory());
         ModelData_Model aModel = null;
@@ -215,7 +220,7 @@ public class Part020ModelFactoryTests
         ElementCollector aCollector = new ElementCollector();
         aModel.Accept(aCollector);
         Assert.Equal(new[] { "Robot" }, aCollector.Assemblies);
-        Assert.Equal(new[] { "Arm", "Base" }, new SortedSet<string>(aCollector.Parts.Keys));
+        Assert.Equal(new[] { "Arm", "Base", "Lid" }, new SortedSet<string>(aCollector.Parts.Keys));
         // Y up becomes Z up and metres become millimetres.
         Assert.Equal(500.0, aCollector.Placements["Arm"].Data(2, 3), 3);
         ModelData_IndexedTriangleSet aTriangles = ModelData_IndexedTriangleSet.Cast(aCollector.Parts["Base"].PolyRepresentation(ModelData_RepresentationMask.ModelData_RM_FineLOD).Get().Element(0));
