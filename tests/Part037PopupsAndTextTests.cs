@@ -76,8 +76,12 @@ public class Part037PopupsAndTextTests
         Player.RunFrames(2);
         label.text = "5";
         Player.RunFrames(2);
+        // A list nested in a numbered one leaves the outer numbering to go on after it.
+        label.text = "<ol><li>Open</li><ul><li>Gloves</li></ul><li>Close</li></ol>";
+        Player.RunFrames(2);
 
-        Assert.Equal(new[] { "Then <size=20px>wait</size>:<ol><li>1. Open</li><li>2. Close</li></ol><ul><li>\u2022 Gloves</li></ul>", "5" }, parsed);
+        Assert.Equal(new[] { "Then <size=20px>wait</size>:<ol><li>1. Open</li><li>2. Close</li></ol><ul><li>\u2022 Gloves</li></ul>", "5",
+            "<ol><li>1. Open</li><ul><li>\u2022 Gloves</li></ul><li>2. Close</li></ol>" }, parsed);
     }
 
     /// <summary>
