@@ -860,6 +860,14 @@ public class Part004UIBaseTests
         Assert.Null(EventSystem.current.currentSelectedGameObject);
         Player.RunFrames(10);
         Assert.Null(keyboard.ActiveInputField);
+
+        // An alphanumeric field takes letters, so it gets the full keyboard too.
+        TMP_InputField code = NewTmpField("Code", canvas.transform, TMP_InputField.ContentType.Alphanumeric);
+        Player.RunFrames(61);
+        EventSystem.current.SetSelectedGameObject(code.gameObject);
+        Player.Step();
+        Assert.True(keyboard.RegularKeyboardHolder.activeSelf);
+        Assert.False(keyboard.KeypadHolder.activeSelf);
     }
 
     [Fact]
