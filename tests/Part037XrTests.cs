@@ -79,5 +79,13 @@ public class Part037XrTests
         view.transform.eulerAngles = new Vector3(30, 0, 0);
         Player.RunFrames(3);
         Assert.Equal(placed, root.transform.position);
+
+        // On a phone (mobile AR) the ray starts at the touch point, the screen's middle until a touch:
+        // now 30 degrees down, it meets the floor 1.6 / tan(30) m ahead.
+        xr.SupportArSystemType = SupportXrSystemType.MobileAR;
+        Part037Host.Asset<Frontline.ScriptableData.Events.ScriptableEvent>(xr, "startARPlacementEvent").Event.Invoke();
+        Player.RunFrames(5);
+        Assert.True(placing.Value);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 2.771f), xr.ArPlacer.transform.position) < 0.01f, xr.ArPlacer.transform.position.ToString());
     }
 }
