@@ -84,6 +84,15 @@ public class Part016ObjectTargetsTests
         Assert.Equal(new List<string> { "p-1" }, back.AffectedPartsId);
         Assert.Equal(Color.red, back.TargetPreviewImage.GetPixel(0, 0));
         Assert.Equal(Color.blue, back.AffectedPartsPreviewImage.GetPixel(1, 1));
+
+        // A target whose preview the server no longer has (its address answers 404) still comes,
+        // with a blank picture.
+        item["TargetPreviewImage"] = host.Backend.Address + "/FileIO/files/gone/gone.png";
+        received = null;
+        Raise(events["requestDataByObjectTargetItemEvent"], "dt-pump");
+        Part037Host.Await(() => received != null);
+        Assert.Equal(1, received.Single().TargetPreviewImage.width);
+        Assert.Equal(Color.blue, received.Single().AffectedPartsPreviewImage.GetPixel(1, 1));
     }
 
     /// <summary>The twin scene's object target player: its objects and the assets they share, by name.</summary>
