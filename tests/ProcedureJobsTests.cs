@@ -214,10 +214,14 @@ public class ProcedureJobsTests
         StartSession.Click(TestHost.Get<FrontlineButton>(InScene<VideoControlsViewer>(Program.DigitalTwinViewerSceneName), "playButton"));
         Assert.True(Player.RunUntil(() => player.isPlaying, 3000));
 
+        // A copy of the video saved on the device is what the step plays when the script comes back to it.
+        string local = SELVEVIK.Tools.Functions.GetPersistedFilename("v-seal");
+        File.WriteAllBytes(local, new byte[] { 1 });
         steps.Clear();
         StartSession.Click(InScene<ProcedurePlayerViewer>(Program.DigitalTwinViewerSceneName).GetComponentsInChildren<FrontlineButton>(true).First(button => button.name == "nextStepButton"));
         Assert.True(Player.RunUntil(() => steps.Count >= 2, 3000));
         Assert.Equal(new[] { "n-seal", "n-off" }, steps.Take(2));
+        Assert.True(Player.RunUntil(() => player.url == local, 3000), player.url);
     }
 
     /// <summary>
