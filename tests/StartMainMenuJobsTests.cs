@@ -295,6 +295,21 @@ public class StartMainMenuJobsTests
         Assert.True(Player.RunUntil(() => recent.GetComponentsInChildren<QuickAccessPanelItemViewer>().Any(), 3000));
         QuickAccessPanelItemViewer item = recent.GetComponentsInChildren<QuickAccessPanelItemViewer>().Single();
         Assert.Equal(("Pump manual", "Pump maintenance"), (TestHost.Get<FrontlineText>(item, "title").text, TestHost.Get<FrontlineText>(item, "description").text));
+        // With the seal procedure running in 2D, the manual picked again from the list asks first; continuing opens it.
+        string opened = null;
+        Program.Asset<Frontline.ScriptableData.Events.ScriptableEvent<SELVEVIK.Data.Procedure>>("openProcedureEvent").Event += procedure => opened = procedure.ProcedureName;
+        StartSession.Click(Card("Daily checks").transform.Find("backgroundButton").GetComponent<FrontlineButton>());
+        Assert.True(Player.RunUntil(() => Card("Replace the pump seal") != null, 3000));
+        StartSession.Click(Card("Replace the pump seal").transform.Find("backgroundButton").GetComponent<FrontlineButton>());
+        Player.RunFrames(10);
+        StartSession.Click(Object.FindObjectOfType<ItemLoadingPageViewer>().transform.Find("start2DProcedureButton").GetComponent<FrontlineButton>());
+        Player.RunFrames(10);
+        Assert.Equal("Replace the pump seal", opened);
+        StartSession.Click(TestHost.Get<FrontlineButton>(recent.GetComponentsInChildren<QuickAccessPanelItemViewer>().Single(row => TestHost.Get<FrontlineText>(row, "title").text == "Pump manual"), "backgroundButton"));
+        var popup = Object.FindObjectOfType<GeneralMessagePopupViewer>();
+        Assert.Equal("Run new item?", TestHost.Get<FrontlineText>(popup, "title").text);
+        StartSession.Click(TestHost.Get<FrontlineButton>(popup, "confirmationButton"));
+        Assert.True(Player.RunUntil(() => opened == "Pump manual", 3000), opened);
     }
 
     #region Rules
