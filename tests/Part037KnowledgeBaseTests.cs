@@ -188,8 +188,12 @@ public class Part037KnowledgeBaseTests
             Program.Asset<ScriptableEvent>("fetchingProjectItemsFailEvent").Event += () => failed++;
             var pumps = new Project { ProjectIdentifier = "p-pumps", ProjectName = "Pump maintenance" };
 
+            // The pumps project's twin maps as the device keeps them.
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "p-pumpsu-anaFrontlineDigitalTwinMap"), "[{\"ProcedureId\":\"i-twin\"}]");
             pipeline.LoadProject(pumps);
             Assert.True(Player.RunUntil(() => succeeded == 1, 3000));
+            var maps = Program.Asset<ScriptableVariable<Dictionary<string, FrontlineDigitalTwinMap>>>("activeProjectDigitalTwinMaps");
+            Assert.Equal(new[] { "i-twin" }, maps.Value.Keys);
             Assert.Same(pumps, Program.Asset<ScriptableVariable<Project>>("activeProject").Value);
             Assert.Equal(new[] { "i-manual", "i-pump-room", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(new[] { "f-checks" }, folders.Value.Keys);
@@ -200,6 +204,12 @@ public class Part037KnowledgeBaseTests
             Assert.True(Player.RunUntil(() => failed == 1 && items.Value != null, 3000));
             Assert.Equal(new[] { "i-manual", "i-pump-room", "i-seal", "i-twin" }, items.Value.Keys.OrderBy(k => k));
             Assert.Equal(1, succeeded);
+
+            // A project whose device copy holds no maps leaves none of the pumps project's.
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "p-privateu-anaFrontlineDigitalTwinMap"), "[]");
+            pipeline.LoadProject(new Project { ProjectIdentifier = "p-private" });
+            Assert.True(Player.RunUntil(() => failed == 2, 3000));
+            Assert.Empty(maps.Value);
         }
         finally
         {
