@@ -277,8 +277,15 @@ public class Part029RemoteSupportCallTests
 
             var participants = host.Asset<Frontline.ScriptableData.Variables.ScriptableVariable<List<Frontline.Data.Participant>>>("participantsList");
             Assert.True(Player.RunUntil(() => participants.Value.Count == 1, 3000));
+            var manager = SupportARMeetingManager.Instance;
             scene.Connection.EndCall();
             Assert.True(Player.RunUntil(() => participants.Value.Count == 0, 3000));
+
+            // The call's objects close: the meeting manager no longer holds the panel's users list.
+            Player.RunFrames(1);
+            Assert.False(invite);
+            Delegate[] handlers = manager.OnParticipantSlotEndDialing?.GetInvocationList() ?? new Delegate[0];
+            Assert.DoesNotContain(handlers, h => ReferenceEquals(h.Target, invite) || ReferenceEquals(h.Target, invite.usersList));
             host.AssertNoErrors();
         }
     }
