@@ -353,6 +353,7 @@ public class StartMainMenuJobsTests
         Assert.Equal("Please add a header", ToastManager.LastToast.content);
         Assert.False(form.Loading.activeSelf);
 
+        int port = session.Backend.Port;
         session.Backend.Stop();
         StartSession.Click(tasksToggle);
         StartSession.Click(tasksToggle);
@@ -364,6 +365,18 @@ public class StartMainMenuJobsTests
         Assert.True(Player.RunUntil(() => Listed().Contains("Check the valves"), 3000));
         Assert.True(list.UserTasks.Single(task => task.HeadLine == "Check the valves").IsDirty);
         Assert.Contains("Check the valves", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "u-ana_Tasks")));
+
+        // Back online before the server has it, the new task is still listed, kept dirty to be sent.
+        var sent = new System.Collections.Generic.List<string>();
+        session.Backend.Log = line => { lock (sent) { sent.Add(line); } };
+        session.Backend.Start(port);
+        StartSession.Click(tasksToggle);
+        StartSession.Click(tasksToggle);
+        Assert.True(Player.RunUntil(() => { lock (sent) { return sent.Any(line => line.Contains("UpdateTask/ -> 532")); } }, 3000));
+        Player.RunFrames(10);
+        Assert.Contains("Check the valves", Listed());
+        TaskData valves = list.UserTasks.Single(task => task.HeadLine == "Check the valves");
+        Assert.Equal((false, true), (valves.IsDeleted, valves.IsDirty));
     }
 
     [Fact]
