@@ -149,6 +149,17 @@ public class Part029MqttTests
             Assert.True(valid && second.IsValidated);
             Assert.Single(MQTTManager.Clients);
             Assert.Equal(new[] { first, second }, MQTTManager.Clients["127.0.0.1"].Listners);
+
+            // The first model is destroyed: it leaves the shared lists, and the next message
+            // still reaches the second one.
+            Object.Destroy(first.gameObject);
+            Player.RunFrames(1);
+            number = null;
+            Task.Run(() => Publish(second.Port, System.Text.Encoding.UTF8.GetBytes("3.5"))).Wait();
+            Assert.True(Player.RunUntil(() => number != null, 3000));
+            Assert.Equal(3.5f, number);
+            Assert.Equal(new[] { second }, MQTTManager.Clients["127.0.0.1"].Listners);
+            Assert.Equal(new[] { second }, MQTTManager.Clients["127.0.0.1"].Topics[Topic].Listeners);
         }
         finally
         {
