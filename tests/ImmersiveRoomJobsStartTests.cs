@@ -127,7 +127,7 @@ public class ImmersiveRoomJobsStartTests : IDisposable
     [Fact]
     public void TheRoomsGrid_OpensARoomsLobby_AndItsOptionsEditDuplicateAndDeleteTheRoom()
     {
-        StoredRoom("r-pump", "Pump hall", "ana@acme.test");
+        StoredRoom("r-pump", "Pump hall", "ana@acme.test")["RoomPassword"] = "pump-1";
         session.SignIn();
         List<string> errors = CollectErrors();
 
@@ -141,6 +141,10 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         PickOption("Pump hall", "Edit");
         var form = Object.FindObjectOfType<ImmersiveRoomSettingsPanelViewer>();
         Assert.True(Player.RunUntil(() => Get<GameObject>(form, "panelHolder").activeSelf, 3000));
+        // The room's password shows in its field, under the require-password toggle turned on.
+        Assert.True(Get<FrontlineButton>(form, "requirePasswordButton").isOn);
+        Assert.True(Get<GameObject>(form, "roomPasswordHolder").activeSelf);
+        Assert.Equal("pump-1", Get<FrontlineInputField>(form, "roomPasswordInputField").text);
         var name = Get<FrontlineInputField>(form, "roomNameInputField");
         name.text = "Pump hall B";
         Player.RunFrames(2);
