@@ -323,6 +323,20 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         }
     }
 
+    /// <summary>The twin's parts list opened on the pump's parts, Shift held on the part's eye: the part is isolated.</summary>
+    private static void IsolateFromThePartsList(string part)
+    {
+        StartSession.Click(Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "partsCatalogToggle"));
+        var tree = Object.FindObjectOfType<SELVEVIK.Lists.SceneObjects.SceneObjectsListManager>();
+        SELVEVIK.Lists.SceneObjects.SceneObjectListItem Row(string name) => tree.Parameters.Content.GetComponentsInChildren<SELVEVIK.Lists.SceneObjects.SceneObjectListItem>().FirstOrDefault(row => row.ItemName.text == name);
+        Assert.True(Player.RunUntil(() => Row("Pump") != null, 3000));
+        StartSession.Click(Row("Pump").CloseIcon.GetComponent<FrontlineButton>());
+        Assert.True(Player.RunUntil(() => Row(part) != null, 3000));
+        Player.PressKey(KeyCode.LeftShift);
+        StartSession.Click(Row(part).visibilityToggle);
+        Player.ReleaseKey(KeyCode.LeftShift);
+    }
+
     [Fact]
     public void ARoomWithTheTwinPickedInItsForm_OpensWithTheTwin_ItsNoteReachesTheMember_AndItsExitGoesBackToTheRooms()
     {
@@ -362,6 +376,10 @@ public class ImmersiveRoomJobsStartTests : IDisposable
             }
         }
         Assert.True(Player.RunUntil(NoteSent, 3000));
+        // The host isolates the housing from the parts list; the member is told.
+        IsolateFromThePartsList("Housing");
+        string isolated = null;
+        Assert.True(Player.RunUntil(() => { lock (seen) { return (isolated = seen.Select(message => (string)message["data"]).LastOrDefault(data => data.Contains("IsolateThisHolderOrShowAllHolders"))) != null; } }, 3000));
 
         // The twin's Exit Room goes back to the rooms page, and the member is told.
         var exit = Get<FrontlineButton>(Object.FindObjectOfType<DigitalTwinMainMenuViewer>(), "exitButton");
@@ -386,6 +404,18 @@ public class ImmersiveRoomJobsStartTests : IDisposable
         Join("Pump hall");
         Assert.NotNull(GameObject.Find("Housing"));
         Assert.True(Player.RunUntil(() => Notes().Contains("Check the seal") && Got(host, "JoinImmersiveRoomMessage", "ben@acme.test"), 3000));
+        // Ben has isolated the housing himself when the host's isolation reaches him (then a note
+        // of the host's): the housing stays isolated, the bolts hidden.
+        int shown = GameObject.Find("Bolt A").layer;
+        IsolateFromThePartsList("Housing");
+        Assert.True(Player.RunUntil(() => GameObject.Find("Bolt A").layer != shown, 3000));
+        var later = new Teldazo.Data.ImmersiveRoom.TextSceneObjectData { Text = "Mind the bolts", ImmersiveRoomId = (string)room["RoomId"] };
+        foreach (string data in new[] { isolated, SELVEVIK.Data.ISyncDataExt.ToJson(later) })
+        {
+            peer.Socket.Emit("VirtualRoomEvent", Newtonsoft.Json.JsonConvert.SerializeObject(new SocketMessage { roomId = (string)room["RoomId"], SenderSocketId = "ana-socket", data = data }));
+        }
+        Assert.True(Player.RunUntil(() => Notes().Contains("Mind the bolts"), 3000));
+        Assert.NotEqual(shown, GameObject.Find("Bolt A").layer);
         Assert.Empty(errors);
     }
 
