@@ -91,6 +91,11 @@ public class Part029SchedulingTests
             // Kept as sent; the list the server answered meanwhile may already stand in its place.
             Assert.True(Player.RunUntil(() => SavedAll().All(meeting => !meeting.IsDirty && !meeting.IsScheduled), 3000));
             SettleNetwork();
+            // Opened again, the list shows it from the server whichever answer came first.
+            scene.SchedulesPanel.gameObject.SetActive(false);
+            scene.SchedulesPanel.gameObject.SetActive(true);
+            Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<ScheduledMeetingItemViewer>().Length == 1, 3000));
+            SettleNetwork();
 
             // Renamed offline from its row's menu: the edit is kept as unsent, and the list opened
             // again shows it.
@@ -105,7 +110,7 @@ public class Part029SchedulingTests
             topic.TypeKeys("Pump review");
             Player.Step();
             TestHost.Get<FrontlineButton>(form, "createButton").Click();
-            Assert.True(Player.RunUntil(() => Saved().IsDirty, 3000));
+            Assert.True(Player.RunUntil(() => SavedAll().Any(meeting => meeting.IsDirty), 3000));
             Assert.Equal("Pump review", Saved().RoomName);
             scene.SchedulesPanel.gameObject.SetActive(false);
             scene.SchedulesPanel.gameObject.SetActive(true);
