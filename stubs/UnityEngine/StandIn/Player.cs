@@ -81,6 +81,8 @@ namespace UnityEngine.StandIn
         {
             TakeMainThread();
             Time.BeginFrame();
+            // A frame lasts long enough for the work queued on the thread pool to start.
+            SpinWait.SpinUntil(() => ThreadPool.PendingWorkItemCount == 0, 16);
             RunPosted();
             SceneManager.RunPending();
             RunStarts();
