@@ -298,6 +298,8 @@ public class Part037TwinPartsTests
         Assert.Equal("Import finished successfully", messages.Single().Item1);
         Assert.StartsWith("1 out of 2 parts where updated successfully.\nFailed to import rows:\n2", messages.Single().Item2);
 
+        // The backup of the entries as they stood is written in the background; undo once it is.
+        Assert.True(Player.RunUntil(() => (bool)typeof(SELVEVIK.Lists.SceneObjects.SceneObjectsListManager).GetField("doneExporting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null), 3000));
         UndoRedoManager.Instance.Undo();
         Assert.True(Player.RunUntil(() => done.Count == 2, 3000));
         Assert.NotEqual("IMP-220", PartsCatalogLists.DataCollection[Id(twin.Impeller)].MetaData.CatalogID);
