@@ -51,11 +51,15 @@ public class Part029MqttTests
         return (broker, mqtt);
     }
 
-    private static async Task Publish(int port, byte[] payload)
+    /// <summary>Publishes the payloads in order over one connection, so the broker keeps their order.</summary>
+    private static async Task Publish(int port, params byte[][] payloads)
     {
         using var publisher = new MqttClientFactory().CreateMqttClient();
         await publisher.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build());
-        await publisher.PublishAsync(new MqttApplicationMessageBuilder().WithTopic(Topic).WithPayload(payload).Build());
+        foreach (byte[] payload in payloads)
+        {
+            await publisher.PublishAsync(new MqttApplicationMessageBuilder().WithTopic(Topic).WithPayload(payload).Build());
+        }
         await publisher.DisconnectAsync();
     }
 
@@ -100,11 +104,7 @@ public class Part029MqttTests
             // Two messages in a row each reach the script with their own payload, in order.
             var texts = new System.Collections.Generic.List<string>();
             mqtt.OnStringEvent.AddListener(texts.Add);
-            Task.Run(async () =>
-            {
-                await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("1.5"));
-                await Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("2.5"));
-            }).Wait();
+            Task.Run(() => Publish(mqtt.Port, System.Text.Encoding.UTF8.GetBytes("1.5"), System.Text.Encoding.UTF8.GetBytes("2.5"))).Wait();
             Assert.True(Player.RunUntil(() => texts.Count == 2, 3000));
             Assert.Equal(new[] { "1.5", "2.5" }, texts);
         }
