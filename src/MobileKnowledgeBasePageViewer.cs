@@ -105,6 +105,11 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
 
 		#endregion
 	}
+
+    private void OnDisable()
+    {
+        canRefresh = true;
+    }
     #endregion
 
     #region Methods
@@ -146,7 +151,7 @@ public class MobileKnowledgeBasePageViewer : Viewer<KnowledgeBasePageData, Knowl
 
     /// <summary>
     /// Blocks refresh for refreshCooldown seconds; if the object is disabled mid-wait the coroutine
-    /// stops and canRefresh stays false.
+    /// stops, and OnDisable allows refresh again.
     /// </summary>
     private IEnumerator RefreshCooldown()
     {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Frontline.ScriptableData.Events;
 using SELVEVIK.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -92,6 +93,18 @@ public class Part029MobileKnowledgeBaseTests
         page.Draw(projects);
         Pick(page, "itemsAndFolders", 0);
         Assert.Equal(new[] { ("p-pumps", false, true) }, chosen);
+
+        // A pull asks for a refresh; the page hidden during the cooldown and shown again, a pull asks again.
+        int refreshes = 0;
+        Get<ScriptableEvent>(Get<object>(page, "onRefreshKnowledgeBaseEvent"), "_event").Event += () => refreshes++;
+        ScrollRect itemsScroll = page.transform.Find("itemsAndFolders Scroll").GetComponent<ScrollRect>();
+        itemsScroll.content.anchoredPosition = new Vector2(0, -150);
+        itemsScroll.onValueChanged.Invoke(Vector2.zero);
+        page.gameObject.SetActive(false);
+        page.gameObject.SetActive(true);
+        itemsScroll.onValueChanged.Invoke(Vector2.zero);
+        Assert.Equal(2, refreshes);
+        itemsScroll.content.anchoredPosition = Vector2.zero;
 
         page.Draw(new KnowledgeBasePageData
         {
