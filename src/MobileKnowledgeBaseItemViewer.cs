@@ -49,6 +49,7 @@ public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, Knowle
     private void DrawProject(KnowledgeBaseItemData data)
     {
         itemName.text = data.Project.ProjectName;
+        isUnpublishedIndicator.gameObject.SetActive(false);
         itemDetails.text = "";
         itemTypeIcon.Icon = AppIcons.Type.Project;
         itemTypeIcon.ApplyStyle();
@@ -58,6 +59,7 @@ public class MobileKnowledgeBaseItemViewer: Viewer<KnowledgeBaseItemData, Knowle
     private void DrawFolder(KnowledgeBaseItemData data)
     {
         itemName.text = data.Folder.FolderName;
+        isUnpublishedIndicator.gameObject.SetActive(false);
         itemDetails.text = string.Format("{0} items", data.Folder.NumberOfItems);
         itemTypeIcon.Icon = AppIcons.Type.Folder;
         itemTypeIcon.ApplyStyle();

@@ -126,5 +126,13 @@ public class Part029MobileKnowledgeBaseTests
         Assert.Equal(new[] { "Pump twin" }, Rows(page, "digitalTwins"));
         Pick(page, "digitalTwins", 0);
         Assert.Equal(new[] { ("p-pumps", false, true), ("f-seals", true, false), ("i-twin", false, false) }, chosen);
+
+        // The row that showed an unpublished item, drawn again as a folder, has no unpublished mark.
+        page.Draw(new KnowledgeBasePageData { Folders = new List<Folder>(), Procedures = new List<Procedure> { new Procedure { ProcedureIdentifier = "i-draft", ProcedureName = "Draft check" } } });
+        Transform draftRow = page.transform.Find("itemsAndFolders Scroll/itemsAndFolders Content").GetChild(0);
+        Assert.True(draftRow.Find("Unpublished").gameObject.activeSelf);
+        page.Draw(new KnowledgeBasePageData { Folders = new List<Folder> { new Folder { FolderIdentifier = "f-seals", FolderName = "Seals", NumberOfItems = 2 } }, Procedures = new List<Procedure>() });
+        Assert.Equal("Seals", draftRow.Find("Name").GetComponent<TeldazoText>().text);
+        Assert.False(draftRow.Find("Unpublished").gameObject.activeSelf);
     }
 }
