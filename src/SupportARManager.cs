@@ -98,6 +98,7 @@ public class SupportARManager : MonoBehaviour, IMixedRealityPointerHandler
     public ARRaycastManager ArRaycastManager;
     public ARAnchorManager AnchorManager;
     public ARSession arsession;
+    [SerializeField]
     private Renderer arPlaneRenderer;
 
     public int LocalRemoteFrameCounter;
