@@ -109,6 +109,12 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
         isVisibleButton.onValueChanged -= OnVisibleStateChanged;
     }
 
+    private void OnEnable()
+    {
+        if (drawCallStack.Count > 0 && !IsRedrawing)
+            StartCoroutine(Draw());
+    }
+
     void Start()
     {
         base.Start();
@@ -142,8 +148,8 @@ public class PartsCatalogInfoPanelViewer : DigitalTwinEditorCategory
             return;
 
         // A caller may pass a runner so the redraw proceeds even when this panel's GameObject is
-        // inactive; without one, nothing starts while inactive and the pushed entry stays on the
-        // stack.
+        // inactive; without one, nothing starts while inactive and the pushed entry waits on the
+        // stack until OnEnable.
         if (runner)
         {
             runner.StartCoroutine(Draw());
