@@ -110,6 +110,9 @@ namespace SELVEVIK.Data
                     
                 case "pdf":
                     return fileTypeEnum.pdf;
+
+                case "three_d":
+                    return fileTypeEnum.three_d;
             }
             return ret;
         }
