@@ -107,14 +107,15 @@ public class AttachTo : MonoBehaviour {
         {
             if (MultyEnable)
             { 
-                // Each enabled axis rewrites all three angles from the target, so only the last
-                // enabled axis keeps its multiplier, e.g. with X and Y enabled X is unscaled.
+                // Each enabled axis builds on the angles the earlier ones set, so every enabled axis
+                // keeps its multiplier.
+                NewState = AttachedToObject.transform.eulerAngles;
                 if (XEnable)
-                    transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x * Multy.x, AttachedToObject.transform.eulerAngles.y, AttachedToObject.transform.eulerAngles.z);
+                    transform.eulerAngles = NewState = new Vector3(NewState.x * Multy.x, NewState.y, NewState.z);
                 if (YEnable)
-                    transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x, AttachedToObject.transform.eulerAngles.y * Multy.y, AttachedToObject.transform.eulerAngles.z);
+                    transform.eulerAngles = NewState = new Vector3(NewState.x, NewState.y * Multy.y, NewState.z);
                 if (ZEnable)
-                    transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x, AttachedToObject.transform.eulerAngles.y, (((AttachedToObject.transform.eulerAngles.z / 360) * 360) * Multy.z));
+                    transform.eulerAngles = NewState = new Vector3(NewState.x, NewState.y, (((NewState.z / 360) * 360) * Multy.z));
         
             }
             else if (MultiExternal)
@@ -150,14 +151,15 @@ public class AttachTo : MonoBehaviour {
                 }
                 else
                     {
+                    NewState = AttachedToObject.transform.eulerAngles;
                     if (XEnable)
-                        transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x * Multy.x, AttachedToObject.transform.eulerAngles.y, AttachedToObject.transform.eulerAngles.z);
+                        transform.eulerAngles = NewState = new Vector3(NewState.x * Multy.x, NewState.y, NewState.z);
                     if (YEnable)
-                        transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x, AttachedToObject.transform.eulerAngles.y * Multy.y, AttachedToObject.transform.eulerAngles.z);
+                        transform.eulerAngles = NewState = new Vector3(NewState.x, NewState.y * Multy.y, NewState.z);
                     // Z is set to the fixed sum of Multy.z and RotationOffset.z, not derived from
                     // the target.
                     if (ZEnable)
-                        transform.eulerAngles = new Vector3(AttachedToObject.transform.eulerAngles.x, AttachedToObject.transform.eulerAngles.y,  Multy.z + RotationOffset.z);
+                        transform.eulerAngles = NewState = new Vector3(NewState.x, NewState.y,  Multy.z + RotationOffset.z);
                                                                                                                                                         
                 }
             }

@@ -432,5 +432,11 @@ public class Part037AnimationBuilderTests : IDisposable
         Assert.Equal(540f, accumulator.GetValueZ(), 1);
         Assert.Equal(new Vector3(2, 1, 0), follower.transform.position);
         Assert.Equal(wheel.transform.eulerAngles, follower.transform.eulerAngles);
+        // With multipliers on, every enabled axis keeps its own.
+        follower.MultyEnable = true;
+        follower.Multy = new Vector3(2, 3, 1);
+        wheel.transform.rotation = Quaternion.Euler(10, 20, 0);
+        Player.Step();
+        Assert.True(Vector3.Distance(new Vector3(20, 60, 0), follower.transform.eulerAngles) < 0.01f);
     }
 }
