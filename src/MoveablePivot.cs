@@ -186,9 +186,8 @@ public class MoveablePivot : MonoBehaviour
 
     private void UpdateTransform(SerializedTransform relativePosition)
     {
-        transform.position = movable.transform.position + relativePosition.position.getVector();
-        // The relative offset is applied in world space for position but after the object's
-        // rotation for orientation.
+        transform.position = movable.transform.TransformPoint(relativePosition.position.getVector());
+        // The relative offset is taken in the object's local space, as MovedByPivot saves it.
         transform.rotation = movable.transform.rotation * Quaternion.Euler(relativePosition.euler.getVector());
     }
 
