@@ -54,6 +54,7 @@ public class OperationsCustomButtonViewer : Viewer<CustomButton, OperationsCusto
         // Group 0 means no group; plain buttons are never grouped.
         if (!customButton.IsToggle || customButton.ToggleGroup == 0)
         {
+            button.group = null;
             return;
         }
 

@@ -31,7 +31,7 @@ public class Part037ProcedurePiecesTests
         });
         Player.AsPrefab(prefab.gameObject);
         var pumpOn = new List<bool>();
-        var pump = new CustomButton { Name = "Pump", NameForOn = "Pump on", IsToggle = true, ToggleEvents = new ToggleEvents { OnToggleOn = new UnityEvent(), OnToggleOff = new UnityEvent() } };
+        var pump = new CustomButton { Name = "Pump", NameForOn = "Pump on", IsToggle = true, ToggleGroup = 1, ToggleEvents = new ToggleEvents { OnToggleOn = new UnityEvent(), OnToggleOff = new UnityEvent() } };
         pump.ToggleEvents.OnToggleOn.AddListener(() => pumpOn.Add(true));
         pump.ToggleEvents.OnToggleOff.AddListener(() => pumpOn.Add(false));
         int flushed = 0;
@@ -65,6 +65,16 @@ public class Part037ProcedurePiecesTests
         Assert.Equal(new[] { true, false }, pumpOn);
         Program.Asset<ScriptableEvent<int, bool>>("onCustomButtonPressedServerEvent").Event.Invoke(0, true);
         Assert.Equal(("Pump on", true), (buttons[0].textRef.text, buttons[0].isOn));
+
+        // Another device reuses the viewers: its ungrouped toggle is not switched off by group 1.
+        var valve = new CustomButton { Name = "Valve", IsToggle = true, ToggleEvents = new ToggleEvents { OnToggleOn = new UnityEvent(), OnToggleOff = new UnityEvent() } };
+        var fan = new CustomButton { Name = "Fan", IsToggle = true, ToggleGroup = 1, ToggleEvents = new ToggleEvents { OnToggleOn = new UnityEvent(), OnToggleOff = new UnityEvent() } };
+        var mixer = new GameObject("Mixer").AddComponent<SELVEVIK.RuntimeManagment.Device>();
+        mixer.CustomButtons = new[] { valve, fan };
+        Program.Asset<ScriptableVariable<SELVEVIK.RuntimeManagment.Device>>("activeDevice").Value = mixer;
+        buttons[0].isOn = true;
+        buttons[1].isOn = true;
+        Assert.Equal((true, true), (buttons[0].isOn, buttons[1].isOn));
     }
 
     [Fact]
