@@ -237,7 +237,9 @@ public class TaskController : MonoBehaviour
         GameObject go = Instantiate(UserIconPrefab.gameObject, parent);
         go.SetActive(true);
         go.transform.localScale = Vector3.one;
-        return go.GetComponent<UserIconUi>();
+        var icon = go.GetComponent<UserIconUi>();
+        icon.Draw(userRef);
+        return icon;
     }
 
 

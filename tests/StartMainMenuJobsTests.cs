@@ -209,6 +209,8 @@ public class StartMainMenuJobsTests
         Assign(TaskController.Instance.TaskAssignTo, "ana", "ana@acme.test");
         Assert.True(Player.RunUntil(() => TaskController.Instance.AllUsersIcons.Count == 2, 3000));
         Assert.Equal(new[] { "u-ben", "u-ana" }, Stored(session, "tasks", "HeadLine", "Drain the tank")["AssignedTo"].Select(user => (string)user["_id"]));
+        // Each assignee's icon shows that user's initials.
+        Assert.Equal(new[] { "BO", "AL" }, TaskController.Instance.AllUsersIcons.Select(icon => TestHost.Get<FrontlineText>(icon.GetComponent<UserIconUi>(), "userInitials").text));
 
         // Offline, a comment on the seal task stays on the device; the list opened again online sends it.
         StartSession.Click(Listed("Replace seal").GetComponent<Button>());
