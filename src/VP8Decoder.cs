@@ -78,7 +78,9 @@ public class VP8Decoder : DecoderBase
 				Debug.Log("change scale " + Scale + " " + TargetWidth + " " + TargetHeight);
 			}
 				
+			VideoBuffer previousFrame = DecoderFrame;
 			DecoderFrame = decoder?.ProcessBuffer(buffer);
+			previousFrame?.Free();
 					
 			// Conversion finishes in a callback. The result replaces LastDecodedData under
 			// DecoderLock and is skipped while IsFreezed.

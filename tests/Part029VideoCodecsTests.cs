@@ -50,12 +50,15 @@ public class Part029VideoCodecsTests
         Assert.True(decoder.IsNewFrameAvailable);
         Assert.Equal((256, 192), (decoder.TargetWidth, decoder.TargetHeight));
         Assert.Equal(256 * 192 * 3, decoder.LastDecodedData.Length);
+        VideoBuffer first = ((VP8Decoder)decoder).DecoderFrame;
 
         decoder.ClearLastDecodedData();
         decoder.IsFreezed = true;
         bridge.Decode(new byte[100]);
         Assert.False(decoder.IsNewFrameAvailable);
         Assert.Empty(decoder.LastDecodedData);
+        // The decoded frame the next one replaced is freed; the next one is kept.
+        Assert.Equal((true, false), (first.IsFreed, ((VP8Decoder)decoder).DecoderFrame.IsFreed));
     }
 
     [Fact]
