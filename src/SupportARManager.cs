@@ -698,7 +698,7 @@ public class SupportARManager : MonoBehaviour, IMixedRealityPointerHandler
                     case "GetHighRes":
                         break;
                     case "ClearTrackables":
-                        ClearTrackables();
+                        StartCoroutine(clearAllTrackables());
                         break;
                     case "SetPointsState":
                         // Arguments are matched without case against "true" and "false". Anything

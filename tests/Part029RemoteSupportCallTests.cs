@@ -427,6 +427,11 @@ public class Part029RemoteSupportCallTests
             peer.Send("OnRoomMessage", room, JsonConvert.SerializeObject(new CommandMessage { Command = "SetRequestedRes", Args = new[] { "4" } }));
             ConferenceApp.VideoData video = ConferenceApp.Instance.AllVideosData.Single(v => v.RemoteViewHolderRef == tile);
             Assert.True(Player.RunUntil(() => video.RequestedRes == ConferenceApp.RequestedRes.Full, 3000));
+
+            // The peer clears what this device tracks: its AR session resets and drops its anchors.
+            var anchor = new GameObject("Anchor").AddComponent<UnityEngine.XR.ARFoundation.ARAnchor>();
+            peer.Send("OnRoomMessage", room, JsonConvert.SerializeObject(new CommandMessage { Command = "ClearTrackables" }));
+            Assert.True(Player.RunUntil(() => anchor == null, 3000));
             host.AssertNoErrors();
         }
     }
