@@ -995,9 +995,8 @@ public class RemoteViewHolder : MonoBehaviour
 
     /// <summary>
     /// For ImageOnly streams only the image-freeze flag changes, and the manager is told the
-    /// current IsFreezed value, which this method does not alter in that case. For other streams
-    /// the full freeze runs: the download button, a remote camera pose, and markers cleared so they
-    /// can be placed fresh on the new frame.
+    /// requested state. For other streams the full freeze runs: the download button, a remote
+    /// camera pose, and markers cleared so they can be placed fresh on the new frame.
     /// </summary>
     public void SetIsFreezedState(bool state)
     {
@@ -1006,7 +1005,7 @@ public class RemoteViewHolder : MonoBehaviour
         if (ActiveArFrameInformation.SupportArSystemType == SupportArSystemType.ImageOnly)
         {
             IsImageFreeze = state;
-            SupportARManager.Instance.TogglFreeze(IsFreezed);
+            SupportARManager.Instance.TogglFreeze(state);
             return;
         }
 

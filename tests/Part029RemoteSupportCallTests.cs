@@ -432,6 +432,18 @@ public class Part029RemoteSupportCallTests
             var anchor = new GameObject("Anchor").AddComponent<UnityEngine.XR.ARFoundation.ARAnchor>();
             peer.Send("OnRoomMessage", room, JsonConvert.SerializeObject(new CommandMessage { Command = "ClearTrackables" }));
             Assert.True(Player.RunUntil(() => anchor == null, 3000));
+
+            // The peer sends images only: pausing its maximized tile from the draw menu asks the peer to freeze.
+            peer.Send("OnRoomMessage", room, JsonConvert.SerializeObject(new SupportARFrameInformation { SupportArSystemType = SupportArSystemType.ImageOnly, DeviceGUID = "987654321" }));
+            Assert.True(Player.RunUntil(() => tile.ActiveArFrameInformation?.SupportArSystemType == SupportArSystemType.ImageOnly, 3000));
+            TestHost.Get<FrontlineButton>(tile, "maximizeButton").Click();
+            Player.RunFrames(2);
+            TestHost.Get<FrontlineButton>(tile, "drawButton").Click();
+            var pause = TestHost.Get<FrontlineButton>(Object.FindObjectOfType<InnovationJam.UI.ScriptableData.RemoteSupportDrawMenuViewer>(), "pauseButton");
+            Assert.True(Player.RunUntil(() => pause.gameObject.activeInHierarchy, 3000));
+            pause.Click();
+            string freeze = JsonConvert.SerializeObject(new CommandMessage { Command = "Freeze", Args = new[] { "True" } });
+            Assert.True(Player.RunUntil(() => peer.Received.Any(r => r.Event == "OnRoomMessage" && r.Message.roomId == peer.Sid && r.Message.data == freeze), 3000));
             host.AssertNoErrors();
         }
     }
