@@ -510,14 +510,15 @@ public class TranslationController : FrontlineUIController
     }
     
     /// <summary>
-    /// The text is first laid out in the hidden linesCounter component. Line splitting waits one
-    /// frame so that TextMeshPro has filled textInfo for the new text.
+    /// The text is laid out in the hidden linesCounter component one frame later, right before its
+    /// lines are split, so captions that arrive in the same frame do not overwrite each other.
     /// </summary>
     private void AddDataToQueue(string translation, UserIconData userIconData)
     {
-        linesCounter.text = translation;
         Functions.Instance.CallInXFrames(() =>
             {
+                linesCounter.text = translation;
+                linesCounter.ForceMeshUpdate();
                 AddAllLinesToQueue(userIconData);
             }
             , 1);

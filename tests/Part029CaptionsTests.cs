@@ -101,6 +101,15 @@ public class Part029CaptionsTests
         Assert.Equal("device-ben", line.userIconData.UserId);
         // A peer's captions switch them on here too.
         Assert.True(scene.Captions.isTranslationRequired);
+
+        // Two captions arriving in one frame are both kept, in their order.
+        foreach (string said in new[] { "The pump is off", "The valve is shut" })
+        {
+            words.Translations = new Dictionary<string, string> { ["en-US"] = said };
+            scene.App.Call_CallEvent(new MessageEventArgs(new ConnectionId("sid-ben", 1), JsonConvert.SerializeObject(words), true));
+        }
+        Assert.True(Player.RunUntil(() => scene.Lines?.Count == 3, 3000));
+        Assert.Equal(new List<string> { "The seal is cracked", "The pump is off", "The valve is shut" }, scene.Lines.ConvertAll(l => l.translation));
     }
 
     [Fact]
