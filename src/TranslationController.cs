@@ -63,6 +63,7 @@ public class TranslationController : FrontlineUIController
     private bool isFinishedSentence;
     public bool isTranslationRequired = false;
     [SerializeField] private ScriptableEventListener startRemoteSupportCallEvent;
+    [SerializeField] private ScriptableEventListener endRemoteSupportCallEvent;
     public ISpeechToTextService SpeechToTextService;
 
     private void Awake()
@@ -80,6 +81,7 @@ public class TranslationController : FrontlineUIController
     void InitEvents()
     {
         startRemoteSupportCallEvent += Init;
+        endRemoteSupportCallEvent += OnCallEnded;
         RemoteConnectionInterface.OnMuteStateChangedEvent += OnMicrophoneToggle;
         SELVEVIK.Tools.Functions.instance.ExecuteByCondition(() => SupportARMeetingManager.HasInstance,
             () => SupportARMeetingManager.Instance.OnTranscriptionTokenChanged += OnTranscriptionTokenChanged);
@@ -100,6 +102,7 @@ public class TranslationController : FrontlineUIController
 
         isCaptionsOn.OnValueChanged -= OnCaptionsOpened;
         startRemoteSupportCallEvent -= Init;
+        endRemoteSupportCallEvent -= OnCallEnded;
     }
 
     private void SetSupportCaptions()

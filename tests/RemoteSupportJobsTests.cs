@@ -152,6 +152,25 @@ public class RemoteSupportJobsTests
         // Captions turned off again stop the speech service.
         StartSession.Click(captions);
         Assert.True(Player.RunUntil(() => !controller.SpeechToTextService.IsServiceWorking(), 3000));
+
+        // The user ends the call and makes a second meeting: a peer's caption there scrolls away
+        // one line at a time.
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportCallViewer>(), "endCallButton"));
+        Assert.True(Player.RunUntil(() => Object.FindObjectOfType<RemoteSupportIntegrationManager>() == null, 3000));
+        StartSession.Click(TestHost.Get<FrontlineButton>(Object.FindObjectOfType<RemoteSupportPageViewer>(true), "RemoteSupportCreateMeeting"));
+        Assert.True(Player.RunUntil(() => Singleton<RemoteConnectionManager>.HasInstance && Singleton<RemoteConnectionManager>.Instance.IsInMeeting
+                                           && RemoteSupportManager.Instance != null && RemoteSupportManager.Instance.IsConnected, 3000));
+        string second = Singleton<RemoteConnectionManager>.Instance.ActiveCallRoom.RoomIdentifier;
+        JoinedPeer(session, second, "OnRoomMessage").Send("OnRoomMessage", second, MessageId.ChatMessage, JsonConvert.SerializeObject(new TranslationMessage
+        {
+            Translations = new Dictionary<string, string> { ["en-US"] = "Close the inlet valve first, then drain the pump housing" },
+            Sender = new ChatSender { id = "987654321", Name = "Ben" }
+        }));
+        var lines = TestHost.Get<Frontline.ScriptableData.Variables.ScriptableVariable<TranslationLinesHolderData>>(controller, "currentTranslationLinesHolderData").Value;
+        Assert.True(Player.RunUntil(() => lines.translationLines?.Count > 2, 3000));
+        int shown = lines.translationLines.Count;
+        Assert.True(Player.RunUntil(() => lines.translationLines.Count != shown, 3000));
+        Assert.Equal(shown - 1, lines.translationLines.Count);
     }
 
     [Fact]
